@@ -1,0 +1,48 @@
+using MidaTo.Android.Adapters;
+using Android.Views;
+using Android.Content;
+using MidaTo.Shared.Models.WorkHours;
+using MidaTo.Shared.Localization;
+using Android.Widget;
+using MidaTo.Android.Helpers;
+using static MidaTo.Shared.Application;
+using Android.Runtime;
+using AndroidX.RecyclerView.Widget;
+using MidaTo.Shared.Models.NewUniversalList;
+using MidaTo.Android.Controls.CacheProviders;
+using MidaTo.Android.Pages.Mobile.WorkHoursPage;
+using MidaTo.Android.Pages.Mobile.UniversalPage;
+using MidaTo.Android.Axml;
+using MidaTo.Shared;
+using MidaTo.Shared.Models.WorkHours.External;
+using MidaTo.Android.Pages.Dialogs.V2;
+using Android.Graphics;
+
+namespace MidaTo.Android.Adapters.ExternalHours
+{
+    /// <summary>
+    /// Actions a row in the external-hours signature list can raise: picking the row, or opening
+    /// its comment.
+    /// </summary>
+    public enum WHExtSignAction
+    {
+        Select,
+        ViewComment,
+    }
+
+    /// <summary>
+    /// Operations on an approver entry; Select sits last, so inserting before it renumbers Edit and
+    /// Delete only if values are made explicit.
+    /// </summary>
+    public enum ApproverOp
+    {
+        Edit,
+        Delete,
+        Select
+    }
+
+    /// <summary>
+    /// Receives the adapter position of the approver row the action applies to.
+    /// </summary>
+    public delegate void OnApproverAction(int position);
+}

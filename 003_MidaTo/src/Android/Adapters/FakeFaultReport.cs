@@ -1,0 +1,23 @@
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using Newtonsoft.Json;
+using MidaTo.Shared.Converters;
+using MidaTo.Shared.Database;
+using MidaTo.Shared.Helpers;
+using MidaTo.Shared.Localization;
+using MidaTo.Shared.Models.Machines.FaultReports;
+using XamSvg;
+
+namespace MidaTo.Android.Adapters
+{
+    /// <summary>
+    /// Has no members and only an empty constructor.
+    /// </summary>
+    public class FakeFaultReport
+    {
+        public FakeFaultReport()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Android.Content;
+using Android.Util;
+using AndroidX.RecyclerView.Widget;
+
+namespace MidaTo.Android.Controls.Controllers
+{
+    /// <summary>
+    /// Asks a parent to scroll so the given view comes into sight.
+    /// </summary>
+    public delegate void OnViewScrollRequested(global::Android.Views.View view);
+}

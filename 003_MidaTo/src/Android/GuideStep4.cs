@@ -1,0 +1,23 @@
+using Android;
+using AndroidX.Fragment.App;
+using Android.OS;
+using Android.Widget;
+using Android.Views;
+using MidaTo.Shared.Models;
+using MidaTo.Shared.Models.Results;
+
+namespace MidaTo.Android
+{
+    /// <summary>
+    /// Shows the fourth image step from UserGuidelineManager with no text or buttons.
+    /// </summary>
+    public class GuideStep4 : Fragment
+    {
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            var view = new ImageView(this.Activity);
+            view.SetImageDrawable(UserGuidelineManager.UserGuidelineStep4);
+            return view;
+        }
+    }
+}

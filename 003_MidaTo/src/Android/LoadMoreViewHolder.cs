@@ -1,0 +1,19 @@
+using AndroidX.RecyclerView.Widget;
+using Android.Views;
+using Android.Widget;
+
+namespace MidaTo.Android
+{
+	/// <summary>
+	/// Holds the progress view for a load-more footer row.
+	/// </summary>
+	public class LoadMoreViewHolder : RecyclerView.ViewHolder
+	{
+        public SDProgressView ProgressBar { get; private set; }
+
+		public LoadMoreViewHolder(View view) : base(view)
+		{
+            ProgressBar = view.FindViewById<SDProgressView>(Resource.Id.sdProgressView);
+		}
+	}
+}

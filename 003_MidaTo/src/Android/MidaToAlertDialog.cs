@@ -1,0 +1,123 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+
+
+
+using Vector.Xamarin;
+using Vector.Xamarin.Plugins.CurrentActivity;
+using Vector.Xamarin.Plugins.ViewAccessor;
+
+
+using System;
+
+
+
+
+
+
+using Android.Content;
+using Android.Graphics;
+
+
+namespace MidaTo.Android
+{
+    /// <summary>
+    /// Alert dialog whose title, message and buttons use the app font, with a hook for back
+    /// presses.
+    /// </summary>
+    public class MidaToAlertDialog : AlertDialog
+    {
+        public event EventHandler BackPressed;
+
+        public MidaToAlertDialog(Context context)
+            : base(context, 3)
+        {
+        }
+
+        public override void Show()
+        {
+            // The framework views exist only after base.Show, so the lookups must follow it.
+            base.Show();
+            // Each view is found by its Android framework id; an id of 0 or a missing view is
+            // skipped, leaving that view's font unchanged.
+            int id = Context.Resources.GetIdentifier("alertTitle", "id", "android");
+            if ((id > 0))
+            {
+                var titleView = FindViewById<TextView>(id);
+                if ((titleView != null))
+                    titleView.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
+            }
+
+            var tvMsg = Context.Resources.GetIdentifier("message", "id", "android");
+            if ((tvMsg > 0))
+            {
+                var tv = FindViewById<TextView>(tvMsg);
+                if ((tv != null))
+                    tv.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
+            }
+
+            var btnA = Context.Resources.GetIdentifier("button1", "id", "android");
+            if ((btnA > 0))
+            {
+                var btn = FindViewById<Button>(btnA);
+                if ((btn != null))
+                {
+                    var parent = btn.Parent;
+                    // Turning off splitting in the button bar stops two fingers from pressing two
+                    // buttons at once.
+                    if ((parent != null) && (parent is ViewGroup))
+                    {
+                        (parent as ViewGroup).MotionEventSplittingEnabled = false;
+                    }
+
+                    btn.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
+                }
+            }
+
+            var btnB = Context.Resources.GetIdentifier("button2", "id", "android");
+            if ((btnB > 0))
+            {
+
+                var btn = FindViewById<Button>(btnB);
+                if ((btn != null))
+                {
+                    var parent = btn.Parent;
+                    if ((parent != null) && (parent is ViewGroup))
+                    {
+                        (parent as ViewGroup).MotionEventSplittingEnabled = false;
+                    }
+
+                    btn.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
+                }
+            }
+
+            var btnC = Context.Resources.GetIdentifier("button3", "id", "android");
+            if ((btnC > 0))
+            {
+                var btn = FindViewById<Button>(btnC);
+                if ((btn != null))
+                {
+                    var parent = btn.Parent;
+                    if (((parent != null) && (parent is ViewGroup)))
+                    {
+                        (parent as ViewGroup).MotionEventSplittingEnabled = false;
+                    }
+
+                    btn.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The base runs first, so handlers see the dialog already cancelled by the back key.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            base.OnBackPressed();
+            BackPressed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

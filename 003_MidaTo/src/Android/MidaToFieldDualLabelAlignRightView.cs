@@ -1,0 +1,235 @@
+using System;
+using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+
+namespace MidaTo.Android
+{
+    /// <summary>
+    /// Same as the dual label row but inflated from the right-aligned layout.
+    /// </summary>
+    public class MidaToFieldDualLabelAlignRightView: LinearLayout, IValidationField
+    {
+        public event EventHandler RowClicked;
+
+        private MidaToTextView labelTextView;
+
+        private MidaToTextView value1TextView;
+
+        private MidaToTextView value2TextView;
+
+        private MidaToStackRowView stackRowView;
+
+        private View separatoView;
+
+        private FieldValueStyleInfo enabledFieldValueStyleInfo;
+
+        public string LabelText
+        {
+            get
+            {
+                return labelTextView.Text;
+            }
+            set
+            {
+                labelTextView.Text = value;
+            }
+        }
+
+        public string Value1
+        {
+            get
+            {
+                return value1TextView.Text;
+            }
+            set
+            {
+                value1TextView.Text = value;
+            }
+        }
+
+        public string Value2
+        {
+            get
+            {
+                return value2TextView.Text;
+            }
+            set
+            {
+                value2TextView.Text = value;
+            }
+        }
+
+        public string Value1Hint
+        {
+            get
+            {
+                return value1TextView.Hint;
+            }
+            set
+            {
+                value1TextView.Hint = value;
+            }
+        }
+
+        public string Value2Hint
+        {
+            get
+            {
+                return value2TextView.Hint;
+            }
+            set
+            {
+                value2TextView.Hint = value;
+            }
+        }
+
+        public ViewGroup.MarginLayoutParams ValueMarginLayoutParams
+        {
+            get
+            {
+                // Only the first value's margins are read or set; the getter casts to
+                // MarginLayoutParams.
+                return (ViewGroup.MarginLayoutParams)value1TextView.LayoutParameters;
+            }
+            set
+            {
+                value1TextView.LayoutParameters = value;
+            }
+        }
+
+
+        public override bool Enabled
+        {
+            get
+            {
+                return base.Enabled;
+            }
+            set
+            {
+                if (base.Enabled != value)
+                {
+                    if (!value)
+                    {
+                        // Disabled values take the label colour; the first value's start-up colour
+                        // restores both.
+                        value1TextView.SetTextColor(new Color(labelTextView.CurrentTextColor));
+                        value2TextView.SetTextColor(new Color(labelTextView.CurrentTextColor));
+                    }
+                    else
+                    {
+                        value1TextView.SetTextColor(enabledFieldValueStyleInfo.TextColor);
+                        value2TextView.SetTextColor(enabledFieldValueStyleInfo.TextColor);
+                    }
+
+                    // The inner row follows so its clicks and look match the enabled state.
+                    stackRowView.Enabled = value;
+                }
+
+                base.Enabled = value;
+            }
+        }
+
+        #region Construct
+
+        public MidaToFieldDualLabelAlignRightView(Context context) : base(context)
+        {
+            Initialize();
+        }
+
+        public MidaToFieldDualLabelAlignRightView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+            Initialize();
+        }
+
+        public MidaToFieldDualLabelAlignRightView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Initialize();
+
+            ParseAttributes(attrs);
+        }
+
+        public MidaToFieldDualLabelAlignRightView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+            Initialize();
+
+            ParseAttributes(attrs);
+        }
+
+        #endregion
+
+        protected void Initialize()
+        {
+            this.Orientation = Orientation.Vertical;
+
+            LayoutInflater.FromContext(Context).Inflate(Resource.Layout.midato_field_dual_label_align_right, this);
+
+            this.labelTextView = FindViewById<MidaToTextView>(Resource.Id.labelTextView);
+
+            this.value1TextView = FindViewById<MidaToTextView>(Resource.Id.value1TextView);
+
+            this.value2TextView = FindViewById<MidaToTextView>(Resource.Id.value2TextView);
+
+            this.enabledFieldValueStyleInfo = new FieldValueStyleInfo();
+            this.enabledFieldValueStyleInfo.TextColor = new Color(this.value1TextView.CurrentTextColor);
+
+            this.stackRowView = this.FindViewById<MidaToStackRowView>(Resource.Id.midaToStackRowView);
+
+            this.separatoView = this.FindViewById<View>(Resource.Id.separatoView);
+
+            this.stackRowView.Click += StackRowView_Click;
+        }
+
+        protected void ParseAttributes(IAttributeSet attrs)
+        {
+            using (TypedArray typedArray = base.Context.ObtainStyledAttributes(attrs, Resource.Styleable.MidaToStackFieldAttributes))
+            {
+                // The label is a translation key; empty values keep the layout's own text.
+                var label = typedArray.GetString(Resource.Styleable.MidaToStackFieldAttributes_label);
+                if (!string.IsNullOrEmpty(label))
+                {
+                    this.LabelText = LocalizationManager.Translate(label);
+                }
+
+                if (typedArray.GetBoolean(Resource.Styleable.MidaToStackFieldAttributes_dontShowSeparator, false))
+                {
+                    this.separatoView.Visibility = ViewStates.Gone;
+                }
+
+                typedArray.Recycle();
+            }
+        }
+
+        public override bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            // While disabled every touch is swallowed, so RowClicked never fires.
+            return (!this.Enabled || base.OnInterceptTouchEvent(ev));
+        }
+
+        #region Touch
+
+        protected void OnRowClicked()
+        {
+            this.RowClicked?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected void StackRowView_Click(object sender, EventArgs e)
+        {
+            this.OnRowClicked();
+        }
+
+        #endregion
+        /// <summary>
+        /// The show argument is ignored; each call flashes the row.
+        /// </summary>
+        public void Alarm(bool show = true)
+        {
+            this.stackRowView.Alarm();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using MidaTo.Android.Abstractions;
+using MidaTo.Shared.Interfaces;
+
+namespace MidaTo.Android
+{
+    /// <summary>
+    /// TableLayout subclass with the app's constructor set. Initialize currently does nothing.
+    /// </summary>
+    public class MidaToTableLayout : global::Android.Widget.TableLayout
+    {
+        public MidaToTableLayout(Context context) : base(context)
+        {
+            Initialize();
+        }
+
+        public MidaToTableLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+            Initialize();
+        }
+
+        public MidaToTableLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Initialize();
+        }
+
+        protected void Initialize()
+        {
+
+        }
+    }
+}

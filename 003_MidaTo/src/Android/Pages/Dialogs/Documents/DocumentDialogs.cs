@@ -1,0 +1,30 @@
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Views;
+using AndroidX.AppCompat.App;
+using MidaTo.Android.Pages.Dialogs.Base;
+using MidaTo.Android.Adapters;
+using Android.Text;
+using MidaTo.Android.Controls;
+using Android.Runtime;
+using MidaTo.Shared;
+using AndroidX.RecyclerView.Widget;
+using MidaTo.Android.Adapters.Handbook;
+using MidaTo.Android.Controls.Buttons;
+using MidaTo.Shared.Localization;
+using static MidaTo.Shared.Application;
+using MidaTo.Android.Controls.Directory;
+using static MidaTo.Android.Controls.Directory.DirectoryView;
+using MidaTo.Shared.Models.Documents;
+
+namespace MidaTo.Android.Pages.Dialogs.Documents
+{
+    /// <summary>
+    /// Awaited on OK; gives the document node that was picked.
+    /// </summary>
+    public delegate Task<DCNode> OnOkCallback();
+    /// <summary>
+    /// Awaited when the dialog closes.
+    /// </summary>
+    public delegate Task OnCloseCallback();
+}

@@ -1,0 +1,40 @@
+using Android.Content;
+using Android.Widget;
+using Android.Views;
+using Android.Graphics;
+using Android.Util;
+using MidaTo.Android.Adapters;
+using MidaTo.Shared.Models;
+using MidaTo.Shared.Models.DF;
+using MidaTo.Android.Helpers;
+using Android.App;
+using Android.Graphics.Drawables;
+using Android.Views.Animations;
+using static MidaTo.Shared.Application;
+using Android.Runtime;
+using MidaTo.Android.Pages.Dialogs;
+using MidaTo.Shared.Localization;
+using MidaTo.Android.Pages.Dialogs.Base;
+using MidaTo.Shared.Models.NewUniversalList;
+using MidaTo.Android.Controls.CacheProviders;
+using Newtonsoft.Json;
+using MidaTo.Android.Extensions;
+using MidaTo.Android.Models.Page;
+
+namespace MidaTo.Android.Pages.Dialogs
+{
+    /// <summary>
+    /// How a dialog was closed; None is the default value.
+    /// </summary>
+    public enum DialogResult
+    {
+        None,
+        OK,
+        Cancel
+    }
+
+    /// <summary>
+    /// Called with the result when a dialog closes.
+    /// </summary>
+    public delegate void OnDialogClosed(DialogResult dlgRes);
+}

@@ -1,0 +1,39 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using System;
+using MidaTo.Android.Adapters;
+using MidaTo.Android.Controls.Buttons;
+using MidaTo.Android.Helpers;
+using MidaTo.Android.Pages.Dialogs;
+using MidaTo.Android.Pages.Dialogs.Base;
+using MidaTo.Android.Widgets;
+using MidaTo.Shared.Localization;
+using MidaTo.Shared.Models.Web_Services;
+using MidaTo.Shared.Models.WorkHours;
+using static MidaTo.Shared.Application;
+using MidaTo.Shared;
+using Android.Widget;
+using Com.Prolificinteractive.Materialcalendarview;
+using AndroidX.RecyclerView.Widget;
+using Android.Views.InputMethods;
+using MidaTo.Android.Controls;
+using AndroidX.AppCompat.App;
+using static Android.Widget.AbsListView;
+using MidaTo.Android.Pages.Base;
+using Android.Gestures;
+
+namespace MidaTo.Android.Pages.Mobile.Selectors
+{
+    /// <summary>
+    /// Receives the chosen period's start and end along with the kind of period chosen.
+    /// </summary>
+    public delegate void DatePeriodCallback(DateTime start, DateTime end, PeriodType periodType);
+
+    /// <summary>
+    /// Receives the file path of a saved picture.
+    /// </summary>
+    public delegate void OnPictureSaved(string path);
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content.PM;
+using Android.Net;
+using Android.OS;
+using Android.Provider;
+using Android.Runtime;
+using Android.Text;
+using Android.Text.Method;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using Java.IO;
+using Newtonsoft.Json;
+using MidaTo.Android.Activities.Base;
+using MidaTo.Android.Adapters;
+using MidaTo.Android.Adapters.ListViews;
+using MidaTo.Android.Adapters.ListViews.ContactAdapters;
+using MidaTo.Android.Adapters.ViewPagerAdapters;
+using MidaTo.Android.Helpers;
+using MidaTo.Android.Managers;
+using MidaTo.Android.Pages;
+using MidaTo.Android.Pages.Mobile.Selectors;
+using MidaTo.Android.Views;
+using MidaTo.Androids.Managers;
+using MidaTo.Shared.App;
+using MidaTo.Shared.Helpers;
+using MidaTo.Shared.Managers;
+using MidaTo.Shared.Models;
+using MidaTo.Shared.Models.Contact;
+using MidaTo.Shared.Models.Goods;
+using MidaTo.Shared.Models.Goods.Transportation;
+using MidaTo.Shared.Models.Results;
+using MidaTo.Shared.ViewModels;
+using Environment = Android.OS.Environment;
+using String = System.String;
+using Uri = Android.Net.Uri;
+
+namespace MidaTo.Android.Pages
+{
+    /// <summary>
+    /// Production statistics for the period in the shared StatisticsFilter.
+    /// </summary>
+    public class ProductionStatisticsPage : BasePage
+    {
+
+        private ListView listView;
+        private FrameLayout closeButton;
+        private FrameLayout changePeriodView;
+        
+        private MidaToTextView changePerioDokTextView;
+        private MidaToTextView periodTextView;
+        private GoodsStatisticsListAdpter adapter;
+
+        public GoodsViewModel ViewModel { get { return GoodsViewModel.Instance; } }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            var view = inflater.Inflate(Resource.Layout.ProductionStatisticsPage, null);
+
+            listView = view.FindViewById<ListView>(Resource.Id.ListView);
+            closeButton = view.FindViewById<FrameLayout>(Resource.Id.CloseButton);
+            changePeriodView = view.FindViewById<FrameLayout>(Resource.Id.ChangePeriodView);
+            changePerioDokTextView = view.FindViewById<MidaToTextView>(Resource.Id.ChangePeriodTextView);
+            periodTextView = view.FindViewById<MidaToTextView>(Resource.Id.PeriodTextView);
+
+            return view;
+        }
+
+        /// <summary>
+        /// The load repeats on every resume, including the return from the period filter page.
+        /// </summary>
+        public override async void OnResume()
+        {
+            base.OnResume();
+            // GoodsType is set first since the same filter object is reused by the transportation
+            // and consumption statistics.
+            ViewModel.StatisticsFilter.GoodsType = GoodsType.Production;
+            ProgressManager.Message(LocalizationManager.Translate("Loading"));
+
+            await ViewModel.GetGoodsStatisticsAsync(GoodsType.Production);
+
+
+            ProgressManager.End();
+
+            // Initialize runs after loading so the list and period text match the current data.
+            Initialize();
+        }
+
+
+        public override void OnPause()
+        {
+            base.OnPause();
+        }
+
+        void Initialize()
+        {
+            changePerioDokTextView.Text = LocalizationManager.Translate("ChangePeriod");
+            // The adapter receives GoodsStatistics as loaded just before, for production goods
+            // only.
+            adapter = new GoodsStatisticsListAdpter(Activity, ViewModel.GoodsStatistics);
+            periodTextView.Text = ViewModel.StatisticsFilter.PeriodDisplay;
+            listView.Adapter = adapter;
+        }
+
+
+
+        protected override void AssignEvents()
+        {
+            changePeriodView.Click += ChangePeriodView_Click;
+            closeButton.Click += CloseButton_Click;
+        }
+
+        protected override void UnassignEvents()
+        {
+            changePeriodView.Click -= ChangePeriodView_Click;
+            closeButton.Click -= CloseButton_Click;
+        }
+
+        void ChangePeriodView_Click(object sender, EventArgs e)
+        {
+            // The callback stores the new period and reloads production statistics; the reload on
+            // resume uses the same filter values.
+            NavigationManager.ForwardToGoodsStatisticsFilterPage(new DatePeriodCallback(async (from, to, _) =>
+            {
+                ViewModel.StatisticsFilter.PeriodStart = from;
+                ViewModel.StatisticsFilter.PeriodEnd = to;
+                await ViewModel.GetGoodsStatisticsAsync(GoodsType.Production);
+            }));
+        }
+
+        void CloseButton_Click(object sender, EventArgs e)
+        {
+            // Returns one page back with the flag that Backward takes as false here.
+            NavigationManager.Backward(false, 1);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Microsoft.CodeAnalysis
+{
+    /// <summary>
+    /// Marker attribute allowed on most kinds of declaration.
+    /// </summary>
+    [global::System.AttributeUsage(
+        global::System.AttributeTargets.Class | 
+        global::System.AttributeTargets.Struct | 
+        global::System.AttributeTargets.Enum | 
+        global::System.AttributeTargets.Constructor | 
+        global::System.AttributeTargets.Method | 
+        global::System.AttributeTargets.Property | 
+        global::System.AttributeTargets.Field | 
+        global::System.AttributeTargets.Event | 
+        global::System.AttributeTargets.Interface | 
+        global::System.AttributeTargets.Delegate)]
+    internal sealed class EmbeddedAttribute : global::System.Attribute
+    {
+    }
+}

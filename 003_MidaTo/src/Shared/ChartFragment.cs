@@ -1,0 +1,19 @@
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using AndroidX.Fragment.App;
+using MidaTo.Android.Pages.Base;
+using MidaTo.Android.Services;
+using static MidaTo.Shared.Application;
+using MidaTo.Shared.Models;
+using MidaTo.Shared.Models.Menu;
+using MidaTo.Shared.Models.MobileApps;
+
+namespace MidaTo.Shared
+{
+    /// <summary>
+    /// Raised with true while the chart loads.
+    /// </summary>
+    public delegate void OnChartLoadingChanged(bool loading);
+}

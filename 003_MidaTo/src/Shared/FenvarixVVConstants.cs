@@ -1,0 +1,7 @@
+namespace MidaTo.Shared
+{
+    /// <summary>
+    /// Raised with true when loading starts and false when it ends.
+    /// </summary>
+    public delegate void OnFenvarixVVsLoadingStateChanged(bool loading);
+}

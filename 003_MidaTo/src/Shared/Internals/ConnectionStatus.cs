@@ -1,0 +1,17 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Newtonsoft.Json;
+using MidaTo.Shared.Helpers;
+using MidaTo.Shared.Models.Batches.ServerToMobile;
+
+namespace MidaTo.Shared.Internals
+{
+    /// <summary>
+    /// Network connection state.
+    /// </summary>
+    public enum ConnectionStatus
+    {
+		Lost,
+		Active
+    }
+}

@@ -1,0 +1,10 @@
+namespace MidaTo.Shared.Models.Results.WorkHours
+{
+    /// <summary>
+    /// Adds nothing beyond the base result fields.
+    /// </summary>
+    public class WorkhourItemResult : BaseResult
+    {
+
+    }
+}

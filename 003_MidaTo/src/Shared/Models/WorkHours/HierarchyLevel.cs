@@ -1,0 +1,9 @@
+namespace MidaTo.Shared.Models.WorkHours
+{
+    public enum HierarchyLevel
+    {
+        Week,
+        Day,
+        Item
+    }
+}

@@ -1,0 +1,8 @@
+namespace MidaTo.Shared.Models.WorkHours
+{
+    public enum HoursRegistrationType
+    {
+        Hours,
+        Absence
+    }
+}

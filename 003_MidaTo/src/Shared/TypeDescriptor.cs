@@ -1,0 +1,11 @@
+namespace MidaTo.Shared
+{
+    /// <summary>
+    /// Whether a field is typed in or chosen from a list.
+    /// </summary>
+    public enum TypeDescriptor
+    {
+        Enter,
+        Select
+    }
+}
