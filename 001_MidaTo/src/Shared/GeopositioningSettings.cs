@@ -1,6 +1,6 @@
 using System;
-using Android.App;
-using Android.Content;
+using global::Android.App;
+using global::Android.Content;
 using MidaTo.Shared.Enums;
 
 namespace MidaTo.Shared

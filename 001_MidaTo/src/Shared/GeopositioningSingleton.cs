@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Android.App;
-using Android.Content;
-using Android.Gms.Common.Apis;
-using Android.Gms.Location;
-using Android.Locations;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Gms.Common.Apis;
+using global::Android.Gms.Location;
+using global::Android.Locations;
 using Newtonsoft.Json;
 using MidaTo.Geopositioning;
 using MidaTo.Geopositioning.Managers;

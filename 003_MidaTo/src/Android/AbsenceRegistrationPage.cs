@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Android.Graphics;
-using Android.OS;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages;
@@ -20,7 +20,7 @@ using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 
-using static Android.Views.View;
+using static global::Android.Views.View;
 
 namespace MidaTo.Android
 {

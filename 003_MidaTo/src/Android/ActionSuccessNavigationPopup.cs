@@ -1,11 +1,11 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
-using Android.Util;
-using Android.Text;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Util;
+using global::Android.Text;
 
 using System;
 using System.Collections.Generic;
@@ -26,15 +26,15 @@ using MidaTo.Android.Pages;
 using XamSvg;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Helpers.Operation;
-using Android.Animation;
-using Android.Graphics.Drawables.Shapes;
+using global::Android.Animation;
+using global::Android.Graphics.Drawables.Shapes;
 using static System.Net.Mime.MediaTypeNames;
 using Xamarin.Essentials;
 using System.Net.Http;
 using Newtonsoft.Json;
 using MidaTo.Shared.Services;
 using MidaTo.Android.Resources.drawable;
-using static Android.Widget.ArrayAdapter;
+using static global::Android.Widget.ArrayAdapter;
 
 namespace MidaTo.Android
 {

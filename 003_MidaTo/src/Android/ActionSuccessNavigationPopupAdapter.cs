@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Android.Views;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

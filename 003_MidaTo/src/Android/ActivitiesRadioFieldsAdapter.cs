@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Widget;
 using MidaTo.Shared.Models.WorkRoutes;
-using Android.Views;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

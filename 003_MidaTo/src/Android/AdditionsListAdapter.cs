@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Android.Graphics;
-using Android.Text;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.WorkHours;

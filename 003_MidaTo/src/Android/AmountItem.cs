@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Database;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Database;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using System;
 using System.Collections.Generic;
 

@@ -1,9 +1,9 @@
-using Android.Graphics;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Views.Animations;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Views.Animations;
+using global::Android.Widget;
 using AndroidX.CoordinatorLayout.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
@@ -14,7 +14,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ViewList = Android.Views.View;
+using ViewList = global::Android.Views.View;
 
 namespace MidaTo.Android
 {

@@ -1,11 +1,11 @@
 using System;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Widget;
-using Android.Animation;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Animation;
 using MidaTo.Shared;
-using Android.Content.Res;
-using Android.Graphics;
+using global::Android.Content.Res;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

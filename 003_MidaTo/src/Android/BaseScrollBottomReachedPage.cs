@@ -1,8 +1,8 @@
 using System;
-using Android.OS;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using System;
 using System.Collections.Generic;
 using AndroidX.Core.Util;

@@ -1,9 +1,9 @@
 using System;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
-using Android.App;
-using Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.App;
+using global::Android.Content;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;

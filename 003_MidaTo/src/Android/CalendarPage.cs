@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Widget;
-using Android.Views;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Views;
+using global::Android.Util;
 using SQLite;
-using Android.Graphics;
+using global::Android.Graphics;
 
 using AndroidX.ViewPager.Widget;
 using System.Runtime;

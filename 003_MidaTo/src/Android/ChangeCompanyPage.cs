@@ -1,11 +1,11 @@
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Android.Adapters;
-using static Android.Widget.AbsListView;
+using static global::Android.Widget.AbsListView;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 namespace MidaTo.Android

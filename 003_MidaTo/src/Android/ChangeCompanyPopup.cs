@@ -1,11 +1,11 @@
 using System;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 
-using Android.Icu.Text;
+using global::Android.Icu.Text;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.Comparers;

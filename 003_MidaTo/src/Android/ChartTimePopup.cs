@@ -1,9 +1,9 @@
 using System;
-using Android.Views;
-using Android.Graphics.Drawables;
-using Android.Content;
-using Android.Widget;
-using Android.Graphics;
+using global::Android.Views;
+using global::Android.Graphics.Drawables;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

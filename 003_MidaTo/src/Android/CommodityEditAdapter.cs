@@ -1,10 +1,10 @@
-using Android.Animation;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Util;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Shared;

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Lang;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models.UserObject;

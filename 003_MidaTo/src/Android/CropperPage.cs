@@ -3,12 +3,12 @@ using System.IO;
 using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
-using Android.OS;
-using Android.Views;
-using Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Graphics;
 using System.Threading.Tasks;
 using XamSvg;
-using Android.Content;
+using global::Android.Content;
 
 namespace MidaTo.Android
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Android.Views;
+using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Goods;
 

@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
 
 namespace MidaTo.Android
 {

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Android.App;
-using Android.Content;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

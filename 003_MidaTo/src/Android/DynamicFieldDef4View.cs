@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Android.Content;
-using Android.Runtime;
-using Android.Text;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Widget;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Shared.Models.Forms.Controls;
 

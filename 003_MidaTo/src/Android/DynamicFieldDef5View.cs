@@ -1,9 +1,9 @@
-using Android.Content;
-using Android.Runtime;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.Forms.Controls;
 using System;
 using System.Linq;

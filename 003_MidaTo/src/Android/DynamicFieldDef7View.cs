@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Text;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Text;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Shared.Models.Forms.Controls;

@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Widget;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Shared.Models.Forms.Controls;

@@ -1,10 +1,10 @@
 using System;
 using System.Globalization;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;

@@ -1,12 +1,12 @@
 using System;
-using Android.Content;
-using Android.Gms.Maps;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Gms.Maps;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using Exception = System.Exception;
 
 namespace MidaTo.Android

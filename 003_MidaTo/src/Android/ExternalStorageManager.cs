@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
-using Android.Content;
-using Android.OS;
+using global::Android.Content;
+using global::Android.OS;
 using Java.IO;
 using Vector;
 

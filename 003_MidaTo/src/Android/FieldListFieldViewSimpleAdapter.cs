@@ -1,6 +1,6 @@
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 
 using System;
 using System.Collections.Generic;

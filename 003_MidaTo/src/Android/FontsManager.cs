@@ -1,5 +1,5 @@
-using Android.App;
-using Android.Graphics;
+using global::Android.App;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

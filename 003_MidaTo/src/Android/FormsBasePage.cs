@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using Android.App;
-using Android.Graphics;
-using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Controls;
@@ -29,9 +29,9 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Forms;
 using MidaTo.Shared.Models.Tables;
 using MidaTo.Shared.ViewModels;
-using Application = Android.App.Application;
+using Application = global::Android.App.Application;
 using TimeHelper = MidaTo.Shared.Helpers.TimeHelper;
-using View = Android.Views.View;
+using View = global::Android.Views.View;
 
 namespace MidaTo.Android
 {

@@ -1,5 +1,5 @@
 using System;
-using Android.Views;
+using global::Android.Views;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;

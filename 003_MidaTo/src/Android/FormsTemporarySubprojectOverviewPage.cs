@@ -1,6 +1,6 @@
-using Android.OS;
+using global::Android.OS;
 
-using Android.Views;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 
 using MidaTo.Android.Adapters;
@@ -13,7 +13,7 @@ using MidaTo.Shared.Models.Forms;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
 using MidaTo.Shared.Enumerations;
 using MidaTo.Shared.Models.Projects;
-using Android.Widget;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

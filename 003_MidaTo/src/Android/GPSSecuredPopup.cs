@@ -1,5 +1,5 @@
-using Android.Content;
-using static Android.Graphics.Bitmap;
+using global::Android.Content;
+using static global::Android.Graphics.Bitmap;
 
 namespace MidaTo.Android
 {

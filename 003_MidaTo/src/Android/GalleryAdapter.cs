@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Widget;
 using Bumptech.Glide.Load;
 using Bumptech.Glide.Request;
 using Bumptech.Glide.Signature;

@@ -1,10 +1,10 @@
-using Android.Content;
-using Android.Content.PM;
-using Android.Locations;
-using Android.Media;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.Locations;
+using global::Android.Media;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ using MidaTo.Android.Pages;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
-using Application = Android.App.Application;
+using Application = global::Android.App.Application;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace MidaTo.Android

@@ -1,6 +1,6 @@
 using System;
-using Android.Content;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

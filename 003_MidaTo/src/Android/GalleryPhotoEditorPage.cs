@@ -1,13 +1,13 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-using Android.App;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content.PM;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Android.Managers;
 using SDProgressView = MidaTo.Android.ViewAssets.ProgressView;

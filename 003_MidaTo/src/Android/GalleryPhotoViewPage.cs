@@ -1,12 +1,12 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-using Android.App;
-using Android.Graphics;
-using Android.Media;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Graphics;
+using global::Android.Media;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 
 using Bumptech.Glide.Load.Engine;
 using Bumptech.Glide.Request;

@@ -1,13 +1,13 @@
 using Android;
-using Android.App;
-using Android.Content;
-using Android.Gms.Location;
-using Android.Gms.Tasks;
-using Android.Graphics;
-using Android.Locations;
-using Android.OS;
-using Android.Text;
-using Android.Text.Style;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Gms.Location;
+using global::Android.Gms.Tasks;
+using global::Android.Graphics;
+using global::Android.Locations;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Text.Style;
 using AndroidX.Core.App;
 using MidaTo.Geopositioning.Managers;
 using MidaTo.Shared.Models;
@@ -16,7 +16,7 @@ using MidaTo.Shared.Models.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Geofence = Android.Gms.Location.Geofence;
+using Geofence = global::Android.Gms.Location.Geofence;
 
 namespace MidaTo.Android
 {

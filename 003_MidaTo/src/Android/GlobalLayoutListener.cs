@@ -1,8 +1,8 @@
 using System;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Interop;
 using Java.Lang;
 

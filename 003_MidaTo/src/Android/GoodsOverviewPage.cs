@@ -1,8 +1,8 @@
 using System;
 
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.PushNotifications;

@@ -1,8 +1,8 @@
 using Android;
 using AndroidX.Fragment.App;
-using Android.OS;
-using Android.Widget;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 

@@ -1,6 +1,6 @@
 using System;
 using AndroidX.RecyclerView.Widget;
-using Android.Views;
+using global::Android.Views;
 
 namespace MidaTo.Android {
     /// <summary>

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

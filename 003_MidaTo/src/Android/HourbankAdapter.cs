@@ -1,6 +1,6 @@
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.WorkHours.HourBank;
 using System.Collections.Generic;
 

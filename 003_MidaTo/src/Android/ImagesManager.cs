@@ -1,10 +1,10 @@
 using System;
-using Android.Graphics;
-using Android.Media;
-using Android.Provider;
-using Android.Content;
-using Android.Net;
-using Android.Runtime;
+using global::Android.Graphics;
+using global::Android.Media;
+using global::Android.Provider;
+using global::Android.Content;
+using global::Android.Net;
+using global::Android.Runtime;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

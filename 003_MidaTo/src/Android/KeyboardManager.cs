@@ -1,10 +1,10 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.Icu.Text;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Icu.Text;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using Debug = System.Diagnostics.Debug;
 
 namespace MidaTo.Android

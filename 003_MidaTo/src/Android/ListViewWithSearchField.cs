@@ -1,17 +1,17 @@
 using System;
 using System.Linq;
 using System.Runtime;
-using Android.Animation;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using Object = Java.Lang.Object;
 
 namespace MidaTo.Android

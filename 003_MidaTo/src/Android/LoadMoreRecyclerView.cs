@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 
 namespace MidaTo.Android

@@ -1,6 +1,6 @@
 using AndroidX.RecyclerView.Widget;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

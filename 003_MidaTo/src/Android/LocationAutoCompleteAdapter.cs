@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Lang;
 using MidaTo.Android.Managers.Google;
 using Debug = System.Diagnostics.Debug;

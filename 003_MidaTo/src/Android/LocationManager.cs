@@ -8,11 +8,11 @@ using MidaTo.Shared;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.ViewModels;
-using Android.Locations;
+using global::Android.Locations;
 using MidaTo.Android.Managers;
-using Android.Content;
-using Android.OS;
-using Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.App;
 
 namespace MidaTo.Android
 {

@@ -1,14 +1,14 @@
 using System;
 using System.Threading.Tasks;
 
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Internals;
 using MidaTo.Shared.Models.Results;

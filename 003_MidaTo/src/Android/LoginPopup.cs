@@ -1,7 +1,7 @@
 using System;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Helpers;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Results;

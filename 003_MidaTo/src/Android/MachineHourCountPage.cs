@@ -1,9 +1,9 @@
 using System;
 using System.Linq.Expressions;
 
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.Fragment.App;
 
 using MidaTo.Android.Helpers;

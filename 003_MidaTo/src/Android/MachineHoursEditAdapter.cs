@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Android.Animation;
-using Android.Views;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Views;
+using global::Android.Widget;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using MidaTo.Shared.Macros;

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using Microsoft.AppCenter.Crashes;
 using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Pages;

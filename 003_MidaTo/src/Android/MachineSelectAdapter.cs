@@ -1,4 +1,4 @@
-using Android.Content;
+using global::Android.Content;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.ViewModels;

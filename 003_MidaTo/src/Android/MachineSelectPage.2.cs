@@ -1,10 +1,10 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Infrastructure;

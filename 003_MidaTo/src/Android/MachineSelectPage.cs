@@ -1,11 +1,11 @@
-using Android.Content;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.OS;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using MidaTo.Android.Interfaces;
 using MidaTo.Android.Pages;
 using MidaTo.Shared;
@@ -22,8 +22,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using AndroidX.Fragment.App;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Button = Android.Widget.Button;
-using View = Android.Views.View;
+using Button = global::Android.Widget.Button;
+using View = global::Android.Views.View;
 
 namespace MidaTo.Android
 {

@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Content;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.OS;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using Google.Android.Material.AppBar;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared;
@@ -17,7 +17,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Services;
 using MidaTo.Shared.ViewModels;
-using Button = Android.Widget.Button;
+using Button = global::Android.Widget.Button;
 
 namespace MidaTo.Android
 {

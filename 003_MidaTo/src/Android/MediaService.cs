@@ -1,29 +1,29 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Android.Net;
-using Android.Text;
-using Android.Text.Style;
+using global::Android.Net;
+using global::Android.Text;
+using global::Android.Text.Style;
 #if __ANDROID11__
-using Android.Graphics;
+using global::Android.Graphics;
 #else
-using Android.Content;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Graphics;
 using System.Net.Http;
 using System.Net.Http.Headers;
 #endif
-using Android.OS;
+using global::Android.OS;
 using Java.IO;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.Dialog;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Services;
-using Uri = Android.Net.Uri;
-using Android.App;
+using Uri = global::Android.Net.Uri;
+using global::Android.App;
 using MidaTo.Android.Services;
-using static Android.Provider.Telephony;
-using adm = Android.Manifest;
+using static global::Android.Provider.Telephony;
+using adm = global::Android.Manifest;
 using AndroidX.Core.Content;
 using Vector.Xamarin;
 

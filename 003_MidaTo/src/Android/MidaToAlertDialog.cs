@@ -1,8 +1,8 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 
 
 
@@ -18,8 +18,8 @@ using System;
 
 
 
-using Android.Content;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Graphics;
 
 
 namespace MidaTo.Android

@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

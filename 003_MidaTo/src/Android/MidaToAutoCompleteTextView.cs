@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.App;
-using Android.Content;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using Java.Lang;
 using MidaTo.Shared.Models.Extensions;
 

@@ -1,12 +1,12 @@
 using System;
-using Android.Content;
-using Android.Widget;
-using Android.Util;
-using Android.App;
-using Android.Text.Method;
-using Android.Graphics;
-using Android.Views.InputMethods;
-using Android.Runtime;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Util;
+using global::Android.App;
+using global::Android.Text.Method;
+using global::Android.Graphics;
+using global::Android.Views.InputMethods;
+using global::Android.Runtime;
 
 namespace MidaTo.Android
 {

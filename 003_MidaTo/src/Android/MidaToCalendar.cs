@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using Android.Content;
-using Android.Graphics;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.ViewPager.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared;

@@ -1,11 +1,11 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Net;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Net;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

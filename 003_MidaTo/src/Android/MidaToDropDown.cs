@@ -1,12 +1,12 @@
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using System;
 
 namespace MidaTo.Android

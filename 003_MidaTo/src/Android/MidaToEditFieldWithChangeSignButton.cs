@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,12 +1,12 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.Content.Res;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Animation;
-using Android.Graphics;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Animation;
+using global::Android.Graphics;
 
 using XamSvg;
 

@@ -2,15 +2,15 @@ using System;
 using System.Linq;
 using System.Text;
 using XamSvg;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Animation;
-using Android.Graphics;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Animation;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.OS;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Text;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Text;
 
 namespace MidaTo.Android
 {

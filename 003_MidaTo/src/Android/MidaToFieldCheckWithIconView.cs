@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Content.Res;
-using Android.Util;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Util;
+using global::Android.Views;
 using MidaTo.Shared.ViewModels;
 using XamSvg;
 

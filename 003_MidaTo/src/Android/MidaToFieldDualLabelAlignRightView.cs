@@ -1,12 +1,12 @@
 using System;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.OS;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

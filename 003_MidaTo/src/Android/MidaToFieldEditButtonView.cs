@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,10 +1,10 @@
 using System;
 
-using Android.Content;
-using Android.Content.Res;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using XamSvg;
 
 namespace MidaTo.Android

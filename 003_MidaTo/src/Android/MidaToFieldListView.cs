@@ -1,11 +1,11 @@
 using System;
-using Android.Content;
-using Android.Content.Res;
-using Android.Database;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Database;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.ViewModels;
 
 namespace MidaTo.Android

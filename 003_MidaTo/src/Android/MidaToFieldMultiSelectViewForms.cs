@@ -1,9 +1,9 @@
 using System;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
-using Android.Runtime;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Runtime;
+using global::Android.Graphics;
 using AndroidX.Core.Content;
 
 namespace MidaTo.Android

@@ -1,9 +1,9 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
-using Android.Runtime;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Runtime;
 using AndroidX.Core.Content;
 
 namespace MidaTo.Android

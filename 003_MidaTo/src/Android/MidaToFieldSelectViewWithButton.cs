@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
-using Android.Runtime;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Runtime;
 
 namespace MidaTo.Android
 {

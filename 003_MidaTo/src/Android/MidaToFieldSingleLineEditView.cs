@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Android.Content;
-using Android.Content.Res;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -3,15 +3,15 @@ using System.Linq;
 
 using Manager;
 
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Views.InputMethods;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Views.InputMethods;
 
 namespace MidaTo.Android
 {

@@ -1,13 +1,13 @@
 using System;
 
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Text;
-using Android.Text.Method;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Text;
+using global::Android.Text.Method;
 
 namespace MidaTo.Android
 {

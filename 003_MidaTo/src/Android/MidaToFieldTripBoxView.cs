@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Animation;
-using Android.Content;
-using Android.OS;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Managers.Google;
 using MidaTo.Shared.Models;
-using ImageView = Android.Widget.ImageView;
-using LinearLayout = Android.Widget.LinearLayout;
+using ImageView = global::Android.Widget.ImageView;
+using LinearLayout = global::Android.Widget.LinearLayout;
 
 namespace MidaTo.Android
 {

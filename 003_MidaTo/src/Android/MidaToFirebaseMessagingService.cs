@@ -1,7 +1,7 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Util;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Util;
 using Firebase.Iid;
 using Firebase.Messaging;
 using MidaTo.Android.BroadcastReceivers;

@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
 using AndroidX.Fragment.App;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Enums;

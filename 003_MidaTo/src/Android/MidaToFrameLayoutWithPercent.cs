@@ -1,9 +1,9 @@
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 using System;
-using Android.Views;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

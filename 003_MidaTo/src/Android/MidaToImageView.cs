@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 using MidaTo.Android;
 using System;
 

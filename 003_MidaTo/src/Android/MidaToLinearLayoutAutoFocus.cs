@@ -1,9 +1,9 @@
-using Android.Content;
-using Android.Icu.Text;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Icu.Text;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using Debug = System.Diagnostics.Debug;
 
 namespace MidaTo.Android

@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Icu.Text;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Icu.Text;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 using Debug = System.Diagnostics.Debug;
 
 namespace MidaTo.Android

@@ -1,7 +1,7 @@
 using System;
-using Android.Content;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 using System;
 

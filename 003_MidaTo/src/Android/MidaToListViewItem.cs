@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Util;
+using global::Android.Widget;
 using MidaTo.Shared.Models;
 using System;
 

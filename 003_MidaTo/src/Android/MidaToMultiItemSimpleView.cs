@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Database;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Database;
+using global::Android.Util;
+using global::Android.Widget;
 using System;
 
 namespace MidaTo.Android

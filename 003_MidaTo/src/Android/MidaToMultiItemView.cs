@@ -1,13 +1,13 @@
-using Android.Animation;
-using Android.Content;
-using Android.Content.Res;
-using Android.Database;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Views.Animations;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Database;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.Animations;
+using global::Android.Widget;
 using System;
 using Xamarin.Essentials;
 

@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Views.Animations;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.Animations;
+using global::Android.Widget;
 using Newtonsoft.Json;
 
 namespace MidaTo.Android

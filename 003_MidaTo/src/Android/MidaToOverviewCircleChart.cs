@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Util;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Util;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

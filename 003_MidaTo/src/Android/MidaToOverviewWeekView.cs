@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

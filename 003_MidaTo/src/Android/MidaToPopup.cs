@@ -1,10 +1,10 @@
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 using System;
-using Android.Runtime;
+using global::Android.Runtime;
 using System.Collections.Generic;
-using Android.Graphics.Drawables;
+using global::Android.Graphics.Drawables;
 
 namespace MidaTo.Android
 {

@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

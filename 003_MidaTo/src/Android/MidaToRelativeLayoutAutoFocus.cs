@@ -1,10 +1,10 @@
 using System;
 
-using Android.App;
-using Android.Content;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,13 +1,13 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
 using System;
 using System.IO;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using Path = Android.Graphics.Path;
+using Path = global::Android.Graphics.Path;
 
 namespace MidaTo.Android
 {

@@ -1,9 +1,9 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 using MidaTo.Android;
 
 namespace MidaTo.Android

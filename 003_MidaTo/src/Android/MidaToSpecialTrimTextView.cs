@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Graphics;
-using Android.Content.Res;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Graphics;
+using global::Android.Content.Res;
 
 namespace MidaTo.Android
 {

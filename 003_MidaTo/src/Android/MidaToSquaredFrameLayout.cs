@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Util;
-using Android.Widget;
-using Android.Runtime;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Widget;
+using global::Android.Runtime;
 
 
 namespace MidaTo.Android

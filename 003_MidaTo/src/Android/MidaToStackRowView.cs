@@ -1,13 +1,13 @@
 using System;
 
-using Android.Content;
-using Android.Util;
-using Android.Widget;
-using Android.Graphics.Drawables;
-using Android.Animation;
-using Android.Graphics;
-using Android.Views;
-using Android.Runtime;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Widget;
+using global::Android.Graphics.Drawables;
+using global::Android.Animation;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Runtime;
 
 namespace MidaTo.Android
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using Android.Content;
-using Android.Content.Res;
-using Android.Util;
-using Android.Widget;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Util;
+using global::Android.Widget;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

@@ -1,6 +1,6 @@
 using System;
-using Android.Content;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Util;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 namespace MidaTo.Android

@@ -1,11 +1,11 @@
 using System;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Color = Android.Graphics.Color;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using Color = global::Android.Graphics.Color;
 
 namespace MidaTo.Android
 {

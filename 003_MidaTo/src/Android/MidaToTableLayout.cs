@@ -1,7 +1,7 @@
 using System;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
 using MidaTo.Android.Abstractions;
 using MidaTo.Shared.Interfaces;
 

@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Text.Util;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Text.Util;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,12 +1,12 @@
 using System;
-using Android.Animation;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Views.Animations;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.Animations;
 
 namespace MidaTo.Android
 {

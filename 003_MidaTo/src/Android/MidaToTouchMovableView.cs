@@ -1,9 +1,9 @@
 using System;
-using Android.Content;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using static Android.Views.View;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using static global::Android.Views.View;
 
 namespace MidaTo.Android
 {

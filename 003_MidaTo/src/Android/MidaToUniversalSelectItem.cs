@@ -1,9 +1,9 @@
 using System;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Util;
-using Android.Widget;
-using Color = Android.Graphics.Color;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Util;
+using global::Android.Widget;
+using Color = global::Android.Graphics.Color;
 
 namespace MidaTo.Android
 {

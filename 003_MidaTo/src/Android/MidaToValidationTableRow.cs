@@ -1,11 +1,11 @@
-using Android.Animation;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
 using System;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Android.Animation;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Views.Animations;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.Animations;
+using global::Android.Widget;
 using AndroidX.Core.View;
 
 namespace MidaTo.Android

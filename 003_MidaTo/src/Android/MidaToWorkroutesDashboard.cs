@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 using Vector.Xamarin.Droid;
 using MidaTo.Shared.Services;
 

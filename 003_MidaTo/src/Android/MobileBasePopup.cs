@@ -1,10 +1,10 @@
 using System;
 
-using Android.Views;
-using Android.Widget;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Text;
 
 namespace MidaTo.Android
 {

@@ -1,9 +1,9 @@
 using System;
 
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

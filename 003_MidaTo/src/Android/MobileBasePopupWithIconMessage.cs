@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
-using static Android.Graphics.Bitmap;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
+using static global::Android.Graphics.Bitmap;
 using XamSvg;
 
 namespace MidaTo.Android

@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours.HourBank;

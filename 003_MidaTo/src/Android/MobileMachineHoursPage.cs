@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Android.App;
-using Android.Content.PM;
-using Android.OS;
-using Android.Views;
-using Android.Runtime;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content.PM;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Runtime;
+using global::Android.Widget;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.PushNotifications;

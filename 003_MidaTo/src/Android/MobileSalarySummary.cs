@@ -1,6 +1,6 @@
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.WorkhoursSummary;
 using MidaTo.Android.Pages.Mobile.Selectors;
 using MidaTo.Shared.Helpers;

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.Widgets;
 using AFragment = AndroidX.Fragment.App.Fragment;
-using AndroidColor = Android.Graphics.Color;
-using AView = Android.Views.View;
+using AndroidColor = global::Android.Graphics.Color;
+using AView = global::Android.Views.View;
 
 namespace MidaTo.Android
 {

@@ -1,6 +1,6 @@
-using Android.Content;
-using Android.Widget;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Views;
 using System.Collections.Generic;
 using Vector.Xamarin;
 

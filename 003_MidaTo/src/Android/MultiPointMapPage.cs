@@ -1,7 +1,7 @@
-using Android.Gms.Maps;
-using Android.Gms.Maps.Model;
-using Android.Locations;
-using Android.Views;
+using global::Android.Gms.Maps;
+using global::Android.Gms.Maps.Model;
+using global::Android.Locations;
+using global::Android.Views;
 using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models;

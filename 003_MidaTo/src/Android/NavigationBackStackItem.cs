@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Pages;
 using Vector.Xamarin;
 

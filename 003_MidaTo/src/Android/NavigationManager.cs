@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using Android.Content;
-using Android.Graphics;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Widget;
 using XamSvg.Shared;
 using Vector.CrossMan;
 using Vector.Model;
@@ -29,7 +29,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using AndroidX.Fragment.App;
-using AndroidApplication = Android.App.Application;
+using AndroidApplication = global::Android.App.Application;
 
 namespace MidaTo.Android
 {

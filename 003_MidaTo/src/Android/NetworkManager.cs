@@ -1,5 +1,5 @@
-using Android.App;
-using Android.Content;
+using global::Android.App;
+using global::Android.Content;
 
 namespace MidaTo.Android
 {

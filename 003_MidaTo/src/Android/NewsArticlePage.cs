@@ -1,8 +1,8 @@
 using System.Globalization;
 using System.Text;
-using Android.OS;
-using Android.Views;
-using Android.Webkit;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Webkit;
 using MidaTo.Android.Interfaces;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;

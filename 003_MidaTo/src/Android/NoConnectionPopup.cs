@@ -1,11 +1,11 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Util;
 using MidaTo.Shared.ViewModels;
 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
-using Android.OS;
+using global::Android.Content;
+using global::Android.OS;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.RUH;

@@ -4,14 +4,14 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.ViewModels;
 using System;
-using Android.Views;
-using Android.OS;
-using Android.Runtime;
+using global::Android.Views;
+using global::Android.OS;
+using global::Android.Runtime;
 using MidaTo.Android.Adapters.Recycler;
-using Android.Text;
-using Android.Content;
-using Android.Net;
-using Android.Util;
+using global::Android.Text;
+using global::Android.Content;
+using global::Android.Net;
+using global::Android.Util;
 using MidaTo.Shared.Helpers;
 
 namespace MidaTo.Android

@@ -1,8 +1,8 @@
 using System;
 
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

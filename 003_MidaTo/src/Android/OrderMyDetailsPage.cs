@@ -1,14 +1,14 @@
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Util;
-using Android.Text;
-using Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Util;
+using global::Android.Text;
+using global::Android.Graphics;
 using System.Threading.Tasks;
-using Android.Content;
-using Android.Net;
-using Android.Widget;
-using Android.Animation;
+using global::Android.Content;
+using global::Android.Net;
+using global::Android.Widget;
+using global::Android.Animation;
 using System.Linq;
 
 using System;
@@ -30,21 +30,21 @@ using XamSvg;
 using MidaTo.Shared.Models.Connectivity;
 using MidaTo.Shared.Settings;
 using MidaTo.Shared.Helpers.Operation;
-using Android.Webkit;
-using Android.Content.PM;
-using Android.Util;
-using Android.Animation;
-using Android.Hardware.Camera2;
+using global::Android.Webkit;
+using global::Android.Content.PM;
+using global::Android.Util;
+using global::Android.Animation;
+using global::Android.Hardware.Camera2;
 using Xamarin.Essentials;
-using Android.Provider;
+using global::Android.Provider;
 using Java.Util;
 using System.Net.Http;
 using Newtonsoft.Json;
 using MidaTo.Shared.Services;
-using Android.Content.Res;
+using global::Android.Content.Res;
 using MidaTo.Android.Services;
-using Android.App;
-using Android.Renderscripts;
+using global::Android.App;
+using global::Android.Renderscripts;
 
 namespace MidaTo.Android
 {

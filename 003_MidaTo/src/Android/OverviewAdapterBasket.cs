@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-using Android.App;
-using Android.Content;
-using Android.Widget;
-using Android.Views;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Views;
 
 using MidaTo.Shared.Models;
 

@@ -1,4 +1,4 @@
-using Android.Graphics;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

@@ -1,18 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content.PM;
+using global::Android.Content.PM;
 using System.Net;
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Media;
-using Android.Provider;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Media;
+using global::Android.Provider;
 using MidaTo.Android.Pages.Mobile.Selectors;
 using Java.IO;
 using AndroidX.Core.Content;
-using Android.OS;
-using Android.Database;
+using global::Android.OS;
+using global::Android.Database;
 
 namespace MidaTo.Android
 {

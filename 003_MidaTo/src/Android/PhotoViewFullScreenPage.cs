@@ -1,8 +1,8 @@
-using Android.App;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
+using global::Android.App;
+using global::Android.Content.PM;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
 using Bumptech.Glide;
 using Bumptech.Glide.Load.Engine;
 using Bumptech.Glide.Request;

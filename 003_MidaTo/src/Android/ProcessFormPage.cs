@@ -1,9 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.ViewModels;

@@ -2,16 +2,16 @@ using System;
 using System.Linq;
 using System.Text;
 
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages;
-using Android.Views.InputMethods;
+using global::Android.Views.InputMethods;
 using Samples.Droid.Adapters;
 using MidaTo.Android.Adapters;
 using System.Threading.Tasks;

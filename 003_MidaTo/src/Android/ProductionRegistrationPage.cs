@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Views;
-using Android.Widget;
-using Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.OS;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Adapters;
-using Android.Content.PM;
+using global::Android.Content.PM;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Pages.Common;
 using MidaTo.Android.Pages.Popups;
@@ -481,12 +481,12 @@ namespace MidaTo.Android
             }
         }
 
-        private void AmountSection_ValueChanged(object sender, Android.Text.TextChangedEventArgs e)
+        private void AmountSection_ValueChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             CurrentItem.Amount = NumbersManager.Convert(amountSection.Value);
         }
 
-        private void FuelSection_ValueChanged(object sender, Android.Text.TextChangedEventArgs e)
+        private void FuelSection_ValueChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             CurrentItem.FuelConsumption = NumbersManager.ConvertToNullable(fuelSection.Value);
         }
@@ -584,7 +584,7 @@ namespace MidaTo.Android
             NavigationManager.ForwardToUniversalMachineSelectPage(selectPageParameters);
         }
 
-        private void CommentSection_ValueChanged(object sender, Android.Text.TextChangedEventArgs e)
+        private void CommentSection_ValueChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
             CurrentItem.Comment = commentSection.Value;
         }

@@ -1,7 +1,7 @@
-using Android.Content;
+using global::Android.Content;
 using System;
 using System.Text.RegularExpressions;
-using Android.Views;
+using global::Android.Views;
 
 namespace MidaTo.Android {
     /// <summary>

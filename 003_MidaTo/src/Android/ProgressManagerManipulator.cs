@@ -1,8 +1,8 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 
 
 
@@ -10,14 +10,14 @@ using Vector.Xamarin;
 using Vector.Xamarin.Plugins.CurrentActivity;
 using Vector.Xamarin.Plugins.ViewAccessor;
 
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Media;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Media;
 
 using System;
 
 
-using Android.App;
+using global::Android.App;
 
 
 
@@ -31,7 +31,7 @@ using System;
 
 
 
-using Android.App;
+using global::Android.App;
 
 namespace MidaTo.Android
 {

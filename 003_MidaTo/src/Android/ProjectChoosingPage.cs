@@ -1,6 +1,6 @@
 using System;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 

@@ -1,8 +1,8 @@
-using Android.OS;
-using Android.Views;
-using Android.Widget;
-using Android.Content;
-using Android.Runtime;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Content;
+using global::Android.Runtime;
 using System.Threading.Tasks;
 using System;
 using MidaTo.Shared;
@@ -13,17 +13,17 @@ using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.PushNotifications;
-using Android.Text.Method;
+using global::Android.Text.Method;
 using MidaTo.Shared.Models.Smartcard;
 using MidaTo.Android.Activities;
 using MidaTo.Shared.Enums;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Android.Adapters;
-using Android.Util;
+using global::Android.Util;
 using MidaTo.Android.Pages.Mosaik;
 using Java.IO;
-using Android.Graphics;
-using Android.Views.InputMethods;
+using global::Android.Graphics;
+using global::Android.Views.InputMethods;
 
 namespace MidaTo.Android
 {

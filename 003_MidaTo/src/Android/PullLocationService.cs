@@ -1,18 +1,18 @@
 using Android;
-using Android.App;
-using Android.App.Job;
-using Android.Content;
-using Android.Gms.Common;
-using Android.Gms.Common.Apis;
-using Android.Gms.Location;
-using Android.Locations;
-using Android.OS;
+using global::Android.App;
+using global::Android.App.Job;
+using global::Android.Content;
+using global::Android.Gms.Common;
+using global::Android.Gms.Common.Apis;
+using global::Android.Gms.Location;
+using global::Android.Locations;
+using global::Android.OS;
 using AndroidX.Core.App;
 using MidaTo.Android.Managers;
 using System;
 using System.Threading.Tasks;
-using static Android.Gms.Common.Apis.GoogleApiClient;
-using Location = Android.Locations.Location;
+using static global::Android.Gms.Common.Apis.GoogleApiClient;
+using Location = global::Android.Locations.Location;
 using Object = Java.Lang.Object;
 
 namespace MidaTo.Android

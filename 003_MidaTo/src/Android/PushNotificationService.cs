@@ -1,6 +1,6 @@
-using Android.App;
-using Android.Gms.Tasks;
-using Android.OS;
+using global::Android.App;
+using global::Android.Gms.Tasks;
+using global::Android.OS;
 using Firebase;
 using Firebase.Iid;
 using MidaTo.Shared.Models;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Menu;
 

@@ -1,7 +1,7 @@
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Views;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 
 namespace MidaTo.Android

@@ -1,8 +1,8 @@
-using Android.Graphics;
-using Android.OS;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.SafeJobAnalysis;

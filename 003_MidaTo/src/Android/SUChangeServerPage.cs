@@ -1,7 +1,7 @@
 using System;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.UniversalSelectPageAdapters;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;

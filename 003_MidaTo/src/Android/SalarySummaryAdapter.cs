@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MidaTo.Shared.Models.WorkHours;
-using Android.Widget;
-using Android.Views;
-using Android.Content;
-using Android.Graphics;
+using global::Android.Widget;
+using global::Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
 
 namespace MidaTo.Android
 {

@@ -1,5 +1,5 @@
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -1,4 +1,4 @@
-using Android.Views;
+using global::Android.Views;
 namespace MidaTo.Android
 {
     public class ScaleImageViewGestureDetector : GestureDetector.SimpleOnGestureListener

@@ -1,12 +1,12 @@
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using System;
 using MidaTo.Droid.Helpers;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Results;
-using static Android.Widget.AbsListView;
+using static global::Android.Widget.AbsListView;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 namespace MidaTo.Android

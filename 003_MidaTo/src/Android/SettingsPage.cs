@@ -1,9 +1,9 @@
 using System;
-using Android.Content.PM;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content.PM;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.Core.App;
 using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Android.Animation;
-using Android.Content;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Shortcuts;
 using MidaTo.Shared.ViewModels;

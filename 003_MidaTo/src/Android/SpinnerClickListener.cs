@@ -1,6 +1,6 @@
-using Android.Runtime;
-using Android.Views;
-using AView = Android.Widget.AdapterView;
+using global::Android.Runtime;
+using global::Android.Views;
+using AView = global::Android.Widget.AdapterView;
 
 namespace MidaTo.Android
 {

@@ -1,5 +1,5 @@
-using Android.Runtime;
-using Android.Views;
+using global::Android.Runtime;
+using global::Android.Views;
 using Bumptech.Glide;
 using MidaTo.Android.Adapters.Forms;
 using MidaTo.Android.Pages.Mobile.Forms;

@@ -1,9 +1,9 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.Exceptions;

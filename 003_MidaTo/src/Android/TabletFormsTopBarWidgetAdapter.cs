@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Views;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using MidaTo.Shared.Models.Widgets;

@@ -1,12 +1,12 @@
 using System;
 using AndroidX.Fragment.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Lang;
 using Newtonsoft.Json;
-using Android.Content.Res;
+using global::Android.Content.Res;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Exceptions;
 using MidaTo.Shared.Models;

@@ -1,10 +1,10 @@
-using Android.Content;
-using Android.Content.PM;
-using Android.OS;
-using Android.Content.Res;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.OS;
+using global::Android.Content.Res;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Lang;
 using System.Collections.Generic;
 using MidaTo.Shared;
@@ -17,8 +17,8 @@ using MidaTo.Shared.Models;
 using MidaTo.Android.Managers;
 using System.Linq;
 using MidaTo.Android.Enums;
-using Android.Gms.Maps;
-using Android.Gms.Maps.Model;
+using global::Android.Gms.Maps;
+using global::Android.Gms.Maps.Model;
 using WootricSDK;
 
 namespace MidaTo.Android

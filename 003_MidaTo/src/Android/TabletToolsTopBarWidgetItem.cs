@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
 using AndroidX.Fragment.App;
 using MidaTo.App;
 using MidaTo.App.BarcodeManagement;

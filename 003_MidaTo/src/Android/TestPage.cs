@@ -1,5 +1,5 @@
-using Android.OS;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

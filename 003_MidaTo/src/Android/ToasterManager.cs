@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Android.App;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android
 {

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using Java.IO;

@@ -1,5 +1,5 @@
-using Android.Content;
-using Android.OS;
+using global::Android.Content;
+using global::Android.OS;
 
 namespace MidaTo.Android {
     [BroadcastReceiver(Name = "no.midato.TrackingActionReceiver", Enabled = true, Exported = false)]

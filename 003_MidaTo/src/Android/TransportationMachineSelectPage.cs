@@ -1,7 +1,7 @@
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 
 using AndroidX.SwipeRefreshLayout.Widget;
 

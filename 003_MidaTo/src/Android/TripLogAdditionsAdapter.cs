@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
-using Android.Content;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Views;
 
 using MidaTo.Shared.Models.Triplog;
 using MidaTo.Shared.ViewModels;

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
-using Android.Text;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Text;
 using MidaTo.Shared.Models.Triplog;
 
 namespace MidaTo.Android

@@ -1,7 +1,7 @@
-using Android.OS;
+using global::Android.OS;
 using MidaTo.Shared.ViewModels;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.Results;
 using System.Threading.Tasks;
 using MidaTo.Shared;

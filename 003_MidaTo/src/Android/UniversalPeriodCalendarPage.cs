@@ -1,15 +1,15 @@
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using System;
 using System.Collections.ObjectModel;
-using Android.App;
+using global::Android.App;
 using MidaTo.Shared;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Helpers;
-using Android.Content;
-using Android.Text;
+using global::Android.Content;
+using global::Android.Text;
 
 namespace MidaTo.Android
 {

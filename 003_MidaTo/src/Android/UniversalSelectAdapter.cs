@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.UniversalSelectPageAdapters;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Areas;

@@ -1,9 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.UniversalSelectPageAdapters;
 using MidaTo.Android.Interfaces;
 using MidaTo.Android.Pages;

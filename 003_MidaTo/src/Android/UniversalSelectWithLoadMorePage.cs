@@ -1,11 +1,11 @@
-using Android.Content;
-using Android.Gms.Common.Apis;
-using Android.Graphics;
-using Android.OS;
-using Android.Util;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Gms.Common.Apis;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using Java.Lang;
 using MidaTo.Android.Adapters.UniversalSelectPageAdapters;
 using MidaTo.Android.Pages.PageParameters;
@@ -17,7 +17,7 @@ using MidaTo.Shared.ViewModels.Base;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using AView = Android.Views.View;
+using AView = global::Android.Views.View;
 
 namespace MidaTo.Android
 {

@@ -1,7 +1,7 @@
 using System;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 

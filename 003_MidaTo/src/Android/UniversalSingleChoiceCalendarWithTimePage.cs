@@ -1,7 +1,7 @@
 using System;
 
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Lang;
 using Newtonsoft.Json;
 using MidaTo.Android.Models;

@@ -1,6 +1,6 @@
-using Android.App;
-using Android.Content.PM;
-using Android.OS;
+using global::Android.App;
+using global::Android.Content.PM;
+using global::Android.OS;
 using AndroidX.ViewPager.Widget;
 using System.Collections.Generic;
 using AndroidX.Fragment.App;

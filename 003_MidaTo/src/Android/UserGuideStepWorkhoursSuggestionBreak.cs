@@ -1,16 +1,16 @@
 using System;
 using Android;
 using AndroidX.Fragment.App;
-using Android.OS;
-using Android.Widget;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 using Plugin.Connectivity;
 using XamSvg;
 using MidaTo.Shared.Helpers;
-using Android.Content;
-using Android.App;
+using global::Android.Content;
+using global::Android.App;
 
 namespace MidaTo.Android
 {

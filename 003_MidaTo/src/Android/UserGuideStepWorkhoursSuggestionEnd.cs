@@ -1,10 +1,10 @@
 using System;
 using Android;
-using Android.App;
+using global::Android.App;
 using AndroidX.Fragment.App;
-using Android.OS;
-using Android.Widget;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 using Plugin.Connectivity;

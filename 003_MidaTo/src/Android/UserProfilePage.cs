@@ -1,11 +1,11 @@
-using Android.App;
-using Android.Views;
+using global::Android.App;
+using global::Android.Views;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Collections.Generic;
-using Android.Widget;
-using Android.OS;
+using global::Android.Widget;
+using global::Android.OS;
 using MidaTo.Android.Managers;
 using System.Threading.Tasks;
 using MidaTo.Shared;

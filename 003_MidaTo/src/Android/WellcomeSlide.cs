@@ -1,9 +1,9 @@
 using Android;
-using Android.App;
+using global::Android.App;
 using AndroidX.Fragment.App;
-using Android.OS;
-using Android.Widget;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 

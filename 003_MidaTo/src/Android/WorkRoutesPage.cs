@@ -1,6 +1,6 @@
-using Android.Content.PM;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content.PM;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;

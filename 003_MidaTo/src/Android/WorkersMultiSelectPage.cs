@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Android.Extensions;
 using MidaTo.Android.Pages;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Android.App;
-using Android.OS;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.OS;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Controls;
 using MidaTo.Shared.Localizations;

@@ -1,6 +1,6 @@
 using System;
-using Android.Content;
-using Android.App;
+using global::Android.Content;
+using global::Android.App;
 using MidaTo.Android.Services;
 
 namespace MidaTo.Android

@@ -1,9 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using Android.App;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Shared;
 using MidaTo.Shared.Models;

@@ -1,7 +1,7 @@
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.Fragment.App;
 using MidaTo.Android.Pages.Base;
 using MidaTo.Android.Services;

@@ -1,5 +1,5 @@
-using Android.Content;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Graphics;
 using MidaTo.Shared;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models;

@@ -8,7 +8,7 @@ using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.UserObject;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
-using Android.Content;
+using global::Android.Content;
 using System.Threading;
 using MidaTo.Shared.Internals;
 

@@ -1,4 +1,4 @@
-using Android.Runtime;
+using global::Android.Runtime;
 using System;
 using System.Collections.Generic;
 using MidaTo.Shared.Models.Projects;

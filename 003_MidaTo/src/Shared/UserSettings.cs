@@ -1,6 +1,6 @@
-using Android.Content;
-using Android.Content.Res;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Views;
 
 namespace MidaTo.Shared
 {

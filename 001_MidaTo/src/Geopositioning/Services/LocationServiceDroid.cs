@@ -1,16 +1,16 @@
-using Android.Gms.Common;
-using Android.Locations;
+using global::Android.Gms.Common;
+using global::Android.Locations;
 using System;
 using System.Threading.Tasks;
-using Android.Gms.Common.Apis;
-using Android.Gms.Location;
-using Android.App;
+using global::Android.Gms.Common.Apis;
+using global::Android.Gms.Location;
+using global::Android.App;
 using System.Threading;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
+using global::Android.Content;
 using Android;
-using Android.Gms.Tasks;
+using global::Android.Gms.Tasks;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using Task = System.Threading.Tasks.Task;
@@ -27,7 +27,7 @@ namespace MidaTo.Geopositioning.Services
     public class LocationServiceDroid : Java.Lang.Object, 
         GoogleApiClient.IConnectionCallbacks, 
         GoogleApiClient.IOnConnectionFailedListener, 
-        Android.Gms.Location.ILocationListener,
+        global::Android.Gms.Location.ILocationListener,
         ILocationService,
         IOnSuccessListener,
         IOnFailureListener,
@@ -63,7 +63,7 @@ namespace MidaTo.Geopositioning.Services
         {
             get
             {
-                var service = (Android.Locations.LocationManager)Android.App.Application.Context.GetSystemService(Context.LocationService);
+                var service = (global::Android.Locations.LocationManager)global::Android.App.Application.Context.GetSystemService(Context.LocationService);
 
                 // Returns true only when both the GPS and the network provider are on. If either
                 // one is off, the result is false.
@@ -135,7 +135,7 @@ namespace MidaTo.Geopositioning.Services
             updateInterval = 60000;
         }
 
-        public void OnConnected(Android.OS.Bundle connectionHint)
+        public void OnConnected(global::Android.OS.Bundle connectionHint)
         {
 
             // The connected source is only ever completed once. Later reconnects do not replace
@@ -175,7 +175,7 @@ namespace MidaTo.Geopositioning.Services
             LocationUpdated?.Invoke(this, location);
         }
 
-        public async Task<bool> RequestLocationUpdates(Android.App.Activity currentActivity = null,
+        public async Task<bool> RequestLocationUpdates(global::Android.App.Activity currentActivity = null,
             int requestCode = 0)
         {
             try
@@ -213,14 +213,14 @@ namespace MidaTo.Geopositioning.Services
             return false;
         }
 
-        private async Task<bool> CheckLocationAvailability(LocationRequest locationRequest, Android.App.Activity activity = null, int requestCode = 0)
+        private async Task<bool> CheckLocationAvailability(LocationRequest locationRequest, global::Android.App.Activity activity = null, int requestCode = 0)
         {
             var settingsRequest = new LocationSettingsRequest.Builder()
                 .AddLocationRequest(locationRequest)
                 .SetAlwaysShow(true)
                 .Build();
 
-                var possiblySatisfied = await Android.Gms.Location.ISettingsApiExtensions.CheckLocationSettingsAsync(Android.Gms.Location.LocationServices.SettingsApi, googleApiClient, settingsRequest);
+                var possiblySatisfied = await global::Android.Gms.Location.ISettingsApiExtensions.CheckLocationSettingsAsync(global::Android.Gms.Location.LocationServices.SettingsApi, googleApiClient, settingsRequest);
                 // The settings dialog can only be shown when an activity is supplied. Without one,
                 // a resolvable status simply returns false.
                 if (possiblySatisfied.Status.StatusCode == CommonStatusCodes.ResolutionRequired && activity != null)
@@ -317,7 +317,7 @@ namespace MidaTo.Geopositioning.Services
 
         private PendingIntent geofencePendingIntent;
         private bool isGeofencingStarted = false;
-        private Android.Gms.Location.GeofencingClient client;
+        private global::Android.Gms.Location.GeofencingClient client;
         private System.Type foregroundServiceType;
         private System.Type transitionServiceType;
 
@@ -353,9 +353,9 @@ namespace MidaTo.Geopositioning.Services
 
             // From Android O onward a background app must start this service with
             // StartForegroundService. The service then has to call StartForeground promptly.
-            var intent = new Android.Content.Intent(Application.Context, foregroundServiceType);
+            var intent = new global::Android.Content.Intent(Application.Context, foregroundServiceType);
 
-            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.O)
             {
                 Application.Context.StartForegroundService(intent);
             }
@@ -370,7 +370,7 @@ namespace MidaTo.Geopositioning.Services
             this.foregroundServiceType = fServiceType;
             if (foregroundServiceType != null)
             {
-                var intent = new Android.Content.Intent(Application.Context, fServiceType);
+                var intent = new global::Android.Content.Intent(Application.Context, fServiceType);
                 Application.Context.StopService(intent);
             }
         }
@@ -434,7 +434,7 @@ namespace MidaTo.Geopositioning.Services
                 {
                     await client.AddGeofencesAsync(GetGeofencingRequest(geofence), GetGeofencePendingIntent(Application.Context));
                 }
-                catch (Android.Gms.Common.Apis.ApiException)
+                catch (global::Android.Gms.Common.Apis.ApiException)
                 {
                     if (i > 0)
                     {
@@ -460,33 +460,33 @@ namespace MidaTo.Geopositioning.Services
             client.AddGeofences(GetGeofencingRequest(globalGeofence), GetGeofencePendingIntent(Application.Context));
         }
 
-        private Android.Gms.Location.GeofencingClient GetGeofencingClient()
+        private global::Android.Gms.Location.GeofencingClient GetGeofencingClient()
         {
             return LocationServices.GetGeofencingClient(Application.Context);
         }
 
-        private Android.Gms.Location.GeofencingRequest GetGeofencingRequest(IList<IGeofence> geofences)
+        private global::Android.Gms.Location.GeofencingRequest GetGeofencingRequest(IList<IGeofence> geofences)
         {
             var geofencingRequestBuilder = new GeofencingRequest.Builder();
             geofencingRequestBuilder.AddGeofences(geofences);
             return geofencingRequestBuilder.Build();
         }
 
-        Android.Gms.Location.GeofencingRequest GetGeofencingRequest(IGeofence geofence)
+        global::Android.Gms.Location.GeofencingRequest GetGeofencingRequest(IGeofence geofence)
         {
             GeofencingRequest.Builder builder = new GeofencingRequest.Builder();
             builder.AddGeofence(geofence);
             return builder.Build();
         }
 
-        private PendingIntent GetGeofencePendingIntent(Android.Content.Context context)
+        private PendingIntent GetGeofencePendingIntent(global::Android.Content.Context context)
         {
             // Built once and reused. All register and remove calls must share this intent, so the
             // service type passed the first time is the one that stays in effect.
             if (geofencePendingIntent != null)
                 return geofencePendingIntent;
 
-            var intent = new Android.Content.Intent(context, transitionServiceType);
+            var intent = new global::Android.Content.Intent(context, transitionServiceType);
             geofencePendingIntent = PendingIntent.GetService(context, 0, intent, 0);
             isGeofencingStarted = true;
             return geofencePendingIntent;
@@ -501,8 +501,8 @@ namespace MidaTo.Geopositioning.Services
             return new GeofenceBuilder()
                 .SetRequestId(requestId)
                 .SetCircularRegion(latitude, longitude, (float)radius)
-                .SetExpirationDuration(Android.Gms.Location.Geofence.NeverExpire)
-                .SetTransitionTypes(Android.Gms.Location.Geofence.GeofenceTransitionEnter | Android.Gms.Location.Geofence.GeofenceTransitionExit)
+                .SetExpirationDuration(global::Android.Gms.Location.Geofence.NeverExpire)
+                .SetTransitionTypes(global::Android.Gms.Location.Geofence.GeofenceTransitionEnter | global::Android.Gms.Location.Geofence.GeofenceTransitionExit)
                 .Build();
         }
 
@@ -514,19 +514,19 @@ namespace MidaTo.Geopositioning.Services
         {
             // Notification channels exist only from Android O onward. On older versions there is
             // nothing to create.
-            if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.O)
+            if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.O)
                 return;
 
-            var channel = new NotificationChannel(CHANNEL_ID, CHANNEL_NAME, Android.App.NotificationImportance.Max)
+            var channel = new NotificationChannel(CHANNEL_ID, CHANNEL_NAME, global::Android.App.NotificationImportance.Max)
             {
                 Description = CHANNEL_DESCRIPTION
             };
 
-            var serviceChannel = new NotificationChannel(CHANNEL_SERVICE_ID, CHANNEL_SERVICE_NAME, Android.App.NotificationImportance.Min){
+            var serviceChannel = new NotificationChannel(CHANNEL_SERVICE_ID, CHANNEL_SERVICE_NAME, global::Android.App.NotificationImportance.Min){
                 Description = CHANNEL_SERVICE_DESCRIPTION
             };
 
-            var manager = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+            var manager = (global::Android.App.NotificationManager)global::Android.App.Application.Context.GetSystemService(global::Android.Content.Context.NotificationService);
             manager.CreateNotificationChannel(channel);
             manager.CreateNotificationChannel(serviceChannel);
         }
@@ -539,7 +539,7 @@ namespace MidaTo.Geopositioning.Services
         {
         }
 
-        public void OnComplete(Android.Gms.Tasks.Task task)
+        public void OnComplete(global::Android.Gms.Tasks.Task task)
         {
         }
     }

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Android.Animation;
-using Android.Content;
-using Android.Views;
-using Android.Views.Animations;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Views.Animations;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Goods.Consumption;

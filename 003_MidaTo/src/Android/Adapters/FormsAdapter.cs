@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Configuration;
 using MidaTo.Shared.Database;
 using MidaTo.Shared.Models.Forms;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Pages.Mobile.Forms;
 using MidaTo.Android.Pages.Mobile.Forms.Locations;
 using MidaTo.Android.Pages.Mobile.Forms.Locations.Widget;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
-using Android.App;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.Lang;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Goods.Transportation;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using AndroidX.RecyclerView.Widget;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using XamSvg;
 using MidaTo.Shared.Models.Machines;
 

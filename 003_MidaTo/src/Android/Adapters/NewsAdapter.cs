@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using Android.Content;
-using Android.Widget;
-using Android.Graphics;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Graphics;
+using global::Android.Views;
 
 using Java.Lang;
 using MidaTo.Shared;

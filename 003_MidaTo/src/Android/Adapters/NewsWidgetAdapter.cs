@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Widget;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Views;
 using Java.Lang;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using Android.Content;
-using Android.Widget;
-using Android.Runtime;
-using Android.Renderscripts;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Runtime;
+using global::Android.Renderscripts;
+using global::Android.Views;
 
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Goods;

@@ -1,13 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Widget;
-using Android.Views;
-using Android.Graphics;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Widget;
+using global::Android.Views;
+using global::Android.Graphics;
 
 using Shared_News = MidaTo.Shared.News;
-using Android.Runtime;
+using global::Android.Runtime;
 using MidaTo.Shared.Helpers;
 
 namespace MidaTo.Android.Adapters

@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
 
-using Android.Content;
-using Android.Widget;
-using Android.Runtime;
-using Android.Renderscripts;
-using Android.Views;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Runtime;
+using global::Android.Renderscripts;
+using global::Android.Views;
+using global::Android.Util;
 
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Helpers;
 
 using Java.Lang;
-using Android.Animation;
-using Android.Views.Animations;
+using global::Android.Animation;
+using global::Android.Views.Animations;
 
 namespace MidaTo.Android.Adapters
 {

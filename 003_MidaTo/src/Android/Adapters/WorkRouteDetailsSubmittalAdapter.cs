@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Converters;
 using MidaTo.Shared.Database;
 using MidaTo.Shared.Geolocation;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.Text;
-using Android.Text.Style;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Text;
+using global::Android.Text.Style;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Configuration;
 using MidaTo.Shared.Database;
 using MidaTo.Shared.Helpers;

@@ -1,6 +1,6 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
 using AndroidX.Core.App;
 using MidaTo.Android.Constants;
 using MidaTo.Android.Pages;

@@ -1,4 +1,4 @@
-using Android.Content;
+using global::Android.Content;
 using MidaTo.Android.Constants;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Services;

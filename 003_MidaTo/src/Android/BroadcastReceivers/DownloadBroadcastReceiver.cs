@@ -1,8 +1,8 @@
-using Android.App;
-using Android.Content;
-using Android.Database;
-using Android.OS;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Database;
+using global::Android.OS;
+using global::Android.Widget;
 using System;
 
 namespace MidaTo.Android.BroadcastReceivers

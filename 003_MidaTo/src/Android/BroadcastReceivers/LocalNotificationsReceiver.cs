@@ -1,5 +1,5 @@
-using Android.App;
-using Android.Content;
+using global::Android.App;
+using global::Android.Content;
 using MidaTo.Android.Constants;
 using MidaTo.Android.Pages;
 using MidaTo.Android.Pages.Mobile.Handbook;

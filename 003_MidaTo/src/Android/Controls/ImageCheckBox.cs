@@ -1,10 +1,10 @@
 using System;
-using Android.Annotation;
-using Android.Content;
-using Android.Graphics;
-using Android.Util;
-using Android.Widget;
-using Android.Animation;
+using global::Android.Annotation;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Util;
+using global::Android.Widget;
+using global::Android.Animation;
 using MidaTo.Shared;
 using Math = System.Math;
 namespace MidaTo.Android.Controls

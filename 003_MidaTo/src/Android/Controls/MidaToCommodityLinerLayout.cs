@@ -1,13 +1,13 @@
 using System;
-using Android.Animation;
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using MidaTo.Android.Managers.ValueConverter;
 
 namespace MidaTo.Android.Controls

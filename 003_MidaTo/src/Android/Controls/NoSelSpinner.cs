@@ -1,6 +1,6 @@
-using Android.Content;
-using Android.Widget;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Widget;
+using global::Android.Util;
 
 namespace MidaTo.Android.Controls
 {

@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages.Dialogs;
 using MidaTo.Shared;

@@ -1,6 +1,6 @@
 using System;
-using Android.Graphics;
-using Android.Graphics.Drawables;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
 using MidaTo.Android.Interfaces.UI.GraphQL;
 using MidaTo.Shared.Metadata.DocumentView.Entities;
 using MidaTo.Shared.Models.Documents;

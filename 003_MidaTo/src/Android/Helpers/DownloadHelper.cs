@@ -1,9 +1,9 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.Database;
-using Android.OS;
-using Android.Webkit;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Database;
+using global::Android.OS;
+using global::Android.Webkit;
 using Java.Nio;
 
 namespace MidaTo.Android.Helpers

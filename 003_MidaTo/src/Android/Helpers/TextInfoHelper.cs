@@ -1,5 +1,5 @@
-using Android.Graphics;
-using Android.OS;
+using global::Android.Graphics;
+using global::Android.OS;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Managers.ValueConverter;
 

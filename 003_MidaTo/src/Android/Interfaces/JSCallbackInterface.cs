@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Widget;
-using Android.OS;
-using Android.Webkit;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Widget;
+using global::Android.OS;
+using global::Android.Webkit;
 using Java.Interop;
 using Java.Lang;
 using MidaTo.Android.Managers;
@@ -12,7 +12,7 @@ using MidaTo.Shared;
 using MidaTo.Shared.Models.Documents;
 using MidaTo.Shared.Models.GraphQL;
 using MidaTo.Shared.Interfaces.Editor;
-using Android.App;
+using global::Android.App;
 
 namespace MidaTo.Android.Interfaces
 {

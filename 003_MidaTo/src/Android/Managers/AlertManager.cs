@@ -1,8 +1,8 @@
-using Android.App;
-using Android.Content;
-using Android.Content.Res;
-using Android.Graphics.Drawables;
-using Android.Views;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;

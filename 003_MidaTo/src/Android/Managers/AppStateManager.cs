@@ -1,9 +1,9 @@
 using System;
 using System.Net;
 using System.Threading.Tasks;
-using Android.App;
-using Android.Content;
-using Android.Media;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Media;
 using Newtonsoft.Json;
 using MidaTo.Android.Pages;
 using MidaTo.Shared.Helpers;

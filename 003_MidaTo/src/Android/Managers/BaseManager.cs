@@ -1,4 +1,4 @@
-using Android.App;
+using global::Android.App;
 using Vector.Xamarin;
 using Vector.Xamarin.Plugins.CurrentActivity;
 

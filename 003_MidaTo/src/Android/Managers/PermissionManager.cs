@@ -4,18 +4,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Content;
-using Android.Content.PM;
+using global::Android.Content;
+using global::Android.Content.PM;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using MidaTo.Android.Pages;
-using Android.OS;
-using Android.App;
-using Android.Runtime;
-using Android.Views;
+using global::Android.OS;
+using global::Android.App;
+using global::Android.Runtime;
+using global::Android.Views;
 using MidaTo.Android.Pages.Popups;
-using Android.Provider;
-using Android.Net;
+using global::Android.Provider;
+using global::Android.Net;
 using MidaTo.Shared;
 
 #endregion

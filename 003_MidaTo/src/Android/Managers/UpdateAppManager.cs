@@ -1,5 +1,5 @@
 using System;
-using Android.Content;
+using global::Android.Content;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;
 

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Activities.Base;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.ListViews;

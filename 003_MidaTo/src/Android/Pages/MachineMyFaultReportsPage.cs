@@ -1,8 +1,8 @@
 using System;
-using Android.App;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Managers;

@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
 
 namespace MidaTo.Android.Pages
 {

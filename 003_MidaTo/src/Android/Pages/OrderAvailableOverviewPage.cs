@@ -1,14 +1,14 @@
 using System;
-using Android.App;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Utils;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
-using Android.Views.InputMethods;
-using Android.Content;
-using Android.OS;
+using global::Android.Views.InputMethods;
+using global::Android.Content;
+using global::Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 namespace MidaTo.Android.Pages

@@ -1,10 +1,10 @@
 using System;
-using Android.Content;
-using Android.Content.PM;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Listeners;
 using MidaTo.Android.Managers;
@@ -15,7 +15,7 @@ using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.ViewModels;
 
-using Android.OS;
+using global::Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Color = MidaTo.Shared.Models.Color;
 

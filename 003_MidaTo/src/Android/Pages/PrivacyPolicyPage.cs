@@ -1,6 +1,6 @@
-using Android.OS;
-using Android.Views;
-using Android.Webkit;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Webkit;
 using MidaTo.Android.Controls.WebView;
 using MidaTo.Shared.ViewModels;
 

@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
-using Android.App;
-using Android.Content.PM;
-using Android.Net;
-using Android.OS;
-using Android.Provider;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content.PM;
+using global::Android.Net;
+using global::Android.OS;
+using global::Android.Provider;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using Java.IO;
 using Newtonsoft.Json;
 using MidaTo.Android.Activities.Base;
@@ -33,9 +33,9 @@ using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.Goods.Transportation;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
-using Environment = Android.OS.Environment;
+using Environment = global::Android.OS.Environment;
 using String = System.String;
-using Uri = Android.Net.Uri;
+using Uri = global::Android.Net.Uri;
 
 namespace MidaTo.Android.Pages
 {

@@ -1,10 +1,10 @@
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Text.Method;
-using Android.Views;
-using Android.Webkit;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Text.Method;
+using global::Android.Views;
+using global::Android.Webkit;
+using global::Android.Widget;
 
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;

@@ -1,19 +1,19 @@
 using System;
-using Android.Content;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using ZXing;
 using ZXing.Mobile;
-using Android.Views.InputMethods;
+using global::Android.Views.InputMethods;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
 using Java.Util;
-using Android.Views.Animations;
+using global::Android.Views.Animations;
 using System.Net;
 using MidaTo.Android.Controls;
 
@@ -105,7 +105,7 @@ namespace MidaTo.Android.Pages
             NavigationManager.Backward(false);
         }
 
-        #region Android.Views.View.IOnAttachStateChangeListener implementation
+        #region global::Android.Views.View.IOnAttachStateChangeListener implementation
 
         public void OnViewAttachedToWindow(global::Android.Views.View attachedView)
         {

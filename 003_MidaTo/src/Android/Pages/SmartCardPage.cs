@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android;
-using Android.Appwidget;
-using Android.Content;
-using Android.Content.PM;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Appwidget;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;
@@ -22,7 +22,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.SmartCard;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
-using AlertDialog = Android.App.AlertDialog;
+using AlertDialog = global::Android.App.AlertDialog;
 
 namespace MidaTo.Android.Pages
 {

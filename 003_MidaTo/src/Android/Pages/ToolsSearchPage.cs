@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
 
-using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 using MidaTo.Android.Adapters;

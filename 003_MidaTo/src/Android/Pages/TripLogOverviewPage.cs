@@ -1,7 +1,7 @@
-using Android.OS;
-using Android.Views;
-using Android.Widget;
-using static Android.Views.GestureDetector;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
+using static global::Android.Views.GestureDetector;
 
 using AndroidX.SwipeRefreshLayout.Widget;
 

@@ -1,8 +1,8 @@
 using System;
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using Plugin.Connectivity;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;

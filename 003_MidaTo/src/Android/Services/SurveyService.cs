@@ -1,8 +1,8 @@
 using System;
 using MidaTo.Shared.Services;
-using Android.Util;
-using Android.Net;
-using Android.App;
+using global::Android.Util;
+using global::Android.Net;
+using global::Android.App;
 using MidaTo.Shared.Models;
 using Newtonsoft.Json;
 

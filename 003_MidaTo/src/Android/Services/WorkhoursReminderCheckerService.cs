@@ -1,9 +1,9 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Android.App;
-using Android.Content;
-using Android.OS;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
 using AndroidX.Core.App;
 using Newtonsoft.Json;
 using MidaTo.Android.Managers;

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.Fragment.App;
 using MidaTo.Android.Widgets.Controls.ViewPager;
 using MidaTo.Shared.Models.Widgets;
 using XamSvg;
-using Color = Android.Graphics.Color;
+using Color = global::Android.Graphics.Color;
 using SvgView = XamSvg.SvgImageView;
 
 namespace MidaTo.Android.Widgets

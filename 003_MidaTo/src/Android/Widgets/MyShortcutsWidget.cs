@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
-using Android.Content;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Pages.Helpers;
 using MidaTo.Android.Widgets.Interfaces;

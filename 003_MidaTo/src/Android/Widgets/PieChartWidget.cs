@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Widgets;
 using MidaTo.Android.Widgets.Interfaces;
-using Android.Util;
+using global::Android.Util;
 using MidaTo.Android.DialogFragments;
 using MidaTo.Shared.Viewmodels;
 

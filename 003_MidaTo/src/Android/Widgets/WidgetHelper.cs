@@ -1,7 +1,7 @@
 using System;
-using Android.Gestures;
-using Android.Views;
-using Android.Widget;
+using global::Android.Gestures;
+using global::Android.Views;
+using global::Android.Widget;
 
 namespace MidaTo.Android.Widgets
 {

@@ -1,6 +1,6 @@
-using Android.App;
-using Android.Content;
-using Android.Net;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Net;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using MidaTo.Shared.Helpers;

@@ -1,4 +1,4 @@
-using Android.OS;
+using global::Android.OS;
 using Java.Security;
 using Newtonsoft.Json;
 using MidaTo.Geopositioning.Enums;

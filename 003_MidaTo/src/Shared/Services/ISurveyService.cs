@@ -1,4 +1,4 @@
-using Android.App;
+using global::Android.App;
 using MidaTo.Shared.Models;
 
 namespace MidaTo.Shared.Services

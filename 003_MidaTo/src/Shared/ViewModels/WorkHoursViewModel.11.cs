@@ -1,4 +1,4 @@
-using Android.Runtime;
+using global::Android.Runtime;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using MidaTo.Android;

@@ -1,6 +1,6 @@
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Views;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Shared;
 

@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Graphics.Drawables;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
 using AndroidX.RecyclerView.Widget;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using System;
 using System.Collections.Generic;
 using MidaTo.Android.Helpers;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;

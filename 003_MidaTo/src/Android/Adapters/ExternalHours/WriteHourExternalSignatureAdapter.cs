@@ -1,12 +1,12 @@
 using MidaTo.Android.Adapters;
-using Android.Views;
-using Android.Content;
+using global::Android.Views;
+using global::Android.Content;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Localization;
-using Android.Widget;
+using global::Android.Widget;
 using MidaTo.Android.Helpers;
 using static MidaTo.Shared.Application;
-using Android.Runtime;
+using global::Android.Runtime;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Shared.Models.NewUniversalList;
 using MidaTo.Android.Controls.CacheProviders;
@@ -16,7 +16,7 @@ using MidaTo.Android.Axml;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.WorkHours.External;
 using MidaTo.Android.Pages.Dialogs.V2;
-using Android.Graphics;
+using global::Android.Graphics;
 
 namespace MidaTo.Android.Adapters.ExternalHours
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Android.Graphics.Drawables;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics.Drawables;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Bumptech.Glide;
 using Bumptech.Glide.Load.Engine;

@@ -1,9 +1,9 @@
-using Android.Animation;
-using Android.Content;
-using Android.Text;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Animation;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Shared;

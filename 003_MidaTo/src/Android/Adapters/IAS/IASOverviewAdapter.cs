@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Controls;
 using MidaTo.Shared;

@@ -1,4 +1,4 @@
-using Android.Views;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Controls;
 using MidaTo.Shared.Helpers;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
-using Android.OS;
-using Android.Provider;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Provider;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Bumptech.Glide;
 using Bumptech.Glide.Request;

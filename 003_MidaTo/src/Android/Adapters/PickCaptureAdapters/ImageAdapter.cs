@@ -1,12 +1,12 @@
-using Android.App;
-using Android.Content;
-using Android.Database;
-using Android.Graphics;
-using Android.Net;
-using Android.Provider;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Database;
+using global::Android.Graphics;
+using global::Android.Net;
+using global::Android.Provider;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using Bumptech.Glide;
 using Bumptech.Glide.Request;
 using System;
@@ -15,7 +15,7 @@ using System.Linq;
 using Vector.Xamarin;
 using Vector.Xamarin.Plugins.CurrentActivity;
 using Xamarin.Essentials;
-using static Android.Provider.MediaStore;
+using static global::Android.Provider.MediaStore;
 namespace MidaTo.Android.Adapters.PickCaptureAdapters
 {
     /// <summary>

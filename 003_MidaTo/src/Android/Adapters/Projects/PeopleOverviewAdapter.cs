@@ -1,5 +1,5 @@
 using System;
-using Android.Views;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Controls;
 using XamSvg;

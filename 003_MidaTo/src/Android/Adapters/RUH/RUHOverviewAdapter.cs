@@ -1,9 +1,9 @@
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Widgets;

@@ -1,5 +1,5 @@
-using Android.Content;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Views;
 using Bumptech.Glide;
 using Bumptech.Glide.Load.Engine;
 using Bumptech.Glide.Request;

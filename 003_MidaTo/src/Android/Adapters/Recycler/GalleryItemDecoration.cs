@@ -1,5 +1,5 @@
-using Android.Graphics;
-using Android.Views;
+using global::Android.Graphics;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 
 namespace MidaTo.Android.Adapters.Recycler

@@ -1,5 +1,5 @@
 using System;
-using Android.Widget;
+using global::Android.Widget;
 using Java.Lang;
 
 namespace MidaTo.Android.Adapters.SafeJobAnalysis

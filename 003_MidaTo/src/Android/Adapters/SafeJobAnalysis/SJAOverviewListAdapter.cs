@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Android.Content;
-using Android.Graphics;
-using Android.Widget;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Android.Pages.Mobile.SafeJobAnalysis.Subtasks;

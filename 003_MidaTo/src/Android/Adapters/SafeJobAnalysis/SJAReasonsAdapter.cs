@@ -1,9 +1,9 @@
-using Android.Graphics;
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Views.InputMethods;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Views.InputMethods;
+using global::Android.Widget;
 using System;
 using System.Collections;
 using System.Collections.Generic;

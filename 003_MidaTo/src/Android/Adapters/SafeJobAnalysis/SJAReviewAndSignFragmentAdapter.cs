@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Android.OS;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Views;
 using AndroidX.Core.App;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;

@@ -1,8 +1,8 @@
-using Android.Database;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Database;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using System.Collections.Generic;
 using MidaTo.Android.Widgets;
 using MidaTo.Shared.Models;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Android.App;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Pages.Mobile.Commodities;
 using MidaTo.Shared.Models.Tools;
 

@@ -1,6 +1,6 @@
 using MidaTo.Shared.Models;
 using System.Collections.Generic;
-using Android.Widget;
+using global::Android.Widget;
 
 namespace MidaTo.Android.Adapters.UniversalSelectPageAdapters
 {

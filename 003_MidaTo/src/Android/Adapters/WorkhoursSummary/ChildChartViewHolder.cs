@@ -1,6 +1,6 @@
 using System;
-using Android.Graphics.Drawables;
-using Android.Widget;
+using global::Android.Graphics.Drawables;
+using global::Android.Widget;
 using Java.Lang;
 
 namespace MidaTo.Android.Adapters.WorkhoursSummary

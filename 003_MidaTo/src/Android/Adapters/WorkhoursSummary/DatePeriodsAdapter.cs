@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Pages.Mobile.Selectors;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;

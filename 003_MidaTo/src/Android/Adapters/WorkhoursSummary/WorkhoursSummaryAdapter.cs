@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.WorkHours;
 

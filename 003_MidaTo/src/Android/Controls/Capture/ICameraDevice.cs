@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Hardware;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Hardware;
+using global::Android.Runtime;
+using global::Android.Util;
+using global::Android.Widget;
 using System;
 using System.Collections.Generic;
 

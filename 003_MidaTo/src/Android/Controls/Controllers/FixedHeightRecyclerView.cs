@@ -1,5 +1,5 @@
-using Android.Content;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Util;
 using AndroidX.RecyclerView.Widget;
 
 namespace MidaTo.Android.Controls.Controllers

@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using Android.App;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Adapters.Recycler.ViewHolders;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.App;
-using Android.Content.Res;
-using Android.Graphics;
-using Android.Runtime;
+using global::Android.App;
+using global::Android.Content.Res;
+using global::Android.Graphics;
+using global::Android.Runtime;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Behaviors.Dynamic;
 using MidaTo.Android.Controls.Fields.Dynamic;

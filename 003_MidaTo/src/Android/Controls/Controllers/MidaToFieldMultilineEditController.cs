@@ -1,8 +1,8 @@
 using System;
-using Android.App;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Text;
+using global::Android.App;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Text;
 using MidaTo.Android.Controls.Fields.Dynamic;
 using MidaTo.Android.Enums;
 using MidaTo.Shared.Models.ControlDataModels;

@@ -1,5 +1,5 @@
 using System;
-using Android.App;
+using global::Android.App;
 using MidaTo.Android.Controls.Fields.Dynamic;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;

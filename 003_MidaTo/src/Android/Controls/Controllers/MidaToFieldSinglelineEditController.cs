@@ -1,4 +1,4 @@
-using Android.Text;
+using global::Android.Text;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.ControlDataModels;

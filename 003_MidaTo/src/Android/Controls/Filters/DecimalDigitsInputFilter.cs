@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
-using Android.Runtime;
-using Android.Text;
+using global::Android.Runtime;
+using global::Android.Text;
 
 namespace MidaTo.Android.Controls.Filters
 {

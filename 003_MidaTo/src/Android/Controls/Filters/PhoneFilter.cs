@@ -1,5 +1,5 @@
-using Android.Runtime;
-using Android.Text;
+using global::Android.Runtime;
+using global::Android.Text;
 using System.Text.RegularExpressions;
 using Java.Lang;
 

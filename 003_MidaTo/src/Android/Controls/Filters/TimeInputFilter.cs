@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
-using Android.Text;
-using Android.Runtime;
+using global::Android.Text;
+using global::Android.Runtime;
 
 namespace MidaTo.Android.Controls.Filters
 {

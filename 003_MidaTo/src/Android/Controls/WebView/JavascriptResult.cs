@@ -1,6 +1,6 @@
 using System;
-using Android.Runtime;
-using Android.Webkit;
+using global::Android.Runtime;
+using global::Android.Webkit;
 using Java.Lang;
 
 namespace MidaTo.Android.Controls.WebView

@@ -1,9 +1,9 @@
 using System;
-using Android.Content;
-using Android.Graphics;
-using Android.Net;
-using Android.Runtime;
-using Android.Webkit;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Net;
+using global::Android.Runtime;
+using global::Android.Webkit;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Controls.WebView

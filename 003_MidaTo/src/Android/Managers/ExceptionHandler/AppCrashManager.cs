@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Android.App;
-using Android.Content;
-using Android.Runtime;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Runtime;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using MidaTo.Android.BroadcastReceivers;

@@ -1,7 +1,7 @@
-using Android.App;
-using Android.OS;
-using Android.Widget;
-using Android.Views;
+using global::Android.App;
+using global::Android.OS;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared.Interfaces.UI;
 using MidaTo.Android.Interfaces.UI.GraphQL;
 using MidaTo.Shared.Interfaces;
@@ -11,8 +11,8 @@ using MidaTo.Shared.UI.Presenters.Authentication;
 using MidaTo.Shared.UI.Views;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
-using Android.Text.Method;
-using Android.Util;
+using global::Android.Text.Method;
+using global::Android.Util;
 using MidaTo.Shared.Models.User;
 using MidaTo.Shared.UI.ViewModels;
 

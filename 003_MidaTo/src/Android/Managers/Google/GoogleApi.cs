@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Android.Gms.Maps.Model;
+using global::Android.Gms.Maps.Model;
 using Java.Util;
 using Newtonsoft.Json;
 

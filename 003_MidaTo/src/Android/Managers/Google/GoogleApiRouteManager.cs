@@ -5,7 +5,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using Android.Gms.Maps.Model;
+using global::Android.Gms.Maps.Model;
 using Java.Util;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models;

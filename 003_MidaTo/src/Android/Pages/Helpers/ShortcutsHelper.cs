@@ -1,6 +1,6 @@
 using System;
 
-using Android.Content;
+using global::Android.Content;
 
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Managers;

@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.OS;
-using Android.Provider;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Provider;
+using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;

@@ -1,10 +1,10 @@
-using Android.App;
-using Android.Content;
-using Android.Gms.Maps;
-using Android.Gms.Maps.Model;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Gms.Maps;
+using global::Android.Gms.Maps.Model;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Android.App;
-using Android.Content;
-using Android.Graphics.Drawables;
-using Android.Views;
-using Android.Runtime;
-using Android.Widget;
-using static Android.Views.ViewGroup;
-using Android.Graphics;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics.Drawables;
+using global::Android.Views;
+using global::Android.Runtime;
+using global::Android.Widget;
+using static global::Android.Views.ViewGroup;
+using global::Android.Graphics;
 using MidaTo.Shared.Managers;
 
 namespace MidaTo.Android.Pages.Popups

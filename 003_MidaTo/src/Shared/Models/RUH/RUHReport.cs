@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 
 #if __DROID__
-using Android.Locations;
+using global::Android.Locations;
 using ZXing.Mobile;
 #endif
 

@@ -1,5 +1,5 @@
 using System.Reflection;
-using Android.Content;
+using global::Android.Content;
 
 namespace Vector.Xamarin.Droid
 {

@@ -1,12 +1,12 @@
 using System.Threading.Tasks;
-using Android.Content;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Views;
 using AndroidX.AppCompat.App;
 using MidaTo.Android.Pages.Dialogs.Base;
 using MidaTo.Android.Adapters;
-using Android.Text;
+using global::Android.Text;
 using MidaTo.Android.Controls;
-using Android.Runtime;
+using global::Android.Runtime;
 using MidaTo.Shared;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Adapters.Handbook;

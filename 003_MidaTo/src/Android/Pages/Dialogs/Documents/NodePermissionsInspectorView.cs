@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Views;
 using MidaTo.Shared.Models.GraphQL;
 using MidaTo.Shared.ViewModels;
 

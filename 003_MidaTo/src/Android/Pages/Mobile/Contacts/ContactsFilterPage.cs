@@ -1,6 +1,6 @@
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Contacts;
 using MidaTo.Shared.ViewModels;

@@ -1,8 +1,8 @@
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Views.Animations;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Views.Animations;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.Contacts;

@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.ExternalHours;
 using MidaTo.Android.Interfaces;

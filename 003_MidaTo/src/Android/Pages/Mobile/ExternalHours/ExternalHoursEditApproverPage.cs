@@ -1,9 +1,9 @@
 using System;
-using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Interfaces;
 using MidaTo.Android.Widgets;
 using MidaTo.Shared;

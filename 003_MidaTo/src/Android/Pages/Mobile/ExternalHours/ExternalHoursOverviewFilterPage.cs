@@ -1,9 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Widgets;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;

@@ -1,8 +1,8 @@
-using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.ExternalHours;
 using MidaTo.Android.Interfaces;

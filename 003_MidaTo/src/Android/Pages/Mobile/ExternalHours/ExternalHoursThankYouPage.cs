@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System;

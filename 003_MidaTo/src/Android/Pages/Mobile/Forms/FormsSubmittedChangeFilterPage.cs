@@ -1,7 +1,7 @@
-using Android.Content;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Enumerations;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Forms;
@@ -11,7 +11,7 @@ using MidaTo.Shared.ViewModels;
 using System.Linq;
 using MidaTo.Shared.Net;
 using System;
-using Android.Runtime;
+using global::Android.Runtime;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.Forms;
@@ -12,12 +12,12 @@ using MidaTo.Shared.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using AlertDialog = Android.App.AlertDialog;
-using Android.App;
+using AlertDialog = global::Android.App.AlertDialog;
+using global::Android.App;
 using MidaTo.Android.BroadcastReceivers;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models.PushNotifications;
-using Android.Runtime;
+using global::Android.Runtime;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

@@ -1,9 +1,9 @@
 using System;
-using Android.Graphics;
-using Android.OS;
-using Android.Text;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Text;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Forms;

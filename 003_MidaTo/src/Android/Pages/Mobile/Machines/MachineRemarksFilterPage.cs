@@ -1,4 +1,4 @@
-using Android.Views;
+using global::Android.Views;
 using MidaTo.Android.Pages.Mobile.Selectors;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.PushNotifications;

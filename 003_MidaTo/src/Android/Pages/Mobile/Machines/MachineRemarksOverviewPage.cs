@@ -1,4 +1,4 @@
-using Android.Views;
+using global::Android.Views;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.Machines;
 using MidaTo.Shared.Models.Machines;

@@ -1,6 +1,6 @@
 using System;
-using Android.OS;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Views;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.ViewModels;

@@ -1,12 +1,12 @@
-using Android.OS;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Views;
 using MidaTo.Android.Adapters.Projects;
 using MidaTo.Shared.ViewModels;
 using System;
 using MidaTo.Shared.Models.EmergencyStaffList;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Pages.Popups;
-using Android.Content;
+using global::Android.Content;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 

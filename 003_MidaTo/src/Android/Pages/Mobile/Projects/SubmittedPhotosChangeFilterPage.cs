@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using Android.Graphics;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;

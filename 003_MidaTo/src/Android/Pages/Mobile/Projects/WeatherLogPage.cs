@@ -1,17 +1,17 @@
 using System;
-using Android.Graphics;
-using Android.OS;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
-using Android.Gms.Maps.Model;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Gms.Maps.Model;
 using MidaTo.Android.Common;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
 using MidaTo.Android.CustomViews.Input;
 using MidaTo.Android.Graphics;
-using Android.Text;
+using global::Android.Text;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Android.Measures;
 
@@ -59,9 +59,9 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             // NumericKeyboardTransformationMethod so the typed digits still show. The sign is
             // changed with the field's own button, not typed.
             tempMinSection.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
-            tempMinSection.TransformationMethod = new Android.Text.Method.NumericKeyboardTransformationMethod();
+            tempMinSection.TransformationMethod = new global::Android.Text.Method.NumericKeyboardTransformationMethod();
             tempMaxSection.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
-            tempMaxSection.TransformationMethod = new Android.Text.Method.NumericKeyboardTransformationMethod();
+            tempMaxSection.TransformationMethod = new global::Android.Text.Method.NumericKeyboardTransformationMethod();
 
             Initialize();
 

@@ -2,10 +2,10 @@
 
 using System;
 using System.Collections.Generic;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Controls.Controllers;
 using MidaTo.Android.Pages.Mobile.Profile;
 using MidaTo.Shared;

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Android.OS;
-using Android.Views;
+using global::Android.OS;
+using global::Android.Views;
 using MidaTo.Android.Controls.Controllers;
 using MidaTo.Shared.ViewModels;
-using Android.Widget;
+using global::Android.Widget;
 
 namespace MidaTo.Android.Pages.Mobile.RUH
 {

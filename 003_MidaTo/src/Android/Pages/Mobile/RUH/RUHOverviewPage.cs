@@ -1,9 +1,9 @@
 #region Using Directives
 
-using Android.OS;
+using global::Android.OS;
 using System;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.RUH;
 using MidaTo.Android.Pages.Mobile.RUH;
 using MidaTo.Android.Pages.Popups;

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.SafeJobAnalysis;
 using MidaTo.Shared.Models.SafeJobAnalysis;

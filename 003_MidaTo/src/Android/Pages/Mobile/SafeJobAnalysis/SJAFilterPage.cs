@@ -1,10 +1,10 @@
 using System;
 using System.Net;
 using System.Threading.Tasks;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.SafeJobAnalysis;

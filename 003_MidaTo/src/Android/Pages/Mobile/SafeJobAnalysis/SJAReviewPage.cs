@@ -1,7 +1,7 @@
-using Android.App;
-using Android.Content.PM;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content.PM;
+using global::Android.Views;
+using global::Android.Widget;
 using AndroidX.ViewPager.Widget;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
 using MidaTo.Android.Components;

@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.OS;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
 using MidaTo.Android.Themes;
 using MidaTo.Shared.Models.SafeJobAnalysis;

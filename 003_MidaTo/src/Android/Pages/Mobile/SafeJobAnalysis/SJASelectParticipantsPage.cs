@@ -1,10 +1,10 @@
 using System;
 using System.Threading.Tasks;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
-using Android.Views.InputMethods;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Views.InputMethods;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;

@@ -1,8 +1,8 @@
 using System;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
 using MidaTo.Android.AppSetup;
 using MidaTo.Android.Common.Controls.ButtonControl;

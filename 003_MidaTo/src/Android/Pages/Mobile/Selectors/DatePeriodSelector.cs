@@ -1,8 +1,8 @@
-using Android.App;
-using Android.Content;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
 using System;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Controls.Buttons;
@@ -15,15 +15,15 @@ using MidaTo.Shared.Models.Web_Services;
 using MidaTo.Shared.Models.WorkHours;
 using static MidaTo.Shared.Application;
 using MidaTo.Shared;
-using Android.Widget;
+using global::Android.Widget;
 using Com.Prolificinteractive.Materialcalendarview;
 using AndroidX.RecyclerView.Widget;
-using Android.Views.InputMethods;
+using global::Android.Views.InputMethods;
 using MidaTo.Android.Controls;
 using AndroidX.AppCompat.App;
-using static Android.Widget.AbsListView;
+using static global::Android.Widget.AbsListView;
 using MidaTo.Android.Pages.Base;
-using Android.Gestures;
+using global::Android.Gestures;
 
 namespace MidaTo.Android.Pages.Mobile.Selectors
 {

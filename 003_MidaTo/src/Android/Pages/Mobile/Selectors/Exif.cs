@@ -1,15 +1,15 @@
-using Android.Content;
-using Android.Graphics;
-using Android.Media;
-using Android.OS;
-using Android.Provider;
-using Android.Views;
-using Android.Widget;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Media;
+using global::Android.OS;
+using global::Android.Provider;
+using global::Android.Views;
+using global::Android.Widget;
+using global::Android.Util;
 using MidaTo.Android.Adapters.PickCaptureAdapters;
-using Android.Database;
+using global::Android.Database;
 using Java.IO;
-using Android.Runtime;
+using global::Android.Runtime;
 
 namespace MidaTo.Android.Pages.Mobile.Selectors
 {

@@ -1,7 +1,7 @@
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Webkit;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Webkit;
 using Java.Lang;
 using System;
 

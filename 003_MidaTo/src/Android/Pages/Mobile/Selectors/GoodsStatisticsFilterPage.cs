@@ -1,8 +1,8 @@
 using System;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using Newtonsoft.Json;
 using MidaTo.Android.AppSetup.AppSetups;
 using MidaTo.Android.Common.Services.EventReceiver;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Adapters.WorkhoursSummary;
 using MidaTo.Android.Common.Controls.FieldControls;
 using MidaTo.Android.Common.Controls.TextControl;

@@ -1,9 +1,9 @@
-using Android.App;
-using Android.Content;
-using Android.Content.PM;
-using Android.OS;
-using Android.Widget;
-using Android.Views;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Content.PM;
+using global::Android.OS;
+using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Android.Adapters.PickCaptureAdapters;
 using MidaTo.Android.Managers;
 

@@ -2,8 +2,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.Login;
 using MidaTo.Shared.Models.Tools;
 

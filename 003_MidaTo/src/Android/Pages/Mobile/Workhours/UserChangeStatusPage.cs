@@ -1,9 +1,9 @@
 using System;
 
-using Android.App;
-using Android.Content.Res;
-using Android.Text;
-using Android.Views;
+using global::Android.App;
+using global::Android.Content.Res;
+using global::Android.Text;
+using global::Android.Views;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models.WorkHours;

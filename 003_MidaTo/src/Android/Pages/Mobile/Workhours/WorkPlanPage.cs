@@ -1,8 +1,8 @@
 using System;
 
-using Android.Content;
-using Android.Runtime;
-using Android.Views;
+using global::Android.Content;
+using global::Android.Runtime;
+using global::Android.Views;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Shared.Helpers;

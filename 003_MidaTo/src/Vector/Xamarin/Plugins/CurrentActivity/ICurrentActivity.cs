@@ -1,4 +1,4 @@
-using Android.App;
+using global::Android.App;
 
 namespace Vector.Xamarin.Plugins.CurrentActivity
 {

@@ -1,6 +1,6 @@
 using System.Linq;
-using Android.Widget;
-using Android.Text;
+using global::Android.Widget;
+using global::Android.Text;
 using MidaTo.Shared.Models.Forms.ControlsV2;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Controls.Fields.Dynamic.V2.Adapters;

@@ -1,7 +1,7 @@
 using System;
-using Android.Widget;
-using Android.App;
-using Android.Views;
+using global::Android.Widget;
+using global::Android.App;
+using global::Android.Views;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Managers;

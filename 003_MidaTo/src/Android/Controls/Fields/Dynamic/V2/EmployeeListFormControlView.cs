@@ -1,5 +1,5 @@
 using System.Collections.ObjectModel;
-using Android.Widget;
+using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Managers;

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using Android.Content;
-using Android.Graphics;
-using Android.Text;
-using Android.Text.Style;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Text;
+using global::Android.Text.Style;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

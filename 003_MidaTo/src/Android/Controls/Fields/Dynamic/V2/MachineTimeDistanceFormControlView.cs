@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Content.Res;
-using Android.Text;
-using Android.Text.Method;
-using Android.Util;
+using global::Android.Content;
+using global::Android.Content.Res;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Util;
 using MidaTo.Android.Base;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Android.Managers;

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Graphics.Drawables;
+using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Views;
+using global::Android.Widget;
 using System.Timers;
 
 using Xamarin.Essentials;

@@ -1,4 +1,4 @@
-using Android.Content;
+using global::Android.Content;
 using MidaTo.Android.Base;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Forms;

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Method;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Runtime;
+using global::Android.Text;
+using global::Android.Text.Method;
+using global::Android.Views;
+using global::Android.Widget;
 
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;

@@ -1,8 +1,8 @@
-using Android.Content;
-using Android.Text;
-using Android.Util;
-using Android.Views;
-using Android.Widget;
+using global::Android.Content;
+using global::Android.Text;
+using global::Android.Util;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Base;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Android.Managers;

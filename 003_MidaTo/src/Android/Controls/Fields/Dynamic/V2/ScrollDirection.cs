@@ -1,8 +1,8 @@
-using Android.Views;
-using Android.Widget;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Localization;
-using Android.Util;
-using Android.Content;
+using global::Android.Util;
+using global::Android.Content;
 
 namespace MidaTo.Android.Controls.Fields.Dynamic.V2
 {

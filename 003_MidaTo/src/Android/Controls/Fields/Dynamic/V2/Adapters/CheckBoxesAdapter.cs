@@ -1,16 +1,16 @@
 using System;
-using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
+using global::Android.App;
+using global::Android.Content;
+using global::Android.Graphics;
+using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Android.Behaviors.Dynamic;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Controls.Fields.Dynamic;
 using MidaTo.Android.Enums;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models.Forms.ControlsV2;
-using static Android.Resource;
+using static global::Android.Resource;
 
 namespace MidaTo.Android.Controls.Fields.Dynamic.V2.Adapters
 {
