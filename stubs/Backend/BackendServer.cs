@@ -1,0 +1,278 @@
+// Stand-in for the app's backend (the MobileAPI server): a small ASP.NET Core server on 127.0.0.1.
+// It knows its users from data/users.json, hands out tokens on POST /Authorize and renews them on
+// GET /Authorize, and keeps what is posted or put under each path, returning it on GET. Seed data for a
+// path (data/Menu.json for /Menu, …) is returned until something is stored there. Nothing else is served.
+namespace MidaTo.Backend
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Text.Json;
+    using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
+    using Microsoft.AspNetCore.Builder;
+    using Microsoft.AspNetCore.Hosting;
+    using Microsoft.AspNetCore.Http;
+    using Microsoft.Extensions.Logging;
+
+    /// <summary>
+    /// The backend replacement: users, tokens and a store of what the app sends.
+    /// </summary>
+    public class BackendServer
+    {
+        private readonly string dataFolder;
+        private readonly string stateFile;
+        private readonly object gate = new object();
+        private readonly ConcurrentDictionary<string, string> tokens = new ConcurrentDictionary<string, string>();
+        private JsonObject store = new JsonObject();
+        private int nextId = 1;
+        private WebApplication app;
+
+        /// <summary>
+        /// Creates the server over a data folder (users.json and seed files) and a state folder where what is posted is kept.
+        /// </summary>
+        public BackendServer(string dataFolder, string stateFolder)
+        {
+            this.dataFolder = dataFolder;
+            Directory.CreateDirectory(stateFolder);
+            stateFile = Path.Combine(stateFolder, "store.json");
+            if (File.Exists(stateFile))
+            {
+                store = JsonNode.Parse(File.ReadAllText(stateFile)) as JsonObject ?? new JsonObject();
+                nextId = store.Select(p => p.Value).OfType<JsonArray>().SelectMany(a => a).OfType<JsonObject>()
+                    .Select(IdOf).DefaultIfEmpty(0).Max() + 1;
+            }
+        }
+
+        /// <summary>
+        /// The address the server listens on, once started.
+        /// </summary>
+        public string Url { get; private set; }
+
+        /// <summary>
+        /// What has been stored under a path (without its query), or null.
+        /// </summary>
+        public JsonArray Stored(string path)
+        {
+            lock (gate)
+            {
+                return store[Key(path)]?.DeepClone() as JsonArray;
+            }
+        }
+
+        /// <summary>
+        /// Starts listening on 127.0.0.1 at the given port (0 picks a free one).
+        /// </summary>
+        public async Task StartAsync(int port)
+        {
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.Logging.ClearProviders();
+            builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
+            app = builder.Build();
+            app.Run(HandleAsync);
+            await app.StartAsync();
+            Url = app.Urls.First();
+        }
+
+        /// <summary>
+        /// Stops the server.
+        /// </summary>
+        public async Task StopAsync()
+        {
+            if (app != null)
+            {
+                await app.StopAsync();
+                await app.DisposeAsync();
+            }
+        }
+
+        private async Task HandleAsync(HttpContext context)
+        {
+            var request = context.Request;
+            var path = request.Path.Value ?? "/";
+            string body;
+            using (var reader = new StreamReader(request.Body))
+            {
+                body = await reader.ReadToEndAsync();
+            }
+
+            if (path.Equals("/Authorize", StringComparison.OrdinalIgnoreCase))
+            {
+                await AuthorizeAsync(context, body);
+                return;
+            }
+
+            if (path.Equals("/Connection", StringComparison.OrdinalIgnoreCase))
+            {
+                context.Response.StatusCode = 200;
+                return;
+            }
+
+            if (!tokens.ContainsKey(request.Headers["Token"].ToString()))
+            {
+                await WriteAsync(context, 401, new JsonObject { ["Message"] = "Authorization has been denied for this request." });
+                return;
+            }
+
+            if (HttpMethods.IsGet(request.Method))
+            {
+                await WriteAsync(context, 200, Read(path));
+            }
+            else if (HttpMethods.IsPost(request.Method) || HttpMethods.IsPut(request.Method))
+            {
+                await WriteAsync(context, 200, Keep(path, body));
+            }
+            else if (HttpMethods.IsDelete(request.Method))
+            {
+                Remove(path);
+                await WriteAsync(context, 200, new JsonObject { ["Id"] = 1000 });
+            }
+            else
+            {
+                context.Response.StatusCode = 405;
+            }
+        }
+
+        private async Task AuthorizeAsync(HttpContext context, string body)
+        {
+            var users = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "users.json"))).AsArray().OfType<JsonObject>().ToList();
+            JsonObject user = null;
+            if (HttpMethods.IsPost(context.Request.Method))
+            {
+                var login = string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) as JsonObject;
+                var name = login?["Username"]?.ToString();
+                var password = login?["Password"]?.ToString();
+                user = users.FirstOrDefault(u => string.Equals(u["Username"]?.ToString(), name, StringComparison.OrdinalIgnoreCase)
+                    && u["Password"]?.ToString() == password);
+                if (user == null)
+                {
+                    context.Response.StatusCode = 400;
+                    return;
+                }
+            }
+            else
+            {
+                var old = context.Request.Query["token"].ToString();
+                if (!tokens.TryRemove(old, out var name))
+                {
+                    await WriteAsync(context, 401, new JsonObject { ["Message"] = "Invalid token." });
+                    return;
+                }
+
+                user = users.First(u => u["Username"]?.ToString() == name);
+            }
+
+            var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
+            tokens[token] = user["Username"].ToString();
+            var result = (JsonObject)user.DeepClone();
+            result.Remove("Password");
+            result.Remove("Username");
+            result["Token"] = token;
+            await WriteAsync(context, 200, result);
+        }
+
+        private JsonNode Read(string path)
+        {
+            if (path.Equals("/Updates", StringComparison.OrdinalIgnoreCase))
+            {
+                return new JsonObject
+                {
+                    ["UpdateDateTimeStamp"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"),
+                    ["ObjectsToBeUpdated"] = new JsonArray(),
+                    ["UserObjectUpdate"] = false,
+                };
+            }
+
+            lock (gate)
+            {
+                if (store[Key(path)] is JsonArray kept)
+                {
+                    return kept.DeepClone();
+                }
+
+                // "/Projects/5" is item 5 of what is kept under "/Projects".
+                var slash = path.LastIndexOf('/');
+                if (slash > 0 && int.TryParse(path[(slash + 1)..], out var id) && store[Key(path[..slash])] is JsonArray parent)
+                {
+                    return parent.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id)?.DeepClone();
+                }
+            }
+
+            var seed = Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json");
+            return File.Exists(seed) ? JsonNode.Parse(File.ReadAllText(seed)) : new JsonArray();
+        }
+
+        private JsonNode Keep(string path, string body)
+        {
+            var item = string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body);
+            lock (gate)
+            {
+                var list = store[Key(path)] as JsonArray;
+                if (list == null)
+                {
+                    list = new JsonArray();
+                    store[Key(path)] = list;
+                }
+
+                if (item is JsonObject obj)
+                {
+                    var id = IdOf(obj);
+                    if (id <= 0)
+                    {
+                        id = nextId++;
+                        obj["Id"] = id;
+                    }
+
+                    var old = list.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id);
+                    if (old != null)
+                    {
+                        list.Remove(old);
+                    }
+                }
+
+                list.Add(item?.DeepClone());
+                Save();
+                return item;
+            }
+        }
+
+        private void Remove(string path)
+        {
+            lock (gate)
+            {
+                var slash = path.LastIndexOf('/');
+                if (slash > 0 && int.TryParse(path[(slash + 1)..], out var id) && store[Key(path[..slash])] is JsonArray parent)
+                {
+                    var old = parent.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id);
+                    parent.Remove(old);
+                    Save();
+                }
+            }
+        }
+
+        private void Save()
+        {
+            File.WriteAllText(stateFile, store.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+        }
+
+        private static int IdOf(JsonObject o)
+        {
+            var id = o["Id"];
+            return id != null && id.GetValueKind() == JsonValueKind.Number ? (int)double.Parse(id.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture) : 0;
+        }
+
+        private static string Key(string path)
+        {
+            return path.TrimEnd('/').ToLowerInvariant();
+        }
+
+        private static async Task WriteAsync(HttpContext context, int status, JsonNode node)
+        {
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json; charset=utf-8";
+            await context.Response.WriteAsync(node?.ToJsonString() ?? "null");
+        }
+    }
+}
