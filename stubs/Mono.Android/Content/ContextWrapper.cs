@@ -1,0 +1,32 @@
+// Stand-in for the Android platform (Xamarin.Android binding): android.content.ContextWrapper.
+using System;
+
+namespace Android.Content
+{
+    /// <summary>
+    /// A context that delegates its calls to another context.
+    /// </summary>
+    public partial class ContextWrapper : Context
+    {
+        /// <summary>
+        /// Creates a wrapper around <paramref name="base"/>.
+        /// </summary>
+        public ContextWrapper(Context @base)
+        {
+            BaseContext = @base;
+        }
+
+        /// <summary>
+        /// Creates a wrapper for a Java reference.
+        /// </summary>
+        protected ContextWrapper(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
+            : base(javaReference, transfer)
+        {
+        }
+
+        /// <summary>
+        /// The wrapped context.
+        /// </summary>
+        public virtual Context BaseContext { get; private set; }
+    }
+}
