@@ -105,12 +105,6 @@ namespace Android.Graphics
             return Decode(bytes, opts);
         }
 
-        /// <summary>Decodes an image resource; the stand-in has no images, so null.</summary>
-        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
-        {
-            return null;
-        }
-
         private static Bitmap Decode(byte[] bytes, Options opts)
         {
             if (!ReadSize(bytes, out int width, out int height, out string mime))

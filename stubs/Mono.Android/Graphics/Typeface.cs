@@ -74,11 +74,5 @@ namespace Android.Graphics
         {
             return new Typeface(path, TypefaceStyle.Normal);
         }
-
-        /// <summary>A typeface read from the application's assets.</summary>
-        public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path)
-        {
-            return new Typeface(path, TypefaceStyle.Normal);
-        }
     }
 }

@@ -89,12 +89,6 @@ namespace Android.Graphics.Drawables
             Bitmap = bitmap;
         }
 
-        /// <summary>Creates a drawable of <paramref name="bitmap"/> for <paramref name="res"/>.</summary>
-        public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap)
-        {
-            Bitmap = bitmap;
-        }
-
         /// <summary>The bitmap.</summary>
         public Bitmap Bitmap { get; }
 
