@@ -1,0 +1,35 @@
+// Stand-in for the Android platform (Xamarin.Android binding): android.util.Log, writing to the console.
+using System;
+using Android.Runtime;
+
+namespace Android.Util
+{
+    /// <summary>
+    /// The Android log; here each line goes to the console as "LEVEL/tag: message".
+    /// </summary>
+    [Register("android/util/Log", DoNotGenerateAcw = true)]
+    public sealed partial class Log : Java.Lang.Object
+    {
+        static int Write(string level, string tag, string msg)
+        {
+            string line = level + "/" + tag + ": " + msg;
+            Console.WriteLine(line);
+            return line.Length;
+        }
+
+        /// <summary>Logs at debug level.</summary>
+        public static int Debug(string tag, string msg) { return Write("D", tag, msg); }
+
+        /// <summary>Logs at error level.</summary>
+        public static int Error(string tag, string msg) { return Write("E", tag, msg); }
+
+        /// <summary>Logs at info level.</summary>
+        public static int Info(string tag, string msg) { return Write("I", tag, msg); }
+
+        /// <summary>Logs at verbose level.</summary>
+        public static int Verbose(string tag, string msg) { return Write("V", tag, msg); }
+
+        /// <summary>Logs at warning level.</summary>
+        public static int Warn(string tag, string msg) { return Write("W", tag, msg); }
+    }
+}
