@@ -25,6 +25,7 @@ namespace Android.Content.Res
         static Type loadedType;
         static string loadedFolder;
         static Dictionary<int, KeyValuePair<string, string>> names;
+        static Dictionary<string, Dictionary<int, string>> namesByKind;
         static Dictionary<string, int> ids;
         static Dictionary<string, string> values;
         static Dictionary<string, List<string>> arrays;
@@ -56,6 +57,7 @@ namespace Android.Content.Res
                 loadedType = Resources.ResourceClass;
                 loadedFolder = Resources.ResourcesFolder;
                 names = new Dictionary<int, KeyValuePair<string, string>>();
+                namesByKind = new Dictionary<string, Dictionary<int, string>>();
                 ids = new Dictionary<string, int>();
                 values = new Dictionary<string, string>();
                 arrays = new Dictionary<string, List<string>>();
@@ -80,6 +82,8 @@ namespace Android.Content.Res
                 {
                     continue;
                 }
+                var byNumber = new Dictionary<int, string>();
+                namesByKind[kind.Key] = byNumber;
                 foreach (var field in nested.GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
                     if (field.FieldType != typeof(int))
@@ -88,6 +92,10 @@ namespace Android.Content.Res
                     }
                     int id = (int)field.GetValue(null);
                     ids[kind.Key + "/" + field.Name] = id;
+                    if (!byNumber.ContainsKey(id))
+                    {
+                        byNumber[id] = field.Name;
+                    }
                     if (!names.ContainsKey(id))
                     {
                         names[id] = new KeyValuePair<string, string>(kind.Key, field.Name);
@@ -228,6 +236,15 @@ namespace Android.Content.Res
         }
 
         /// <summary>
+        /// The name of a resource number of the given kind ("layout"), or null.
+        /// </summary>
+        public static string GetName(int id, string kind)
+        {
+            EnsureLoaded();
+            return namesByKind.TryGetValue(kind, out var byNumber) && byNumber.TryGetValue(id, out string name) ? name : null;
+        }
+
+        /// <summary>
         /// The number of a resource given by kind and name, or 0.
         /// </summary>
         public static int GetId(string kind, string name)
@@ -241,12 +258,8 @@ namespace Android.Content.Res
         /// </summary>
         public static string GetValue(int id, string kind)
         {
-            var name = GetName(id);
-            if (name == null || (kind != null && name.Value.Key != kind))
-            {
-                return null;
-            }
-            return GetValue(name.Value.Key, name.Value.Value);
+            string name = GetName(id, kind);
+            return name == null ? null : GetValue(kind, name);
         }
 
         /// <summary>
