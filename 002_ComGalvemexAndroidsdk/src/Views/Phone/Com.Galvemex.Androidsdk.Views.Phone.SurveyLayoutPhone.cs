@@ -6,7 +6,7 @@ using Java.Interop;
 namespace Com.Galvemex.Androidsdk.Views.Phone {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']"
 	[global::Android.Runtime.Register ("com/galvemex/androidsdk/views/phone/SurveyLayoutPhone", DoNotGenerateAcw=true)]
-	public partial class SurveyLayoutPhone : global::Android.Widget.LinearLayout, global::Com.Galvemex.Androidsdk.Views.ISurveyLayout, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IOnScoreChangedListener, global::Java.Interop.IJavaPeerable {
+	public partial class SurveyLayoutPhone : global::Android.Widget.LinearLayout, global::Com.Galvemex.Androidsdk.Views.ISurveyLayout, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Java.Interop.IJavaPeerable {
 
 		/// <summary>
 		/// Used by the runtime to wrap an existing Java instance; the transfer value decides
