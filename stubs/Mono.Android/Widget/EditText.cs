@@ -1,0 +1,164 @@
+// Stand-in for the Android platform (Xamarin.Android binding): android.widget.EditText,
+// AutoCompleteTextView and MultiAutoCompleteTextView: text views whose text the user edits.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Text;
+using Android.Util;
+using Java.Lang;
+
+namespace Android.Widget
+{
+    /// <summary>
+    /// A text field that the user edits.
+    /// </summary>
+    public partial class EditText : TextView
+    {
+        /// <summary>
+        /// Creates a text field in the given context.
+        /// </summary>
+        public EditText(Context context)
+            : base(context)
+        {
+            Focusable = true;
+            FocusableInTouchMode = true;
+            Clickable = true;
+        }
+
+        /// <summary>
+        /// Creates a text field from the attributes of a layout XML element.
+        /// </summary>
+        public EditText(Context context, IAttributeSet attrs)
+            : this(context, attrs, 0)
+        {
+        }
+
+        /// <summary>
+        /// Creates a text field from the attributes of a layout XML element with a default style.
+        /// </summary>
+        public EditText(Context context, IAttributeSet attrs, int defStyleAttr)
+            : this(context, attrs, defStyleAttr, 0)
+        {
+        }
+
+        /// <summary>
+        /// Creates a text field from the attributes of a layout XML element with default styles.
+        /// </summary>
+        public EditText(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
+            : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+            Focusable = true;
+            FocusableInTouchMode = true;
+            Clickable = true;
+        }
+
+        /// <summary>
+        /// Creates a text field for a Java reference.
+        /// </summary>
+        protected EditText(IntPtr javaReference, JniHandleOwnership transfer)
+            : base(javaReference, transfer)
+        {
+        }
+
+        internal override ICharSequence KeepText(ICharSequence text, BufferType type)
+        {
+            return new SpannableStringBuilder(text);
+        }
+
+        /// <summary>
+        /// Puts the cursor at an index.
+        /// </summary>
+        public void SetSelection(int index)
+        {
+            Select(index, index);
+        }
+
+        /// <summary>
+        /// Selects the text between two indexes.
+        /// </summary>
+        public void SetSelection(int start, int stop)
+        {
+            Select(start, stop);
+        }
+
+        /// <summary>
+        /// Selects all the text.
+        /// </summary>
+        public void SelectAll()
+        {
+            Select(0, Text.Length);
+        }
+
+        /// <summary>
+        /// Selects the text between two indexes.
+        /// </summary>
+        public void ExtendSelection(int index)
+        {
+            Select(SelectionStart, index);
+        }
+    }
+
+    /// <summary>
+    /// A text field that proposes completions from an adapter.
+    /// </summary>
+    public partial class AutoCompleteTextView : EditText
+    {
+        /// <summary>
+        /// Creates a completing text field in the given context.
+        /// </summary>
+        public AutoCompleteTextView(Context context)
+            : base(context)
+        {
+        }
+
+        /// <summary>
+        /// Creates a completing text field from the attributes of a layout XML element.
+        /// </summary>
+        public AutoCompleteTextView(Context context, IAttributeSet attrs)
+            : base(context, attrs)
+        {
+        }
+
+        /// <summary>
+        /// Creates a completing text field from the attributes of a layout XML element with a default style.
+        /// </summary>
+        public AutoCompleteTextView(Context context, IAttributeSet attrs, int defStyleAttr)
+            : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        /// <summary>
+        /// Creates a completing text field for a Java reference.
+        /// </summary>
+        protected AutoCompleteTextView(IntPtr javaReference, JniHandleOwnership transfer)
+            : base(javaReference, transfer)
+        {
+        }
+
+        /// <summary>
+        /// The number of characters typed before completions are proposed.
+        /// </summary>
+        public int Threshold { get; set; } = 2;
+
+        /// <summary>
+        /// Whether the list of completions is shown.
+        /// </summary>
+        public bool IsPopupShowing { get; private set; }
+
+        /// <summary>
+        /// Shows the list of completions.
+        /// </summary>
+        public void ShowDropDown()
+        {
+            IsPopupShowing = true;
+        }
+
+        /// <summary>
+        /// Hides the list of completions.
+        /// </summary>
+        public void DismissDropDown()
+        {
+            IsPopupShowing = false;
+        }
+    }
+}
