@@ -1,0 +1,176 @@
+// Stand-in for the Android platform (Xamarin.Android binding): Android.Content.ContentResolver, ContentUris,
+// ClipboardManager and ClipData. file: URIs open the file; the device has no content providers, so queries
+// give empty cursors.
+using System;
+using System.IO;
+
+namespace Android.Content
+{
+    /// <summary>
+    /// Gives access to content by URI.
+    /// </summary>
+    public partial class ContentResolver : Java.Lang.Object
+    {
+        /// <summary>The scheme of content URIs.</summary>
+        public const string SchemeContent = "content";
+
+        /// <summary>The scheme of file URIs.</summary>
+        public const string SchemeFile = "file";
+
+        internal static ContentResolver Instance { get; } = new ContentResolver();
+
+        /// <summary>Creates a resolver.</summary>
+        protected ContentResolver()
+        {
+        }
+
+        /// <summary>
+        /// Opens the content of a URI for reading: the file of a file: URI or of an absolute path;
+        /// any other URI is not found.
+        /// </summary>
+        public Stream OpenInputStream(Android.Net.Uri uri)
+        {
+            return new FileStream(FilePath(uri), FileMode.Open, FileAccess.Read);
+        }
+
+        /// <summary>Opens the content of a URI for writing (file: URIs and absolute paths).</summary>
+        public Stream OpenOutputStream(Android.Net.Uri uri)
+        {
+            return new FileStream(FilePath(uri), FileMode.Create, FileAccess.Write);
+        }
+
+        private static string FilePath(Android.Net.Uri uri)
+        {
+            if (uri != null && (uri.Scheme == SchemeFile || (uri.Scheme == null && uri.Path != null && Path.IsPathRooted(uri.Path))))
+            {
+                return uri.Path;
+            }
+            throw new Java.IO.FileNotFoundException("No content provider: " + uri);
+        }
+
+        /// <summary>The MIME type of the content of a URI, or null.</summary>
+        public string GetType(Android.Net.Uri url)
+        {
+            return null;
+        }
+
+        /// <summary>Queries a content provider; the device has none, so the cursor is empty.</summary>
+        public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
+        {
+            return new EmptyCursor(projection ?? new string[0]);
+        }
+
+        /// <summary>
+        /// A cursor without rows.
+        /// </summary>
+        private sealed class EmptyCursor : Java.Lang.Object, Android.Database.ICursor
+        {
+            private readonly string[] columns;
+
+            public EmptyCursor(string[] columns)
+            {
+                this.columns = columns;
+            }
+
+            public int Count => 0;
+
+            public void Close()
+            {
+            }
+
+            public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
+
+            public int GetColumnIndexOrThrow(string columnName)
+            {
+                int index = GetColumnIndex(columnName);
+                if (index < 0)
+                {
+                    throw new Java.Lang.IllegalArgumentException("column '" + columnName + "' does not exist");
+                }
+                return index;
+            }
+
+            public int GetInt(int columnIndex) => throw new Java.Lang.IllegalStateException("The cursor has no rows.");
+
+            public string GetString(int columnIndex) => throw new Java.Lang.IllegalStateException("The cursor has no rows.");
+
+            public bool MoveToFirst() => false;
+
+            public bool MoveToPosition(int position) => false;
+        }
+    }
+
+    /// <summary>
+    /// Helpers for content URIs that end in an id.
+    /// </summary>
+    public partial class ContentUris : Java.Lang.Object
+    {
+        /// <summary><paramref name="contentUri"/> with <paramref name="id"/> appended.</summary>
+        public static Android.Net.Uri WithAppendedId(Android.Net.Uri contentUri, long id)
+        {
+            return Android.Net.Uri.WithAppendedPath(contentUri, id.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>The id at the end of a URI, or -1.</summary>
+        public static long ParseId(Android.Net.Uri contentUri)
+        {
+            return long.TryParse(contentUri?.LastPathSegment, out long id) ? id : -1;
+        }
+    }
+
+    /// <summary>
+    /// Data on the clipboard.
+    /// </summary>
+    public partial class ClipData : Java.Lang.Object
+    {
+        private ClipData(string label, string text)
+        {
+            Label = label;
+            Text = text;
+        }
+
+        /// <summary>The label.</summary>
+        internal string Label { get; }
+
+        /// <summary>The text.</summary>
+        internal string Text { get; }
+
+        /// <summary>A clip of plain text.</summary>
+        public static ClipData NewPlainText(string label, string text)
+        {
+            return new ClipData(label, text);
+        }
+
+        /// <summary>The number of items (one).</summary>
+        public int ItemCount => 1;
+
+        /// <inheritdoc/>
+        public override string ToString()
+        {
+            return Text;
+        }
+    }
+
+    /// <summary>
+    /// The device's clipboard.
+    /// </summary>
+    public partial class ClipboardManager : Java.Lang.Object
+    {
+        internal ClipboardManager()
+        {
+        }
+
+        /// <summary>The clip on the clipboard.</summary>
+        public ClipData PrimaryClip { get; set; }
+
+        /// <summary>Whether there is a clip.</summary>
+        public bool HasPrimaryClip => PrimaryClip != null;
+
+        /// <summary>The text on the clipboard.</summary>
+        public string Text
+        {
+            get => PrimaryClip?.Text;
+            set => PrimaryClip = ClipData.NewPlainText(null, value);
+        }
+    }
+}
