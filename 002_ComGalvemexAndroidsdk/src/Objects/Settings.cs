@@ -91,7 +91,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// body.
         /// </summary>
         [Register(".ctor", "()V", "")]
-        public Settings() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+        public unsafe Settings() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             const string __id = "()V";
 

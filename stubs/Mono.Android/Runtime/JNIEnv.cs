@@ -21,16 +21,7 @@ namespace Android.Runtime
         /// <summary>A handle for <paramref name="text"/>, held until its local reference is deleted.</summary>
         public static IntPtr NewString(string text)
         {
-            if (text == null)
-            {
-                return IntPtr.Zero;
-            }
-            var value = new Java.Lang.String(text);
-            lock (localRefs)
-            {
-                localRefs[value.Handle] = value;
-            }
-            return value.Handle;
+            return text == null ? IntPtr.Zero : HoldLocalRef(new Java.Lang.String(text));
         }
 
         /// <summary>The text of the Java string <paramref name="value"/>, or null.</summary>
@@ -52,6 +43,18 @@ namespace Android.Runtime
         public static IntPtr ToLocalJniHandle(IJavaObject value)
         {
             return value == null ? IntPtr.Zero : value.Handle;
+        }
+
+        /// <summary>
+        /// Keeps <paramref name="value"/> alive as a local reference until <see cref="DeleteLocalRef"/>, and gives its handle.
+        /// </summary>
+        internal static IntPtr HoldLocalRef(IJavaObject value)
+        {
+            lock (localRefs)
+            {
+                localRefs[value.Handle] = value;
+            }
+            return value.Handle;
         }
 
         /// <summary>A global reference to <paramref name="jobject"/>: the same handle.</summary>

@@ -282,7 +282,7 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		{
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// A null exception is passed as a null reference.
-			__args [0] = new JniArgumentValue (e == null ? IntPtr.Zero : ((global::Java.Lang.Object) e).Handle);
+			__args [0] = new JniArgumentValue (e == null ? IntPtr.Zero : e.Handle);
 			_members.InstanceMethods.InvokeVirtualVoidMethod ("onError.(Ljava/lang/Exception;)V", this, __args);
 		}
 
