@@ -1034,7 +1034,7 @@ namespace MidaTo.Android
             PresavedDate = ViewModel.CurrentItem.Date;
             BaseResult result = await ViewModel.CancelCurrentItemAsync(true, false);
 
-            if (result.StatusCode != ResultStatusCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
@@ -1074,7 +1074,7 @@ namespace MidaTo.Android
 
             ProgressManager.End();
 
-            if (result.StatusCode != ResultStatusCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
 
@@ -1147,7 +1147,7 @@ namespace MidaTo.Android
                                     ProgressManager.Message(LocalizationManager.Translate("Loading"));
                                     var result = await ViewModel.SetCurrentItemAsync(registration);
 
-                                    if (result.StatusCode != ResultStatusCode.Success)
+                                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
                                     {
                                         ProgressManager.End();
 
@@ -1366,7 +1366,7 @@ namespace MidaTo.Android
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                if (result.StatusCode != ResultStatusCode.Success)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -1410,7 +1410,7 @@ namespace MidaTo.Android
                {
                    var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                   if (result.StatusCode != ResultStatusCode.Success)
+                   if (result.StatusCode != System.Net.HttpStatusCode.OK)
                    {
                        AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                    }
@@ -1476,7 +1476,7 @@ namespace MidaTo.Android
             // The server asks for confirmation before removing an external signature. "Yes"
             // repeats the save with force set, which recurses into this method. The result
             // returned here is the unconfirmed one.
-            if (result.StatusCode == ResultStatusCode.RequiresUIDecision)
+            if (result.StatusCode == System.Net.HttpStatusCode.MultipleChoices)
             {
                 TwoButtonsPopup popup = new TwoButtonsPopup(this.Activity,
                     LocalizationManager.Translate("Yes"), LocalizationManager.Translate("No"),
@@ -1492,13 +1492,13 @@ namespace MidaTo.Android
 
                 return result;
             }
-            else if (result.StatusCode != ResultStatusCode.Success)
+            else if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 // On any failure the button is enabled again, whatever its earlier state was, so
                 // the user can retry.
                 saveButton.Enabled = true;
 
-                if (result.StatusCode == ResultStatusCode.ValidationError)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {

@@ -311,7 +311,7 @@ namespace MidaTo.Android
             RefreshCallback refreshCallback = async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -356,7 +356,7 @@ namespace MidaTo.Android
                 RefreshCallback refreshCallback = async () =>
                 {
                     var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                    if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -405,7 +405,7 @@ namespace MidaTo.Android
                 RefreshFenvarixCallback refreshCallback = async () =>
                 {
                     var result = await ViewModel.GetAhslsellVvsProducts(true, 0, 0);
-                    if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -447,7 +447,7 @@ namespace MidaTo.Android
             // Saving reports its outcome through a status code. On failure the progress indicator
             // is ended and the page stays open. On success the page navigates back.
             var result = ViewModel.SaveCommodity();
-            if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

@@ -73,7 +73,7 @@ namespace MidaTo.Android
 
 			AssignEvents();
 
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate(StringResources.Ok));
 			}
@@ -82,7 +82,7 @@ namespace MidaTo.Android
 		private async void ListView_LoadMore(object sender, EventArgs e)
 		{
 			var result = await ViewModel.GetCompetencies(false, 0, 0);
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate(StringResources.Ok));
 			}
@@ -107,7 +107,7 @@ namespace MidaTo.Android
 			Competence competence = ViewModel.Competencies[e.Position];
 
 			var result = await ViewModel.SetCurrentItemAsync(competence);
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 

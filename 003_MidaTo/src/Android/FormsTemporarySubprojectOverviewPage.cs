@@ -108,7 +108,7 @@ namespace MidaTo.Android
             var result = await ViewModel.BackCategory();
             // Any status other than Retrieve counts as failure and keeps the page, since false is
             // returned.
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -144,7 +144,7 @@ namespace MidaTo.Android
 
             // Passing false loads the next page instead of starting over.
             var result = await this.ViewModel.GetTemporaryFormsAsync(false);
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
             }
@@ -192,7 +192,7 @@ namespace MidaTo.Android
 
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
             var result = await ViewModel.SetCurrentCategoryAsync(this.ViewModel.CurrentCategory.SubProjects[e]);
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 // Events are reattached only on failure; on success the page navigates away.
                 this.AssignEvents();
@@ -211,7 +211,7 @@ namespace MidaTo.Android
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
             // position indexes TemporaryForms, which the forms adapter was built from.
             var result = await ViewModel.SetCurrentItemAsync(this.ViewModel.CurrentCategory.TemporaryForms[position]);
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 this.AssignEvents();
 
@@ -239,7 +239,7 @@ namespace MidaTo.Android
             // Reattached before the alert, unlike the click handlers, because the page stays open
             // either way.
             this.AssignEvents();
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
             }

@@ -136,7 +136,7 @@ namespace MidaTo.Android
 			GoodsItemResult result = await viewModel.SetCurrentItemAsync((GoodsItem)viewModel.ContextAwareCollection[e.Position]);
 			// On failure the progress indicator is ended here; on success it is left running for
 			// the registration page.
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 
@@ -168,7 +168,7 @@ namespace MidaTo.Android
 			RefreshCallback refreshCallback = async () =>
 			{
 				var result = await viewModel.RefreshContextAwareCollectionAsync();
-				if (result.StatusCode != Shared.Models.StatusCode.Ok)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate(StringResources.Ok));
 				}
@@ -211,7 +211,7 @@ namespace MidaTo.Android
 			// Creates a new item in the view model before navigating; the registration page reads
 			// it as CurrentItem.
 			GoodsItemResult result = await viewModel.CreateGoodsItemAsync();
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 

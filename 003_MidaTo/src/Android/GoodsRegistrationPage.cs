@@ -288,7 +288,7 @@ namespace MidaTo.Android
 
 			SaveCommodityRegistrationResult result = await ViewModel.SaveCurrentItemAsync();
 
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 
@@ -296,7 +296,7 @@ namespace MidaTo.Android
 
 				switch (result.StatusCode)
 				{
-					case Shared.Models.StatusCode.NotAcceptable:
+					case System.Net.HttpStatusCode.NotAcceptable:
 
 						ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
 						{
@@ -417,7 +417,7 @@ namespace MidaTo.Android
 			RefreshCallback refreshCallback = async () =>
 			{
 				var result = await ViewModel.RefreshContextAwareCollectionAsync();
-				if (result.StatusCode != Shared.Models.StatusCode.Ok)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate(StringResources.Ok));
 				}

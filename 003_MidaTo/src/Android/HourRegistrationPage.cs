@@ -1327,7 +1327,7 @@ namespace MidaTo.Android
             var result = await ViewModel.CancelCurrentItemAsync(true, false);
             // If the plain cancel is refused, the user is asked. Yes cancels with force and then
             // switches.
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Yes"), LocalizationManager.Translate("No"),
@@ -1390,7 +1390,7 @@ namespace MidaTo.Android
                                     WorkhourItemResult res = await ViewModel.SetCurrentItemAsync(registration);
 
                                     // If loading fails, the page stays on the current item.
-                                    if(res.StatusCode != StatusCode.OK)
+                                    if(res.StatusCode != System.Net.HttpStatusCode.OK)
                                     {
                                         ProgressManager.End();
                                         AlertManager.Show(res.Title, res.Error, LocalizationManager.Translate("Ok"));
@@ -1430,7 +1430,7 @@ namespace MidaTo.Android
             WorkhourItemResult result = await ViewModel.CreateWorkoutItemAsync(HoursRegistrationType.Absence, PresavedDate);
 
             ProgressManager.End();
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 return;
@@ -1675,7 +1675,7 @@ namespace MidaTo.Android
             RefreshCallback refreshCallback = async delegate ()
             {
                 BaseResult result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -1783,7 +1783,7 @@ namespace MidaTo.Android
             RefreshCallback refreshCallback = async delegate ()
             {
                 BaseResult result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -1880,7 +1880,7 @@ namespace MidaTo.Android
             ProgressManager.End();
             // PreconditionRequired asks for confirmation. Yes repeats the save with force, and No
             // only restores the Save button.
-            if (result.StatusCode == StatusCode.PreconditionRequired)
+            if (result.StatusCode == System.Net.HttpStatusCode.MultipleChoices)
             {
                 var popup = new TwoButtonsPopup(
                         Activity,
@@ -1897,7 +1897,7 @@ namespace MidaTo.Android
             // TooManyWorkHoursEntered: Yes first spreads the hours onto the machines and redraws
             // them, then saves. No saves unchanged. Both save with force and skip the hours check,
             // so the question is not asked again.
-            if (result.StatusCode == StatusCode.TooManyWorkHoursEntered)
+            if (result.StatusCode == System.Net.HttpStatusCode.PreconditionRequired)
             {
                 var popup = new TwoButtonsPopup(
                     Activity,
@@ -1910,13 +1910,13 @@ namespace MidaTo.Android
                 popup.Show();
                 return result;
             }
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 saveButton.Enabled = true;
                 
                 // For a validation error, the toaster shows for 2000 ms and its callback then
                 // scrolls to the field named by InvalidMemberType and makes it flash.
-                if (result.StatusCode == StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {
@@ -2145,7 +2145,7 @@ namespace MidaTo.Android
             GoodsViewModel viewModel = GoodsViewModel.Instance;
 
             BaseResult result = await viewModel.GetInitializeAsync();
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -2153,7 +2153,7 @@ namespace MidaTo.Android
             }
 
             result = await viewModel.CreateNewAsync(GoodsMode.EditTransportationMode, -1, param);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -2173,7 +2173,7 @@ namespace MidaTo.Android
             GoodsViewModel viewModel = GoodsViewModel.Instance;
 
             BaseResult result = await viewModel.GetInitializeAsync();
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -2181,7 +2181,7 @@ namespace MidaTo.Android
             }
 
             result = await viewModel.CreateNewAsync(GoodsMode.EditConsumptionMode, -1, param);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -2200,14 +2200,14 @@ namespace MidaTo.Android
             GoodsViewModel viewModel = GoodsViewModel.Instance;
 
             BaseResult result = await viewModel.GetInitializeAsync();
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 return;
             }
             result = await viewModel.CreateNewAsync(GoodsMode.EditProductionMode, -1, param);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

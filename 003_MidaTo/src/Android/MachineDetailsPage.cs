@@ -604,7 +604,7 @@ namespace MidaTo.Android
 			ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
 			var result = await FormsViewModel.Instance.GetInitializeAsync(FormsMode.Machine, FormType.Submitted);
-			if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				AlertManager.Show(LocalizationManager.Translate("AlertInformation"), result.Error, LocalizationManager.Translate("Ok"), null);
@@ -616,7 +616,7 @@ namespace MidaTo.Android
 			if (FormsViewModel.Instance.SetFilterMachineId(CurrentItem.Id))
 			{
 				var submittedResult = await FormsViewModel.Instance.GetSubmittedFormsAsync(true);
-				if (submittedResult.StatusCode != Shared.Models.Results.StatusCode.Ok)
+				if (submittedResult.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					ProgressManager.End();
 					AlertManager.Show(LocalizationManager.Translate("AlertInformation"), submittedResult.Error, LocalizationManager.Translate("Ok"), null);
@@ -643,7 +643,7 @@ namespace MidaTo.Android
 			ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
 			var result = await MachinesViewModel.Instance.GetInitializeAsync(true);
-			if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				AlertManager.Show(LocalizationManager.Translate("AlertInformation"), result.Error, LocalizationManager.Translate("Ok"), null);
@@ -659,7 +659,7 @@ namespace MidaTo.Android
 			MachinesViewModel.Instance.ApplyFilterMachine(CurrentItem.Id);
 			
 			result = await MachinesViewModel.Instance.ApplyFilterAsync(true);
-			if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				AlertManager.Show(LocalizationManager.Translate("AlertInformation"), result.Error, LocalizationManager.Translate("Ok"), null);
@@ -674,7 +674,7 @@ namespace MidaTo.Android
 			else if (filtered == 1)
 			{
 				result = await MachinesViewModel.Instance.SetCurrentFaultReportAsync(MachinesViewModel.Instance.FaultReportsPerMachine[0]);
-				if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					ProgressManager.End();
 					AlertManager.Show(LocalizationManager.Translate("AlertInformation"), result.Error, LocalizationManager.Translate("Ok"), null);
@@ -744,7 +744,7 @@ namespace MidaTo.Android
 					{
 						CurrentItem.PictureURL = path;
 						var uploadImage = await ViewModel.UploadPicture();
-						if (uploadImage.StatusCode != Shared.Models.Results.StatusCode.Ok)
+						if (uploadImage.StatusCode != System.Net.HttpStatusCode.OK)
 						{
 							AlertManager.Show(uploadImage.Title, uploadImage.Error, LocalizationManager.Translate("Ok"), null);
 							return false;

@@ -424,14 +424,14 @@ namespace MidaTo.Android
 
             var saveResultBase = await ViewModel.SaveCurrentMachineReportAsync();
             var result = saveResultBase as SaveMachineReportResult;
-            if (result.StatusCode != HttpResultCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
                 this.saveButton.Enabled = true;
                 // A validation failure names one field; after the 2000 ms toast the page scrolls
                 // to that field and flashes its border.
-                if (result.StatusCode == HttpResultCode.InvalidContent)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () => 
                     {

@@ -142,7 +142,7 @@ namespace MidaTo.Android
             // shows. Refresh updates both together for this reason.
             var newsItem = ViewModel.NewsSource[e.Position];
             var articleResult = await ViewModel.GetArticleContentAsync(newsItem);
-            if (articleResult.StatusCode != Shared.Enums.StatusCode.OK)
+            if (articleResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(articleResult.Title, articleResult.Error, LocalizationManager.Translate("Ok"), null);
@@ -175,7 +175,7 @@ namespace MidaTo.Android
 
             // The spinner is stopped and events are restored before any error alert, so the page
             // stays usable after a failed refresh.
-            if (result.StatusCode != Shared.Enums.StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
             }

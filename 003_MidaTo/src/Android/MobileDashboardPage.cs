@@ -102,7 +102,7 @@ namespace MidaTo.Android
             BaseResult getInitializeResult = await ViewModel.GetInitializeAsync();
 
             // A null result counts as success here; only a non-OK status gets reported.
-            if (getInitializeResult != null && getInitializeResult.StatusCode != SDHttpStatusCode.OK)
+            if (getInitializeResult != null && getInitializeResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
@@ -112,7 +112,7 @@ namespace MidaTo.Android
                 {
                     AlertManager.Show(getInitializeResult);
                 }
-                else if (getInitializeResult.StatusCode != SDHttpStatusCode.GatewayTimeout)
+                else if (getInitializeResult.StatusCode != System.Net.HttpStatusCode.GatewayTimeout)
                 {
                     AlertManager.Show(getInitializeResult.Title, getInitializeResult.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -313,7 +313,7 @@ namespace MidaTo.Android
                         ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
                         var whViewModel = WorkHoursViewModel.Instance;
                         var result = await whViewModel.GetForDayAsync(selectedDateTime);
-                        if (result.StatusCode != SDHttpStatusCode.OK)
+                        if (result.StatusCode != System.Net.HttpStatusCode.OK)
                         {
                             ProgressManager.End();
                             AlertManager.Show(result);
@@ -327,7 +327,7 @@ namespace MidaTo.Android
                             // There should be default hours set, so create them
                             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
                             result = await whViewModel.CreateWorkoutItemAsync(HoursRegistrationType.Hours, selectedDateTime);
-                            if (result.StatusCode != SDHttpStatusCode.OK)
+                            if (result.StatusCode != System.Net.HttpStatusCode.OK)
                             {
                                 ProgressManager.End();
                                 AlertManager.Show(result);
@@ -364,7 +364,7 @@ namespace MidaTo.Android
                         var result = await imViewModel.GetInitializeAsync(FormsMode.ProjectMode, MidaTo.Shared.Models.Forms.FormType.Submitted);
                         ProgressManager.End();
 
-                        if (result.StatusCode != SDHttpStatusCode.OK)
+                        if (result.StatusCode != System.Net.HttpStatusCode.OK)
                         {
                             AlertManager.ShowFromNavigation(result);
                         }
@@ -394,7 +394,7 @@ namespace MidaTo.Android
 
             BaseResult result = await ViewModel.GetDataForTopBarWidgetAsync(ScrollDirection.Left);
 
-            if (result != null && result.StatusCode == SDHttpStatusCode.NotModified)
+            if (result != null && result.StatusCode == System.Net.HttpStatusCode.NotModified)
             {
                 topWidget.IsLoading = false;
                 return;
@@ -412,7 +412,7 @@ namespace MidaTo.Android
 
             BaseResult result = await ViewModel.GetDataForTopBarWidgetAsync(ScrollDirection.Right);
 
-            if (result != null && result.StatusCode == SDHttpStatusCode.NotModified)
+            if (result != null && result.StatusCode == System.Net.HttpStatusCode.NotModified)
             {
                 topWidget.IsLoading = false;
                 return;
@@ -457,7 +457,7 @@ namespace MidaTo.Android
             // item starts expanded.
             var result = await WorkHoursViewModel.Instance.GetWorkhourSummaryAsync(new Period { Type = PeriodType.ThisMonth });
 
-            if (result.StatusCode != SDHttpStatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -486,7 +486,7 @@ namespace MidaTo.Android
                 var whViewModel = WorkHoursViewModel.Instance;
                 var result = await whViewModel.GetInitializeAsync();
 
-                if (result.StatusCode != SDHttpStatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result);

@@ -183,7 +183,7 @@ namespace MidaTo.Android
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
             var result = await this.ViewModel.GetNextCustomerNumber();
-            if (result.StatusCode != Enumerators.WebStatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -265,7 +265,7 @@ namespace MidaTo.Android
         {
             var result = await this.ViewModel.SaveCurrentCustomerAsync();
 
-            if (result.StatusCode == Enumerators.WebStatusCode.OK)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 ToasterManager.Show(ToasterType.Successful, LocalizationManager.Translate("Success"), () =>
                 {

@@ -555,7 +555,7 @@ namespace MidaTo.Android
                 RefreshCallback refreshCallback = async delegate
                 {
                     BaseResult baseResult = await this.ViewModel.RefreshContextAwareCollectionAsync();
-                    bool isFailed = baseResult.StatusCode != StatusCode.Ok;
+                    bool isFailed = baseResult.StatusCode != System.Net.HttpStatusCode.OK;
                     if (isFailed)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -793,12 +793,12 @@ namespace MidaTo.Android
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
             var saveTriplogResult = await this.ViewModel.SaveCurrentItemAsync();
             SaveTriplogResult result = saveTriplogResult;
-            bool isFailed = result.StatusCode != StatusCode.Ok;
+            bool isFailed = result.StatusCode != System.Net.HttpStatusCode.OK;
             if (isFailed)
             {
                 ProgressManager.End();
                 this.saveButton.Enabled = true;
-                bool isAlarm = result.StatusCode == StatusCode.Alarm;
+                bool isAlarm = result.StatusCode == System.Net.HttpStatusCode.NotAcceptable;
                 if (isAlarm)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, delegate

@@ -145,7 +145,7 @@ namespace MidaTo.Android
 
             // The loading message stays up on success; only the failure path ends it here.
             var result = await viewModel.CreateProjectItemAsync();
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -199,7 +199,7 @@ namespace MidaTo.Android
             }
 
             var result = await viewModel.SetCurrentItemAsync(id);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

@@ -407,7 +407,7 @@ namespace MidaTo.Android
 
             var result = await ViewModel.GetSubProjectNumber();
 
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -525,7 +525,7 @@ namespace MidaTo.Android
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                if (result.StatusCode != StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -588,14 +588,14 @@ namespace MidaTo.Android
 			ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
 			var result = await ViewModel.SaveCurrentItemAsync();
-			if (result.StatusCode != StatusCode.OK)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				saveButton.Enabled = true;
 
                 // NotAcceptable is a validation failure: after the toast, the form scrolls to the
                 // field and marks it instead of showing an alert.
-                if (result.StatusCode == StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
 				{
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {

@@ -177,7 +177,7 @@ namespace MidaTo.Android
 
             // Events go back on in both branches; on success only after Initialize has built the
             // new adapter they bind to.
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 this.AssignEvents();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -202,7 +202,7 @@ namespace MidaTo.Android
             // Photos is read at click time, so position must still match the collection the
             // adapter shows.
             var result = await ViewModel.SetCurrentItemAsync(this.Photos[position]);
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -215,7 +215,7 @@ namespace MidaTo.Android
         private async void PlusButtonOnClick(object sender, System.EventArgs e)
         {
             var result = await ProjectsViewModel.Instance.CreatePhotoBucketAsync();
-            if (result.StatusCode != StatusCode.Retrieve)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 // Ends a progress indicator even though this handler never started one.
                 ProgressManager.End();

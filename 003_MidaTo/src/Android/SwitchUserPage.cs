@@ -109,7 +109,7 @@ namespace MidaTo.Android
                 // this assignment must come first.
                 ViewModel.Username = username;
                 var result = await ViewModel.ImpersonateAsync();
-                if (result.StatusCode != Shared.Enums.StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
@@ -141,7 +141,7 @@ namespace MidaTo.Android
 
                 ViewModel.Username = usernameEditText.Text;
                 var result = await ViewModel.RestoreImperosnationAsync();
-                if (result.StatusCode != Shared.Enums.StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);

@@ -548,7 +548,7 @@ namespace MidaTo.Android
             // The first failed result ends the save. Only its alert is shown, and the reload is
             // skipped.
             foreach (BaseResult result in results)
-                if (result.StatusCode != StatusCode.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
@@ -562,7 +562,7 @@ namespace MidaTo.Android
             // The profile is reloaded from the server after a successful save, so the page shows
             // what the server stored.
             BaseResult profResult = await ViewModel.GetUserProfileAsync();
-            if (profResult.StatusCode != StatusCode.Ok)
+            if (profResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(profResult.Title, profResult.Error, LocalizationManager.Translate("Ok"), null);

@@ -635,7 +635,7 @@ namespace MidaTo.Android
             var refreshCallback = new RefreshCallback(async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != StatusCode.Success)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -658,7 +658,7 @@ namespace MidaTo.Android
             var refreshCategoryCallback = new RefreshCallback(async () =>
             {
                 var result = await ViewModel.GetMachineCategoriesAsync(true);
-                if (result.StatusCode != StatusCode.Success)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -823,7 +823,7 @@ namespace MidaTo.Android
             // On failure, progress is ended and the handlers come back before any message is
             // shown. The buttons are then reset from the item's own Changed flag, because no
             // EditStateChanged event fired while the handlers were detached.
-            if (result.StatusCode != StatusCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AssignEvents();
@@ -833,7 +833,7 @@ namespace MidaTo.Android
                 // NotAcceptable carries a validation code in InvalidMemberType. After the toaster,
                 // the page scrolls to the matching field and marks it. Codes with no field mapping
                 // only show the toaster.
-                if (result.StatusCode == StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {
@@ -1119,7 +1119,7 @@ namespace MidaTo.Android
             var refreshCallback = new RefreshCallback(async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != StatusCode.Success)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -1159,7 +1159,7 @@ namespace MidaTo.Android
             var result = await viewModel.GetInitializeAsync();
             // Each step stops at the first failure, ends progress and shows the server message. In
             // that case no navigation happens.
-            if (result.StatusCode != StatusCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -1169,7 +1169,7 @@ namespace MidaTo.Android
             // The hours item is created with the project and date returned by the save, so the
             // follow-up registration starts from the same project.
             result = await viewModel.CreateWorkoutItemAsync(HoursRegistrationType.Hours, subsequentParam?.Date, subsequentParam.ProjectId, subsequentParam);
-            if (result.StatusCode != StatusCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

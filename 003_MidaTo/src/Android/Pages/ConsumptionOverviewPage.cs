@@ -82,7 +82,7 @@ namespace MidaTo.Android.Pages
             // in the same order.
             BaseResult result = await ViewModel.SetCurrentItemAsync(ViewModel.Consumptions[e], -1, null, false);
 
-            if (result.StatusCode != StatusCodes.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -107,7 +107,7 @@ namespace MidaTo.Android.Pages
                 // The index e is read after the await-free confirmation, so the list must not
                 // change between swipe and confirm.
                 ConsumptionsResult result = await ViewModel.DeleteConsumptionByIdAsync(ViewModel.Consumptions[e].Id);
-                if (result.StatusCode != StatusCodes.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -160,7 +160,7 @@ namespace MidaTo.Android.Pages
         {
             var result = await ViewModel.GetConsumptionsAsync();
 
-            if (result.StatusCode != StatusCodes.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

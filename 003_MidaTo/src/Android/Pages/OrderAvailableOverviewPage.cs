@@ -64,7 +64,7 @@ namespace MidaTo.Android.Pages
             // The position indexes AvailableOrders directly, so this list must have no header
             // rows.
             var result = await ViewModel.SetCurrentItemAsync(ViewModel.AvailableOrders[e.Position]);
-            if (result.StatusCode != StatusCodes.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -91,7 +91,7 @@ namespace MidaTo.Android.Pages
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;
             AssignEvents();
-            if (result.StatusCode != Shared.StatusCodes.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
             }

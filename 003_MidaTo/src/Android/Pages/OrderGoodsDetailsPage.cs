@@ -79,7 +79,7 @@ namespace MidaTo.Android.Pages
             listView.Enabled = true;
             footerValueTextView.Text = ViewModel.CurrentItem.SumGoods.ToString(CultureManager.CultureNumberDecimalSeparatorComma);
             AssignEvents();
-            if (result.StatusCode != Shared.StatusCodes.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
             }
@@ -90,7 +90,7 @@ namespace MidaTo.Android.Pages
             // Without refreshAction this fetches the next page. BottomReached is only updated on
             // success, so a failed page can be retried.
             var result = await ViewModel.GetOrderGoodsAsync();
-            if (result.StatusCode != StatusCodes.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
             }

@@ -78,7 +78,7 @@ namespace MidaTo.Android.Pages
             // exactly that list.
             BaseResult result = await ViewModel.SetCurrentItemAsync(ViewModel.MyOrders[e.Position]);
 
-            if (result.StatusCode != StatusCodes.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

@@ -242,7 +242,7 @@ namespace MidaTo.Android.Pages
             RefreshCallback refreshCallback = async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != StatusCodes.Status200OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
                 }
@@ -270,7 +270,7 @@ namespace MidaTo.Android.Pages
             RefreshCallback refreshCallback = async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != StatusCodes.Status200OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
                 }
@@ -333,15 +333,15 @@ namespace MidaTo.Android.Pages
         {
             ProgressManager.Message("Loading");
             var result = await ViewModel.SwitchMonitoringAsync();
-            if (result.StatusCode == StatusCodes.Status200OK)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 ChangeGeofenceCheckboxState();
             }
-            else if(result.StatusCode == StatusCodes.Status406NotAcceptable)
+            else if(result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
             {
                 ToasterManager.Show(ToasterType.Alarm, result.Error);
             }
-            else if (result.StatusCode != StatusCodes.Status200OK)
+            else if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, LocalizationManager.Translate(result.Error), LocalizationManager.Translate("Ok"), null, false);
             }
@@ -368,9 +368,9 @@ namespace MidaTo.Android.Pages
             // result.
             AlertManager.HideAll();
 
-            if (result.StatusCode != StatusCodes.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
-                if (result.StatusCode == StatusCodes.Status406NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     var cancelOption = new KeyValuePair<string, Action>(LocalizationManager.Translate("Cancel"), () =>
                     {
@@ -496,7 +496,7 @@ namespace MidaTo.Android.Pages
                 AlertManager.Show(LocalizationManager.Translate("EnableGeofenceTitle"), LocalizationManager.Translate("EnableGeofenceMessage"), LocalizationManager.Translate("Ok"), LocalizationManager.Translate("Cancel"), async () =>
                 {
                     var result1 = await GeoDataManager.Instance.GetStoredGeofencesAsync();
-                    if (result1 != null && result1.StatusCode == StatusCodes.Status200OK)
+                    if (result1 != null && result1.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         LocationManager.Instance.StartGeofenceMonitoring();
                         Shared.Settings.Instance.RefreshViewModels();
@@ -512,18 +512,18 @@ namespace MidaTo.Android.Pages
 
             var result = await ViewModel.SwitchMonitoringAsync();
 
-            if (result.StatusCode == StatusCodes.Status200OK)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // The toggle is confirmed before the fences are registered with the location
                 // service.
                 ChangeGeofenceCheckboxState();
                 await LocationManager.Instance.RegisterFenceForMonitoring(result.Geofences);
             }
-            else if (result.StatusCode == StatusCodes.Status406NotAcceptable)
+            else if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
             {
                 ToasterManager.Show(ToasterType.Alarm, result.Error);
             }
-            else if (result.StatusCode != StatusCodes.Status200OK)
+            else if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, LocalizationManager.Translate(result.Error), LocalizationManager.Translate("Ok"), null, false);
             }

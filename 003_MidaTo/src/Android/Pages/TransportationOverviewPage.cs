@@ -80,7 +80,7 @@ namespace MidaTo.Android.Pages
             // Position e indexes Transportations, so adapter order must match that list.
             BaseResult result = await ViewModel.SetCurrentItemAsync(ViewModel.Transportations[e]);
 
-            if (result.StatusCode != StatusCodes.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -105,7 +105,7 @@ namespace MidaTo.Android.Pages
                 // The index e must still point at the same item when the user confirms.
                 TransportationsResult result = await ViewModel.DeleteTransportationByIdAsync(ViewModel.Transportations[e].Id);
 
-                if (result.StatusCode != StatusCodes.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -158,7 +158,7 @@ namespace MidaTo.Android.Pages
         {
             var result = await ViewModel.GetTransportationsAsync();
 
-            if (result.StatusCode != StatusCodes.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

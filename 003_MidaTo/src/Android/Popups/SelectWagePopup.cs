@@ -230,7 +230,7 @@ namespace MidaTo.Android.Popups
             ((WageAdapter)wageListView.Adapter).UpdateAll(ViewModel.FilteredWages);
             wageSwipeRefreshLayout.Refreshing = false;
 
-            if (result.StatusCode != Shared.Enums.StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
             }

@@ -208,7 +208,7 @@ namespace MidaTo.Android.Pages.Mobile.Contacts
 
 			// On any status other than 200 the current list is kept and the error is shown; the
 			// adapter is only updated after a successful load.
-			if (result.StatusCode != Shared.Models.Results.StatusCode.Status200)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				AssignEvents();
 

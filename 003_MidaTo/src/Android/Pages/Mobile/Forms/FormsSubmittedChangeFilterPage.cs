@@ -310,7 +310,7 @@ namespace MidaTo.Android.Pages.Mobile.Forms
             BaseResult result = await ViewModel.GetSubmittedFormsAsync(true);
             // NOT_ACCEPTABLE is treated like success and closes the page; any other non-OK status
             // keeps the user here with an alert.
-            if (result.StatusCode != StatusCode.OK && result.StatusCode != StatusCode.NOT_ACCEPTABLE)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK && result.StatusCode != System.Net.HttpStatusCode.NotAcceptable)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -354,7 +354,7 @@ namespace MidaTo.Android.Pages.Mobile.Forms
             SearchTermCallback searchTermCallback = new SearchTermCallback((searchTerm) => { ViewModel.ContextAwareSearchTerm = searchTerm;  return ViewModel.ContextAwareCollection; });
             // Refresh failures are shown as an alert, but the current collection is still
             // returned, so the list keeps its existing rows.
-            RefreshCallback refreshCallback = new RefreshCallback(async () => { var x = (await ViewModel.RefreshContextAwareCollectionAsync()); if (x.StatusCode != StatusCode.OK) { AlertManager.Show(x.Title, x.Error, LocalizationManager.Translate("Ok")); } return ViewModel.ContextAwareCollection; });
+            RefreshCallback refreshCallback = new RefreshCallback(async () => { var x = (await ViewModel.RefreshContextAwareCollectionAsync()); if (x.StatusCode != System.Net.HttpStatusCode.OK) { AlertManager.Show(x.Title, x.Error, LocalizationManager.Translate("Ok")); } return ViewModel.ContextAwareCollection; });
             UniversalSelectAdapter universalSelectAdapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, Resource.Layout.template_row_time_list);
             universalSelectAdapter.SelectedId = id;
            

@@ -115,7 +115,7 @@ namespace MidaTo.Android.Pages.Mobile.Forms
             // Position indexes the same list the adapter shows, so it is valid only while the
             // adapter's DataSource is still Forms.
             var currResult = await ViewModel.SetCurrentItemAsync(ViewModel.CurrentCategory.TemporaryForms[position]);
-            if (currResult.StatusCode != StatusCode.OK)
+            if (currResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AssignEvents();
                 ProgressManager.End();
@@ -143,7 +143,7 @@ namespace MidaTo.Android.Pages.Mobile.Forms
             // every path.
             adapter.IsLoading = _isLoading = true;
             var result = await ViewModel.GetTemporaryFormsAsync(false);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -171,7 +171,7 @@ namespace MidaTo.Android.Pages.Mobile.Forms
             swipeRefreshLayout.Refreshing = false;
             entriesListView.Enabled = true;
             AssignEvents();
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 return;

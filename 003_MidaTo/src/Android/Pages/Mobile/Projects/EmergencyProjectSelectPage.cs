@@ -166,7 +166,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 				var task = await viewModel.RefreshContextAwareCollectionAsync();
 				// A failed refresh shows an alert, but the current collection is still returned so
 				// the list keeps its contents.
-				if (task.StatusCode != StatusCode.ok)
+				if (task.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					AlertManager.Show(task.Title, task.Error, LocalizationManager.Translate("Ok"));
 				}

@@ -216,12 +216,12 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             // NotAcceptable means a validation error tied to one field, so that field is alarmed.
             // Any other failure goes to the generic registration alert, which can retry the whole
             // save.
-            if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
 
-                if (result.StatusCode == Shared.Models.Results.StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {
@@ -340,7 +340,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             RefreshCallback refreshCallback = new RefreshCallback(async () => {
 
                 var refreshResult = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (refreshResult.StatusCode != Shared.Models.Results.StatusCode.Ok)
+                if (refreshResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     // A failed refresh shows an alert but still returns the current collection, so
                     // the list stays usable.

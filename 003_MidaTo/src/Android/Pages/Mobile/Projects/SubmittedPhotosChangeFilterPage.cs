@@ -186,7 +186,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 			var task = await ViewModel.GetSubmittedPhotosAsync(true);
 			// A timeout still counts as success and leaves the page; any other failure keeps the
 			// user here with an alert.
-			if (task.StatusCode != StatusCode.ok && task.StatusCode != StatusCode.timeExceeded)
+			if (task.StatusCode != System.Net.HttpStatusCode.OK && task.StatusCode != System.Net.HttpStatusCode.GatewayTimeout)
 			{
 				ProgressManager.End();
 				AlertManager.Show(task.Title, task.Error, LocalizationManager.Translate("Ok"));

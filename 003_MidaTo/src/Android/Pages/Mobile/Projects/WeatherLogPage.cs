@@ -190,13 +190,13 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
             var result = await ViewModel.SaveWeatherLogAsync();
-            if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
                 saveButton.Enabled = true;
 
-                if (result.StatusCode == Shared.Models.Results.StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {
@@ -303,7 +303,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             RefreshCallback refreshCallback = new RefreshCallback(async () => {
 
                 var refreshResult = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (refreshResult.StatusCode != Shared.Models.Results.StatusCode.Ok)
+                if (refreshResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(refreshResult.Title, refreshResult.Error, LocalizationManager.Translate("Ok"), null, false);
                 }

@@ -365,7 +365,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
             var result = await viewmodel.SaveCurrentItemAsync();
             ProgressManager.End();
 
-            if (result.StatusCode == StatusCode.OK)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // A positive OrigId means the report existed before, so after updating, the page
                 // goes back.
@@ -394,7 +394,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
                     }, 2000);
                 }
             }
-            else if (result.StatusCode != StatusCode.ExpectationFailed)
+            else if (result.StatusCode != System.Net.HttpStatusCode.ExpectationFailed)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -111,7 +111,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
             var result = await ViewModel.CreateNewAsync(reportType);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.ShowFromNavigation(result);
@@ -141,7 +141,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
             // the same order.
             Shared.Models.RUH.RUHReport item = ViewModel.RUHOverviewItems[e.Position];
             var result = await ViewModel.SetCurrentItemAsync(item);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
@@ -159,7 +159,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
 
             Shared.Models.RUH.RUHReport item = ViewModel.RUHOverviewItems[e];
             var result = await ViewModel.SetCurrentItemAsync(item);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
@@ -179,7 +179,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
         {
             // False requests the next page and keeps the current items.
             var result = await ViewModel.GetRUHReportsAsync(false);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }
@@ -211,7 +211,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
 
             AssignEvents();
 
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -562,7 +562,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             else
             {
                 BaseResult result = await viewmodel.ToggleCompletionStateAsync();
-                if (result.StatusCode == StatusCode.Ok)
+                if (result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     Initialize();
                     ToasterManager.Show(ToasterType.Successful, ViewModelBase.StringService.Completed);
@@ -699,7 +699,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             ProgressManager.End();
             // On failure the toast callback scrolls to the field named by the error type and marks
             // it with an alarm. Error types with no matching case scroll nowhere.
-            if (result.StatusCode == StatusCode.Ok)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 ToasterManager.Show(ToasterType.Successful, string.Format(ViewModelBase.StringService.SavedFormated, ViewModelBase.StringService.SafeJobAnalysis));
                 // Initialize runs while handlers are still attached. Re-assigning after
@@ -851,7 +851,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         private void CreateReportFromTemplate()
         {
             ProgressManager.Message(string.Empty);
-            if (viewmodel.CreateFromTemplate().StatusCode == StatusCode.Ok)
+            if (viewmodel.CreateFromTemplate().StatusCode == System.Net.HttpStatusCode.OK)
             {
                 Reload();
             }
@@ -864,7 +864,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         /// </summary>
         private async Task EditAsync()
         {
-            if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == StatusCode.Ok)
+            if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == System.Net.HttpStatusCode.OK)
             {
                 Reload();
             }
@@ -874,7 +874,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         {
             if (CurrentItem.Phase == SJAPhase.Completed)
             {
-                if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == StatusCode.Ok)
+                if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     Reload();
                 }
@@ -925,7 +925,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             RefreshCallback refreshCallback = async delegate
             {
                 BaseResult baseResult = await viewmodel.RefreshContextAwareCollectionAsync();
-                if (baseResult.StatusCode != StatusCode.Ok)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"), null);
                 }
@@ -953,7 +953,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             RefreshCallback refreshCallback = async delegate
             {
                 BaseResult baseResult = await viewmodel.RefreshContextAwareCollectionAsync();
-                if (baseResult.StatusCode != StatusCode.Ok)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"), null);
                 }

@@ -230,7 +230,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 var result = await this.ViewModel.RefreshContextAwareCollectionAsync();
                 // A failed refresh shows an alert but still returns the collection as it was, so
                 // the list stays filled.
-                if (result.StatusCode != StatusCode.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(
                             result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
@@ -310,7 +310,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         private async Task CancleSubtaskAsync(bool force = false)
         {
             var canceledResult = this.ViewModel.CancelCurrentSubtask(force);
-            if (canceledResult.StatusCode == StatusCode.Ok)
+            if (canceledResult.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 await this.Backward();
             }
@@ -325,7 +325,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // On success the subtask is kept and the page goes back; on failure the result says
             // which field is invalid.
             var result = this.ViewModel.SaveCurrentSubtask();
-            if (result.StatusCode == StatusCode.Ok)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 this.NavigationManager.Backward();
             }
@@ -400,7 +400,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         private async Task<IList<INamed>> RefreshCollectionAsync()
         {
             var refreshResult = await this.ViewModel.RefreshContextAwareCollectionAsync();
-            if (refreshResult.StatusCode != StatusCode.Ok)
+            if (refreshResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(
                         refreshResult.Title, refreshResult.Error, LocalizationManager.Translate("Ok"), null);

@@ -174,7 +174,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
             RefreshCallback refreshCallback = new RefreshCallback(async () =>
             {
                 var result = await this.ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != Shared.Enums.StatusCode.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
                 }

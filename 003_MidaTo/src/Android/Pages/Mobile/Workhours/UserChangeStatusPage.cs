@@ -158,14 +158,14 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
             var result = await ViewModel.SetStatusAsync();
 
-            if (result.StatusCode != Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
 
                 // A 406 marks a validation failure; tapping the toast highlights the field named
                 // by InvalidMemberType.
-                if (result.StatusCode == Shared.HttpClientImpl.EHttpStatusCode.Status406NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
 
                     ToasterManager.Show(
@@ -282,7 +282,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                if (result.StatusCode != Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }

@@ -103,7 +103,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
 
             var result = await ViewModel.SetCurrentWorkPlanAsync(model.Id);
 
-            if (result.StatusCode != Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -131,7 +131,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
                 ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
                 var projectResult = await ViewModel.GetProjectByIdAsync(model.Project.Id);
-                if(projectResult.StatusCode == Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+                if(projectResult.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     project = projectResult.Project;
                 }
@@ -140,7 +140,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
                 {
                     var subProjectResult = await ViewModel.GetSubProjectByIdAsync(model.SubProject.Id);
 
-                    if(subProjectResult.StatusCode == Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+                    if(subProjectResult.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         subproject = subProjectResult.FullSubProject;
                     }
@@ -242,7 +242,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             swipeRefreshLayout.Refreshing = false;
             entriesListView.Enabled = true;
 
-            if (result.StatusCode != Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 return;
