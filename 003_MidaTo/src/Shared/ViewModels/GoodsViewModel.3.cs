@@ -620,7 +620,7 @@ namespace MidaTo.Shared.ViewModels
 
             switch (currentItem.Mode)
             {
-                case GoodsMode.EditMode:
+                case GoodsMode.Edit:
                 case GoodsMode.EditProductionMode:
                 case GoodsMode.ConsumptionMode:
                 case GoodsMode.ProductionMode:
@@ -652,7 +652,7 @@ namespace MidaTo.Shared.ViewModels
             }
         }
 
-        public ObservableCollection<INamed> ContextAwareCollection
+        public partial ObservableCollection<INamed> ContextAwareCollection
         {
             get
             {

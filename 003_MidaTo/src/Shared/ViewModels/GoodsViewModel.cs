@@ -22,7 +22,7 @@ namespace MidaTo.Shared.ViewModels
 {
 	public partial class GoodsViewModel : PushListenerViewModel
 	{
-		public ObservableCollection<INamed> ContextAwareCollection{ get; set; }
+		public partial ObservableCollection<INamed> ContextAwareCollection{ get; set; }
 		StatisticsFilter statisticsFilter;
     private ObservableCollection<INamed> contextAwareCollection;
     private string contextAwareSearchTerm;

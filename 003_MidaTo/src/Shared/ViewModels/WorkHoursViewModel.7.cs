@@ -32,7 +32,7 @@ using MidaTo.Shared.Models.Departments;
 
 namespace MidaTo.Shared.ViewModels
 {
-    public class WorkHoursViewModel : PushListenerViewModel
+    public partial class WorkHoursViewModel : PushListenerViewModel
     {
         public BaseResult SaveAdditions()
         {
