@@ -1296,7 +1296,7 @@ namespace MidaTo.Android
         {
             UniversalSelectPage(ViewModel.CurrentItem.SubProject != null ? ViewModel.CurrentItem.SubProject.Id : -1,
                 CollectionContext.SubProjects,
-                Shared.Models.PushNotifications.NotificationType.Subproject);
+                Shared.Models.PushNotifications.NotificationType.SubProject);
         }
 
         protected void AreaSection_Click(object sender, EventArgs e)

@@ -207,12 +207,12 @@ namespace MidaTo.Android
         /// value is passed.
         /// </summary>
         protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None,
-            NotificationType notificationType = NotificationType.Undefined)
+            NotificationType notificationType = NotificationType.None)
         {
             if (collectionContext != CollectionContext.None)
                 ViewModel.CollectionContext = collectionContext;
 
-            if (notificationType != NotificationType.Undefined)
+            if (notificationType != NotificationType.None)
                 ViewModel.CurrentNotificationType = notificationType;
 
             Action forwardToUniversalSelectPage = () =>

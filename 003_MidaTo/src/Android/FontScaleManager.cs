@@ -17,7 +17,7 @@ namespace MidaTo.Android
             currentType = type;
             // SmallFont converts FONT_SCALE_MANAGER_NORMAL (0 sp) and every other type converts
             // FONT_SCALE_MANAGER_LARGE (4 sp) to pixels.
-            scale = ValueConverterManager.SpToPx(currentType == FontScaleType.SmallFont ? FONT_SCALE_MANAGER_NORMAL : FONT_SCALE_MANAGER_LARGE);
+            scale = ValueConverterManager.SpToPx(currentType == FontScaleType.Normal ? FONT_SCALE_MANAGER_NORMAL : FONT_SCALE_MANAGER_LARGE);
 
             // The sender is null because the class is static.
             if (FontScaleChanged != null) FontScaleChanged(null, EventArgs.Empty);

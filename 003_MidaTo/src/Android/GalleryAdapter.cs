@@ -68,7 +68,7 @@ namespace MidaTo.Android
 
             // Local images get the file's modification time as their cache key, so a file
             // rewritten at the same path is loaded again rather than shown from Glide's cache.
-            if (image.Status == ImageStatus.New || image.Status == ImageStatus.Offline)
+            if (image.Status == ImageStatus.Local || image.Status == ImageStatus.Offline)
             {
                 var file = new File(image.Url);
                 Bumptech.Glide.Glide

@@ -433,8 +433,8 @@ namespace MidaTo.Android
 							}
 							break;
 						}
-						case ImageStatus.Uploaded:
-						case ImageStatus.Uploading:
+						case ImageStatus.Web:
+						case ImageStatus.Offline:
 						{
 							NavigationManager.ForwardToGalleryPhotoViewPage(imageMetaData.Url, false, imageMetaData.Status);
 							break;

@@ -398,7 +398,7 @@ namespace MidaTo.Android
 		protected void UniversalSelectPage(
 			int id,
 			GoodsRegistrationCollectionContext collectionContext = GoodsRegistrationCollectionContext.None,
-			NotificationType notificationType = NotificationType.General,
+			NotificationType notificationType = NotificationType.None,
 			string title = "",
 			Action titleIconCallback = null)
 		{

@@ -1615,7 +1615,7 @@ namespace MidaTo.Android
 
         protected void SubProjectSection_Click(object sender, EventArgs e)
         {
-            this.UniversalSelectPage(ViewModel.CurrentItem.SubProject != null ? ViewModel.CurrentItem.SubProject.Id : -1, Shared.Models.WorkHours.CollectionContext.SubProjects, NotificationType.Subproject);
+            this.UniversalSelectPage(ViewModel.CurrentItem.SubProject != null ? ViewModel.CurrentItem.SubProject.Id : -1, Shared.Models.WorkHours.CollectionContext.SubProjects, NotificationType.SubProject);
         }
 
         protected void AreaSection_Click(object sender, EventArgs e)
@@ -1762,7 +1762,7 @@ namespace MidaTo.Android
         /// selected item to mark, with -1 meaning none. The picked position is written back through
         /// ContextAwareSelectedIndex.
         /// </summary>
-        protected void UniversalSelectPage(Int32 id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = NotificationType.Undefined)
+        protected void UniversalSelectPage(Int32 id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = NotificationType.None)
         {
             // Only a real context replaces the view model's context and notification type. None
             // means the caller has already set both.

@@ -116,12 +116,12 @@ namespace MidaTo.Android
 			// so a running geofence mode is kept when tracking starts.
 			switch (GeopositioningSettings.Instance.LocationManagerMode)
 			{
-				case LocationManagerState.NONE:
-				case LocationManagerState.INAPP:
-					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.BACKGROUND;
+				case LocationManagerState.None:
+				case LocationManagerState.InAppTrackingMode:
+					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.TrackingMode;
 					break;
-				case LocationManagerState.GEOBACKGROUND:
-					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.GEOBACKGROUNDANDINAPP;
+				case LocationManagerState.GeofencingMode:
+					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.All;
 					break;
 			}
 			// The foreground service starts before location updates are requested, and IsTracking
@@ -137,11 +137,11 @@ namespace MidaTo.Android
 			// GEOBACKGROUNDANDINAPP goes back to GEOBACKGROUND. Other modes are left unchanged.
 			switch (GeopositioningSettings.Instance.LocationManagerMode)
 			{
-				case LocationManagerState.BACKGROUND:
-					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.NONE;
+				case LocationManagerState.TrackingMode:
+					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.None;
 					break;
-				case LocationManagerState.GEOBACKGROUNDANDINAPP:
-					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.GEOBACKGROUND;
+				case LocationManagerState.All:
+					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.GeofencingMode;
 					break;
 			}
 			this.StopTrackLocationService();
@@ -157,16 +157,16 @@ namespace MidaTo.Android
 		{
 			switch (GeopositioningSettings.Instance.LocationManagerMode)
 			{
-				case LocationManagerState.NONE:
-				case LocationManagerState.INAPP:
+				case LocationManagerState.None:
+				case LocationManagerState.InAppTrackingMode:
 					{
-						GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.INAPP;
+						GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.InAppTrackingMode;
 						await locationManager.StartUpdatingLocation();
 					}
 					break;
 				// Geofence mode is left as it is, so in-app tracking does not replace background
 				// geofencing.
-				case LocationManagerState.GEOBACKGROUND:
+				case LocationManagerState.GeofencingMode:
 					{
                         await locationManager.StartUpdatingLocation();
 					}
@@ -181,15 +181,15 @@ namespace MidaTo.Android
 			// running while background tracking owns them.
 			switch (GeopositioningSettings.Instance.LocationManagerMode)
 			{
-				case LocationManagerState.NONE:
-				case LocationManagerState.INAPP:
+				case LocationManagerState.None:
+				case LocationManagerState.InAppTrackingMode:
 					{
-						GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.NONE;
+						GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.None;
 
                         await locationManager.StopUpdatingLocation();
 					}
 					break;
-				case LocationManagerState.GEOBACKGROUND:
+				case LocationManagerState.GeofencingMode:
 					{
 
                         await locationManager.StopUpdatingLocation();
@@ -383,14 +383,14 @@ namespace MidaTo.Android
 			{
 				// Starting geofencing while background tracking is on gives the combined mode.
 				// Modes without background tracking become GEOBACKGROUND.
-				case LocationManagerState.BACKGROUND:
-					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.GEOBACKGROUNDANDINAPP;
+				case LocationManagerState.TrackingMode:
+					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.All;
 					break;
-				case LocationManagerState.GEOBACKGROUND:
-				case LocationManagerState.GEOBACKGROUNDANDINAPP:
+				case LocationManagerState.GeofencingMode:
+				case LocationManagerState.All:
 					break;
 				default:
-					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.GEOBACKGROUND;
+					GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.GeofencingMode;
 					break;
 			}
 			locationManager.StartGeofenceMonitoring(typeof(PullLocationService), typeof(GeofenceTransitionsIntentService));
@@ -405,13 +405,13 @@ namespace MidaTo.Android
 		public void StopGeofenceMonitoring(bool saveState = true)
 		{
 			var lmMode = GeopositioningSettings.Instance.LocationManagerMode;
-			if (lmMode == LocationManagerState.GEOBACKGROUND)
+			if (lmMode == LocationManagerState.GeofencingMode)
 			{
-				GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.NONE;
+				GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.None;
 			}
-			else if (lmMode == LocationManagerState.GEOBACKGROUNDANDINAPP)
+			else if (lmMode == LocationManagerState.All)
 			{
-				GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.BACKGROUND;
+				GeopositioningSettings.Instance.LocationManagerMode = LocationManagerState.TrackingMode;
 
 			}
 			locationManager.StopGeofenceMonitoring(typeof(PullLocationService), typeof(GeofenceTransitionsIntentService));

@@ -32,8 +32,8 @@ namespace MidaTo.Android {
         private LocationServiceStateReceiver() { }
 
         public override void OnReceive(Context context, Intent intent) {
-            bool geofenceSelected = Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.Geofence
-                || Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.Waypoints;
+            bool geofenceSelected = Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.GeofencingMode
+                || Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.All;
             // The location dialog is requested at most once while RequestSent stays true. It is
             // shown only in geofence or waypoint mode, with location off and the app in the
             // foreground.

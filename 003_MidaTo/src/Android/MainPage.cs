@@ -797,18 +797,18 @@ namespace MidaTo.Android
             Func<object[], Task> processSJACompletedToast = new Func<object[], Task>(ProcessSJACompletedToast);
             Func<object[], Task> processHandbookUpdatedToast = new Func<object[], Task>(ProcessHandbookUpdatedToast);
 
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SmartCard, processSmartCardToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.Settings, processSettingsToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.WorkhourReminder, processWorkhoursReminderToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.RUHEResponsibleCommented, processReport);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.RUHRIResponsibleCommented, processReport);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.WorkhoursAdminEdit, processWorkhourAdminEditToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.NewCompanyNewsPost, processCompanyNewsPostToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.FaultReportUpdated, processFaultReportToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SJARequestSign, processSJARequestSignToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SJAUpdate, processSJAUpdatedToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SJACompletedSigning, processSJACompletedToast);
-            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.HandbookUpdated, processHandbookUpdatedToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.WorkDayDashboard, processSmartCardToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.CompanySettings, processSettingsToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.WorkHourReminder, processWorkhoursReminderToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.RUHNewComment, processReport);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.QDNewComment, processReport);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.WorkHourAdminEdit, processWorkhourAdminEditToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.CompanyNewsPost, processCompanyNewsPostToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.FaultReport, processFaultReportToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SJASignatureRequest, processSJARequestSignToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SJAUpdated, processSJAUpdatedToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.SJASignatureCompleted, processSJACompletedToast);
+            NotificationHandler.Instance.RegisterDelegateForKey(MidaTo.Shared.Models.PushNotifications.NotificationType.HandbookVersionUpdate, processHandbookUpdatedToast);
         }
 
         /// <summary>
@@ -1013,7 +1013,7 @@ namespace MidaTo.Android
                 {
                     if (notification?.Ids?.Count > 1)
                     {
-                        notification.Type = Shared.Models.PushNotifications.NotificationType.WorkhoursAdminRefresh;
+                        notification.Type = Shared.Models.PushNotifications.NotificationType.WorkhoursAdminEditPulse;
                         ViewModelBase.Broker.Push(notification);
                         return;
                     }
@@ -1028,7 +1028,7 @@ namespace MidaTo.Android
                 {
                     if (notification?.Ids?.Count == 1 && notification.Ids[0] == viewModel.CurrentItem.Id)
                     {
-                        notification.Type = Shared.Models.PushNotifications.NotificationType.WorkhoursAdminRefresh;
+                        notification.Type = Shared.Models.PushNotifications.NotificationType.WorkhoursAdminEditPulse;
                         ViewModelBase.Broker.Push(notification);
                         return;
                     }
@@ -1145,7 +1145,7 @@ namespace MidaTo.Android
                 {
                     if (notification.Ids.Count > 0)
                     {
-                        notification.Type = Shared.Models.PushNotifications.NotificationType.CompanyNewsRefresh;
+                        notification.Type = Shared.Models.PushNotifications.NotificationType.CompanyNewsPostPulse;
                         ViewModelBase.Broker.Push(notification);
                         ProgressManager.End();
                         return;
@@ -1281,7 +1281,7 @@ namespace MidaTo.Android
                     && NavigationManager.CurrentPageType
                     == typeof(MachineFaultReportDetailsPage) && notification.Ids.Count == 1)
                 {
-                    notification.Type = Shared.Models.PushNotifications.NotificationType.FaultReportDetailsRefresh;
+                    notification.Type = Shared.Models.PushNotifications.NotificationType.FaultReportPulse;
                     ViewModelBase.Broker.Push(notification);
                     ProgressManager.End();
                 }
@@ -1964,7 +1964,7 @@ namespace MidaTo.Android
         /// </summary>
         private void OnConnectionChanged(ConnectionStatus status)
         {
-            if (ViewModelBase.AppState == ApplicationState.Online && status == ConnectionStatus.None
+            if (ViewModelBase.AppState == ApplicationState.Online && status == ConnectionStatus.Lost
                 && !Settings.Instance.IsImpersonated && RegistrationRules.Instance.OfflineSupport)
             {
                 AppStateManager.ShowNoInternetConnectionDialogWhenStateChanged(this);
@@ -3966,7 +3966,7 @@ namespace MidaTo.Android
             NavigationManager.FullEraseBackStack();
 
             Settings.Instance.LogOff(true, false);
-            FontScaleManager.OnFontScaleChanged(Settings.Instance.FontScale > 0 ? FontScaleType.Large : FontScaleType.Standard);
+            FontScaleManager.OnFontScaleChanged(Settings.Instance.FontScale > 0 ? FontScaleType.Large : FontScaleType.Normal);
             
             Intent loginIntent = new Intent(this, typeof(LoginPage));
             loginIntent.AddFlags(ActivityFlags.ClearTop);

@@ -132,8 +132,8 @@ namespace MidaTo.Android
 
 			switch (notification.Type)
 			{
-				case NotificationType.RUH_CREATE:
-				case NotificationType.RUH_COMMENT:
+				case NotificationType.QDNewComment:
+				case NotificationType.RUHNewComment:
 					// Reads Ids[0] with no count check, so a report push must carry at least one
 					// id.
 					if (Settings.Instance.TopListener is RUHViewModel && RUHViewModel.Instance.CurrentReportId == notification.Ids[0])
@@ -154,16 +154,16 @@ namespace MidaTo.Android
 						Notify(notification);
 					}
 					break;
-				case NotificationType.GEOFENCE_EXIT:
+				case NotificationType.GeofenceExternalUpdate:
 					// Geofence exits are shown and the fences re-registered only in the two
 					// start-on-launch location modes.
-					if (GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.StartOnLaunchResetWhenAllOut || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.StartOnLaunch)
+					if (GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.All || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.GeofencingMode)
 					{
 						Notify(notification);
 						await UpdateGeofences();
 					}
 					break;
-				case NotificationType.WH_REMINDER:
+				case NotificationType.WorkHourReminder:
 					// These channels pass the localization keys directly, so the keys themselves
 					// become the channel name and description.
 					channelName = WH_REMINDER_CHANNEL_NAME_KEY;
@@ -171,34 +171,34 @@ namespace MidaTo.Android
 					PushNotificationService.Instance.CreatePushChannel(WH_REMINDER_CH_ID, channelName, channelId, NotificationImportance.Max); //Workhour Reminder channel
 					Notify(notification);
 					break;
-				case NotificationType.WH_ADMIN_EDIT:
+				case NotificationType.WorkHourAdminEdit:
 					channelName = WH_ADMIN_EDIT_CHANNEL_NAME_KEY;
 					channelId = WH_ADMIN_EDIT_CHANNEL_DESCRIPTION_KEY;
 					PushNotificationService.Instance.CreatePushChannel(WH_ADMIN_EDIT_CH_ID, channelName, channelId, NotificationImportance.Max); //Workhour Admin Edit channel
 					Notify(notification);
 					break;
-				case NotificationType.COMPANY_NEWS_POST:
+				case NotificationType.CompanyNewsPost:
 					channelName = COMPANY_NEWS_POST_CH_NAME_KEY;
 					channelId = COMPANY_NEWS_POST_CH_DESCRIPTION_KEY;
 					PushNotificationService.Instance.CreatePushChannel(COMPANY_NEWS_POST_CH_ID, channelName, channelId, NotificationImportance.Max); //Company News Post channel
 					Notify(notification);
 					break;
-				case NotificationType.FAULT_SAVES:
+				case NotificationType.FaultReport:
 					channelName = LocalizationManager.Translate(FAULT_REPORT_CH_NAME_KEY);
 					channelId = LocalizationManager.Translate(FAULT_REPORT_CH_DESCRIPTION_KEY);
 					PushNotificationService.Instance.CreatePushChannel(FAULT_REPORT_CH_ID, channelName, channelId, NotificationImportance.Max); //Fault Report channel
 					Notify(notification);
 					break;
-				case NotificationType.SJA_REQUEST:
-				case NotificationType.SJA_SIGN:
-				case NotificationType.SJA_SIGN_COMPLETED_FOR_EVERYONE:
+				case NotificationType.SJASignatureRequest:
+				case NotificationType.SJAUpdated:
+				case NotificationType.SJASignatureCompleted:
 					channelName = LocalizationManager.Translate(SJA_SIGNATURES_CH_NAME_KEY);
 					channelId = LocalizationManager.Translate(SJA_SIGNATURES_CH_DESCRIPTION_KEY);
 					PushNotificationService.Instance.CreatePushChannel(SJA_SIGNATURES_CH_ID, channelName, channelId, NotificationImportance.Max); //SJA Signatures channel
 					Notify(notification);
 					break;
 
-				case NotificationType.HANDBOOK_UPDATE:
+				case NotificationType.HandbookVersionUpdate:
 					channelName = LocalizationManager.Translate(HANDBOOK_UPDATES_CH_NAME_KEY);
 					channelId = LocalizationManager.Translate(HANDBOOK_UPDATES_CH_DESCRIPTION_KEY);
 					PushNotificationService.Instance.CreatePushChannel(HANDBOOK_UPDATES_CH_ID, channelName, channelId, NotificationImportance.Max); //Handbook Updates channel
@@ -268,51 +268,51 @@ namespace MidaTo.Android
 				int id = 0;
 				switch (notification.Type)
 				{
-					case NotificationType.GEOFENCE_EXIT:
+					case NotificationType.GeofenceExternalUpdate:
 						tag = "GEOFENCE_NOTIFICATION";
 						chId = "gChannelId";
 						id = NOTIFICATION_GEOEXT_ID;
 						break;
-					case NotificationType.RUH_CREATE:
-					case NotificationType.RUH_COMMENT:
+					case NotificationType.QDNewComment:
+					case NotificationType.RUHNewComment:
 						tag = "REPORT_NOTIFICATION";
 						chId = NOTIFICATION_CH_ID;
 						id = NOTIFICATION_ID;
 						break;
-					case NotificationType.WH_REMINDER:
+					case NotificationType.WorkHourReminder:
 						tag = "WH_REMINDER_NOTIFICATION";
 						chId = WH_REMINDER_CH_ID;
 						id = NOTIFICATION_WH_REM_ID;
 						break;
-					case NotificationType.WH_ADMIN_EDIT:
+					case NotificationType.WorkHourAdminEdit:
 						tag = "WH_ADMIN_EDIT_NOTIFICATION";
 						chId = WH_ADMIN_EDIT_CH_ID;
 						// Using the item id as the notification id gives one notification per
 						// item; items without ids share the fixed fallback id.
 						id = notification.Ids.Count > 0 ? notification.Ids[0] : NOTIFICATION_WH_ADMIN_ID;
 						break;
-					case NotificationType.COMPANY_NEWS_POST:
+					case NotificationType.CompanyNewsPost:
 						tag = "COMPANY_NEWS_POST_NOTIFICATION";
 						chId = COMPANY_NEWS_POST_CH_ID;
 						id = notification.Ids.Count > 0 ? notification.Ids[0] : NOTIFICATION_COMPANY_NEWS_POST_ID;
 						break;
-					case NotificationType.FAULT_SAVES:
+					case NotificationType.FaultReport:
 						tag = "FAULT_REPORT_NOTIFICATION";
 						chId = FAULT_REPORT_CH_ID;
 						id = notification.Ids.Count > 0 ? notification.Ids[0] : NOTIFICATION_FAULT_REPORT_ID;
 						break;
-					case NotificationType.SJA_SIGN:
-					case NotificationType.SJA_REQUEST:
+					case NotificationType.SJAUpdated:
+					case NotificationType.SJASignatureRequest:
 						tag = "SJA_REQUEST_SIGN_NOTIFICATION";
 						chId = SJA_SIGNATURES_CH_ID;
 						id = notification.Ids.Count > 0 ? notification.Ids[0] : SJA_REQUEST_SIGN_ID;
 						break;
-					case NotificationType.SJA_SIGN_COMPLETED_FOR_EVERYONE:
+					case NotificationType.SJASignatureCompleted:
 						tag = "SJA_COMLETION_NOTIFICATION";
 						chId = SJA_SIGNATURES_CH_ID;
 						id = notification.Ids.Count > 0 ? notification.Ids[0] : SJA_SIGN_COMPLETED_ID;
 						break;
-					case NotificationType.HANDBOOK_UPDATE:
+					case NotificationType.HandbookVersionUpdate:
 						tag = "HANDBOOK_UPDATE_NOTIFICATION";
 						chId = HANDBOOK_UPDATES_CH_ID;
 						id = notification.Ids.Count > 0 ? notification.Ids[0] : HANDBOOK_UPDATE_ID;
@@ -322,7 +322,7 @@ namespace MidaTo.Android
 				}
 
 				pendingIntent.PutExtra("bundle", bundle);
-				if(notification.Type != NotificationType.HANDBOOK_UPDATE)
+				if(notification.Type != NotificationType.HandbookVersionUpdate)
 				{
 					// The id also serves as the pending-intent request code, so notifications with
 					// different ids do not overwrite one another's extras.
@@ -340,7 +340,7 @@ namespace MidaTo.Android
 					builder.SetChannelId(chId);
 				}
 
-				if (notification.Type == NotificationType.SJA_REQUEST)
+				if (notification.Type == NotificationType.SJASignatureRequest)
 				{
 					Intent buttonIntent = new Intent(this, typeof(SnoozeReceiver));
 					Bundle actionBundle = new Bundle();

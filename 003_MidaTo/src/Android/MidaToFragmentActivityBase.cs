@@ -39,8 +39,8 @@ namespace MidaTo.Android
             MidaToSettingsViewModel.DBService.GetUserGeofenceSettings(Shared.Settings.Instance.UserId, ref geofencingEnabled);
 
             // If is eligible  
-            if ((Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.GeofencingOnly ||
-                Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.GeofencingSWPOnly) ||
+            if ((Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.GeofencingMode ||
+                Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.All) ||
                 geofencingEnabled)
             {
                 //if service isn't active

@@ -67,8 +67,8 @@ namespace MidaTo.Android
             NotificationType nType = (NotificationType)bdl.GetInt("NOTIFICATION_TYPE", -1);
             switch (nType)
             {
-                case NotificationType.QDNotification:
-                case NotificationType.RUENotification:
+                case NotificationType.QDNewComment:
+                case NotificationType.RUHNewComment:
                     var Ids = bdl.GetIntArray("IDS");
                     if (Ids == null || Ids.Length == 0)
                         break;
@@ -119,11 +119,11 @@ namespace MidaTo.Android
                     // When both card options are on, or when neither is, Scan is chosen; Byggekort
                     // is used only when it is the only option enabled.
                     if (byggekort.GetValueOrDefault() && id06.GetValueOrDefault())
-                        mode = SmartCardMode.Scan;
+                        mode = SmartCardMode.ID06;
                     else if (byggekort.GetValueOrDefault())
                         mode = SmartCardMode.Byggekort;
                     else
-                        mode = SmartCardMode.Scan;
+                        mode = SmartCardMode.ID06;
 
                     parameters = new object[] { mode, notification };
 
@@ -173,11 +173,11 @@ namespace MidaTo.Android
             ReportType rType = ReportType.None;
             switch (t)
             {
-                case NotificationType.RUENotification:
+                case NotificationType.RUHNewComment:
                     rType = ReportType.RUE;
                     break;
 
-                case NotificationType.QDNotification:
+                case NotificationType.QDNewComment:
                     rType = ReportType.QD;
                     break;
 

@@ -625,7 +625,7 @@ namespace MidaTo.Android
         /// the caller must already have set ViewModel.CollectionContext, as the recipient and
         /// permission handlers do.
         /// </summary>
-        protected void UniversalMultiSelectPage(OrdersCollectionContext collectionContext = OrdersCollectionContext.None, NotificationType notificationType = NotificationType.Unknown)
+        protected void UniversalMultiSelectPage(OrdersCollectionContext collectionContext = OrdersCollectionContext.None, NotificationType notificationType = NotificationType.None)
         {
             if (collectionContext != OrdersCollectionContext.None)
             {
@@ -678,7 +678,7 @@ namespace MidaTo.Android
         /// passed when no customer is set. The plus callback lets the user create a new entry from
         /// the list.
         /// </summary>
-        protected void UniversalSelectPage(int id, OrdersCollectionContext collectionContext = OrdersCollectionContext.None, NotificationType notificationType = NotificationType.Unknown, string title = "", Action plusClickCallback = null)
+        protected void UniversalSelectPage(int id, OrdersCollectionContext collectionContext = OrdersCollectionContext.None, NotificationType notificationType = NotificationType.None, string title = "", Action plusClickCallback = null)
         {
             if (collectionContext != OrdersCollectionContext.None)
             {

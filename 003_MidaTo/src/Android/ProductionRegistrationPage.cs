@@ -452,14 +452,14 @@ namespace MidaTo.Android
         private void ProjectSection_RowClicked(object sender, EventArgs e)
         {
             // -1 means nothing is selected.
-            UniversalSelectPage(CurrentItem.Project != null ? CurrentItem.Project.Id : -1, GoodsRegistrationCollectionContext.Project, NotificationType.project);
+            UniversalSelectPage(CurrentItem.Project != null ? CurrentItem.Project.Id : -1, GoodsRegistrationCollectionContext.Project, NotificationType.Project);
         }
 
         private void SubprojectSection_RowClicked(object sender, EventArgs e)
         {
             if (ViewModel.CurrentSubprojects != null && ViewModel.CurrentSubprojects.Count > 0)
             {
-                UniversalSelectPage(CurrentItem.SubProject != null ? CurrentItem.SubProject.Id : -1, GoodsRegistrationCollectionContext.Subproject, NotificationType.subProject);
+                UniversalSelectPage(CurrentItem.SubProject != null ? CurrentItem.SubProject.Id : -1, GoodsRegistrationCollectionContext.Subproject, NotificationType.SubProject);
             }
         }
 

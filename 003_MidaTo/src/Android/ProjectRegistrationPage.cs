@@ -727,7 +727,7 @@ namespace MidaTo.Android
             // -1 means no customer is selected yet. The collection context depends on whether the
             // project already has an id.
             this.UniversalSelectPage(CurrentItem.Customer != null ? CurrentItem.Customer.Id : -1,
-                                     CurrentItem.Id > 0 ? CollectionContext.Projects__Details : CollectionContext.Projects__New,
+                                     CurrentItem.Id > 0 ? CollectionContext.Customers : CollectionContext.CustomersActive,
                                      NotificationType.Projects__Customers,
                                      LocalizationManager.Translate("Customers"),
                                      createCustomerCallback);

@@ -532,7 +532,7 @@ namespace MidaTo.Android
         /// An id of -1 means nothing is currently selected. With no context given, the previously
         /// set context is reused. An empty collection opens no picker at all.
         /// </summary>
-        private void UniversalSelectPage(int id, TriplogCollectionContext collectionContext = TriplogCollectionContext.None, NotificationType notificationType = NotificationType.Default)
+        private void UniversalSelectPage(int id, TriplogCollectionContext collectionContext = TriplogCollectionContext.None, NotificationType notificationType = NotificationType.None)
         {
             bool hasContext = collectionContext != TriplogCollectionContext.None;
             if (hasContext)
@@ -617,7 +617,7 @@ namespace MidaTo.Android
 
         private void RateSection_RowClicked(object sender, EventArgs e)
         {
-            this.UniversalSelectPage((this.CurrentItem.Rate != null) ? this.CurrentItem.Rate.Id : -1, TriplogCollectionContext.Rates, NotificationType.Default);
+            this.UniversalSelectPage((this.CurrentItem.Rate != null) ? this.CurrentItem.Rate.Id : -1, TriplogCollectionContext.Rates, NotificationType.None);
         }
 
         private async void TripBoxSection_TripChanged(object sender, EventArgs e)

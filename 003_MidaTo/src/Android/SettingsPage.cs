@@ -154,8 +154,8 @@ namespace MidaTo.Android
             geofencingEnableTitle.Text = LocalizationManager.Translate("GeofenceReminder");
 
             // The switch counts as on for both active states, Active and ActiveStarted.
-            geofencingEnableSwitchButton.IsChecked = (MidaTo.Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.Active
-                                                        || Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.ActiveStarted);
+            geofencingEnableSwitchButton.IsChecked = (MidaTo.Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.GeofencingMode
+                                                        || Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.All);
             geofencingEnableSwitchButton.Invalidate();
 
             var appVersion = Activity.PackageManager.GetPackageInfo(Activity.PackageName, 0);
@@ -373,28 +373,28 @@ namespace MidaTo.Android
             var settings = ViewModel.Settings;
             switch (MidaTo.Shared.GeopositioningSettings.Instance.LocationManagerMode)
             {
-                case Shared.Enums.LocationManagerState.NotInitialized:
+                case Shared.Enums.LocationManagerState.None:
                     if (turnOn)
                     {
-                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.Active;
+                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.GeofencingMode;
                     }
                     break;
-                case Shared.Enums.LocationManagerState.StoppedTemporary:
+                case Shared.Enums.LocationManagerState.TrackingMode:
                     if (turnOn)
                     {
-                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.ActiveStarted;
+                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.All;
                     }
                     break;
-                case Shared.Enums.LocationManagerState.Active:
+                case Shared.Enums.LocationManagerState.GeofencingMode:
                     if (turnOn == false)
                     {
-                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.NotInitialized;
+                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.None;
                     }
                     break;
-                case Shared.Enums.LocationManagerState.ActiveStarted:
+                case Shared.Enums.LocationManagerState.All:
                     if (turnOn == false)
                     {
-                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.StoppedTemporary;
+                        settings.LocationManagerMode = Shared.Enums.LocationManagerState.TrackingMode;
                     }
                     break;
             }

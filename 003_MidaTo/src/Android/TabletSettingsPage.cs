@@ -153,7 +153,7 @@ namespace MidaTo.Android
             geofencingEnableTitle.Text = LocalizationManager.Translate("GeofenceReminder"); // set the translation text
 
             // The switch reflects both inspector modes, with or without report, as on.
-            geofencingEnableSwitchButton.IsChecked = GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.OnInspector || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.OnInspectorWithReport;
+            geofencingEnableSwitchButton.IsChecked = GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.GeofencingMode || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.All;
             geofencingEnableSwitchButton.Invalidate();
 
             // Set the version
@@ -343,31 +343,31 @@ namespace MidaTo.Android
             var currentMode = GeopositioningSettings.Instance.LocationManagerMode;
             switch (currentMode)
             {
-                case LocationManagerState.Off:
+                case LocationManagerState.None:
                     if (turnOn)
                     {
-                        settings.LocationManagerMode = LocationManagerState.OnInspector;
+                        settings.LocationManagerMode = LocationManagerState.GeofencingMode;
                     }
                     break;
 
-                case LocationManagerState.OnWithReport:
+                case LocationManagerState.TrackingMode:
                     if (turnOn)
                     {
-                        settings.LocationManagerMode = LocationManagerState.OnInspectorWithReport;
+                        settings.LocationManagerMode = LocationManagerState.All;
                     }
                     break;
 
-                case LocationManagerState.OnInspector:
+                case LocationManagerState.GeofencingMode:
                     if (!turnOn)
                     {
-                        settings.LocationManagerMode = LocationManagerState.Off;
+                        settings.LocationManagerMode = LocationManagerState.None;
                     }
                     break;
 
-                case LocationManagerState.OnInspectorWithReport:
+                case LocationManagerState.All:
                     if (!turnOn)
                     {
-                        settings.LocationManagerMode = LocationManagerState.OnWithReport;
+                        settings.LocationManagerMode = LocationManagerState.TrackingMode;
                     }
                     break;
             }

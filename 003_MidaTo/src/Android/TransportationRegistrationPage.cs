@@ -1095,7 +1095,7 @@ namespace MidaTo.Android
             }
         }
 
-        protected void UniversalSelectPage(int id, GoodsRegistrationCollectionContext collectionContext = GoodsRegistrationCollectionContext.None, NotificationType notificationType = NotificationType.Unset, bool useProducts = false)
+        protected void UniversalSelectPage(int id, GoodsRegistrationCollectionContext collectionContext = GoodsRegistrationCollectionContext.None, NotificationType notificationType = NotificationType.None, bool useProducts = false)
         {
             // With None, the caller has already set CollectionContext and the notification type is
             // left unchanged.

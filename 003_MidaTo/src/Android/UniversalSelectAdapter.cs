@@ -224,7 +224,7 @@ namespace MidaTo.Android
 
             holder.Id = named.Id;
             // Any item that is not a Project is tagged as SubProject, whatever its real type.
-            holder.ItemType = named is Project ? Shared.Models.Pulse.CollectionType.Project : Shared.Models.Pulse.CollectionType.SubProject;
+            holder.ItemType = named is Project ? Shared.Models.Pulse.CollectionType.Projects : Shared.Models.Pulse.CollectionType.SubProjects;
             holder.title.Text = named.Name;
 
             holder.position = position;

@@ -153,7 +153,7 @@ namespace MidaTo.Shared
             news = new ObservableCollection<News>();
             midatoNews = new ObservableCollection<News>();
 
-            Broker.Subscribe(this, Models.PushNotifications.NotificationType.NEWS_UPDATED);
+            Broker.Subscribe(this, Models.PushNotifications.NotificationType.CompanyNewsPostPulse);
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace MidaTo.Shared
                     MainViewModel.Instance.NotificationCount--;
                     article.IsNotRead = false;
 
-                    var itemTypee = (newsType == NewsCompanyType.MidaTo ? ItemType.NEWS_MIDATO : ItemType.NEWS_COMPANY);
+                    var itemTypee = (newsType == NewsCompanyType.MidaTo ? ItemType.NewsFromMidaTo : ItemType.NewsFromCompany);
 
 
                     for (int i = 0; i < MainViewModel.Instance.UserMenu.Count; i++)
@@ -295,7 +295,7 @@ namespace MidaTo.Shared
             CurrentArticle = null;
 
             // Subscribes again after clearing, so the view model keeps receiving news pushes.
-            Broker.Subscribe(this, Models.PushNotifications.NotificationType.NEWS_UPDATED);
+            Broker.Subscribe(this, Models.PushNotifications.NotificationType.CompanyNewsPostPulse);
         }
         public override void Refresh()
         {
@@ -313,7 +313,7 @@ namespace MidaTo.Shared
             {
                 switch (t)
                 {
-                    case Models.PushNotifications.NotificationType.NEWS_UPDATED:
+                    case Models.PushNotifications.NotificationType.CompanyNewsPostPulse:
                         // These early returns leave the lambda, so RaisePulseUpdate is skipped
                         // when nothing was fetched or found.
                         if (message.Ids == null || message.Ids.Count == 0)

@@ -42,6 +42,11 @@ namespace MidaTo.Shared
 
         public const int RUH = 21;
 
+        /// <summary>
+        /// Marks a signature whose upload failed, in the StatusDTO kept for the retry.
+        /// </summary>
+        public const int Signature = 22;
+
         public const int QD = 23;
 
         public const int SJAParticipant = 24;

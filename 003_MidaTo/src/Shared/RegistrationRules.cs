@@ -1653,7 +1653,7 @@ namespace MidaTo.Shared
 			bool foundNotSending = false;
 			for (int i = 0; i < item.Images.Count; i++)
 			{
-				if (item.Images[i].Status == ImageStatus.Ready || item.Images[i].Status == ImageStatus.Fail)
+				if (item.Images[i].Status == ImageStatus.Local || item.Images[i].Status == ImageStatus.Fail)
 				{
 					foundNotSending = true;
 					break;
@@ -2998,7 +2998,7 @@ namespace MidaTo.Shared
 			}
 			// Null hours or kilometres count as 0, and a workhour report needs at least one of
 			// them above zero.
-			if (item.Mode == MachineReportMode.Workhour && (item.Hours ?? 0) == 0 && (item.Kilometers ?? 0) == 0)
+			if (item.Mode == MachineReportMode.Hours && (item.Hours ?? 0) == 0 && (item.Kilometers ?? 0) == 0)
 			{
 				machineError = MachineValidationError.Error8;
 				SetMachineError(ref machineError, ref validation);

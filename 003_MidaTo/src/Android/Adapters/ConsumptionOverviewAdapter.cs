@@ -94,7 +94,7 @@ namespace MidaTo.Android.Adapters
             view.Position = position;
             view.IsLock = item.IsSigned;
             // Closed is the delete-mode state; every other row is drawn normal.
-            view.UpdateState((idItemInDeleteMode == item.Id) ? SlideStates.Closed : SlideStates.Normal);
+            view.UpdateState((idItemInDeleteMode == item.Id) ? SlideStates.Left : SlideStates.Right);
 
             return view;
         }

@@ -104,7 +104,7 @@ namespace MidaTo.Android.Adapters
 
             // Only the row whose item id matches the stored open id is drawn opened, and every
             // other row is forced closed.
-            view.UpdateState(idItemInDeleteMode == item.Id ? SlideStates.Opened : SlideStates.Closed);
+            view.UpdateState(idItemInDeleteMode == item.Id ? SlideStates.Left : SlideStates.Right);
 
             return view;
         }

@@ -126,7 +126,7 @@ namespace MidaTo.Android.Adapters
             view.Position = position;
             view.IsLock = item.IsSigned;
             // Only the item whose id matches the stored open id is drawn swiped open.
-            view.UpdateState(idItemInDeleteMode == item.Id ? SlideStates.Opened : SlideStates.Closed);
+            view.UpdateState(idItemInDeleteMode == item.Id ? SlideStates.Left : SlideStates.Right);
 
             return view;
         }

@@ -115,7 +115,7 @@ namespace MidaTo.Android.Adapters
 
             // Only the row whose trip id matches the remembered id is drawn slid open; every other
             // row is drawn closed.
-            overviewView.UpdateState(idItemInDeleteMode == tripRecord.Id ? SlideStates.FullSlide : SlideStates.Normal);
+            overviewView.UpdateState(idItemInDeleteMode == tripRecord.Id ? SlideStates.Left : SlideStates.Right);
 
             return overviewView;
         }

@@ -15,7 +15,7 @@ namespace MidaTo.Android.BroadcastReceivers
         // is usable.
         public override void OnReceive(Context context, Intent intent)
         {
-            if (GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.Smart || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.On)
+            if (GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.GeofencingMode || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.All)
             {
                 var allow = LocationManager.Instance.IsEnabled;
 

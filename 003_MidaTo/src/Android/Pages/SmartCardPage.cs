@@ -294,7 +294,7 @@ namespace MidaTo.Android.Pages
             // Unchecking only calls the server directly when the location manager is in neither
             // GeofencingOnly nor Auto mode; in those modes it goes through the permission and
             // registration path below.
-            if (!checkedChangeEventArgs.IsChecked && GeopositioningSettings.Instance.LocationManagerMode != LocationManagerState.GeofencingOnly && GeopositioningSettings.Instance.LocationManagerMode != LocationManagerState.Auto)
+            if (!checkedChangeEventArgs.IsChecked && GeopositioningSettings.Instance.LocationManagerMode != LocationManagerState.GeofencingMode && GeopositioningSettings.Instance.LocationManagerMode != LocationManagerState.All)
             {
                 await UnregisterFence();
                 return;
@@ -490,7 +490,7 @@ namespace MidaTo.Android.Pages
             // Geofences can only be registered in GeofencingOnly or Auto mode. Otherwise the user
             // is asked to enable it: stored geofences are loaded, monitoring is started, and the
             // method runs again, now in a valid mode.
-            if (!(GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.GeofencingOnly || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.Auto))
+            if (!(GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.GeofencingMode || GeopositioningSettings.Instance.LocationManagerMode == LocationManagerState.All))
             {
                 ProgressManager.End();
                 AlertManager.Show(LocalizationManager.Translate("EnableGeofenceTitle"), LocalizationManager.Translate("EnableGeofenceMessage"), LocalizationManager.Translate("Ok"), LocalizationManager.Translate("Cancel"), async () =>

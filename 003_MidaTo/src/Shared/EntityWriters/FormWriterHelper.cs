@@ -311,7 +311,7 @@ namespace MidaTo.Shared.EntityWriters
 
 			// Text-type checkboxes send one boolean per box. Every other type sends only the first
 			// box, which must exist.
-			if (cbControl.CheckboxType == CheckboxType.Text)
+			if (cbControl.CheckboxType == CheckboxType.CombiText)
 			{
 				writer.WritePropertyName(ref sb, "CheckboxValues");
 				writer.StartArray(ref sb);

@@ -11,7 +11,7 @@ namespace MidaTo.Shared.Helpers
         /// when two entries match, and the result is None when nothing matches.
         /// </summary>
         public static GQLPermissionLevel CheckPermissions(List<GQLNodePermission> permissions) {
-            var userPermission = permissions.SingleOrDefault(it => it.Type == GQLPermissionType.User && CheckUserIdentifier(it.Identifier));
+            var userPermission = permissions.SingleOrDefault(it => it.Type == GQLPermissionType.Individual && CheckUserIdentifier(it.Identifier));
             if (userPermission != null) {
                 return userPermission.Level;
             }

@@ -168,7 +168,7 @@ namespace MidaTo.Shared.Internals
             {
                 LastConnectionBroken = InternetConnectionBroken;
 
-                RaiseConnectionChanged(InternetConnectionBroken ? ConnectionStatus.Inactive : ConnectionStatus.Active);
+                RaiseConnectionChanged(InternetConnectionBroken ? ConnectionStatus.Lost : ConnectionStatus.Active);
             }
         }
 

@@ -40,7 +40,7 @@ namespace MidaTo.Shared.Internals
             EntityWriterBase entity = null;
             switch (item.RegType)
             {
-                case HoursRegistrationType.Production:
+                case HoursRegistrationType.Hours:
                     {
                         entity = new WorkhourItemWriter(ref item);
                         break;

@@ -1054,7 +1054,7 @@ namespace MidaTo.Shared.LocalCache
                     .Push(new MidaTo.Shared.Models.PushNotifications.PushNotification{
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateProjects
+                        Type = PushNotifications.NotificationType.ProjectsPulse
                     });
                 }
 
@@ -1140,7 +1140,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateSubProjects
+                        Type = PushNotifications.NotificationType.SubProjectsPulse
                     });
                 }
 
@@ -1256,7 +1256,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateGoodsCategories
+                        Type = PushNotifications.NotificationType.GoodsCategoriesPulse
                     });
                 }
 
@@ -1305,7 +1305,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateGoodsUnits
+                    Type = PushNotifications.NotificationType.GoodsUnitsPulse
                 });
             }
 
@@ -1348,7 +1348,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateGoods
+                        Type = PushNotifications.NotificationType.GoodsPulse
                     });
                 }
 
@@ -1392,7 +1392,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateMachineCategories
+                    Type = PushNotifications.NotificationType.MachineCategoriesPulse
                 });
             }
 
@@ -1451,7 +1451,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateMachines
+                        Type = PushNotifications.NotificationType.MachinesPulse
                     });
                 }
 
@@ -1496,7 +1496,7 @@ namespace MidaTo.Shared.LocalCache
         /// </summary>
         public async Task<LocationsResult> GetLocations(LocationType locationType, bool pulse = false)
         {
-            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.Unknown;
+            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.None;
             LocationsResult result = new LocationsResult();
             result = await ViewModelBase.DataManager.GetLocations(locationType, true);
             if (result.StatusCode == System.Net.HttpStatusCode.OK && result.Items != null && result.Items.Count > 0)
@@ -1520,15 +1520,15 @@ namespace MidaTo.Shared.LocalCache
                 {
                     case LocationType.Tools:
                         targetCollection = ToolsLocations;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateToolsLocations;
+                        targetNotificationType = PushNotifications.NotificationType.ToolsLocationsPulse;
                         break;
                     case LocationType.Transportations:
                         targetCollection = TransportationLocations;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateTransportationLocations;
+                        targetNotificationType = PushNotifications.NotificationType.TransportationLocationsPulse;
                         break;
                     default:
                         targetCollection = TransportationLocations;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateTransportationLocations;
+                        targetNotificationType = PushNotifications.NotificationType.TransportationLocationsPulse;
                         break;
                 }
                 lock (item.ObjLock)
@@ -1592,7 +1592,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateGoodsFlows
+                    Type = PushNotifications.NotificationType.GoodsFlowsPulse
                 });
             }
 
@@ -1636,7 +1636,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateGoodsLocations
+                    Type = PushNotifications.NotificationType.GoodsLocationsPulse
                 });
             }
 
@@ -1680,7 +1680,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateCustomers
+                        Type = PushNotifications.NotificationType.CustomersPulse
                     });
                 }
             }
@@ -1719,7 +1719,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateDepartments
+                        Type = PushNotifications.NotificationType.DepartmentsPulse
                     });
                 }
             }
@@ -1768,7 +1768,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdatePermissions
+                        Type = PushNotifications.NotificationType.PermissionsPulse
                     });
                 }
 
@@ -1933,7 +1933,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateWorkDescriptions
+                        Type = PushNotifications.NotificationType.WorkDescriptionsPulse
                     });
                 }
             }
@@ -1972,7 +1972,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateWorkDescriptionCategories
+                        Type = PushNotifications.NotificationType.WorkDescriptionCategoriesPulse
                     });
                 }
             }
@@ -2020,7 +2020,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateAreas
+                        Type = PushNotifications.NotificationType.AreasPulse
                     });
                 }
             }
@@ -2058,7 +2058,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateAllowances
+                        Type = PushNotifications.NotificationType.AllowancesPulse
                     });
                 }
             }
@@ -2121,7 +2121,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateWages
+                        Type = PushNotifications.NotificationType.WagesPulse
                     });
                 }
             }
@@ -2164,7 +2164,7 @@ namespace MidaTo.Shared.LocalCache
         public async Task<AdditionsResult> GetAdditions(AdditionType additionType, bool pulse = false)
         {
             AdditionsResult result = new AdditionsResult();
-            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.Unknown;
+            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.None;
             result = await ViewModelBase.DataManager.GetAdditions(additionType);
             if (result.StatusCode == System.Net.HttpStatusCode.OK && result.Items != null && result.Items.Count > 0)
             {
@@ -2184,15 +2184,15 @@ namespace MidaTo.Shared.LocalCache
                 {
                     case AdditionType.Wage:
                         targetCollection = WageAdditions;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateWageAdditions;
+                        targetNotificationType = PushNotifications.NotificationType.AdditionsPulse;
                         break;
                     case AdditionType.Unit:
                         targetCollection = UnitAdditions;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateUnitAdditions;
+                        targetNotificationType = PushNotifications.NotificationType.UnitAdditionsPulse;
                         break;
                     default:
                         targetCollection = UnitAdditions;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateUnitAdditions;
+                        targetNotificationType = PushNotifications.NotificationType.UnitAdditionsPulse;
                         break;
                 }
                 lock (item.ObjLock)
@@ -2258,7 +2258,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateDeviationsReasons
+                        Type = PushNotifications.NotificationType.DeviationsReasonsPulse
                     });
                 }
 
@@ -2300,7 +2300,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateDeviationsRelations
+                        Type = PushNotifications.NotificationType.DeviationsRelationsPulse
                     });
                 }
 
@@ -2342,7 +2342,7 @@ namespace MidaTo.Shared.LocalCache
                     {
                         Title = "",
                         Message = "",
-                        Type = PushNotifications.NotificationType.PulseDidUpdateDeviationsSeverities
+                        Type = PushNotifications.NotificationType.DeviationsSeveritiesPulse
                     });
                 }
 
@@ -2412,7 +2412,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateToolsCategories
+                    Type = PushNotifications.NotificationType.ToolsCategoriesPulse
                 });
             }
             return result;
@@ -2455,7 +2455,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateFormsDefinitions
+                    Type = PushNotifications.NotificationType.FormsDefinitionsPulse
                 });
             }
 
@@ -2474,7 +2474,7 @@ namespace MidaTo.Shared.LocalCache
         public async Task<FormCategoryResult> GetFormCategoriesAsync(FormsMode mode, bool pulse = false)
         {
             FormCategoryResult result = new FormCategoryResult();
-            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.Unknown;
+            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.None;
             result = await ViewModelBase.DataManager.GetFormsCategoriesAsync((int)mode);
             if (result.StatusCode == System.Net.HttpStatusCode.OK && result.Items != null && result.Items.Count > 0)
             {
@@ -2494,15 +2494,15 @@ namespace MidaTo.Shared.LocalCache
                 {
                     case FormsMode.ProjectMode:
                         targetCollection = FormsProjectCategories;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateProjectsFormCategories;
+                        targetNotificationType = PushNotifications.NotificationType.FormsProjectCategoriesPulse;
                         break;
                     case FormsMode.Machine:
                         targetCollection = FormsMachineCategories;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateMachinesFormCategories;
+                        targetNotificationType = PushNotifications.NotificationType.FormsMachineCategoriesPulse;
                         break;
                     default:
                         targetCollection = FormsProjectCategories;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateProjectsFormCategories;
+                        targetNotificationType = PushNotifications.NotificationType.FormsProjectCategoriesPulse;
                         break;
                 }
                 
@@ -2593,7 +2593,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateIndependentFormCategories
+                    Type = PushNotifications.NotificationType.FormsProjectsPulse
                 });
             }
 
@@ -2612,7 +2612,7 @@ namespace MidaTo.Shared.LocalCache
         public async Task<FormCategoryResult> GetItemsWithTemporaryFormsAsync(FormsMode mode, bool pulse = false)
         {
             FormCategoryResult result = new FormCategoryResult();
-            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.Unknown;
+            PushNotifications.NotificationType targetNotificationType = PushNotifications.NotificationType.None;
             result = await ViewModelBase.DataManager.GetItemsWithTemporaryFormsAsync((int)mode);
             if (result.StatusCode == System.Net.HttpStatusCode.OK && result.Items != null)
             {
@@ -2632,15 +2632,15 @@ namespace MidaTo.Shared.LocalCache
                 {
                     case FormsMode.ProjectMode:
                         targetCollection = ProjectsWithTempForms;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateProjectsWithTempForms;
+                        targetNotificationType = PushNotifications.NotificationType.ProjectsWithTempFormsPulse;
                         break;
                     case FormsMode.Machine:
                         targetCollection = MachinesWithTempForms;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateMachinesWithTempForms;
+                        targetNotificationType = PushNotifications.NotificationType.MachinesWithTempFormsPulse;
                         break;
                     default:
                         targetCollection = ProjectsWithTempForms;
-                        targetNotificationType = PushNotifications.NotificationType.PulseDidUpdateProjectsWithTempForms;
+                        targetNotificationType = PushNotifications.NotificationType.ProjectsWithTempFormsPulse;
                         break;
                 }
                 lock (item.ObjLock)
@@ -2722,7 +2722,7 @@ namespace MidaTo.Shared.LocalCache
                 {
                     Title = "",
                     Message = "",
-                    Type = PushNotifications.NotificationType.PulseDidUpdateWorkPlans
+                    Type = PushNotifications.NotificationType.WorkPlansPulse
                 });
             }
             return result;

@@ -2182,7 +2182,7 @@ namespace MidaTo.Shared.Services
         public IEnumerable<ImageDTO> GetSubmittedImagesFromForms(DateTime? fromDate, DateTime? toDate, int projectId, int subProjectId)
         {
             List<ImageDTO> images = new List<ImageDTO>();
-            string query = $"SELECT * FROM FormRegistrationItemDTO WHERE ( TypeDescriptor=={(int)RegistrationItemTypeDescriptor.SubmittedForms} OR TypeDescriptor=={(int)RegistrationItemTypeDescriptor.TimeForms} )";
+            string query = $"SELECT * FROM FormRegistrationItemDTO WHERE ( TypeDescriptor=={(int)RegistrationItemTypeDescriptor.ProjectForm} OR TypeDescriptor=={(int)RegistrationItemTypeDescriptor.ProjectTemporaryForm} )";
             // Unlike the other date filters, this one does not extend the end date itself. It
             // relies on the caller having done so.
             if (fromDate != null && toDate != null)

@@ -280,7 +280,7 @@ namespace MidaTo.Shared.ViewModels
                     var item = md as ImageMetaData;
                     if (item != null)
                     {
-                        if (item.Status == ImageStatus.LocalUnassigned || item.Status == ImageStatus.Fail)
+                        if (item.Status == ImageStatus.Local || item.Status == ImageStatus.Fail)
                         {
                             MediaService.DeleteImageFile(item.LocalUrl);
                         }
@@ -380,7 +380,7 @@ namespace MidaTo.Shared.ViewModels
 
                 // Only images that are LocalUnassigned or Fail can be removed. Indexes outside the
                 // list, and images in any other state, are ignored.
-                if (md.MetaStatus == MetaDataStatus.Fail || md.MetaStatus == MetaDataStatus.LocalUnassigned)
+                if (md.MetaStatus == MetaDataStatus.Fail || md.MetaStatus == MetaDataStatus.Local)
                 {
                     currentItem.Images.RemoveAt(index);
                 }
@@ -446,7 +446,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // Meaning it has not been uploaded yet
                     // IMD.Url is path to image
-                    if (imd.Status == ImageStatus.LocalUnassigned)
+                    if (imd.Status == ImageStatus.Local)
                     {
                         var bytes = await MediaService.GetBytesAsync(imd.Url);
 
@@ -513,7 +513,7 @@ namespace MidaTo.Shared.ViewModels
             // in MetaStatus. Images whose bytes could not be read stay LocalUnassigned and are
             // counted here.
             int imagesFailedToUploadCount =
-                currentItem.Images.Count(md => md is ImageMetaData && (((ImageMetaData)md).Status == ImageStatus.LocalUnassigned || ((ImageMetaData)md).Status == ImageStatus.Fail || ((ImageMetaData)md).MetaStatus == MetaDataStatus.Unassigned));
+                currentItem.Images.Count(md => md is ImageMetaData && (((ImageMetaData)md).Status == ImageStatus.Local || ((ImageMetaData)md).Status == ImageStatus.Fail || ((ImageMetaData)md).MetaStatus == MetaDataStatus.Unassigned));
             if (imagesFailedToUploadCount > 0)
             {
                 result.StatusCode = HttpStatusCode.PartialContent;

@@ -1953,7 +1953,7 @@ namespace MidaTo.Shared.ViewModels
             switch (currentFormType)
             {
                 case Models.Forms.FormType.Temp:
-                case Models.Forms.FormType.Submited:
+                case Models.Forms.FormType.Submitted:
                     filter = new SubmittedFormsFilter(mode);
                     if (currentFormType == FormType.Temp)
                     {
@@ -3005,7 +3005,7 @@ namespace MidaTo.Shared.ViewModels
                 // The mode and type come from the form itself, so the caches match it before it
                 // becomes the current item.
                 var initResult = await this.GetInitializeAsync(
-                    currentFreshForm.ModuleId, currentFreshForm.TemporarilySaved ? FormType.Temp : FormType.Submited);
+                    currentFreshForm.ModuleId, currentFreshForm.TemporarilySaved ? FormType.Temp : FormType.Submitted);
 
                 if (initResult.StatusCode == HttpStatusCode.OK)
                 {

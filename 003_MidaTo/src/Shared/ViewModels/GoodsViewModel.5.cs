@@ -164,7 +164,7 @@ namespace MidaTo.Shared.ViewModels
                             ImageMetaData imd = new ImageMetaData
                             {
                                 Url = dir,
-                                Status = AppState == ApplicationState.Online ? ImageStatus.Synced : ImageStatus.Stale
+                                Status = AppState == ApplicationState.Online ? ImageStatus.Web : ImageStatus.Offline
                             };
                             goodsEntry.Images.Add(imd);
                         }

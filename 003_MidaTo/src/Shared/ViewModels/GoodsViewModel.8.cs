@@ -628,7 +628,7 @@ namespace MidaTo.Shared.ViewModels
 
                 // The machine collection is prepared again only when machines are the active
                 // context and some are loaded.
-                if (collectionContext == GoodsRegistrationCollectionContext.Machine && Machines.Count > 0)
+                if (collectionContext == GoodsRegistrationCollectionContext.Vehicle && Machines.Count > 0)
                 {
                     PrepareMachinesCollectionForMode();
                 }

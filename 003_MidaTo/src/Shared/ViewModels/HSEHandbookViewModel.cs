@@ -65,7 +65,7 @@ public class HSEHandbookViewModel : PushListenerViewModel
         else
             searchedToCList.Clear();
         // Reset runs again from Clear, so this Subscribe call repeats on every refresh.
-        Broker.Subscribe(this, NotificationType.SynchronizeHandbook, NotificationType.SynchronizationFinished);
+        Broker.Subscribe(this, NotificationType.HandbookVersionUpdate, NotificationType.HandbookVersionUpdatePulse);
     }
 
     public List<DocumentNodeCompact> ToCList
@@ -303,7 +303,7 @@ public class HSEHandbookViewModel : PushListenerViewModel
 
     protected override async void HandleRemotePush(PushNotification message)
     {
-        if (message.Type == NotificationType.SynchronizationFinished)
+        if (message.Type == NotificationType.HandbookVersionUpdatePulse)
         {
             var handler = HandbookUpdated;
             if (handler != null)

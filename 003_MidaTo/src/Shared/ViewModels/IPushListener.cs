@@ -23,7 +23,7 @@ namespace MidaTo.Shared.ViewModels
         NotificationType CurrentNotificationType { get; set; }
     }
 
-    public enum ReportType
+    public enum MachinesReportType
     {
         Other,
         Fault

@@ -47,8 +47,8 @@ namespace MidaTo.Shared.ViewModels
             EndPointType endPointType = Settings.Instance.LastUsedEndpointType;
             switch (endPointType)
             {
-                case EndPointType.Prod:
-                case EndPointType.Stage:
+                case EndPointType.Predifined:
+                case EndPointType.Story:
                     INamed match = endpoints.FirstOrDefault((x) => ((APIEndPoint)x).EndPointType == endPointType);
                     if (match != null)
                     {
@@ -242,7 +242,7 @@ namespace MidaTo.Shared.ViewModels
                 await UserGuideViewModel.Instance.GetInitializeAsync();
                 // Plain users go to the guides; every other role goes straight to work-hour
                 // suggestions.
-                target = userObject.User.Role == UserRole.USER ? (SubsequentNavTarget.UserGuides) : (SubsequentNavTarget.WorkhourSuggestions);
+                target = userObject.User.Role == UserRole.USER ? (SubsequentNavTarget.UserGuide) : (SubsequentNavTarget.Suggestions);
             }
             else if (hasWorkhours)
             {

@@ -27,7 +27,7 @@ namespace MidaTo.Shared.ViewModels
     {
         #region fields
 
-        private ReportType reportType;
+        private MachinesReportType reportType;
 
         private bool isEditingFaultReport;
         private ObservableCollection<INamed> statuses;
@@ -372,7 +372,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 // The repaired-by list carries the "All" entry only in SearchFaultReports mode. In
                 // other modes it is removed, so a report can't be assigned to "All".
-                if (viewModelMode == MachinesViewModelMode.SearchFaultReports)
+                if (viewModelMode == MachinesViewModelMode.FaultReports)
                 {
                     if (repairedByUsersList.Count > 0 && repairedByUsersList[0].Id != -1)
                     {
@@ -467,7 +467,7 @@ namespace MidaTo.Shared.ViewModels
                         break;
                     case CollectionContext.FaultReportRepairedByUsers:
                         contextAwareCollection = RepairedByUsersList;
-                        if (viewModelMode == MachinesViewModelMode.SearchFaultReports)
+                        if (viewModelMode == MachinesViewModelMode.FaultReports)
                         {
                             // Selection flags live on shared list items, so they are all reset
                             // first. Then only the filter's current user is marked, matched by
@@ -1046,7 +1046,7 @@ namespace MidaTo.Shared.ViewModels
                                 collection = machineCatIndex > 0 ? filteredMachines : Machines;
                                 item = collection[selectedIndex];
                                 machine = item as Machine;
-                                if (reportType == ReportType.Other)
+                                if (reportType == MachinesReportType.Other)
                                 {
                                     currentMachineReport.Machine = machine;
                                     CurrentFaultyMachine = item;
@@ -1103,7 +1103,7 @@ namespace MidaTo.Shared.ViewModels
                             
                             break;
                         case CollectionContext.FaultReportStatuses:
-                            if(ViewModelMode == MachinesViewModelMode.SearchFaultReports)
+                            if(ViewModelMode == MachinesViewModelMode.FaultReports)
                             {
                                 var newItem = collection[selectedIndex];
                                 filter.Status = newItem.Id == -1 ? null : newItem as FaultReportStatus;
@@ -1124,7 +1124,7 @@ namespace MidaTo.Shared.ViewModels
 
                                 var selIndex = collection.IndexOf(repair);
 
-                                if (ViewModelMode == MachinesViewModelMode.SearchFaultReports)
+                                if (ViewModelMode == MachinesViewModelMode.FaultReports)
                                 {
                                     if (repair.Id != -1)
                                     {
@@ -1763,7 +1763,7 @@ namespace MidaTo.Shared.ViewModels
 
         public void ApplyFilterMachine(int id)
         {
-            if(viewModelMode != MachinesViewModelMode.SearchFaultReports)
+            if(viewModelMode != MachinesViewModelMode.FaultReports)
             {
                 return;
             }
@@ -1838,7 +1838,7 @@ namespace MidaTo.Shared.ViewModels
 
         public async Task<FaultReportsResult> CreateNewFaultReportAsync()
         {
-            reportType = ReportType.Fault;
+            reportType = MachinesReportType.Fault;
             var result = new FaultReportsResult();
             var report = new FaultReport();
 
@@ -1856,7 +1856,7 @@ namespace MidaTo.Shared.ViewModels
 
             ViewModelMode = MachinesViewModelMode.Other;
 
-            reportType = ReportType.Fault;
+            reportType = MachinesReportType.Fault;
             var result = new FaultReportsResult();
             // Works on a clone, so edits don't touch the caller's instance until they are saved.
             var entry = (FaultReport)report.Clone();
@@ -2335,7 +2335,7 @@ namespace MidaTo.Shared.ViewModels
 
         private void CreateNew(ref MachineReport report)
         {
-            reportType = ReportType.Other;
+            reportType = MachinesReportType.Other;
             report = new MachineReport(mode);
             
             if(mode == MachineReportMode.Fuel)
@@ -2880,7 +2880,7 @@ namespace MidaTo.Shared.ViewModels
             // Subscribes to push types handled in HandleLocalPush and HandleRemotePush.
             ViewModelBase.Broker.Subscribe(this, NotificationType.ToReportTypeChanged,
                                                 NotificationType.FaultReportSolved,
-                                                NotificationType.FaultStatusChanged);
+                                                NotificationType.FaultReportPulse);
 
         }
 
@@ -3014,7 +3014,7 @@ namespace MidaTo.Shared.ViewModels
             // report.
             if (currentFaultReport != null &&
                 currentFaultReport.Id > 0 &&
-                message.Type == NotificationType.FaultStatusChanged &&
+                message.Type == NotificationType.FaultReportPulse &&
                 message.Ids != null && message.Ids.Count == 1)
             {
                 SynchronizationContext.Post(new SendOrPostCallback(async (o) =>

@@ -1799,7 +1799,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // Only images never uploaded (None) or that failed to upload are deleted from
                     // local storage when cancelling.
-                    if (im.Status == ImageStatus.None || im.Status == ImageStatus.Fail)
+                    if (im.Status == ImageStatus.Local || im.Status == ImageStatus.Fail)
                     {
                         MediaService.DeleteImageFile(im.LocalUrl);
                     }
@@ -2137,7 +2137,7 @@ namespace MidaTo.Shared.ViewModels
                 var image = currentItem.Images[index];
                 // Only images that failed or were never uploaded can be removed; Local and Web
                 // images stay.
-                if (image.Status == ImageStatus.Fail || image.Status == ImageStatus.None)
+                if (image.Status == ImageStatus.Fail || image.Status == ImageStatus.Local)
                 {
                     currentItem.Images.RemoveAt(index);
                 }

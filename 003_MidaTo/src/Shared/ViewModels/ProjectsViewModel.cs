@@ -1928,7 +1928,7 @@ namespace MidaTo.Shared.ViewModels
 						for (int i = 0; i < insertedIdsCount; i++)
 						{
 							var insertedId = result.Items[i].Id;
-							results = await UploadImagesAsync(new int[] { insertedId }, deviationReport.Images, (int)PictureType.DeviationReport, null, deviationReport.Id);
+							results = await UploadImagesAsync(new int[] { insertedId }, deviationReport.Images, (int)PictureType.Deviation, null, deviationReport.Id);
 						}
 
 						// Image failures do not fail the save. They only extend the message.
@@ -2017,7 +2017,7 @@ namespace MidaTo.Shared.ViewModels
 
 							// The image counts as uploaded only when the app is online or syncing.
 							// Otherwise it is marked as waiting for sync.
-							imd.Status = ViewModelBase.AppState == ApplicationState.Syncing || ViewModelBase.AppState == ApplicationState.Online ? ImageStatus.Web : ImageStatus.SynPending;
+							imd.Status = ViewModelBase.AppState == ApplicationState.Syncing || ViewModelBase.AppState == ApplicationState.Online ? ImageStatus.Web : ImageStatus.Offline;
 							// Surrounding quotes are removed from the returned URL. Example:
 							// "\"img/1.jpg\"" becomes "img/1.jpg".
 							imd.Url = imgResult.Urls[0].StartsWith("\"") ? imgResult.Urls[0].Substring(1, imgResult.Urls[0].Length - 2) : imgResult.Urls[0];

@@ -166,7 +166,7 @@ namespace MidaTo.Shared.ViewModels
                 ruhOverviewItems.Clear();
             }
             Broker.Subscribe(this, NotificationType.ProjectCreated, NotificationType.SubProjectCreated,
-                    NotificationType.RUEReportMessageUpdated, NotificationType.QDReportMessageUpdated);
+                    NotificationType.RUHNewComment, NotificationType.QDNewComment);
         }
         #endregion
 
@@ -1226,7 +1226,7 @@ namespace MidaTo.Shared.ViewModels
                     var qdValRes = saveResult.Result;
                     // The save can succeed at HTTP level and still reject a field. Result then
                     // holds a validation code, which is reported as ExpectationFailed.
-                    if (qdValRes != (int)QDValidationResult.OK)
+                    if (qdValRes != (int)QDValidationResult.Success)
                     {
                         saveResult.StatusCode = HttpStatusCode.ExpectationFailed;
                         var cType = RUHControlType.Nothing;
@@ -2623,8 +2623,8 @@ namespace MidaTo.Shared.ViewModels
             var pushType = message.Type;
             switch (pushType)
             {
-                case NotificationType.RUEReportMessageUpdated:
-                case NotificationType.QDReportMessageUpdated:
+                case NotificationType.RUHNewComment:
+                case NotificationType.QDNewComment:
                     {
                         var id = currentItem.ReportType == ReportType.QD ? currentItem.ChatId : currentItem.Id;
                         var result = currentItem.ReportType == ReportType.QD ? await dManager.GetQDReportMessagesAsync(id) : await dManager.GetRUHReportMessagesAsync(id);

@@ -2391,7 +2391,7 @@ namespace MidaTo.Shared.ViewModels
 
 			// Subscribes on every reset, so the broker is expected to tolerate a repeat
 			// subscription by the same listener.
-			ViewModelBase.Broker.Subscribe(this, NotificationType.SjaParticipantsChanged, NotificationType.SjaParticipantsChangedGlobally, NotificationType.SjaCompleted, NotificationType.SjaUpdated);
+			ViewModelBase.Broker.Subscribe(this, NotificationType.SjaParticipantsChanged, NotificationType.SjaParticipantsChangedGlobally, NotificationType.SJASignatureCompleted, NotificationType.SJAUpdated);
 		}
 
 		private void PrepareStatuses()
@@ -2459,7 +2459,7 @@ namespace MidaTo.Shared.ViewModels
 		{
 			switch (message.Type)
 			{
-				case NotificationType.SjaCompleted:
+				case NotificationType.SJASignatureCompleted:
 					List<int> sjaIds = message.Ids;
 					OnSJAUpdated handler = SJARemotelyCompleted;
 
@@ -2496,7 +2496,7 @@ namespace MidaTo.Shared.ViewModels
 
 					break;
 
-				case NotificationType.SjaUpdated:
+				case NotificationType.SJAUpdated:
 					List<int> sjaIds3 = message.Ids;
 					OnSJAUpdated handler3 = SJARemotelyUpdated;
 

@@ -1243,7 +1243,7 @@ namespace MidaTo.Shared.ViewModels
             // HandleRemotePush and HandleLocalPush.
             Broker.Subscribe(
                 this,
-                NotificationType.Geofence,
+                NotificationType.GeofenceInAppPulse,
                 NotificationType.ProjectUpdate
             );
         }
@@ -1289,7 +1289,7 @@ namespace MidaTo.Shared.ViewModels
             var type = message.Type;
             ViewModelBase.SynchronizationContext.Post((o) =>
             {
-                if (type == NotificationType.Geofence)
+                if (type == NotificationType.GeofenceInAppPulse)
                 {
                     // Ids[1] holds the geofence type and Ids[2] the item Id, with -1 meaning no
                     // item.

@@ -490,8 +490,8 @@ namespace MidaTo.Shared.ViewModels
             };
 
             List<ImageDTO> imgs = new List<ImageDTO>();
-            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.Image));
-            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.ImageOrder));
+            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.Project));
+            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.SubProject));
             if (imgs.Count == 0)
             {
                 return aggregateResult;
@@ -516,8 +516,8 @@ namespace MidaTo.Shared.ViewModels
                     OnlineId = projectId,
                     ImageDTOs = imgs,
                     Type = imgs.FirstOrDefault().SubProjectId.HasValue
-                        ? PictureType.ImageOrder
-                        : PictureType.Image,
+                        ? PictureType.SubProject
+                        : PictureType.Project,
                 }
             };
 

@@ -223,14 +223,14 @@ namespace MidaTo.Shared.ViewModels
 
             // The wage and daytime rules only clear those fields for workhour registrations;
             // absence entries keep them.
-            if ((!RegistrationRules.Instance.ShowWageToUser && currentItem.RegType == HoursRegistrationType.Workhour))
+            if ((!RegistrationRules.Instance.ShowWageToUser && currentItem.RegType == HoursRegistrationType.Hours))
             {
                 this.currentItem.Wage = null;
                 this.currentItem.WageComment = null;
                 this.currentItem.ShowWageComment = false;
                 this.currentItem.ShowWageToUser = false;
             }
-            if (!RegistrationRules.Instance.Daytime && currentItem.RegType == HoursRegistrationType.Workhour)
+            if (!RegistrationRules.Instance.Daytime && currentItem.RegType == HoursRegistrationType.Hours)
             {
                 this.currentItem.DayTime = null;
                 this.currentItem.ShowDayTime = false;
@@ -625,7 +625,7 @@ namespace MidaTo.Shared.ViewModels
                     var IsNew = currentItem.Id <= 0;
                     switch (currentItem.RegType)
                     {
-                        case HoursRegistrationType.Workhour:
+                        case HoursRegistrationType.Hours:
                             {
                                 retVal = IsNew ? StringService.HourNew : StringService.HourEdit;
                             }

@@ -119,8 +119,8 @@ namespace MidaTo.Shared.ViewModels
                     }
                 }
             }
-            if (action == PushNotificationAction.Added ||
-               action == PushNotificationAction.Edited)
+            if (action == PushNotificationAction.Created ||
+               action == PushNotificationAction.Updated)
             {
 				if (items == null || items.Count == 0)
 				{
@@ -259,8 +259,8 @@ namespace MidaTo.Shared.ViewModels
             {
                 lock (locker)
                 {
-                    if (action == PushNotificationAction.Added ||
-                       action == PushNotificationAction.Edited)
+                    if (action == PushNotificationAction.Created ||
+                       action == PushNotificationAction.Updated)
                     {
                         if (newWeeks != null && newWeeks.Count > 0)
                         {

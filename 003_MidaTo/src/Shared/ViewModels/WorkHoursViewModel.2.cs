@@ -152,7 +152,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // The category filter applies to Work registrations. It applies to Absence
                     // only when the rules allow descriptions on absence.
-                    if (currentItem.RegType == HoursRegistrationType.Work || ((currentItem.RegType == HoursRegistrationType.Absence) && RegistrationRules.Instance.AbsenceWithWorkDescription))
+                    if (currentItem.RegType == HoursRegistrationType.Hours || ((currentItem.RegType == HoursRegistrationType.Absence) && RegistrationRules.Instance.AbsenceWithWorkDescription))
                     {
                         var include = true;
                         // Without a category every description is offered. With a category, its
@@ -360,7 +360,7 @@ namespace MidaTo.Shared.ViewModels
                 // replaced by categoryWages. The list built above is then not used.
                 if (RegistrationRules.Instance.WorkDescriptionCategory)
                 {
-                    if (wageFilter != WageFilter.All && currentItem != null && currentItem.RegType == HoursRegistrationType.Work)
+                    if (wageFilter != WageFilter.All && currentItem != null && currentItem.RegType == HoursRegistrationType.Hours)
                         return categoryWages;
                 }
 

@@ -120,7 +120,7 @@ namespace MidaTo.Shared.ViewModels
                                 // hourly work.
                                 currentItem.Wage = Wages[translatedIndex] as Output;
                                 
-                                HoursRegistrationType registrationType = currentItem.Wage.IsAbsence ? HoursRegistrationType.Absence : HoursRegistrationType.HourlyWork;
+                                HoursRegistrationType registrationType = currentItem.Wage.IsAbsence ? HoursRegistrationType.Absence : HoursRegistrationType.Hours;
                                 SwitchRegistrationType(registrationType);
 
                                 // When the wage is a daytime wage and only one time of day exists,

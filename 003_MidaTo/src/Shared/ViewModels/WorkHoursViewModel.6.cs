@@ -168,7 +168,7 @@ namespace MidaTo.Shared.ViewModels
 
                     if (Wages.Count > 0)
                     {
-                        if (currentItem.RegType == HoursRegistrationType.Normal)
+                        if (currentItem.RegType == HoursRegistrationType.Hours)
                         {
                             currentItem.ShowWorkDescriptionCategory = RegistrationRules.Instance.WorkDescriptionCategory;
 
@@ -250,7 +250,7 @@ namespace MidaTo.Shared.ViewModels
                     currentItem.ShowDayTime = currentItem.Wage.IsDaytime;
                 }
 
-                if (currentItem.RegType == HoursRegistrationType.Normal)
+                if (currentItem.RegType == HoursRegistrationType.Hours)
                 {
                     lastId = -1;
                     RestoreDepNew(ref lastId);
@@ -342,7 +342,7 @@ namespace MidaTo.Shared.ViewModels
 
                 bool showWorkDescriptions = false;
 
-                if (currentItem.RegType == HoursRegistrationType.Normal && RegistrationRules.Instance.WorkDescription)
+                if (currentItem.RegType == HoursRegistrationType.Hours && RegistrationRules.Instance.WorkDescription)
                 {
                     showWorkDescriptions = true;
                 }
@@ -410,7 +410,7 @@ namespace MidaTo.Shared.ViewModels
 
                 currentItem.IsSeries = false;
 
-                if (currentItem.RegType == HoursRegistrationType.Normal)
+                if (currentItem.RegType == HoursRegistrationType.Hours)
                 {
                     currentItem.IsSeries = false;
                     currentItem.SeriesEndDate = null;

@@ -104,7 +104,7 @@ namespace MidaTo.Shared.ViewModels
             // A 428 return here is a prompt, not a failure: the caller may retry with
             // skipHoursCheck set to save anyway. Loading stays true on this path, unlike the
             // validation failure.
-            if ((currentItem?.Id > 0 && currentItem.RegType == HoursRegistrationType.WorkHour) && !skipHoursCheck)
+            if ((currentItem?.Id > 0 && currentItem.RegType == HoursRegistrationType.Hours) && !skipHoursCheck)
             {
                 if (backup?.TotalHoursWithBreak > 0 && 
                     currentItem.MachinesTotalHours != TimeSpan.Zero &&
@@ -125,7 +125,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 // Only single registrations remember their date for the next new item; an absence
                 // series spans several days, so no single date is kept.
-                if (currentItem.RegType == HoursRegistrationType.WorkHour || (currentItem.RegType == HoursRegistrationType.Absence && !currentItem.IsSeries))
+                if (currentItem.RegType == HoursRegistrationType.Hours || (currentItem.RegType == HoursRegistrationType.Absence && !currentItem.IsSeries))
                     cachedDate = currentItem.Date;
                 else
                     cachedDate = null;
@@ -176,7 +176,7 @@ namespace MidaTo.Shared.ViewModels
                     if (id > 0)
                         Settings.Instance.LastDepartmentId = id;
 
-                    if (currentItem.RegType == HoursRegistrationType.WorkHour)
+                    if (currentItem.RegType == HoursRegistrationType.Hours)
                     {
                         id = currentItem.WorkDescriptionCategory == null ? 0 : currentItem.WorkDescriptionCategory.Id;
                         if (id > 0)
@@ -206,7 +206,7 @@ namespace MidaTo.Shared.ViewModels
                     // The wage id goes to the workhour or the absence slot depending on the
                     // registration type; 0 leaves both unchanged.
                     id = currentItem.Wage == null ? 0 : currentItem.Wage.Id;
-                    if (id > 0 && currentItem.RegType == HoursRegistrationType.WorkHour)
+                    if (id > 0 && currentItem.RegType == HoursRegistrationType.Hours)
                     {
                         Settings.Instance.LastWorkhourWageId = id;
                     }
@@ -247,7 +247,7 @@ namespace MidaTo.Shared.ViewModels
 
                 result.SubsequentOptionsCount = subsequentOptions.Count;
 
-                if (subsequentOptions.Count > 1 && currentItem.RegType == HoursRegistrationType.WorkHour)
+                if (subsequentOptions.Count > 1 && currentItem.RegType == HoursRegistrationType.Hours)
                 {
                     // A missing project or subproject is passed as -1 here, unlike the 0 stored in
                     // settings.
@@ -296,7 +296,7 @@ namespace MidaTo.Shared.ViewModels
         {
             var result = new List<WorkhourItem>();
 
-            if (notification?.Action == PushNotificationAction.Create || notification?.Action == PushNotificationAction.Update)
+            if (notification?.Action == PushNotificationAction.Created || notification?.Action == PushNotificationAction.Updated)
             {
                 // A null Ids list makes the comparison false, so the loop runs zero times. Each id
                 // is fetched one after another, and ids that return no item are skipped.

@@ -266,7 +266,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     Workroute item = res.Items[0];
                     var mode = GeopositioningSettings.Instance.LocationManagerMode;
-                    bool isLocationTracking = mode == LocationManagerState.Tracking || mode == LocationManagerState.TrackingCorrection;
+                    bool isLocationTracking = mode == LocationManagerState.TrackingMode || mode == LocationManagerState.All;
                     // A GPS route needs location tracking, so tracking is switched on here. If it
                     // still is not running, the route is not opened and the current route is
                     // cleared.
@@ -274,7 +274,7 @@ namespace MidaTo.Shared.ViewModels
                     {
                         await MainViewModel.Instance.ToggleLocationTrackingAsync();
                         mode = GeopositioningSettings.Instance.LocationManagerMode;
-                        isLocationTracking = mode == LocationManagerState.Tracking || mode == LocationManagerState.TrackingCorrection;
+                        isLocationTracking = mode == LocationManagerState.TrackingMode || mode == LocationManagerState.All;
                         if (!isLocationTracking)
                         {
                             currentItem = null;

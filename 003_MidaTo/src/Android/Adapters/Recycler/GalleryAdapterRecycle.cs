@@ -39,7 +39,7 @@ namespace MidaTo.Android.Adapters.Recycler
             var imageInfo = sources[position];
             // Local (New/Offline) files are keyed by last-modified time, so an edited file at an
             // unchanged path is not served stale from the cache.
-            if (imageInfo.Status == ImageStatus.New || imageInfo.Status == ImageStatus.Offline)
+            if (imageInfo.Status == ImageStatus.Local || imageInfo.Status == ImageStatus.Offline)
             {
                 var imgFile = new File(imageInfo.Url);
                 Glide.With(context)

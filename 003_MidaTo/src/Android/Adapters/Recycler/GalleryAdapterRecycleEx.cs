@@ -51,7 +51,7 @@ namespace MidaTo.Android.Adapters.Recycler
                 // New and Offline items are local files. The file's last-modified time is the
                 // cache signature, so rewriting a file at the same path forces a reload instead of
                 // a cached hit. A missing file reports 0.
-                if (imageMetaData.Status == ImageStatus.New || imageMetaData.Status == ImageStatus.Offline)
+                if (imageMetaData.Status == ImageStatus.Local || imageMetaData.Status == ImageStatus.Offline)
                 {
                     var imgFile = new File(imageMetaData.Url);
                     Glide.With(context)

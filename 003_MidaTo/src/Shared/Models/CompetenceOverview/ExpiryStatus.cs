@@ -6,6 +6,10 @@ namespace MidaTo.Shared.Models.CompetenceOverview
     public enum ExpiryStatus
     {
         /// <summary>
+        /// Below Normal: the certificate shows no status dot.
+        /// </summary>
+        Inactive = 0,
+        /// <summary>
         /// Notify code = 1
         /// Does not expire or below X days, where X is default NotifyThreshold set by administrator
         /// </summary>

@@ -14,6 +14,18 @@ namespace MidaTo.Shared.Models.DTO
         MachineForm = 6,
         ProjectForm = 7,
         MachineTemporaryForm = 8,
-        ProjectTemporaryForm = 9
+        ProjectTemporaryForm = 9,
+
+        /// <summary>
+        /// The kinds of stored form categories and named items share this enum: the category kinds
+        /// take the FormsMode numbers (1 general, 2 machines) and 3 for the project list; the
+        /// deviation lists are 22, 23 and 24, the numbers OfflineDataManager reads them by.
+        /// </summary>
+        GeneralCategories = 1,
+        MachinesCategories = 2,
+        Project = 3,
+        DeviationReason = 22,
+        DeviationRelation = 23,
+        DeviationSeverity = 24
 	}
 }

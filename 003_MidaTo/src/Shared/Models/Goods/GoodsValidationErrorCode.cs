@@ -67,6 +67,15 @@ namespace MidaTo.Shared.Models.Goods
         ProductionTimeForMultipleProducts = 51,
         ProductionFuelAmountForMultipleProducts = 52,
         ProductionTimeAndFuelAmountForMultipleProducts = 53,
+        /// <summary>
+        /// Signing and permission errors the pages handle; their numbers are not named in the code,
+        /// so they follow the known ones.
+        /// </summary>
+        InvalidOrUnsignableGoodsRegistrationId = 54,
+        NonSignableGoodsRegistration = 55,
+        CouldNotSignGoodsRegistration = 56,
+        PermissionDenied = 57,
+        RequiredParameterIsMissing = 58,
 
         //Success
         Success = 1000

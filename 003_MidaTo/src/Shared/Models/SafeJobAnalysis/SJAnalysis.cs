@@ -298,7 +298,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
                 // Ordering matters: only the owner of a draft sees signature controls, and once
                 // every participant has signed they are hidden even if a request was made.
                 if (!IsMine) return SJARequestSignaturesState.HideAll;
-                if (Phase != SJAPhase.Draft) return SJARequestSignaturesState.HideAll;
+                if (Phase != SJAPhase.Started) return SJARequestSignaturesState.HideAll;
 
                 if (Participants.All(t => (t as SJAParticipant)?.Signature != null))
                     return SJARequestSignaturesState.HideAll;

@@ -81,7 +81,7 @@ namespace MidaTo.Shared.Models.Settings
 
             var locationManager = GeopositioningSettings.Instance.LocationManagerMode;
             // The geofence reminder is on only in the all and registerEvents location modes.
-            bool shouldRemindGeofence = locationManager == LocationManagerState.all || locationManager == LocationManagerState.registerEvents;
+            bool shouldRemindGeofence = locationManager == LocationManagerState.All || locationManager == LocationManagerState.GeofencingMode;
 
             SettingsObject _default = new SettingsObject()
             {
@@ -113,7 +113,7 @@ namespace MidaTo.Shared.Models.Settings
             AllowRegistrationReminder = allowReminder;
 
             LocationManagerState locationMode = GeopositioningSettings.Instance.LocationManagerMode;
-            bool shouldRemindGeofence = locationMode == LocationManagerState.all || locationMode == LocationManagerState.registerEvents;
+            bool shouldRemindGeofence = locationMode == LocationManagerState.All || locationMode == LocationManagerState.GeofencingMode;
 
             LocationManagerMode = GeopositioningSettings.Instance.LocationManagerMode;
             IsGeofencingRemindered = shouldRemindGeofence;

@@ -265,7 +265,7 @@ namespace MidaTo.Shared.Models.WorkHours
             // The hour-bank transfer is never allowed to exceed the net hours worked. With 6h
             // worked and 8h set for the hour bank, the hour bank is reduced to 6h. This applies
             // only to normal registrations and only when the hour-bank rule is on.
-            if (regType == HoursRegistrationType.Normal && RegistrationRules.Instance.HourBank && hoursToHourBank > diff)
+            if (regType == HoursRegistrationType.Hours && RegistrationRules.Instance.HourBank && hoursToHourBank > diff)
             {
                 // SuppressTimeMessage starts as true and is cleared only by SetBackup. Until then
                 // the check is skipped completely, so neither the clamp nor the message happens
@@ -786,7 +786,7 @@ namespace MidaTo.Shared.Models.WorkHours
             set
             {
                 SetProperty(ref isAbsence, value);
-                RegType = value ? HoursRegistrationType.Absence : HoursRegistrationType.Normal;
+                RegType = value ? HoursRegistrationType.Absence : HoursRegistrationType.Hours;
             }
         }
 
@@ -817,7 +817,7 @@ namespace MidaTo.Shared.Models.WorkHours
                 // Any type other than Normal counts as absence. Changing the type always ends
                 // series mode and clears the hours per day.
                 SetProperty(ref regType, value);
-                isAbsence = regType != HoursRegistrationType.Normal;
+                isAbsence = regType != HoursRegistrationType.Hours;
                 OnPropertyChanged("IsAbsence");
                 IsSeries = false;
                 hoursPrDay = TimeSpan.Zero;

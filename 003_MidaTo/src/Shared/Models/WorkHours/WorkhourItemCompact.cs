@@ -237,7 +237,7 @@ namespace MidaTo.Shared.Models.WorkHours
                 this.SetProperty(ref this.isAbsence, value);
                 // Keeps RegType in step with the flag: true maps to Absense, false to
                 // TimeRegistration.
-                this.RegType = (value) ? HoursRegistrationType.Absense : HoursRegistrationType.TimeRegistration;
+                this.RegType = (value) ? HoursRegistrationType.Absence : HoursRegistrationType.Hours;
             }
         }
         [JsonIgnore]
@@ -253,7 +253,7 @@ namespace MidaTo.Shared.Models.WorkHours
                 this.SetProperty(ref this.regType, value);
                 // Writes the field, not the property, so the two setters do not call each other;
                 // any type other than TimeRegistration counts as absence.
-                this.isAbsence = this.regType != HoursRegistrationType.TimeRegistration;
+                this.isAbsence = this.regType != HoursRegistrationType.Hours;
                 // Raised by hand because the field write above bypasses SetProperty.
                 OnPropertyChanged("IsAbsence");
             }
@@ -347,7 +347,7 @@ namespace MidaTo.Shared.Models.WorkHours
         /// Defaults to TimeRegistration so a new item counts as worked time until IsAbsence or
         /// RegType is set.
         /// </summary>
-        private HoursRegistrationType regType = HoursRegistrationType.TimeRegistration;
+        private HoursRegistrationType regType = HoursRegistrationType.Hours;
 
         private WorkDescription workDescription;
 

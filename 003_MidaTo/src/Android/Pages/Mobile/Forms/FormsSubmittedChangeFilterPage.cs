@@ -338,14 +338,14 @@ namespace MidaTo.Android.Pages.Mobile.Forms
         /// the context and notification type only when they differ from their None or Unknown
         /// defaults.
         /// </summary>
-        protected void UniversalSelectPage(int id, FormsCollectionContext collectionContext = FormsCollectionContext.None, NotificationType notificationType = NotificationType.Unknown)
+        protected void UniversalSelectPage(int id, FormsCollectionContext collectionContext = FormsCollectionContext.None, NotificationType notificationType = NotificationType.None)
         {
             if (collectionContext != FormsCollectionContext.None)
             {
                 ViewModel.CollectionContext = collectionContext;
             }
 
-            if (notificationType != NotificationType.Unknown)
+            if (notificationType != NotificationType.None)
             {
                 ViewModel.CurrentNotificationType = notificationType;
             }

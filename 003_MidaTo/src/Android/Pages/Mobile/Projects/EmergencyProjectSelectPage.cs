@@ -137,14 +137,14 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 		/// page opens, so its callbacks read and refresh the right collection; None and Unknown
 		/// leave the previous values in place.
 		/// </summary>
-		protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = NotificationType.Unknown)
+		protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = NotificationType.None)
 		{
 			if (collectionContext != CollectionContext.None)
 			{
 				viewModel.CollectionContext = collectionContext;
 			}
 
-			if (notificationType != NotificationType.Unknown)
+			if (notificationType != NotificationType.None)
 			{
 				viewModel.CurrentNotificationType = notificationType;
 			}

@@ -212,14 +212,14 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 		protected void UniversalSelectPage(
 			int id,
 			SubmitedPhotoCollectionContext collectionContext,
-			NotificationType notificationType = NotificationType.Unknown)
+			NotificationType notificationType = NotificationType.None)
 		{
 			if (collectionContext != SubmitedPhotoCollectionContext.None)
 			{
 				ViewModel.CollectionContext = collectionContext;
 			}
 
-			if (notificationType != NotificationType.Unknown)
+			if (notificationType != NotificationType.None)
 			{
 				ViewModel.CurrentNotificationType = notificationType;
 			}

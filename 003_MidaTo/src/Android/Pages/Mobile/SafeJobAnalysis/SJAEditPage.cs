@@ -216,7 +216,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
         private void InitSignPanelSection()
         {
-            if (CurrentItem.Phase == SJAPhase.Due)
+            if (CurrentItem.Phase == SJAPhase.Started)
             {
                 // An item with Id 0 has never been saved, so there is nothing to sign yet and the
                 // panel stays hidden.
@@ -228,7 +228,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 SignPanelSection.Visibility = ViewStates.Visible;
                 // Below Completed the button opens review and signing. From Completed upward the
                 // same button marks the item completed, and is always enabled.
-                if (CurrentItem.LockState < SJALockState.Completed)
+                if (CurrentItem.LockState < SJALockState.Signed)
                 {
                     signButton.Text = LocalizationManager.Translate("ReviewSign");
                     // Signing is offered only when the item allows it and Equals() reports no
@@ -330,7 +330,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         {
             // Items below Completing get the save, clear and template row. From Completing upward
             // they get the review and options row instead.
-            if (CurrentItem.LockState < SJALockState.Completing)
+            if (CurrentItem.LockState < SJALockState.Locked)
             {
                 firstButtonsSection.Visibility = ViewStates.Visible;
                 secondButtonsSection.Visibility = ViewStates.Gone;
@@ -384,7 +384,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             }
             // Reusing as a template needs a saved Due item with no pending edits. In that case
             // Save and Clear are hidden, so the three buttons never show together.
-            bool showTemplate = CurrentItem.Phase == SJAPhase.Due && CurrentItem.Id > 0 && CurrentItem.Equals();
+            bool showTemplate = CurrentItem.Phase == SJAPhase.Started && CurrentItem.Id > 0 && CurrentItem.Equals();
             useAsTemplateButton.Visibility = (showTemplate ? ViewStates.Visible : ViewStates.Gone);
             clearButton.Visibility = (showTemplate ? ViewStates.Gone : ViewStates.Visible);
             saveButton.Visibility = (showTemplate ? ViewStates.Gone : ViewStates.Visible);
@@ -548,13 +548,13 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
         private async void SignButtonOnClick(object sender, EventArgs e)
         {
-            if (CurrentItem.Phase != SJAPhase.Due)
+            if (CurrentItem.Phase != SJAPhase.Started)
             {
                 return;
             }
             // Lock states up to and including Completing open the review page for signing. Any
             // state above Completing toggles the completion state on the server instead.
-            if (CurrentItem.LockState <= SJALockState.Completing)
+            if (CurrentItem.LockState <= SJALockState.Locked)
             {
                 viewmodel.CollectionContext = SJACollectionContext.CurrentParticipants;
                 NavigationManager.ForwardToSJAReviewPage(false);
@@ -631,7 +631,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         {
             signButton.Enabled = !changed;
             signButton.Invalidate();
-            if (CurrentItem.LockState < SJALockState.Completing)
+            if (CurrentItem.LockState < SJALockState.Locked)
             {
                 InitFirstButtonsSection();
             }
@@ -665,7 +665,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // gives null, and reading Signature then throws.
             if (CurrentItem.Id > 0 && CurrentItem.Participants.Any((INamed x) => (x as SJAParticipant).Signature != null))
             {
-                if (CurrentItem.Phase != SJAPhase.Due)
+                if (CurrentItem.Phase != SJAPhase.Started)
                 {
                     return;
                 }

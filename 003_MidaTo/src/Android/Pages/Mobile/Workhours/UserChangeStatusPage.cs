@@ -223,7 +223,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
         protected void StatusSection_Click(object sender, EventArgs e)
         {
             ViewModel.CollectionContext = CollectionContext.Statuses;
-            UniversalSelectPage(ViewModel.CurrentStatus.NewStatus != null ? ViewModel.CurrentStatus.NewStatus.Id : -1, CollectionContext.None, Shared.Models.PushNotifications.NotificationType.Unknown);
+            UniversalSelectPage(ViewModel.CurrentStatus.NewStatus != null ? ViewModel.CurrentStatus.NewStatus.Id : -1, CollectionContext.None, Shared.Models.PushNotifications.NotificationType.None);
         }
 
         private void NumberOfDaysSection_ValueChanged(object sender, TextChangedEventArgs e)
@@ -259,7 +259,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
         /// A None context keeps whatever CollectionContext and notification type the caller already
         /// set on the view model.
         /// </summary>
-        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, Shared.Models.PushNotifications.NotificationType notificationType = Shared.Models.PushNotifications.NotificationType.Unknown)
+        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, Shared.Models.PushNotifications.NotificationType notificationType = Shared.Models.PushNotifications.NotificationType.None)
         {
             if (collectionContext != CollectionContext.None)
             {

@@ -53,7 +53,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
 
             // Context awareness
             ViewModel.CollectionContext = FormsCollectionContext.UserPermissions;
-            ViewModel.CurrentNotificationType = isParentSubmitted ? NotificationType.Unknown : NotificationType.EmployeeList;
+            ViewModel.CurrentNotificationType = isParentSubmitted ? NotificationType.None : NotificationType.EmployeeList;
             // A submitted form lists only its saved items. Otherwise it shows the live,
             // context-aware collection.
             var source = isParentSubmitted ? new ObservableCollection<INamed>(this.data.Items) : ViewModel.ContextAwareCollection;

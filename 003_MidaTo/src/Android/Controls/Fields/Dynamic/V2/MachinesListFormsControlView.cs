@@ -95,7 +95,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
 		protected void UniversalMachineSelectPage(
 			int id,
 			FormsCollectionContext collectionContext = FormsCollectionContext.None,
-			NotificationType notificationType = NotificationType.Undefined,
+			NotificationType notificationType = NotificationType.None,
 			SelectionMode selectionMode = SelectionMode.Single)
 		{
 			// None keeps whatever context the view model already holds.

@@ -82,7 +82,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
         /// Collection context and notification type are only replaced when a context is given. With
         /// None, whatever the view model already holds is reused.
         /// </summary>
-        protected void UniversalSelectPage(int id, FormsCollectionContext collectionContext = FormsCollectionContext.None, Shared.Models.PushNotifications.NotificationType notificationType = Shared.Models.PushNotifications.NotificationType.Unknown)
+        protected void UniversalSelectPage(int id, FormsCollectionContext collectionContext = FormsCollectionContext.None, Shared.Models.PushNotifications.NotificationType notificationType = Shared.Models.PushNotifications.NotificationType.None)
         {
             if (collectionContext != FormsCollectionContext.None)
             {
