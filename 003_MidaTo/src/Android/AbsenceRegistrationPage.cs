@@ -1469,7 +1469,7 @@ namespace MidaTo.Android
 
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
-            var result = await ViewModel.SaveCurrentItemAsync(force);
+            var result = await ViewModel.SaveWorkhourItemAsync(force);
             
             ProgressManager.End();
 

@@ -1876,7 +1876,7 @@ namespace MidaTo.Android
             saveButton.Enabled = ViewModel.CurrentItem.Id == 0 || !IsEditing;
 
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
-            WorkhourItemSaveResult result = await ViewModel.SaveCurrentItemAsync(force, skipHoursCheck);
+            WorkhourItemSaveResult result = await ViewModel.SaveWorkhourItemAsync(force, skipHoursCheck);
             ProgressManager.End();
             // PreconditionRequired asks for confirmation. Yes repeats the save with force, and No
             // only restores the Save button.

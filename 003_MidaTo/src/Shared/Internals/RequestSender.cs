@@ -28,11 +28,19 @@ namespace MidaTo.Shared.Internals
             RequestExecutor.Flush();
         }
 
+        /// <summary>
+        /// authorization = false sends no Token, as authenticate = false does. The other flags at
+        /// the end are taken as callers pass them and change nothing here: this sender shows no
+        /// spinner, keeps no response cache, adds no user info, logs no bodies and signs nothing,
+        /// and its HttpClient keeps the session cookies.
+        /// </summary>
         public static async Task<ServerResponse> SendGetRequest(string requestUrl, bool overrideUrl = false,
                                                                 bool authenticate = true,
                                                                 bool useIntergationToken = false,
                                                                 string contentType = "application/json",
-                                                                Dictionary<string, string> additionalHeaders = null, bool skipSystemHeaders = false)
+                                                                Dictionary<string, string> additionalHeaders = null, bool skipSystemHeaders = false,
+                                                                bool showSpinner = false, bool useCache = false, bool addUserInfo = false, bool withSessionCookies = false, bool forceGet = false,
+                                                                bool logResponse = true, bool shouldUseSigning = false, bool shouldUseBarear = false, bool authorization = true, bool contentLength = false)
         {
             bool isConnected = NetMon.IsConnected;
 
@@ -50,7 +58,7 @@ namespace MidaTo.Shared.Internals
                 {
                     Request = httpRequest,
                     CompletionSource = new TaskCompletionSource<ServerResponse>(),
-                    Authenticate = authenticate,
+                    Authenticate = authenticate && authorization,
                     UseIntegrationToken = useIntergationToken,
                     AdditionalHeaders = additionalHeaders,
                     SkipSystemHeaders = skipSystemHeaders

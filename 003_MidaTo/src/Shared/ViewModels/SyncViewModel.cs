@@ -212,7 +212,7 @@ namespace MidaTo.Shared.ViewModels
                 GoOnlineLoading = true;
                 isSyncing = false;
 
-                await CollectionCache.Instance.PrefillCollectionsAsync(forceRefresh: true);
+                await CollectionCache.Instance.PrefillCollectionsAsync(force: true);
                 result.StatusCode = HttpStatusCode.OK;
                 DBService.DeleteLeftOvers();
                 result = await MainViewModel.Instance.ChangeApplicationStatus(ApplicationState.Online);
@@ -356,7 +356,7 @@ namespace MidaTo.Shared.ViewModels
             isSyncing = false;
             result = await MainViewModel.Instance.ChangeApplicationStatus(ApplicationState.Online);
 
-            await CollectionCache.Instance.PrefillCollectionsAsync(forceRefresh: true);
+            await CollectionCache.Instance.PrefillCollectionsAsync(force: true);
             result.StatusCode = HttpStatusCode.OK;
             GoOnlineLoading = false;
             OnSyncStatus?.Invoke(new SyncStatusEvent()
