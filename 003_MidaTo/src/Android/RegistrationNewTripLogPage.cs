@@ -532,7 +532,7 @@ namespace MidaTo.Android
         /// An id of -1 means nothing is currently selected. With no context given, the previously
         /// set context is reused. An empty collection opens no picker at all.
         /// </summary>
-        private void UniversalSelectPage(int id, TriplogCollectionContext collectionContext = TriplogCollectionContext.None, NotificationType notificationType = NotificationType.Default)
+        private void UniversalSelectPage(int id, TriplogCollectionContext collectionContext = TriplogCollectionContext.None, NotificationType notificationType = NotificationType.None)
         {
             bool hasContext = collectionContext != TriplogCollectionContext.None;
             if (hasContext)
@@ -555,7 +555,7 @@ namespace MidaTo.Android
                 RefreshCallback refreshCallback = async delegate
                 {
                     BaseResult baseResult = await this.ViewModel.RefreshContextAwareCollectionAsync();
-                    bool isFailed = baseResult.StatusCode != StatusCode.Ok;
+                    bool isFailed = baseResult.StatusCode != System.Net.HttpStatusCode.OK;
                     if (isFailed)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"), null, false);
@@ -617,7 +617,7 @@ namespace MidaTo.Android
 
         private void RateSection_RowClicked(object sender, EventArgs e)
         {
-            this.UniversalSelectPage((this.CurrentItem.Rate != null) ? this.CurrentItem.Rate.Id : -1, TriplogCollectionContext.Rates, NotificationType.Default);
+            this.UniversalSelectPage((this.CurrentItem.Rate != null) ? this.CurrentItem.Rate.Id : -1, TriplogCollectionContext.Rates, NotificationType.None);
         }
 
         private async void TripBoxSection_TripChanged(object sender, EventArgs e)
@@ -793,12 +793,12 @@ namespace MidaTo.Android
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
             var saveTriplogResult = await this.ViewModel.SaveCurrentItemAsync();
             SaveTriplogResult result = saveTriplogResult;
-            bool isFailed = result.StatusCode != StatusCode.Ok;
+            bool isFailed = result.StatusCode != System.Net.HttpStatusCode.OK;
             if (isFailed)
             {
                 ProgressManager.End();
                 this.saveButton.Enabled = true;
-                bool isAlarm = result.StatusCode == StatusCode.Alarm;
+                bool isAlarm = result.StatusCode == System.Net.HttpStatusCode.NotAcceptable;
                 if (isAlarm)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, delegate
