@@ -10,6 +10,7 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.CompetenceOverview;
 using MidaTo.Shared.Models.CompetenceOverview;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -24,6 +24,7 @@ using MidaTo.Shared.Next;
 using MidaTo.Shared.ViewModels;
 using XamSvg;
 using StringResources = Resources.Strings.Resource;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -9,6 +9,7 @@ using global::Android.Graphics;
 using System.Threading.Tasks;
 using XamSvg;
 using global::Android.Content;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

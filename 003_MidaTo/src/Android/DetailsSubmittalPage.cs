@@ -15,6 +15,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.WorkRoutes;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -20,6 +20,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Services;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -6,6 +6,7 @@ using global::Android.Widget;
 using MidaTo.Android.Pages;
 using MidaTo.Shared.ViewModels;
 using System;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

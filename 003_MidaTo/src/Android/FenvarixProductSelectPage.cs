@@ -18,6 +18,7 @@ using Timer = System.Timers.Timer;
 using ElapsedEventArgs = System.Timers.ElapsedEventArgs;
 using System.Threading;
 using MidaTo.Shared.Models.Results;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

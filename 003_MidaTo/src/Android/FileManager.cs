@@ -13,6 +13,7 @@ using File = Java.IO.File;
 using MidaTo.Shared.ViewModels;
 using Vector.Xamarin;
 using Vector.Xamarin.Plugins.CurrentActivity;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -6,6 +6,7 @@ using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using AlertDialog = MidaTo.Android.Managers.AlertDialog;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -4,6 +4,7 @@ using MidaTo.Android.Adapters;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -14,6 +14,7 @@ using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout
 using MidaTo.Shared.Enumerations;
 using MidaTo.Shared.Models.Projects;
 using global::Android.Widget;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

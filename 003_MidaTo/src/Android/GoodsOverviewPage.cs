@@ -9,6 +9,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Transportation;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -6,6 +6,7 @@ using MidaTo.Android.Helpers;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -13,6 +13,7 @@ using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Linq.Expressions;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

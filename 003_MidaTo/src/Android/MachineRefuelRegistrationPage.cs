@@ -15,6 +15,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -16,6 +16,7 @@ using MidaTo.Shared.ViewModels;
 using System;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.CurrentOperator;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -24,6 +24,7 @@ using AndroidX.Fragment.App;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Button = global::Android.Widget.Button;
 using View = global::Android.Views.View;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

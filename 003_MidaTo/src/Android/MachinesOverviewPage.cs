@@ -18,6 +18,7 @@ using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Services;
 using MidaTo.Shared.ViewModels;
 using Button = global::Android.Widget.Button;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -8,6 +8,7 @@ using global::Android.Views;
 using global::Android.Widget;
 using global::Android.Text;
 using global::Android.Text.Method;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -7,6 +7,7 @@ using global::Android.Text;
 using global::Android.Util;
 using global::Android.Views;
 using global::Android.Views.Animations;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

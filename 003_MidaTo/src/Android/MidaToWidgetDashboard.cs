@@ -9,6 +9,7 @@ using global::Android.Views;
 using global::Android.Views.Animations;
 using global::Android.Widget;
 using AndroidX.Core.View;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -10,6 +10,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -13,6 +13,7 @@ using MidaTo.Android.Pages;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -7,6 +7,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using System;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -6,6 +6,7 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -7,6 +7,7 @@ using MidaTo.Shared.Models.Results;
 using System.Collections.Generic;
 using static global::Android.Widget.AbsListView;
 using AndroidX.SwipeRefreshLayout.Widget;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

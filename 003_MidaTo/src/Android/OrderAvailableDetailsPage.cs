@@ -13,6 +13,7 @@ using global::Android.Content;
 using global::Android.Net;
 using global::Android.Util;
 using MidaTo.Shared.Helpers;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -45,6 +45,7 @@ using global::Android.Content.Res;
 using MidaTo.Android.Services;
 using global::Android.App;
 using global::Android.Renderscripts;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

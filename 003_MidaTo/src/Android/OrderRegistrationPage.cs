@@ -17,6 +17,7 @@ using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Resources;
 using MidaTo.Shared.Helpers;
 using MidaTo.Android.Pages;
+using MidaTo.Android.Managers;
 
 
 namespace MidaTo.Android

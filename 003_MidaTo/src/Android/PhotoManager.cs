@@ -13,6 +13,7 @@ using Java.IO;
 using AndroidX.Core.Content;
 using global::Android.OS;
 using global::Android.Database;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

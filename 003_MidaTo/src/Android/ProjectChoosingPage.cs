@@ -3,6 +3,7 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

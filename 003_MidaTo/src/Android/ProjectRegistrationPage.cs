@@ -24,6 +24,7 @@ using MidaTo.Android.Pages.Mosaik;
 using Java.IO;
 using global::Android.Graphics;
 using global::Android.Views.InputMethods;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -5,6 +5,7 @@ using global::Android.OS;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

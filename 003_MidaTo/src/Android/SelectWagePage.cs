@@ -8,6 +8,7 @@ using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Results;
 using static global::Android.Widget.AbsListView;
 using AndroidX.SwipeRefreshLayout.Widget;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -17,6 +17,7 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.SubProjects;
 using MidaTo.Android.Pages;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

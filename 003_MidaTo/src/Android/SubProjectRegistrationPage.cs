@@ -23,6 +23,7 @@ using global::Android.Net;
 using global::Android.Util;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Android.Pages;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

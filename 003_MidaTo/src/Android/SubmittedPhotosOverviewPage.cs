@@ -9,6 +9,7 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.ViewModels;
 using System.Collections.ObjectModel;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

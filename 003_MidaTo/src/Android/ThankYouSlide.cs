@@ -6,6 +6,7 @@ using global::Android.Widget;
 using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

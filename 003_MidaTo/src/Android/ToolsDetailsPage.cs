@@ -22,6 +22,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Tools;
 using MidaTo.Shared.ViewModels;
 using XamSvg;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -13,6 +13,7 @@ using MidaTo.Shared.Models.Transportation;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Linq;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -5,6 +5,7 @@ using global::Android.Widget;
 using MidaTo.Shared.Models.Results;
 using System.Threading.Tasks;
 using MidaTo.Shared;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -13,6 +13,7 @@ using Xamarin.Essentials;
 using Double = System.Double;
 using Exception = System.Exception;
 using File = Java.IO.File;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -10,6 +10,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Helpers;
 using global::Android.Content;
 using global::Android.Text;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -3,6 +3,7 @@ using global::Android.Graphics;
 using global::Android.OS;
 using global::Android.Views;
 using global::Android.Widget;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -10,6 +10,7 @@ using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -12,6 +12,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Pulse;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

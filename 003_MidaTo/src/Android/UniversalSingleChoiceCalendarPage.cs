@@ -4,6 +4,7 @@ using global::Android.OS;
 using global::Android.Views;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -11,6 +11,7 @@ using MidaTo.Shared.Managers.Navigation;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Content;
 using MidaTo.Shared.Models.Input;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

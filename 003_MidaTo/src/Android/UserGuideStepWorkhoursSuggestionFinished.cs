@@ -9,6 +9,7 @@ using MidaTo.Shared.Models.Results;
 using Plugin.Connectivity;
 using XamSvg;
 using MidaTo.Shared.Helpers;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -11,6 +11,7 @@ using MidaTo.Android.Pages;
 using MidaTo.Shared.Extensions;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

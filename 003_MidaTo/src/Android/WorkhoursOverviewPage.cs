@@ -18,6 +18,7 @@ using MidaTo.Android.Utils;
 using MidaTo.Android.Fragments;
 using System.Linq;
 using MidaTo.Android.ViewHolder;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -15,6 +15,7 @@ using MidaTo.Shared.ViewModels;
 using Debug = System.Diagnostics.Debug;
 using MidaTo.Shared.Models.ServiceForms;
 using MidaTo.Android.Pages;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

@@ -4,6 +4,7 @@ using MidaTo.Android.Constants;
 using MidaTo.Android.Pages;
 using MidaTo.Android.Pages.Mobile.Handbook;
 using MidaTo.Shared;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.BroadcastReceivers
 {

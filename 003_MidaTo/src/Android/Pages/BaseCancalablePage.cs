@@ -2,6 +2,7 @@ using System;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System.Threading.Tasks;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

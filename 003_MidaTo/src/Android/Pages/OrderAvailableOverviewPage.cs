@@ -10,6 +10,7 @@ using global::Android.Views.InputMethods;
 using global::Android.Content;
 using global::Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

@@ -15,6 +15,7 @@ using MidaTo.Android.Controls;
 using MidaTo.Shared.ViewModels;
 using global::Android.Runtime;
 using MidaTo.Android.Adapters;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

@@ -16,6 +16,7 @@ using Java.Util;
 using global::Android.Views.Animations;
 using System.Net;
 using MidaTo.Android.Controls;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

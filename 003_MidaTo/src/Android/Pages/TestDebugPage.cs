@@ -52,6 +52,7 @@ using Microsoft.AppCenter.Crashes;
 using MidaTo.Android.Pages.Mobile.ExternalHours;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Managers.API.Synchronization;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

@@ -12,6 +12,7 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models.Tools;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

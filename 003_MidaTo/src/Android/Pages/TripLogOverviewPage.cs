@@ -8,6 +8,7 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Triplog;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

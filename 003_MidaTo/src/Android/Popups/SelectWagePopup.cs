@@ -6,6 +6,7 @@ using global::Android.Widget;
 using Plugin.Connectivity;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Popups
 {

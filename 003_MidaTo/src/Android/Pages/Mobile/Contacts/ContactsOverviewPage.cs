@@ -10,6 +10,7 @@ using MidaTo.Android.Adapters.MachinesOverviewAdapter;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Timers;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Contacts
 {

@@ -7,6 +7,7 @@ using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.ExternalHours;
 using MidaTo.Android.Interfaces;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.ExternalHours
 {

@@ -11,6 +11,7 @@ using MidaTo.Shared.Models.ExternalHours;
 using MidaTo.Shared.Models.Results.ExternalHours;
 using MidaTo.Shared.RestClient;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.ExternalHours
 {

@@ -10,6 +10,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.ExternalHours;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.ExternalHours
 {

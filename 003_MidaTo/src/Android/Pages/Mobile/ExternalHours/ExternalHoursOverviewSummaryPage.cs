@@ -12,6 +12,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.ExternalHours;
 using MidaTo.Shared.ViewModels;
 using System;
+using MidaTo.Android.Managers;
 
 
 namespace MidaTo.Android.Pages.Mobile.ExternalHours

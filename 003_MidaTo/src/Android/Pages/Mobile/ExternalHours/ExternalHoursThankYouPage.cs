@@ -5,6 +5,7 @@ using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.ExternalHours
 {

@@ -12,6 +12,7 @@ using System.Linq;
 using MidaTo.Shared.Net;
 using System;
 using global::Android.Runtime;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

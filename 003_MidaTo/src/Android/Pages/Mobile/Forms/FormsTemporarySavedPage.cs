@@ -18,6 +18,7 @@ using MidaTo.Android.BroadcastReceivers;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models.PushNotifications;
 using global::Android.Runtime;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

@@ -7,6 +7,7 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.Forms;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

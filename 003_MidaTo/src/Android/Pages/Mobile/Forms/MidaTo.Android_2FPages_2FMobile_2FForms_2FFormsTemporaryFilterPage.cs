@@ -12,6 +12,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.pages.parameters;
 using MidaTo.Shared.RestApi.Models.Forms;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

@@ -19,6 +19,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Handbook;
 using MidaTo.Shared.ViewModels;
 using XamSvg;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Handbook
 {

@@ -5,6 +5,7 @@ using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.ViewModels;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Machines {
   /// <summary>

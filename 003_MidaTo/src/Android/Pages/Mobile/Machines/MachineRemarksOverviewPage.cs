@@ -6,6 +6,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.ViewModels;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Machines {
   /// <summary>

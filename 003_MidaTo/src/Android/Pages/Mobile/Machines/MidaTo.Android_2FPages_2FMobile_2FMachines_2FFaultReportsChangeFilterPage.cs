@@ -7,6 +7,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Machines
 {

@@ -9,6 +9,7 @@ using AndroidX.Fragment.App;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours;
 using Object = Java.Lang.Object;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects
 {

@@ -13,6 +13,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Android.CustomViews.Input;
 using MidaTo.Android.Graphics;
 using MidaTo.Shared.Models.Projects;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects
 {

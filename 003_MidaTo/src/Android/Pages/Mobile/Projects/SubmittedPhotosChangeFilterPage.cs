@@ -11,6 +11,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.SubmittedPhoto;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Helpers;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects
 {

@@ -14,6 +14,7 @@ using MidaTo.Android.Graphics;
 using global::Android.Text;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Android.Measures;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects
 {

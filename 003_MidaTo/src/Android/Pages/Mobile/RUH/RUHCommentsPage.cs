@@ -14,6 +14,7 @@ using Java.IO;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Adapters.RUH;
 using MidaTo.Shared.Models.RUH;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.RUH
 {

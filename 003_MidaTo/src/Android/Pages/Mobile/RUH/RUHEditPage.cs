@@ -13,6 +13,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.RUH;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 #endregion
 

@@ -10,6 +10,7 @@ using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 #endregion
 

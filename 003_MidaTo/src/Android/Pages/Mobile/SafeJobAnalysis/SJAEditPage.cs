@@ -18,6 +18,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.SafeJobAnalysis;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {

@@ -9,6 +9,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {

@@ -8,6 +8,7 @@ using MidaTo.Android.Pages.Mobile.SafeJobAnalysis;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {

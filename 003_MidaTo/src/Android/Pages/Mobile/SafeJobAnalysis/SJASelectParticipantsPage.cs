@@ -12,6 +12,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Results;
 using System.Linq;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {

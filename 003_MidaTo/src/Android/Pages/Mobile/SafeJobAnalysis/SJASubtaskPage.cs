@@ -20,6 +20,7 @@ using MidaTo.Shared.Models.Results.SafeJobAnalysis;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.Services.LocalizationService;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {

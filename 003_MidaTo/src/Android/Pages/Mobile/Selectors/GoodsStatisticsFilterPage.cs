@@ -21,6 +21,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Android.Adapters.GoodsPageAdapters;
 using MidaTo.Shared.Enums;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Selectors
 {

@@ -12,6 +12,7 @@ using MidaTo.Android.Adapters.Tools;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Tools;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 
 namespace MidaTo.Android.Pages.Mobile.Tools

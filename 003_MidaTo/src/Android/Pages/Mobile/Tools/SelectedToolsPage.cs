@@ -6,6 +6,7 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared.Models.Login;
 using MidaTo.Shared.Models.Tools;
+using MidaTo.Android.Managers;
 
 
 namespace MidaTo.Android.Pages.Mobile.Tools

@@ -8,6 +8,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Workhours
 {

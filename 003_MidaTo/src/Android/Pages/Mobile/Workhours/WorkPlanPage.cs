@@ -8,6 +8,7 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.ViewModels;
 using XamSvg;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Workhours
 {

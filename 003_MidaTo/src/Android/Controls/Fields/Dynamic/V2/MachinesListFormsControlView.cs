@@ -20,6 +20,7 @@ using MidaTo.Shared.Models.Forms.Controls;
 using MidaTo.Shared.Models.Forms.ControlsV2;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 
 namespace MidaTo.Android.Controls.Fields.Dynamic.V2
