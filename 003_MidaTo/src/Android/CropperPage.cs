@@ -22,7 +22,7 @@ namespace MidaTo.Android
         public static string PicturePath { get; set; }
         public static Bitmap Thumbl { get; set; }
 
-        private MidaToScaleImageView picture;
+        private MidaToScaleImageFullView picture;
         private SvgImageView rotateImageView;
         private MidaToButton cancelButton;
         private MidaToButton saveButton;
@@ -36,7 +36,7 @@ namespace MidaTo.Android
             rotateImageView = view.FindViewById<SvgImageView>(Resource.Id.rotate);
             cancelButton = view.FindViewById<MidaToButton>(Resource.Id.cancel);
             saveButton = view.FindViewById<MidaToButton>(Resource.Id.save);
-            picture = view.FindViewById<MidaToScaleImageView>(Resource.Id.crop_photo);
+            picture = view.FindViewById<MidaToScaleImageFullView>(Resource.Id.crop_photo);
 
             LoadImage();
             return view;

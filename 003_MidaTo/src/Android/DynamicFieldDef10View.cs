@@ -15,7 +15,7 @@ namespace MidaTo.Android
 	/// Signature row: tapping the section opens the drawing page, and the erase button clears the
 	/// saved signature.
 	/// </summary>
-	public class DynamicFieldDef10View : DynamicFieldBaseView, IValidationField
+	public class DynamicFieldDef10View : Controls.Fields.Dynamic.V2.FormControlBaseView, IValidationField
 	{
 		public Action InputValueCallback;
 		public Action EraseCallback;

@@ -18,7 +18,7 @@ namespace MidaTo.Android
     /// Form field view with up to three checkboxes and an optional comment box, bound to an
     /// SDCheckbox. Each edit is written straight back to that source through the input callbacks.
     /// </summary>
-    public class DynamicFieldDef3View : DynamicFieldBaseView, IValidationField
+    public class DynamicFieldDef3View : Controls.Fields.Dynamic.V2.FormControlBaseView, IValidationField
     {
         public System.Action<bool> InputValue1Callback;
         public System.Action<bool> InputValue2Callback;

@@ -16,7 +16,7 @@ namespace MidaTo.Android
     /// Dropdown field view bound to an SDDropdown. Tapping the section opens a searchable selection
     /// page instead of editing text here.
     /// </summary>
-    public class DynamicFieldDef4View : DynamicFieldBaseView, IValidationField
+    public class DynamicFieldDef4View : Controls.Fields.Dynamic.V2.FormControlBaseView, IValidationField
     {
         public System.Action InputValueCallback;
 

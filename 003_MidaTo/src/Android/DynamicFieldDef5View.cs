@@ -14,7 +14,7 @@ namespace MidaTo.Android
     /// Builds a form field from an SDTable: for every cell in every row it adds a label and a
     /// one-line editor to containerSection, with a divider between rows.
     /// </summary>
-    public class DynamicFieldDef5View : DynamicFieldBaseView
+    public class DynamicFieldDef5View : Controls.Fields.Dynamic.V2.FormControlBaseView
     {
         public DynamicFieldDef5View(Context context, SDTable source) : base(context)
         {

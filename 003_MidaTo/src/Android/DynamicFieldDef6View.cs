@@ -16,7 +16,7 @@ namespace MidaTo.Android
     /// Checkbox with a free text box, bound to an SDCheckboxWithTextInput. Both edits are written
     /// back to the source.
     /// </summary>
-    public class DynamicFieldDef6View : DynamicFieldBaseView, IValidationField
+    public class DynamicFieldDef6View : Controls.Fields.Dynamic.V2.FormControlBaseView, IValidationField
     {
         public System.Action<bool> InputValueCallback;
         public System.Action<string> InputCommentValueCallback;

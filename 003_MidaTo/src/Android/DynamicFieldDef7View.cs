@@ -16,7 +16,7 @@ namespace MidaTo.Android
     /// Checkbox with a read-only instruction text, bound to an SDCheckboxWithExtraDescription. It
     /// does not implement IValidationField, so it offers no Alarm.
     /// </summary>
-    public class DynamicFieldDef7View : DynamicFieldBaseView
+    public class DynamicFieldDef7View : Controls.Fields.Dynamic.V2.FormControlBaseView
     {
         public System.Action<bool> InputValueCallback;
 

@@ -18,7 +18,7 @@ namespace MidaTo.Android
     /// Multi-line text field bound to an SDMultilineTextInput. Every text change is copied to
     /// source.Text.
     /// </summary>
-    public class DynamicFieldDef8View : DynamicFieldBaseView, IValidationField
+    public class DynamicFieldDef8View : Controls.Fields.Dynamic.V2.FormControlBaseView, IValidationField
     {
         public System.Action<string> InputValueCallback;
 

@@ -16,7 +16,7 @@ namespace MidaTo.Android
     /// Machine hours and odometer field bound to an SDMachine. Both values stay strings from the
     /// edit boxes to the source.
     /// </summary>
-    public class DynamicFieldDef9View : DynamicFieldBaseView
+    public class DynamicFieldDef9View : Controls.Fields.Dynamic.V2.FormControlBaseView
     {
         public System.Action<string> InputHoursUsedValueCallback;
         public System.Action<string> InputOdometerValueCallback;

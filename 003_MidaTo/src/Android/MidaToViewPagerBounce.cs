@@ -8,6 +8,7 @@ using global::Android.Views.Animations;
 using global::Android.Widget;
 using Java.Lang;
 using System;
+using MidaTo.Android.Widgets;
 namespace MidaTo.Android
 {
     /// <summary>

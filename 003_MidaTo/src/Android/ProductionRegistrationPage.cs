@@ -10,7 +10,7 @@ using MidaTo.Android.Managers;
 using MidaTo.Android.Adapters;
 using global::Android.Content.PM;
 using MidaTo.Android.Controls;
-using MidaTo.Android.Pages.Common;
+using MidaTo.Android.Pages;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;

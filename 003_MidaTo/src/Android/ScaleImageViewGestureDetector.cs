@@ -3,9 +3,9 @@ namespace MidaTo.Android
 {
     public class ScaleImageViewGestureDetector : GestureDetector.SimpleOnGestureListener
     {
-        private readonly MidaToScaleImageView m_ScaleImageView;
+        private readonly MidaToScaleImageFullView m_ScaleImageView;
 
-        public ScaleImageViewGestureDetector(MidaToScaleImageView imageView)
+        public ScaleImageViewGestureDetector(MidaToScaleImageFullView imageView)
         {
             m_ScaleImageView = imageView;
         }

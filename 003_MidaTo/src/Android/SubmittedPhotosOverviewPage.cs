@@ -10,6 +10,7 @@ using MidaTo.Shared.ViewModels;
 using System.Collections.ObjectModel;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
 using MidaTo.Android.Managers;
+using MidaTo.Android.Pages.Popups;
 
 namespace MidaTo.Android
 {

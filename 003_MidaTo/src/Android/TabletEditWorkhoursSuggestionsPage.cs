@@ -10,6 +10,7 @@ using MidaTo.Shared.Exceptions;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Popups;
 
 namespace MidaTo.Android
 {

@@ -14,6 +14,7 @@ using MidaTo.Android.Interfaces;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
+using MidaTo.Android.Adapters;
 
 namespace MidaTo.Android
 {

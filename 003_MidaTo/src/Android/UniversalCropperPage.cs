@@ -23,7 +23,7 @@ namespace MidaTo.Android
 	/// </summary>
 	public class UniversalCropperPage : BasePage
 	{
-		private MidaToScaleImageView picture;
+		private MidaToScaleImageFullView picture;
 		private XamSvg.SvgImageView rotateImageView;
 		private MidaToButton cancelButton;
 		private MidaToButton saveButton;
@@ -40,7 +40,7 @@ namespace MidaTo.Android
 			rotateImageView = view.FindViewById<XamSvg.SvgImageView>(Resource.Id.rotateImageView);
 			cancelButton = view.FindViewById<MidaToButton>(Resource.Id.cancelButton);
 			saveButton = view.FindViewById<MidaToButton>(Resource.Id.saveButton);
-			picture = view.FindViewById<MidaToScaleImageView>(Resource.Id.picture);
+			picture = view.FindViewById<MidaToScaleImageFullView>(Resource.Id.picture);
 
 			Initialize();
 

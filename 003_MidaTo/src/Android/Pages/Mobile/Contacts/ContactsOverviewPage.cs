@@ -6,7 +6,7 @@ using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.Contacts;
-using MidaTo.Android.Adapters.MachinesOverviewAdapter;
+using static MidaTo.Android.Adapters.MachinesOverviewAdapter;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Timers;
