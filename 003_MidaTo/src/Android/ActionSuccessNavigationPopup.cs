@@ -14,7 +14,7 @@ using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Connectivity;
-using MidaTo.Shared.Settings;
+using MidaTo.Shared;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
@@ -33,7 +33,7 @@ using Xamarin.Essentials;
 using System.Net.Http;
 using Newtonsoft.Json;
 using MidaTo.Shared.Services;
-using MidaTo.Android.Resources.drawable;
+using MidaTo.Android;
 using static global::Android.Widget.ArrayAdapter;
 
 namespace MidaTo.Android

@@ -2,7 +2,7 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Resources;
+using MidaTo.Shared;
 using System;
 using System.Collections.Generic;
 

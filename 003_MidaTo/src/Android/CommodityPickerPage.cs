@@ -20,7 +20,7 @@ using System.Threading.Tasks;
 using ZXing;
 using ZXing.Mobile;
 using Com.Google.Android.Material.TextField;
-using MidaTo.Android.Resources;
+using MidaTo.Android;
 
 namespace MidaTo.Android
 {

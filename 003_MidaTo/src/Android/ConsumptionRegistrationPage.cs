@@ -23,7 +23,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Next;
 using MidaTo.Shared.ViewModels;
 using XamSvg;
-using StringResources = Resources.Strings.Resource;
+using StringResources = MidaTo.Android.StringResources;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

@@ -5,7 +5,7 @@ using MidaTo.Android.Adapters;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
-using AlertDialog = MidaTo.Android.Managers.AlertDialog;
+using AlertDialog = global::Android.App.AlertDialog;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

@@ -10,7 +10,7 @@ using global::Android.Views;
 using global::Android.Widget;
 
 using MidaTo.Android.Managers;
-using SDProgressView = MidaTo.Android.ViewAssets.ProgressView;
+using SDProgressView = MidaTo.Android.SDProgressView;
 
 using Bumptech.Glide.Load.Engine;
 using Bumptech.Glide.Request;

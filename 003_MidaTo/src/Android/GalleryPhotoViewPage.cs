@@ -15,7 +15,7 @@ using BD = Bumptech.Glide.Request.Target;
 using MidaTo.Android.Managers;
 using MidaTo.Android.ViewAssets;
 using MidaTo.Shared.Models;
-using SDProgressView = MidaTo.Android.ViewAssets.ProgressView;
+using SDProgressView = MidaTo.Android.SDProgressView;
 
 namespace MidaTo.Android
 {

@@ -720,3 +720,43 @@ namespace Vector.Model
 namespace Vector.Xamarin.Plugins.ViewAccessor
 {
 }
+
+namespace MidaTo.Android.Common
+{
+}
+
+namespace MidaTo.Android.Common.Controls.ButtonControl
+{
+}
+
+namespace MidaTo.Android.Common.Controls.FieldControls
+{
+}
+
+namespace MidaTo.Android.Common.Controls.TextControl
+{
+}
+
+namespace MidaTo.Android.Common.Enums
+{
+}
+
+namespace MidaTo.Android.Common.Services.EventReceiver
+{
+}
+
+namespace MidaTo.Android.Fragments.Machines
+{
+}
+
+namespace MidaTo.Backend.Manager
+{
+}
+
+namespace MidaTo.Shared.Models.Common
+{
+}
+
+namespace MidaTo.Android.Pages.Modals.Forms
+{
+}

@@ -16,7 +16,7 @@ using global::Android.OS;
 using Java.IO;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
-using MidaTo.Shared.Dialog;
+using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Services;
 using Uri = global::Android.Net.Uri;

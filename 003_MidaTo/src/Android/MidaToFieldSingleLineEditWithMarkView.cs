@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using Manager;
+using MidaTo.Android.Managers;
 
 using global::Android.Content;
 using global::Android.Graphics;

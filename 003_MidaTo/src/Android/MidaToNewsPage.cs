@@ -23,7 +23,7 @@ using MidaTo.Shared;
 using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.ViewModels;
-using MidaTo.Shared.Resources;
+using MidaTo.Shared;
 
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Managers;

@@ -6,7 +6,7 @@ using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours.HourBank;
-using MidaTo.Shared.Resources;
+using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.ComponentModel;

@@ -28,7 +28,7 @@ using MidaTo.Shared.Enums;
 using MidaTo.Android.Pages;
 using XamSvg;
 using MidaTo.Shared.Models.Connectivity;
-using MidaTo.Shared.Settings;
+using MidaTo.Shared;
 using MidaTo.Shared.Helpers.Operation;
 using global::Android.Webkit;
 using global::Android.Content.PM;

@@ -14,7 +14,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Orders;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.ViewModels;
-using MidaTo.Shared.Resources;
+using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Android.Pages;
 using MidaTo.Android.Managers;

@@ -12,7 +12,7 @@ using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages;
 using global::Android.Views.InputMethods;
-using Samples.Droid.Adapters;
+using MidaTo.Android.Adapters.Goods;
 using MidaTo.Android.Adapters;
 using System.Threading.Tasks;
 using MidaTo.Android.Adapters.Goods;

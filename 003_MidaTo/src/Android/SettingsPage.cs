@@ -13,7 +13,7 @@ using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Settings;
 using MidaTo.Shared.Utils;
-using LocationManager = MidaTo.Android.Managers.LocationManager;
+using LocationManager = MidaTo.Android.LocationManager;
 using Math = System.Math;
 
 namespace MidaTo.Android

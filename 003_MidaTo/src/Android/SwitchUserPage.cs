@@ -8,7 +8,7 @@ using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.ViewModels;
-using MidaTo.Shared.Resources;
+using MidaTo.Shared;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Popups;
 using MidaTo.Android.Adapters;

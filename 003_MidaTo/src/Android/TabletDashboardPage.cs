@@ -26,7 +26,7 @@ using MidaTo.Shared.Enums;
 using MidaTo.Shared.Internals;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;
-using MidaTo.Shared.Models.Offline.OfflineResults;
+using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Widgets;
 using MidaTo.Shared.Models.Widgets.TabletWidgets;

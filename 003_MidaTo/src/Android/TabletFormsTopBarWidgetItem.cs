@@ -12,7 +12,7 @@ using global::Android.Graphics.Drawables.Shapes;
 using MidaTo.App.Extensions;
 using MidaTo.App.BarcodeManagement;
 using MidaTo.Geopositioning;
-using MidaTo.App.Resources;
+using MidaTo.App;
 using XamSvg;
 using MidaTo.App.Logging;
 using MidaTo.App.Services;

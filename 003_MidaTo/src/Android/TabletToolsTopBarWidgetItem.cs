@@ -7,7 +7,7 @@ using MidaTo.App;
 using MidaTo.App.BarcodeManagement;
 using MidaTo.App.Extensions;
 using MidaTo.App.Logging;
-using MidaTo.App.Resources;
+using MidaTo.App;
 using MidaTo.App.Services;
 using MidaTo.Geopositioning;
 using MidaTo.Shared.Models;

@@ -12,7 +12,7 @@ using global::Android.Graphics.Drawables.Shapes;
 using System.Collections.Generic;
 using MidaTo.App.Extensions;
 using XamSvg;
-using MidaTo.App.Resources;
+using MidaTo.App;
 using MidaTo.Geopositioning;
 using MidaTo.App.BarcodeManagement;
 using MidaTo.Shared.Models;

@@ -22,11 +22,11 @@ using MidaTo.App.Extensions;
 using MidaTo.App.BarcodeManagement;
 using global::Android.Locations;
 using MidaTo.App.Logging;
-using MidaTo.App.Resources;
+using MidaTo.App;
 using MidaTo.Geopositioning;
 using MidaTo.App.Services;
 using MidaTo.Shared.Models;
-using static MidaTo.App.BarcodeManagement.QrCodeManager;
+using MidaTo.App.BarcodeManagement;
 using Java.Lang;
 
 namespace MidaTo.Android

@@ -9,8 +9,8 @@ using MidaTo.Shared.Extensions;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Managers.Navigation;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Content;
-using MidaTo.Shared.Models.Input;
+using MidaTo.Shared.Models;
+using MidaTo.Shared.Models;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

@@ -17,7 +17,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Android.Utils;
 using MidaTo.Android.Fragments;
 using System.Linq;
-using MidaTo.Android.ViewHolder;
+using MidaTo.Android;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

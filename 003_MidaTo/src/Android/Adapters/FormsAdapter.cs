@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Configuration;
+using MidaTo.Shared;
 using MidaTo.Shared.Database;
 using MidaTo.Shared.Models.Forms;
 

@@ -4,7 +4,7 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
-using MidaTo.Shared.Configuration;
+using MidaTo.Shared;
 using MidaTo.Shared.Converters;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Localization;

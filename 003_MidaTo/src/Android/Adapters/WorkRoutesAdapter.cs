@@ -6,7 +6,7 @@ using global::Android.Text;
 using global::Android.Text.Style;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Configuration;
+using MidaTo.Shared;
 using MidaTo.Shared.Database;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Localization;

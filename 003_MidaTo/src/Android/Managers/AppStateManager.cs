@@ -9,7 +9,7 @@ using MidaTo.Android.Pages;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Input;
+using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using Vector.Xamarin;

@@ -5,7 +5,7 @@ using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using static MidaTo.Android.Activities.Base.BaseActivity;
+using MidaTo.Android.Activities.Base;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Adapters.ListViews;
 using MidaTo.Android.Helpers;

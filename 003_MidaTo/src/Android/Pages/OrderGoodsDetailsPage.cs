@@ -17,7 +17,8 @@ using MidaTo.Shared.ViewModels;
 
 using global::Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Color = MidaTo.Shared.Models.Color;
+using Color = global::Android.Graphics.Color;
+using MidaTo.Android.Interfaces;
 
 namespace MidaTo.Android.Pages
 {

@@ -8,6 +8,7 @@ using MidaTo.Android.Adapters;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Interfaces;
 
 namespace MidaTo.Android.Pages
 {

@@ -12,7 +12,7 @@ using MidaTo.Android.Managers;
 using MidaTo.Android.Pages;
 using MidaTo.Android.Pages.Weighing;
 using MidaTo.Shared.Models.Adress;
-using MidaTo.Shared.Models.Contact;
+using MidaTo.Shared.Models.Contacts;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;

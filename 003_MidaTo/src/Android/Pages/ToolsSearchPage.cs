@@ -90,7 +90,7 @@ namespace MidaTo.Android.Pages
 			searchEditText.Text = ViewModel.ToolSearchTerm;
 			UpdateCrossSection();
 
-			adapter = new ToolsSearchAdapter((BaseActivity)Activity, ViewModel.ToolsCollection);
+			adapter = new ToolsSearchAdapter((MidaToActivityBase)Activity, ViewModel.ToolsCollection);
 			listView.Adapter = adapter;
 
 			// A value above -1 means the user came back from a tool's details; -1 means nothing to
@@ -357,7 +357,7 @@ namespace MidaTo.Android.Pages
 				return ViewModel.ContextAwareCollection;
 			};
 
-			UniversalSelectAdapter adapter = new UniversalSelectAdapter((BaseActivity)Activity, ViewModel.ContextAwareCollection, Resource.Layout.UniversalSelectRowLayout);
+			UniversalSelectAdapter adapter = new UniversalSelectAdapter((MidaToActivityBase)Activity, ViewModel.ContextAwareCollection, Resource.Layout.UniversalSelectRowLayout);
 			adapter.SelectedId = id;
 			NavigationManager.ForwardToUniversalSelectPage(setSelectedIndex, adapter, search, refreshRequest);
 		}

@@ -15,7 +15,7 @@ using MidaTo.Android.Pages.Mobile.Selectors;
 using MidaTo.Shared.Models.Goods.Transportation;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
-using MidaTo.Shared.Views;
+using MidaTo.Shared;
 
 namespace MidaTo.Android.Pages
 {

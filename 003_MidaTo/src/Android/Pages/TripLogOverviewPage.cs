@@ -50,7 +50,7 @@ namespace MidaTo.Android.Pages
 
         private void Initialize()
         {
-            adapter = new TripLogOverviewListAdapter((BaseActivity)Activity, ViewModel.Triplogs);
+            adapter = new TripLogOverviewListAdapter((MidaToActivityBase)Activity, ViewModel.Triplogs);
             listView.Adapter = adapter;
         }
 

@@ -7,7 +7,7 @@ using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.Fragment.App;
-using MidaTo.Android.Widgets.Controls.ViewPager;
+using MidaTo.Android.Widgets;
 using MidaTo.Shared.Models.Widgets;
 using XamSvg;
 using Color = global::Android.Graphics.Color;

@@ -5,7 +5,7 @@ using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Localization;
 using global::Android.Widget;
 using MidaTo.Android.Helpers;
-using static MidaTo.Shared.Application;
+using MidaTo.Shared;
 using global::Android.Runtime;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Shared.Models.NewUniversalList;

@@ -106,7 +106,7 @@ namespace MidaTo.Android.Adapters.Goods
             // double.MinValue marks an amount that has not been entered, which shows as an empty
             // field with a hint.
             viewHolder.AmountSection.Value = goodsItem.Amount != double.MinValue ? goodsItem.Amount.ToString() : string.Empty;
-            viewHolder.AmountSection.ValueHint = LocalizationManager.Translate(StringNames.Enter);
+            viewHolder.AmountSection.ValueHint = LocalizationManager.Translate(StringResources.Enter);
 
             // The delete icon's Tag holds the row index as a boxed int, which DeleteClick parses
             // back.

@@ -57,7 +57,7 @@ namespace MidaTo.Android.Adapters.IAS
             // Only some layouts have the status field, so it is set only when it is found.
             if (statusTextView != null)
                 statusTextView.Text =
-                    $"{LocalizationManager.Translate(StringNames.Status)}: {LocalizationManager.Translate(observationSuggestion.Status?.Status.ToString())}";
+                    $"{LocalizationManager.Translate(StringResources.Status)}: {LocalizationManager.Translate(observationSuggestion.Status?.Status.ToString())}";
             
             // Null Images makes the comparison false, so the container stays visible, with an
             // empty count.

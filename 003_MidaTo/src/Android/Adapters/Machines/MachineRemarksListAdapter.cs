@@ -95,12 +95,12 @@ namespace MidaTo.Android.Adapters.Machines
                 var remarkViewholder = (RemarkExtendedViewHolder) holder;
 
                 remarkViewholder.MachineNameTextView.Text = item.Machine.Name;
-                remarkViewholder.IntNumTextView.Text = $"{LocalizationManager.Translate(StringNames.InternalNumberShort2)}: {item.Machine.InternalNumber}";
+                remarkViewholder.IntNumTextView.Text = $"{LocalizationManager.Translate(StringResources.InternalNumberShort2)}: {item.Machine.InternalNumber}";
                 remarkViewholder.DateTimeUserTextView.Text = $"{TimeHelper.DisplayDateFormat(item.SubmittedDate)} - {item.SubmitterName}";
-                remarkViewholder.TopicTextView.Text = $"{LocalizationManager.Translate(StringNames.Topic)}: {item.Topic}";
-                remarkViewholder.WorkDoneLabel.Text = $"{LocalizationManager.Translate(StringNames.WorkDone)}: ";
+                remarkViewholder.TopicTextView.Text = $"{LocalizationManager.Translate(StringResources.Topic)}: {item.Topic}";
+                remarkViewholder.WorkDoneLabel.Text = $"{LocalizationManager.Translate(StringResources.WorkDone)}: ";
                 remarkViewholder.WorkDoneValue.Text = item.WorkDoneCollectionDisplayMember;
-                remarkViewholder.DescriptionTextView.Text = $"{LocalizationManager.Translate(StringNames.Description)}: {item.Comments}";
+                remarkViewholder.DescriptionTextView.Text = $"{LocalizationManager.Translate(StringResources.Description)}: {item.Comments}";
 
             } else if (holder is LoadMoreViewHolder)
             {

@@ -8,12 +8,12 @@ using MidaTo.Shared.Interfaces;
 using System;
 using MidaTo.Shared.Metadata.Repositories;
 using MidaTo.Shared.UI.Presenters.Authentication;
-using MidaTo.Shared.UI.Views;
+using MidaTo.Shared.UI;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using global::Android.Text.Method;
 using global::Android.Util;
-using MidaTo.Shared.Models.User;
+using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.UI.ViewModels;
 
 namespace MidaTo.Android.Managers.ExceptionHandler

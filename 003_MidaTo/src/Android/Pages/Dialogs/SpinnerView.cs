@@ -10,7 +10,7 @@ using MidaTo.Android.Helpers;
 using global::Android.App;
 using global::Android.Graphics.Drawables;
 using global::Android.Views.Animations;
-using static MidaTo.Shared.Application;
+using MidaTo.Shared;
 using global::Android.Runtime;
 using MidaTo.Android.Pages.Dialogs;
 using MidaTo.Shared.Localization;

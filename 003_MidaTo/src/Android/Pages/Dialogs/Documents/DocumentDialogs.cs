@@ -12,9 +12,9 @@ using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Adapters.Handbook;
 using MidaTo.Android.Controls.Buttons;
 using MidaTo.Shared.Localization;
-using static MidaTo.Shared.Application;
+using MidaTo.Shared;
 using MidaTo.Android.Controls.Directory;
-using static MidaTo.Android.Controls.Directory.DirectoryView;
+using MidaTo.Android.Controls;
 using MidaTo.Shared.Models.Documents;
 
 namespace MidaTo.Android.Pages.Dialogs.Documents

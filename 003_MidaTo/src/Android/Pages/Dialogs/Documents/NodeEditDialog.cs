@@ -5,6 +5,7 @@ using global::Android.Graphics.Drawables;
 using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
+using System.Threading.Tasks;
 
 namespace MidaTo.Android.Pages.Dialogs.Documents
 {
@@ -24,7 +25,7 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
         private LinearLayout dlgRoot;
 
         public OnCloseCallback CloseCallback { get; set; }
-        public OnOkCallback OkCallback { get; set; }
+        public Func<string, string, Task> OkCallback { get; set; }
 
         public NodeEditDialog(Context context) : base(context)
         {

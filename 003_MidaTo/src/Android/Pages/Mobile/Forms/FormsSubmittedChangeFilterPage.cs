@@ -9,7 +9,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using System.Linq;
-using MidaTo.Shared.Net;
+using MidaTo.Shared.Models.UserObject;
 using System;
 using global::Android.Runtime;
 using MidaTo.Android.Managers;

@@ -10,7 +10,7 @@ using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.pages.parameters;
-using MidaTo.Shared.RestApi.Models.Forms;
+using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;
 

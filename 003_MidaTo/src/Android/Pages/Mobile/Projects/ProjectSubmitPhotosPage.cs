@@ -10,8 +10,8 @@ using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Common;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
-using MidaTo.Android.CustomViews.Input;
-using MidaTo.Android.Graphics;
+using MidaTo.Shared;
+using PushNotifications = MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Android.Managers;
 

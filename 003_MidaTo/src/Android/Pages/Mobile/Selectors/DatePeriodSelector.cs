@@ -13,7 +13,7 @@ using MidaTo.Android.Widgets;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models.Web_Services;
 using MidaTo.Shared.Models.WorkHours;
-using static MidaTo.Shared.Application;
+using MidaTo.Shared;
 using MidaTo.Shared;
 using global::Android.Widget;
 using Com.Prolificinteractive.Materialcalendarview;

@@ -297,7 +297,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
 
             adapter.SelectedId = id;
 
-            Common.NavigationManager.ForwardToUniversalSelectPage(
+            NavigationManager.ForwardToUniversalSelectPage(
                 selectionHandler: selectionHandler,
                 adapter: adapter,
                 searchTermCallback: searchFilterChanged,

@@ -18,14 +18,14 @@ using MidaTo.Android.Utilities;
 using Color = global::Android.Graphics.Color;
 using global::Android.Views.Animations;
 using Animation = global::Android.Views.Animations.Animation;
-using MidaTo.Android.Menu.FormActionsMenu.Base.Components;
+using MidaTo.Android;
 using AndroidX.AppCompat.Content.Res;
 using MidaTo.Android.Dialogs;
 using MidaTo.Shared.Models.Submissions;
 using MidaTo.Android.Controls.Filters;
-using Debug = MidaTo.Shared.Utilities.Debug;
+using Debug = System.Diagnostics.Debug;
 using MidaTo.Shared.Utilities;
-using EditText = MidaTo.Android.Controls.MidaToEditText;
+using EditText = MidaTo.Android.MidaToEditText;
 using AndroidX.ViewPager.Widget;
 
 namespace MidaTo.Android.Controls.Fields.Dynamic.V2.SDTable2ViewElements

@@ -19,7 +19,7 @@ using MidaTo.Shared;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Factories;
 using MidaTo.Shared.Factories.Dynamic;
-using MidaTo.Shared.Factories.Forms;
+using MidaTo.Shared.Factories;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.Forms.ControlsV2;
