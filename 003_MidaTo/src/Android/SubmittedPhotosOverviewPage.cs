@@ -9,6 +9,8 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.ViewModels;
 using System.Collections.ObjectModel;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
+using MidaTo.Android.Managers;
+using MidaTo.Android.Pages.Popups;
 
 namespace MidaTo.Android
 {

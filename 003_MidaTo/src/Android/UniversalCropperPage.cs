@@ -13,6 +13,7 @@ using Xamarin.Essentials;
 using Double = System.Double;
 using Exception = System.Exception;
 using File = Java.IO.File;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {
@@ -22,7 +23,7 @@ namespace MidaTo.Android
 	/// </summary>
 	public class UniversalCropperPage : BasePage
 	{
-		private MidaToScaleImageView picture;
+		private MidaToScaleImageFullView picture;
 		private XamSvg.SvgImageView rotateImageView;
 		private MidaToButton cancelButton;
 		private MidaToButton saveButton;
@@ -39,7 +40,7 @@ namespace MidaTo.Android
 			rotateImageView = view.FindViewById<XamSvg.SvgImageView>(Resource.Id.rotateImageView);
 			cancelButton = view.FindViewById<MidaToButton>(Resource.Id.cancelButton);
 			saveButton = view.FindViewById<MidaToButton>(Resource.Id.saveButton);
-			picture = view.FindViewById<MidaToScaleImageView>(Resource.Id.picture);
+			picture = view.FindViewById<MidaToScaleImageFullView>(Resource.Id.picture);
 
 			Initialize();
 

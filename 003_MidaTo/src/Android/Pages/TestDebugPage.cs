@@ -10,7 +10,7 @@ using MidaTo.Android.Controls;
 using MidaTo.Shared;
 using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Forms;
-using MidaTo.Shared.Resources;
+using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Extensions;
 using global::Android.Widget;
@@ -46,12 +46,13 @@ using MidaTo.Android.Pages.Mobile.Contacts;
 using MidaTo.Shared.Controllers;
 using MidaTo.Android.Pages.Mobile.IAS;
 using MidaTo.Backend.Manager;
-using static MidaTo.Android.Controls.SlideToolbar;
-using WootricSDK;
+using MidaTo.Android.Controls;
+using Com.Galvemex.Androidsdk;
 using Microsoft.AppCenter.Crashes;
 using MidaTo.Android.Pages.Mobile.ExternalHours;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Managers.API.Synchronization;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {

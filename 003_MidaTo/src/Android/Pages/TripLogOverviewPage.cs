@@ -8,6 +8,7 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Triplog;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {
@@ -49,7 +50,7 @@ namespace MidaTo.Android.Pages
 
         private void Initialize()
         {
-            adapter = new TripLogOverviewListAdapter((BaseActivity)Activity, ViewModel.Triplogs);
+            adapter = new TripLogOverviewListAdapter((MidaToActivityBase)Activity, ViewModel.Triplogs);
             listView.Adapter = adapter;
         }
 

@@ -9,11 +9,12 @@ using MidaTo.Android.Common;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
-using MidaTo.Android.CustomViews.Input;
-using MidaTo.Android.Graphics;
+using MidaTo.Shared;
+using PushNotifications = MidaTo.Shared.Models.PushNotifications;
 using global::Android.Text;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Android.Measures;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects
 {

@@ -8,6 +8,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Workhours
 {
@@ -296,7 +297,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
 
             adapter.SelectedId = id;
 
-            Common.NavigationManager.ForwardToUniversalSelectPage(
+            NavigationManager.ForwardToUniversalSelectPage(
                 selectionHandler: selectionHandler,
                 adapter: adapter,
                 searchTermCallback: searchFilterChanged,
