@@ -1,0 +1,226 @@
+// Stand-in for the Android platform (Xamarin.Android binding): android.view.WindowManager (IWindowManager),
+// Display, ViewConfiguration and the system UI flags. The display reports the device metrics that
+// Resources.System.DisplayMetrics holds; views added to the window manager are kept in a list.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Views
+{
+    /// <summary>
+    /// Adds views to the screen and gives the display.
+    /// </summary>
+    public partial interface IWindowManager : IViewManager
+    {
+        /// <summary>The display of the window manager.</summary>
+        Display DefaultDisplay { get; }
+
+        /// <summary>Removes a view at once.</summary>
+        void RemoveViewImmediate(View view);
+    }
+
+    /// <summary>
+    /// The window manager of the device.
+    /// </summary>
+    internal sealed partial class DeviceWindowManager : Java.Lang.Object, IWindowManager
+    {
+        /// <summary>The views added to the screen outside activities, oldest first.</summary>
+        internal static readonly List<View> AddedViews = new List<View>();
+
+        public Display DefaultDisplay { get; } = new Display();
+
+        public void AddView(View view, ViewGroup.LayoutParams @params)
+        {
+            view.SetLayoutParametersQuietly(@params);
+            AddedViews.Add(view);
+            view.DispatchAttachedToWindow();
+        }
+
+        public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params)
+        {
+            view.SetLayoutParametersQuietly(@params);
+        }
+
+        public void RemoveView(View view)
+        {
+            if (AddedViews.Remove(view))
+            {
+                view.DispatchDetachedFromWindow();
+            }
+        }
+
+        public void RemoveViewImmediate(View view)
+        {
+            RemoveView(view);
+        }
+    }
+
+    /// <summary>
+    /// Rotations of the screen.
+    /// </summary>
+    public enum SurfaceOrientation
+    {
+        /// <summary>Natural orientation.</summary>
+        Rotation0 = 0,
+        /// <summary>Turned 90 degrees.</summary>
+        Rotation90 = 1,
+        /// <summary>Turned 180 degrees.</summary>
+        Rotation180 = 2,
+        /// <summary>Turned 270 degrees.</summary>
+        Rotation270 = 3,
+    }
+
+    /// <summary>
+    /// The device's screen.
+    /// </summary>
+    public partial class Display : Java.Lang.Object
+    {
+        /// <summary>Creates the display of the device.</summary>
+        internal Display()
+        {
+        }
+
+        static DisplayMetrics Metrics => Resources.System.DisplayMetrics;
+
+        /// <summary>The id of the display.</summary>
+        public int DisplayId => 0;
+
+        /// <summary>How the screen is turned.</summary>
+        public SurfaceOrientation Rotation => Resources.System.Configuration.Orientation == Orientation.Landscape ? SurfaceOrientation.Rotation90 : SurfaceOrientation.Rotation0;
+
+        /// <summary>The width in pixels.</summary>
+        public int Width => Metrics.WidthPixels;
+
+        /// <summary>The height in pixels.</summary>
+        public int Height => Metrics.HeightPixels;
+
+        /// <summary>The refresh rate in frames per second.</summary>
+        public float RefreshRate => 60f;
+
+        /// <summary>Copies the display metrics into <paramref name="outMetrics"/>.</summary>
+        public void GetMetrics(DisplayMetrics outMetrics)
+        {
+            var metrics = Metrics;
+            outMetrics.WidthPixels = metrics.WidthPixels;
+            outMetrics.HeightPixels = metrics.HeightPixels;
+            outMetrics.Density = metrics.Density;
+            outMetrics.ScaledDensity = metrics.ScaledDensity;
+            outMetrics.DensityDpi = metrics.DensityDpi;
+            outMetrics.Xdpi = metrics.Xdpi;
+            outMetrics.Ydpi = metrics.Ydpi;
+        }
+
+        /// <summary>Copies the real display metrics into <paramref name="outMetrics"/>.</summary>
+        public void GetRealMetrics(DisplayMetrics outMetrics)
+        {
+            GetMetrics(outMetrics);
+        }
+
+        /// <summary>The size in pixels.</summary>
+        public void GetSize(Point outSize)
+        {
+            outSize.X = Metrics.WidthPixels;
+            outSize.Y = Metrics.HeightPixels;
+        }
+
+        /// <summary>The real size in pixels.</summary>
+        public void GetRealSize(Point outSize)
+        {
+            GetSize(outSize);
+        }
+    }
+
+    /// <summary>
+    /// Sizes and times of the user interface.
+    /// </summary>
+    public partial class ViewConfiguration : Java.Lang.Object
+    {
+        ViewConfiguration()
+        {
+        }
+
+        /// <summary>The configuration of a context.</summary>
+        public static ViewConfiguration Get(Context context)
+        {
+            return new ViewConfiguration();
+        }
+
+        /// <summary>Whether the device has a menu key.</summary>
+        public bool HasPermanentMenuKey => false;
+
+        /// <summary>The distance a touch moves before it scrolls.</summary>
+        public int ScaledTouchSlop => (int)(8 * Resources.System.DisplayMetrics.Density);
+
+        /// <summary>The distance a touch moves before it pages.</summary>
+        public int ScaledPagingTouchSlop => ScaledTouchSlop * 2;
+
+        /// <summary>The smallest fling speed.</summary>
+        public int ScaledMinimumFlingVelocity => (int)(50 * Resources.System.DisplayMetrics.Density);
+
+        /// <summary>The largest fling speed.</summary>
+        public int ScaledMaximumFlingVelocity => (int)(8000 * Resources.System.DisplayMetrics.Density);
+
+        /// <summary>The time of a long press in milliseconds.</summary>
+        public static int LongPressTimeout => 500;
+
+        /// <summary>The time of a tap in milliseconds.</summary>
+        public static int TapTimeout => 100;
+
+        /// <summary>The time between the taps of a double tap in milliseconds.</summary>
+        public static int DoubleTapTimeout => 300;
+    }
+
+    /// <summary>
+    /// Flags of the system bars.
+    /// </summary>
+    [Flags]
+    public enum SystemUiFlags
+    {
+        /// <summary>Visible.</summary>
+        Visible = 0,
+        /// <summary>Low profile.</summary>
+        LowProfile = 1,
+        /// <summary>Navigation bar hidden.</summary>
+        HideNavigation = 2,
+        /// <summary>Full screen.</summary>
+        Fullscreen = 4,
+        /// <summary>Light navigation bar.</summary>
+        LightNavigationBar = 16,
+        /// <summary>Stable layout.</summary>
+        LayoutStable = 256,
+        /// <summary>Laid out under the navigation bar.</summary>
+        LayoutHideNavigation = 512,
+        /// <summary>Laid out under the status bar.</summary>
+        LayoutFullscreen = 1024,
+        /// <summary>Immersive.</summary>
+        Immersive = 2048,
+        /// <summary>Sticky immersive.</summary>
+        ImmersiveSticky = 4096,
+        /// <summary>Light status bar.</summary>
+        LightStatusBar = 8192,
+    }
+
+    /// <summary>
+    /// Visibility flags of the status bar (the same numbers as SystemUiFlags).
+    /// </summary>
+    [Flags]
+    public enum StatusBarVisibility
+    {
+        /// <summary>Visible.</summary>
+        Visible = 0,
+        /// <summary>Hidden.</summary>
+        Hidden = 1,
+    }
+
+    public partial class View
+    {
+        /// <summary>
+        /// The system bar flags asked for by the view.
+        /// </summary>
+        public virtual StatusBarVisibility SystemUiVisibility { get; set; }
+    }
+}
