@@ -59,6 +59,22 @@ namespace Android.App
             IsFinishing = true;
         }
 
+        /// <summary>Shows the activity's window (its views get attached), once resumed.</summary>
+        internal void MakeVisible()
+        {
+            MakeVisibleCore();
+        }
+
+        /// <summary>Removes the activity's window (its views get detached), once destroyed.</summary>
+        internal void RemoveWindow()
+        {
+            RemoveWindowCore();
+        }
+
+        partial void MakeVisibleCore();
+
+        partial void RemoveWindowCore();
+
         #region Lifecycle
 
         /// <summary>Called when the activity is created.</summary>

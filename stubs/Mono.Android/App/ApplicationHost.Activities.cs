@@ -43,13 +43,31 @@ namespace Android.App
             public readonly List<Action> PendingResults = new List<Action>();
         }
 
-        /// <summary>The back key: calls OnBackPressed of the top activity on the UI thread.</summary>
+        /// <summary>
+        /// The back key, on the UI thread: goes to the dialog on top when one is shown, else to the top
+        /// activity's OnBackPressed.
+        /// </summary>
         public static void Back()
         {
             Invoke(() =>
             {
+                Dialog dialog = TopDialog();
+                if (dialog != null)
+                {
+                    dialog.OnBackPressed();
+                    return;
+                }
                 CurrentActivity?.OnBackPressed();
             });
+        }
+
+        static partial void FindTopDialog(ref Dialog dialog);
+
+        private static Dialog TopDialog()
+        {
+            Dialog dialog = null;
+            FindTopDialog(ref dialog);
+            return dialog;
         }
 
         /// <summary>The state of an activity.</summary>
@@ -235,6 +253,7 @@ namespace Android.App
                 newRecord.State = ActivityState.Resumed;
                 activity.OnResume();
                 activity.OnPostResume();
+                activity.MakeVisible();
             }
 
             foreach (var record in Enumerable.Reverse(toDestroy))
@@ -311,6 +330,7 @@ namespace Android.App
                 record.State = ActivityState.Resumed;
                 record.Activity.OnResume();
                 record.Activity.OnPostResume();
+                record.Activity.MakeVisible();
             }
         }
 
@@ -330,6 +350,7 @@ namespace Android.App
                 empty = Stack.Count == 0;
             }
             record.Activity.OnDestroy();
+            record.Activity.RemoveWindow();
             DeliverResult(record);
             if (empty)
             {
