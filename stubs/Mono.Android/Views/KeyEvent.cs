@@ -16,7 +16,7 @@ namespace Android.Views
         {
             Action = action;
             KeyCode = code;
-            EventTime = Environment.TickCount64;
+            EventTime = global::System.Environment.TickCount64;
         }
 
         /// <summary>

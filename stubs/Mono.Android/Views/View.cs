@@ -1541,13 +1541,6 @@ namespace Android.Views
         public virtual LayerType LayerType { get; private set; }
 
         /// <summary>
-        /// Clears the running animation; animations do not run here.
-        /// </summary>
-        public virtual void ClearAnimation()
-        {
-        }
-
-        /// <summary>
         /// Starts a view animation for the view: it ends at once.
         /// </summary>
         public virtual ViewPropertyAnimator Animate()
