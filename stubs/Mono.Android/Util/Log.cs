@@ -26,6 +26,9 @@ namespace Android.Util
         /// <summary>Logs at info level.</summary>
         public static int Info(string tag, string msg) { return Write("I", tag, msg); }
 
+        /// <summary>Logs at info level, formatting <paramref name="format"/> with <paramref name="args"/>.</summary>
+        public static int Info(string tag, string format, params object[] args) { return Write("I", tag, string.Format(format, args)); }
+
         /// <summary>Logs at verbose level.</summary>
         public static int Verbose(string tag, string msg) { return Write("V", tag, msg); }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Android platform (Xamarin.Android binding): Java.Interop.EventHelper, which the
-// generated bindings use to turn listener interfaces into C# events.
+// generated bindings use to turn listener interfaces into C# events, and the Export attributes.
 using System;
 
 namespace Java.Interop
@@ -44,5 +44,45 @@ namespace Java.Interop
                 implementor = null;
             }
         }
+    }
+}
+
+namespace Java.Interop
+{
+    /// <summary>
+    /// Makes a managed method callable from Java under its own or the given name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method, AllowMultiple = false)]
+    public partial class ExportAttribute : Attribute
+    {
+        /// <summary>Exports the method under its own name.</summary>
+        public ExportAttribute()
+        {
+        }
+
+        /// <summary>Exports the method as <paramref name="name"/>.</summary>
+        public ExportAttribute(string name)
+        {
+            Name = name;
+        }
+
+        /// <summary>The Java name.</summary>
+        public string Name { get; set; }
+    }
+
+    /// <summary>
+    /// Makes a static managed method the getter of a Java static field.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
+    public partial class ExportFieldAttribute : Attribute
+    {
+        /// <summary>Exports the field <paramref name="name"/>.</summary>
+        public ExportFieldAttribute(string name)
+        {
+            Name = name;
+        }
+
+        /// <summary>The Java field name.</summary>
+        public string Name { get; set; }
     }
 }

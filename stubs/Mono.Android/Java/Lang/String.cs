@@ -123,5 +123,14 @@ namespace Java.Lang
         {
             return self.SubSequenceFormatted(start, end)?.ToString();
         }
+
+        /// <summary>
+        /// The index of the first <paramref name="value"/> in the sequence, or -1, as
+        /// <c>String.indexOf</c> gives it.
+        /// </summary>
+        public static int IndexOf(this ICharSequence self, string value)
+        {
+            return self.ToString().IndexOf(value, StringComparison.Ordinal);
+        }
     }
 }
