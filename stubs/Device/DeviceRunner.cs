@@ -1,0 +1,291 @@
+// Stand-in for the phone that runs the app: starts MidaTo on the Android platform stand-in
+// (Android.App.ApplicationHost) and drives it the way a person does: it prints the screen, taps views
+// and list rows, types text and presses back. The program and the tests both use it.
+namespace MidaTo.Device
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+    using global::Android.App;
+    using global::Android.Content;
+    using global::Android.Content.Res;
+    using global::Android.Views;
+    using global::Android.Widget;
+
+    /// <summary>
+    /// The device: the app's data folder, its server setting, and the typed commands.
+    /// </summary>
+    public static class DeviceRunner
+    {
+        /// <summary>
+        /// Starts the app: the data folder keeps files, preferences and databases across starts; a server URL,
+        /// if given, is stored where the app's hidden server picker stores it (SharedPreferences "AppConfig").
+        /// </summary>
+        public static void Start(string dataFolder, string serverUrl)
+        {
+            ApplicationHost.DataDirectory = dataFolder;
+            Resources.ResourcesFolder = FindResourcesFolder();
+            Resources.ResourceClass = typeof(global::MidaTo.Android.Resource);
+            if (!string.IsNullOrEmpty(serverUrl))
+            {
+                var editor = new ContextWrapper(null).GetSharedPreferences("AppConfig", FileCreationMode.Private).Edit();
+                editor.PutString("BaseUrl", serverUrl);
+                editor.PutString("WebUrl", serverUrl);
+                editor.PutString("BffUrl", serverUrl + "/graphql");
+                editor.PutBoolean("SuppressUrlLookup", true);
+                editor.Commit();
+            }
+
+            ApplicationHost.Start(typeof(global::MidaTo.Android.Resource).Assembly);
+            ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// Ends the app; the data folder stays.
+        /// </summary>
+        public static void Stop()
+        {
+            ApplicationHost.Stop();
+        }
+
+        /// <summary>
+        /// Runs one typed command and returns what it prints.
+        /// </summary>
+        public static string Execute(string line)
+        {
+            var parts = (line ?? string.Empty).Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+            {
+                return string.Empty;
+            }
+
+            try
+            {
+                switch (parts[0])
+                {
+                    case "screen":
+                        return Screen();
+                    case "tap":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: tap ID [ROW]";
+                        }
+
+                        Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : -1);
+                        return string.Empty;
+                    case "type":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: type ID TEXT";
+                        }
+
+                        Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
+                        return string.Empty;
+                    case "back":
+                        ApplicationHost.Invoke(() => ApplicationHost.Back());
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
+                    default:
+                        return "commands: screen, tap ID [ROW], type ID TEXT, back, quit";
+                }
+            }
+            catch (Exception e)
+            {
+                return "error: " + e.Message;
+            }
+        }
+
+        /// <summary>
+        /// The visible views, one a line, indented by depth: class, id name, text, hint, checked state; list rows by number.
+        /// </summary>
+        public static string Screen()
+        {
+            return ApplicationHost.Invoke(() =>
+            {
+                var text = new StringBuilder();
+                text.AppendLine("activity " + ApplicationHost.CurrentActivity?.GetType().Name);
+                foreach (var root in ApplicationHost.VisibleRoots)
+                {
+                    Print(root, 0, null, text);
+                }
+
+                return text.ToString();
+            });
+        }
+
+        /// <summary>
+        /// Clicks the view with the given id name, or row <paramref name="row"/> of that list.
+        /// </summary>
+        public static void Tap(string id, int row = -1)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                if (row < 0)
+                {
+                    view.PerformClick();
+                }
+                else if (view is AdapterView list)
+                {
+                    list.PerformItemClick(list.GetChildAt(row), row, list.GetItemIdAtPosition(row));
+                }
+                else if (view is ViewGroup group && row < group.ChildCount)
+                {
+                    group.GetChildAt(row).PerformClick();
+                }
+                else
+                {
+                    throw new ArgumentException(id + " has no row " + row);
+                }
+            });
+            ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// Enters text into the view with the given id name, as the keyboard does.
+        /// </summary>
+        public static void Type(string id, string text)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var view = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
+                view.RequestFocus();
+                view.Text = text;
+            });
+            ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// The topmost visible view whose id has the given name.
+        /// </summary>
+        public static View Find(string id)
+        {
+            return ApplicationHost.Invoke(() =>
+            {
+                foreach (var root in ApplicationHost.VisibleRoots.Reverse())
+                {
+                    var found = Walk(root).LastOrDefault(v => IdName(v) == id);
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                }
+
+                return null;
+            });
+        }
+
+        private static IEnumerable<View> Walk(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                yield break;
+            }
+
+            yield return view;
+            if (view is ViewGroup group)
+            {
+                for (int i = 0; i < group.ChildCount; i++)
+                {
+                    foreach (var child in Walk(group.GetChildAt(i)))
+                    {
+                        yield return child;
+                    }
+                }
+            }
+        }
+
+        private static void Print(View view, int depth, string row, StringBuilder text)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                return;
+            }
+
+            var line = new StringBuilder(new string(' ', depth * 2));
+            if (row != null)
+            {
+                line.Append('[').Append(row).Append("] ");
+            }
+
+            line.Append(view.GetType().Name);
+            var name = IdName(view);
+            if (name != null)
+            {
+                line.Append(" #").Append(name);
+            }
+
+            if (view is TextView textView)
+            {
+                if (!string.IsNullOrEmpty(textView.Text))
+                {
+                    line.Append(" \"").Append(textView.Text.Replace("\n", "\\n")).Append('"');
+                }
+
+                if (!string.IsNullOrEmpty(textView.Hint))
+                {
+                    line.Append(" hint=\"").Append(textView.Hint).Append('"');
+                }
+            }
+
+            if (view is CompoundButton button)
+            {
+                line.Append(button.Checked ? " [x]" : " [ ]");
+            }
+
+            if (!view.Enabled)
+            {
+                line.Append(" (disabled)");
+            }
+
+            text.AppendLine(line.ToString());
+            if (view is ViewGroup group)
+            {
+                var rows = view is AdapterView;
+                for (int i = 0; i < group.ChildCount; i++)
+                {
+                    Print(group.GetChildAt(i), depth + 1, rows ? i.ToString() : null, text);
+                }
+            }
+        }
+
+        private static string IdName(View view)
+        {
+            if (view.Id <= 0)
+            {
+                return null;
+            }
+
+            try
+            {
+                return view.Resources?.GetResourceEntryName(view.Id);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private static string FindResourcesFolder()
+        {
+            var copied = Path.Combine(AppContext.BaseDirectory, "Resources");
+            if (Directory.Exists(Path.Combine(copied, "layout")))
+            {
+                return copied;
+            }
+
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                var candidate = Path.Combine(dir.FullName, "003_MidaTo", "Resources");
+                if (Directory.Exists(candidate))
+                {
+                    return candidate;
+                }
+            }
+
+            throw new DirectoryNotFoundException("003_MidaTo/Resources was not found");
+        }
+    }
+}
