@@ -77,71 +77,109 @@ namespace Android.App
 
         #region Lifecycle
 
+        /// <summary>Calls OnCreate (for the device).</summary>
+        internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+        /// <summary>Calls OnStart (for the device).</summary>
+        internal void PerformStart() => OnStart();
+
+        /// <summary>Calls OnRestart (for the device).</summary>
+        internal void PerformRestart() => OnRestart();
+
+        /// <summary>Calls OnResume and OnPostResume (for the device).</summary>
+        internal void PerformResume()
+        {
+            OnResume();
+            OnPostResume();
+        }
+
+        /// <summary>Calls OnPause (for the device).</summary>
+        internal void PerformPause() => OnPause();
+
+        /// <summary>Calls OnSaveInstanceState and OnStop (for the device).</summary>
+        internal void PerformStop(bool saveState)
+        {
+            if (saveState)
+            {
+                OnSaveInstanceState(new Bundle());
+            }
+            OnStop();
+        }
+
+        /// <summary>Calls OnDestroy (for the device).</summary>
+        internal void PerformDestroy() => OnDestroy();
+
+        /// <summary>Calls OnNewIntent (for the device).</summary>
+        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+
+        /// <summary>Calls OnActivityResult (for the device).</summary>
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+
         /// <summary>Called when the activity is created.</summary>
-        protected internal virtual void OnCreate(Bundle savedInstanceState)
+        protected virtual void OnCreate(Bundle savedInstanceState)
         {
             Application?.DispatchLifecycle(c => c.OnActivityCreated(this, savedInstanceState));
         }
 
         /// <summary>Called when the activity becomes visible.</summary>
-        protected internal virtual void OnStart()
+        protected virtual void OnStart()
         {
             Application?.DispatchLifecycle(c => c.OnActivityStarted(this));
         }
 
         /// <summary>Called when a stopped activity comes back.</summary>
-        protected internal virtual void OnRestart()
+        protected virtual void OnRestart()
         {
         }
 
         /// <summary>Called when the activity comes to the front.</summary>
-        protected internal virtual void OnResume()
+        protected virtual void OnResume()
         {
             Application?.DispatchLifecycle(c => c.OnActivityResumed(this));
         }
 
         /// <summary>Called after OnResume.</summary>
-        protected internal virtual void OnPostResume()
+        protected virtual void OnPostResume()
         {
         }
 
         /// <summary>Called when the activity leaves the front.</summary>
-        protected internal virtual void OnPause()
+        protected virtual void OnPause()
         {
             Application?.DispatchLifecycle(c => c.OnActivityPaused(this));
         }
 
         /// <summary>Called when the activity is no longer visible.</summary>
-        protected internal virtual void OnStop()
+        protected virtual void OnStop()
         {
             Application?.DispatchLifecycle(c => c.OnActivityStopped(this));
         }
 
         /// <summary>Called when the activity is destroyed.</summary>
-        protected internal virtual void OnDestroy()
+        protected virtual void OnDestroy()
         {
             destroyed = true;
             Application?.DispatchLifecycle(c => c.OnActivityDestroyed(this));
         }
 
         /// <summary>Called before the activity may be killed, to save its state.</summary>
-        protected internal virtual void OnSaveInstanceState(Bundle outState)
+        protected virtual void OnSaveInstanceState(Bundle outState)
         {
             Application?.DispatchLifecycle(c => c.OnActivitySaveInstanceState(this, outState));
         }
 
         /// <summary>Called with the state saved by OnSaveInstanceState.</summary>
-        protected internal virtual void OnRestoreInstanceState(Bundle savedInstanceState)
+        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState)
         {
         }
 
         /// <summary>Called when the activity is started again with a new intent (single top).</summary>
-        protected internal virtual void OnNewIntent(Intent intent)
+        protected virtual void OnNewIntent(Intent intent)
         {
         }
 
         /// <summary>Called with the result of an activity started by StartActivityForResult.</summary>
-        protected internal virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data)
+        protected virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data)
         {
         }
 

@@ -218,7 +218,7 @@ namespace Android.App
                     Destroy(record);
                 }
                 existing.Activity.Intent = intent;
-                existing.Activity.OnNewIntent(intent);
+                existing.Activity.PerformNewIntent(intent);
                 BringToFront(existing);
                 return;
             }
@@ -242,17 +242,16 @@ namespace Android.App
                 activity.RequestedOrientation = attribute.ScreenOrientation;
             }
             newRecord.State = ActivityState.Created;
-            activity.OnCreate(null);
+            activity.PerformCreate(null);
             if (!activity.IsFinishing)
             {
                 newRecord.State = ActivityState.Started;
-                activity.OnStart();
+                activity.PerformStart();
             }
             if (!activity.IsFinishing)
             {
                 newRecord.State = ActivityState.Resumed;
-                activity.OnResume();
-                activity.OnPostResume();
+                activity.PerformResume();
                 activity.MakeVisible();
             }
 
@@ -287,7 +286,7 @@ namespace Android.App
                 return;
             }
             record.State = ActivityState.Paused;
-            record.Activity.OnPause();
+            record.Activity.PerformPause();
         }
 
         private static void Stop(ActivityRecord record)
@@ -299,12 +298,8 @@ namespace Android.App
             }
             if (record.State != ActivityState.Created)
             {
-                if (!record.Activity.IsFinishing)
-                {
-                    record.Activity.OnSaveInstanceState(new Bundle());
-                }
                 record.State = ActivityState.Stopped;
-                record.Activity.OnStop();
+                record.Activity.PerformStop(!record.Activity.IsFinishing);
             }
             else
             {
@@ -316,9 +311,9 @@ namespace Android.App
         {
             if (record.State == ActivityState.Stopped)
             {
-                record.Activity.OnRestart();
+                record.Activity.PerformRestart();
                 record.State = ActivityState.Started;
-                record.Activity.OnStart();
+                record.Activity.PerformStart();
             }
             foreach (var result in record.PendingResults.ToList())
             {
@@ -328,8 +323,7 @@ namespace Android.App
             if (record.State == ActivityState.Started || record.State == ActivityState.Paused)
             {
                 record.State = ActivityState.Resumed;
-                record.Activity.OnResume();
-                record.Activity.OnPostResume();
+                record.Activity.PerformResume();
                 record.Activity.MakeVisible();
             }
         }
@@ -349,7 +343,7 @@ namespace Android.App
                 Stack.Remove(record);
                 empty = Stack.Count == 0;
             }
-            record.Activity.OnDestroy();
+            record.Activity.PerformDestroy();
             record.Activity.RemoveWindow();
             DeliverResult(record);
             if (empty)
@@ -373,7 +367,7 @@ namespace Android.App
             Result resultCode = record.Activity.ResultCodeValue;
             Intent data = record.Activity.ResultData;
             record.RequestCode = -1;
-            Action deliver = () => target.Activity.OnActivityResult(requestCode, resultCode, data);
+            Action deliver = () => target.Activity.PerformActivityResult(requestCode, resultCode, data);
             if (target.State == ActivityState.Resumed)
             {
                 deliver();
@@ -413,7 +407,7 @@ namespace Android.App
                     Result resultCode = record.Activity.ResultCodeValue;
                     Intent data = record.Activity.ResultData;
                     record.RequestCode = -1;
-                    below.PendingResults.Add(() => below.Activity.OnActivityResult(requestCode, resultCode, data));
+                    below.PendingResults.Add(() => below.Activity.PerformActivityResult(requestCode, resultCode, data));
                 }
                 if (below != null)
                 {
