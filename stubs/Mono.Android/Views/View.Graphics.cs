@@ -173,6 +173,15 @@ namespace Android.Views
         }
 
         /// <summary>
+        /// The part of the window that is not covered by system bars or the keyboard: the whole display here.
+        /// </summary>
+        public void GetWindowVisibleDisplayFrame(Rect outRect)
+        {
+            var metrics = Resources.DisplayMetrics;
+            outRect.Set(0, 0, metrics.WidthPixels, metrics.HeightPixels);
+        }
+
+        /// <summary>
         /// The visible bounds of the view in its own coordinates; false when it is not shown.
         /// </summary>
         public bool GetLocalVisibleRect(Rect r)

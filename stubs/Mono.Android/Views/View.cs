@@ -383,6 +383,13 @@ namespace Android.Views
         public virtual bool HorizontalScrollBarEnabled { get; set; } = true;
 
         /// <summary>
+        /// Says whether the view's window shrinks for the soft keyboard.
+        /// </summary>
+        public virtual void SetScrollContainer(bool isScrollContainer)
+        {
+        }
+
+        /// <summary>
         /// Whether the scroll bars fade.
         /// </summary>
         public virtual bool ScrollbarFadingEnabled { get; set; } = true;

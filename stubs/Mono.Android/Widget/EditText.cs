@@ -141,6 +141,49 @@ namespace Android.Widget
         public int Threshold { get; set; } = 2;
 
         /// <summary>
+        /// The adapter of the completions.
+        /// </summary>
+        public IListAdapter Adapter { get; private set; }
+
+        /// <summary>
+        /// Sets the adapter of the completions.
+        /// </summary>
+        public void SetAdapter(IListAdapter adapter)
+        {
+            Adapter = adapter;
+        }
+
+        /// <summary>
+        /// Filters the completions by the text typed.
+        /// </summary>
+        protected virtual void PerformFiltering(ICharSequence text, int keyCode)
+        {
+            (Adapter as IFilterable)?.Filter?.InvokeFilter(text);
+        }
+
+        /// <summary>
+        /// Filters the completions when the text changed and is long enough.
+        /// </summary>
+        protected override void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter)
+        {
+            base.OnTextChanged(text, start, lengthBefore, lengthAfter);
+            if (Adapter != null && IsFocused && (text?.Length() ?? 0) >= Threshold)
+            {
+                PerformFiltering(text, 0);
+            }
+        }
+
+        /// <summary>
+        /// The width of the list of completions.
+        /// </summary>
+        public int DropDownWidth { get; set; }
+
+        /// <summary>
+        /// The height of the list of completions.
+        /// </summary>
+        public int DropDownHeight { get; set; }
+
+        /// <summary>
         /// Whether the list of completions is shown.
         /// </summary>
         public bool IsPopupShowing { get; private set; }

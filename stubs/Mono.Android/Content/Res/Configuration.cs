@@ -41,6 +41,11 @@ namespace Android.Content.Res
         public int SmallestScreenWidthDp { get; set; }
 
         /// <summary>
+        /// The locale of the device.
+        /// </summary>
+        public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
+
+        /// <summary>
         /// The scale of fonts chosen by the user.
         /// </summary>
         public float FontScale { get; set; }
