@@ -193,7 +193,7 @@ namespace Android.Views
         /// <summary>
         /// The animation set on the view, or null.
         /// </summary>
-        public virtual Animation Animation { get; set; }
+        public virtual Android.Views.Animations.Animation Animation { get; set; }
 
         /// <summary>
         /// Cancels the view animation that has not run yet.
@@ -207,7 +207,7 @@ namespace Android.Views
         /// <summary>
         /// Starts a view animation: it runs to its end on the UI thread right after this call.
         /// </summary>
-        public virtual void StartAnimation(Animation animation)
+        public virtual void StartAnimation(Android.Views.Animations.Animation animation)
         {
             Animation = animation;
             animation?.StartOn(this);
