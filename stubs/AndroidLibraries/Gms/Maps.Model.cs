@@ -173,7 +173,7 @@ namespace Android.Gms.Maps.Model
         /// <summary>
         /// Adds the points of the line.
         /// </summary>
-        public PolylineOptions AddAll(Java.Lang.Object points)
+        public PolylineOptions AddAll(Java.Lang.IIterable points)
         {
             return this;
         }

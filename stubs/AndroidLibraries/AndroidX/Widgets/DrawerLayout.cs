@@ -315,6 +315,30 @@ namespace AndroidX.DrawerLayout.Widget
         }
 
         /// <summary>
+        /// A child added without parameters fills the layout, as content.
+        /// </summary>
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams()
+        {
+            return new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+        }
+
+        /// <summary>
+        /// DrawerLayout parameters made from other parameters.
+        /// </summary>
+        protected override ViewGroup.LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams p)
+        {
+            return p is ViewGroup.MarginLayoutParams margins ? new LayoutParams(margins) : new LayoutParams(p);
+        }
+
+        /// <summary>
+        /// Whether the parameters are DrawerLayout parameters.
+        /// </summary>
+        protected override bool CheckLayoutParams(ViewGroup.LayoutParams p)
+        {
+            return p is LayoutParams;
+        }
+
+        /// <summary>
         /// A drawer child starts closed, so it is made INVISIBLE.
         /// </summary>
         public override void OnViewAdded(View child)
@@ -359,6 +383,22 @@ namespace AndroidX.DrawerLayout.Widget
             /// </summary>
             public LayoutParams(int width, int height)
                 : base(width, height)
+            {
+            }
+
+            /// <summary>
+            /// Creates parameters from other parameters.
+            /// </summary>
+            public LayoutParams(ViewGroup.LayoutParams source)
+                : base(source)
+            {
+            }
+
+            /// <summary>
+            /// Creates parameters from other margin parameters.
+            /// </summary>
+            public LayoutParams(ViewGroup.MarginLayoutParams source)
+                : base(source)
             {
             }
 
