@@ -143,7 +143,7 @@ namespace Android.Widget
         /// <summary>
         /// The adapter of the completions.
         /// </summary>
-        public IListAdapter Adapter { get; private set; }
+        public IListAdapter Adapter { get; set; }
 
         /// <summary>
         /// Sets the adapter of the completions.

@@ -60,10 +60,8 @@ namespace Android.Views.Animations
     /// <summary>
     /// Maps the elapsed share of an animation to the share of its change.
     /// </summary>
-    public partial interface IInterpolator : IJavaObject
+    public partial interface IInterpolator : Android.Animation.ITimeInterpolator
     {
-        /// <summary>The share of the change at an elapsed share.</summary>
-        float GetInterpolation(float input);
     }
 
     /// <summary>
