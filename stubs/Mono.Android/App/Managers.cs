@@ -106,7 +106,7 @@ namespace Android.App
         {
             return ApplicationHost.Services.Take(maxNum).Select(s => new RunningServiceInfo
             {
-                Service = new ComponentName(ApplicationHost.PackageName, s.GetType().FullName),
+                Service = new ComponentName(ApplicationHost.PackageName, s.GetType().FullName.Replace('+', '.')),
                 Foreground = s.ForegroundNotification != null,
                 Started = true,
             }).ToList();
