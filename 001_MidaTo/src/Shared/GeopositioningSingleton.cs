@@ -11,6 +11,7 @@ using MidaTo.Geopositioning.Managers;
 using MidaTo.Geopositioning.Models;
 using MidaTo.Geopositioning.Services;
 using MidaTo.Shared.Models;
+using Geofence = MidaTo.Shared.Models.Geofence;
 
 namespace MidaTo.Shared
 {
