@@ -23,7 +23,8 @@ namespace Java.Util
         }
 
         /// <summary>
-        /// The default locale: at first the culture of the process.
+        /// The default locale: at first the culture of the process, or en_US when the process runs
+        /// under the invariant culture (a device always has a language).
         /// </summary>
         public static Locale Default
         {
@@ -32,6 +33,10 @@ namespace Java.Util
                 if (defaultLocale == null)
                 {
                     var culture = CultureInfo.CurrentCulture;
+                    if (culture.Name.Length == 0)
+                    {
+                        culture = CultureInfo.GetCultureInfo("en-US");
+                    }
                     string country = string.Empty;
                     int dash = culture.Name.IndexOf('-');
                     if (dash > 0)
