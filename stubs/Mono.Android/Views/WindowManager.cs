@@ -224,3 +224,23 @@ namespace Android.Views
         public virtual StatusBarVisibility SystemUiVisibility { get; set; }
     }
 }
+
+namespace Android.Views
+{
+    /// <summary>
+    /// The nested types of android.view.WindowManager.
+    /// </summary>
+    public static partial class WindowManager
+    {
+        /// <summary>
+        /// Layout parameters of a window.
+        /// </summary>
+        public partial class LayoutParams : WindowManagerLayoutParams
+        {
+            /// <summary>Creates full-screen window parameters.</summary>
+            public LayoutParams()
+            {
+            }
+        }
+    }
+}

@@ -174,6 +174,65 @@ namespace Android.Widget
         }
 
         /// <summary>
+        /// Sets the background of the list of completions; nothing is drawn here.
+        /// </summary>
+        public void SetDropDownBackgroundResource(int id)
+        {
+        }
+
+        /// <summary>
+        /// Sets the listener of clicks on completions (in place of the ItemClick handlers).
+        /// </summary>
+        public void SetOnItemClickListener(AdapterView.IOnItemClickListener l)
+        {
+            onItemClickListener = l;
+            itemClickHandlers = null;
+        }
+
+        AdapterView.IOnItemClickListener onItemClickListener;
+        EventHandler<AdapterView.ItemClickEventArgs> itemClickHandlers;
+
+        /// <summary>
+        /// Raised when a completion is clicked.
+        /// </summary>
+        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick
+        {
+            add
+            {
+                itemClickHandlers += value;
+                onItemClickListener = null;
+            }
+            remove
+            {
+                itemClickHandlers -= value;
+            }
+        }
+
+        /// <summary>
+        /// Chooses the completion at a position: its text replaces the field's, then the click listeners run.
+        /// </summary>
+        internal void PerformCompletion(int position)
+        {
+            if (Adapter == null || position < 0 || position >= Adapter.Count)
+            {
+                return;
+            }
+            var item = Adapter.GetItem(position);
+            var filter = (Adapter as IFilterable)?.Filter;
+            Text = filter != null ? filter.ConvertResultToStringFormatted(item)?.ToString() : item?.ToString();
+            DismissDropDown();
+            long id = Adapter.GetItemId(position);
+            if (onItemClickListener != null)
+            {
+                onItemClickListener.OnItemClick(null, null, position, id);
+            }
+            else
+            {
+                itemClickHandlers?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, id));
+            }
+        }
+
+        /// <summary>
         /// The width of the list of completions.
         /// </summary>
         public int DropDownWidth { get; set; }
