@@ -42,6 +42,17 @@ namespace Android.App
             this.cancelListener = cancelListener;
         }
 
+        /// <summary>Creates a dialog that may be cancelled, with a handler of the cancellation.</summary>
+        protected Dialog(Context context, bool cancelable, EventHandler cancelHandler)
+            : this(context, 0)
+        {
+            this.cancelable = cancelable;
+            if (cancelHandler != null)
+            {
+                CancelEvent += cancelHandler;
+            }
+        }
+
         /// <summary>Creates a dialog for a Java reference.</summary>
         protected Dialog(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer)
             : base(javaReference, transfer)

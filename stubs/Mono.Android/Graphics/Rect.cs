@@ -120,6 +120,12 @@ namespace Android.Graphics
             Set(src.Left, src.Top, src.Right, src.Bottom);
         }
 
+        /// <summary>Copies an integer rectangle.</summary>
+        public void Set(Rect src)
+        {
+            Set(src.Left, src.Top, src.Right, src.Bottom);
+        }
+
         /// <summary>Right minus left.</summary>
         public float Width()
         {

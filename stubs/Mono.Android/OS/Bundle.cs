@@ -192,7 +192,7 @@ namespace Android.OS
         public void PutParcelableArrayList(string key, IList<IParcelable> value) => Write(key, value == null ? null : new List<IParcelable>(value));
 
         /// <summary>A list of parcelables, or null.</summary>
-        public IList<IParcelable> GetParcelableArrayList(string key) => Read<List<IParcelable>>(key, null);
+        public System.Collections.IList GetParcelableArrayList(string key) => Read<List<IParcelable>>(key, null);
 
         /// <summary>Sets a string list.</summary>
         public void PutStringArrayList(string key, IList<string> value) => Write(key, value == null ? null : new List<string>(value));
