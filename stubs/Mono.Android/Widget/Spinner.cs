@@ -119,7 +119,18 @@ namespace Android.Widget
             bool changed = position != SelectedItemPosition;
             SelectedItemPosition = position;
             ShowSelected();
-            if (changed || always)
+            if (always && Android.OS.Looper.MainLooper != null)
+            {
+                // The first selection of a new adapter is told after layout, as the platform does.
+                new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
+                {
+                    if (SelectedItemPosition == position && adapter != null && position < adapter.Count)
+                    {
+                        FireSelected(SelectedView, position, adapter.GetItemId(position));
+                    }
+                });
+            }
+            else if (changed || always)
             {
                 FireSelected(SelectedView, position, adapter.GetItemId(position));
             }
