@@ -1,6 +1,6 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.view.WindowManager (IWindowManager),
 // Display, ViewConfiguration and the system UI flags. The display reports the device metrics that
-// Resources.System.DisplayMetrics holds; views added to the window manager are kept in a list.
+// Resources.System.DisplayMetrics holds; views added to the window manager are put on the screen.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -28,16 +28,12 @@ namespace Android.Views
     /// </summary>
     internal sealed partial class DeviceWindowManager : Java.Lang.Object, IWindowManager
     {
-        /// <summary>The views added to the screen outside activities, oldest first.</summary>
-        internal static readonly List<View> AddedViews = new List<View>();
-
         public Display DefaultDisplay { get; } = new Display();
 
         public void AddView(View view, ViewGroup.LayoutParams @params)
         {
             view.SetLayoutParametersQuietly(@params);
-            AddedViews.Add(view);
-            view.DispatchAttachedToWindow();
+            Android.App.ApplicationHost.ShowWindow(view, view);
         }
 
         public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params)
@@ -47,10 +43,7 @@ namespace Android.Views
 
         public void RemoveView(View view)
         {
-            if (AddedViews.Remove(view))
-            {
-                view.DispatchDetachedFromWindow();
-            }
+            Android.App.ApplicationHost.HideWindow(view);
         }
 
         public void RemoveViewImmediate(View view)

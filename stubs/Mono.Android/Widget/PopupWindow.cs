@@ -1,6 +1,6 @@
-// Stand-in for the Android platform (Xamarin.Android binding): android.widget.PopupWindow and Toast.
-// A shown popup attaches its content view on top of the screen (the device lists ShowingPopups);
-// a shown toast is kept in ShownToasts for the device to print.
+// Stand-in for the Android platform (Xamarin.Android binding): android.widget.PopupWindow, Toast and
+// RemoteViews. A shown popup puts its content view on the screen over the activity (ApplicationHost.ShowWindow);
+// a shown toast puts a text view there for its duration.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -16,9 +16,6 @@ namespace Android.Widget
     /// </summary>
     public partial class PopupWindow : Java.Lang.Object
     {
-        /// <summary>The popups shown now, oldest first.</summary>
-        internal static readonly List<PopupWindow> ShowingPopups = new List<PopupWindow>();
-
         View contentView;
         IOnDismissListener onDismissListener;
 
@@ -152,8 +149,7 @@ namespace Android.Widget
             }
             IsShowing = true;
             Anchor = anchor;
-            ShowingPopups.Add(this);
-            contentView.DispatchAttachedToWindow();
+            Android.App.ApplicationHost.ShowWindow(this, contentView);
         }
 
         /// <summary>Moves or resizes the shown popup.</summary>
@@ -175,8 +171,7 @@ namespace Android.Widget
             }
             IsShowing = false;
             Anchor = null;
-            ShowingPopups.Remove(this);
-            contentView?.DispatchDetachedFromWindow();
+            Android.App.ApplicationHost.HideWindow(this);
             onDismissListener?.OnDismiss();
             DismissEvent?.Invoke(this, EventArgs.Empty);
         }
@@ -214,12 +209,12 @@ namespace Android.Widget
     /// </summary>
     public partial class Toast : Java.Lang.Object
     {
-        /// <summary>The toasts shown so far, oldest first.</summary>
-        internal static readonly List<Toast> ShownToasts = new List<Toast>();
+        readonly Context context;
 
         /// <summary>Creates a toast in a context.</summary>
         public Toast(Context context)
         {
+            this.context = context;
         }
 
         /// <summary>Creates a toast for a Java reference.</summary>
@@ -266,15 +261,21 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Shows the toast.</summary>
+        /// <summary>Shows the toast over the screen for its duration.</summary>
         public virtual void Show()
         {
-            ShownToasts.Add(this);
+            View view = View ?? new TextView(context) { Text = Text };
+            Android.App.ApplicationHost.ShowWindow(this, view);
+            if (Android.OS.Looper.MainLooper != null)
+            {
+                new Android.OS.Handler(Android.OS.Looper.MainLooper).PostDelayed(Cancel, Duration == ToastLength.Long ? 3500 : 2000);
+            }
         }
 
         /// <summary>Hides the toast.</summary>
         public virtual void Cancel()
         {
+            Android.App.ApplicationHost.HideWindow(this);
         }
     }
 
