@@ -271,22 +271,25 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Whether the view and all its ancestors are visible.
+        /// Whether the view and all its ancestors are visible, in a tree attached to a window.
         /// </summary>
         public virtual bool IsShown
         {
             get
             {
                 View current = this;
-                while (current != null)
+                while (true)
                 {
                     if (current.visibility != ViewStates.Visible)
                     {
                         return false;
                     }
-                    current = current.Parent as View;
+                    if (!(current.Parent is View parent))
+                    {
+                        return current.IsAttachedToWindow;
+                    }
+                    current = parent;
                 }
-                return true;
             }
         }
 
