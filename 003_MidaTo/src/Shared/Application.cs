@@ -1,24 +1,12 @@
 using System.Security;
-using MidaTo.Shared.Files;
-using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Commands;
-using MidaTo.Shared.Models.Commands.Types;
 using MidaTo.Shared.Models.Handbook;
 using MidaTo.Shared.Models.Menu;
-using MidaTo.Shared.Models.MobileApps;
-using MidaTo.Shared.Models.NewUniversalList;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Roadmap;
-using MidaTo.Shared.Models.RoadReference;
 using MidaTo.Shared.Models.SafeJobAnalysis;
-using MidaTo.Shared.Models.Transactions;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Models.WorkHours.External;
 using MidaTo.Shared.Models.Documents;
-using MidaTo.Shared.WebServiceConsumer.WebServices;
-using static MidaTo.Shared.Application;
 
 namespace MidaTo.Shared
 {

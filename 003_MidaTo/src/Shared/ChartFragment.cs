@@ -3,12 +3,9 @@ using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.Fragment.App;
-using MidaTo.Android.Pages.Base;
 using MidaTo.Android.Services;
-using static MidaTo.Shared.Application;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Menu;
-using MidaTo.Shared.Models.MobileApps;
 
 namespace MidaTo.Shared
 {

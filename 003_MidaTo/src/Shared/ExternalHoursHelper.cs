@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Menu;
-using MidaTo.Shared.Models.WorkHours.External;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using MidaTo.Shared.Localization;
-using MidaTo.Shared.WebServiceConsumer.WebServices;
-using MidaTo.Shared.WebServiceConsumer.WebServices.Implementations;
 
 namespace MidaTo.Shared
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Workflows;
 
 namespace MidaTo.Shared
 {

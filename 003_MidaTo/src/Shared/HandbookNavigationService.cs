@@ -4,8 +4,6 @@ using MidaTo.Shared;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Handbook;
-using AndroidResourcesLocalization = MidaTo.Android.Localization.MidaToResources;
-using static MidaTo.Shared.Application;
 using MidaTo.Android.Helpers;
 
 namespace MidaTo.Shared

@@ -2,15 +2,11 @@ using System.Collections.Generic;
 using MidaTo.Shared.Internals;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Menu;
-using MidaTo.Shared.Models.Consumptions;
-using MidaTo.Shared.Models.Production;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Transportations;
 using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.WorkRoutes;
-using MidaTo.Shared.System;
 
 namespace MidaTo.Shared
 {

@@ -1,9 +1,7 @@
 using MidaTo.Android.Widgets.Interfaces;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Menu;
-using MidaTo.Shared.Models.MobileApps;
 using MidaTo.Shared.Localization;
-using ResourcesLocA = MidaTo.Android.Localization;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 
 namespace MidaTo.Shared

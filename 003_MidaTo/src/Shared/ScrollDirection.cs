@@ -1,16 +1,9 @@
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Command;
-using MidaTo.Shared.Models.Commands;
-using MidaTo.Shared.Models.MobileApps;
 using MidaTo.Shared.Models.Menu;
-using MidaTo.Shared.WebServiceConsumer.WebServices;
-using MidaTo.Shared.WebServiceConsumer.WebServices.Implementations;
 using Newtonsoft.Json;
-using MidaTo.Shared.Files;
 using Plugin.Connectivity;
 using MidaTo.Shared.Localization;
-using MidaTo.Shared.Models.WorkHours.External;
 using MidaTo.Shared.Models.WorkHours;
 
 namespace MidaTo.Shared

@@ -3,7 +3,6 @@ using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Models.Utilities;
 
 
 namespace MidaTo.Shared.EntityWriters

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using MidaTo.Shared.Models.WorkRoutes;
-using MidaTo.Shared.Models.Utilities;
 
 namespace MidaTo.Shared.EntityWriters
 {

@@ -1,4 +1,3 @@
-using MidaTo.Shared.Models.Utilities;
 using System;
 using System.Text;
 

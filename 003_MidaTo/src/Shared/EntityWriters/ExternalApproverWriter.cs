@@ -3,7 +3,6 @@ using System.Text;
 using Newtonsoft.Json;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.ExternalHours;
-using MidaTo.Shared.Models.Utilities;
 
 namespace MidaTo.Shared.EntityWriters
 {

@@ -2,7 +2,6 @@ using System.Text;
 using Newtonsoft.Json;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Machines.FaultReports;
-using MidaTo.Shared.Models.Utilities;
 using System;
 using MidaTo.Shared.Models.Machines;
 

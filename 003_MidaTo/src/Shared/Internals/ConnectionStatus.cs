@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Models.Batches.ServerToMobile;
 
 namespace MidaTo.Shared.Internals
 {

@@ -19,20 +19,12 @@ using MidaTo.Shared.Models.Results.Triplog;
 using MidaTo.Shared.Models.EmergencyStaffList;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Results.RoadRef;
-using MidaTo.Shared.Models.Results.Geopositioning;
 using MidaTo.Shared.Models.Results.RUH;
 using MidaTo.Shared.Models.RUH;
-using MidaTo.Shared.Models.Results.RegisterMovement;
-using MidaTo.Shared.Models.RegisterMovement;
-using MidaTo.Shared.Models.Results.SchedulingBoard;
-using MidaTo.Shared.Models.SchedulingBoard;
-using MidaTo.Shared.Models.Results.AroundYou;
-using MidaTo.Shared.Models.AroundYou;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.RoadRefV3;
-using MidaTo.Shared.Models.Results.CoWorkers;
 
 namespace MidaTo.Shared.Internals
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
 using MidaTo.Shared.EntityWriters;
-using MidaTo.Shared.Internals.RequestHandling;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.ExternalHours;
 using MidaTo.Shared.Models.Machines;

@@ -8,13 +8,10 @@ using Newtonsoft.Json;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Profile;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Responses;
 using MidaTo.Shared.Models.UserObject;
-using MidaTo.Shared.Services.Geopositioning;
 using MidaTo.Shared.ViewModels;
 using Plugin.Connectivity;
 using MidaTo.Shared.Models.Widgets.TabletWidgets;
-using WorkByMe.Shared.Settings;
 
 
 namespace MidaTo.Shared.Internals

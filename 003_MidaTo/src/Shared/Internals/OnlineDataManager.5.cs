@@ -22,7 +22,6 @@ using System.Threading.Tasks;
 using MidaTo.Shared.EntityWriters;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Internals;
-using MidaTo.Shared.Models.OnlineOffline;
 
 namespace MidaTo.Shared.Internals
 {

@@ -14,15 +14,11 @@ using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Machines.FaultReports;
-using MidaTo.Shared.Models.PackingList;
-using MidaTo.Shared.Models.Progress;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Machines;
-using MidaTo.Shared.Models.Results.PackingList;
 using MidaTo.Shared.Models.Results.Permissions;
-using MidaTo.Shared.Models.Results.Progress;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.ViewModels;
 

@@ -1,4 +1,3 @@
-using MidaTo.Shared.Entries;
 using MidaTo.Shared.Models.DTO;
 using System;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MidaTo.Shared.Entries;
 using MidaTo.Shared.Models;
 
 namespace MidaTo.Shared.Services

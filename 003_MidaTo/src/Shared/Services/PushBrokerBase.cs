@@ -1,4 +1,3 @@
-using MidaTo.Shared.Entries;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.ViewModels;
 using System;

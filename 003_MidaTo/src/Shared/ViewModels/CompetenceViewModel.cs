@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MidaTo.Shared.Controllers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.Results;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models.CompetenceOverview;
-using MidaTo.Shared.Models.Position;
 
 namespace MidaTo.Shared.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Contacts;
 using MidaTo.Shared.Models.Departments;

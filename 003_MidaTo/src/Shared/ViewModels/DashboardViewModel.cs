@@ -6,29 +6,15 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Effective;
-using MidaTo.Shared.Models.Enumerators;
 using MidaTo.Shared.Models.Forms;
-using MidaTo.Shared.Models.MyReport;
-using MidaTo.Shared.Models.Places;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Schedule;
 using MidaTo.Shared.Models.Shortcuts;
-using MidaTo.Shared.Models.WorkOrders;
-using MidaTo.Shared.Models.Places.CompaniesAndOrders;
 using MidaTo.Shared.Models.Widgets;
-using MidaTo.Shared.Models.Places.MyReport;
 using System.Collections.ObjectModel;
 using MidaTo.Shared.Models.Widgets.TabletWidgets;
 using System.Linq;
-using static MidaTo.Shared.Models.Results.TabletResults;
-using ReportMobile.Model;
-using MidaTo.Shared.Utility;
 using System.IO.IsolatedStorage;
-using MidaTo.Shared.Database;
 using static MidaTo.Shared.Models.Widgets.TabletWidgets.TabletWidgetDataBase;
-using MidaTo.Shared.Models.Results.RequestResults;
-using MidaTo.Shared.Models.Widgets.TabletWidgets.AdminWidgets;
 
 namespace MidaTo.Shared.ViewModels
 {

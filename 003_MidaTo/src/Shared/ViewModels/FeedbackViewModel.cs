@@ -1,11 +1,8 @@
 using System;
-using Unity;
 using MidaTo.Shared.Models.Feedback;
-using MidaTo.Shared.Models.Trouble;
 using System.Net;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Internals;
-using MidaTo.Shared.Service;
 using System.Threading.Tasks;
 
 namespace MidaTo.Shared.ViewModels

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.Transportation;
-using MidaTo.Shared.Models.Requests;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Goods.Production;

@@ -4,12 +4,9 @@ using System.Threading.Tasks;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Repository.Geopositioning;
-using MidaTo.Shared.Models.Accounts;
 using System.Linq;
 using System.Collections.Generic;
 using MidaTo.Shared.Models.Transportation;
-using MidaTo.Shared.Models.Results.ApiResponses;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Goods.Consumption;
 using MidaTo.Shared.Models.Results.Goods.Production;
@@ -20,7 +17,6 @@ using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Internals;
 using System.Threading;
-using MidaTo.Shared.Models.ApiResponses;
 
 namespace MidaTo.Shared.ViewModels
 {

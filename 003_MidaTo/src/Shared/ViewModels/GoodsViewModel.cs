@@ -4,18 +4,15 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.Goods.Transportation;
 using MidaTo.Shared.Models.Goods.Consumption;
 
 using MidaTo.Shared.Models.Machines;
-using MidaTo.Shared.Models.Messages;
 
 using MidaTo.Shared.Models.Transportation;
 
-using MidaTo.Shared.ViewModels.Storage;
 using MidaTo.Shared.Models.WorkHours;
 
 namespace MidaTo.Shared.ViewModels

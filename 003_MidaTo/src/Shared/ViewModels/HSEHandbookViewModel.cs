@@ -4,13 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Config;
 using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.Handbook;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Handbook;
-using MidaTo.Shared.Shared.Resources;
 using static MidaTo.Shared.Models.PushNotifications.PushNotification;
 
 namespace MidaTo.Shared.ViewModels;

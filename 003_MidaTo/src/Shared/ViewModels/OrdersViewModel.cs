@@ -11,13 +11,10 @@ using MidaTo.Shared.Models.Results.Orders;
 using MidaTo.Shared.Models.Results.Departments;
 using MidaTo.Shared.Models.Results.Permissions;
 using MidaTo.Shared.Models.Results.Customers;
-using MidaTo.Shared.Models.Results.Images;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results.Goods.Consumption;
-using CultureResources = Resources.Strings;
-using MidaTo.Shared.Models.Results.Images;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.Departments;
@@ -30,7 +27,6 @@ using System.Timers;
 using MidaTo.Shared.Models.Goods.Consumption;
 using MidaTo.Shared.Models.Results.Goods.Consumption;
 using MidaTo.Shared.Models.DTO;
-using MidaTo.Shared.Models.ValidationCodes;
 
 namespace MidaTo.Shared.ViewModels
 {

@@ -12,10 +12,6 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Settings;
 using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.Wage;
-using MidaTo.Shared.Services.Interfaces;
-using MidaTo.Shared.Settings;
-using MidaTo.Shared.Settings.Interfaces;
-using MidaTo.Shared.UIHelpers;
 
 
 namespace MidaTo.Shared.ViewModels

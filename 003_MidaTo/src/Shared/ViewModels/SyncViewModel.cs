@@ -19,7 +19,6 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Forms;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Projects;
-using MidaTo.Shared.Resources;
 using Plugin.Connectivity;
 using Xamarin.Essentials;
 

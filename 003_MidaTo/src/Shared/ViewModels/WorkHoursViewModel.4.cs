@@ -5,15 +5,10 @@ using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Pager;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Models.Suggestions;
 using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.WorkPlan;
-using MidaTo.Shared.Utilities;
-using MidaTo.Shared.Utilities.Calendar;
-using MidaTo.Shared.Utilities.DayPilot;
 
 namespace MidaTo.Shared.ViewModels
 {

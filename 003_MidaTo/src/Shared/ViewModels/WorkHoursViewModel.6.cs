@@ -1,10 +1,5 @@
-using Focus.DataAnnotations.Validators;
-using Focus.Mobile.Extensions;
-using Focus.Services.Network;
-using MidaTo.Droid;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Allowances;
-using MidaTo.Shared.Models.Attests;
 using MidaTo.Shared.Models.Departments;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Projects;
@@ -12,16 +7,12 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Wage;
 using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Models.WorkHourTypes;
 using MidaTo.Shared.Models.Results.WorkHours;
 using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using MidaTo.Shared.Models.Wootricks;
-using MidaTo.Shared.Models.Dcc;
-using MidaTo.Shared.Models.Licenses;
 
 namespace MidaTo.Shared.ViewModels
 {

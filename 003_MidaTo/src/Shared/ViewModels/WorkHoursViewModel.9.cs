@@ -11,16 +11,12 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Allowances;
 using MidaTo.Shared.Models.Results.Areas;
-using MidaTo.Shared.Models.Results.Attendances;
 using MidaTo.Shared.Models.Results.Departments;
 using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.Models.Results.Projects;
-using MidaTo.Shared.Models.Results.Truck;
 using MidaTo.Shared.Models.Results.WorkDescriptions;
 using MidaTo.Shared.Models.Results.WorkHours;
-using MidaTo.Shared.Models.Trucks;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Models.WorkHours.Rules;
 using MidaTo.Shared.Models.WorkDescriptions;
 using System.Net;
 

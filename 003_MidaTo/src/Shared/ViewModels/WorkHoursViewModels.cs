@@ -8,18 +8,13 @@ using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Advertisements;
 using MidaTo.Shared.Models.Customers;
 using MidaTo.Shared.Models.Departments;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Models.Requests;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Results.Advertisements;
-using MidaTo.Shared.Models.Results.Days;
 using MidaTo.Shared.Models.Results.WorkHours;
-using MidaTo.Shared.Models.Wages;
 using MidaTo.Shared.Models.WorkHours;
 
 namespace MidaTo.Shared.ViewModels

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using MidaTo.Enums;
-using MidaTo.LocalService;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.DTO;

@@ -1,7 +1,6 @@
 using SQLite;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models.Forms;
-using MidaTo.Shared.Models.Forms.Elements;
 using System;
 using System.Runtime.CompilerServices;
 

@@ -4,10 +4,8 @@ using System.Linq;
 using Newtonsoft.Json;
 using MidaTo.Shared;
 using System.Collections.Generic;
-using MidaTo.Shared.Database;
 using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.Forms.Controls;
-using MidaTo.Shared.Services.Logic;
 using MidaTo.Shared.ViewModels;
 namespace MidaTo.Shared.Models.Forms
 {

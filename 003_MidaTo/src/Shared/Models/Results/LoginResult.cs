@@ -1,4 +1,3 @@
-using MidaTo.Shared.Models.Auth;
 using MidaTo.Shared.Models.UserObject;
 
 namespace MidaTo.Shared.Models.Results

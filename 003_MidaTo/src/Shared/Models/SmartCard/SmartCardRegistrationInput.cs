@@ -4,7 +4,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Vehicle;
 using MidaTo.Shared.ViewModels;
 
 namespace MidaTo.Shared.Models.SmartCard

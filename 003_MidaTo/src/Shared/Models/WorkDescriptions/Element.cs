@@ -1,6 +1,5 @@
 using System;
 
-using MidaTo.Shared.Models.Prices;
 using MidaTo.Shared.ViewModels;
 
 using Newtonsoft.Json;

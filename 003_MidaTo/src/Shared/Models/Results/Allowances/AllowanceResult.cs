@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MidaTo.Shared.Models.Allowances;
-using MidaTo.Shared.Models.Allowances.ProjectParamProperties;
 
 namespace MidaTo.Shared.Models.Results.Allowances
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using MidaTo.Shared.Models.Widgets.TabletWidgets.TabletWidgets;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Collections.ObjectModel;
