@@ -43,5 +43,24 @@ namespace MidaTo.Shared.Helpers
                 }
             }
         }
+
+        /// <summary>
+        /// Position of the first item equal to value, counted in enumeration order; -1 when there is
+        /// none.
+        /// </summary>
+        public static int IndexOf<T>(this IEnumerable<T> e, T value)
+        {
+            int index = 0;
+            foreach (var item in e)
+            {
+                if (EqualityComparer<T>.Default.Equals(item, value))
+                {
+                    return index;
+                }
+                index++;
+            }
+
+            return -1;
+        }
     }
 }

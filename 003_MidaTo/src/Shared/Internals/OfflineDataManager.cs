@@ -1,23 +1,32 @@
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
+using MidaTo.Shared.Models.Areas;
 using MidaTo.Shared.Models.CompetenceOverview;
 using MidaTo.Shared.Models.Customers;
 using MidaTo.Shared.Models.DTO;
+using MidaTo.Shared.Models.Departments;
 using MidaTo.Shared.Models.ExternalHours;
+using MidaTo.Shared.Models.Feedback;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.Goods.Consumption;
+using MidaTo.Shared.Models.Goods.Transportation;
 using MidaTo.Shared.Models.IAS;
 using MidaTo.Shared.Models.Machines;
+using MidaTo.Shared.Models.Machines.FaultReports;
 using MidaTo.Shared.Models.Menu;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Pulse;
+using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
+using MidaTo.Shared.Models.Results.Allowances;
+using MidaTo.Shared.Models.Results.Areas;
 using MidaTo.Shared.Models.Results.CompetenceOverview;
 using MidaTo.Shared.Models.Results.Contacts;
 using MidaTo.Shared.Models.Results.Customers;
+using MidaTo.Shared.Models.Results.Departments;
 using MidaTo.Shared.Models.Results.Documents;
 using MidaTo.Shared.Models.Results.ExternalHours;
 using MidaTo.Shared.Models.Results.Forms;
@@ -28,15 +37,29 @@ using MidaTo.Shared.Models.Results.Goods.Transportation;
 using MidaTo.Shared.Models.Results.Handbook;
 using MidaTo.Shared.Models.Results.IAS;
 using MidaTo.Shared.Models.Results.Machines;
+using MidaTo.Shared.Models.Results.Orders;
 using MidaTo.Shared.Models.Results.Permissions;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.Models.Results.RoadRef;
 using MidaTo.Shared.Models.Results.RUH;
 using MidaTo.Shared.Models.Results.SafeJobAnalysis;
+using MidaTo.Shared.Models.Results.Tools;
+using MidaTo.Shared.Models.Results.Triplog;
+using MidaTo.Shared.Models.Results.WorkDescriptions;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.RUH;
+using MidaTo.Shared.Models.Results.WorkPlan;
+using MidaTo.Shared.Models.Results.WorkRoutes;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.Models.Shortcuts;
+using MidaTo.Shared.Models.SmartCard;
+using MidaTo.Shared.Models.SubProjects;
+using MidaTo.Shared.Models.Tools;
+using MidaTo.Shared.Models.UsageStatistics;
+using MidaTo.Shared.Models.UserObject;
+using MidaTo.Shared.Models.WorkDescriptions;
+using MidaTo.Shared.Models.WorkHours;
+using MidaTo.Shared.Models.WorkRoutes;
 using MidaTo.Shared.ViewModels;
 using Newtonsoft.Json;
 using System;
@@ -1319,6 +1342,1119 @@ namespace MidaTo.Shared.Internals
                 StatusCode = HttpStatusCode.OK,
             });
         }
+
+        #region Account
+
+        /// <inheritdoc/>
+        public async Task<LoginResult> LoginAsync(string username, string password, bool passThrough = false)
+        {
+            return new LoginResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> RequestPasswordAsync(string userName, string code)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> RequestSMSCodeAsync(string userName)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<MenuResult> GetUserMenuAsync()
+        {
+            return new MenuResult();
+        }
+
+        #endregion
+
+        #region Dashboard and widgets
+
+        /// <inheritdoc/>
+        public async Task<WidgetListResult> GetWidgdetsAsync()
+        {
+            return new WidgetListResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkHoursResult> GetWorkHoursAsync(DateTime start, DateTime end)
+        {
+            return new WorkHoursResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<FormsAndImagesResult> GetFormsAndImagesAsync(DateTime start, DateTime end)
+        {
+            return new FormsAndImagesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ToolsResult> GetToolsAsync(DateTime start, DateTime end)
+        {
+            return new ToolsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ShortcutsResult> DeleteShortcutAsync(int id, ButtonType type)
+        {
+            return new ShortcutsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletMyRegisteredHours(bool test = false)
+        {
+            return new TabletMyRegisteredHoursResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletHoursAttestation(DateTime start, DateTime end, bool test = false)
+        {
+            return new TabletHoursAttestationResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletMyWagesSummary(bool test = false)
+        {
+            return new TabletMyWagesSummaryResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletWageSummaryAdmin(DateTime start, DateTime end, bool test = false)
+        {
+            return new TabletMyWagesSummaryAdminResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletSubmittedForms(DateTime start, DateTime end, bool test = false)
+        {
+            return new TabletSubmittedFormsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletMySubmittedForms(bool test = false)
+        {
+            return new TabletMySubmittedFormsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletTransportedByMeToday(bool test = false)
+        {
+            return new TabletTransportedByMeTodayResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletTransportedByMeThisWeek(bool test = false)
+        {
+            return new TabletTransportedByMeThisWeekResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletMachines(bool test = false)
+        {
+            return new TabletMachinesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletWorkHourPerProjectSummary(DateTime start, DateTime end, bool test = false)
+        {
+            return new TabletWorkHourPerProjectSummaryResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletTools(bool test = false)
+        {
+            return new TabletToolsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<FaultReportsResult> GetFaultReportsAsync(int reportId = -1, int offset = 0, int count = 20, FaultReportsFilter filter = null)
+        {
+            return new FaultReportsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseNamedResult> GetSubmissionStatusesAsync()
+        {
+            return new BaseNamedResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<Shared.Models.Results.Permissions.UserPermissionsResult> GetSubmittedByListAsync()
+        {
+            return new Shared.Models.Results.Permissions.UserPermissionsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<Shared.Models.Results.Permissions.UserPermissionsResult> GetRepairedByListAsync()
+        {
+            return new Shared.Models.Results.Permissions.UserPermissionsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<FaultReportsResult> GetFaultReportAsync(int machineId)
+        {
+            return new FaultReportsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletWorkHourPerProjectSummaryAdmin(DateTime start, DateTime end, bool test = false)
+        {
+            return new TabletWorkHourPerProjectSummaryAdminResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletOrders(bool test = false)
+        {
+            return new TabletOrdersResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletForms(bool test = false)
+        {
+            return new TabletToolsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TabletWidgetResultBase> GetTabletProcessedUnprocessedForms(DateTime start, DateTime end, bool test = false)
+        {
+            return new TabletProcessedUndprocessFormsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<RearangeResult> ReorderWidgetsAsync(int[] idIndices)
+        {
+            return new RearangeResult();
+        }
+
+        #endregion
+
+        #region Profile
+
+        /// <inheritdoc/>
+        public async Task<WorkhoursSuggestionResult> GetUserWorkhoursSuggestionAsync()
+        {
+            return new WorkhoursSuggestionResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<UserProfileResult> GetUserProfileAsync()
+        {
+            return new UserProfileResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SaveWorkhoursSuggestionAsync(WorkhourSuggestion suggestion)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SettingsResult> GetSettingsAsync()
+        {
+            return new SettingsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SaveSettingsAsync()
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NewsResult> GetNewsAsync()
+        {
+            return new NewsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NewsResult> GetMidaToNewsAsync()
+        {
+            return new NewsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ArticleResult> GetArticleContentAsync(News article, NewsCompanyType newsType = NewsCompanyType.Other)
+        {
+            return new ArticleResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<LanguagesResult> GetLanguagesAsync()
+        {
+            return new LanguagesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SaveUserProfileAsync(UserProfile profile)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CountriesResult> GetCountriesAsync()
+        {
+            return new CountriesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<PhonePrefixesResult> GetPhonePrefixesAsync()
+        {
+            return new PhonePrefixesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BreaksResult> GetWorkhourBreaks()
+        {
+            return new BreaksResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SavePasswordResult> SavePasswordAsync(UserProfile profile)
+        {
+            return new SavePasswordResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SaveProfileImageAsync(byte[] imageBytes)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WagesResult> GetWagesAsync()
+        {
+            return new WagesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CompaniesResult> GetCompaniesAsync()
+        {
+            return new CompaniesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<LoginResult> ChangeCompanyAsync(string username, bool impersonate = false)
+        {
+            return new LoginResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<byte[]> GetBytes(string url)
+        {
+            return null;
+        }
+
+        /// <inheritdoc/>
+        public async Task<BadgesResult> GetBadgesAsync()
+        {
+            return new BadgesResult();
+        }
+
+        #endregion
+
+        #region Hour bank and work hours
+
+        /// <inheritdoc/>
+        public async Task<WorkHoursRegistrationsResult> GetWorkHourRegistrationsAsync(DateTime start, DateTime end)
+        {
+            return new WorkHoursRegistrationsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<RegistrationItemLogResult> GetRegistrationItemLogAsync(int id)
+        {
+            return new RegistrationItemLogResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<HourBankStatusResult> GetHourBankStatusAsync()
+        {
+            return new HourBankStatusResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<HourBankSettingsResult> GetHourBankSettingsAsync()
+        {
+            return new HourBankSettingsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<DepartmentsResult> GetDepartmentsAsync()
+        {
+            // Departments cached while online.
+            return new DepartmentsResult()
+            {
+                Items = ViewModelBase.Cache.Departments?.OfType<Department>().ToList() ?? new List<Department>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkDescriptionsResult> GetWorkDescriptionsAsync()
+        {
+            // Work descriptions cached while online.
+            return new WorkDescriptionsResult()
+            {
+                Items = ViewModelBase.Cache.WorkDescriptions?.OfType<WorkDescription>().ToList() ?? new List<WorkDescription>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkDescriptionCategoriesResult> GetWorkDescriptionCategoriesAsync()
+        {
+            // Work description categories cached while online.
+            return new WorkDescriptionCategoriesResult()
+            {
+                Items = ViewModelBase.Cache.WorkDescriptionCategories?.OfType<WorkDescriptionCategory>().ToList() ?? new List<WorkDescriptionCategory>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<AreasResult> GetAreasAsync()
+        {
+            // Areas cached while online.
+            return new AreasResult()
+            {
+                Items = ViewModelBase.Cache.Areas?.OfType<Area>().ToList() ?? new List<Area>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<TransactionsResult> GetHourBankTransactionsAsync(DateTime from, DateTime to)
+        {
+            return new TransactionsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<AllowanceResult> GetAllowancesAsync()
+        {
+            return new AllowanceResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkhourSummaryResult> GetWorkhourSummaryAsync(DateTime firstDay, DateTime lastDay)
+        {
+            return new WorkhourSummaryResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<AdditionsResult> GetAdditions(AdditionType additionType)
+        {
+            return new AdditionsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkhourItemSaveResult> SaveWorkhourItemAsync(WorkhourItem currentItem)
+        {
+            return new WorkhourItemSaveResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkhourItemSaveResult> SaveAbsenceSeriesAsync(WorkhourItem currentItem)
+        {
+            return new WorkhourItemSaveResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkhourItemSaveResult> DeleteWorkhourItemAsync(WorkhourItem item)
+        {
+            return new WorkhourItemSaveResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ChartItemsResult> GetWorkHourRegistrationsForChartAsync(DateTime date)
+        {
+            return new ChartItemsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ChartItemsResult> GetWorkPlanAsync()
+        {
+            return new ChartItemsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<RegistrationRulesResult> GetRegistrationRulesAsync()
+        {
+            return new RegistrationRulesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<DayTimeItemsResult> GetDaytimeItemsAsync()
+        {
+            // Daytime items cached while online.
+            return new DayTimeItemsResult()
+            {
+                Items = ViewModelBase.Cache.DaytimItems?.OfType<DayTimeItem>().ToList() ?? new List<DayTimeItem>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveProjectResult> SaveProjectItemAsync(FullProject currentItem)
+        {
+            return new SaveProjectResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ProjectNumberResult> GetProjectNumberAsync(int Id = -1)
+        {
+            return new ProjectNumberResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CustomersResult> GetCustomersAsync()
+        {
+            // Customers cached while online.
+            return new CustomersResult()
+            {
+                Items = ViewModelBase.Cache.Customers?.OfType<Customer>().ToList() ?? new List<Customer>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<ProjectItemResult> GetProjectByIdAsync(int id)
+        {
+            return new ProjectItemResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CompletedProjectResult> GetCompletedProjectByIdAsync(int id)
+        {
+            return new CompletedProjectResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<FullSubProjectResult> GetSubProjectByIdAsync(int id)
+        {
+            return new FullSubProjectResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveSubProjectResult> SaveSubProjectItemAsync(FullSubProject currentItem)
+        {
+            return new SaveSubProjectResult();
+        }
+
+        #endregion
+
+        #region Goods
+
+        /// <inheritdoc/>
+        public async Task<GoodsItemResult> GetGoodsItemAsync(int id, bool productionGoods = false)
+        {
+            // The goods item is looked up among the goods stored on the device.
+            GoodsItem goods = ViewModelBase.DBService.GetGoods().FirstOrDefault(x => x.Id == id);
+
+            return new GoodsItemResult()
+            {
+                Goods = goods,
+                StatusCode = goods != null ? HttpStatusCode.OK : HttpStatusCode.NotFound
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveCommodityRegistrationResult> SaveGoodsItemAsync(GoodsItem currentItem)
+        {
+            return new SaveCommodityRegistrationResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<StatisticsResult> GetGoodsStatisticsAsync(DateTime from, DateTime to, GoodsType type, int projId = -1, int subProjId = -1)
+        {
+            return new StatisticsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveTransportationRegistrationResult> SaveTransportationAsync(GoodsTransportation item)
+        {
+            // Stored on the device for the sync, as SaveGoodsRegistrationAsync stores a transportation.
+            SaveGoodsRegistrationResult saved = await SaveGoodsRegistrationAsync(item);
+
+            return new SaveTransportationRegistrationResult()
+            {
+                Id = saved.Items.Count > 0 ? saved.Items[0].Id : 0,
+                StatusCode = saved.StatusCode
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<int> SearchForGoodsWithBarcodeAsync(string barcode)
+        {
+            // No barcode is stored on the device, so the barcode is unknown (-1).
+            return -1;
+        }
+
+        #endregion
+
+        #region SmartCard
+
+        /// <inheritdoc/>
+        public async Task<SmartCardRegistrationResult> GetSmartCardRegistrationsAsync(int id, int offset, int limit)
+        {
+            return new SmartCardRegistrationResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SmartCardRegistrationResult> ChangeSmartCardRegistrationsAsync(SmartCardRegistrationInput input)
+        {
+            return new SmartCardRegistrationResult();
+        }
+
+        #endregion
+
+        #region Orders
+
+        /// <inheritdoc/>
+        public async Task<OrderResult> GetMyOrdersAsync()
+        {
+            return new OrderResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<OrderTypeResult> GetOrderTypesAsync()
+        {
+            // Order types cached while online.
+            return new OrderTypeResult()
+            {
+                Items = ViewModelBase.Cache.OrderTypes?.OfType<OrderType>().ToList() ?? new List<OrderType>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<ChartItemsResult> GetOrderWorkHoursAsync(int id)
+        {
+            return new ChartItemsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ConsumptionsResult> GetOrderGoodsConsumptionsAsync(int id, int offset, int limit)
+        {
+            return new ConsumptionsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<OrderNumberResult> GetOrderNumberAsync()
+        {
+            return new OrderNumberResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<OrderResult> AcceptOrderAsync(int id)
+        {
+            return new OrderResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<OrderResult> GetOrderByIdAsync(int id)
+        {
+            // The order is looked up among the orders stored on the device.
+            return new OrderResult()
+            {
+                Items = ViewModelBase.DBService.GetOrders().Where(x => x.Id == id).ToList(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<OrderResult> SaveOrderWorkersByIdAsync(int id, string[] workersIds)
+        {
+            return new OrderResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<OrderResult> SetOrderComplitedByIdAsync(int id, bool billable)
+        {
+            return new OrderResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveOrderResult> SaveOrderAsync(Order currentItem)
+        {
+            return new SaveOrderResult();
+        }
+
+        #endregion
+
+        #region Fenvarix VVS
+
+        /// <inheritdoc/>
+        public async Task<GoodsResult> GetFenvarixVvsProducts(object ahlVvsSearchTerm, int offset, int count)
+        {
+            return new GoodsResult();
+        }
+
+        #endregion
+
+        #region GPS
+
+        /// <inheritdoc/>
+        public async Task<GPSResult> PostLocation(List<LocationPoint> points)
+        {
+            return new GPSResult();
+        }
+
+        #endregion
+
+        #region Machines
+
+        /// <inheritdoc/>
+        public async Task<MachinePartErrorTypesResult> GetMachinePartErrorTypesAsync()
+        {
+            // Machine part error types cached while online.
+            return new MachinePartErrorTypesResult()
+            {
+                Items = ViewModelBase.Cache.MachinesErrorTypes?.OfType<MachinePartErrorType>().ToList() ?? new List<MachinePartErrorType>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<MachinePartsResult> GetMachinePartsAsync()
+        {
+            // Machine parts cached while online.
+            return new MachinePartsResult()
+            {
+                Items = ViewModelBase.Cache.MachinesParts?.OfType<MachinePart>().ToList() ?? new List<MachinePart>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveMachineReportResult> SaveMachineReportAsync(MachineReport currentMachineReport)
+        {
+            return new SaveMachineReportResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<FullMachinesResult> GetFilteredMachinesAsync(int categoryId = -1, string machineSearchTerm = null, int offset = 0, int count = 20)
+        {
+            return new FullMachinesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<MachinesResult> GetMachineByIdAsync(int Id)
+        {
+            // The machine is looked up among the machines stored on the device.
+            return new MachinesResult()
+            {
+                Items = ViewModelBase.DBService.GetMachines().Where(x => x.Id == Id).ToList(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<FullMachinesResult> GetFullMachineByIdAsync(int Id)
+        {
+            return new FullMachinesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<FaultReportSaveResult> SaveMachineFaultReportAsync(FaultReport currentFaultReport)
+        {
+            return new FaultReportSaveResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ToolResult> GetToolsAsync(int locationId, int categoryId, string searchQuery, int offset, int limit)
+        {
+            return new ToolResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ToolResult> GetToolByIdAsync(int id)
+        {
+            return new ToolResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ToolCategoriesResult> GetToolsCategoriesAsync()
+        {
+            // Tool categories cached while online.
+            return new ToolCategoriesResult()
+            {
+                Items = ViewModelBase.Cache.ToolsCategories?.OfType<ToolCategory>().ToList() ?? new List<ToolCategory>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<MoveToolsResult> MoveToolsAsync(MoveTools item)
+        {
+            return new MoveToolsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<MachinesResult> GetFaultyMachinesAsync(int id, string faultyMachineSearchTerm)
+        {
+            return new MachinesResult();
+        }
+
+        #endregion
+
+        #region Work routes
+
+        /// <inheritdoc/>
+        public async Task<WorkroutesResult> GetWorkroutes(string searchQuery)
+        {
+            return new WorkroutesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkhourItem> GetSingleWorkhourRegistrationAsync(int id)
+        {
+            return null;
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkroutesActivityResult> GetWorkrouteActivityList()
+        {
+            return new WorkroutesActivityResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CompliteWorkRouteInstanceResult> CompliteWorkRouteInstanceAsync(WorkrouteInstance item)
+        {
+            return new CompliteWorkRouteInstanceResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkroutesResult> GetWorkrouteById(int id)
+        {
+            return new WorkroutesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<WorkrouteDoneResult> CompliteWorkRouteAsync(DateTime date, bool start, int id)
+        {
+            return new WorkrouteDoneResult();
+        }
+
+        #endregion
+
+        #region Statuses
+
+        /// <inheritdoc/>
+        public async Task<StatusResult> GetCurrentStatusAsync()
+        {
+            return new StatusResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<StatusesResult> GetStatusesAsync()
+        {
+            return new StatusesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveStatusResult> SaveUserStatusAsync(UserStatus currentStatus)
+        {
+            return new SaveStatusResult();
+        }
+
+        #endregion
+
+        #region Forms
+
+        /// <inheritdoc/>
+        public async Task<FormDefinitionResult> GetFormDefinitionForCategoryAsync(int categoryId, int offset, int limit)
+        {
+            // The stored form definitions of the category, one page of them.
+            return new FormDefinitionResult()
+            {
+                Items = ViewModelBase.DBService.GetFormDefinitions().Where(x => x.FormDefinitionCategoryId == categoryId).Skip(offset).Take(limit).ToList(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        #endregion
+
+        #region Weather logs
+
+        /// <inheritdoc/>
+        public async Task<BaseNamedResult> GetWeatherStatusesAsync()
+        {
+            // Weather types cached while online.
+            return new BaseNamedResult()
+            {
+                Items = ViewModelBase.Cache.WeatherTypes?.OfType<BaseINamed>().ToList() ?? new List<BaseINamed>(),
+                StatusCode = HttpStatusCode.OK
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<WeatherLogResult> SaveWeatherLogAsync(WeatherLog weatherLog)
+        {
+            return new WeatherLogResult();
+        }
+
+        #endregion
+
+        #region Push notifications and statistics
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> RegisterPushHandleAsync(DeviceHandle handle)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SendUsageStatisticsAsync(IList<StatisticItem> items)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<PulseResult> PulseAsync(DateTimeOffset? lastUpdateDateTime)
+        {
+            return new PulseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SendFeedbackAsync(FeedBack feedback)
+        {
+            return new BaseResult();
+        }
+
+        #endregion
+
+        #region Live data
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> TriggerRefreshAsync(bool pendingMove = false)
+        {
+            return new BaseResult();
+        }
+
+        #endregion
+
+        #region Triplog
+
+        /// <inheritdoc/>
+        public async Task<BaseNamedResult> GetTriplogRatesAsync()
+        {
+            return new BaseNamedResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TriplogAdditionResult> GetTriplogAdditionsAsync()
+        {
+            return new TriplogAdditionResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TriplogResult> GetTriplogItemsAsync(int offset = 0, int count = 20)
+        {
+            return new TriplogResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<TriplogResult> GetTriplogItemByIdAsync(int id)
+        {
+            return new TriplogResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<SaveTriplogResult> SaveTriplogAsync(Shared.Models.Triplog.Triplog item)
+        {
+            return new SaveTriplogResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseNamedResult> GetTriplogWorkDescriptionsAsync()
+        {
+            return new BaseNamedResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<ID06FiltersResult> GetID06FiltersAsync()
+        {
+            return new ID06FiltersResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> DeleteTriplogAsync(int Id)
+        {
+            return new BaseResult();
+        }
+
+        #endregion
+
+        #region My files
+
+        /// <inheritdoc/>
+        public async Task<SubmittedPhotoResult> GetSubmittedPhotoByIdAsync(int id)
+        {
+            return new SubmittedPhotoResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<RelatedResourcesResult> GetWorkPlanRelatedResourcesAsync(int id)
+        {
+            return new RelatedResourcesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<StaffListResult> GetStuffListAsync(int projectId, int subProjectId = -1)
+        {
+            return new StaffListResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> SetMachineAsFavoriteAsync(int id, bool isFavorite)
+        {
+            return new BaseResult();
+        }
+
+        #endregion
+
+        #region Address lookup
+
+        /// <inheritdoc/>
+        public async Task<RoadsResult> GetRoadLinkAsync(double lat, double lon)
+        {
+            return new RoadsResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<MunicipalityResult> GetMunicipalities()
+        {
+            return new MunicipalityResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CountiesResult> GetCounties()
+        {
+            return new CountiesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<GoogleGeoCodeResult> GetStreetNameResult(double lat, double lon)
+        {
+            return new GoogleGeoCodeResult();
+        }
+
+        #endregion
+
+        #region Competence overview
+
+        /// <inheritdoc/>
+        public async Task<CompetenceOverviewResult> GetCompetenciesAsync(int offset, int amount)
+        {
+            return new CompetenceOverviewResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CompetenceCategoriesResult> GetCompetenceCategoriesAsync()
+        {
+            return new CompetenceCategoriesResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CompetenceSaveResult> SaveCompetenceAsync(Competence item)
+        {
+            return new CompetenceSaveResult();
+        }
+
+        #endregion
+
+        #region Dev urls
+
+        /// <inheritdoc/>
+        public async Task<DevUrlsResult> GetDevUrlsAsync()
+        {
+            return new DevUrlsResult();
+        }
+
+        #endregion
+
+        #region Customers
+
+        /// <inheritdoc/>
+        public async Task<CustomerNumberResult> GetNextCustomerNumber()
+        {
+            return new CustomerNumberResult();
+        }
+
+        #endregion
+
+        #region Document center
+
+        /// <inheritdoc/>
+        public async Task<GetProjectResult> GetGQLProject(int projectId)
+        {
+            return new GetProjectResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeResult> CreateFolder(string parentId, string name)
+        {
+            return new NodeResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeResult> UpdateFolderName(string folderId, string name)
+        {
+            return new NodeResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeResult> UpdateFileName(string fileId, string fileName)
+        {
+            return new NodeResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeResult> DeleteFile(string fileId)
+        {
+            return new NodeResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeResult> DeleteFolder(string folderId)
+        {
+            return new NodeResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeDeleteStatusResult> DeleteStatus(string nodeId)
+        {
+            return new NodeDeleteStatusResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CreateFileResult> CreateFile(string folderId, string name)
+        {
+            return new CreateFileResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<BaseResult> CompleteUpload(string requestId, string fileId)
+        {
+            return new BaseResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<CreateDocumentCenterResult> CreateDocumentCenter(string projectId)
+        {
+            return new CreateDocumentCenterResult();
+        }
+
+        /// <inheritdoc/>
+        public async Task<NodeResult> GetNodePermissions(string nodeId)
+        {
+            return new NodeResult();
+        }
+
+        #endregion
 
         public OfflineDataManager()
         {

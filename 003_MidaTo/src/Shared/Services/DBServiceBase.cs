@@ -2012,6 +2012,14 @@ namespace MidaTo.Shared.Services
 
         #region FormRegistrationItemDTO
 
+        /// <summary>
+        /// Every stored form of the type, with no date, instance, category or paging filter.
+        /// </summary>
+        public IEnumerable<FormRegistrationItemDTO> GetFormRegistrationItemsByType(RegistrationItemTypeDescriptor type)
+        {
+            return GetFormRegistrationItemsByType(type, null, null, -1, -1, -1, -1);
+        }
+
         public IEnumerable<FormRegistrationItemDTO> GetFormRegistrationItemsByType(RegistrationItemTypeDescriptor type, DateTime? startDate, DateTime? endDate, int offset, int limit, int moduleInstanceId, int categoryId, int moduleSubInstanceId = -1, string searchTerm = null)
         {
             string query = $"SELECT * FROM FormRegistrationItemDTO WHERE TypeDescriptor=={(int)type}";
