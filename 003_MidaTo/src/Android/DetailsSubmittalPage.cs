@@ -140,7 +140,7 @@ namespace MidaTo.Android
             // Any status other than 200 counts as failure.
             var cancelResult = ViewModel.CancelCompliteWorkRouteInstance(false);
 
-            if (cancelResult.StatusCode != 200)
+            if (cancelResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 return showDialog ? TryCancelWithDefaultAlertDialog() : Task.FromResult(false);
             }
@@ -496,13 +496,13 @@ namespace MidaTo.Android
 
             var result = await ViewModel.CompliteWorkRouteInstanceAsync(CurrentItem.Id, false);
 
-            if (result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
 
                 // A 406 result is shown as a toast; any other failure as an alert dialog.
-                if (result.StatusCode == 406)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {

@@ -179,7 +179,7 @@ namespace MidaTo.Android
 
             // A failed refresh still rebuilds the list from whatever the collection holds and ends
             // the refresh spinner.
-            if (result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             { AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok")); }
 
             (this.listView.Adapter as MachineSelectAdapter).UpdateAll(ViewModel.ContextAwareCollection);
@@ -225,7 +225,7 @@ namespace MidaTo.Android
             {
                 BaseResult result = await ViewModel.GetMachineCategoriesAsync(true);
 
-                if (result.StatusCode != 200)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 { AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok")); }
 
                 return ViewModel.MachineCategories;

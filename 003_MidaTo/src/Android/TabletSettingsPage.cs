@@ -217,7 +217,7 @@ namespace MidaTo.Android
                 GeofencesResult response = await GeoDataManager.Instance.GetStoredGeofencesAsync();
                 if (response != null)
                 {
-                    if (response.StatusCode == 200)
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         LocationManager.Instance.StartGeofenceMonitoring();
                         await LocationManager.Instance.RegisterFenceForMonitoring(response.Geofences);

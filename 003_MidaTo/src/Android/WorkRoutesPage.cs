@@ -87,7 +87,7 @@ namespace MidaTo.Android
         {
             BaseResult result = await ViewModel.GetWorkRoutesList();
 
-            if (result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             { AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok")); }
             else
             {
@@ -113,7 +113,7 @@ namespace MidaTo.Android
             this.listView.Enabled = false;
             BaseResult result = await ViewModel.GetWorkRoutesList();
 
-            if (result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             { this.adapter.UpdateAll(ViewModel.WorkRoutesCollection); }
             else
             { AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok")); }
@@ -193,7 +193,7 @@ namespace MidaTo.Android
             this.listView.ShowProgress = true;
             BaseResult result = await ViewModel.GetWorkRoutesList();
 
-            if (result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 this.listView.ShowProgress = false;
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

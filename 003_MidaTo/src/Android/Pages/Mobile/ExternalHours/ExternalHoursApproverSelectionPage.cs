@@ -115,7 +115,7 @@ namespace MidaTo.Android.Pages.Mobile.ExternalHours
 			var baseResult = await ViewModel.SaveAttestationAsync();
 			ProgressManager.End();
 			
-			if (baseResult.StatusCode == 200)
+			if (baseResult.StatusCode == System.Net.HttpStatusCode.OK)
 			{
 				NavigationManager.Forward(typeof(ExternalHoursThankYouPage));
 			}

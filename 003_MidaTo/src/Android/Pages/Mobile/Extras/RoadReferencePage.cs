@@ -341,7 +341,7 @@ namespace MidaTo.Android.Pages.Mobile.Extras
 			var baseResult = await viewModel.GetInitializeAsync();
 			// Stops at the first call that does not return 200; the progress indicator is ended
 			// before the alert so it does not stay up.
-			if (baseResult.StatusCode != 200)
+			if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				AlertManager.ShowFromNavigation(baseResult);
@@ -349,7 +349,7 @@ namespace MidaTo.Android.Pages.Mobile.Extras
 			}
 
 			baseResult = await viewModel.CreatePhotoBucketAsync();
-			if (baseResult.StatusCode != 200)
+			if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				AlertManager.ShowFromNavigation(baseResult);
