@@ -263,7 +263,7 @@ namespace MidaTo.Android
 					// force: true skips the confirmation path used by TryCancelModelCallback,
 					// since the user has already confirmed in the alert.
 					var result = await ViewModel.CancelCurrentItemAsync(force: true);
-					if (result.StatusCode != Shared.Models.StatusCode.Ok)
+					if (result.StatusCode != System.Net.HttpStatusCode.OK)
 					{
 						ProgressManager.End();
 

@@ -569,7 +569,7 @@ namespace MidaTo.Android
                 ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
                 var result = await ViewModel.CancelCurrentItemAsync(true, true);
-                if (result.StatusCode != StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -651,7 +651,7 @@ namespace MidaTo.Android
                     // When opened from transportation registration, the sub-projects are reloaded,
                     // this page is dropped from the back stack and the app goes back one step.
                     var getSubprojectResult = await ViewModel.GetSubprojectsAsync(false);
-                        if (getSubprojectResult.StatusCode != StatusCode.OK)
+                        if (getSubprojectResult.StatusCode != System.Net.HttpStatusCode.OK)
                         {
                             AlertManager.Show(getSubprojectResult.Title, getSubprojectResult.Error, LocalizationManager.Translate("Ok"));
                             return;
