@@ -49,10 +49,10 @@ namespace MidaTo.Shared.Models
 				// Any non-production endpoint that matches the last used endpoint type shows the
 				// stored custom address after its name, so the label follows the settings on every
 				// read.
-				if (EndPointType != EndPointType.Production && EndPointType == Settings.Instance.LastUsedEndpointType)
+				if (EndPointType != EndPointType.Production && EndPointType == MidaTo.Shared.Settings.Instance.LastUsedEndpointType)
                 //Is custom based endpoints
                 {
-					return $"{name} ({Settings.Instance.CustomEndpoint})";
+					return $"{name} ({MidaTo.Shared.Settings.Instance.CustomEndpoint})";
 				}
                 return name;
             }

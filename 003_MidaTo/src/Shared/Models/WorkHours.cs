@@ -258,7 +258,7 @@ namespace MidaTo.Shared.Models
     {
         public class AbsenceSeriesWrapper
         {
-            public Models.WorkhourItem Item { get; set; }
+            public WorkhourItem Item { get; set; }
         }
     }
 }

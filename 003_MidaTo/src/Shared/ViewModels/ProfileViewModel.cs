@@ -989,7 +989,7 @@ namespace MidaTo.Shared.ViewModels
                 WorkhourDay day = days [i];
 				// Only empty weekdays get a copy of the source day. Saturdays and Sundays are
 				// never filled.
-				if (day.IsEmpty && day.Day != DayOfWeek.Saturday && day.Day != DayOfWeek.Sunday) {
+				if (day.IsEmpty && (DayOfWeek)day.Day != DayOfWeek.Saturday && (DayOfWeek)day.Day != DayOfWeek.Sunday) {
                     day.CopyFrom(ref sourceWorkhourDay);
                 }
             }

@@ -548,7 +548,7 @@ namespace MidaTo.Shared.ViewModels
 				}
 
 				// Every access makes this instance the top listener, even when it already existed.
-				Models.Settings.Instance.TopListener = instance;
+				Settings.Instance.TopListener = instance;
 
 				return instance;
 			}

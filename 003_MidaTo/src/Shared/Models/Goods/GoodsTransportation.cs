@@ -134,7 +134,7 @@ namespace MidaTo.Shared.Models.Goods
             get { return pickedUpLocation; }
             set
             {
-                SetProperty<MidaTo.Shared.Location>(ref pickedUpLocation, value);
+                SetProperty<MidaTo.Shared.Models.Location>(ref pickedUpLocation, value);
                 bool identical = Equals();
                 Track(ref identical);
             }
@@ -184,7 +184,7 @@ namespace MidaTo.Shared.Models.Goods
         /// Unlike DeliveredLocationString, clearing the location never removes a delivery time that
         /// is already set. A time is stamped only when none exists and a location is given.
         /// </summary>
-        public MidaTo.Shared.Location DeliveredLocation
+        public MidaTo.Shared.Models.Location DeliveredLocation
         {
             get { return deliveredLocation; }
             set
@@ -194,7 +194,7 @@ namespace MidaTo.Shared.Models.Goods
                 // change.
                 if (deliveredLocation != value)
                 {
-                    SetProperty<MidaTo.Shared.Location>(ref deliveredLocation, value);
+                    SetProperty<MidaTo.Shared.Models.Location>(ref deliveredLocation, value);
                     bool identical = Equals();
                     Track(ref identical);
                     if (!DeliveredClock.HasValue)

@@ -117,7 +117,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             set => base.Name = value;
         }
 
-        public bool IsMe => User != null && User.AlternativeId == Settings.Instance.UserId;
+        public bool IsMe => User != null && User.AlternativeId == MidaTo.Shared.Settings.Instance.UserId;
 
         [JsonProperty("Company")] public string CompanyName { get; set; }
 

@@ -147,7 +147,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
                 // the submitter must match the logged-in user's Id as text.
                 return
                     (!string.IsNullOrWhiteSpace(SubmitterId)
-                    && SubmitterId == Settings.Instance.UserObject.User.Id.ToString())
+                    && SubmitterId == MidaTo.Shared.Settings.Instance.UserObject.User.Id.ToString())
                     || string.IsNullOrEmpty(SubmitterId);
             }
         }
@@ -272,7 +272,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
                 // With no participants there is nothing to sign, so sign-only mode is off.
                 if (Participants == null || Participants.Count == 0) return false;
 
-                int userRole = Settings.Instance.UserObject.User.Role;
+                int userRole = MidaTo.Shared.Settings.Instance.UserObject.User.Role;
 
                 // Roles 2 to 5 and the submitter get full editing; anyone else who is a listed
                 // participant may only sign.

@@ -23,8 +23,8 @@ namespace MidaTo.Shared.Models.Widgets
                 this.date = value;
                 // Example: in sv-SE March gives "mars", cut to "mar" and shown as "5 mar"; other
                 // cultures add a dot after the day, as in "5. mar".
-                string month = this.date.ToString(format: "MMMMM", provider: Settings.Instance.Culture);
-                string space = Settings.Instance.Culture.Name.ToLower().Equals("sv-se") ? string.Empty : ".";
+                string month = this.date.ToString(format: "MMMMM", provider: MidaTo.Shared.Settings.Instance.Culture);
+                string space = MidaTo.Shared.Settings.Instance.Culture.Name.ToLower().Equals("sv-se") ? string.Empty : ".";
                 // Shorter month names are kept whole so Substring cannot go past the end.
                 int scopeLength = (month.Length < 3 ? month.Length : 3);
                 this.DayName = string.Format("{0}{2} {1}", this.date.Day, month.Substring(0, scopeLength), space);

@@ -743,7 +743,7 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
                 var allow = true;
                 if (Id > 0)
                 {
-                    allow = role > 1 && role < 6 || SubmittedBy.AlternativeId == Settings.Instance.UserId && reportStatus.Id == 4;
+                    allow = role > 1 && role < 6 || SubmittedBy.AlternativeId == MidaTo.Shared.Settings.Instance.UserId && reportStatus.Id == 4;
                 }
                 return allow;
             }

@@ -29,11 +29,11 @@ namespace MidaTo.Shared.Models.Machines.FaultReports
             set
             {
                 submittedByVisible = value;
-                if (!submittedByVisible && Settings.Instance.UserObject != null)
+                if (!submittedByVisible && MidaTo.Shared.Settings.Instance.UserObject != null)
                 {
                     submittedBy = new UserPermission { 
-                        AlternativeId = Settings.Instance.UserId, 
-                        Name = Settings.Instance.UserObject.User.Name 
+                        AlternativeId = MidaTo.Shared.Settings.Instance.UserId, 
+                        Name = MidaTo.Shared.Settings.Instance.UserObject.User.Name 
                     };
                 }
                 else

@@ -20,7 +20,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         /// Built each time it is read from the signed-in user's company name, so
         /// Settings.Instance.UserObject must be set first.
         /// </summary>
-        public override string Name => string.Format(ViewModelBase.StringService.NewsFrom, Settings.Instance.UserObject.Company.Name);
+        public override string Name => string.Format(ViewModelBase.StringService.NewsFrom, MidaTo.Shared.Settings.Instance.UserObject.Company.Name);
 
         public override TabletWidgetType WidgetType => TabletWidgetType.NewsFromCompany;
 
