@@ -250,8 +250,8 @@ namespace MidaTo.Shared.Models.CompetenceOverview
         {
             Competence value = new Competence();
             value.id = id;
-            value.djk = djk;
-            value.djm = djm;
+            value.alternativeId = alternativeId;
+            value.name = name;
             value.Comment = Comment;
             value.CompletionDate = CompletionDate;
             value.ExpiryDate = ExpiryDate;
@@ -319,10 +319,10 @@ namespace MidaTo.Shared.Models.CompetenceOverview
             if (other == null)
                 return false;
 
-            if (this.djk != other.djk)
+            if (this.alternativeId != other.alternativeId)
                 return false;
 
-            if (!string.Equals(this.djm, other.djm))
+            if (!string.Equals(this.name, other.name))
                 return false;
 
             // Categories match when both are null or when their Ids are equal; names are ignored.

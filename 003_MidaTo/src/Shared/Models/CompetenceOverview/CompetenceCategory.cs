@@ -40,7 +40,7 @@ namespace MidaTo.Shared.Models.CompetenceOverview
             return new CompetenceCategory()
             {
                 Id = this.id,
-                Name = this.djm,
+                Name = this.name,
 
             };
         }

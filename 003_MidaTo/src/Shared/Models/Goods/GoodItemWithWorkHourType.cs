@@ -154,7 +154,7 @@ namespace MidaTo.Shared.Models.Goods
 
         public override bool Equals()
         {
-            return Equals(backup as GoodItemWithWorkHourType);
+            return Equals(_backup as GoodItemWithWorkHourType);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace MidaTo.Shared.Models.Goods
                 {
                     Trailer = null;
                 }
-                // Equals() compares against the djn snapshot. Its result is what Track receives,
+                // Equals() compares against the _backup snapshot. Its result is what Track receives,
                 // after the field has been updated.
                 bool identical = Equals();
                 Track(ref identical);
@@ -350,13 +350,13 @@ namespace MidaTo.Shared.Models.Goods
         [Obsolete("will be removed subsequently")]
         public void SetBackup(ref GoodsTransportation backup)
         {
-            djn = backup;
+            _backup = backup;
             changed = false; // sets item state
         }
 
         /// <summary>
         /// Only a GoodsTransportation is accepted as a snapshot, and any other type throws. The
-        /// base class gets the snapshot first, then it is kept in djn for Equals(). Changed is
+        /// base class gets the snapshot first, then it is kept in _backup for Equals(). Changed is
         /// reset to false so the item starts out unchanged.
         /// </summary>
         public override void SetBackup(ref GoodsItemBase backup)
@@ -366,7 +366,7 @@ namespace MidaTo.Shared.Models.Goods
                 throw new ArgumentException("Unsupported Type!");
             }
             base.SetBackup(ref backup);
-            djn = backup as GoodsTransportation;
+            _backup = backup as GoodsTransportation;
             Changed = false; // sets item state
         }
 
@@ -718,13 +718,13 @@ namespace MidaTo.Shared.Models.Goods
         }
 
         /// <summary>
-        /// Compares this record with the instance stored in djn by SetBackup. If djn is null or is
+        /// Compares this record with the instance stored in _backup by SetBackup. If _backup is null or is
         /// not a GoodsTransportation, the typed Equals gets null and returns false, so every
         /// property setter then reports a difference to Track.
         /// </summary>
         public override bool Equals()
         {
-            return this.Equals(djn as GoodsTransportation);
+            return this.Equals(_backup as GoodsTransportation);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace MidaTo.Shared.Models.IAS
             return new IASType()
             {
                 id = this.id,
-                djm = this.djm,
+                name = this.name,
                 Type = this.Type
             };
         }

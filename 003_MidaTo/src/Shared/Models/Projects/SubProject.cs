@@ -12,7 +12,7 @@ namespace MidaTo.Shared.Models.Projects
         public override string Name { get { return name; } set { this.SetProperty(ref name, value, "Name", true); } }
 
         public override string AlternativeId { get { return alternativeId; } set { this.SetProperty(ref alternativeId, value, "AlternativeId"); } }
-        public override bool LogicAttributeIsSelected { get { return logicAttributeIsSelected; } set { this.SetProperty(ref logicAttributeIsSelected, value, "LogicAttributeIsSelected"); } }
+        public override bool LogicAttributeIsSelected { get { return logicSelected; } set { this.SetProperty(ref logicSelected, value, "LogicAttributeIsSelected"); } }
         public bool HasAreas { get; set; }
         public int ProjectId { get; set; }
 

@@ -45,7 +45,7 @@ namespace MidaTo.Shared.Models.Projects
         public bool Inactive { get; set; }
 
         [Newtonsoft.Json.JsonIgnore()]
-        public override bool LogicAttributeIsSelected { get { return logicAttributeIsSelected; } set { this.SetProperty(ref logicAttributeIsSelected, value, "LogicAttributeIsSelected"); } }
+        public override bool LogicAttributeIsSelected { get { return logicSelected; } set { this.SetProperty(ref logicSelected, value, "LogicAttributeIsSelected"); } }
 
         public int Role { get; set; }
 

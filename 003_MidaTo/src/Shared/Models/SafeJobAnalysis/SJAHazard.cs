@@ -9,7 +9,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
 		public string Description { get; set; }
 
 		/// <summary>
-		/// The copy carries id, djm, Description and NeedDescription; other base members stay at
+		/// The copy carries id, name, Description and NeedDescription; other base members stay at
 		/// their defaults.
 		/// </summary>
 		public object Clone()
@@ -17,7 +17,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
 			return new SJAHazard
 			{
 				id = this.id,
-				djm = this.djm,
+				name = this.name,
 				Description = this.Description,
 				NeedDescription = this.NeedDescription
 			};

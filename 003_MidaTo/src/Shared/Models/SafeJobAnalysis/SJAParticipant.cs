@@ -86,7 +86,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             }
         }
 
-        public string UntetheredName => User == null ? djm : User.Name;
+        public string UntetheredName => User == null ? name : User.Name;
 
         /// <summary>
         /// A user-backed name gets " *" for the submitter and an ended marker when the user is
@@ -97,18 +97,18 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
         {
             get
             {
-                var displayName = djm;
+                var displayName = name;
                 if (User != null)
                 {
                     var suffix = IsSubmitter ? " *" : string.Empty;
                     if (User.Inactive) suffix = suffix + " (" + ViewModelBase.StringService.Ended + ")";
                     displayName = $"{User.Name}{suffix}";
                 }
-                else if (!string.IsNullOrEmpty(djm))
+                else if (!string.IsNullOrEmpty(name))
                 {
                     var company = string.Empty;
                     if (!string.IsNullOrEmpty(CompanyName)) company = $" - {CompanyName}";
-                    displayName = $"{djm}{company}";
+                    displayName = $"{name}{company}";
                 }
 
                 return displayName;
@@ -161,8 +161,8 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             var part = new SJAParticipant
             {
                 id = id,
-                djm = djm,
-                djk = djk,
+                name = name,
+                alternativeId = alternativeId,
                 OriginallySelected = OriginallySelected,
                 Index = Index,
                 LongId = longId,

@@ -27,7 +27,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             return new SJAReason
             {
                 id = id,
-                djm = djm,
+                name = name,
                 Description = Description,
                 DescriptionRequired = DescriptionRequired
             };

@@ -23,8 +23,8 @@ namespace MidaTo.Shared.Models.Tools
 
 		public override bool LogicAttributeIsSelected
 		{
-			get { return logicAttributeIsSelected; }
-			set { SetProperty(ref logicAttributeIsSelected, value); }
+			get { return logicSelected; }
+			set { SetProperty(ref logicSelected, value); }
 		}
 
 		public override string Name
@@ -189,8 +189,8 @@ namespace MidaTo.Shared.Models.Tools
 
 		public override bool LogicAttributeIsSelected
 		{
-			get { return logicAttributeIsSelected; }
-			set { SetProperty(ref logicAttributeIsSelected, value); }
+			get { return logicSelected; }
+			set { SetProperty(ref logicSelected, value); }
 		}
 
 		public override string Name

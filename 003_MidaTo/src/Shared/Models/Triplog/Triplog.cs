@@ -170,8 +170,8 @@ namespace MidaTo.Shared.Models.Triplog
 
 		public override bool LogicAttributeIsSelected
 		{
-			get { return logicAttributeIsSelected; }
-			set { SetProperty(ref logicAttributeIsSelected, value); }
+			get { return logicSelected; }
+			set { SetProperty(ref logicSelected, value); }
 		}
 
 		public override string Name

@@ -35,8 +35,8 @@ namespace MidaTo.Shared.Models.Wage
 
         public override bool LogicAttributeIsSelected
         {
-            get => logicAttributeIsSelected;
-            set => SetProperty(ref logicAttributeIsSelected, value);
+            get => logicSelected;
+            set => SetProperty(ref logicSelected, value);
         }
 
         public bool IsAbsence

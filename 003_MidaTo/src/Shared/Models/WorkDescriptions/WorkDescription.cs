@@ -33,12 +33,12 @@ namespace MidaTo.Shared.Models.WorkDescriptions
         {
             get
             {
-                return this.altId;
+                return this.alternativeId;
             }
 
             set
             {
-                this.SetProperty(ref this.altId, value);
+                this.SetProperty(ref this.alternativeId, value);
             }
         }
         #endregion
@@ -91,11 +91,11 @@ namespace MidaTo.Shared.Models.WorkDescriptions
         {
             get
             {
-                return this.isSelected;
+                return this.logicSelected;
             }
             set
             {
-                this.SetProperty(ref this.isSelected, value);
+                this.SetProperty(ref this.logicSelected, value);
             }
         }
         #endregion

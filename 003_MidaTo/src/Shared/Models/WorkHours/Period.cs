@@ -38,8 +38,8 @@ namespace MidaTo.Shared.Models.WorkHours
 			get
 			{
 				// A name set explicitly takes precedence over the localized name for the type.
-				if (!string.IsNullOrEmpty(djm))
-					return djm;
+				if (!string.IsNullOrEmpty(name))
+					return name;
 
 				string text = string.Empty;
 
@@ -85,7 +85,7 @@ namespace MidaTo.Shared.Models.WorkHours
 			}
 			set
 			{
-				djm = value;
+				name = value;
 			}
 		}
 

@@ -9,8 +9,8 @@ namespace MidaTo.Shared.Models.WorkHours
     public class WageSummaryItem : BaseINamed
     {
         public override string Name { get; set; }
-        public override string AlternativeId { get => djk; set => SetProperty(ref djk, value); }
-        public override bool LogicAttributeIsSelected { get => djl; set => SetProperty(ref djl, value); }
+        public override string AlternativeId { get => alternativeId; set => SetProperty(ref alternativeId, value); }
+        public override bool LogicAttributeIsSelected { get => logicSelected; set => SetProperty(ref logicSelected, value); }
 
         private double amount;
         public double Value

@@ -35,12 +35,12 @@ namespace MidaTo.Shared.Models.WorkHours
         {
             get
             {
-                return this.altId;
+                return this.alternativeId;
             }
 
             set
             {
-                this.SetProperty(ref this.altId, value);
+                this.SetProperty(ref this.alternativeId, value);
             }
         }
         #endregion
@@ -50,11 +50,11 @@ namespace MidaTo.Shared.Models.WorkHours
         {
             get
             {
-                return this.isSelected;
+                return this.logicSelected;
             }
             set
             {
-                this.SetProperty(ref this.isSelected, value);
+                this.SetProperty(ref this.logicSelected, value);
             }
         }
         #endregion

@@ -18,7 +18,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
         public override string AlternativeId { get => alternativeId; set => SetProperty(ref alternativeId, value); }
         public override int Id { get => id; set => SetProperty(ref id, value); }
         public override string Name { get => name; set => SetProperty(ref name, value); }
-        public override bool LogicAttributeIsSelected { get => logicAttributeIsSelected; set => SetProperty(ref logicAttributeIsSelected, value); }
+        public override bool LogicAttributeIsSelected { get => logicSelected; set => SetProperty(ref logicSelected, value); }
 
         public UserPermission LastCompletedBy
         {

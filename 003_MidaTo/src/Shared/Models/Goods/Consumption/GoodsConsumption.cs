@@ -150,7 +150,7 @@ namespace MidaTo.Shared.Models.Goods.Consumption
         /// </summary>
         public override bool Equals()
         {
-            return Equals(this.backup as GoodsConsumption);
+            return Equals(this._backup as GoodsConsumption);
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace MidaTo.Shared.Models.Goods.Consumption
         /// </summary>
         public void SetBackup(ref GoodsConsumption backup)
         {
-            this.backup = backup;
+            this._backup = backup;
             changed = false;
         }
 
@@ -377,7 +377,7 @@ namespace MidaTo.Shared.Models.Goods.Consumption
             if (!(backup is GoodsConsumption))
                 throw new ArgumentException("Unsupported Type!");
 
-            this.backup = backup as GoodsConsumption;
+            this._backup = backup as GoodsConsumption;
             Changed = false;
         }
 
