@@ -252,7 +252,11 @@ namespace MidaTo.Android
     public enum SubprojectSource
     {
         ProjectDetails,
-        Subprojects
+        Subprojects,
+        /// <summary>
+        /// The subproject page was opened from a transportation registration.
+        /// </summary>
+        TransportationRegistration
     }
 
     public enum TimePickerType

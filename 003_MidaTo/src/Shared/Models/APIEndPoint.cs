@@ -23,7 +23,7 @@ namespace MidaTo.Shared.Models
         public APIEndPoint(bool isCustom = false)
         {
             this.isCustom = isCustom;
-            EndPointType = (isCustom) ? EndPointType.Custom : EndPointType.Production;
+            EndPointType = (isCustom) ? EndPointType.Custom : EndPointType.Predifined;
         }
 
 		public APIEndPoint(EndPointType type)
@@ -49,7 +49,7 @@ namespace MidaTo.Shared.Models
 				// Any non-production endpoint that matches the last used endpoint type shows the
 				// stored custom address after its name, so the label follows the settings on every
 				// read.
-				if (EndPointType != EndPointType.Production && EndPointType == MidaTo.Shared.Settings.Instance.LastUsedEndpointType)
+				if (EndPointType != EndPointType.Predifined && EndPointType == MidaTo.Shared.Settings.Instance.LastUsedEndpointType)
                 //Is custom based endpoints
                 {
 					return $"{name} ({MidaTo.Shared.Settings.Instance.CustomEndpoint})";

@@ -138,7 +138,7 @@ namespace MidaTo.Shared.ViewModels
                 currentItem.RegType = targeType;
 
                 // Set the wage filter according to the registration type
-                WageFilter filterValue = (currentItem.RegType == HoursRegistrationType.Absence) ? WageFilter.Absence : WageFilter.Work;
+                WageFilter filterValue = (currentItem.RegType == HoursRegistrationType.Absence) ? WageFilter.Absence : WageFilter.Hours;
                 // Saved items (Id > 0) search all wages, so the wage they already hold stays
                 // findable after the switch; new items are limited to wages matching the new type.
                 var wageSearch = currentItem.Id > 0 ? WageFilter.All : filterValue;

@@ -35,7 +35,7 @@ namespace MidaTo.Shared.ViewModels
             res.StatusCode = HttpStatusCode.OK;
             bool Missing = false;
 
-            if (additionType == AdditionType.WageAddition)
+            if (additionType == AdditionType.Wage)
             {
                 int missingComments = 0;
 

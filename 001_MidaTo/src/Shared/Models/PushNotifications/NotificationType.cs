@@ -272,6 +272,8 @@ namespace MidaTo.Shared.Models.PushNotifications
         product = 5129,
         productCategory = 5130,
         vehicle = 5131,
+        ProjectsChanged = 5132,
+        SubProjectsChanged = 5133,
 
         #endregion
         Localization = 10000,

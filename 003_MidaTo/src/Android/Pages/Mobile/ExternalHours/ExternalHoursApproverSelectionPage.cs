@@ -60,8 +60,8 @@ namespace MidaTo.Android.Pages.Mobile.ExternalHours
 			// while a toast reports either outcome.
 			AlertManager.Show(LocalizationManager.Translate("Warning"), LocalizationManager.Translate("ApproverRemovalWarning"), LocalizationManager.Translate("Yes"), LocalizationManager.Translate("No"), async () => {
 				var baseResult = await ViewModel.RemoveApproverAsync(position);
-				if (baseResult.StatusCode == 200) adapter.UpdateAll(ViewModel.Approvers);
-				ToasterManager.Show(baseResult.StatusCode == 200 ? ToasterType.Success : ToasterType.Error, baseResult.StatusCode == 200 ? LocalizationManager.Translate("Success") : baseResult.Error, null, 2000);
+				if (baseResult.StatusCode == System.Net.HttpStatusCode.OK) adapter.UpdateAll(ViewModel.Approvers);
+				ToasterManager.Show(baseResult.StatusCode == System.Net.HttpStatusCode.OK ? ToasterType.Successful : ToasterType.Alarm, baseResult.StatusCode == System.Net.HttpStatusCode.OK ? LocalizationManager.Translate("Success") : baseResult.Error, null, 2000);
 			});
 		}
 

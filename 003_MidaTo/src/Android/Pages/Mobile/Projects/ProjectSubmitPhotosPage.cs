@@ -322,7 +322,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
         /// callbacks act on the right collection. The notification type is stored together with the
         /// context, even when it is NotSet.
         /// </summary>
-        protected void UniversalSelectPage(int id, Shared.Models.WorkHours.CollectionContext collectionContext = Shared.Models.WorkHours.CollectionContext.None, PushNotifications.NotificationType notificationType = PushNotifications.NotificationType.NotSet)
+        protected void UniversalSelectPage(int id, Shared.Models.WorkHours.CollectionContext collectionContext = Shared.Models.WorkHours.CollectionContext.None, PushNotifications.NotificationType notificationType = PushNotifications.NotificationType.None)
         {
             if (collectionContext != Shared.Models.WorkHours.CollectionContext.None)
             {

@@ -283,14 +283,14 @@ namespace MidaTo.Android.Pages.Mobile.Projects
         /// Unlike the photo page, the notification type is only overwritten when one is given, so
         /// NotSet leaves the previous value in place.
         /// </summary>
-        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, PushNotifications.NotificationType notificationType = PushNotifications.NotificationType.NotSet)
+        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, PushNotifications.NotificationType notificationType = PushNotifications.NotificationType.None)
         {
             if (collectionContext != CollectionContext.None)
             {
                 ViewModel.CollectionContext = collectionContext;
             }
 
-            if (notificationType != PushNotifications.NotificationType.NotSet)
+            if (notificationType != PushNotifications.NotificationType.None)
             {
                 ViewModel.CurrentNotificationType = notificationType;
             }
