@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 namespace MidaTo.Shared
 {
-    public class DateTimeHelper
+    public static class DateTimeHelper
     {
         public static int GetDayOfWeekFromMonday(DayOfWeek dayOfWeek)
         {
@@ -30,7 +30,7 @@ namespace MidaTo.Shared
             return Settings.Instance.Culture.DateTimeFormat.GetMonthName(month);
         }
 
-        public static string GetDayName(DateTime date)
+        public static string GetDayName(this DateTime date)
         {
             return Settings.Instance.Culture.DateTimeFormat.GetDayName(date.DayOfWeek);
         }
@@ -85,7 +85,7 @@ namespace MidaTo.Shared
             return f;
         }
 
-        public static int GetWeekNumber(DateTime date)
+        public static int GetWeekNumber(this DateTime date)
         {
             var culture = Settings.Instance.Culture;
             return culture.DateTimeFormat.Calendar.GetWeekOfYear(date, culture.DateTimeFormat.CalendarWeekRule, culture.DateTimeFormat.FirstDayOfWeek);
@@ -102,13 +102,13 @@ namespace MidaTo.Shared
             }
         }
 
-        public static DateTime GetStartOfWeek(DateTime dt, DayOfWeek startOfWeek)
+        public static DateTime GetStartOfWeek(this DateTime dt, DayOfWeek startOfWeek)
         {
             int diff = (7 + (dt.DayOfWeek - startOfWeek)) % 7;
             return dt.AddDays(-1 * diff).Date;
         }
 
-        public static DateTime GetEndOfWeek(DateTime dt, DayOfWeek startOfWeek)
+        public static DateTime GetEndOfWeek(this DateTime dt, DayOfWeek startOfWeek)
         {
             var week = GetStartOfWeek(dt, startOfWeek);
             week = week.AddDays(7);
@@ -127,7 +127,7 @@ namespace MidaTo.Shared
             return CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
         }
 
-        public static (int week, int year) GetIso8601WeekAndYear(DateTime date)
+        public static (int week, int year) GetIso8601WeekAndYear(this DateTime date)
         {
             var start = GetStartOfWeek(date, DayOfWeek.Monday);
             var end = start.AddDays(6);

@@ -3,7 +3,7 @@ using System;
 
 namespace MidaTo.Shared.Helpers
 {
-    public class TimeHelper
+    public static class TimeHelper
     {
         public static string[] DayNames
         {
@@ -171,7 +171,7 @@ namespace MidaTo.Shared.Helpers
         /// Only the Hours component is shown, so a span of 25h 30m comes out as "1h 30m"; the day
         /// part is lost. A span under one hour shows minutes only, for example "45m".
         /// </summary>
-        public static string DisplayTimeLettersFormat(TimeSpan time)
+        public static string DisplayTimeLettersFormat(this TimeSpan time)
         {
             string result = string.Empty;
 
@@ -209,7 +209,7 @@ namespace MidaTo.Shared.Helpers
             return result;
         }
 
-        public static string DisplayTimeRegistrationFormat(TimeSpan time)
+        public static string DisplayTimeRegistrationFormat(this TimeSpan time)
         {
             string result = string.Empty;
 
