@@ -271,13 +271,13 @@ namespace MidaTo.Android
             // Result is cast with "as" and used without a null check, so the save must return a
             // SaveMachineReportResult.
             var result = await ViewModel.SaveCurrentMachineReportAsync() as SaveMachineReportResult;
-            if (result.StatusCode != Shared.Models.Enums.MidaToCodes.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
                 // Validation errors point to a field; every other failure is shown as a plain
                 // alert.
-                if (result.StatusCode == Shared.Models.Enums.MidaToCodes.ValidaitonError)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,

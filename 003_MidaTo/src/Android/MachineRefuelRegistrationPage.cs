@@ -330,11 +330,11 @@ namespace MidaTo.Android
             // Cast with "as" and used without a null check, so the save must return a
             // SaveMachineReportResult.
             var result = await ViewModel.SaveCurrentMachineReportAsync() as SaveMachineReportResult;
-            if (result.StatusCode != Shared.Models.Enums.MidaToCodes.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
-                if (result.StatusCode == Shared.Models.Enums.MidaToCodes.ValidaitonError)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,

@@ -262,14 +262,14 @@ namespace MidaTo.Android.Pages.Mobile.IAS
 
             this.AssignEvents();
 
-            if (result.StatusCode == Shared.Models.Enum.ResultCode.Success)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 ToasterManager.Show(ToasterType.Successful, String.Format(ViewModelBase.StringService.SavedFormated, LocalizationManager.Translate(typeName)), () =>
                 {
                     NavigationManager.Backward(false, 1);
                 }, 2000, null);
             }
-            else if (result.StatusCode == Shared.Models.Enum.ResultCode.Invalid)
+            else if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
             {
                 ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                 {
@@ -310,7 +310,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
 
                 }, 2000, null);
             }
-            else if (result.StatusCode == Shared.Models.Enum.ResultCode.Warning)
+            else if (result.StatusCode == System.Net.HttpStatusCode.PartialContent)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), LocalizationManager.Translate("Cancel"), async () =>
                 {
@@ -334,7 +334,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
             IASSaveResult result = await this.ViewModel.SaveImagesAsync();
             ProgressManager.End();
 
-            if (result.StatusCode == Shared.Models.Enum.ResultCode.Success)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 string typeName = String.Empty;
 
@@ -348,7 +348,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
                     NavigationManager.Backward(false, 1);
                 }, 2000, null);
             }
-            else if (result.StatusCode == Shared.Models.Enum.ResultCode.Warning)
+            else if (result.StatusCode == System.Net.HttpStatusCode.PartialContent)
             {
                 // Each further warning asks again and recurses; the retry's result is not
                 // propagated to the caller.
@@ -455,7 +455,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
                 {
                     BaseResult result = await this.ViewModel.RefreshContextAwareCollectionAsync();
 
-                    if (result.StatusCode != Shared.Models.Enum.ResultCode.Success)
+                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
                     }
