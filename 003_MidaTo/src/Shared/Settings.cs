@@ -48,6 +48,18 @@ namespace MidaTo.Shared
             }
         }
 
+        /// <summary>
+        /// The build's integration token, sent in the IntegrationToken header and with the token
+        /// refresh.
+        /// </summary>
+        public static string IntegrationToken
+        {
+            get
+            {
+                return DataConstants.IntegrationToken;
+            }
+        }
+
         private String token = null;
         private long tokenExpirationDate = -1;
         private Boolean? isLoggedIn = null;

@@ -387,7 +387,7 @@ namespace MidaTo.Shared.ViewModels
 
             // Validation may replace currentItem through the ref parameter. A null result is
             // treated as valid.
-            RegistrationRules.Instance.Validate(result: ref validationResult, item: ref currentItem);
+            RegistrationRules.Instance.Validate(validation: ref validationResult, item: ref currentItem);
 
             if (validationResult != null && !validationResult.Valid)
             {
@@ -404,7 +404,7 @@ namespace MidaTo.Shared.ViewModels
 
             currentItem.IsProduction = false;
 
-            result = await dManager.SaveGoodsItemAsync(goodsItem: currentItem);
+            result = await dManager.SaveGoodsItemAsync(currentItem: currentItem);
 
             if (result.StatusCode == HttpStatusCode.OK)
             {
@@ -690,7 +690,7 @@ namespace MidaTo.Shared.ViewModels
 
                 // force only bypasses the local check here; the cache is always asked with force
                 // false.
-                result = await cache.GetGoodsAsync(force: false);
+                result = await cache.GetGoodsAsync(pulse: false);
 
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
@@ -711,7 +711,7 @@ namespace MidaTo.Shared.ViewModels
 
             Loading = true;
 
-            var response = await dManager.GetGoodsItemAsync(id: id, bypassCache: false);
+            var response = await dManager.GetGoodsItemAsync(id: id);
 
             OnPropertyChanged(nameof(CurrentItem));
 
@@ -742,7 +742,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 Loading = true;
 
-                result = await cache.GetGoodsCategoriesAsync(force: false);
+                result = await cache.GetGoodsCategoriesAsync(pulse: false);
 
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
@@ -764,7 +764,7 @@ namespace MidaTo.Shared.ViewModels
                 StatusCode = HttpStatusCode.OK
             };
 
-            return await cache.GetGoodsUnitsAsync(force: false);
+            return await cache.GetGoodsUnitsAsync(pulse: false);
         }
         #endregion
 
@@ -802,8 +802,8 @@ namespace MidaTo.Shared.ViewModels
             // Subscribes to goods and product change pushes; this runs from both the constructor
             // and Clear.
             Broker.Subscribe(
-                pushListener: this,
-                notificationType: new NotificationType[]
+                listener: this,
+                messageTypes: new NotificationType[]
                 {
                     NotificationType.GoodsDataChange,
                     NotificationType.ProductDataChange
@@ -830,7 +830,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 RebuildInternal();
 
-                RaisePulseUpdate(nt: ref nt);
+                RaisePulseUpdate(type: ref nt);
             },
             null);
         }

@@ -207,7 +207,7 @@ namespace MidaTo.Shared.ViewModels
                         if(currentItem?.Mode == GoodsMode.ConsumptionMode)
 						{
                             ContextAwareCollection = new ObservableCollection<INamed>(GoodsLocations);
-                            current = GoodsLocations.FirstOrDefault(x => x.Id == currentConsumption.ToId);
+                            current = GoodsLocations.FirstOrDefault(x => x.Id == currentConsumption.LocationId);
                         }
                         break;
                     default:

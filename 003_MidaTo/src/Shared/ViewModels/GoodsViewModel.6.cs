@@ -437,16 +437,16 @@ namespace MidaTo.Shared.ViewModels
                 switch (currentItem.Mode)
                 {
                     case GoodsMode.TransportationMode:
-                        await GetTransportationsAsync(force: true, codeIndex: 0, itemsCount: 1);
+                        await GetTransportationsAsync(force: true, overrideCount: 0, addedCount: 1);
                         break;
                     case GoodsMode.ProductionMode:
-                        await GetProductionsAsync(force: true, codeIndex: 0, itemCount: 1);
+                        await GetProductionsAsync(force: true, overrideCount: 0, addedCount: 1);
                         break;
                     case GoodsMode.ConsumptionMode:
                         // For consumption, one refreshed item is fetched per commodity, because
                         // each commodity is saved as its own registration. The other modes refresh
                         // one item.
-                        await GetConsumptionsAsync(force: true, codeIndex: 0, itemCount: currentItem.Commodity.Count);
+                        await GetConsumptionsAsync(force: true, overrideCount: 0, addedCount: currentItem.Commodity.Count);
                         break;
                 }
 

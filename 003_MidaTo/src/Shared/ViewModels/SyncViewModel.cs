@@ -548,7 +548,7 @@ namespace MidaTo.Shared.ViewModels
                         if (project != null)
                         {
                             FormsViewModel.Instance.CurrentControl = projectsList;
-                            FormsViewModel.Instance.SetCurrentControlSubProjects(skipGetFromDb: true);
+                            FormsViewModel.Instance.SetCurrentControlSubProjects(changed: true);
                             // A Project carries subprojects that are copied into a fresh Project
                             // on the control. Any other kind of project is treated as an Order.
                             if (project is Project p)

@@ -204,6 +204,36 @@ namespace MidaTo.Shared.Models.Goods
 		}
 
 		/// <summary>
+		/// Id of the current project, 0 when none is set (dynamic)
+		/// </summary>
+		[JsonIgnore]
+		public int ProjectId => project != null ? project.Id : 0;
+
+		/// <summary>
+		/// Id of the current sub-project, 0 when none is set (dynamic)
+		/// </summary>
+		[JsonIgnore]
+		public int SubprojectId => subProject != null ? subProject.Id : 0;
+
+		/// <summary>
+		/// Id of the current product, 0 when none is set (dynamic)
+		/// </summary>
+		[JsonIgnore]
+		public int GoodsId => Product != null ? Product.Id : 0;
+
+		/// <summary>
+		/// Id of the current product's category, 0 when none is set (dynamic)
+		/// </summary>
+		[JsonIgnore]
+		public int GoodsCategoryId => Product != null && Product.Category != null ? Product.Category.Id : 0;
+
+		/// <summary>
+		/// Id of the trailer; only a transportation has one, so 0 here (dynamic)
+		/// </summary>
+		[JsonIgnore]
+		public virtual int TrailerId => 0;
+
+		/// <summary>
 		/// inernally used to check if a recorded project is currently being edited
 		/// </summary>
 		protected bool isTracking;

@@ -96,6 +96,12 @@ namespace MidaTo.Shared.Models.Goods
             }
         }
 
+        /// <summary>
+        /// Id of the trailer, 0 when none is set (dynamic)
+        /// </summary>
+        [JsonIgnore]
+        public override int TrailerId => trailer != null ? trailer.Id : 0;
+
         public int? NumberOfLoads
         {
             get { return numberOfLoads; }
@@ -179,6 +185,18 @@ namespace MidaTo.Shared.Models.Goods
                 }
             }
         }
+
+        /// <summary>
+        /// Id of the pick-up location, 0 when none is set (dynamic)
+        /// </summary>
+        [JsonIgnore]
+        public int PickedUpLocationId => pickedUpLocation != null ? pickedUpLocation.Id : 0;
+
+        /// <summary>
+        /// Id of the delivery location, 0 when none is set (dynamic)
+        /// </summary>
+        [JsonIgnore]
+        public int DeliveredToLocationId => deliveredLocation != null ? deliveredLocation.Id : 0;
 
         /// <summary>
         /// Unlike DeliveredLocationString, clearing the location never removes a delivery time that

@@ -12,14 +12,14 @@ namespace MidaTo.Shared.Models.UserObject
     {
         public General General { get; set; }
         public Workhours Workhours { get; set; }
-        public Forms Forms { get; set; }
-        public Machines Machines { get; set; }
-        public Goods Goods { get; set; }
-        public Orders Orders { get; set; }
+        public Modules.Forms Forms { get; set; }
+        public Modules.Machines Machines { get; set; }
+        public Modules.Goods Goods { get; set; }
+        public Modules.Orders Orders { get; set; }
         public ResourcePlanning ResourcePlanning { get; set; }
-        public Triplog Triplog { get; set; }
+        public Modules.Triplog Triplog { get; set; }
         public Offline Offline { get; set; }
-        public SmartCard SmartCard { get; set; }
+        public Modules.SmartCard SmartCard { get; set; }
         public bool? DocumentCenter { get; set; }
     }
 }

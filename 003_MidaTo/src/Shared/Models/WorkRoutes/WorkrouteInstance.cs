@@ -57,7 +57,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => distance;
 			// Set without raising a change notification, so a view bound to DisplayDistance does
 			// not refresh on its own when this changes.
-			set => SetProperty(ref distance, value, raisePropertyChange: false);
+			set => SetProperty(ref distance, value, suppressEvent: true);
 		}
 
 		/// <summary>
@@ -90,7 +90,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => start;
 			set
 			{
-				SetProperty(ref start, value, raisePropertyChange: false);
+				SetProperty(ref start, value, suppressEvent: true);
 				// The comparison runs after the field is stored, so the new value is what gets
 				// checked against the backup.
 				var isSame = Equals();
@@ -102,14 +102,14 @@ namespace MidaTo.Shared.Models.WorkRoutes
 		public TimeSpan Tick
 		{
 			get => tick;
-			set => SetProperty(ref tick, value, raisePropertyChange: false);
+			set => SetProperty(ref tick, value, suppressEvent: true);
 		}
 
 		private DateTime end;
 		public DateTime End
 		{
 			get => end;
-			set => SetProperty(ref end, value, raisePropertyChange: false);
+			set => SetProperty(ref end, value, suppressEvent: true);
 		}
 
 		private string linkToDocuments;
@@ -118,14 +118,14 @@ namespace MidaTo.Shared.Models.WorkRoutes
 		public ObservableList<ImageMetaData> Images
 		{
 			get => images;
-			set => SetProperty(ref images, value, raisePropertyChange: false);
+			set => SetProperty(ref images, value, suppressEvent: true);
 		}
 
 		private ObservableList<ImageMetaData> imagesBackup;
 		public ObservableList<ImageMetaData> ImagesBackup
 		{
 			get => imagesBackup;
-			set => SetProperty(ref imagesBackup, value, raisePropertyChange: false);
+			set => SetProperty(ref imagesBackup, value, suppressEvent: true);
 		}
 
 		private WorkrouteActivity activity;
@@ -134,7 +134,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => activity;
 			set
 			{
-				SetProperty(ref activity, value, raisePropertyChange: false);
+				SetProperty(ref activity, value, suppressEvent: true);
 
 				// Done follows the activity's NotDone flag; a null activity leaves Done unchanged.
 				if (activity != null)
@@ -152,7 +152,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => other;
 			set
 			{
-				SetProperty(ref other, value, raisePropertyChange: false);
+				SetProperty(ref other, value, suppressEvent: true);
 				var isSame = Equals();
 				Track(ref isSame);
 			}
@@ -164,7 +164,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => specify;
 			set
 			{
-				SetProperty(ref specify, value, raisePropertyChange: false);
+				SetProperty(ref specify, value, suppressEvent: true);
 				var isSame = Equals();
 				Track(ref isSame);
 			}
@@ -176,7 +176,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => comment;
 			set
 			{
-				SetProperty(ref comment, value, raisePropertyChange: false);
+				SetProperty(ref comment, value, suppressEvent: true);
 				var isSame = Equals();
 				Track(ref isSame);
 			}
@@ -188,7 +188,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => factor;
 			set
 			{
-				SetProperty(ref factor, value, raisePropertyChange: false);
+				SetProperty(ref factor, value, suppressEvent: true);
 				var isSame = Equals();
 				Track(ref isSame);
 			}
@@ -199,7 +199,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			get => linkToDocuments;
 			set
 			{
-				SetProperty(ref linkToDocuments, value, raisePropertyChange: false);
+				SetProperty(ref linkToDocuments, value, suppressEvent: true);
 				// Calls Equals(backup) directly, which gives the same result as the parameterless
 				// Equals() used by the other setters.
 				var isSame = Equals(backup);
@@ -212,7 +212,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 		public bool Done
 		{
 			get => done; 
-			set => SetProperty(ref done, value, raisePropertyChange: false);
+			set => SetProperty(ref done, value, suppressEvent: true);
 		}
 
 		private bool isComplited;
@@ -220,7 +220,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 		public bool IsComplited
 		{
 			get => isComplited;
-			set => SetProperty(ref isComplited, value, raisePropertyChange: false);
+			set => SetProperty(ref isComplited, value, suppressEvent: true);
 		}
 
 		public int WorkrouteDoneId { get; set; }
@@ -549,7 +549,7 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			// Either a field change or an image change counts as a change; the setter clears only
 			// the field flag.
 			get => changed | changedImages;
-			set => SetProperty(ref changed, value, raisePropertyChange: false);
+			set => SetProperty(ref changed, value, suppressEvent: true);
 		}
 
 		/// <summary>
