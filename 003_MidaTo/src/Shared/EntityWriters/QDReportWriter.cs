@@ -65,7 +65,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.Cause);
+            writer.WriteValue(ref sb, (int)RUHValueType.QDCause);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             if (item.Causes != null)
@@ -80,7 +80,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.RelatedTo);
+            writer.WriteValue(ref sb, (int)RUHValueType.QDRelatesTo);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             if (item.RelatesTo != null)
@@ -95,7 +95,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.RelatedActor);
+            writer.WriteValue(ref sb, (int)RUHValueType.QDConcerning);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             // Concerning is a single reference, so the RelatedActor group holds at most one id.

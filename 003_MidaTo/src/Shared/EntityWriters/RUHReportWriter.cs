@@ -65,7 +65,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.EventType);
+            writer.WriteValue(ref sb, (int)RUHValueType.RUEEventType);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             // EventType and WorkOperation are single references, so their groups hold zero or one
@@ -82,7 +82,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.EventInvolved);
+            writer.WriteValue(ref sb, (int)RUHValueType.RUEEventInvolved);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             if (item.EventInvolved != null)
@@ -101,7 +101,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.EventCause);
+            writer.WriteValue(ref sb, (int)RUHValueType.RUECauseOfEvent);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             if (item.EventCauses != null)
@@ -119,7 +119,7 @@ namespace MidaTo.Shared.EntityWriters
 
             writer.StartObject(ref sb);
             writer.WritePropertyName(ref sb, "Type");
-            writer.WriteValue(ref sb, (int)DataValueServiceType.WorkOperation);
+            writer.WriteValue(ref sb, (int)RUHValueType.RUEWorkOperation);
             writer.WritePropertyName(ref sb, "Values");
             writer.StartArray(ref sb);
             if (item.WorkOperation != null)

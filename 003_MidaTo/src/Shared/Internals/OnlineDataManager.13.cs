@@ -54,7 +54,7 @@ namespace MidaTo.Shared.Internals
 				// A 200 response can still carry a validation failure in Result. It is reported as
 				// NotAcceptable, and the error flag keeps the 200 from overwriting that status
 				// below.
-				if(typedResult.Result!=(int)SJAResultType.Success)
+				if(typedResult.Result!=(int)SJAErrorType.Success)
 				{
 					typedResult.StatusCode = HttpStatusCode.NotAcceptable;
 					typedResult.Title = ViewModelBase.StringService.Error;

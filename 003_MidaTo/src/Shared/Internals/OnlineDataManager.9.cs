@@ -164,7 +164,7 @@ namespace MidaTo.Shared.Internals
 
                 // Any status other than Updated counts as a failure even though HTTP returned OK.
                 // The body is read again as a ResponseMessage to get the text.
-                if (result.Id != Convert.ToInt32(FaultReportMessageStatus.Updated))
+                if (result.Id != Convert.ToInt32(Models.Machines.MachineValidationErrorCode.Success))
                 {
                     result.StatusCode = HttpStatusCode.NotAcceptable;
                     result.Error = GetResponceValue<ResponseMessage>(response).Message;

@@ -2151,8 +2151,8 @@ namespace MidaTo.Shared.Services
 
         public IEnumerable<ImageDTO> GetSubmittedImagesByFilter(DateTime? fromDate, DateTime? toDate, int projectId, int subProjectId, bool includeForms)
         {
-            string query = $"SELECT * FROM ImageDTO WHERE ( PictureType=={(int)ImageType.SubmittedPictures} OR " +
-                           $" PictureType=={(int)ImageType.SubmittedSnapchat} )";
+            string query = $"SELECT * FROM ImageDTO WHERE ( PictureType=={(int)PictureType.Project} OR " +
+                           $" PictureType=={(int)PictureType.SubProject} )";
             if (fromDate != null && toDate != null)
             {
                 // toDate is extended here too, and the extended value is passed to
@@ -2236,7 +2236,7 @@ namespace MidaTo.Shared.Services
                     }
                 }
 
-                var embeded = GetImagesByPrimaryId(formItems.ElementAt(i).Id, (int)ImageType.EmbeddedInForm);
+                var embeded = GetImagesByPrimaryId(formItems.ElementAt(i).Id, (int)PictureType.Form);
                 for (int j = 0; j < embeded.Count(); j++)
                 {
                     embeded.ElementAt(j).ProjectId = formItems.ElementAt(i).ModuleInstanceId;

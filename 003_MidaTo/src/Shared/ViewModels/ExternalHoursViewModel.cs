@@ -573,7 +573,7 @@ namespace MidaTo.Shared.ViewModels
 
                             // The filter gets a new Project or Order holding only Id and Name, so
                             // it never keeps a reference to the cached item.
-                            if (curProj.ProjectType == ProjectType.Project)
+                            if (curProj.ProjectType == ProjectBaseType.Project)
                             {
                                 this.filter.Project = new Project();
 
@@ -1178,7 +1178,7 @@ namespace MidaTo.Shared.ViewModels
 
                 if(curItem != null)
                 {
-                    if(curItem.ProjectType == ProjectType.Project)
+                    if(curItem.ProjectType == ProjectBaseType.Project)
                     {
                         this.filter.Project = new Project();
                     }

@@ -190,7 +190,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 // Check password validity
                 ValidationResult r = null;
-                bool isCompanyAdmin = result.UserObject.User.Role == UserRole.COMPANYADMIN;
+                bool isCompanyAdmin = result.UserObject.User.Role == Role.Super;
                 // The password is passed by ref, so the helper may replace the field value that is
                 // later stored when RememberPassword is on.
                 PasswordHelper.Validate(ref password, ref r, isCompanyAdmin);
@@ -242,7 +242,7 @@ namespace MidaTo.Shared.ViewModels
                 await UserGuideViewModel.Instance.GetInitializeAsync();
                 // Plain users go to the guides; every other role goes straight to work-hour
                 // suggestions.
-                target = userObject.User.Role == UserRole.USER ? (SubsequentNavTarget.UserGuide) : (SubsequentNavTarget.Suggestions);
+                target = userObject.User.Role == Role.User ? (SubsequentNavTarget.UserGuide) : (SubsequentNavTarget.Suggestions);
             }
             else if (hasWorkhours)
             {
@@ -319,7 +319,7 @@ namespace MidaTo.Shared.ViewModels
             }
 
             User user = Settings.Instance.UserObject.User;
-            bool isCompanyAdmin = user.Role == UserRole.COMPANYADMIN;
+            bool isCompanyAdmin = user.Role == Role.Super;
 
             // Unlike the checks above, this comparison is case-sensitive.
             if (string.Compare(newPassword1, user.Username) == 0)
@@ -437,7 +437,7 @@ namespace MidaTo.Shared.ViewModels
                 UserObject userObject = Settings.Instance.UserObject;
                 if (userObject != null)
                 {
-                    bool isSuper = userObject.User.Role == UserRole.COMPANYADMIN;
+                    bool isSuper = userObject.User.Role == Role.Super;
 
                     policy = isSuper ? StringService.PasswordDoesNotConformPolicySuper : StringService.PasswordDoesNotConformPolicy;
                 }

@@ -627,7 +627,7 @@ namespace MidaTo.Shared.ViewModels
             // Only the id and name are copied into a new Project or Order, so the filter never
             // holds the shared cache object. An order has no subprojects, so the subproject filter
             // is reset for it.
-            if (item.ProjectType == ProjectType.Project)
+            if (item.ProjectType == ProjectBaseType.Project)
             {
                 filter.Project = new Project();
             }
@@ -641,7 +641,7 @@ namespace MidaTo.Shared.ViewModels
             filter.Project.Name = item.Name;
             _currentFilterProjectId = item.Id;
             currentFilterSubProjects.Clear();
-            if (filter.Project.ProjectType == ProjectType.Project)
+            if (filter.Project.ProjectType == ProjectBaseType.Project)
             {
                 var proj = item as Project;
                 // The chosen subproject is kept when the same project is chosen again, and dropped
@@ -772,16 +772,16 @@ namespace MidaTo.Shared.ViewModels
                         // Control status is ordered, so "greater than" reads as "at least the next
                         // level". Only controls above Hidden are shown, and above Optional the
                         // required marker is shown. Photos always shows that marker.
-                        dataModel.IsVisible = control.Status > ControlStatus.Hidden;
-                        dataModel.IsVisibleRequired = control.Status > ControlStatus.Optional || control.ControlType == RUHControlType.Photos;
+                        dataModel.IsVisible = control.Status > ControlStatusType.Invisible;
+                        dataModel.IsVisibleRequired = control.Status > ControlStatusType.Visible || control.ControlType == RUHControlType.Photos;
                         // Required-ness is enforced only while creating, because existing reports
                         // are shown read-only.
                         if (item.Id == 0)
                         {
-                            dataModel.IsRequired = control.Status > ControlStatus.Visible;
+                            dataModel.IsRequired = control.Status > ControlStatusType.VisibleRequired;
                         }
                         dataModel.IsEnabled = item.Id == 0;
-                        if (control.Status > ControlStatus.Hidden)
+                        if (control.Status > ControlStatusType.Invisible)
                         {
                             dynamicSectionDataModels.Add(dataModel);
                         }
@@ -1760,7 +1760,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 prevId = currentItem.Project.Id;
             }
-            if (item.ProjectType == ProjectType.Project)
+            if (item.ProjectType == ProjectBaseType.Project)
             {
                 currentItem.Project = new Project();
             }
@@ -1774,7 +1774,7 @@ namespace MidaTo.Shared.ViewModels
             currentItem.Project.Name = item.Name;
             _currentProjectId = item.Id;
             currentSubProjects.Clear();
-            if (currentItem.Project.ProjectType == ProjectType.Project)
+            if (currentItem.Project.ProjectType == ProjectBaseType.Project)
             {
                 var project = item as Project;
                 if (project.Id != prevId)

@@ -373,7 +373,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 // if current item is a project and doesn't contain suitable subprojects
                 // or current item is a subproject geofence monitoring
-                if (CurrentProject?.ProjectType == ProjectType.Project &&
+                if (CurrentProject?.ProjectType == ProjectBaseType.Project &&
                     ((CurrentProject as Project)?.HasGeofence == true &&
                     CurrentSubProject == null) || CurrentSubProject?.HasGeofence == true)
                     return true;

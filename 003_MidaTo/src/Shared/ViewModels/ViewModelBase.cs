@@ -151,7 +151,7 @@ namespace MidaTo.Shared.ViewModels
                 DescriptorAttribute attr = type.GetProperty(key).GetCustomAttributes(typeof(DescriptorAttribute)).FirstOrDefault() as DescriptorAttribute;
                 if (attr != null)
                 {
-                    if (attr.Descriptor == DescriptorType.TextField)
+                    if (attr.Descriptor == TypeDescriptor.Enter)
                     {
                         descriptor = "Enter";
                     }

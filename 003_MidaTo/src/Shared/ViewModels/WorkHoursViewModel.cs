@@ -664,7 +664,7 @@ namespace MidaTo.Shared.ViewModels
                         currentItem.RaisePropertyChanged("Project");
 
                         currentItem.ShowWorkDescriptionCategory = RegistrationRules.Instance.WorkDescriptionCategory;
-                        if (currentItem.RegType == ECustomerFilterType.Time)
+                        if (currentItem.RegType == HoursRegistrationType.Hours)
                         {
                             currentItem.ShowWorkDescription = RegistrationRules.Instance.WorkDescription;
                         }

@@ -80,7 +80,7 @@ namespace MidaTo.Android.Adapters.Forms
 				{
 					// Show subpro
 					viewHolder.TxtSubProjectCaption.Visibility = ViewStates.Visible;
-					useSubpro &= pb.Project.ProjectType == Shared.Models.Projects.ProjectType.Normal && pb.SubProject != null;
+					useSubpro &= pb.Project.ProjectType == Shared.Models.ProjectBaseType.Project && pb.SubProject != null;
 					if (useSubpro)
 					{
 						viewHolder.TxtSubProjectDescription.Text = pb.SubProject.Name;

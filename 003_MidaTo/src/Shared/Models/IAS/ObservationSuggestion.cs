@@ -232,7 +232,7 @@ namespace MidaTo.Shared.Models.IAS
             if (project != null && project != null)
             {
                 // Anything that is not a plain project is rebuilt as an Order.
-                if (project.ProjectType == ProjectEType.Project)
+                if (project.ProjectType == ProjectBaseType.Project)
                     value.project = new Project();
                 else
                     value.project = new Order();

@@ -282,7 +282,7 @@ namespace MidaTo.Shared.Models.RUH
 
             if (project != null)
             {
-                if (project.ProjectType == ProjectType.Project)
+                if (project.ProjectType == ProjectBaseType.Project)
                 {
                     newReport.project = new Projects.Project();
                 }

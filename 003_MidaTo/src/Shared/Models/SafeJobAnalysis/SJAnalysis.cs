@@ -361,7 +361,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             // the only fields Equals compares.
             if (Project != null)
             {
-                if (Project.ProjectType == ProjectType.Project)
+                if (Project.ProjectType == ProjectBaseType.Project)
                 {
                     clone.Project = new Project();
                 }
@@ -748,7 +748,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
 
             if (backup.Project != null)
             {
-                if (backup.Project.ProjectType == ProjectType.Project)
+                if (backup.Project.ProjectType == ProjectBaseType.Project)
                 {
                     Project = new Project();
                 }

@@ -111,7 +111,7 @@ namespace MidaTo.Android.Pages.Mobile.ExternalHours
             {
                 // Only internal projects can have subprojects. Other project types always show the
                 // no-subprojects text.
-                if (filter.Project.ProjectType == Shared.Models.Projects.ProjectType.Internal)
+                if (filter.Project.ProjectType == Shared.Models.ProjectBaseType.Project)
                 {
                     // An Id of -1 is treated the same as no subproject selected.
                     if (ViewModel.CurrentSubprojects.Count > 0)

@@ -112,7 +112,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDDropdown() : base()
         {
-            this.pictureType = (int)FormPictureType.dropdown;
+            this.pictureType = (int)Shared.PictureType.FormDefinitons4;
         }
 
         public override bool Equals(DefinitionBase other)
