@@ -1515,7 +1515,7 @@ namespace MidaTo.Shared
 				return;
 			}
 
-			if (item.RegType == RegType.Hours)
+			if (item.RegType == HoursRegistrationType.Hours)
 			{
 				item.ShowWageToUser = showWageToUser;
 			}
@@ -1528,7 +1528,7 @@ namespace MidaTo.Shared
 			item.SubProjectRequired = mandatorySubProjectSelection;
 			item.RequiredMachine = mandatoryMachineHour;
 			item.UseBreak = useBreak;
-			if (item.RegType == RegType.Hours)
+			if (item.RegType == HoursRegistrationType.Hours)
 			{
 				item.ShowAllowance = diet;
 				item.ShowAllowanceComment = diet;
@@ -1689,7 +1689,7 @@ namespace MidaTo.Shared
 			{
 				validation = new ValidationResult();
 			}
-			if (item.RegType == RegType.Hours)
+			if (item.RegType == HoursRegistrationType.Hours)
 			{
 				ValidateHours(ref validation, ref item, ref day, previosDay, nextDay);
 			}
@@ -2594,7 +2594,7 @@ namespace MidaTo.Shared
 					}
 			}
 			// Only real projects (ProjectType.Project) can offer subprojects.
-			item.ShowSubProject = item.Project != null && item.Project.ProjectType == ProjectType.Project && subProject;
+			item.ShowSubProject = item.Project != null && item.Project.ProjectType == ProjectBaseType.Project && subProject;
 			item.MandatorySubProjectSelection = mandatorySubProjectSelection;
 		}
 
@@ -3350,7 +3350,7 @@ namespace MidaTo.Shared
 			{
 				return;
 			}
-			item.ShowSubProject = (item.Project == null || (item.Project != null && item.Project.ProjectType == ProjectType.Project)) && subProject;
+			item.ShowSubProject = (item.Project == null || (item.Project != null && item.Project.ProjectType == ProjectBaseType.Project)) && subProject;
 			item.MandatorySubProjectSelection = mandatorySubProjectSelection;
 			item.ShowActivity = hasTriplogWorkDescription;
 		}
@@ -3394,7 +3394,7 @@ namespace MidaTo.Shared
 				return;
 			}
 
-			if (subProject && mandatorySubProjectSelection && item.Project.ProjectType == ProjectType.Project)
+			if (subProject && mandatorySubProjectSelection && item.Project.ProjectType == ProjectBaseType.Project)
 			{
 				if ((item.Project as Project).HasSubProjects)
 				{
