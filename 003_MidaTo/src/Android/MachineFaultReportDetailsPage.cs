@@ -400,7 +400,7 @@ namespace MidaTo.Android
             // stays usable.
             RefreshCallback refreshCallback = async () => {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != BaseResult.Codes.Success) {
+                if (result.StatusCode != System.Net.HttpStatusCode.OK) {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
                 }
 
@@ -483,9 +483,9 @@ namespace MidaTo.Android
 
             // The button stays enabled after any failure so the user can retry; on success it is
             // disabled until the report changes again.
-            updateButton.Enabled = result.StatusCode != FaultReportSaveResult.Codes.Success;
+            updateButton.Enabled = result.StatusCode != System.Net.HttpStatusCode.OK;
 
-            if (result.StatusCode == FaultReportSaveResult.Codes.HasInvalidMember) {
+            if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable) {
                 ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                 {
                     // The toast callback runs after the toast, so the scroll target is resolved
@@ -529,7 +529,7 @@ namespace MidaTo.Android
                     }
                 });
             }
-            else if (result.StatusCode != FaultReportSaveResult.Codes.Success) {
+            else if (result.StatusCode != System.Net.HttpStatusCode.OK) {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
             }
             else {

@@ -71,7 +71,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
             // edit page reads it on creation.
             var result = await this.ViewModel.CreateNewAsync();
 
-            if (result.StatusCode == Shared.Models.Enum.ResultCode.Success)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 NavigationManager.Forward(typeof(IASEditPage));
             }
@@ -98,7 +98,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
 
             this.AssignEvents();
 
-            if (result.StatusCode != Shared.Models.Enum.ResultCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }
@@ -108,7 +108,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
         {
             var result = await this.ViewModel.GetIASOverviewAsync(false, 0, 0);
 
-            if (result.StatusCode != Shared.Models.Enum.ResultCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }
@@ -131,7 +131,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
             var item = this.ViewModel.OverviewList[e.Position];
             BaseResult result = await this.ViewModel.SetCurrentItemAsync(item);
 
-            if (result.StatusCode != Shared.Models.Enum.ResultCode.Success)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 // The progress indicator must end on both paths before an alert or navigation.
                 ProgressManager.End();
