@@ -162,7 +162,7 @@ namespace MidaTo.Android
         /// </summary>
         private void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             InflateLayout();
 
             stackRowView = FindViewById<MidaToStackRowView>(Resource.Id.stack_row_view);
