@@ -36,7 +36,7 @@ namespace MidaTo.Android
             bool geofencingEnabled = false;
             // A per-user setting fills geofencingEnabled; either it or a geofencing location mode
             // makes the user eligible.
-            MidaToSettingsViewModel.DBService.GetUserGeofenceSettings(Shared.Settings.Instance.UserId, ref geofencingEnabled);
+            ViewModelBase.DBService.GetUserGeofenceSettings(Shared.Settings.Instance.UserId, ref geofencingEnabled);
 
             // If is eligible  
             if ((Shared.GeopositioningSettings.Instance.LocationManagerMode == Shared.Enums.LocationManagerState.GeofencingOnly ||

@@ -21,7 +21,7 @@ namespace MidaTo.Android
     /// entries. Row positions are stored on each view and echoed back in the event args, so
     /// listeners must index into the same source the adapter last rendered.
     /// </summary>
-    public class WorkhoursOverviewAdapter : BaseExpandableListAdapter, TheLittleThings.ThreeLevelsListView.IThreeLevelsExpandableListAdapter
+    public class WorkhoursOverviewAdapter : BaseExpandableListAdapter, IThreeLevelsExpandableListAdapter
     {
         private Context context;
         private LayoutInflater inflater;

@@ -86,7 +86,7 @@ namespace MidaTo.Android
 
                 if (result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    ViewModel.AdditionType = WorkHours.AdditionType.None;
+                    ViewModel.AdditionType = Shared.Models.WorkHours.AdditionType.None;
                 }
 
                 tcs.SetResult(result);
@@ -98,7 +98,7 @@ namespace MidaTo.Android
             {
                 TaskCompletionSource<BaseResult> tcs = new TaskCompletionSource<BaseResult>();
                 var result = ViewModel.ResetAdditions(true);
-                ViewModel.AdditionType = WorkHours.AdditionType.None;
+                ViewModel.AdditionType = Shared.Models.WorkHours.AdditionType.None;
 
                 tcs.SetResult(result);
                 return tcs.Task;
@@ -140,7 +140,7 @@ namespace MidaTo.Android
 
             // AdditionType is cleared before navigating back one step, so the previous page sees
             // no pending addition.
-            ViewModel.AdditionType = WorkHours.AdditionType.None;
+            ViewModel.AdditionType = Shared.Models.WorkHours.AdditionType.None;
 
             NavigationManager.Backward(false, 1);
         }

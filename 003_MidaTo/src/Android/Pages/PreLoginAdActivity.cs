@@ -56,7 +56,7 @@ namespace MidaTo.Android.Pages
             loginButton = FindViewById<MidaToButton>(Resource.Id.loginButton);
             // Label comes from shared resources in the chosen culture, not the device culture, so
             // it matches the promo images.
-            loginButton.Text = Shared.Language.ResourceManager.GetString("LogIn", culture).ToUpper();
+            loginButton.Text = Language.ResourceManager.GetString("LogIn", culture).ToUpper();
             logoSvgImageView = FindViewById<SvgImageView>(Resource.Id.svgImageView);
             sdImageView = FindViewById<ImageView>(Resource.Id.sdImageView);
             demoImageView = FindViewById<ImageView>(Resource.Id.demoImageView);

@@ -39,7 +39,7 @@ namespace MidaTo.Android.Adapters.Recycler
             var imageInfo = sources[position];
 
             //Check if picture is 360 image
-            if(imageInfo.MetaType == MetaType.Image)
+            if(imageInfo.MetaType == MetaDataType.Image)
             {
                 // If the item is not an ImageMetaData despite its MetaType, nothing is bound and
                 // the holder keeps what it showed before.

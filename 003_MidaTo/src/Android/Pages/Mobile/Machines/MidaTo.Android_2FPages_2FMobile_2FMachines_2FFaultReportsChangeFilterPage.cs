@@ -193,7 +193,7 @@ namespace MidaTo.Android.Pages.Mobile.Machines
 			ViewModel.ViewModelMode = MachinesViewModelMode.FaultReports;
 			ViewModel.CollectionContext = CollectionContext.Machines;
 			ViewModel.CurrentNotificationType = NotificationType.FaultReportMachines;
-			var parameters = new Shared.pages.parameters.MachineSelectPageParameters
+			var parameters = new MachineSelectPageParameters
 			{
 				ForceHideCategory = true,
 				SelectedId = ReportsFilter.Machine?.Id ?? -1,

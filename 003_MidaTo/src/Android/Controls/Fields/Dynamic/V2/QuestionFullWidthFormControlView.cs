@@ -170,13 +170,13 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
 			switch (inputType)
 			{
 				case MidaTo.Shared.Models.Forms.FormsInputType.Text:
-					KeyboardType = Shared.Models.KeyboardTypes.String;
+					KeyboardType = KeyboardTypes.String;
 					break;
 				case MidaTo.Shared.Models.Forms.FormsInputType.Numeric:
-					KeyboardType = Shared.Models.KeyboardTypes.Decimal;
+					KeyboardType = KeyboardTypes.Decimal;
 					break;
 				default:
-					KeyboardType = Shared.Models.KeyboardTypes.String;
+					KeyboardType = KeyboardTypes.String;
 					break;
 			}
 		}
