@@ -1085,7 +1085,7 @@ namespace MidaTo.Android
             HourRegistrationPage.ScrollPosition = 0;
 
             var navPageItem = MainPage.Instance.NavigationItems.Find(item => item.Id == HourRegistrationPage.PageNavigationId);
-            NavigationManager.SwitchAndSaveStartPage(typeof(HourRegistrationPage), navPageItem: navPageItem);
+            NavigationManager.SwitchAndSaveStartPage(typeof(HourRegistrationPage), navigationItem: navPageItem);
         }
 
         async void SwitchToHoursEdit()
@@ -1095,7 +1095,7 @@ namespace MidaTo.Android
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
             var navPageItem = MainPage.Instance.NavigationItems.Find(item => item.Id == HourRegistrationPage.EditPageNavigationId);
-            NavigationManager.SwitchAndSaveStartPage(typeof(HourRegistrationPage), navPageItem: navPageItem);
+            NavigationManager.SwitchAndSaveStartPage(typeof(HourRegistrationPage), navigationItem: navPageItem);
 
             ProgressManager.End();
         }
@@ -1107,7 +1107,7 @@ namespace MidaTo.Android
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
             var navPageItem = MainPage.Instance.NavigationItems.Find(item => item.Id == EditPageNavigationId);
-            NavigationManager.SwitchAndSaveStartPage(typeof(AbsenceRegistrationPage), navPageItem: navPageItem);
+            NavigationManager.SwitchAndSaveStartPage(typeof(AbsenceRegistrationPage), navigationItem: navPageItem);
 
             ProgressManager.End();
         }

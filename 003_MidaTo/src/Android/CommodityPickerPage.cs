@@ -205,8 +205,8 @@ namespace MidaTo.Android
 
         private void OpenNoBarcodePopup()
         {
-            noBarCodePopup = new Pages.Popups.VerticalButtonsPopup(Activity, "BarcodeNoBarcodeInCompany", closeCallback: null, localizedStrings: "Close");
-            noBarCodePopup.Show(addToStack: false);
+            noBarCodePopup = new Pages.Popups.VerticalButtonsPopup(Activity, "BarcodeNoBarcodeInCompany", null, null, "Close");
+            noBarCodePopup.Show(outsideTouchable: false);
         }
 
         private async void HandleScan(object sender = null, int e = -1)
@@ -331,11 +331,11 @@ namespace MidaTo.Android
 
             NavigationManager
                 .ForwardToUniversalSelectPage(
-                    selectedCallback: selectedCallback,
+                    resultCallback: selectedCallback,
                     adapter: adapter,
                     searchTermCallback: searchTermCallback,
                     refreshCallback: refreshCallback,
-                    viewModel: ViewModel);
+                    pushListener: ViewModel);
         }
 
         protected async void ListViewAdapter_GoodsSelected(object sender, int e)
@@ -379,11 +379,11 @@ namespace MidaTo.Android
 
                 NavigationManager
                     .ForwardToUniversalSelectPage(
-                        selectedCallback: selectedCallback,
+                        resultCallback: selectedCallback,
                         adapter: adapter,
                         refreshCallback: refreshCallback,
                         searchTermCallback: searchTermCallback,
-                        viewModel: ViewModel);
+                        pushListener: ViewModel);
             }
             else
             {
@@ -417,7 +417,7 @@ namespace MidaTo.Android
 
                 NavigationManager
                     .ForwardToFenvarixProductSelectPage(
-                        selectedCallback: selectedCallback,
+                        resultCallback: selectedCallback,
                         adapter: adapter,
                         searchTermCallback: searchTermCallback,
                         refreshCallback: refreshCallback);

@@ -1159,7 +1159,7 @@ namespace MidaTo.Android
 						result.Message,
 						async () =>
 						{
-							NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+							NavigationManager.Backward(step: result.BackStepsCount + 1);
 						},
 						2000);
 				},
@@ -1300,7 +1300,7 @@ namespace MidaTo.Android
 						result.Message,
 						() =>
 						{
-							NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+							NavigationManager.Backward(step: result.BackStepsCount + 1);
 						},
 						timeTillToasterFadesAway);
 				},
@@ -1375,7 +1375,7 @@ namespace MidaTo.Android
 								vmMessage,
 								async () =>
 								{
-									NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+									NavigationManager.Backward(step: result.BackStepsCount + 1);
 								},
 								2000);
 							},
@@ -1405,7 +1405,7 @@ namespace MidaTo.Android
 							vmMessage,
 							async () =>
 							{
-								NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+								NavigationManager.Backward(step: result.BackStepsCount + 1);
 							},
 							2000);
 						},

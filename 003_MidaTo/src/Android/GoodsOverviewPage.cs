@@ -187,7 +187,7 @@ namespace MidaTo.Android
 				adapter,
 				searchTermCallback,
 				refreshCallback,
-				viewModel: viewModel);
+				pushListener: viewModel);
 		}
 
 		/// <summary>

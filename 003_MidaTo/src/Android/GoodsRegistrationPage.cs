@@ -436,9 +436,9 @@ namespace MidaTo.Android
 				adapter,
 				searchTermCallback,
 				refreshCallback,
-				viewModel: ViewModel,
-				title: title,
-				titleIconCallback: titleIconCallback);
+				pushListener: ViewModel,
+				headerString: title,
+				plusClickCallback: titleIconCallback);
 		}
 
 		/// <summary>

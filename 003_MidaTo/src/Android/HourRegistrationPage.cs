@@ -1796,11 +1796,11 @@ namespace MidaTo.Android
                 SelectedId = id
             };
             NavigationManager.ForwardToUniversalSelectPage(
-                itemSelectedCallback: selectCallback,
+                resultCallback: selectCallback,
                 adapter: adapter,
                 searchTermCallback: searchCallback,
                 refreshCallback: refreshCallback,
-                viewModel: ViewModel);
+                pushListener: ViewModel);
         }
         #endregion
 

@@ -113,10 +113,10 @@ namespace MidaTo.Android
             NotifyUsersSection();
             // TryCancel discards without saving, ForceCancel saves first; both release the
             // responsibility for the report.
-            TryCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync(trySave: false,
-                cancelResponsibility: true);
-            ForceCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync(trySave: true,
-                cancelResponsibility: true);
+            TryCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync(force: false,
+                preserve: true);
+            ForceCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync(force: true,
+                preserve: true);
         }
 
         /// <summary>
@@ -259,9 +259,9 @@ namespace MidaTo.Android
             };
 
             NavigationManager.ForwardToUniversalSingleChoiceCalendarPage(
-                initTime: currentItem.DateRepaired,
-                timeConfirmed: timeConfirmed,
-                minDateTime: null);
+                dateTime: currentItem.DateRepaired,
+                resultDateTimeCallback: timeConfirmed,
+                maxDate: null);
         }
 
         /// <summary>
@@ -434,8 +434,8 @@ namespace MidaTo.Android
 
             // The orig flag is passed inverted relative to each delegate's name; keep the pairing
             // as it stands when changing either.
-            Func<Task<BaseResult>> resetOrigImages = () => Task.FromResult(ViewModel.ResetImages(orig: false));
-            Func<Task<BaseResult>> resetThumbImages = () => Task.FromResult(ViewModel.ResetImages(orig: true));
+            Func<Task<BaseResult>> resetOrigImages = () => Task.FromResult(ViewModel.ResetImages(force: false));
+            Func<Task<BaseResult>> resetThumbImages = () => Task.FromResult(ViewModel.ResetImages(force: true));
 
             // Read-only reports open the gallery without an append callback, so photos can only be
             // viewed or removed there.
@@ -536,7 +536,7 @@ namespace MidaTo.Android
                 // On success the page goes back one step once the toast's callback fires.
                 ToasterManager.Show(ToasterType.Successful, LocalizationManager.Translate("FaultReportUpdated"), () =>
                 {
-                    NavigationManager.Backward(false, amount: 1);
+                    NavigationManager.Backward(false, step: 1);
                 });
             }
         }
@@ -575,7 +575,7 @@ namespace MidaTo.Android
 
         private void FaultsSection() {
             faultsSection.Enabled = false;
-            faultsSection.Adapter = new FieldListViewSimpleAdapter(Activity, currentItem.ErrorParts, onlyShow: false);
+            faultsSection.Adapter = new FieldListViewSimpleAdapter(Activity, currentItem.ErrorParts, isEnabled: true);
         }
 
         private void RepairedDateSection() {

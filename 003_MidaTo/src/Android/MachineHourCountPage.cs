@@ -282,8 +282,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,
-                        text: result.Error,
-                        completed: () =>
+                        message: result.Error,
+                        callback: () =>
                         {
                             if (View is ScrollView view)
                             {
@@ -331,8 +331,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Successful,
-                        text: LocalizationManager.Translate("Updated"),
-                        completed: () =>
+                        message: LocalizationManager.Translate("Updated"),
+                        callback: () =>
                         {
                             Reload();
                         });

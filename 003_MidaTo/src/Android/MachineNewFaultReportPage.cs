@@ -129,7 +129,7 @@ namespace MidaTo.Android
             // Leaving the page cancels the current report. The force variant passes forceRemove:
             // true to the same view-model call.
             TryCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync();
-            ForceCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync(forceRemove: true);
+            ForceCancelModelCallback = () => ViewModel.CancelCurrentFaultReportAsync(force: true);
         }
 
         protected override void AssignEvents()
@@ -432,7 +432,7 @@ namespace MidaTo.Android
             // The gallery's cancel paths reset images synchronously and are wrapped in a completed
             // Task to fit the async callback type.
             Func<Task<BaseResult>> tryCancelModelCallback = () => Task.FromResult(ViewModel.ResetImages());
-            Func<Task<BaseResult>> forceCancelModelCallback = () => Task.FromResult(ViewModel.ResetImages(forceRemove: true));
+            Func<Task<BaseResult>> forceCancelModelCallback = () => Task.FromResult(ViewModel.ResetImages(force: true));
             NavigationManager.ForwardToGalleryPageWRecycler(new GalleryAdapterRecycle(Activity, CurrentItem.Images), resultCallback, removeResultCallback, saveImagesCallback, tryCancelModelCallback, forceCancelModelCallback);
         }
 

@@ -339,8 +339,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,
-                        text: result.Error,
-                        completed: () =>
+                        message: result.Error,
+                        callback: () =>
                         {
                             if (View is ScrollView view)
                             {
@@ -397,8 +397,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Successful,
-                        text: LocalizationManager.Translate("Saved"),
-                        completed: () =>
+                        message: LocalizationManager.Translate("Saved"),
+                        callback: () =>
                         {
                             Reload();
                         });

@@ -96,7 +96,7 @@ namespace MidaTo.Android
             TryCancelModelCallback = () =>
             {
                 var tc = new TaskCompletionSource<BaseResult>();
-                var result = ViewModel.ResetAdditions(forceCancel: false);
+                var result = ViewModel.ResetAdditions(force: false);
                 if (result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     ViewModel.AdditionType = AdditionType.None;
@@ -109,7 +109,7 @@ namespace MidaTo.Android
             ForceCancelModelCallback = () =>
             {
                 var tc = new TaskCompletionSource<BaseResult>();
-                var result = ViewModel.ResetAdditions(forceCancel: true);
+                var result = ViewModel.ResetAdditions(force: true);
                 ViewModel.AdditionType = AdditionType.None;
                 tc.SetResult(result);
                 return tc.Task;

@@ -671,7 +671,7 @@ namespace MidaTo.Android
 
             UniversalMultiSelectAdapter secondarySelectAdapter = new UniversalMultiSelectAdapter(Activity, ViewModel.ContextAwareCollection);
 
-            NavigationManager.ForwardToUniversalMultiSelectPage(onSelectionChanged, onMultipleSelectedCallback, secondarySelectAdapter, searchTermCallback, refreshCallback, onResetCallback, baseViewModel: ViewModel);
+            NavigationManager.ForwardToUniversalMultiSelectPage(onSelectionChanged, onMultipleSelectedCallback, secondarySelectAdapter, searchTermCallback, refreshCallback, onResetCallback, pushListener: ViewModel);
         }
 
         /// <summary>
@@ -713,7 +713,7 @@ namespace MidaTo.Android
             UniversalSelectAdapter secondarySelectAdapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, 2131427808);
             secondarySelectAdapter.SelectedId = id;
 
-            NavigationManager.ForwardToUniversalSelectPage(onSelectionChanged, secondarySelectAdapter, searchTermCallback, refreshCallback, baseViewModel: ViewModel, title: title, plusClickCallback: plusClickCallback);
+            NavigationManager.ForwardToUniversalSelectPage(onSelectionChanged, secondarySelectAdapter, searchTermCallback, refreshCallback, pushListener: ViewModel, headerString: title, plusClickCallback: plusClickCallback);
         }
 
         #endregion
@@ -1035,7 +1035,7 @@ namespace MidaTo.Android
                             }
                         }
 
-                    }, duration: 2000);
+                    }, dismissDelay: 2000);
                 }
                 else
                 {

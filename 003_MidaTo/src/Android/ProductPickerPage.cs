@@ -187,7 +187,7 @@ namespace MidaTo.Android
             if (ViewModel.CurrentGoodsCategory != null)
                 adapter.SelectedId = ViewModel.CurrentGoodsCategory.Id;
 
-            NavigationManager.ForwardToUniversalSelectPage(SelectCallback, adapter, SearchCallback, RefreshCallback, model: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(SelectCallback, adapter, SearchCallback, RefreshCallback, pushListener: ViewModel);
         }
 
         protected async void ListViewAdapter_GoodsSelected(object sender, int e)
@@ -228,7 +228,7 @@ namespace MidaTo.Android
                     listViewAdapter.SelectedId = ViewModel.CurrentCommodity.Id;
 
                 NavigationManager.ForwardToUniversalSelectPage(SelectCallback, listViewAdapter, 
-                                                               SearchCallback, RefreshCallback, model: ViewModel);
+                                                               SearchCallback, RefreshCallback, pushListener: ViewModel);
             }
             else
             {
@@ -248,7 +248,7 @@ namespace MidaTo.Android
                 };
                 RefreshFenvarixCallback RefreshCallback = async () =>
                 {
-                    var baseResult = await ViewModel.GetAhslsellVvsProducts(forceRefresh: true, 0, 0);
+                    var baseResult = await ViewModel.GetAhslsellVvsProducts(force: true, 0, 0);
                     if ((int)baseResult.StatusCode != 200)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));

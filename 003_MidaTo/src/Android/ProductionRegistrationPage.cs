@@ -546,7 +546,7 @@ namespace MidaTo.Android
 
             RefreshCallback refreshCategoryCallback = async () =>
             {
-                await ViewModel.GetMachineCategoriesAsync(refresh: true);
+                await ViewModel.GetMachineCategoriesAsync(force: true);
                 return ViewModel.MachineCategories;
             };
 

@@ -1257,7 +1257,7 @@ namespace MidaTo.Android
                                                                 searchTermCallback,
                                                                 refreshCallback,
                                                                 rollBackCollectionChangeCallback,
-                                                                ViewModel: ViewModel);
+                                                                pushListener: ViewModel);
         }
 
         protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = (NotificationType)(-1), string title = "", Action titleIconCallback = null)
@@ -1297,9 +1297,9 @@ namespace MidaTo.Android
                                                            adapter,
                                                            searchTermCallback,
                                                            refreshCallback,
-                                                           ViewModel: ViewModel,
-                                                           title: title,
-                                                           titleIconCallback: titleIconCallback);
+                                                           pushListener: ViewModel,
+                                                           headerString: title,
+                                                           plusClickCallback: titleIconCallback);
         }
         #endregion
 

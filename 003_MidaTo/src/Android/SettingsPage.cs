@@ -245,7 +245,7 @@ namespace MidaTo.Android
                 }
                 else
                 {
-                    LocationManager.Instance.StopGeofenceMonitoring(removeFences: true);
+                    LocationManager.Instance.StopGeofenceMonitoring(saveState: true);
                 }
 
             }

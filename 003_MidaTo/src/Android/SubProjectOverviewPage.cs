@@ -153,7 +153,7 @@ namespace MidaTo.Android
                 return;
             }
 
-            NavigationManager.Forward(typeof(SubProjectRegistrationPage), parameter: Parameter);
+            NavigationManager.Forward(typeof(SubProjectRegistrationPage), param: Parameter);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace MidaTo.Android
                 return;
             }
 
-            NavigationManager.Forward(typeof(SubProjectRegistrationPage), parameter: Parameter);
+            NavigationManager.Forward(typeof(SubProjectRegistrationPage), param: Parameter);
         }
 
         void SearchEditText_EditorAction(object arg1, TextView.EditorActionEventArgs arg2)

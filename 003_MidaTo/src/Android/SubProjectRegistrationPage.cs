@@ -538,7 +538,7 @@ namespace MidaTo.Android
 				SelectedId = id
 			};
 
-            NavigationManager.ForwardToUniversalSelectPage(moveToSelectedIndex, universalSelectAdapter, searchTermCallback, refreshCallback, viewModel: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(moveToSelectedIndex, universalSelectAdapter, searchTermCallback, refreshCallback, pushListener: ViewModel);
         }
 
         #endregion

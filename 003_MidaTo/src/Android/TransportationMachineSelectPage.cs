@@ -235,7 +235,7 @@ namespace MidaTo.Android
                 adapter.SelectedId = selectedItem.Id;
             }
 
-            NavigationManager.ForwardToUniversalSelectPage(rowSelectedTask, adapter, searchTermChangedCallback, refreshCallback, viewModel: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(rowSelectedTask, adapter, searchTermChangedCallback, refreshCallback, pushListener: ViewModel);
         }
 
         protected void CrossFrameLayout_Click(object sender, EventArgs e)

@@ -818,7 +818,7 @@ namespace MidaTo.Android
             // The uploading wording is used when at least one image is in a status other than Web
             // or Offline. Images in those two statuses need no upload. The interactable flag is
             // passed as true.
-            ProgressManager.Message(String.Format(ViewModel.CurrentItem.Images.Any(x => x.Status != ImageStatus.Web && x.Status != ImageStatus.Offline) ? ViewModelBase.StringService.SavingUploadingFormatted : ViewModelBase.StringService.SavingFormatted, ViewModelBase.StringService.Transportation), interactable: true);
+            ProgressManager.Message(String.Format(ViewModel.CurrentItem.Images.Any(x => x.Status != ImageStatus.Web && x.Status != ImageStatus.Offline) ? ViewModelBase.StringService.SavingUploadingFormatted : ViewModelBase.StringService.SavingFormatted, ViewModelBase.StringService.Transportation), force: true);
             var result = await ViewModel.SaveCurrentItemAsync();
             // On failure, progress is ended and the handlers come back before any message is
             // shown. The buttons are then reset from the item's own Changed flag, because no

@@ -67,7 +67,7 @@ namespace MidaTo.Android
             {
                 TaskCompletionSource<BaseResult> callback = new TaskCompletionSource<BaseResult>();
 
-                BaseResult result = ViewModel.ResetAdditions(forceCancel: true);
+                BaseResult result = ViewModel.ResetAdditions(force: true);
 
                 callback.SetResult(result);
 

@@ -85,7 +85,7 @@ namespace MidaTo.Android.Pages
             // is shown.
             UnassignEvents();
             listView.Enabled = false;
-            var result = await ViewModel.GetAvailableOrdersAsync(refreshAction: true);
+            var result = await ViewModel.GetAvailableOrdersAsync(force: true);
             // Refreshes the list even when the call fails, showing whatever the view model now
             // holds.
             adapter.UpdateAll(ViewModel.AvailableOrders);

@@ -74,7 +74,7 @@ namespace MidaTo.Android.Pages
             listView.Enabled = false;
             // refreshAction true reloads from the start. The footer total is recomputed afterwards
             // because the sum may have changed.
-            var result = await ViewModel.GetOrderGoodsAsync(refreshAction: true);
+            var result = await ViewModel.GetOrderGoodsAsync(force: true);
             adapter.UpdateAll(ViewModel.OrderGoodsCollection);
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;

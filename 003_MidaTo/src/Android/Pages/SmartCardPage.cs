@@ -256,7 +256,7 @@ namespace MidaTo.Android.Pages
 
             // -1 marks no current selection, so no row is highlighted.
             var selectAdapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection) { SelectedId = ViewModel.CurrentProject != null ? ViewModel.CurrentProject.Id : -1 };
-            NavigationManager.ForwardToUniversalSelectPage(setSelectedIndex, selectAdapter, searchTermCallback, refreshCallback, serverSuggestedResultsCallback: null, ViewModel, null);
+            NavigationManager.ForwardToUniversalSelectPage(setSelectedIndex, selectAdapter, searchTermCallback, refreshCallback, navigationCallback: null, ViewModel, null);
         }
 
         void SubProjectSection_RowClicked(object sender, EventArgs e)
@@ -281,7 +281,7 @@ namespace MidaTo.Android.Pages
             ViewModel.CurrentNotificationType = NotificationType.SubProjectUpdate;
 
             var selectAdapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection) { SelectedId = ViewModel.CurrentSubProject != null ? ViewModel.CurrentSubProject.Id : -1 };
-            NavigationManager.ForwardToUniversalSelectPage(setSelectedIndex, selectAdapter, searchTermCallback, refreshCallback, serverSuggestedResultsCallback: null, ViewModel, null);
+            NavigationManager.ForwardToUniversalSelectPage(setSelectedIndex, selectAdapter, searchTermCallback, refreshCallback, navigationCallback: null, ViewModel, null);
         }
 
         async void AddGeofenceSectionOnValueChanged(object sender, CompoundButton.CheckedChangeEventArgs checkedChangeEventArgs)

@@ -122,7 +122,7 @@ namespace MidaTo.Android.Controls.Controllers
             };
 
             var adapter = new UniversalMultiSelectAdapter(BaseManager.CurrentActivity, _model.Items);
-            NavigationManager.ForwardToUniversalMultiSelectPage(onSelect, onReselect, adapter, searchTermCallback, text: LocalizationManager.Translate("Save"));
+            NavigationManager.ForwardToUniversalMultiSelectPage(onSelect, onReselect, adapter, searchTermCallback, okButtonText: LocalizationManager.Translate("Save"));
         }
     }
 }

@@ -116,13 +116,13 @@ namespace MidaTo.Android.Pages.Mobile.Handbook
                 // forceUpdate makes the view model fetch again instead of using cached data. If
                 // the status is not OK, the page keeps showing what it had, and the progress
                 // indicator still ends.
-                var response = await ViewModel.GetInitializeAsync(forceUpdate: true);
+                var response = await ViewModel.GetInitializeAsync(force: true);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     // Resetting the current item to null before Initialize makes the template load
                     // whatever chapter the view model picks for a null selection, not a chapter
                     // from the old version.
-                    await ViewModel.SetCurrentItemAsync(chapter: null);
+                    await ViewModel.SetCurrentItemAsync(node: null);
                     Initialize();
                 }
                 ProgressManager.End();
@@ -406,7 +406,7 @@ namespace MidaTo.Android.Pages.Mobile.Handbook
             {
                 changeLogPopup.Show(
                     title: LocalizationManager.Translate("Changelog"),
-                    message: LocalizationManager.Translate("NoChangelogHasBeenAdded"));
+                    description: LocalizationManager.Translate("NoChangelogHasBeenAdded"));
                 return;
             }
 

@@ -192,8 +192,8 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 
             // Local and web "delete all" differ only in the external flag. Each is wrapped in a
             // completed Task to fit the gallery page's async signature.
-            Func<System.Threading.Tasks.Task<Shared.Models.Results.BaseResult>> deleteAllCallbackLocal = () => System.Threading.Tasks.Task.FromResult(ViewModel.ResetPhotoBucketImages(external: false));
-            Func<System.Threading.Tasks.Task<Shared.Models.Results.BaseResult>> deleteAllCallbackWeb = () => System.Threading.Tasks.Task.FromResult(ViewModel.ResetPhotoBucketImages(external: true));
+            Func<System.Threading.Tasks.Task<Shared.Models.Results.BaseResult>> deleteAllCallbackLocal = () => System.Threading.Tasks.Task.FromResult(ViewModel.ResetPhotoBucketImages(force: false));
+            Func<System.Threading.Tasks.Task<Shared.Models.Results.BaseResult>> deleteAllCallbackWeb = () => System.Threading.Tasks.Task.FromResult(ViewModel.ResetPhotoBucketImages(force: true));
             
             NavigationManager.ForwardToGalleryPageWRecycler(new GalleryAdapterRecycle(Activity, CurrentItem.Images), appendImageMetaCallback, removePhotoBucketImageCallback, imageGalleryFromCameraCallback, deleteAllCallbackLocal, deleteAllCallbackWeb);
         }
@@ -354,7 +354,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             var adapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, Resource.Layout.universal_selection_item);
             adapter.SelectedId = id;
 
-            NavigationManager.ForwardToUniversalSelectPage(selectCallback, adapter, searchTermCallback, refreshCallback, model: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(selectCallback, adapter, searchTermCallback, refreshCallback, pushListener: ViewModel);
         }
 
 

@@ -315,7 +315,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             var adapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, Resource.Layout.universal_selection_item);
             adapter.SelectedId = id;
 
-            NavigationManager.ForwardToUniversalSelectPage(selectCallback, adapter, searchTermCallback, refreshCallback, model: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(selectCallback, adapter, searchTermCallback, refreshCallback, pushListener: ViewModel);
         }
 
 

@@ -152,7 +152,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // The cancel callbacks are set again on every Initialize, so both always act on the
             // view model's current item.
             TryCancelModelCallback = async () => await viewmodel.CancelCurrentItemAsync();
-            ForceCancelModelCallback = async () => await viewmodel.CancelCurrentItemAsync(forceCancel: true);
+            ForceCancelModelCallback = async () => await viewmodel.CancelCurrentItemAsync(force: true);
         }
 
         private void InitParticipantsSection()
@@ -675,7 +675,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 // signatures are removed. Outside the Due phase the tap does nothing at all.
                 editPopup.TitleHtmlKey = "ThisSJASigned";
                 editPopup.MessageHtml = string.Format("<div style=\"text-align:center\">{0}</div>" + "<p style=\"text-align:center\"><strong>{1}</strong></p>", LocalizationManager.Translate("AllExistingSignaturesWillBeRemovedShort"), LocalizationManager.Translate("AreYouSureYouWantToEdit"));
-                editPopup.Show(allowDismiss: false, async delegate
+                editPopup.Show(outsideTouchable: false, async delegate
                 {
                     await SaveAsync();
                 }, delegate
@@ -836,7 +836,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 string message = (CurrentItem.Participants.Any((INamed t) => (t as SJAParticipant).Inactive) ? ("<div style=\"text-align:center\">" + LocalizationManager.Translate("InactiveParticipantInList") + "</div>") : string.Empty);
                 editPopup.TitleHtmlKey = "ThisSJASignedAndCompleted";
                 editPopup.MessageHtml = string.Format("<div style=\"text-align:center\">{0}</div>{2}" + "<p style=\"text-align:center\"><strong>{1}</strong></p>", LocalizationManager.Translate("AllExistingSignaturesWillBeRemovedMessage"), LocalizationManager.Translate("AreYouSureYouWantToEdit"), message);
-                editPopup.Show(allowDismiss: false, async delegate
+                editPopup.Show(outsideTouchable: false, async delegate
                 {
                     await EditAsync();
                 }, delegate
@@ -932,7 +932,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 }
                 return viewmodel.ContextAwareCollection;
             };
-            NavigationManager.ForwardToUniversalMultiSelectPage(callback, okCallback, adapter, searchTermCallback, refreshCallback, cancel, viewmodel, LocalizationManager.Translate("Ok"), SelectionBehavior.Default, titleEnabled: true, null, allowCreateNew: false, LocalizationManager.Translate("SJAReasons"));
+            NavigationManager.ForwardToUniversalMultiSelectPage(callback, okCallback, adapter, searchTermCallback, refreshCallback, cancel, viewmodel, LocalizationManager.Translate("Ok"), SelectionBehavior.Default, clearButtonVisible: true, null, searchVisible: false, LocalizationManager.Translate("SJAReasons"));
         }
 
         private void UniversalSelectPage(SJACollectionContext context, NotificationType pushType, int id = -1)

@@ -249,9 +249,9 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 universalSelectAdapter,
                 searchCallback,
                 refreshCallback,
-                model: ViewModel,
+                pushListener: ViewModel,
                 pulseUpdateCallback: pulseUpdateCallback,
-                instructionText: string.Empty);
+                headerString: string.Empty);
         }
 
         void PeriodSection_RowClicked(object sender, EventArgs e)

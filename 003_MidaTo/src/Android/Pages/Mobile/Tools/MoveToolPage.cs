@@ -104,8 +104,8 @@ namespace MidaTo.Android.Pages.Mobile.Tools
                 {
                     ToolsSearchPage.Erase();
                     return ViewModel.CancelMoveToolsAsync(
-						forceCancel: true,
-						fromModal: true);
+						force: true,
+						preserveMove: true);
                 };
 
 

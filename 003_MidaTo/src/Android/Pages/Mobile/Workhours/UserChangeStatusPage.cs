@@ -293,17 +293,17 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
 
             // The adapter starts from the current collection; search and refresh callbacks supply
             // later lists.
-            var adapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, rowView: Resource.Layout.universalSelect_FCM);
+            var adapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, layoutResource: Resource.Layout.universalSelect_FCM);
 
             adapter.SelectedId = id;
 
             NavigationManager.ForwardToUniversalSelectPage(
-                selectionHandler: selectionHandler,
+                resultCallback: selectionHandler,
                 adapter: adapter,
                 searchTermCallback: searchFilterChanged,
                 refreshCallback: refreshItems,
-                pullProvider: ViewModel,
-                customTitle: "");
+                pushListener: ViewModel,
+                headerString: "");
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
 
             // For a submitted form every callback and the view model are passed as null, so the
             // page can only display the list: no selection, saving, search, refresh or revert.
-            NavigationManager.ForwardToUniversalMultiSelectPage(isParentSubmitted ? null : selectedIndexCallback, isParentSubmitted ? null : saveDataCallback, adapter, isParentSubmitted ? null : searchTermCallback, isParentSubmitted ? null : refreshCallback, isParentSubmitted ? null : revertToOriginalCallback, isParentSubmitted ? null : ViewModel, selectionBehavior: SelectionBehavior.Default);
+            NavigationManager.ForwardToUniversalMultiSelectPage(isParentSubmitted ? null : selectedIndexCallback, isParentSubmitted ? null : saveDataCallback, adapter, isParentSubmitted ? null : searchTermCallback, isParentSubmitted ? null : refreshCallback, isParentSubmitted ? null : revertToOriginalCallback, isParentSubmitted ? null : ViewModel, behavior: SelectionBehavior.Default);
         }
 
         private void SetSource(EmployeeListFormControl data)
