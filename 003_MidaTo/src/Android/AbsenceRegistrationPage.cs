@@ -1199,7 +1199,7 @@ namespace MidaTo.Android
             // day.
             ResultDayChangeCallback resultDayChangeCallback = (DateTime start, ref TimeSpan from, ref TimeSpan to, ref TimeSpan breakLenght) =>
             {
-                ViewModel.GetFromToTimeForAbsence(start, ref from, ref to, out breakLenght);
+                ViewModel.GetFromToTimeForAbsence(start, ref from, ref to, ref breakLenght);
                 ViewModel.CurrentItem.Date = start;
             };
 

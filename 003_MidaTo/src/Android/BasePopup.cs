@@ -6,6 +6,7 @@ using global::Android.Animation;
 using MidaTo.Shared;
 using global::Android.Content.Res;
 using global::Android.Graphics;
+using Orientation = global::Android.Content.Res.Orientation;
 
 namespace MidaTo.Android
 {

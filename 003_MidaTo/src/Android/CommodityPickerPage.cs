@@ -21,6 +21,7 @@ using ZXing;
 using ZXing.Mobile;
 using Com.Google.Android.Material.TextField;
 using MidaTo.Android;
+using Result = ZXing.Result;
 
 namespace MidaTo.Android
 {

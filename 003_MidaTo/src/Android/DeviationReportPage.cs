@@ -238,7 +238,7 @@ namespace MidaTo.Android
                     {
                         var result = await ViewModel.RefreshContextAwareCollectionAsync();
                         if (result.StatusCode != System.Net.HttpStatusCode.OK)
-                            AlertManager.Show(result.Title, result.Error);
+                            AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
 
                         return ViewModel.ContextAwareCollection;
                     }, null, ViewModel);
@@ -298,7 +298,7 @@ namespace MidaTo.Android
 
         private void DateDetectedSection_RowClicked(object sender, EventArgs e)
         {
-            async void Callback(DateTime result)
+            async Task Callback(DateTime result)
             {
 
                 // Only the day comes from the calendar. The hours and minutes of any earlier value

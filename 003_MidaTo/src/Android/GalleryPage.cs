@@ -21,6 +21,7 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;
 using Application = global::Android.App.Application;
 using Fragment = AndroidX.Fragment.App.Fragment;
+using Location = global::Android.Locations.Location;
 
 namespace MidaTo.Android
 {

@@ -62,7 +62,7 @@ namespace MidaTo.Android
                             var geofencesResult = await GeoDataManager.Instance.GetStoredGeofencesAsync();
                             if (geofencesResult.StatusCode == System.Net.HttpStatusCode.OK)
                             {
-                                bool startFencing = await LocationManager.Instance.RegisterFenceForMonitoring(geofencesResult.Geofences);
+                                await LocationManager.Instance.RegisterFenceForMonitoring(geofencesResult.Geofences);
                             }
                         }
                         continue;

@@ -13,6 +13,7 @@ using MidaTo.Android.Managers;
 using global::Android.Content;
 using global::Android.OS;
 using global::Android.App;
+using Location = global::Android.Locations.Location;
 
 namespace MidaTo.Android
 {
@@ -263,7 +264,7 @@ namespace MidaTo.Android
             await locationManager.RequestLocationUpdates(isNativeLocationPopup ? BaseManager.CurrentActivity : null, 0);
 		}
 
-        public async Task RequestLocationDialog(int requestCode, Action<bool> pendingAction)
+        public async Task RequestLocationDialog(int requestCode = 0, Action<bool> pendingAction = null)
         {
             // The dictionary is created on first use. A repeated request code overwrites the older
             // callback, so only the latest one runs.

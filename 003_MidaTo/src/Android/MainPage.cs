@@ -55,6 +55,8 @@ using System.Threading.Tasks;
 using XamSvg;
 using XamSvg.Shared.Cross;
 using ConsoleLogger = MidaTo.Shared.ConsoleLogger;
+using ReportType = MidaTo.Shared.Models.RUH.ReportType;
+using Signature = global::Android.Content.PM.Signature;
 
 namespace MidaTo.Android
 {

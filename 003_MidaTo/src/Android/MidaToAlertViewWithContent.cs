@@ -75,7 +75,7 @@ namespace MidaTo.Android
             // Width and height wrap their content unless the parent supplies other layout
             // parameters.
             this.SetBackgroundResource(Resource.Drawable.rounded_corner_5);
-            this.Orientation = Orientation.Vertical;
+            this.Orientation = global::Android.Widget.Orientation.Vertical;
             this.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 
             // Inflating into this view adds the layout's children directly, so the lookups below

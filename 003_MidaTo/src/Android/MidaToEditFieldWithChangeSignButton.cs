@@ -187,7 +187,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            this.Orientation = Orientation.Vertical;
+            this.Orientation = global::Android.Widget.Orientation.Vertical;
 
             LayoutInflater.FromContext(Context).Inflate(Resource.Layout.midato_edit_field_with_change_sign_button, this);
 

@@ -140,7 +140,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
 
             SetClipToPadding(false);
 

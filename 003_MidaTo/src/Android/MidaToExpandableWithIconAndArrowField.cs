@@ -92,7 +92,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             SetClipToPadding(false);
             ((LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.view_field_expandable_with_icon_and_arrow, this);
 

@@ -165,7 +165,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            this.Orientation = Orientation.Vertical;
+            this.Orientation = global::Android.Widget.Orientation.Vertical;
 
             LayoutInflater.FromContext(Context).Inflate(Resource.Layout.midato_field_dual_label_align_right, this);
 

@@ -102,7 +102,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             SetClipToPadding(false);
 
             // Inflation happens before any children from XML are added, so content already exists

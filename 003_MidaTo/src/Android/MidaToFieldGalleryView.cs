@@ -161,7 +161,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
 		{
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             LayoutInflater.FromContext(Context).Inflate(Resource.Layout.view_field_gallery, this);
 
             labelTextView = FindViewById<MidaToTextView>(Resource.Id.label);

@@ -66,7 +66,7 @@ namespace MidaTo.Android
         }
 
         private void Initialize() {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             InflateLayout();
 
             stackRowView = FindViewById<MidaToStackRowView>(Resource.Id.stackRowView);

@@ -75,7 +75,7 @@ namespace MidaTo.Android
 
 		protected void Initialize()
 		{
-			Orientation = Orientation.Vertical;
+			Orientation = global::Android.Widget.Orientation.Vertical;
 			var viewLayout = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.MidaToFieldIconView, this);
 			labelTextView = FindViewById<MidaToTextView>(Resource.Id.labelTextView);
 			iconImageView = FindViewById<SvgImageView>(Resource.Id.iconImageView);

@@ -178,7 +178,7 @@ namespace MidaTo.Android
         protected void Initialize()
         {
             this.Clickable = true;
-            this.Orientation = Orientation.Vertical;
+            this.Orientation = global::Android.Widget.Orientation.Vertical;
 
             LayoutInflater.FromContext(this.Context).Inflate(Resource.Layout.MidaToFieldLinkToDocumentsEditView, this);
             

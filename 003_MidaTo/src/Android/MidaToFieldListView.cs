@@ -115,7 +115,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            base.Orientation = Orientation.Vertical;
+            base.Orientation = global::Android.Widget.Orientation.Vertical;
             LayoutInflater.FromContext(base.Context).Inflate(Resource.Layout.include_field_list, this);
             labelTextView = FindViewById<MidaToTextView>(Resource.Id.include_field_list_label);
             content = FindViewById<LinearLayout>(Resource.Id.include_field_list_content);

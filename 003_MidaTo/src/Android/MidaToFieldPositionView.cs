@@ -94,7 +94,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            this.Orientation = Orientation.Vertical;
+            this.Orientation = global::Android.Widget.Orientation.Vertical;
 
             LayoutInflater.FromContext(this.Context).Inflate(Resource.Layout.MidaToFieldPositionView, this);
             

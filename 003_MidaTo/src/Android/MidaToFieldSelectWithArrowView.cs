@@ -88,7 +88,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             var viewLayout = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.MidaToFieldSelectWithArrowView, this);
             labelTextView = FindViewById<MidaToTextView>(Resource.Id.labelTextView);
             valueTextView = FindViewById<MidaToTextView>(Resource.Id.valueTextView);

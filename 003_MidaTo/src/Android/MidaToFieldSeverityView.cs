@@ -20,7 +20,7 @@ namespace MidaTo.Android
     /// <summary>
     /// Receives 1 for low, 2 for medium or 3 for high.
     /// </summary>
-    public delegate void OnValueChanged(int newValue);
+    public delegate void OnSeverityValueChanged(int newValue);
 
     public class MidaToFieldSeverityView : LinearLayout, IValidationField
     {
@@ -45,7 +45,7 @@ namespace MidaTo.Android
 
         private int _lowTextColorSelector;
 
-        public event OnValueChanged ValueChanged;
+        public event OnSeverityValueChanged ValueChanged;
 
         public MidaToFieldSeverityView(Context context) : base(context)
         {
@@ -162,7 +162,7 @@ namespace MidaTo.Android
         /// </summary>
         private void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             InflateLayout();
 
             stackRowView = FindViewById<MidaToStackRowView>(Resource.Id.stack_row_view);

@@ -201,7 +201,7 @@ namespace MidaTo.Android
         /// </summary>
         protected void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
             Clickable = true;
             SetBackgroundResource(Resource.Drawable.midato_textview_multiitem_background);
 

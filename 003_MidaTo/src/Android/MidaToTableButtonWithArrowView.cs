@@ -63,7 +63,7 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            Orientation = Orientation.Vertical;
+            Orientation = global::Android.Widget.Orientation.Vertical;
 
             var layoutInflater = LayoutInflater.FromContext(Context);
             layoutInflater.Inflate(Resource.Layout.component_table_row_with_arrow, this);

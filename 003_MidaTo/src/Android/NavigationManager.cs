@@ -304,7 +304,7 @@ namespace MidaTo.Android
             }
         }
 
-        public static void ForwardToUniversalSelectPage(Action<int> resultCallback, IUpdateAll adapter, SearchTermCallback searchTermCallback, RefreshCallback refreshCallback, Action navigationCallback = null, IPushListener pushListener = null, PulseUpdateCallback pulseUpdateCallback = null, string headerString = "", Action plusClickCallback = null)
+        public static void ForwardToUniversalSelectPage(Action<int> resultCallback, IUpdateAll adapter, SearchTermCallback searchTermCallback, RefreshCallback refreshCallback = null, Action navigationCallback = null, IPushListener pushListener = null, PulseUpdateCallback pulseUpdateCallback = null, string headerString = "", Action plusClickCallback = null)
         {
             if (!CanNavigate())
                 return;
@@ -494,7 +494,7 @@ namespace MidaTo.Android
             }
         }
 
-        public static void ForwardToUniversalMultiSelectPage(Action<int> selectStateCallback, Action resultCallback, IListAdapter adapter, SearchTermCallback searchTermCallback, RefreshCallback refreshCallback, Action cancelCallback, IPushListener pushListener = null, string okButtonText = null, Shared.Enums.SelectionBehavior behavior = Shared.Enums.SelectionBehavior.Default, bool clearButtonVisible = false, string clearButtonText = null, bool searchVisible = true, string titleText = null)
+        public static void ForwardToUniversalMultiSelectPage(Action<int> selectStateCallback, Action resultCallback, IListAdapter adapter, SearchTermCallback searchTermCallback, RefreshCallback refreshCallback = null, Action cancelCallback = null, IPushListener pushListener = null, string okButtonText = null, Shared.Enums.SelectionBehavior behavior = Shared.Enums.SelectionBehavior.Default, bool clearButtonVisible = false, string clearButtonText = null, bool searchVisible = true, string titleText = null)
         {
             if (!CanNavigate())
                 return;
@@ -863,7 +863,7 @@ namespace MidaTo.Android
             }
         }
 
-        public static void ForwardToGalleryPageWRecycler(RecyclerAdapterBase adapter, Action<ImageMetaData> addImageCallback, Action<int> deleteImageCallback, Action resultCallback, Func<Task<Shared.Models.Results.BaseResult>> tryCancelCallback, Func<Task<Shared.Models.Results.BaseResult>> forceCancelCallback, string title = null)
+        public static void ForwardToGalleryPageWRecycler(RecyclerAdapterBase adapter, Action<ImageMetaData> addImageCallback = null, Action<int> deleteImageCallback = null, Action resultCallback = null, Func<Task<Shared.Models.Results.BaseResult>> tryCancelCallback = null, Func<Task<Shared.Models.Results.BaseResult>> forceCancelCallback = null, string title = null)
         {
             if (!CanNavigate())
                 return;
@@ -1692,7 +1692,7 @@ namespace MidaTo.Android
         /// The navigation item is recorded after Forward, so a Backward that reaches the root
         /// clears it again.
         /// </summary>
-        public static void ForwardAndSaveStartPage(Type type, MainPage.NavPageItem navigationItem)
+        public static void ForwardAndSaveStartPage(Type type, MainPage.NavPageItem navigationItem = null)
         {
             Forward(type);
             MainPage.ShowedNavigationItem = navigationItem;

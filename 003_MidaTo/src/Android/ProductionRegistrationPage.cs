@@ -483,17 +483,17 @@ namespace MidaTo.Android
 
         private void AmountSection_ValueChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
-            CurrentItem.Amount = NumbersManager.Convert(amountSection.Value);
+            CurrentItem.Amount = NumbersManager.Convert<double>(amountSection.Value);
         }
 
         private void FuelSection_ValueChanged(object sender, global::Android.Text.TextChangedEventArgs e)
         {
-            CurrentItem.FuelConsumption = NumbersManager.ConvertToNullable(fuelSection.Value);
+            CurrentItem.FuelConsumption = NumbersManager.ConvertToNullable<double>(fuelSection.Value);
         }
 
         private void DurationSection_ValueChanged(object sender, EventArgs e)
         {
-            CurrentItem.Duration = NumbersManager.ConvertToNullable(durationSection.Value);
+            CurrentItem.Duration = NumbersManager.ConvertToNullable<double>(durationSection.Value);
         }
 
         private void MachineUsedSection_RowClicked(object sender, EventArgs e)

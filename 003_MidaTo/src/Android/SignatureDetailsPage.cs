@@ -9,6 +9,7 @@ using MidaTo.Android.Managers;
 using MidaTo.Android.Pages;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.UserObject;
+using Signature = MidaTo.Shared.Models.Signature;
 
 namespace MidaTo.Android
 {

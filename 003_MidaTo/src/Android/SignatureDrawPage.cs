@@ -12,6 +12,7 @@ using global::Android.Views;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models;
 using MidaTo.Android.Enums;
+using Signature = MidaTo.Shared.Models.Signature;
 
 namespace MidaTo.Android
 {

@@ -1041,7 +1041,7 @@ namespace MidaTo.Android
             // Hides the keyboard on resume and pause, so it does not stay open over pickers or
             // after returning to the form.
             KeyboardManager.HideSoftKeyboard(Activity.Window.DecorView.WindowToken);
-            ViewModel.OneMinuteTimeWatchCallback();
+            ViewModel.OneMinuteTimeWatchCallback(false);
         }
 
         public override void OnPause()

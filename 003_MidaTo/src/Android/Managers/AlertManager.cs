@@ -90,6 +90,14 @@ namespace MidaTo.Android.Managers
         }
 
         /// <summary>
+        /// An alert with one button; a null okCallback here means no callback, not a cancel button.
+        /// </summary>
+        public static void Show(string title, string message, string okButton, System.Action okCallback)
+        {
+            Show(title, message, okButton, okCallback, false);
+        }
+
+        /// <summary>
         /// The dialog is posted to the main thread. Once a token failure has been flagged, every
         /// later alert is suppressed until a cancel-style dialog is dismissed.
         /// </summary>

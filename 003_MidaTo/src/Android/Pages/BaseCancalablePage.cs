@@ -71,7 +71,7 @@ namespace MidaTo.Android.Pages
             return await tcs.Task;
         }
 
-        public override async Task<bool> Backward(bool showCancelDialog)
+        public override async Task<bool> Backward(bool showCancelDialog = true)
         {
             return await TryCancel(showCancelDialog);
         }        

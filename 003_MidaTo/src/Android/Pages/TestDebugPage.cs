@@ -53,6 +53,8 @@ using MidaTo.Android.Pages.Mobile.ExternalHours;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Managers.API.Synchronization;
 using MidaTo.Android.Managers;
+using ReportType = MidaTo.Shared.Models.RUH.ReportType;
+using Switch = global::Android.Widget.Switch;
 
 namespace MidaTo.Android.Pages
 {

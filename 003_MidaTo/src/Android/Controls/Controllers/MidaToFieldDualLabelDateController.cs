@@ -14,7 +14,7 @@ namespace MidaTo.Android.Controls.Controllers
         MidaToFieldDualLabelView _field;
         Action _clickEventAction;
 
-        public MidaToFieldDualLabelDateController(IDateTimeControlDataModel model, MidaToFieldDualLabelView field, Action clickEventAction)
+        public MidaToFieldDualLabelDateController(IDateTimeControlDataModel model, MidaToFieldDualLabelView field, Action clickEventAction = null)
         {
             _model = model;
             _field = field;

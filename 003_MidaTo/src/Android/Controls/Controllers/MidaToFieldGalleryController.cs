@@ -34,7 +34,7 @@ namespace MidaTo.Android.Controls.Controllers
         Func<Task<BaseResult>> _tryCancelCallback;
         Func<Task<BaseResult>> _forceCancelCallback;
 
-        public MidaToFieldGalleryController(Activity activity, MidaToFieldGalleryView field, IGalleryControlDataModel model, Action<ImageMetaData> addImageCallback, Action<int> deleteImageCallback, Action resultCallback, Func<Task<BaseResult>> tryCancelCallback, Func<Task<BaseResult>> forceCancelCallback)
+        public MidaToFieldGalleryController(Activity activity, MidaToFieldGalleryView field, IGalleryControlDataModel model, Action<ImageMetaData> addImageCallback, Action<int> deleteImageCallback, Action resultCallback, Func<Task<BaseResult>> tryCancelCallback = null, Func<Task<BaseResult>> forceCancelCallback = null)
         {
             _activity = activity;
             _field = field;

@@ -217,7 +217,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             Action commitChanges = new Action(async () =>
             {
                 await this.ViewModel.CommitMultiSelectAsync();
-                this.NavigationManager.Backward();
+                NavigationManager.Backward();
             });
 
             SearchTermCallback searchTerm = new SearchTermCallback((searchTerm) =>
