@@ -21,6 +21,7 @@ using ZXing;
 using ZXing.Mobile;
 using Com.Google.Android.Material.TextField;
 using MidaTo.Android;
+using Result = ZXing.Result;
 
 namespace MidaTo.Android
 {
@@ -205,8 +206,8 @@ namespace MidaTo.Android
 
         private void OpenNoBarcodePopup()
         {
-            noBarCodePopup = new Pages.Popups.VerticalButtonsPopup(Activity, "BarcodeNoBarcodeInCompany", closeCallback: null, localizedStrings: "Close");
-            noBarCodePopup.Show(addToStack: false);
+            noBarCodePopup = new Pages.Popups.VerticalButtonsPopup(Activity, "BarcodeNoBarcodeInCompany", null, null, "Close");
+            noBarCodePopup.Show(outsideTouchable: false);
         }
 
         private async void HandleScan(object sender = null, int e = -1)
@@ -311,7 +312,7 @@ namespace MidaTo.Android
             RefreshCallback refreshCallback = async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != System.Net.HttpStatusCode.OK)
+                if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -331,11 +332,11 @@ namespace MidaTo.Android
 
             NavigationManager
                 .ForwardToUniversalSelectPage(
-                    selectedCallback: selectedCallback,
+                    resultCallback: selectedCallback,
                     adapter: adapter,
                     searchTermCallback: searchTermCallback,
                     refreshCallback: refreshCallback,
-                    viewModel: ViewModel);
+                    pushListener: ViewModel);
         }
 
         protected async void ListViewAdapter_GoodsSelected(object sender, int e)
@@ -356,7 +357,7 @@ namespace MidaTo.Android
                 RefreshCallback refreshCallback = async () =>
                 {
                     var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
+                    if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -379,11 +380,11 @@ namespace MidaTo.Android
 
                 NavigationManager
                     .ForwardToUniversalSelectPage(
-                        selectedCallback: selectedCallback,
+                        resultCallback: selectedCallback,
                         adapter: adapter,
                         refreshCallback: refreshCallback,
                         searchTermCallback: searchTermCallback,
-                        viewModel: ViewModel);
+                        pushListener: ViewModel);
             }
             else
             {
@@ -405,7 +406,7 @@ namespace MidaTo.Android
                 RefreshFenvarixCallback refreshCallback = async () =>
                 {
                     var result = await ViewModel.GetAhslsellVvsProducts(true, 0, 0);
-                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
+                    if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -417,7 +418,7 @@ namespace MidaTo.Android
 
                 NavigationManager
                     .ForwardToFenvarixProductSelectPage(
-                        selectedCallback: selectedCallback,
+                        resultCallback: selectedCallback,
                         adapter: adapter,
                         searchTermCallback: searchTermCallback,
                         refreshCallback: refreshCallback);
@@ -447,7 +448,7 @@ namespace MidaTo.Android
             // Saving reports its outcome through a status code. On failure the progress indicator
             // is ended and the page stays open. On success the page navigates back.
             var result = ViewModel.SaveCommodity();
-            if (result.StatusCode != System.Net.HttpStatusCode.OK)
+            if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

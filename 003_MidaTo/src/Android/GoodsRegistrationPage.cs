@@ -264,7 +264,7 @@ namespace MidaTo.Android
 					// force: true skips the confirmation path used by TryCancelModelCallback,
 					// since the user has already confirmed in the alert.
 					var result = await ViewModel.CancelCurrentItemAsync(force: true);
-					if (result.StatusCode != Shared.Models.StatusCode.Ok)
+					if (result.StatusCode != System.Net.HttpStatusCode.OK)
 					{
 						ProgressManager.End();
 
@@ -436,9 +436,9 @@ namespace MidaTo.Android
 				adapter,
 				searchTermCallback,
 				refreshCallback,
-				viewModel: ViewModel,
-				title: title,
-				titleIconCallback: titleIconCallback);
+				pushListener: ViewModel,
+				headerString: title,
+				plusClickCallback: titleIconCallback);
 		}
 
 		/// <summary>

@@ -272,18 +272,18 @@ namespace MidaTo.Android
             // Result is cast with "as" and used without a null check, so the save must return a
             // SaveMachineReportResult.
             var result = await ViewModel.SaveCurrentMachineReportAsync() as SaveMachineReportResult;
-            if (result.StatusCode != Shared.Models.Enums.MidaToCodes.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
                 // Validation errors point to a field; every other failure is shown as a plain
                 // alert.
-                if (result.StatusCode == Shared.Models.Enums.MidaToCodes.ValidaitonError)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,
-                        text: result.Error,
-                        completed: () =>
+                        message: result.Error,
+                        callback: () =>
                         {
                             if (View is ScrollView view)
                             {
@@ -331,8 +331,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Successful,
-                        text: LocalizationManager.Translate("Updated"),
-                        completed: () =>
+                        message: LocalizationManager.Translate("Updated"),
+                        callback: () =>
                         {
                             Reload();
                         });

@@ -173,6 +173,15 @@ namespace Android.Views
         }
 
         /// <summary>
+        /// The part of the window that is not covered by system bars or the keyboard: the whole display here.
+        /// </summary>
+        public void GetWindowVisibleDisplayFrame(Rect outRect)
+        {
+            var metrics = Resources.DisplayMetrics;
+            outRect.Set(0, 0, metrics.WidthPixels, metrics.HeightPixels);
+        }
+
+        /// <summary>
         /// The visible bounds of the view in its own coordinates; false when it is not shown.
         /// </summary>
         public bool GetLocalVisibleRect(Rect r)
@@ -184,7 +193,7 @@ namespace Android.Views
         /// <summary>
         /// The animation set on the view, or null.
         /// </summary>
-        public virtual Animation Animation { get; set; }
+        public virtual Android.Views.Animations.Animation Animation { get; set; }
 
         /// <summary>
         /// Cancels the view animation that has not run yet.
@@ -198,7 +207,7 @@ namespace Android.Views
         /// <summary>
         /// Starts a view animation: it runs to its end on the UI thread right after this call.
         /// </summary>
-        public virtual void StartAnimation(Animation animation)
+        public virtual void StartAnimation(Android.Views.Animations.Animation animation)
         {
             Animation = animation;
             animation?.StartOn(this);

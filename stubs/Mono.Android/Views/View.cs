@@ -271,22 +271,25 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Whether the view and all its ancestors are visible.
+        /// Whether the view and all its ancestors are visible, in a tree attached to a window.
         /// </summary>
         public virtual bool IsShown
         {
             get
             {
                 View current = this;
-                while (current != null)
+                while (true)
                 {
                     if (current.visibility != ViewStates.Visible)
                     {
                         return false;
                     }
-                    current = current.Parent as View;
+                    if (!(current.Parent is View parent))
+                    {
+                        return current.IsAttachedToWindow;
+                    }
+                    current = parent;
                 }
-                return true;
             }
         }
 
@@ -381,6 +384,13 @@ namespace Android.Views
         /// Whether the horizontal scroll bar is drawn.
         /// </summary>
         public virtual bool HorizontalScrollBarEnabled { get; set; } = true;
+
+        /// <summary>
+        /// Says whether the view's window shrinks for the soft keyboard.
+        /// </summary>
+        public virtual void SetScrollContainer(bool isScrollContainer)
+        {
+        }
 
         /// <summary>
         /// Whether the scroll bars fade.

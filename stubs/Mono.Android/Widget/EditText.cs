@@ -141,6 +141,108 @@ namespace Android.Widget
         public int Threshold { get; set; } = 2;
 
         /// <summary>
+        /// The adapter of the completions.
+        /// </summary>
+        public IListAdapter Adapter { get; set; }
+
+        /// <summary>
+        /// Sets the adapter of the completions.
+        /// </summary>
+        public void SetAdapter(IListAdapter adapter)
+        {
+            Adapter = adapter;
+        }
+
+        /// <summary>
+        /// Filters the completions by the text typed.
+        /// </summary>
+        protected virtual void PerformFiltering(ICharSequence text, int keyCode)
+        {
+            (Adapter as IFilterable)?.Filter?.InvokeFilter(text);
+        }
+
+        /// <summary>
+        /// Filters the completions when the text changed and is long enough.
+        /// </summary>
+        protected override void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter)
+        {
+            base.OnTextChanged(text, start, lengthBefore, lengthAfter);
+            if (Adapter != null && IsFocused && (text?.Length() ?? 0) >= Threshold)
+            {
+                PerformFiltering(text, 0);
+            }
+        }
+
+        /// <summary>
+        /// Sets the background of the list of completions; nothing is drawn here.
+        /// </summary>
+        public void SetDropDownBackgroundResource(int id)
+        {
+        }
+
+        /// <summary>
+        /// Sets the listener of clicks on completions (in place of the ItemClick handlers).
+        /// </summary>
+        public void SetOnItemClickListener(AdapterView.IOnItemClickListener l)
+        {
+            onItemClickListener = l;
+            itemClickHandlers = null;
+        }
+
+        AdapterView.IOnItemClickListener onItemClickListener;
+        EventHandler<AdapterView.ItemClickEventArgs> itemClickHandlers;
+
+        /// <summary>
+        /// Raised when a completion is clicked.
+        /// </summary>
+        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick
+        {
+            add
+            {
+                itemClickHandlers += value;
+                onItemClickListener = null;
+            }
+            remove
+            {
+                itemClickHandlers -= value;
+            }
+        }
+
+        /// <summary>
+        /// Chooses the completion at a position: its text replaces the field's, then the click listeners run.
+        /// </summary>
+        internal void PerformCompletion(int position)
+        {
+            if (Adapter == null || position < 0 || position >= Adapter.Count)
+            {
+                return;
+            }
+            var item = Adapter.GetItem(position);
+            var filter = (Adapter as IFilterable)?.Filter;
+            Text = filter != null ? filter.ConvertResultToStringFormatted(item)?.ToString() : item?.ToString();
+            DismissDropDown();
+            long id = Adapter.GetItemId(position);
+            if (onItemClickListener != null)
+            {
+                onItemClickListener.OnItemClick(null, null, position, id);
+            }
+            else
+            {
+                itemClickHandlers?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, id));
+            }
+        }
+
+        /// <summary>
+        /// The width of the list of completions.
+        /// </summary>
+        public int DropDownWidth { get; set; }
+
+        /// <summary>
+        /// The height of the list of completions.
+        /// </summary>
+        public int DropDownHeight { get; set; }
+
+        /// <summary>
         /// Whether the list of completions is shown.
         /// </summary>
         public bool IsPopupShowing { get; private set; }

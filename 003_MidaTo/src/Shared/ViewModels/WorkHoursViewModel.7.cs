@@ -1,29 +1,19 @@
-using MvvmCross.ViewModels;
 using System.Collections.Generic;
 using MidaTo.Shared.Models;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using parm = MidaTo.Shared.Parameters.WorkHours.AddWorkHourParameter;
-using net = MidaTo.Shared.Net;
 using MidaTo.Shared.Models.WorkHours;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models.Results;
-using MvvmCross;
 using System.Net;
 using System.Linq;
 using MidaTo.Shared.Models.Areas;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.WorkDescriptions;
-using MidaTo.Shared.Models.Results.Weather;
 using System;
-using MidaTo.Shared.Models.WeatherLocations;
-using MidaTo.Shared.Models.Press;
-using MidaTo.Shared.Models.Voices;
 using Plugin.Connectivity.Abstractions;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using MidaTo.Shared.Models.Visits;
-using MidaTo.Shared.Models.Machins;
 using MidaTo.Shared.Models.Wage;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.Orders;
@@ -45,7 +35,7 @@ namespace MidaTo.Shared.ViewModels
             res.StatusCode = HttpStatusCode.OK;
             bool Missing = false;
 
-            if (additionType == AdditionType.WageAddition)
+            if (additionType == AdditionType.Wage)
             {
                 int missingComments = 0;
 
