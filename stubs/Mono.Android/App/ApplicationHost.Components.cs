@@ -15,10 +15,20 @@ namespace Android.App
     public static partial class ApplicationHost
     {
         private static readonly Dictionary<Type, Service> RunningServices = new Dictionary<Type, Service>();
-        private static readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> Receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
+        private static readonly List<RegisteredReceiver> Receivers = new List<RegisteredReceiver>();
         private static readonly List<KeyValuePair<IServiceConnection, Service>> Connections = new List<KeyValuePair<IServiceConnection, Service>>();
         private static readonly List<Intent> BroadcastList = new List<Intent>();
         private static int startId;
+
+        /// <summary>
+        /// A receiver registered with RegisterReceiver, with its filter and the context that registered it.
+        /// </summary>
+        private sealed class RegisteredReceiver
+        {
+            public BroadcastReceiver Receiver;
+            public IntentFilter Filter;
+            public Context Context;
+        }
 
         /// <summary>The services running, by class.</summary>
         public static IReadOnlyList<Service> Services
@@ -155,7 +165,7 @@ namespace Android.App
             {
                 lock (Receivers)
                 {
-                    Receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter));
+                    Receivers.Add(new RegisteredReceiver { Receiver = receiver, Filter = filter, Context = context });
                 }
                 if (sticky != null)
                 {
@@ -170,7 +180,7 @@ namespace Android.App
         {
             lock (Receivers)
             {
-                int removed = Receivers.RemoveAll(r => ReferenceEquals(r.Key, receiver));
+                int removed = Receivers.RemoveAll(r => ReferenceEquals(r.Receiver, receiver));
                 if (removed == 0)
                 {
                     throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
@@ -197,32 +207,33 @@ namespace Android.App
             {
                 BroadcastList.Add(copy);
             }
-            var targets = new List<BroadcastReceiver>();
+            var targets = new List<KeyValuePair<BroadcastReceiver, Context>>();
+            Context appContext = Application ?? from;
             Type explicitType = copy.ComponentType;
             if (explicitType != null)
             {
                 if (typeof(BroadcastReceiver).IsAssignableFrom(explicitType))
                 {
-                    targets.Add((BroadcastReceiver)Create(explicitType));
+                    targets.Add(new KeyValuePair<BroadcastReceiver, Context>((BroadcastReceiver)Create(explicitType), appContext));
                 }
             }
             else if (copy.Action != null)
             {
                 lock (Receivers)
                 {
-                    targets.AddRange(Receivers.Where(r => r.Value != null && r.Value.Matches(copy)).Select(r => r.Key));
+                    targets.AddRange(Receivers.Where(r => r.Filter != null && r.Filter.Matches(copy))
+                        .Select(r => new KeyValuePair<BroadcastReceiver, Context>(r.Receiver, r.Context ?? appContext)));
                 }
                 foreach (Type type in ComponentTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t)
                     && t.GetCustomAttribute<BroadcastReceiverAttribute>(false) != null
                     && t.GetCustomAttributes<IntentFilterAttribute>(false).Any(f => f.Actions != null && f.Actions.Contains(copy.Action))))
                 {
-                    targets.Add((BroadcastReceiver)Create(type));
+                    targets.Add(new KeyValuePair<BroadcastReceiver, Context>((BroadcastReceiver)Create(type), appContext));
                 }
             }
-            Context context = from ?? Application;
-            foreach (var receiver in targets)
+            foreach (var target in targets)
             {
-                Later(() => receiver.OnReceive(Application ?? context, copy));
+                Later(() => target.Key.OnReceive(target.Value, copy));
             }
         }
 
