@@ -128,7 +128,7 @@ namespace Android.Views
             {
                 throw new Resources.NotFoundException("Layout file of Resource.Layout." + name + " not found");
             }
-            return XDocument.Load(path).Root;
+            return ResourceTable.LoadXml(path);
         }
 
         /// <summary>

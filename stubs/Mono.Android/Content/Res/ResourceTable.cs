@@ -32,6 +32,8 @@ namespace Android.Content.Res
         static Dictionary<string, Dictionary<string, int>> attributeValues;
         static Dictionary<int[], string> styleables;
         static Dictionary<string, FieldInfo[]> styleableIndexes;
+        static Dictionary<string, Dictionary<string, string>> files;
+        static Dictionary<string, XElement> documents;
 
         /// <summary>The class name in the Resource class of each resource kind.</summary>
         static readonly Dictionary<string, string> classOfKind = new Dictionary<string, string>
@@ -64,6 +66,8 @@ namespace Android.Content.Res
                 attributeValues = new Dictionary<string, Dictionary<string, int>>();
                 styleables = new Dictionary<int[], string>(ReferenceComparer.Instance);
                 styleableIndexes = new Dictionary<string, FieldInfo[]>();
+                files = new Dictionary<string, Dictionary<string, string>>();
+                documents = new Dictionary<string, XElement>();
                 LoadResourceClass();
                 LoadValues();
             }
@@ -417,19 +421,43 @@ namespace Android.Content.Res
             {
                 return null;
             }
-            string directory = Path.Combine(loadedFolder, folder);
-            if (!Directory.Exists(directory))
+            lock (gate)
             {
-                return null;
-            }
-            foreach (var file in Directory.GetFiles(directory))
-            {
-                if (string.Equals(Path.GetFileNameWithoutExtension(file), name, StringComparison.OrdinalIgnoreCase))
+                if (!files.TryGetValue(folder, out var byName))
                 {
-                    return file;
+                    byName = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    string directory = Path.Combine(loadedFolder, folder);
+                    if (Directory.Exists(directory))
+                    {
+                        foreach (var file in Directory.GetFiles(directory).OrderBy(f => f, StringComparer.Ordinal))
+                        {
+                            string key = Path.GetFileNameWithoutExtension(file);
+                            if (!byName.ContainsKey(key))
+                            {
+                                byName[key] = file;
+                            }
+                        }
+                    }
+                    files[folder] = byName;
                 }
+                return byName.TryGetValue(name, out string path) ? path : null;
             }
-            return null;
+        }
+
+        /// <summary>
+        /// The root element of a layout file, parsed once.
+        /// </summary>
+        public static XElement LoadXml(string path)
+        {
+            lock (gate)
+            {
+                if (!documents.TryGetValue(path, out var root))
+                {
+                    root = XDocument.Load(path).Root;
+                    documents[path] = root;
+                }
+                return root;
+            }
         }
 
         /// <summary>
