@@ -1,6 +1,7 @@
 // Stand-in for AndroidX Fragment (Xamarin.AndroidX.Fragment binding): androidx.fragment.app.DialogFragment.
 // Show adds the fragment to the manager without a container; its view from OnCreateView is shown in a
-// dialog on top of the activity, and Dismiss closes the dialog and removes the fragment.
+// dialog on top of the activity. Dismiss, or the dialog being closed by the user, closes the dialog and
+// removes the fragment.
 using System;
 using Android.App;
 using Android.Runtime;
@@ -68,6 +69,7 @@ namespace AndroidX.Fragment.App
                 dialog.SetContentView(View);
             }
 
+            dialog.DismissEvent += OnDialogDismissed;
             dialog.Show();
         }
 
@@ -78,9 +80,20 @@ namespace AndroidX.Fragment.App
         {
             if (dialog != null)
             {
-                dialog.Dismiss();
+                var shown = dialog;
                 dialog = null;
+                shown.DismissEvent -= OnDialogDismissed;
+                shown.Dismiss();
             }
+        }
+
+        /// <summary>
+        /// A dialog closed by the user (back, outside touch) removes the fragment, as Dismiss does.
+        /// </summary>
+        private void OnDialogDismissed(object sender, EventArgs e)
+        {
+            dialog = null;
+            Dismiss();
         }
     }
 }

@@ -66,6 +66,9 @@ namespace AndroidX.Fragment.App
         /// <summary>Set while the fragment is being taken out by a transaction.</summary>
         internal bool Removing;
 
+        /// <summary>Set while the fragment is detached: added, but without a view.</summary>
+        internal bool Detached;
+
         #endregion
 
         /// <summary>
@@ -106,11 +109,11 @@ namespace AndroidX.Fragment.App
         }
 
         /// <summary>
-        /// True when the fragment was detached from the UI; this stand-in never detaches.
+        /// True while the fragment is detached from the UI (its pager page was dropped).
         /// </summary>
         public bool IsDetached
         {
-            get { return false; }
+            get { return Detached; }
         }
 
         /// <summary>

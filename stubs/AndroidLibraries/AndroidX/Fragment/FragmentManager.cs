@@ -118,6 +118,7 @@ namespace AndroidX.Fragment.App
             fragment.Container = container;
             fragment.Tag = tag;
             fragment.Removing = false;
+            fragment.Detached = false;
             added.Add(fragment);
             MoveToState(fragment, CurrentState, enterAnimation);
         }
@@ -138,6 +139,32 @@ namespace AndroidX.Fragment.App
             fragment.Manager = null;
             fragment.Host = null;
             fragment.Container = null;
+        }
+
+        /// <summary>
+        /// Detaches <paramref name="fragment"/>: its view is destroyed and taken out of its
+        /// container, but it stays added.
+        /// </summary>
+        internal void DetachFragment(Fragment fragment)
+        {
+            fragment.Detached = true;
+            MoveToState(fragment, Math.Min(fragment.State, Fragment.Created), 0);
+        }
+
+        /// <summary>
+        /// Attaches a detached <paramref name="fragment"/> again: it gets a new view in
+        /// <paramref name="container"/>.
+        /// </summary>
+        internal void AttachFragment(Fragment fragment, ViewGroup container)
+        {
+            if (fragment.Container != container)
+            {
+                MoveToState(fragment, Math.Min(fragment.State, Fragment.Created), 0);
+            }
+
+            fragment.Detached = false;
+            fragment.Container = container;
+            MoveToState(fragment, CurrentState, 0);
         }
 
         /// <summary>
@@ -168,7 +195,7 @@ namespace AndroidX.Fragment.App
             CurrentState = state;
             foreach (var fragment in added.ToArray())
             {
-                MoveToState(fragment, state, 0);
+                MoveToState(fragment, fragment.Detached ? Math.Min(state, Fragment.Created) : state, 0);
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for AndroidX Fragment (Xamarin.AndroidX.Fragment binding): androidx.fragment.app.FragmentPagerAdapter.
 // Each page is a fragment from GetItem; it is added to the manager with the pager as its container, so
-// its view (from OnCreateView) becomes the page. A page that leaves is taken out of the manager.
+// its view (from OnCreateView) becomes the page. A page that leaves is detached (its view goes) and is
+// attached again, with a new view, when it comes back.
 using System;
 using Android.Runtime;
 using Android.Views;
@@ -52,7 +53,11 @@ namespace AndroidX.Fragment.App
         {
             var tag = "android:switcher:" + container.Id + ":" + position;
             var fragment = fragmentManager.FindAdded(tag);
-            if (fragment == null)
+            if (fragment != null)
+            {
+                fragmentManager.AttachFragment(fragment, container);
+            }
+            else
             {
                 fragment = GetItem(position);
                 fragmentManager.AddFragment(fragment, container.Id, container, tag, 0);
@@ -62,11 +67,11 @@ namespace AndroidX.Fragment.App
         }
 
         /// <summary>
-        /// Takes the page's fragment out of the manager.
+        /// Detaches the page's fragment: its view goes, the fragment stays for the page's return.
         /// </summary>
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {
-            fragmentManager.RemoveFragment((Fragment)@object, 0);
+            fragmentManager.DetachFragment((Fragment)@object);
         }
 
         /// <summary>
