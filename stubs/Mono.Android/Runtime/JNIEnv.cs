@@ -128,12 +128,6 @@ namespace Android.Runtime
             return methodId;
         }
 
-        /// <summary>The id of a static method: a non-zero number.</summary>
-        public static IntPtr GetStaticMethodID(IntPtr kls, string name, string signature)
-        {
-            return methodId;
-        }
-
         /// <summary>Calls a void method.</summary>
         public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod) { }
 
@@ -143,20 +137,11 @@ namespace Android.Runtime
         /// <summary>Calls a void method.</summary>
         public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { }
 
-        /// <summary>Calls a boolean method: false.</summary>
-        public static bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod) { return false; }
-
-        /// <summary>Calls a boolean method: false.</summary>
-        public static bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { return false; }
-
         /// <summary>Calls an int method: 0.</summary>
         public static int CallIntMethod(IntPtr jobject, IntPtr jmethod) { return 0; }
 
         /// <summary>Calls an int method: 0.</summary>
         public static int CallIntMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { return 0; }
-
-        /// <summary>Calls a long method: 0.</summary>
-        public static long CallLongMethod(IntPtr jobject, IntPtr jmethod) { return 0; }
 
         /// <summary>Calls an object method: a null handle.</summary>
         public static IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod) { return IntPtr.Zero; }

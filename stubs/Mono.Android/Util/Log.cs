@@ -17,12 +17,6 @@ namespace Android.Util
             return line.Length;
         }
 
-        /// <summary>Logs at debug level.</summary>
-        public static int Debug(string tag, string msg) { return Write("D", tag, msg); }
-
-        /// <summary>Logs at error level.</summary>
-        public static int Error(string tag, string msg) { return Write("E", tag, msg); }
-
         /// <summary>Logs at info level.</summary>
         public static int Info(string tag, string msg) { return Write("I", tag, msg); }
 
@@ -31,8 +25,5 @@ namespace Android.Util
 
         /// <summary>Logs at verbose level.</summary>
         public static int Verbose(string tag, string msg) { return Write("V", tag, msg); }
-
-        /// <summary>Logs at warning level.</summary>
-        public static int Warn(string tag, string msg) { return Write("W", tag, msg); }
     }
 }

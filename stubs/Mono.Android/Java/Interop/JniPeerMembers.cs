@@ -109,32 +109,17 @@ namespace Java.Interop
         /// <summary>Calls a void method.</summary>
         public void InvokeVirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
 
-        /// <summary>Calls a void method.</summary>
-        public void InvokeNonvirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
-
         /// <summary>Calls an abstract void method.</summary>
         public void InvokeAbstractVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
 
         /// <summary>Calls a boolean method: false.</summary>
         public bool InvokeVirtualBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return false; }
 
-        /// <summary>Calls an abstract boolean method: false.</summary>
-        public bool InvokeAbstractBooleanMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return false; }
-
         /// <summary>Calls an int method: 0.</summary>
         public int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return 0; }
 
-        /// <summary>Calls an abstract int method: 0.</summary>
-        public int InvokeAbstractInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return 0; }
-
         /// <summary>Calls a long method: 0.</summary>
         public long InvokeVirtualInt64Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return 0; }
-
-        /// <summary>Calls a float method: 0.</summary>
-        public float InvokeVirtualSingleMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return 0; }
-
-        /// <summary>Calls a double method: 0.</summary>
-        public double InvokeVirtualDoubleMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return 0; }
 
         /// <summary>Calls an object method: a null reference.</summary>
         public JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { return default; }
@@ -158,20 +143,11 @@ namespace Java.Interop
         /// <summary>Calls a void method.</summary>
         public void InvokeVoidMethod(string encodedMember, JniArgumentValue* parameters) { }
 
-        /// <summary>Calls a boolean method: false.</summary>
-        public bool InvokeBooleanMethod(string encodedMember, JniArgumentValue* parameters) { return false; }
-
         /// <summary>Calls an int method: 0.</summary>
         public int InvokeInt32Method(string encodedMember, JniArgumentValue* parameters) { return 0; }
 
-        /// <summary>Calls a long method: 0.</summary>
-        public long InvokeInt64Method(string encodedMember, JniArgumentValue* parameters) { return 0; }
-
         /// <summary>Calls a float method: 0.</summary>
         public float InvokeSingleMethod(string encodedMember, JniArgumentValue* parameters) { return 0; }
-
-        /// <summary>Calls a double method: 0.</summary>
-        public double InvokeDoubleMethod(string encodedMember, JniArgumentValue* parameters) { return 0; }
 
         /// <summary>Calls an object method: a null reference.</summary>
         public JniObjectReference InvokeObjectMethod(string encodedMember, JniArgumentValue* parameters) { return default; }
@@ -192,26 +168,8 @@ namespace Java.Interop
         /// <summary>Reads an object field: a null reference.</summary>
         public JniObjectReference GetObjectValue(string encodedMember, IJavaPeerable self) { return default; }
 
-        /// <summary>Reads a boolean field: false.</summary>
-        public bool GetBooleanValue(string encodedMember, IJavaPeerable self) { return false; }
-
-        /// <summary>Reads an int field: 0.</summary>
-        public int GetInt32Value(string encodedMember, IJavaPeerable self) { return 0; }
-
-        /// <summary>Reads a long field: 0.</summary>
-        public long GetInt64Value(string encodedMember, IJavaPeerable self) { return 0; }
-
         /// <summary>Writes an object field.</summary>
         public void SetValue(string encodedMember, IJavaPeerable self, JniObjectReference value) { }
-
-        /// <summary>Writes a boolean field.</summary>
-        public void SetValue(string encodedMember, IJavaPeerable self, bool value) { }
-
-        /// <summary>Writes an int field.</summary>
-        public void SetValue(string encodedMember, IJavaPeerable self, int value) { }
-
-        /// <summary>Writes a long field.</summary>
-        public void SetValue(string encodedMember, IJavaPeerable self, long value) { }
     }
 
     /// <summary>
@@ -228,11 +186,5 @@ namespace Java.Interop
 
         /// <summary>Reads an object field: a null reference.</summary>
         public JniObjectReference GetObjectValue(string encodedMember) { return default; }
-
-        /// <summary>Reads an int field: 0.</summary>
-        public int GetInt32Value(string encodedMember) { return 0; }
-
-        /// <summary>Writes an object field.</summary>
-        public void SetValue(string encodedMember, JniObjectReference value) { }
     }
 }

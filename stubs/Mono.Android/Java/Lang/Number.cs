@@ -56,14 +56,8 @@ namespace Java.Lang
     /// <c>java.lang.Integer</c>.
     /// </summary>
     [Register("java/lang/Integer", DoNotGenerateAcw = true)]
-    public sealed partial class Integer : Number, IComparable
+    public sealed partial class Integer : Number
     {
-        /// <summary>The largest int.</summary>
-        public const int MaxValue = int.MaxValue;
-
-        /// <summary>The smallest int.</summary>
-        public const int MinValue = int.MinValue;
-
         readonly int value;
 
         /// <summary>
@@ -72,18 +66,6 @@ namespace Java.Lang
         public Integer(int value)
         {
             this.value = value;
-        }
-
-        /// <summary>Boxes <paramref name="i"/>.</summary>
-        public static Integer ValueOf(int i)
-        {
-            return new Integer(i);
-        }
-
-        /// <summary>Parses a decimal int.</summary>
-        public static int ParseInt(string s)
-        {
-            return int.Parse(s, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
         }
 
         /// <summary>The unsigned hexadecimal form of <paramref name="i"/>, lower case.</summary>
@@ -103,12 +85,6 @@ namespace Java.Lang
 
         /// <inheritdoc/>
         public override double DoubleValue() { return value; }
-
-        /// <summary>Compares by value.</summary>
-        public int CompareTo(object obj)
-        {
-            return value.CompareTo(((Integer)obj).value);
-        }
 
         /// <summary>Equal when the other is an Integer of the same value.</summary>
         public override bool Equals(Object obj)
@@ -133,7 +109,7 @@ namespace Java.Lang
     /// <c>java.lang.Long</c>.
     /// </summary>
     [Register("java/lang/Long", DoNotGenerateAcw = true)]
-    public sealed partial class Long : Number, IComparable
+    public sealed partial class Long : Number
     {
         readonly long value;
 
@@ -143,18 +119,6 @@ namespace Java.Lang
         public Long(long value)
         {
             this.value = value;
-        }
-
-        /// <summary>Boxes <paramref name="l"/>.</summary>
-        public static Long ValueOf(long l)
-        {
-            return new Long(l);
-        }
-
-        /// <summary>Parses a decimal long.</summary>
-        public static long ParseLong(string s)
-        {
-            return long.Parse(s, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
         }
 
         /// <inheritdoc/>
@@ -168,12 +132,6 @@ namespace Java.Lang
 
         /// <inheritdoc/>
         public override double DoubleValue() { return value; }
-
-        /// <summary>Compares by value.</summary>
-        public int CompareTo(object obj)
-        {
-            return value.CompareTo(((Long)obj).value);
-        }
 
         /// <summary>Equal when the other is a Long of the same value.</summary>
         public override bool Equals(Object obj)
@@ -351,12 +309,6 @@ namespace Java.Lang
             this.value = value;
         }
 
-        /// <summary>Parses a decimal double.</summary>
-        public static double ParseDouble(string s)
-        {
-            return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
-        }
-
         /// <inheritdoc/>
         public override int IntValue() { return (int)value; }
 
@@ -394,12 +346,6 @@ namespace Java.Lang
     [Register("java/lang/Boolean", DoNotGenerateAcw = true)]
     public sealed partial class Boolean : Object
     {
-        /// <summary>The boxed true.</summary>
-        public static readonly Boolean True = new Boolean(true);
-
-        /// <summary>The boxed false.</summary>
-        public static readonly Boolean False = new Boolean(false);
-
         readonly bool value;
 
         /// <summary>
@@ -408,12 +354,6 @@ namespace Java.Lang
         public Boolean(bool value)
         {
             this.value = value;
-        }
-
-        /// <summary>Boxes <paramref name="b"/>.</summary>
-        public static Boolean ValueOf(bool b)
-        {
-            return b ? True : False;
         }
 
         /// <summary>The value.</summary>
@@ -461,24 +401,6 @@ namespace Java.Lang
         public char CharValue()
         {
             return value;
-        }
-
-        /// <summary>True for a decimal digit.</summary>
-        public static bool IsDigit(char ch)
-        {
-            return char.IsDigit(ch);
-        }
-
-        /// <summary>True for a letter.</summary>
-        public static bool IsLetter(char ch)
-        {
-            return char.IsLetter(ch);
-        }
-
-        /// <summary>True for a letter or a decimal digit.</summary>
-        public static bool IsLetterOrDigit(char ch)
-        {
-            return char.IsLetterOrDigit(ch);
         }
 
         /// <summary>Equal when the other is a Character of the same value.</summary>

@@ -118,12 +118,6 @@ namespace Java.Lang
     /// </summary>
     public static partial class ICharSequenceExtensions
     {
-        /// <summary>The characters from <paramref name="start"/> up to <paramref name="end"/>, as a string.</summary>
-        public static string SubSequence(this ICharSequence self, int start, int end)
-        {
-            return self.SubSequenceFormatted(start, end)?.ToString();
-        }
-
         /// <summary>
         /// The index of the first <paramref name="value"/> in the sequence, or -1, as
         /// <c>String.indexOf</c> gives it.

@@ -16,8 +16,6 @@ namespace Java.Lang
         static readonly JniPeerMembers _members = new XAPeerMembers("java/lang/Throwable", typeof(Throwable));
 
         IntPtr handle;
-        Throwable cause;
-
         /// <summary>
         /// A throwable without a message.
         /// </summary>
@@ -33,24 +31,6 @@ namespace Java.Lang
             : base(message)
         {
             SetHandle(PeerTable.NewHandle(), JniHandleOwnership.TransferLocalRef);
-        }
-
-        /// <summary>
-        /// A throwable with <paramref name="message"/>, caused by <paramref name="cause"/>.
-        /// </summary>
-        public Throwable(string message, Throwable cause)
-            : base(message, cause)
-        {
-            this.cause = cause;
-            SetHandle(PeerTable.NewHandle(), JniHandleOwnership.TransferLocalRef);
-        }
-
-        /// <summary>
-        /// A throwable caused by <paramref name="cause"/>.
-        /// </summary>
-        public Throwable(Throwable cause)
-            : this(cause?.ToString(), cause)
-        {
         }
 
         /// <summary>
@@ -91,18 +71,6 @@ namespace Java.Lang
             get { return typeof(Throwable); }
         }
 
-        /// <summary>The throwable that caused this one, or null.</summary>
-        public Throwable Cause
-        {
-            get { return cause; }
-        }
-
-        /// <summary>The message as Java gives it.</summary>
-        public virtual string LocalizedMessage
-        {
-            get { return Message; }
-        }
-
         /// <summary>
         /// Binds this wrapper to <paramref name="value"/>.
         /// </summary>
@@ -114,24 +82,6 @@ namespace Java.Lang
             }
             handle = value;
             PeerTable.Add(handle, this);
-        }
-
-        /// <summary>Writes the throwable and its stack to the error output.</summary>
-        public void PrintStackTrace()
-        {
-            Console.Error.WriteLine(ToString());
-        }
-
-        /// <summary>
-        /// A Java throwable for a managed exception: the exception itself when it is one.
-        /// </summary>
-        public static Throwable FromException(System.Exception e)
-        {
-            if (e == null)
-            {
-                return null;
-            }
-            return e as Throwable ?? new Throwable(e.Message);
         }
 
         /// <summary>
@@ -165,12 +115,6 @@ namespace Java.Lang
         /// <summary>An exception with <paramref name="message"/>.</summary>
         public Exception(string message) : base(message) { }
 
-        /// <summary>An exception with <paramref name="message"/> and <paramref name="cause"/>.</summary>
-        public Exception(string message, Throwable cause) : base(message, cause) { }
-
-        /// <summary>An exception caused by <paramref name="cause"/>.</summary>
-        public Exception(Throwable cause) : base(cause) { }
-
         /// <summary>Wraps a Java exception.</summary>
         protected Exception(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
@@ -186,12 +130,6 @@ namespace Java.Lang
 
         /// <summary>An exception with <paramref name="message"/>.</summary>
         public RuntimeException(string message) : base(message) { }
-
-        /// <summary>An exception with <paramref name="message"/> and <paramref name="cause"/>.</summary>
-        public RuntimeException(string message, Throwable cause) : base(message, cause) { }
-
-        /// <summary>An exception caused by <paramref name="cause"/>.</summary>
-        public RuntimeException(Throwable cause) : base(cause) { }
 
         /// <summary>Wraps a Java exception.</summary>
         protected RuntimeException(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -247,31 +185,5 @@ namespace Java.Lang
 
         /// <summary>An exception with <paramref name="message"/>.</summary>
         public UnsupportedOperationException(string message) : base(message) { }
-    }
-
-    /// <summary>
-    /// <c>java.lang.SecurityException</c>.
-    /// </summary>
-    [Register("java/lang/SecurityException", DoNotGenerateAcw = true)]
-    public partial class SecurityException : RuntimeException
-    {
-        /// <summary>An exception without a message.</summary>
-        public SecurityException() { }
-
-        /// <summary>An exception with <paramref name="message"/>.</summary>
-        public SecurityException(string message) : base(message) { }
-    }
-
-    /// <summary>
-    /// <c>java.lang.InterruptedException</c>.
-    /// </summary>
-    [Register("java/lang/InterruptedException", DoNotGenerateAcw = true)]
-    public partial class InterruptedException : Exception
-    {
-        /// <summary>An exception without a message.</summary>
-        public InterruptedException() { }
-
-        /// <summary>An exception with <paramref name="message"/>.</summary>
-        public InterruptedException(string message) : base(message) { }
     }
 }
