@@ -346,10 +346,12 @@ namespace Android.App
         }
 
         /// <summary>
-        /// Waits until the UI thread has had nothing due for <paramref name="quietMillis"/> ms in a row
-        /// (messages queued for later do not count); false when <paramref name="timeoutMillis"/> passes first.
+        /// Waits until the UI thread has had nothing to do for <paramref name="quietMillis"/> ms in a row:
+        /// no message due (messages queued for later do not count) and, when
+        /// <paramref name="includeAsyncOperations"/>, no async void method of the UI thread still awaiting
+        /// (a click handler waiting for the server). False when <paramref name="timeoutMillis"/> passes first.
         /// </summary>
-        public static bool WaitForIdle(int quietMillis = 200, int timeoutMillis = 30000)
+        public static bool WaitForIdle(int quietMillis = 200, int timeoutMillis = 30000, bool includeAsyncOperations = true)
         {
             Looper looper = EnsureRunning();
             if (looper.IsCurrentThread)
@@ -360,7 +362,7 @@ namespace Android.App
             var quiet = System.Diagnostics.Stopwatch.StartNew();
             while (total.ElapsedMilliseconds < timeoutMillis)
             {
-                if (!looper.IsIdle)
+                if (!looper.IsIdle || (includeAsyncOperations && looper.PendingAsyncOperations > 0))
                 {
                     quiet.Restart();
                 }
@@ -372,6 +374,9 @@ namespace Android.App
             }
             return false;
         }
+
+        /// <summary>The async void methods of the UI thread still awaiting.</summary>
+        public static int PendingAsyncOperations => Looper.MainLooper?.PendingAsyncOperations ?? 0;
 
         private static Looper EnsureRunning()
         {

@@ -30,6 +30,7 @@ namespace Android.OS
         private long sequence;
         private bool quitting;
         private bool running;
+        private int asyncOperations;
 
         private Looper(System.Threading.Thread thread)
         {
@@ -149,6 +150,12 @@ namespace Android.OS
             }
         }
 
+        /// <summary>
+        /// The number of async void methods started on this looper's thread that have not finished
+        /// (an awaited server call keeps its handler pending).
+        /// </summary>
+        internal int PendingAsyncOperations => Volatile.Read(ref asyncOperations);
+
         /// <summary>The number of messages queued, due or not.</summary>
         internal int PendingCount
         {
@@ -267,6 +274,20 @@ namespace Android.OS
             public override System.Threading.SynchronizationContext CreateCopy()
             {
                 return this;
+            }
+
+            public override void OperationStarted()
+            {
+                Interlocked.Increment(ref looper.asyncOperations);
+            }
+
+            public override void OperationCompleted()
+            {
+                Interlocked.Decrement(ref looper.asyncOperations);
+                lock (looper.gate)
+                {
+                    Monitor.PulseAll(looper.gate);
+                }
             }
         }
     }
