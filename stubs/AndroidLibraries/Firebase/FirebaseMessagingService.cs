@@ -20,7 +20,7 @@ namespace Firebase.Messaging
         /// <summary>
         /// The action of the intent that carries a message.
         /// </summary>
-        public const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
+        internal const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
 
         /// <summary>
         /// Creates the service.

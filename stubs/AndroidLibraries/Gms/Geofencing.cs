@@ -3,7 +3,7 @@
 // As the Play service does, the client keeps the registered fences for the whole device and watches
 // the device's position: when a fence is added with the device inside it, and whenever the device
 // crosses a fence's circle, the fence's PendingIntent is sent; GeofencingEvent.FromIntent then gives
-// the service that transition, the fences and the position (kept by the monitor, in the order sent).
+// the service that transition and the fences (kept by the monitor, in the order sent).
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -342,7 +342,6 @@ namespace Android.Gms.Location
                 {
                     GeofenceTransition = send.Transition,
                     TriggeringGeofences = send.Ids.ConvertAll(id => (IGeofence)Find(id)),
-                    TriggeringLocation = location,
                 };
                 lock (Gate)
                 {
@@ -389,11 +388,6 @@ namespace Android.Gms.Location
         /// The fences crossed.
         /// </summary>
         public IList<IGeofence> TriggeringGeofences { get; internal set; }
-
-        /// <summary>
-        /// The position at the transition.
-        /// </summary>
-        public Location TriggeringLocation { get; internal set; }
 
         /// <summary>
         /// The event that the intent was sent for: the pending intent is sent once per event, in

@@ -43,19 +43,7 @@ namespace Android.Gms.Maps.Model
         /// </summary>
         public LatLngBounds(LatLng southwest, LatLng northeast)
         {
-            Southwest = southwest;
-            Northeast = northeast;
         }
-
-        /// <summary>
-        /// The south-west corner.
-        /// </summary>
-        public LatLng Southwest { get; private set; }
-
-        /// <summary>
-        /// The north-east corner.
-        /// </summary>
-        public LatLng Northeast { get; private set; }
     }
 
     /// <summary>

@@ -90,7 +90,6 @@ namespace AndroidX.RecyclerView.Widget
         public GridLayoutManager(Context context, int spanCount)
             : base(context)
         {
-            SpanCount = spanCount;
         }
 
         /// <summary>
@@ -99,13 +98,7 @@ namespace AndroidX.RecyclerView.Widget
         public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout)
             : base(context, orientation, reverseLayout)
         {
-            SpanCount = spanCount;
         }
-
-        /// <summary>
-        /// The number of spans.
-        /// </summary>
-        public int SpanCount { get; set; }
     }
 
     /// <summary>

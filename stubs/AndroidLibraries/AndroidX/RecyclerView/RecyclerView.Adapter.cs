@@ -134,11 +134,6 @@ namespace AndroidX.RecyclerView.Widget
             public View ItemView { get; set; }
 
             /// <summary>
-            /// The view type the row was made for.
-            /// </summary>
-            public int ItemViewType { get; internal set; }
-
-            /// <summary>
             /// The position of the row's item in the adapter, or NoPosition.
             /// </summary>
             public int AdapterPosition

@@ -159,7 +159,6 @@ namespace AndroidX.RecyclerView.Widget
             {
                 var viewType = adapter.GetItemViewType(position);
                 var holder = adapter.OnCreateViewHolder(this, viewType);
-                holder.ItemViewType = viewType;
                 holder.OwnerRecyclerView = this;
                 holder.LayoutPositionValue = position;
                 adapter.OnBindViewHolder(holder, position);

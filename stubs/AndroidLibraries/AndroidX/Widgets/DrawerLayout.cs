@@ -31,9 +31,6 @@ namespace AndroidX.DrawerLayout.Widget
         /// <summary>No drawer is moving.</summary>
         public const int StateIdle = 0;
 
-        /// <summary>A drawer is being dragged.</summary>
-        public const int StateDragging = 1;
-
         /// <summary>A drawer is settling to open or closed.</summary>
         public const int StateSettling = 2;
 
