@@ -1,6 +1,8 @@
 namespace MidaTo.Shared
 {
+    using System;
     using System.ComponentModel;
+    using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
 
     /// <summary>
@@ -33,6 +35,18 @@ namespace MidaTo.Shared
                     propChanged(this, new PropertyChangedEventArgs(propertyName));
                 }
             }
+        }
+
+        /// <summary>
+        /// Called when [property changed], with the property named by a lambda such as
+        /// () =&gt; Name.
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="propertyExpression">A lambda whose body is the property.</param>
+        protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        {
+            MemberExpression member = propertyExpression.Body as MemberExpression;
+            this.OnPropertyChanged(member?.Member.Name);
         }
 
         /// <summary>

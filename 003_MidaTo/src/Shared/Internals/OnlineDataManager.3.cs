@@ -213,7 +213,7 @@ namespace MidaTo.Shared.Internals
 
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                List<Wage.Output> dt = GetResponceValue<List<Wage.Output>>(response);
+                List<Models.Wage.Output> dt = GetResponceValue<List<Models.Wage.Output>>(response);
                 typedResult.Wages = dt;
             }
             else

@@ -701,11 +701,11 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // For projects and orders a match on either the name or the project number
                     // counts, and the number is only tested when it is not null.
-                    return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x => CultureInfo.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || (x as ProjectBase)?.Number != null && CultureInfo.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
+                    return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x => Culture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || (x as ProjectBase)?.Number != null && Culture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
                 }
                 else
                 {
-                    return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x => CultureInfo.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
+                    return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x => Culture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
                 }
             }
 

@@ -12,7 +12,6 @@ using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Transportation;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.MVVMHelpers;
 
 namespace MidaTo.Shared.ViewModels
 {
@@ -672,7 +671,7 @@ namespace MidaTo.Shared.ViewModels
                 else if (CollectionContext == GoodsRegistrationCollectionContext.Vehicle && machineCatIndex > 0)
                 {
                     return new ObservableCollection<INamed>(contextAwareCollection
-                        .Where(x => cultureInfo.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
+                        .Where(x => Culture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
                         && ((Machine)x).CategoryId == MachineCategories[machineCatIndex].Id));
                 }
                 else if (CollectionContext == GoodsRegistrationCollectionContext.Vehicle)
@@ -682,7 +681,7 @@ namespace MidaTo.Shared.ViewModels
                         {
                             if (x is Machine machine)
                             {
-                                if (cultureInfo.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (Culture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -690,7 +689,7 @@ namespace MidaTo.Shared.ViewModels
                                 // Vehicles also match on their internal number, checked only when
                                 // one is present.
                                 if (!string.IsNullOrEmpty(machine.InternalNumber) &&
-                                    cultureInfo.CompareInfo.IndexOf(((Machine)x).InternalNumber, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                    Culture.CompareInfo.IndexOf(((Machine)x).InternalNumber, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -704,10 +703,10 @@ namespace MidaTo.Shared.ViewModels
                     // Projects also match on their number. Items without a number are matched by
                     // name only.
                     return new ObservableCollection<INamed>(
-                        contextAwareCollection.Where(x => cultureInfo.CompareInfo.IndexOf(x.Name,
+                        contextAwareCollection.Where(x => Culture.CompareInfo.IndexOf(x.Name,
                                 contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 ||
                         ((x as ProjectBase)?.Number != null &&
-                        cultureInfo.CompareInfo.IndexOf((x as ProjectBase).Number,
+                        Culture.CompareInfo.IndexOf((x as ProjectBase).Number,
                                 contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)));
                 }
                 else

@@ -10,7 +10,6 @@ using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Goods.Consumption;
-using MidaTo.Shared.Models.Results.Goods.Detail;
 using MidaTo.Shared.Models.Results.Goods.Production;
 using MidaTo.Shared.Models.Results.Goods.Transportation;
 using MidaTo.Shared.Models.Results.Machines;

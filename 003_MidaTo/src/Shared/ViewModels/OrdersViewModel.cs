@@ -2105,7 +2105,7 @@ namespace MidaTo.Shared.ViewModels
 
         public async Task<CustomerNumberResult> GetNextCustomerNumber()
         {
-            var result = await this.dManager.GetNextCustomerNumber();
+            var result = await dManager.GetNextCustomerNumber();
             currentCustomer.CustomerNumber = result.Number;
 
             return result;

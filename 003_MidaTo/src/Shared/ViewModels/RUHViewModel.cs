@@ -11,17 +11,12 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Services;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Services.DataProviders;
 using MidaTo.Shared.Models.Results.Machines;
-using MidaTo.Shared.Models.Workshop;
-using MidaTo.Shared.Models.Locations;
 using MidaTo.Shared.Models.RUH;
 using MidaTo.Shared.Models.Results.RUH;
-using MidaTo.Shared.Cache;
 using System.Net;
 using MidaTo.Shared.Models.ControlDataModels;
 using MidaTo.Shared.Models.DTO;
-using MidaTo.Shared.Models.Attributes;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Results.Orders;
 using MidaTo.Shared.Models.PushNotifications;
@@ -1392,7 +1387,7 @@ namespace MidaTo.Shared.ViewModels
                 var imgMetaData = currentItem.Images[i];
                 if (imgMetaData.Status != ImageStatus.Web)
                 {
-                    var bytes = await MediaService.GetBytesAsync(imgMetaData.Url, default(MachinesImageSaveDTO));
+                    var bytes = await MediaService.GetBytesAsync(imgMetaData.Url, default(string[]));
 
                     if (bytes != null)
                     {

@@ -11,11 +11,10 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.Models.SubProjects;
-using MidaTo.Shared.Models.User;
+using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.PushNotifications;
 using System.Collections.ObjectModel;
-using MidaTo.Shared.Core;
 
 namespace MidaTo.Shared.ViewModels
 {

@@ -763,7 +763,7 @@ namespace MidaTo.Shared.ViewModels
 			// leaves CurrentItem unchanged while still returning the failed result.
 			if ((item.GeoCoordinate == null || item.RoadReference == null))
 			{
-				result = await this.dManager.GetSubmittedPhotoByIdAsync(item.Id);
+				result = await dManager.GetSubmittedPhotoByIdAsync(item.Id);
 				if (result.StatusCode == System.Net.HttpStatusCode.OK && result.Items != null && result.Items.Count > 0)
 				{
 					CurrentItem = result.Items[0];

@@ -613,7 +613,7 @@ namespace MidaTo.Shared.ViewModels
 
 			Loading = true;
 
-			result = await this.dManager.GetTriplogRatesAsync();
+			result = await dManager.GetTriplogRatesAsync();
 
 			if (result.StatusCode == HttpStatusCode.OK)
 			{
@@ -644,7 +644,7 @@ namespace MidaTo.Shared.ViewModels
 
 			Loading = true;
 
-			result = await this.dManager.GetTriplogWorkDescriptionsAsync();
+			result = await dManager.GetTriplogWorkDescriptionsAsync();
 
 			if (result.StatusCode == HttpStatusCode.OK)
 			{

@@ -4,11 +4,8 @@ using Plugin.Connectivity;
 using MidaTo.Android;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Areas;
-using MidaTo.Shared.Models.Calendar;
-using MidaTo.Shared.Models.FlexTime;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.PushNotifications;
-using MidaTo.Shared.Models.Results.FlexTime;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.UserObject.Modules;
@@ -16,9 +13,6 @@ using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.WorkHours.HourBank;
 using MidaTo.Shared.Models.WorkPlan;
-using MidaTo.Shared.Models.WorkPlan.Text;
-using MidaTo.Shared.Resources;
-using MidaTo.Shared.Utilities;
 using MidaTo.Shared.Models.Results;
 using System;
 using System.Collections.Generic;
@@ -27,23 +21,10 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Models.WorkHours.Municipality;
 using MidaTo.Shared.Models.Wage;
 using MidaTo.Shared.Models.Results.WorkPlan;
 using Newtonsoft.Json.Serialization;
-using MidaTo.Shared.Models.Results.Calendar;
 using Xamarin.Essentials;
-using MidaTo.Shared.Models.Mechanisms;
-using MidaTo.Shared.Models.Cabinet;
-using MidaTo.Shared.Models.Engagement;
-using MoveToAbsence;
-using MidaTo.Shared.Models.WorkHours.Vacation;
-using MidaTo.Shared.Models.Options;
-using MidaTo.Shared.Models.Results.CoWorker;
-using MidaTo.Shared.Models.CoWorker;
-using MidaTo.Shared.Models.WorkHours.Statistics;
-using MidaTo.Shared.Models.Results.WorkHours.Files;
-using MidaTo.Shared.Models.FileSystem;
 
 namespace MidaTo.Shared.ViewModels
 {
@@ -537,7 +518,7 @@ namespace MidaTo.Shared.ViewModels
             }
             else
             {
-                result = await this.dManager.SaveUserStatusAsync(this.currentStatus);
+                result = await dManager.SaveUserStatusAsync(this.currentStatus);
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
                     var s = result.Status;
@@ -588,7 +569,7 @@ namespace MidaTo.Shared.ViewModels
             // instead of showing the previous plan's data.
             this.currentWorkPlanRelatedResources = null;
             RelatedResourcesResult result = new RelatedResourcesResult();
-            result = await this.dManager.GetWorkPlanRelatedResourcesAsync(id);
+            result = await dManager.GetWorkPlanRelatedResourcesAsync(id);
             if (result.StatusCode == HttpStatusCode.OK)
             {
                 this.currentWorkPlanRelatedResources = result.Item;
@@ -605,7 +586,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 result.StatusCode = HttpStatusCode.OK;
             }
-            result = await this.dManager.GetRegistrationRulesAsync();
+            result = await dManager.GetRegistrationRulesAsync();
             if (result.StatusCode == HttpStatusCode.OK)
             {
                 this.registrationRulesContent = result.Content;

@@ -1,6 +1,5 @@
 using System;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Interfaces;
 using System.Collections.Generic;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.PushNotifications;
@@ -10,9 +9,7 @@ using System.Threading.Tasks;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Resources.Strings;
 using System.Threading;
-using MidaTo.Shared.Extensions;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.WorkDescriptions;
 using WorkDescription = MidaTo.Shared.Models.WorkDescriptions.WorkDescription;
@@ -366,6 +363,29 @@ namespace MidaTo.Shared.ViewModels
                 }
             }, null);
         }
+        /// <summary>
+        /// Downloads each registration the push names by id. A registration that cannot be
+        /// downloaded, e.g. one that was deleted, is left out.
+        /// </summary>
+        private async Task<PushDownloadResult> DownloadUpdatedWorkHoursAsync(PushNotification notification)
+        {
+            PushDownloadResult result = new PushDownloadResult() { Items = new List<WorkhourItem>(), StatusCode = System.Net.HttpStatusCode.OK };
+            if (notification?.Ids == null)
+            {
+                return result;
+            }
+
+            for (int i = 0; i < notification.Ids.Count; i++)
+            {
+                WorkhourItem item = await dManager.GetSingleWorkhourRegistrationAsync(notification.Ids[i]);
+                if (item != null)
+                {
+                    result.Items.Add(item);
+                }
+            }
+            return result;
+        }
+
         private async Task<List<WorkhourItem>> DownloadUpdatedItems(PushNotification notification)
         {
 			PushDownloadResult result = await DownloadUpdatedWorkHoursAsync(notification);

@@ -5,7 +5,6 @@ using System.Linq;
 
 using Newtonsoft.Json;
 
-using MidaTo.Shared.API;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Areas;
 using MidaTo.Shared.Models.Departments;
@@ -130,12 +129,12 @@ namespace MidaTo.Shared.ViewModels
 
             if (savedWagerInner != null && currentItem.Wage == null)
             {
-                currentItem.Wage = savedWagerInner as Wage.Output;
+                currentItem.Wage = savedWagerInner as Models.Wage.Output;
             }
 
             if (currentItem.Wage == null)
             {
-                currentItem.Wage = index >= 0 ? Wages[index] as Wage.Output : null;
+                currentItem.Wage = index >= 0 ? Wages[index] as Models.Wage.Output : null;
             }
 
             // Wages that need a comment turn on the comment field for the entry.
