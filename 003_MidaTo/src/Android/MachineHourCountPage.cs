@@ -14,6 +14,7 @@ using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;
+using MidaTo.Shared.Models.Machines;
 
 namespace MidaTo.Android
 {

@@ -68,7 +68,7 @@ namespace MidaTo.Android
         WindowSoftInputMode = SoftInput.AdjustResize,
         ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize,
         Theme = "@style/SplashTheme")]
-    public class MainPage : MidaToActivityBase, ExpandableListView.IOnGroupExpandListener, ExpandableListView.IOnGroupCollapseListener, IUserIconSupport
+    public partial class MainPage : MidaToActivityBase, ExpandableListView.IOnGroupExpandListener, ExpandableListView.IOnGroupCollapseListener, IUserIconSupport
     {
         #region Fields and Properties
 

@@ -28,7 +28,7 @@ namespace MidaTo.Android
         /// Returns default(T), zero, when the text does not parse or T is neither int nor double,
         /// so a failed parse cannot be told apart from a real zero.
         /// </summary>
-        public static T Convert<T>(string value) where T : struct
+        public static T Convert<T>(this string value) where T : struct
         {
             if (typeof(T) == typeof(int))
             {
@@ -57,7 +57,7 @@ namespace MidaTo.Android
         /// Like Convert, but gives null instead of zero for unparsable text and for any type other
         /// than int or double.
         /// </summary>
-        public static T? ConvertToNullable<T>(string value) where T : struct
+        public static T? ConvertToNullable<T>(this string value) where T : struct
         {
             if (typeof(T) == typeof(int))
             {

@@ -51,9 +51,9 @@ namespace MidaTo.Android
         public const string Enter = "Enter";
 
         /// <summary>
-        /// Key of the "InternalNumberShort" text.
+        /// Key of the "InternalNumberShort2" text.
         /// </summary>
-        public const string InternalNumberShort = "InternalNumberShort";
+        public const string InternalNumberShort2 = "InternalNumberShort2";
 
         /// <summary>
         /// Key of the "Loading" text.

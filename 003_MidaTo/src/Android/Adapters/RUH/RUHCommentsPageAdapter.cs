@@ -19,6 +19,38 @@ namespace MidaTo.Android.Adapters.RUH
         public RUHCommentsPageAdapter(Context context, IList<RUHReportComment> source) : base(context, source)
         {
         }
+
+        /// <summary>
+        /// A row shows the comment, its author and its time; the row's holder keeps the views.
+        /// </summary>
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            var item = objects[position];
+            RUHCommentItemHolder holder;
+            if (convertView == null)
+            {
+                convertView = inflater.Inflate(Resource.Layout.ruh_comment_list_item, parent, false);
+                holder = new RUHCommentItemHolder
+                {
+                    TxtComment = convertView.FindViewById<MidaToTextView>(Resource.Id.ruh_comment_list_ruh_overview_txtComment),
+                    TxtAuthor = convertView.FindViewById<MidaToTextView>(Resource.Id.ruh_comment_list_ruh_overview_txtAuthor),
+                    TxtTimeStamp = convertView.FindViewById<MidaToTextView>(Resource.Id.ruh_comment_list_ruh_overview_txtTimeStamp),
+                    ParentLayout = convertView.FindViewById<LinearLayout>(Resource.Id.ruh_messagebubble),
+                    DetailLayout = convertView.FindViewById<LinearLayout>(Resource.Id.ruh_overview_detaillayout),
+                    CallOut = convertView.FindViewById<View>(Resource.Id.ruh_messsagebubble_callout)
+                };
+                convertView.Tag = holder;
+            }
+            else
+            {
+                holder = (RUHCommentItemHolder)convertView.Tag;
+            }
+
+            holder.TxtComment.Text = item.Message;
+            holder.TxtAuthor.Text = item.SubmitterName;
+            holder.TxtTimeStamp.Text = item.TimeStamp.DisplayDateFormatWithTime();
+            return convertView;
+        }
     }
 
     public class RUHCommentItemHolder : Java.Lang.Object

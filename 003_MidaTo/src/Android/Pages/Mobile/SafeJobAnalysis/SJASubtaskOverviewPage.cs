@@ -66,7 +66,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
         private void OkButton_Click(object sender, EventArgs e)
         {
-            this.NavigationManager.Backward();
+            NavigationManager.Backward();
         }
 
         private void PlusButton_Click(object sender, EventArgs e)
@@ -74,7 +74,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // The view model must hold the new subtask as current before navigating, because the
             // subtask page reads CurrentSubtask when it builds its fields.
             this.ViewModel.CreateNewSubtask();
-            this.NavigationManager.Forward(typeof(SJASubTaskPage), false);
+            NavigationManager.Forward(typeof(SJASubTaskPage), false);
         }
 
         private void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
@@ -82,7 +82,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // Position indexes CurrentItem.Subtasks, which is valid only while the adapter shows
             // that list in the same order.
             this.ViewModel.SetCurrentSubtask(this.ViewModel.CurrentItem.Subtasks[e.Position]);
-            this.NavigationManager.Forward(typeof(SJASubTaskPage), false);
+            NavigationManager.Forward(typeof(SJASubTaskPage), false);
         }
     }
 }

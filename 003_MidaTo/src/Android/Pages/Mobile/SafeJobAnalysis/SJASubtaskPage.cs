@@ -243,7 +243,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             Action callbackAction = new Action(() =>
             {
             });
-            this.NavigationManager.ForwardToUniversalMultiSelectPage(
+            NavigationManager.ForwardToUniversalMultiSelectPage(
                 selectCallback,
                 commitChanges,
                 adapter,
@@ -290,7 +290,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 AlternativeId = altId
             };
 
-            this.NavigationManager.ForwardToUniversalSelectPage(
+            NavigationManager.ForwardToUniversalSelectPage(
                 selectCallback,
                 adapter,
                 termCallback,
@@ -304,7 +304,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // Navigates back only when TryCancel reports that the edits may be dropped.
             if (await this.TryCancel())
             {
-                this.NavigationManager.Backward();
+                NavigationManager.Backward();
             }
         }
 
@@ -328,7 +328,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             var result = this.ViewModel.SaveCurrentSubtask();
             if (result.StatusCode == StatusCode.Ok)
             {
-                this.NavigationManager.Backward();
+                NavigationManager.Backward();
             }
             else
             {

@@ -108,7 +108,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
             // period. The period type is not used.
             this.ViewModel.StatisticsFilter.PeriodStart = start;
             this.ViewModel.StatisticsFilter.PeriodEnd = end;
-            this.NavigationManager.Backward();
+            NavigationManager.Backward();
         }
 
         protected override void AssignEvents()
@@ -206,7 +206,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
                 };
             }
 
-            this.NavigationManager.ForwardToUniversalSelectPage(
+            NavigationManager.ForwardToUniversalSelectPage(
                 selectCallback,
                 adapter,
                 termCallback,
