@@ -760,3 +760,7 @@ namespace MidaTo.Shared.Models.Common
 namespace MidaTo.Android.Pages.Modals.Forms
 {
 }
+
+namespace Xamarin.Essentials
+{
+}
