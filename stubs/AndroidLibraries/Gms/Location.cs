@@ -1,8 +1,8 @@
 // Stand-in for Google Play Services Location (Xamarin.GooglePlayServices.Location binding): the types
 // of com.google.android.gms.location that the app uses. The fused provider hands the app the device's
-// position: the last one it knows and, while updates are requested, each new one, both taken from the
-// platform's LocationManager (the device). The settings check succeeds while the device's location is
-// on.
+// position: the last one it knows and, while updates are requested, the current one at once (as a
+// first fix) and then each new one, all taken from the platform's LocationManager (the device). The
+// settings check succeeds while the device's location is on.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -270,13 +270,28 @@ namespace Android.Gms.Location
         }
 
         /// <summary>
-        /// Hands each new position to <paramref name="onLocation"/> on the UI thread until the
-        /// subscription is cancelled.
+        /// Hands each new position to <paramref name="onLocation"/> until the subscription is
+        /// cancelled, on the thread that subscribed (the UI thread when it has no looper). As a
+        /// provider's first fix after a request, the device's current position, if it has one, is
+        /// handed over at once (posted), timed now.
         /// </summary>
         public static Subscription Subscribe(long intervalMillis, Action<Location> onLocation)
         {
             var subscription = new Subscription(onLocation);
-            Manager.RequestLocationUpdates(Android.Locations.LocationManager.GpsProvider, intervalMillis, 0f, subscription);
+            var looper = Looper.MyLooper() ?? Looper.MainLooper;
+            Manager.RequestLocationUpdates(Android.Locations.LocationManager.GpsProvider, intervalMillis, 0f, subscription, looper);
+            var last = Last;
+            if (last != null)
+            {
+                new Handler(looper).Post(() =>
+                {
+                    if (!subscription.Cancelled)
+                    {
+                        subscription.OnLocationChanged(new Location(last) { Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+                    }
+                });
+            }
+
             return subscription;
         }
 
@@ -292,8 +307,12 @@ namespace Android.Gms.Location
                 this.onLocation = onLocation;
             }
 
+            /// <summary>Set once the subscription is cancelled.</summary>
+            public bool Cancelled;
+
             public void Cancel()
             {
+                Cancelled = true;
                 Manager.RemoveUpdates(this);
             }
 
