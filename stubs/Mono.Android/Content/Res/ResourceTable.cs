@@ -207,7 +207,7 @@ namespace Android.Content.Res
         /// </summary>
         static string Unescape(XElement element)
         {
-            string text = string.Concat(element.Nodes().Select(n => n is XText t ? t.Value : n.ToString()));
+            string text = string.Concat(element.Nodes().Select(n => n is XText t ? t.Value : (n as XElement)?.Value ?? string.Empty));
             text = text.Trim();
             if (text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"')
             {
