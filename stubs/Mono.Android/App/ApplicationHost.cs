@@ -117,7 +117,10 @@ namespace Android.App
             }
         }
 
-        /// <summary>The exceptions thrown by messages of the UI thread (the device goes on after each).</summary>
+        /// <summary>
+        /// The exceptions thrown by messages of the UI thread. Each is written to the error output and
+        /// raised through AndroidEnvironment.UnhandledExceptionRaiser; the device goes on after each.
+        /// </summary>
         public static IReadOnlyList<Exception> Errors
         {
             get
@@ -281,6 +284,18 @@ namespace Android.App
             }
             Console.Error.WriteLine("Uncaught exception on the UI thread: " + e);
             UncaughtException?.Invoke(e);
+            try
+            {
+                Android.Runtime.AndroidEnvironment.RaiseUnhandled(e);
+            }
+            catch (Exception inHandler)
+            {
+                lock (Gate)
+                {
+                    ErrorList.Add(inHandler);
+                }
+                Console.Error.WriteLine("Exception in UnhandledExceptionRaiser: " + inHandler);
+            }
         }
 
         #endregion
