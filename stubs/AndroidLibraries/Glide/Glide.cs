@@ -132,7 +132,7 @@ namespace Bumptech.Glide
         /// </summary>
         public ITarget Into(ImageView view)
         {
-            var target = new ImageViewTarget(view);
+            var target = new ImageViewTarget();
             if (listener != null)
             {
                 var requestListener = listener;
@@ -160,11 +160,5 @@ namespace Bumptech.Glide.Request.Target
     /// </summary>
     internal sealed class ImageViewTarget : Java.Lang.Object, ITarget
     {
-        public ImageViewTarget(ImageView view)
-        {
-            View = view;
-        }
-
-        public ImageView View { get; }
     }
 }

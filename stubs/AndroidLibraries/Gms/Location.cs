@@ -302,6 +302,9 @@ namespace Android.Gms.Location
         {
             private readonly Action<Location> onLocation;
 
+            /// <summary>
+            /// Creates a listener that forwards to <paramref name="onLocation"/>.
+            /// </summary>
             public Subscription(Action<Location> onLocation)
             {
                 this.onLocation = onLocation;
@@ -310,25 +313,40 @@ namespace Android.Gms.Location
             /// <summary>Set once the subscription is cancelled.</summary>
             public bool Cancelled;
 
+            /// <summary>
+            /// Stops the positions.
+            /// </summary>
             public void Cancel()
             {
                 Cancelled = true;
                 Manager.RemoveUpdates(this);
             }
 
+            /// <summary>
+            /// Forwards a new position.
+            /// </summary>
             public void OnLocationChanged(Location location)
             {
                 onLocation(location);
             }
 
+            /// <summary>
+            /// Not used.
+            /// </summary>
             public void OnProviderDisabled(string provider)
             {
             }
 
+            /// <summary>
+            /// Not used.
+            /// </summary>
             public void OnProviderEnabled(string provider)
             {
             }
 
+            /// <summary>
+            /// Not used.
+            /// </summary>
             public void OnStatusChanged(string provider, [GeneratedEnum] Android.Locations.Availability status, Bundle extras)
             {
             }

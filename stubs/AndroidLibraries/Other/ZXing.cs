@@ -99,7 +99,7 @@ namespace ZXing.Mobile
     /// The device's camera as a barcode source: a device command or a test gives it the codes that
     /// the next scans read, in order. This type is the device's part, not ZXing's.
     /// </summary>
-    public static class ScannerInput
+    public static partial class ScannerInput
     {
         private static readonly Queue<string> Codes = new Queue<string>();
 
