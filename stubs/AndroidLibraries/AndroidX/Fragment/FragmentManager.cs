@@ -20,7 +20,6 @@ namespace AndroidX.Fragment.App
         private readonly List<Fragment> added = new List<Fragment>();
         private readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
         private bool executionPosted;
-        private int backStackIndex;
 
         /// <summary>
         /// The state the activity has reached; added fragments are moved up to it.
@@ -46,18 +45,22 @@ namespace AndroidX.Fragment.App
         #region Transactions
 
         /// <summary>
-        /// Queues a committed transaction; it runs on the UI thread after the current message.
+        /// Queues a committed transaction, from any thread; it runs on the UI thread after the
+        /// current message. The transaction is not on the back stack, so its id is -1.
         /// </summary>
         internal int Enqueue(FragmentTransaction transaction)
         {
-            pending.Add(transaction);
-            if (!executionPosted)
+            lock (pending)
             {
-                executionPosted = true;
-                new Handler(Looper.MainLooper).Post(ExecutePending);
+                pending.Add(transaction);
+                if (!executionPosted)
+                {
+                    executionPosted = true;
+                    new Handler(Looper.MainLooper).Post(ExecutePending);
+                }
             }
 
-            return backStackIndex++;
+            return -1;
         }
 
         /// <summary>
@@ -65,11 +68,21 @@ namespace AndroidX.Fragment.App
         /// </summary>
         private void ExecutePending()
         {
-            executionPosted = false;
-            while (pending.Count > 0)
+            while (true)
             {
-                var transaction = pending[0];
-                pending.RemoveAt(0);
+                FragmentTransaction transaction;
+                lock (pending)
+                {
+                    if (pending.Count == 0)
+                    {
+                        executionPosted = false;
+                        return;
+                    }
+
+                    transaction = pending[0];
+                    pending.RemoveAt(0);
+                }
+
                 Execute(transaction);
             }
         }
