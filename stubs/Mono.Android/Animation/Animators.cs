@@ -57,25 +57,6 @@ namespace Android.Animation
     /// </summary>
     public abstract partial class Animator : Java.Lang.Object
     {
-        /// <summary>
-        /// Told when an animation starts, ends, is cancelled or repeats.
-        /// </summary>
-        public partial interface IAnimatorListener : Android.Runtime.IJavaObject
-        {
-            /// <summary>The animation was cancelled.</summary>
-            void OnAnimationCancel(Animator animation);
-
-            /// <summary>The animation ended.</summary>
-            void OnAnimationEnd(Animator animation);
-
-            /// <summary>The animation repeated.</summary>
-            void OnAnimationRepeat(Animator animation);
-
-            /// <summary>The animation started.</summary>
-            void OnAnimationStart(Animator animation);
-        }
-
-        private readonly List<IAnimatorListener> listeners = new List<IAnimatorListener>();
         private int run;
 
         /// <summary>Creates an animator.</summary>
@@ -98,17 +79,11 @@ namespace Android.Animation
         /// <summary>The duration in ms.</summary>
         public virtual long Duration { get; protected set; } = 300;
 
-        /// <summary>The delay before the start in ms.</summary>
-        public virtual long StartDelay { get; set; }
-
         /// <summary>The interpolator.</summary>
         public ITimeInterpolator Interpolator { get; private set; }
 
         /// <summary>Whether the animation runs.</summary>
         public virtual bool IsRunning { get; private set; }
-
-        /// <summary>Whether the animation was started and has not ended.</summary>
-        public virtual bool IsStarted => IsRunning;
 
         /// <summary>Sets the duration.</summary>
         public virtual Animator SetDuration(long duration)
@@ -128,24 +103,6 @@ namespace Android.Animation
         {
         }
 
-        /// <summary>Adds a listener.</summary>
-        public void AddListener(IAnimatorListener listener)
-        {
-            listeners.Add(listener);
-        }
-
-        /// <summary>Removes a listener.</summary>
-        public void RemoveListener(IAnimatorListener listener)
-        {
-            listeners.Remove(listener);
-        }
-
-        /// <summary>Removes every listener.</summary>
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         /// <summary>Starts the animation; it ends at once, as a message of the UI thread.</summary>
         public virtual void Start()
         {
@@ -158,10 +115,6 @@ namespace Android.Animation
             int current = ++run;
             IsRunning = true;
             AnimationStart?.Invoke(this, EventArgs.Empty);
-            foreach (var listener in listeners.ToList())
-            {
-                listener.OnAnimationStart(this);
-            }
             Android.App.ApplicationHost.Later(() =>
             {
                 if (current != run || !IsRunning)
@@ -178,10 +131,6 @@ namespace Android.Animation
             ApplyEnd(reverse);
             IsRunning = false;
             AnimationEnd?.Invoke(this, EventArgs.Empty);
-            foreach (var listener in listeners.ToList())
-            {
-                listener.OnAnimationEnd(this);
-            }
         }
 
         /// <summary>Applies the final (or, reversed, the first) value.</summary>
@@ -198,10 +147,6 @@ namespace Android.Animation
             }
             run++;
             AnimationCancel?.Invoke(this, EventArgs.Empty);
-            foreach (var listener in listeners.ToList())
-            {
-                listener.OnAnimationCancel(this);
-            }
             Finish(false);
         }
 
@@ -237,16 +182,6 @@ namespace Android.Animation
             public ValueAnimator Animation { get; }
         }
 
-        /// <summary>
-        /// Told of each new value.
-        /// </summary>
-        public partial interface IAnimatorUpdateListener : Android.Runtime.IJavaObject
-        {
-            /// <summary>A new value.</summary>
-            void OnAnimationUpdate(ValueAnimator animation);
-        }
-
-        private readonly List<IAnimatorUpdateListener> updateListeners = new List<IAnimatorUpdateListener>();
         private Java.Lang.Object[] values = new Java.Lang.Object[0];
         private ITypeEvaluator evaluator;
 
@@ -323,18 +258,6 @@ namespace Android.Animation
             return this;
         }
 
-        /// <summary>Adds an update listener.</summary>
-        public void AddUpdateListener(IAnimatorUpdateListener listener)
-        {
-            updateListeners.Add(listener);
-        }
-
-        /// <summary>Removes every update listener.</summary>
-        public void RemoveAllUpdateListeners()
-        {
-            updateListeners.Clear();
-        }
-
         /// <summary>Runs the animation backwards.</summary>
         public virtual void Reverse()
         {
@@ -358,13 +281,9 @@ namespace Android.Animation
             OnValue();
         }
 
-        /// <summary>Reports the current value to the target and the listeners.</summary>
+        /// <summary>Reports the current value to the Update handlers.</summary>
         protected virtual void OnValue()
         {
-            foreach (var listener in updateListeners.ToList())
-            {
-                listener.OnAnimationUpdate(this);
-            }
             Update?.Invoke(this, new AnimatorUpdateEventArgs(this));
         }
     }
@@ -435,17 +354,8 @@ namespace Android.Animation
         {
         }
 
-        /// <summary>The animators of the set.</summary>
-        public IList<Animator> ChildAnimations => children.ToList();
-
         /// <summary>Plays the animators together.</summary>
         public void PlayTogether(params Animator[] items)
-        {
-            children.AddRange(items.Where(a => a != null));
-        }
-
-        /// <summary>Plays the animators one after the other.</summary>
-        public void PlaySequentially(params Animator[] items)
         {
             children.AddRange(items.Where(a => a != null));
         }

@@ -48,18 +48,6 @@ namespace Android.Animation
             enabled.Add(transitionType);
         }
 
-        /// <summary>Disables a kind of change.</summary>
-        public void DisableTransitionType(LayoutTransitionType transitionType)
-        {
-            enabled.Remove(transitionType);
-        }
-
-        /// <summary>Whether a kind of change is enabled.</summary>
-        public bool IsTransitionTypeEnabled(LayoutTransitionType transitionType)
-        {
-            return enabled.Contains(transitionType);
-        }
-
         /// <summary>The duration of a kind of change in ms.</summary>
         public long GetDuration(LayoutTransitionType transitionType)
         {
@@ -81,21 +69,11 @@ namespace Android.Animation
             durations[transitionType] = duration;
         }
 
-        /// <summary>The delay of a kind of change in ms.</summary>
-        public long GetStartDelay(LayoutTransitionType transitionType)
-        {
-            return delays.TryGetValue(transitionType, out long delay) ? delay : 0;
-        }
-
         /// <summary>Sets the delay of a kind of change.</summary>
         public void SetStartDelay(LayoutTransitionType transitionType, long delay)
         {
             delays[transitionType] = delay;
         }
 
-        /// <summary>Sets whether the parents animate too.</summary>
-        public void SetAnimateParentHierarchy(bool animateParentHierarchy)
-        {
-        }
     }
 }

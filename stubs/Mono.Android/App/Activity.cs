@@ -256,21 +256,6 @@ namespace Android.App
             ApplicationHost.Finish(this);
         }
 
-        /// <summary>Closes this activity and the ones below it.</summary>
-        public virtual void FinishAffinity()
-        {
-            foreach (var activity in ApplicationHost.Activities)
-            {
-                activity.Finish();
-            }
-        }
-
-        /// <summary>Moves the task to the back; the device has no other task, so nothing changes.</summary>
-        public virtual bool MoveTaskToBack(bool nonRoot)
-        {
-            return true;
-        }
-
         /// <summary>Runs an action on the UI thread: now when called on it, else queued.</summary>
         public void RunOnUiThread(Action action)
         {

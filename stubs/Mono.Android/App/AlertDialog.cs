@@ -15,16 +15,8 @@ namespace Android.App
     /// </summary>
     public partial class AlertDialog : Dialog, IDialogInterface
     {
-        /// <summary>The traditional theme.</summary>
-        public const int ThemeTraditional = 1;
-        /// <summary>The dark Holo theme.</summary>
-        public const int ThemeHoloDark = 2;
         /// <summary>The light Holo theme.</summary>
         public const int ThemeHoloLight = 3;
-        /// <summary>The dark device theme.</summary>
-        public const int ThemeDeviceDefaultDark = 4;
-        /// <summary>The light device theme.</summary>
-        public const int ThemeDeviceDefaultLight = 5;
 
         private sealed class ButtonSpec
         {
@@ -121,13 +113,6 @@ namespace Android.App
         public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler)
         {
             SetButton((int)DialogButtonType.Neutral, text, handler);
-        }
-
-        /// <summary>The view of a button, or null.</summary>
-        public Button GetButton(int whichButton)
-        {
-            Create();
-            return buttonViews.TryGetValue(whichButton, out var button) ? button : null;
         }
 
         /// <summary>Sets the list of items and what a click on one does.</summary>

@@ -93,15 +93,6 @@ namespace Android.App
             }
         }
 
-        /// <summary>Unregisters lifecycle callbacks.</summary>
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
-        {
-            lock (lifecycleCallbacks)
-            {
-                lifecycleCallbacks.Remove(callback);
-            }
-        }
-
         /// <summary>Calls every registered lifecycle callback.</summary>
         internal void DispatchLifecycle(Action<IActivityLifecycleCallbacks> call)
         {

@@ -54,8 +54,6 @@ namespace Android.App
         /// <summary>Whether the activity is excluded from the recent tasks.</summary>
         public bool ExcludeFromRecents { get; set; }
 
-        /// <summary>Whether the activity is hardware accelerated.</summary>
-        public bool HardwareAccelerated { get; set; }
     }
 
     /// <summary>
@@ -78,14 +76,6 @@ namespace Android.App
         /// <summary>The theme.</summary>
         public string Theme { get; set; }
 
-        /// <summary>Whether the app may be debugged.</summary>
-        public bool Debuggable { get; set; }
-
-        /// <summary>Whether the app uses a large heap.</summary>
-        public bool LargeHeap { get; set; }
-
-        /// <summary>Whether clear-text traffic is allowed.</summary>
-        public bool UsesCleartextTraffic { get; set; }
     }
 
     /// <summary>
@@ -138,15 +128,6 @@ namespace Android.App
 
         /// <summary>The categories.</summary>
         public string[] Categories { get; set; }
-
-        /// <summary>The data scheme.</summary>
-        public string DataScheme { get; set; }
-
-        /// <summary>The data host.</summary>
-        public string DataHost { get; set; }
-
-        /// <summary>The data MIME type.</summary>
-        public string DataMimeType { get; set; }
 
         /// <summary>The priority.</summary>
         public int Priority { get; set; }

@@ -17,7 +17,6 @@ namespace Android.App
         private bool cancelable = true;
         private IDialogInterfaceOnCancelListener cancelListener;
         private IDialogInterfaceOnDismissListener dismissListener;
-        private IDialogInterfaceOnShowListener showListener;
         private IDialogInterfaceOnKeyListener keyListener;
 
         /// <summary>Creates a dialog in <paramref name="context"/>.</summary>
@@ -126,7 +125,6 @@ namespace Android.App
             IsShowing = true;
             ApplicationHost.ShowWindow(this, Window.DecorView);
             ShowEvent?.Invoke(this, EventArgs.Empty);
-            showListener?.OnShow(this);
         }
 
         /// <summary>Hides the dialog without dismissing it.</summary>
@@ -253,12 +251,6 @@ namespace Android.App
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener)
         {
             cancelListener = listener;
-        }
-
-        /// <summary>Sets the listener of showing.</summary>
-        public void SetOnShowListener(IDialogInterfaceOnShowListener listener)
-        {
-            showListener = listener;
         }
 
         /// <summary>Sets the listener of keys.</summary>

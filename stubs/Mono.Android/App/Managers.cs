@@ -112,8 +112,6 @@ namespace Android.App
             }).ToList();
         }
 
-        /// <summary>Whether the device has little memory (no).</summary>
-        public bool IsLowRamDevice => false;
     }
 
     /// <summary>
@@ -252,8 +250,6 @@ namespace Android.App
         public const long IntervalHalfHour = 2 * IntervalFifteenMinutes;
         /// <summary>An hour.</summary>
         public const long IntervalHour = 2 * IntervalHalfHour;
-        /// <summary>A day.</summary>
-        public const long IntervalDay = 24 * IntervalHour;
 
         internal AlarmManager()
         {
@@ -284,36 +280,6 @@ namespace Android.App
         public void Set([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
             Add(type, triggerAtMillis, 0, operation);
-        }
-
-        /// <summary>Sets an exact alarm.</summary>
-        public void SetExact([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, PendingIntent operation)
-        {
-            Add(type, triggerAtMillis, 0, operation);
-        }
-
-        /// <summary>Sets an exact alarm that also fires in idle mode.</summary>
-        public void SetExactAndAllowWhileIdle([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, PendingIntent operation)
-        {
-            Add(type, triggerAtMillis, 0, operation);
-        }
-
-        /// <summary>Sets an alarm that also fires in idle mode.</summary>
-        public void SetAndAllowWhileIdle([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, PendingIntent operation)
-        {
-            Add(type, triggerAtMillis, 0, operation);
-        }
-
-        /// <summary>Sets a repeating alarm.</summary>
-        public void SetRepeating([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
-        {
-            Add(type, triggerAtMillis, intervalMillis, operation);
-        }
-
-        /// <summary>Sets an inexact repeating alarm.</summary>
-        public void SetInexactRepeating([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
-        {
-            Add(type, triggerAtMillis, intervalMillis, operation);
         }
 
         /// <summary>Cancels the alarms of <paramref name="operation"/>.</summary>
@@ -375,8 +341,6 @@ namespace Android.App
         /// <summary>The column of the failure reason.</summary>
         public const string ColumnReason = "reason";
         /// <summary>The column of the bytes downloaded.</summary>
-        public const string ColumnBytesDownloadedSoFar = "bytes_so_far";
-        /// <summary>The column of the bytes downloaded.</summary>
         public const string ColumnBytesSoFar = "bytes_so_far";
         /// <summary>The column of the total size.</summary>
         public const string ColumnTotalSizeBytes = "total_size";
@@ -425,23 +389,6 @@ namespace Android.App
                 return this;
             }
 
-            /// <summary>Sets the description.</summary>
-            public Request SetDescription(string description)
-            {
-                return this;
-            }
-
-            /// <summary>Adds a request header.</summary>
-            public Request AddRequestHeader(string header, string value)
-            {
-                return this;
-            }
-
-            /// <summary>Sets the MIME type.</summary>
-            public Request SetMimeType(string mimeType)
-            {
-                return this;
-            }
         }
 
         /// <summary>

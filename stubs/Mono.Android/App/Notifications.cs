@@ -86,9 +86,6 @@ namespace Android.App
         /// <summary>The intent sent when clicked.</summary>
         public PendingIntent ContentIntent { get; set; }
 
-        /// <summary>The intent sent when cleared.</summary>
-        public PendingIntent DeleteIntent { get; set; }
-
         /// <summary>When the event happened (ms since 1970).</summary>
         public long When { get; set; }
 
@@ -97,9 +94,6 @@ namespace Android.App
 
         /// <summary>The category.</summary>
         public string Category { get; set; }
-
-        /// <summary>The ticker text.</summary>
-        public string TickerText { get; set; }
 
         /// <summary>The visibility on the lock screen.</summary>
         public NotificationVisibility Visibility { get; set; }
@@ -206,25 +200,11 @@ namespace Android.App
         /// <summary>The visibility on the lock screen.</summary>
         public NotificationVisibility LockscreenVisibility { get; set; }
 
-        /// <summary>Whether notifications vibrate.</summary>
-        public void EnableVibration(bool vibration)
-        {
-        }
-
-        /// <summary>Whether notifications light the LED.</summary>
-        public void EnableLights(bool lights)
-        {
-        }
-
         /// <summary>Sets the sound.</summary>
         public void SetSound(Android.Net.Uri sound, Java.Lang.Object audioAttributes)
         {
         }
 
-        /// <summary>Whether the badge shows.</summary>
-        public void SetShowBadge(bool showBadge)
-        {
-        }
     }
 
     /// <summary>

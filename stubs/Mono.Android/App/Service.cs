@@ -88,19 +88,8 @@ namespace Android.App
         /// <summary>Called when a client binds.</summary>
         public abstract IBinder OnBind(Intent intent);
 
-        /// <summary>Called when the last client unbinds.</summary>
-        public virtual bool OnUnbind(Intent intent)
-        {
-            return false;
-        }
-
         /// <summary>Called when the service is destroyed.</summary>
         public virtual void OnDestroy()
-        {
-        }
-
-        /// <summary>Called when the user removes the app's task.</summary>
-        public virtual void OnTaskRemoved(Intent rootIntent)
         {
         }
 
@@ -138,12 +127,6 @@ namespace Android.App
             ApplicationHost.StopService(GetType());
         }
 
-        /// <summary>Stops the service if <paramref name="startId"/> is its latest start.</summary>
-        public bool StopSelfResult(int startId)
-        {
-            ApplicationHost.StopService(GetType());
-            return true;
-        }
     }
 
     /// <summary>

@@ -134,12 +134,6 @@ namespace Android.Views
             Attributes.Flags |= flags;
         }
 
-        /// <summary>Clears window flags.</summary>
-        public void ClearFlags(WindowManagerFlags flags)
-        {
-            Attributes.Flags &= ~flags;
-        }
-
         /// <summary>Sets window flags under a mask.</summary>
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask)
         {
@@ -188,15 +182,5 @@ namespace Android.Views
         {
         }
 
-        /// <summary>Sets the colour of the status bar.</summary>
-        public void SetStatusBarColor(Android.Graphics.Color color)
-        {
-        }
-
-        /// <summary>Sets the window animations.</summary>
-        public void SetWindowAnimations(int resId)
-        {
-            Attributes.WindowAnimations = resId;
-        }
     }
 }

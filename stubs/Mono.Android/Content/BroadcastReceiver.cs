@@ -37,12 +37,6 @@ namespace Android.Content
     /// </summary>
     public partial class IntentFilter : Java.Lang.Object
     {
-        /// <summary>The highest priority.</summary>
-        public const int SystemHighPriority = 1000;
-
-        /// <summary>The lowest priority.</summary>
-        public const int SystemLowPriority = -1000;
-
         private readonly List<string> actions = new List<string>();
         private readonly List<string> categories = new List<string>();
         private readonly List<string> schemes = new List<string>();
@@ -79,31 +73,10 @@ namespace Android.Content
             }
         }
 
-        /// <summary>Adds a data scheme.</summary>
-        public void AddDataScheme(string scheme)
-        {
-            if (scheme != null && !schemes.Contains(scheme))
-            {
-                schemes.Add(scheme);
-            }
-        }
-
         /// <summary>Whether the filter has an action.</summary>
         public bool HasAction(string action)
         {
             return action != null && actions.Contains(action);
-        }
-
-        /// <summary>The number of actions.</summary>
-        public int CountActions()
-        {
-            return actions.Count;
-        }
-
-        /// <summary>The action at <paramref name="index"/>.</summary>
-        public string GetAction(int index)
-        {
-            return actions[index];
         }
 
         /// <summary>Whether an intent matches the action, the categories and the data scheme.</summary>

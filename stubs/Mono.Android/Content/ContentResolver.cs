@@ -11,9 +11,6 @@ namespace Android.Content
     /// </summary>
     public partial class ContentResolver : Java.Lang.Object
     {
-        /// <summary>The scheme of content URIs.</summary>
-        public const string SchemeContent = "content";
-
         /// <summary>The scheme of file URIs.</summary>
         public const string SchemeFile = "file";
 
@@ -31,12 +28,6 @@ namespace Android.Content
         public Stream OpenInputStream(Android.Net.Uri uri)
         {
             return new FileStream(FilePath(uri), FileMode.Open, FileAccess.Read);
-        }
-
-        /// <summary>Opens the content of a URI for writing (file: URIs and absolute paths).</summary>
-        public Stream OpenOutputStream(Android.Net.Uri uri)
-        {
-            return new FileStream(FilePath(uri), FileMode.Create, FileAccess.Write);
         }
 
         private static string FilePath(Android.Net.Uri uri)
@@ -111,11 +102,6 @@ namespace Android.Content
             return Android.Net.Uri.WithAppendedPath(contentUri, id.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        /// <summary>The id at the end of a URI, or -1.</summary>
-        public static long ParseId(Android.Net.Uri contentUri)
-        {
-            return long.TryParse(contentUri?.LastPathSegment, out long id) ? id : -1;
-        }
     }
 
     /// <summary>
@@ -162,9 +148,6 @@ namespace Android.Content
 
         /// <summary>The clip on the clipboard.</summary>
         public ClipData PrimaryClip { get; set; }
-
-        /// <summary>Whether there is a clip.</summary>
-        public bool HasPrimaryClip => PrimaryClip != null;
 
         /// <summary>The text on the clipboard.</summary>
         public string Text

@@ -20,11 +20,6 @@ namespace Android.Content
         /// <summary>The theme of the context.</summary>
         public virtual Resources.Theme Theme => theme ?? (theme = Resources.NewTheme());
 
-        /// <summary>Sets the theme (the stand-in keeps one theme).</summary>
-        public virtual void SetTheme(int resid)
-        {
-        }
-
         /// <summary>A string resource.</summary>
         public string GetString(int resId)
         {

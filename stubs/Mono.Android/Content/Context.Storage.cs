@@ -18,9 +18,6 @@ namespace Android.Content
         /// <summary>The app's private data folder.</summary>
         public virtual Java.IO.File DataDir => new Java.IO.File(ApplicationHost.Folder(string.Empty));
 
-        /// <summary>The app's cache folder on the external storage.</summary>
-        public virtual Java.IO.File ExternalCacheDir => new Java.IO.File(ApplicationHost.Folder(Path.Combine("external", "Android", "data", PackageName, "cache")));
-
         /// <summary>The app's files folder of a kind on the external storage (the folder is created).</summary>
         public virtual Java.IO.File GetExternalFilesDir(string type)
         {
@@ -38,29 +35,10 @@ namespace Android.Content
             return new[] { GetExternalFilesDir(type) };
         }
 
-        /// <summary>A private folder of the app (the folder is created).</summary>
-        public virtual Java.IO.File GetDir(string name, FileCreationMode mode)
-        {
-            return new Java.IO.File(ApplicationHost.Folder("app_" + name));
-        }
-
         /// <summary>The path of a database of the app.</summary>
         public virtual Java.IO.File GetDatabasePath(string name)
         {
             return new Java.IO.File(Path.Combine(ApplicationHost.Folder("databases"), name));
-        }
-
-        /// <summary>Opens a private file for writing.</summary>
-        public virtual Stream OpenFileOutput(string name, FileCreationMode mode)
-        {
-            string path = Path.Combine(ApplicationHost.Folder("files"), name);
-            return new FileStream(path, (mode & FileCreationMode.Append) != 0 ? FileMode.Append : FileMode.Create, FileAccess.Write);
-        }
-
-        /// <summary>Opens a private file for reading.</summary>
-        public virtual Stream OpenFileInput(string name)
-        {
-            return new FileStream(Path.Combine(ApplicationHost.Folder("files"), name), FileMode.Open, FileAccess.Read);
         }
 
         /// <summary>Deletes a private file.</summary>

@@ -55,8 +55,6 @@ namespace Android.Content
         public const string ActivityService = "activity";
         /// <summary>The alarm manager service.</summary>
         public const string AlarmService = "alarm";
-        /// <summary>The audio manager service.</summary>
-        public const string AudioService = "audio";
         /// <summary>The clipboard service.</summary>
         public const string ClipboardService = "clipboard";
         /// <summary>The connectivity manager service.</summary>
@@ -65,8 +63,6 @@ namespace Android.Content
         public const string DownloadService = "download";
         /// <summary>The input method manager service.</summary>
         public const string InputMethodService = "input_method";
-        /// <summary>The keyguard manager service.</summary>
-        public const string KeyguardService = "keyguard";
         /// <summary>The layout inflater service.</summary>
         public const string LayoutInflaterService = "layout_inflater";
         /// <summary>The location manager service.</summary>
@@ -79,8 +75,6 @@ namespace Android.Content
         public const string SensorService = "sensor";
         /// <summary>The telephony manager service.</summary>
         public const string TelephonyService = "phone";
-        /// <summary>The vibrator service.</summary>
-        public const string VibratorService = "vibrator";
         /// <summary>The Wi-Fi manager service.</summary>
         public const string WifiService = "wifi";
         /// <summary>The window manager service.</summary>
@@ -205,10 +199,5 @@ namespace Android.Content
             return Android.Content.PM.Permission.Granted;
         }
 
-        /// <summary>Whether a process holds a permission (the device grants every permission).</summary>
-        public virtual Android.Content.PM.Permission CheckCallingOrSelfPermission(string permission)
-        {
-            return Android.Content.PM.Permission.Granted;
-        }
     }
 }

@@ -75,11 +75,6 @@ namespace Android.Content
         /// <summary>The class name.</summary>
         public string ClassName { get; }
 
-        /// <summary>The class name without the package, when it starts with it.</summary>
-        public string ShortClassName => PackageName != null && ClassName != null && ClassName.StartsWith(PackageName + ".", StringComparison.Ordinal)
-            ? ClassName.Substring(PackageName.Length)
-            : ClassName;
-
         /// <summary>The .NET type of the component, when known.</summary>
         internal Type ComponentType { get; }
 
@@ -103,22 +98,12 @@ namespace Android.Content
     {
         /// <summary>Display data to the user.</summary>
         public const string ActionView = "android.intent.action.VIEW";
-        /// <summary>Edit data.</summary>
-        public const string ActionEdit = "android.intent.action.EDIT";
         /// <summary>Dial a number.</summary>
         public const string ActionDial = "android.intent.action.DIAL";
-        /// <summary>Call a number.</summary>
-        public const string ActionCall = "android.intent.action.CALL";
         /// <summary>Send a message to the data's address.</summary>
         public const string ActionSendto = "android.intent.action.SENDTO";
-        /// <summary>Send data.</summary>
-        public const string ActionSend = "android.intent.action.SEND";
         /// <summary>The main entry point.</summary>
         public const string ActionMain = "android.intent.action.MAIN";
-        /// <summary>Pick an item.</summary>
-        public const string ActionPick = "android.intent.action.PICK";
-        /// <summary>Get content.</summary>
-        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         /// <summary>Open a document.</summary>
         public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         /// <summary>Choose an activity.</summary>
@@ -129,36 +114,18 @@ namespace Android.Content
         public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
         /// <summary>System dialogs should close.</summary>
         public const string ActionCloseSystemDialogs = "android.intent.action.CLOSE_SYSTEM_DIALOGS";
-        /// <summary>The screen turned on.</summary>
-        public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
-        /// <summary>The screen turned off.</summary>
-        public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
-        /// <summary>The time zone changed.</summary>
-        public const string ActionTimezoneChanged = "android.intent.action.TIMEZONE_CHANGED";
         /// <summary>The launcher category.</summary>
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        /// <summary>The default category.</summary>
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
-        /// <summary>The browsable category.</summary>
-        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
         /// <summary>Openable data only.</summary>
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
         /// <summary>E-mail addresses to send to.</summary>
         public const string ExtraEmail = "android.intent.extra.EMAIL";
-        /// <summary>A subject.</summary>
-        public const string ExtraSubject = "android.intent.extra.SUBJECT";
         /// <summary>A text.</summary>
         public const string ExtraText = "android.intent.extra.TEXT";
-        /// <summary>A stream of data.</summary>
-        public const string ExtraStream = "android.intent.extra.STREAM";
         /// <summary>A title.</summary>
         public const string ExtraTitle = "android.intent.extra.TITLE";
         /// <summary>An intent inside a chooser.</summary>
         public const string ExtraIntent = "android.intent.extra.INTENT";
-        /// <summary>Whether several items may be picked.</summary>
-        public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
-        /// <summary>The MIME types accepted.</summary>
-        public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
 
         private Bundle extras;
         private readonly List<string> categories = new List<string>();
@@ -220,9 +187,6 @@ namespace Android.Content
 
         /// <summary>The data URI.</summary>
         public virtual Android.Net.Uri Data { get; set; }
-
-        /// <summary>The data as a string.</summary>
-        public string DataString => Data?.ToString();
 
         /// <summary>The MIME type.</summary>
         public virtual string Type { get; set; }
@@ -295,14 +259,6 @@ namespace Android.Content
             return this;
         }
 
-        /// <summary>Sets the data and the type.</summary>
-        public Intent SetDataAndType(Android.Net.Uri data, string type)
-        {
-            Data = data;
-            Type = type;
-            return this;
-        }
-
         /// <summary>Replaces the flags.</summary>
         public Intent SetFlags(ActivityFlags flags)
         {
@@ -327,37 +283,10 @@ namespace Android.Content
             return this;
         }
 
-        /// <summary>Whether the intent has a category.</summary>
-        public bool HasCategory(string category)
-        {
-            return categories.Contains(category);
-        }
-
         /// <summary>Names a component of the app by its .NET type.</summary>
         public Intent SetClass(Context packageContext, System.Type cls)
         {
             Component = new ComponentName(packageContext, cls);
-            return this;
-        }
-
-        /// <summary>Names a component by its class name.</summary>
-        public Intent SetClassName(Context packageContext, string className)
-        {
-            Component = new ComponentName(packageContext, className);
-            return this;
-        }
-
-        /// <summary>Names a component.</summary>
-        public Intent SetComponent(ComponentName component)
-        {
-            Component = component;
-            return this;
-        }
-
-        /// <summary>Limits the intent to a package.</summary>
-        public Intent SetPackage(string packageName)
-        {
-            Package = packageName;
             return this;
         }
 
@@ -377,32 +306,6 @@ namespace Android.Content
             chooser.PutExtra(ExtraIntent, target);
             chooser.PutExtra(ExtraTitle, title);
             return chooser;
-        }
-
-        /// <summary>Whether an extra is present.</summary>
-        public bool HasExtra(string name)
-        {
-            return extras != null && extras.ContainsKey(name);
-        }
-
-        /// <summary>Removes an extra.</summary>
-        public void RemoveExtra(string name)
-        {
-            extras?.Remove(name);
-        }
-
-        /// <summary>Adds every extra of <paramref name="src"/>.</summary>
-        public Intent PutExtras(Bundle src)
-        {
-            Ensure().PutAll(src);
-            return this;
-        }
-
-        /// <summary>Replaces the extras.</summary>
-        public Intent ReplaceExtras(Bundle src)
-        {
-            extras = src == null ? null : new Bundle(src);
-            return this;
         }
 
         /// <summary>Adds a string extra.</summary>
@@ -438,9 +341,6 @@ namespace Android.Content
         /// <summary>Adds a string array extra.</summary>
         public Intent PutExtra(string name, string[] value) { Ensure().Write(name, value); return this; }
 
-        /// <summary>Adds a string list extra.</summary>
-        public Intent PutStringArrayListExtra(string name, IList<string> value) { Ensure().PutStringArrayList(name, value); return this; }
-
         /// <summary>A string extra, or null.</summary>
         public string GetStringExtra(string name) => extras?.Read<string>(name, null);
 
@@ -453,29 +353,8 @@ namespace Android.Content
         /// <summary>A bool extra, or <paramref name="defaultValue"/>.</summary>
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
 
-        /// <summary>A double extra, or <paramref name="defaultValue"/>.</summary>
-        public double GetDoubleExtra(string name, double defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
-
-        /// <summary>A float extra, or <paramref name="defaultValue"/>.</summary>
-        public float GetFloatExtra(string name, float defaultValue) => extras == null ? defaultValue : extras.Read(name, defaultValue);
-
         /// <summary>A bundle extra, or null.</summary>
         public Bundle GetBundleExtra(string name) => extras?.Read<Bundle>(name, null);
-
-        /// <summary>A parcelable extra, or null.</summary>
-        public Java.Lang.Object GetParcelableExtra(string name) => extras?.Read<IParcelable>(name, null) as Java.Lang.Object;
-
-        /// <summary>An int array extra, or null.</summary>
-        public int[] GetIntArrayExtra(string name) => extras?.Read<int[]>(name, null);
-
-        /// <summary>A long array extra, or null.</summary>
-        public long[] GetLongArrayExtra(string name) => extras?.Read<long[]>(name, null);
-
-        /// <summary>A string array extra, or null.</summary>
-        public string[] GetStringArrayExtra(string name) => extras?.Read<string[]>(name, null);
-
-        /// <summary>A string list extra, or null.</summary>
-        public IList<string> GetStringArrayListExtra(string name) => extras?.GetStringArrayList(name);
 
         /// <inheritdoc/>
         public int DescribeContents()

@@ -24,8 +24,6 @@ namespace Android.Graphics
                 this.name = name;
             }
 
-            /// <summary>8 bits alpha only.</summary>
-            public static Config Alpha8 { get; } = new Config("ALPHA_8");
             /// <summary>16 bits RGB.</summary>
             public static Config Rgb565 { get; } = new Config("RGB_565");
             /// <summary>16 bits ARGB.</summary>
@@ -53,8 +51,6 @@ namespace Android.Graphics
             public static CompressFormat Jpeg { get; } = new CompressFormat("JPEG");
             /// <summary>PNG.</summary>
             public static CompressFormat Png { get; } = new CompressFormat("PNG");
-            /// <summary>WebP.</summary>
-            public static CompressFormat Webp { get; } = new CompressFormat("WEBP");
 
             /// <inheritdoc/>
             public override string ToString() => name;
@@ -110,12 +106,6 @@ namespace Android.Graphics
             stream.Write(bytes, 0, bytes.Length);
             stream.Flush();
             return true;
-        }
-
-        /// <summary>Sets every pixel to <paramref name="color"/>; the stand-in keeps no pixels.</summary>
-        public void EraseColor(Color color)
-        {
-            encoded = null;
         }
 
         /// <summary>A new empty bitmap.</summary>

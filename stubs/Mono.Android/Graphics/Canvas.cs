@@ -101,11 +101,6 @@ namespace Android.Graphics
         {
         }
 
-        /// <summary>Draws a line.</summary>
-        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
-        {
-        }
-
         /// <summary>Draws a path.</summary>
         public void DrawPath(Path path, Paint paint)
         {

@@ -87,18 +87,6 @@ namespace Android.Graphics
             return new Color(red, green, blue);
         }
 
-        /// <summary>The alpha component of a packed colour.</summary>
-        public static int GetAlphaComponent(int color) => (color >> 24) & 0xFF;
-
-        /// <summary>The red component of a packed colour.</summary>
-        public static int GetRedComponent(int color) => (color >> 16) & 0xFF;
-
-        /// <summary>The green component of a packed colour.</summary>
-        public static int GetGreenComponent(int color) => (color >> 8) & 0xFF;
-
-        /// <summary>The blue component of a packed colour.</summary>
-        public static int GetBlueComponent(int color) => color & 0xFF;
-
         /// <summary>
         /// Parses "#RRGGBB", "#AARRGGBB" or a colour name (red, blue, green, black, white, gray, grey,
         /// lightgray, darkgray, yellow, cyan, magenta, aqua, fuchsia, lime, maroon, navy, olive,

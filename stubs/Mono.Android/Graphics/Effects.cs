@@ -26,8 +26,6 @@ namespace Android.Graphics
             /// <summary>Repeat the image.</summary>
             public static TileMode Repeat { get; } = new TileMode();
 
-            /// <summary>Repeat the image mirrored.</summary>
-            public static TileMode Mirror { get; } = new TileMode();
         }
 
         /// <summary>Creates a shader.</summary>
@@ -105,10 +103,6 @@ namespace Android.Graphics
         {
         }
 
-        /// <summary>Sets the saturation.</summary>
-        public void SetSaturation(float sat)
-        {
-        }
     }
 
     /// <summary>
@@ -143,20 +137,8 @@ namespace Android.Graphics
 
             /// <summary>Clear.</summary>
             public static Mode Clear { get; } = new Mode();
-            /// <summary>Source.</summary>
-            public static Mode Src { get; } = new Mode();
-            /// <summary>Destination.</summary>
-            public static Mode Dst { get; } = new Mode();
-            /// <summary>Source over.</summary>
-            public static Mode SrcOver { get; } = new Mode();
-            /// <summary>Source in.</summary>
-            public static Mode SrcIn { get; } = new Mode();
             /// <summary>Source atop.</summary>
             public static Mode SrcAtop { get; } = new Mode();
-            /// <summary>Destination in.</summary>
-            public static Mode DstIn { get; } = new Mode();
-            /// <summary>Destination out.</summary>
-            public static Mode DstOut { get; } = new Mode();
             /// <summary>Multiply.</summary>
             public static Mode Multiply { get; } = new Mode();
             /// <summary>Screen.</summary>

@@ -10,14 +10,8 @@ namespace Android.Graphics
     {
         /// <summary>Index of the x scale in the values.</summary>
         public const int MscaleX = 0;
-        /// <summary>Index of the x skew in the values.</summary>
-        public const int MskewX = 1;
         /// <summary>Index of the x translation in the values.</summary>
         public const int MtransX = 2;
-        /// <summary>Index of the y skew in the values.</summary>
-        public const int MskewY = 3;
-        /// <summary>Index of the y scale in the values.</summary>
-        public const int MscaleY = 4;
         /// <summary>Index of the y translation in the values.</summary>
         public const int MtransY = 5;
 
@@ -88,12 +82,6 @@ namespace Android.Graphics
             Array.Copy(v, values, 9);
         }
 
-        /// <summary>Sets the nine values.</summary>
-        public void SetValues(float[] values)
-        {
-            v = (float[])values.Clone();
-        }
-
         /// <summary>Sets the matrix to a scale.</summary>
         public void SetScale(float sx, float sy)
         {
@@ -143,11 +131,5 @@ namespace Android.Graphics
             return true;
         }
 
-        /// <summary>Pre-concatenates a translation.</summary>
-        public bool PreTranslate(float dx, float dy)
-        {
-            v = Multiply(v, Translate(dx, dy));
-            return true;
-        }
     }
 }

@@ -49,9 +49,6 @@ namespace Android.Graphics
             /// <summary>Stroke the geometry.</summary>
             public static Style Stroke { get; } = new Style("STROKE");
 
-            /// <summary>Fill and stroke the geometry.</summary>
-            public static Style FillAndStroke { get; } = new Style("FILL_AND_STROKE");
-
             /// <inheritdoc/>
             public override string ToString() => name;
         }

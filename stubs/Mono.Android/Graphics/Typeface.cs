@@ -36,26 +36,11 @@ namespace Android.Graphics
         /// <summary>The style of the typeface.</summary>
         public TypefaceStyle Style { get; }
 
-        /// <summary>Whether the style includes bold.</summary>
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-
-        /// <summary>Whether the style includes italic.</summary>
-        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
-
         /// <summary>The default typeface.</summary>
         public static Typeface Default { get; } = new Typeface("sans-serif", TypefaceStyle.Normal);
 
         /// <summary>The default bold typeface.</summary>
         public static Typeface DefaultBold { get; } = new Typeface("sans-serif", TypefaceStyle.Bold);
-
-        /// <summary>The monospace typeface.</summary>
-        public static Typeface Monospace { get; } = new Typeface("monospace", TypefaceStyle.Normal);
-
-        /// <summary>The sans-serif typeface.</summary>
-        public static Typeface SansSerif { get; } = new Typeface("sans-serif", TypefaceStyle.Normal);
-
-        /// <summary>The serif typeface.</summary>
-        public static Typeface Serif { get; } = new Typeface("serif", TypefaceStyle.Normal);
 
         /// <summary>A typeface of <paramref name="family"/> with <paramref name="style"/>.</summary>
         public static Typeface Create(Typeface family, TypefaceStyle style)
@@ -69,10 +54,5 @@ namespace Android.Graphics
             return new Typeface(familyName ?? "sans-serif", style);
         }
 
-        /// <summary>A typeface read from a font file.</summary>
-        public static Typeface CreateFromFile(string path)
-        {
-            return new Typeface(path, TypefaceStyle.Normal);
-        }
     }
 }

@@ -94,8 +94,6 @@ namespace Android.Hardware
         /// <summary>The accuracy.</summary>
         public SensorStatus Accuracy => SensorStatus.AccuracyHigh;
 
-        /// <summary>When the reading was taken (ns).</summary>
-        public long Timestamp { get; internal set; }
     }
 
     /// <summary>

@@ -82,9 +82,6 @@ namespace Android.Locations
         {
         }
 
-        /// <summary>Whether a geocoding service is present (no).</summary>
-        public static bool IsPresent => false;
-
         /// <summary>The addresses of a name (none).</summary>
         public Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults)
         {

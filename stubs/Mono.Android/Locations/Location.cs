@@ -123,29 +123,6 @@ namespace Android.Locations
             return results[0];
         }
 
-        /// <summary>The initial bearing in degrees to <paramref name="dest"/>.</summary>
-        public float BearingTo(Location dest)
-        {
-            var results = new float[2];
-            ComputeDistanceAndBearing(Latitude, Longitude, dest.Latitude, dest.Longitude, results);
-            return results[1];
-        }
-
-        /// <summary>
-        /// The distance in metres between two points in results[0], and, when results is longer, the
-        /// initial bearing in results[1] and the final bearing in results[2].
-        /// </summary>
-        public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
-        {
-            if (results == null || results.Length < 1)
-            {
-                throw new Java.Lang.IllegalArgumentException("results is null or has length < 1");
-            }
-            var all = new float[3];
-            ComputeDistanceAndBearing(startLatitude, startLongitude, endLatitude, endLongitude, all);
-            Array.Copy(all, results, Math.Min(results.Length, 3));
-        }
-
         /// <summary>Vincenty's inverse formula on the WGS84 ellipsoid, as android.location.Location computes it.</summary>
         private static void ComputeDistanceAndBearing(double lat1, double lon1, double lat2, double lon2, float[] results)
         {

@@ -53,12 +53,6 @@ namespace Android.Locations
         /// <summary>The passive provider.</summary>
         public const string PassiveProvider = "passive";
 
-        /// <summary>The fused provider.</summary>
-        public const string FusedProvider = "fused";
-
-        /// <summary>The broadcast sent when providers change.</summary>
-        public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
-
         private static readonly object Gate = new object();
         private static readonly List<KeyValuePair<ILocationListener, Looper>> Listeners = new List<KeyValuePair<ILocationListener, Looper>>();
         private static Location last;
@@ -114,12 +108,6 @@ namespace Android.Locations
 
         /// <summary>The names of every provider.</summary>
         public IList<string> AllProviders => new List<string> { GpsProvider, NetworkProvider, PassiveProvider };
-
-        /// <summary>The names of the providers (enabled ones only when asked).</summary>
-        public IList<string> GetProviders(bool enabledOnly)
-        {
-            return enabledOnly && !IsLocationEnabled ? new List<string> { PassiveProvider } : AllProviders;
-        }
 
         /// <summary>Whether location is on.</summary>
         public bool IsLocationEnabled

@@ -55,24 +55,14 @@ namespace Android.Media
         public const string TagGpsLongitudeRef = "GPSLongitudeRef";
         /// <summary>The altitude tag.</summary>
         public const string TagGpsAltitude = "GPSAltitude";
-        /// <summary>The altitude reference tag.</summary>
-        public const string TagGpsAltitudeRef = "GPSAltitudeRef";
         /// <summary>The dilution of precision tag.</summary>
         public const string TagGpsDop = "GPSDOP";
-        /// <summary>The GPS time tag.</summary>
-        public const string TagGpsTimestamp = "GPSTimeStamp";
-        /// <summary>The GPS date tag.</summary>
-        public const string TagGpsDatestamp = "GPSDateStamp";
         /// <summary>The user comment tag.</summary>
         public const string TagUserComment = "UserComment";
         /// <summary>The image width tag.</summary>
         public const string TagImageWidth = "ImageWidth";
         /// <summary>The image length tag.</summary>
         public const string TagImageLength = "ImageLength";
-        /// <summary>The make tag.</summary>
-        public const string TagMake = "Make";
-        /// <summary>The model tag.</summary>
-        public const string TagModel = "Model";
 
         private readonly string store;
         private readonly Dictionary<string, string> tags = new Dictionary<string, string>();

@@ -32,17 +32,12 @@ namespace Android.Net
         /// <summary>Whether the network is connected.</summary>
         public bool IsConnected { get; }
 
-        /// <summary>Whether the network is connected or connecting.</summary>
-        public bool IsConnectedOrConnecting => IsConnected;
-
         /// <summary>Whether the network is available.</summary>
         public bool IsAvailable => IsConnected;
 
         /// <summary>The kind of network (Wi-Fi).</summary>
         public ConnectivityType Type => ConnectivityType.Wifi;
 
-        /// <summary>The name of the kind of network.</summary>
-        public string TypeName => "WIFI";
     }
 
     /// <summary>

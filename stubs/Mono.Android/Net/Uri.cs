@@ -58,26 +58,11 @@ namespace Android.Net
         /// <summary>The decoded path segments.</summary>
         public abstract IList<string> PathSegments { get; }
 
-        /// <summary>Whether the URI has a scheme.</summary>
-        public bool IsAbsolute => Scheme != null;
-
-        /// <summary>Whether the URI has no scheme.</summary>
-        public bool IsRelative => Scheme == null;
-
         /// <summary>Whether the scheme-specific part starts with a slash.</summary>
         public abstract bool IsHierarchical { get; }
 
-        /// <summary>Whether the URI is absolute and not hierarchical.</summary>
-        public bool IsOpaque => !IsHierarchical;
-
         /// <summary>The last decoded path segment, or null.</summary>
         public string LastPathSegment => PathSegments.Count == 0 ? null : PathSegments[PathSegments.Count - 1];
-
-        /// <summary>The first decoded value of a query parameter, or null.</summary>
-        public string GetQueryParameter(string key)
-        {
-            return GetQueryParameters(key).FirstOrDefault();
-        }
 
         /// <summary>The decoded values of a query parameter.</summary>
         public IList<string> GetQueryParameters(string key)
@@ -100,30 +85,6 @@ namespace Android.Net
             return values;
         }
 
-        /// <summary>The names of the query parameters.</summary>
-        public ICollection<string> QueryParameterNames
-        {
-            get
-            {
-                var names = new List<string>();
-                string query = EncodedQuery;
-                if (query == null)
-                {
-                    return names;
-                }
-                foreach (string pair in query.Split('&'))
-                {
-                    int eq = pair.IndexOf('=');
-                    string name = Decode(eq < 0 ? pair : pair.Substring(0, eq));
-                    if (!names.Contains(name))
-                    {
-                        names.Add(name);
-                    }
-                }
-                return names;
-            }
-        }
-
         /// <summary>Parses a URI string; never fails.</summary>
         public static Uri Parse(string uriString)
         {
@@ -132,17 +93,6 @@ namespace Android.Net
                 throw new ArgumentNullException(nameof(uriString));
             }
             return new StringUri(uriString);
-        }
-
-        /// <summary>A URI from a scheme, a scheme-specific part and a fragment, which are encoded.</summary>
-        public static Uri FromParts(string scheme, string ssp, string fragment)
-        {
-            string text = scheme + ":" + Encode(ssp, "@:/");
-            if (fragment != null)
-            {
-                text += "#" + Encode(fragment);
-            }
-            return new StringUri(text);
         }
 
         /// <summary><paramref name="baseUri"/> with an encoded path segment added.</summary>

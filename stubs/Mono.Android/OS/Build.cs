@@ -72,13 +72,8 @@ namespace Android.OS
         /// <summary>The model of the device.</summary>
         public static string Model { get; set; } = "Device stand-in";
 
-        /// <summary>The brand of the device.</summary>
-        public static string Brand { get; set; } = "Stand-in";
-
         /// <summary>The name of the device.</summary>
         public static string Device { get; set; } = "standin";
 
-        /// <summary>The serial number.</summary>
-        public static string Serial { get; set; } = "unknown";
     }
 }

@@ -98,9 +98,6 @@ namespace Android.OS
         /// <summary>A long, or <paramref name="defaultValue"/>.</summary>
         public long GetLong(string key, long defaultValue) => Read(key, defaultValue);
 
-        /// <summary>Sets a double.</summary>
-        public void PutDouble(string key, double value) => Write(key, value);
-
         /// <summary>A double, or 0.</summary>
         public double GetDouble(string key) => Read(key, 0d);
 
@@ -121,15 +118,6 @@ namespace Android.OS
 
         /// <summary>An int array, or null.</summary>
         public int[] GetIntArray(string key) => Read<int[]>(key, null);
-
-        /// <summary>Sets a long array.</summary>
-        public void PutLongArray(string key, long[] value) => Write(key, value);
-
-        /// <summary>A long array, or null.</summary>
-        public long[] GetLongArray(string key) => Read<long[]>(key, null);
-
-        /// <summary>Sets a string array.</summary>
-        public void PutStringArray(string key, string[] value) => Write(key, value);
 
         /// <summary>A string array, or null.</summary>
         public string[] GetStringArray(string key) => Read<string[]>(key, null);
@@ -176,18 +164,6 @@ namespace Android.OS
         /// <summary>A float, or <paramref name="defaultValue"/>.</summary>
         public float GetFloat(string key, float defaultValue) => Read(key, defaultValue);
 
-        /// <summary>Sets a nested bundle.</summary>
-        public void PutBundle(string key, Bundle value) => Write(key, value);
-
-        /// <summary>A nested bundle, or null.</summary>
-        public Bundle GetBundle(string key) => Read<Bundle>(key, null);
-
-        /// <summary>Sets a parcelable.</summary>
-        public void PutParcelable(string key, IParcelable value) => Write(key, value);
-
-        /// <summary>A parcelable, or null.</summary>
-        public Java.Lang.Object GetParcelable(string key) => Read<IParcelable>(key, null) as Java.Lang.Object;
-
         /// <summary>Sets a list of parcelables.</summary>
         public void PutParcelableArrayList(string key, IList<IParcelable> value) => Write(key, value == null ? null : new List<IParcelable>(value));
 
@@ -199,12 +175,6 @@ namespace Android.OS
 
         /// <summary>A string list, or null.</summary>
         public IList<string> GetStringArrayList(string key) => Read<List<string>>(key, null);
-
-        /// <summary>Sets a char sequence.</summary>
-        public void PutCharSequence(string key, string value) => Write(key, value);
-
-        /// <summary>A char sequence, or null.</summary>
-        public string GetCharSequence(string key) => Read<string>(key, null);
 
         /// <summary>The value of a key, or null.</summary>
         public Java.Lang.Object Get(string key)

@@ -16,18 +16,6 @@ namespace Android.OS
         /// <summary>The standard folder for downloads.</summary>
         public static string DirectoryDownloads => "Download";
 
-        /// <summary>The standard folder for pictures.</summary>
-        public static string DirectoryPictures => "Pictures";
-
-        /// <summary>The standard folder for camera pictures.</summary>
-        public static string DirectoryDcim => "DCIM";
-
-        /// <summary>The standard folder for documents.</summary>
-        public static string DirectoryDocuments => "Documents";
-
-        /// <summary>The state of the external storage.</summary>
-        public static string ExternalStorageState => MediaMounted;
-
         /// <summary>The state of the storage that holds <paramref name="path"/>.</summary>
         public static string GetExternalStorageState(Java.IO.File path)
         {
@@ -40,9 +28,6 @@ namespace Android.OS
             return false;
         }
 
-        /// <summary>Whether the external storage can be removed (never here).</summary>
-        public static bool IsExternalStorageRemovable => false;
-
         /// <summary>The root of the external storage.</summary>
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Folder("external"));
 
@@ -51,15 +36,6 @@ namespace Android.OS
 
         /// <summary>The system root folder.</summary>
         public static Java.IO.File RootDirectory => new Java.IO.File(Folder("system"));
-
-        /// <summary>The download cache folder.</summary>
-        public static Java.IO.File DownloadCacheDirectory => new Java.IO.File(Folder("cache"));
-
-        /// <summary>A standard public folder of the external storage.</summary>
-        public static Java.IO.File GetExternalStoragePublicDirectory(string type)
-        {
-            return new Java.IO.File(Folder(Path.Combine("external", type ?? string.Empty)));
-        }
 
         internal static string Folder(string relative)
         {

@@ -62,10 +62,5 @@ namespace Android.OS
             Looper.Remove(r);
         }
 
-        /// <summary>Removes everything this handler queued (with a null token).</summary>
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token)
-        {
-            Looper.Remove(token ?? (object)this);
-        }
     }
 }

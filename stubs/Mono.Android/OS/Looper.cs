@@ -97,12 +97,6 @@ namespace Android.OS
             }
         }
 
-        /// <summary>Stops the loop now, dropping the messages left.</summary>
-        public void QuitSafely()
-        {
-            Quit();
-        }
-
         /// <summary>Queues <paramref name="action"/> to run after <paramref name="delayMillis"/> ms.</summary>
         internal bool Enqueue(Action action, long delayMillis, object token)
         {

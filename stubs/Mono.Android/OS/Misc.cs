@@ -23,12 +23,6 @@ namespace Android.OS
             return Boot.ElapsedMilliseconds;
         }
 
-        /// <summary>Milliseconds since the device started, not counting deep sleep.</summary>
-        public static long UptimeMillis()
-        {
-            return Boot.ElapsedMilliseconds;
-        }
-
         /// <summary>Milliseconds the calling thread has run.</summary>
         public static long CurrentThreadTimeMillis()
         {
@@ -198,15 +192,5 @@ namespace Android.OS
             return System.Environment.ProcessId;
         }
 
-        /// <summary>The user id of the process.</summary>
-        public static int MyUid()
-        {
-            return 10000;
-        }
-
-        /// <summary>Ends a process; the stand-in device does not end its own process.</summary>
-        public static void KillProcess(int pid)
-        {
-        }
     }
 }

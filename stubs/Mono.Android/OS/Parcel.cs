@@ -66,18 +66,6 @@ namespace Android.OS
             position = 0;
         }
 
-        /// <summary>The number of values.</summary>
-        public int DataSize() => values.Count;
-
-        /// <summary>The read position.</summary>
-        public int DataPosition() => position;
-
-        /// <summary>Moves the read position.</summary>
-        public void SetDataPosition(int pos)
-        {
-            position = pos;
-        }
-
         private T Next<T>()
         {
             if (position >= values.Count)
@@ -93,24 +81,6 @@ namespace Android.OS
 
         /// <summary>Reads an int.</summary>
         public int ReadInt() => Next<int>();
-
-        /// <summary>Writes a long.</summary>
-        public void WriteLong(long val) => values.Add(val);
-
-        /// <summary>Reads a long.</summary>
-        public long ReadLong() => Next<long>();
-
-        /// <summary>Writes a float.</summary>
-        public void WriteFloat(float val) => values.Add(val);
-
-        /// <summary>Reads a float.</summary>
-        public float ReadFloat() => Next<float>();
-
-        /// <summary>Writes a double.</summary>
-        public void WriteDouble(double val) => values.Add(val);
-
-        /// <summary>Reads a double.</summary>
-        public double ReadDouble() => Next<double>();
 
         /// <summary>Writes a string.</summary>
         public void WriteString(string val) => values.Add(val);

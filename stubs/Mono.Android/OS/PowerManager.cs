@@ -102,10 +102,5 @@ namespace Android.OS
         /// <summary>The extra with the maximum level.</summary>
         public const string ExtraScale = "scale";
 
-        /// <summary>The extra with the charging status.</summary>
-        public const string ExtraStatus = "status";
-
-        /// <summary>The extra with the power source.</summary>
-        public const string ExtraPlugged = "plugged";
     }
 }

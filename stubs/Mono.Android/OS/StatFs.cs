@@ -42,13 +42,5 @@ namespace Android.OS
         /// <summary>The number of free blocks that the app may use.</summary>
         public int AvailableBlocks => (int)Math.Min(int.MaxValue, AvailableBlocksLong);
 
-        /// <summary>The number of free bytes that the app may use.</summary>
-        public long AvailableBytes => drive.AvailableFreeSpace;
-
-        /// <summary>The number of free bytes.</summary>
-        public long FreeBytes => drive.TotalFreeSpace;
-
-        /// <summary>The number of bytes.</summary>
-        public long TotalBytes => drive.TotalSize;
     }
 }

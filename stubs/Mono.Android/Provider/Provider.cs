@@ -13,9 +13,6 @@ namespace Android.Provider
         /// <summary>The extra with the URI a camera writes its picture to.</summary>
         public const string ExtraOutput = "output";
 
-        /// <summary>The camera's capture action.</summary>
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-
         /// <summary>
         /// The columns of every media item.
         /// </summary>
@@ -109,8 +106,6 @@ namespace Android.Provider
         /// <summary>Shows the location settings.</summary>
         public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
 
-        /// <summary>Shows the settings.</summary>
-        public const string ActionSettings = "android.settings.SETTINGS";
     }
 
     /// <summary>

@@ -13,10 +13,5 @@ namespace Android.Telephony
         {
         }
 
-        /// <summary>The kind of phone (none).</summary>
-        public int PhoneType => 0;
-
-        /// <summary>The network operator's name.</summary>
-        public string NetworkOperatorName => string.Empty;
     }
 }

@@ -19,10 +19,6 @@ namespace Android.Text
             {
             }
 
-            /// <summary>Normal alignment.</summary>
-            public static Alignment AlignNormal { get; } = new Alignment();
-            /// <summary>Opposite alignment.</summary>
-            public static Alignment AlignOpposite { get; } = new Alignment();
             /// <summary>Centred.</summary>
             public static Alignment AlignCenter { get; } = new Alignment();
         }

@@ -27,8 +27,6 @@ namespace Android.Text
             public static TruncateAt Middle { get; } = new TruncateAt("MIDDLE");
             /// <summary>At the end.</summary>
             public static TruncateAt End { get; } = new TruncateAt("END");
-            /// <summary>Scrolling text.</summary>
-            public static TruncateAt Marquee { get; } = new TruncateAt("MARQUEE");
 
             /// <inheritdoc/>
             public override string ToString() => name;

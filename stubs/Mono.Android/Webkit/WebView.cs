@@ -39,11 +39,6 @@ namespace Android.Webkit
             /// <summary>One column.</summary>
             public static LayoutAlgorithm SingleColumn { get; } = new LayoutAlgorithm();
 
-            /// <summary>Narrow columns.</summary>
-            public static LayoutAlgorithm NarrowColumns { get; } = new LayoutAlgorithm();
-
-            /// <summary>Text autosizing.</summary>
-            public static LayoutAlgorithm TextAutosizing { get; } = new LayoutAlgorithm();
         }
 
         /// <summary>Creates settings.</summary>
@@ -63,23 +58,11 @@ namespace Android.Webkit
         /// <summary>Whether content URLs may be loaded.</summary>
         public virtual bool AllowContentAccess { get; set; } = true;
 
-        /// <summary>Whether file URLs may be loaded.</summary>
-        public virtual bool AllowFileAccess { get; set; } = true;
-
         /// <summary>Whether the viewport meta tag is used.</summary>
         public virtual bool UseWideViewPort { get; set; }
 
         /// <summary>Whether the page is zoomed out to fit.</summary>
         public virtual bool LoadWithOverviewMode { get; set; }
-
-        /// <summary>Whether DOM storage is on.</summary>
-        public virtual bool DomStorageEnabled { get; set; }
-
-        /// <summary>The text zoom in percent.</summary>
-        public virtual int TextZoom { get; set; } = 100;
-
-        /// <summary>The default text encoding.</summary>
-        public virtual string DefaultTextEncodingName { get; set; } = "UTF-8";
 
         /// <summary>Whether zoom is supported.</summary>
         public virtual void SetSupportZoom(bool support)
@@ -240,12 +223,6 @@ namespace Android.Webkit
         public void AddJavascriptInterface(Java.Lang.Object obj, string name)
         {
             interfaces[name] = obj;
-        }
-
-        /// <summary>Removes an object the scripts may call.</summary>
-        public void RemoveJavascriptInterface(string name)
-        {
-            interfaces.Remove(name);
         }
 
         /// <summary>Highlights the matches of a text.</summary>

@@ -160,11 +160,6 @@ namespace Android.Content.PM
             return (byte[])bytes.Clone();
         }
 
-        /// <summary>The bytes as hexadecimal text.</summary>
-        public string ToCharsString()
-        {
-            return BitConverter.ToString(bytes).Replace("-", string.Empty).ToLowerInvariant();
-        }
     }
 
     /// <summary>
@@ -193,9 +188,6 @@ namespace Android.Content.PM
         /// <summary>The data folder.</summary>
         public string DataDir { get; set; }
 
-        /// <summary>The API level the app targets.</summary>
-        public int TargetSdkVersion { get; set; } = (int)Android.OS.Build.VERSION.SdkInt;
-
         /// <summary>The application class name.</summary>
         public string ClassName => Android.App.ApplicationHost.Application?.GetType().FullName;
     }
@@ -219,20 +211,12 @@ namespace Android.Content.PM
         /// <summary>The version code.</summary>
         public int VersionCode { get; set; }
 
-        /// <summary>The long version code.</summary>
-        public long LongVersionCode => VersionCode;
-
         /// <summary>The signatures (one, of the package name).</summary>
         public Signature[] Signatures { get; set; }
 
         /// <summary>The application.</summary>
         public ApplicationInfo ApplicationInfo { get; set; }
 
-        /// <summary>When the package was first installed (ms since 1970).</summary>
-        public long FirstInstallTime { get; set; }
-
-        /// <summary>When the package was last updated (ms since 1970).</summary>
-        public long LastUpdateTime { get; set; }
     }
 
     /// <summary>
@@ -240,14 +224,8 @@ namespace Android.Content.PM
     /// </summary>
     public abstract partial class PackageManager : Java.Lang.Object
     {
-        /// <summary>The device has a camera.</summary>
-        public const string FeatureCamera = "android.hardware.camera";
-        /// <summary>The device has a camera flash.</summary>
-        public const string FeatureCameraFlash = "android.hardware.camera.flash";
         /// <summary>The device has telephony.</summary>
         public const string FeatureTelephony = "android.hardware.telephony";
-        /// <summary>The device has GPS.</summary>
-        public const string FeatureLocationGps = "android.hardware.location.gps";
 
         internal static PackageManager Instance { get; } = new DevicePackageManager();
 

@@ -40,12 +40,6 @@ namespace Android.Graphics.Drawables
         {
         }
 
-        /// <summary>Sets the alpha.</summary>
-        public virtual void SetAlpha(int alpha)
-        {
-            Alpha = alpha;
-        }
-
         /// <summary>Sets a colour filter.</summary>
         public virtual void SetColorFilter(ColorFilter colorFilter)
         {
@@ -138,14 +132,5 @@ namespace Android.Graphics.Drawables
             FillColor = new Color(argb);
         }
 
-        /// <summary>Sets the corner radius.</summary>
-        public void SetCornerRadius(float radius)
-        {
-        }
-
-        /// <summary>Sets the stroke.</summary>
-        public void SetStroke(int width, Color color)
-        {
-        }
     }
 }

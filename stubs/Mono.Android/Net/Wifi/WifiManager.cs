@@ -18,8 +18,6 @@ namespace Android.Net.Wifi
         /// <summary>The network id.</summary>
         public int NetworkId { get; set; } = -1;
 
-        /// <summary>The SSID.</summary>
-        public string Ssid { get; set; }
     }
 
     /// <summary>

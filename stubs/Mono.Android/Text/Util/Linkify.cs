@@ -26,10 +26,5 @@ namespace Android.Text.Util
     /// </summary>
     public partial class Linkify : Java.Lang.Object
     {
-        /// <summary>Adds links to <paramref name="text"/>; the stand-in adds none.</summary>
-        public static bool AddLinks(ISpannable text, MatchOptions mask)
-        {
-            return false;
-        }
     }
 }
