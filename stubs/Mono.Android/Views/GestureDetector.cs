@@ -27,15 +27,6 @@ namespace Android.Views
         {
         }
 
-        /// <summary>Creates a detector for a Java reference.</summary>
-        protected GestureDetector(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
-        /// <summary>Whether long presses are reported.</summary>
-        public bool IsLongpressEnabled { get; set; } = true;
-
         /// <summary>
         /// Gives a touch event to the detector; true when the listener handled it.
         /// </summary>
@@ -93,9 +84,6 @@ namespace Android.Views
             /// <summary>A double tap.</summary>
             bool OnDoubleTap(MotionEvent e);
 
-            /// <summary>An event of a double tap.</summary>
-            bool OnDoubleTapEvent(MotionEvent e);
-
             /// <summary>A single tap that is not part of a double tap.</summary>
             bool OnSingleTapConfirmed(MotionEvent e);
         }
@@ -107,12 +95,6 @@ namespace Android.Views
         {
             /// <summary>Creates the listener.</summary>
             public SimpleOnGestureListener()
-            {
-            }
-
-            /// <summary>Creates the listener for a Java reference.</summary>
-            protected SimpleOnGestureListener(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
             {
             }
 
@@ -152,12 +134,6 @@ namespace Android.Views
 
             /// <summary>A double tap.</summary>
             public virtual bool OnDoubleTap(MotionEvent e)
-            {
-                return false;
-            }
-
-            /// <summary>An event of a double tap.</summary>
-            public virtual bool OnDoubleTapEvent(MotionEvent e)
             {
                 return false;
             }

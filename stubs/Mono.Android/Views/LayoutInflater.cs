@@ -34,14 +34,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Creates an inflater for a Java reference.
-        /// </summary>
-        protected LayoutInflater(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
-        /// <summary>
         /// The inflater of a context.
         /// </summary>
         public static LayoutInflater From(Context context)
@@ -61,14 +53,6 @@ namespace Android.Views
         /// The context that the views are made in.
         /// </summary>
         public virtual Context Context { get; }
-
-        /// <summary>
-        /// An inflater like this one for another context.
-        /// </summary>
-        public virtual LayoutInflater CloneInContext(Context newContext)
-        {
-            return new LayoutInflater(newContext);
-        }
 
         /// <summary>
         /// Builds the views of a layout; they are added to <paramref name="root"/> when it is given.

@@ -151,22 +151,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Historical X of a pointer; the current one here.
-        /// </summary>
-        public float GetHistoricalX(int pointerIndex, int pos)
-        {
-            return xs[pointerIndex];
-        }
-
-        /// <summary>
-        /// Historical Y of a pointer; the current one here.
-        /// </summary>
-        public float GetHistoricalY(int pointerIndex, int pos)
-        {
-            return ys[pointerIndex];
-        }
-
-        /// <summary>
         /// Moves the event's positions by the given amounts.
         /// </summary>
         public void OffsetLocation(float deltaX, float deltaY)
@@ -235,14 +219,8 @@ namespace Android.Views
         PointerDown = 5,
         /// <summary>A pointer other than the last went up.</summary>
         PointerUp = 6,
-        /// <summary>A hover moved.</summary>
-        HoverMove = 7,
         /// <summary>A scroll.</summary>
         Scroll = 8,
-        /// <summary>A hover entered.</summary>
-        HoverEnter = 9,
-        /// <summary>A hover left.</summary>
-        HoverExit = 10,
         /// <summary>Mask of the action bits.</summary>
         Mask = 0xff,
         /// <summary>Mask of the pointer index bits.</summary>
@@ -253,14 +231,10 @@ namespace Android.Views
         Pointer1Down = 5,
         /// <summary>The second pointer went down.</summary>
         Pointer2Down = 0x105,
-        /// <summary>The third pointer went down.</summary>
-        Pointer3Down = 0x205,
         /// <summary>The first pointer went up.</summary>
         Pointer1Up = 6,
         /// <summary>The second pointer went up.</summary>
         Pointer2Up = 0x106,
-        /// <summary>The third pointer went up.</summary>
-        Pointer3Up = 0x206,
     }
 
     /// <summary>
@@ -271,9 +245,5 @@ namespace Android.Views
     {
         /// <summary>No meta key.</summary>
         None = 0,
-        /// <summary>Shift is down.</summary>
-        ShiftOn = 1,
-        /// <summary>Alt is down.</summary>
-        AltOn = 2,
     }
 }

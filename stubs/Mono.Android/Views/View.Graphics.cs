@@ -55,19 +55,9 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The tint of the background.
-        /// </summary>
-        public virtual ColorStateList BackgroundTintList { get; set; }
-
-        /// <summary>
         /// The foreground of the view.
         /// </summary>
         public virtual Drawable Foreground { get; set; }
-
-        /// <summary>
-        /// Whether the view is clipped to its outline.
-        /// </summary>
-        public virtual bool ClipToOutline { get; set; }
 
         /// <summary>
         /// Draws the view; nothing is drawn here except through the app's OnDraw.
@@ -81,13 +71,6 @@ namespace Android.Views
         /// Draws the content of the view.
         /// </summary>
         protected virtual void OnDraw(Canvas canvas)
-        {
-        }
-
-        /// <summary>
-        /// Draws the children of the view.
-        /// </summary>
-        protected virtual void DispatchDraw(Canvas canvas)
         {
         }
 
@@ -127,13 +110,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Frees the drawing cache.
-        /// </summary>
-        public virtual void DestroyDrawingCache()
-        {
-        }
-
-        /// <summary>
         /// Called when the view gains or loses the focus.
         /// </summary>
         protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect)
@@ -143,22 +119,6 @@ namespace Android.Views
         partial void NotifyFocusChanged(bool gainFocus, FocusSearchDirection direction)
         {
             OnFocusChanged(gainFocus, direction, null);
-        }
-
-        /// <summary>
-        /// The bounds of the view in its parent.
-        /// </summary>
-        public virtual void GetHitRect(Rect outRect)
-        {
-            outRect.Set(Left, Top, Right, Bottom);
-        }
-
-        /// <summary>
-        /// The visible bounds of the view in its own coordinates.
-        /// </summary>
-        public virtual void GetDrawingRect(Rect outRect)
-        {
-            outRect.Set(ScrollX, ScrollY, ScrollX + Width, ScrollY + Height);
         }
 
         /// <summary>
@@ -179,15 +139,6 @@ namespace Android.Views
         {
             var metrics = Resources.DisplayMetrics;
             outRect.Set(0, 0, metrics.WidthPixels, metrics.HeightPixels);
-        }
-
-        /// <summary>
-        /// The visible bounds of the view in its own coordinates; false when it is not shown.
-        /// </summary>
-        public bool GetLocalVisibleRect(Rect r)
-        {
-            r.Set(0, 0, Width, Height);
-            return IsShown && Width > 0 && Height > 0;
         }
 
         /// <summary>

@@ -19,17 +19,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Listener of long clicks.
-        /// </summary>
-        public partial interface IOnLongClickListener : IJavaObject
-        {
-            /// <summary>
-            /// Called when the view is long-clicked; true when handled.
-            /// </summary>
-            bool OnLongClick(View v);
-        }
-
-        /// <summary>
         /// Listener of touch events.
         /// </summary>
         public partial interface IOnTouchListener : IJavaObject
@@ -76,36 +65,6 @@ namespace Android.Views
             /// Called when the view is detached from its window.
             /// </summary>
             void OnViewDetachedFromWindow(View detachedView);
-        }
-
-        /// <summary>
-        /// Listener of layout changes.
-        /// </summary>
-        public partial interface IOnLayoutChangeListener : IJavaObject
-        {
-            /// <summary>
-            /// Called when the bounds of the view change.
-            /// </summary>
-            void OnLayoutChange(View v, int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom);
-        }
-
-        /// <summary>
-        /// Arguments of the LongClick event.
-        /// </summary>
-        public partial class LongClickEventArgs : EventArgs
-        {
-            /// <summary>
-            /// Creates the arguments.
-            /// </summary>
-            public LongClickEventArgs(bool handled)
-            {
-                Handled = handled;
-            }
-
-            /// <summary>
-            /// Whether a handler handled the long click.
-            /// </summary>
-            public bool Handled { get; set; }
         }
 
         /// <summary>

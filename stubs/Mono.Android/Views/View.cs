@@ -28,7 +28,6 @@ namespace Android.Views
         Dictionary<int, Java.Lang.Object> keyedTags;
         ViewGroup.LayoutParams layoutParameters;
         IOnClickListener onClickListener;
-        IOnLongClickListener onLongClickListener;
         IOnTouchListener onTouchListener;
         IOnFocusChangeListener onFocusChangeListener;
         IOnKeyListener onKeyListener;
@@ -215,14 +214,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Finds the view with the given tag among this view and its descendants.
-        /// </summary>
-        public View FindViewWithTag(Java.Lang.Object tag)
-        {
-            return tag == null ? null : FindViewWithTagTraversal(tag);
-        }
-
-        /// <summary>
         /// This view when its id matches; view groups also search their children.
         /// </summary>
         internal virtual View FindViewTraversal(int id)
@@ -331,11 +322,6 @@ namespace Android.Views
         public virtual bool Selected { get; set; }
 
         /// <summary>
-        /// Whether the view is activated.
-        /// </summary>
-        public virtual bool Activated { get; set; }
-
-        /// <summary>
         /// Whether the view saves its state.
         /// </summary>
         public virtual bool SaveEnabled { get; set; } = true;
@@ -349,26 +335,6 @@ namespace Android.Views
         /// Whether the view keeps the screen on while shown.
         /// </summary>
         public virtual bool KeepScreenOn { get; set; }
-
-        /// <summary>
-        /// Whether sounds are played on clicks.
-        /// </summary>
-        public virtual bool SoundEffectsEnabled { get; set; } = true;
-
-        /// <summary>
-        /// Whether the view gives haptic feedback.
-        /// </summary>
-        public virtual bool HapticFeedbackEnabled { get; set; } = true;
-
-        /// <summary>
-        /// The description read by accessibility services.
-        /// </summary>
-        public virtual string ContentDescription { get; set; }
-
-        /// <summary>
-        /// Whether the view is important for accessibility.
-        /// </summary>
-        public virtual ImportantForAccessibility ImportantForAccessibility { get; set; }
 
         /// <summary>
         /// How the view scrolls over its end.
@@ -391,11 +357,6 @@ namespace Android.Views
         public virtual void SetScrollContainer(bool isScrollContainer)
         {
         }
-
-        /// <summary>
-        /// Whether the scroll bars fade.
-        /// </summary>
-        public virtual bool ScrollbarFadingEnabled { get; set; } = true;
 
         /// <summary>
         /// Whether the drawing cache is kept.
@@ -606,14 +567,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Removes a listener of attach and detach.
-        /// </summary>
-        public virtual void RemoveOnAttachStateChangeListener(IOnAttachStateChangeListener listener)
-        {
-            attachStateListeners?.Remove(listener);
-        }
-
-        /// <summary>
         /// Raised when the view is attached to a window.
         /// </summary>
         public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
@@ -702,14 +655,6 @@ namespace Android.Views
         public virtual int MinimumHeight { get; set; }
 
         /// <summary>
-        /// Sets the smallest width the view takes.
-        /// </summary>
-        public virtual void SetMinimumWidth(int minWidth)
-        {
-            MinimumWidth = minWidth;
-        }
-
-        /// <summary>
         /// Sets the smallest height the view takes.
         /// </summary>
         public virtual void SetMinimumHeight(int minHeight)
@@ -749,32 +694,6 @@ namespace Android.Views
         {
             var mode = MeasureSpec.GetMode(measureSpec);
             return mode == MeasureSpecMode.Unspecified ? size : MeasureSpec.GetSize(measureSpec);
-        }
-
-        /// <summary>
-        /// The wanted size bounded by a measure spec.
-        /// </summary>
-        public static int ResolveSize(int size, int measureSpec)
-        {
-            var mode = MeasureSpec.GetMode(measureSpec);
-            int specSize = MeasureSpec.GetSize(measureSpec);
-            switch (mode)
-            {
-                case MeasureSpecMode.AtMost:
-                    return Math.Min(size, specSize);
-                case MeasureSpecMode.Exactly:
-                    return specSize;
-                default:
-                    return size;
-            }
-        }
-
-        /// <summary>
-        /// The wanted size bounded by a measure spec, with state bits.
-        /// </summary>
-        public static int ResolveSizeAndState(int size, int measureSpec, int childMeasuredState)
-        {
-            return ResolveSize(size, measureSpec);
         }
 
         /// <summary>
@@ -834,20 +753,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Asks from any thread for the view to be drawn again after a delay; nothing is drawn here.
-        /// </summary>
-        public virtual void PostInvalidateDelayed(long delayMilliseconds)
-        {
-        }
-
-        /// <summary>
-        /// Asks for the view to be drawn on the next frame; nothing is drawn here.
-        /// </summary>
-        public virtual void PostInvalidateOnAnimation()
-        {
-        }
-
-        /// <summary>
         /// Updates the drawable state; nothing is drawn here.
         /// </summary>
         public virtual void RefreshDrawableState()
@@ -884,14 +789,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The current drawable state of the view.
-        /// </summary>
-        public int[] GetDrawableState()
-        {
-            return OnCreateDrawableState(0);
-        }
-
-        /// <summary>
         /// Left padding.
         /// </summary>
         public virtual int PaddingLeft { get; private set; }
@@ -912,16 +809,6 @@ namespace Android.Views
         public virtual int PaddingBottom { get; private set; }
 
         /// <summary>
-        /// Start padding.
-        /// </summary>
-        public virtual int PaddingStart => PaddingLeft;
-
-        /// <summary>
-        /// End padding.
-        /// </summary>
-        public virtual int PaddingEnd => PaddingRight;
-
-        /// <summary>
         /// Sets the padding.
         /// </summary>
         public virtual void SetPadding(int left, int top, int right, int bottom)
@@ -930,14 +817,6 @@ namespace Android.Views
             PaddingTop = top;
             PaddingRight = right;
             PaddingBottom = bottom;
-        }
-
-        /// <summary>
-        /// Sets the relative padding.
-        /// </summary>
-        public virtual void SetPaddingRelative(int start, int top, int end, int bottom)
-        {
-            SetPadding(start, top, end, bottom);
         }
 
         /// <summary>
@@ -973,14 +852,6 @@ namespace Android.Views
             scrollY = y;
             OnScrollChanged(x, y, oldX, oldY);
             ScrollChange?.Invoke(this, new ScrollChangeEventArgs(x, y, oldX, oldY));
-        }
-
-        /// <summary>
-        /// Scrolls the view's content by the given amounts.
-        /// </summary>
-        public virtual void ScrollBy(int x, int y)
-        {
-            ScrollTo(scrollX + x, scrollY + y);
         }
 
         /// <summary>
@@ -1029,24 +900,9 @@ namespace Android.Views
         public virtual float ScaleX { get; set; } = 1f;
 
         /// <summary>
-        /// Vertical scale.
-        /// </summary>
-        public virtual float ScaleY { get; set; } = 1f;
-
-        /// <summary>
         /// Rotation in degrees.
         /// </summary>
         public virtual float Rotation { get; set; }
-
-        /// <summary>
-        /// Rotation around the X axis in degrees.
-        /// </summary>
-        public virtual float RotationX { get; set; }
-
-        /// <summary>
-        /// Rotation around the Y axis in degrees.
-        /// </summary>
-        public virtual float RotationY { get; set; }
 
         /// <summary>
         /// Horizontal translation.
@@ -1057,26 +913,6 @@ namespace Android.Views
         /// Vertical translation.
         /// </summary>
         public virtual float TranslationY { get; set; }
-
-        /// <summary>
-        /// Depth translation.
-        /// </summary>
-        public virtual float TranslationZ { get; set; }
-
-        /// <summary>
-        /// Elevation.
-        /// </summary>
-        public virtual float Elevation { get; set; }
-
-        /// <summary>
-        /// Horizontal pivot of scale and rotation.
-        /// </summary>
-        public virtual float PivotX { get; set; }
-
-        /// <summary>
-        /// Vertical pivot of scale and rotation.
-        /// </summary>
-        public virtual float PivotY { get; set; }
 
         /// <summary>
         /// Visual horizontal position (Left + TranslationX).
@@ -1092,14 +928,6 @@ namespace Android.Views
         public virtual float GetY()
         {
             return top + TranslationY;
-        }
-
-        /// <summary>
-        /// Sets the visual horizontal position.
-        /// </summary>
-        public virtual void SetX(float x)
-        {
-            TranslationX = x - left;
         }
 
         /// <summary>
@@ -1183,11 +1011,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Whether a click listener or Click handler is set.
-        /// </summary>
-        public bool HasOnClickListeners => onClickListener != null || clickHandlers != null;
-
-        /// <summary>
         /// Clicks the view: calls its click listener or Click handlers.
         /// </summary>
         public virtual bool PerformClick()
@@ -1201,56 +1024,6 @@ namespace Android.Views
             {
                 clickHandlers(this, EventArgs.Empty);
                 return true;
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// Raised when the view is long-clicked.
-        /// </summary>
-        public event EventHandler<LongClickEventArgs> LongClick
-        {
-            add
-            {
-                longClickHandlers += value;
-                onLongClickListener = null;
-                longClickable = true;
-            }
-            remove
-            {
-                longClickHandlers -= value;
-            }
-        }
-
-        EventHandler<LongClickEventArgs> longClickHandlers;
-
-        /// <summary>
-        /// Sets the listener of long clicks (in place of the LongClick handlers).
-        /// </summary>
-        public virtual void SetOnLongClickListener(IOnLongClickListener l)
-        {
-            onLongClickListener = l;
-            longClickHandlers = null;
-            if (l != null)
-            {
-                longClickable = true;
-            }
-        }
-
-        /// <summary>
-        /// Long-clicks the view: calls its long click listener or LongClick handlers.
-        /// </summary>
-        public virtual bool PerformLongClick()
-        {
-            if (onLongClickListener != null)
-            {
-                return onLongClickListener.OnLongClick(this);
-            }
-            if (longClickHandlers != null)
-            {
-                var args = new LongClickEventArgs(true);
-                longClickHandlers(this, args);
-                return args.Handled;
             }
             return false;
         }
@@ -1341,22 +1114,6 @@ namespace Android.Views
             keyPressHandlers = null;
         }
 
-        /// <summary>
-        /// Raised when a key event reaches the view.
-        /// </summary>
-        public event EventHandler<KeyEventArgs> KeyPress
-        {
-            add
-            {
-                keyPressHandlers += value;
-                onKeyListener = null;
-            }
-            remove
-            {
-                keyPressHandlers -= value;
-            }
-        }
-
         EventHandler<KeyEventArgs> keyPressHandlers;
 
         /// <summary>
@@ -1431,11 +1188,6 @@ namespace Android.Views
         /// Whether the view or one of its descendants has the focus.
         /// </summary>
         public virtual bool HasFocus => focused;
-
-        /// <summary>
-        /// Whether the view can take focus.
-        /// </summary>
-        public bool IsFocusable => focusable;
 
         /// <summary>
         /// The focused view among this view and its descendants, or null.
@@ -1528,19 +1280,6 @@ namespace Android.Views
 
         EventHandler<FocusChangeEventArgs> focusChangeHandlers;
 
-        /// <summary>
-        /// The listener of focus changes.
-        /// </summary>
-        public virtual IOnFocusChangeListener OnFocusChangeListener
-        {
-            get => onFocusChangeListener;
-            set
-            {
-                onFocusChangeListener = value;
-                focusChangeHandlers = null;
-            }
-        }
-
         #endregion
 
         #region Animation
@@ -1549,14 +1288,6 @@ namespace Android.Views
         /// The view's layer type; nothing is drawn here.
         /// </summary>
         public virtual LayerType LayerType { get; private set; }
-
-        /// <summary>
-        /// Starts a view animation for the view: it ends at once.
-        /// </summary>
-        public virtual ViewPropertyAnimator Animate()
-        {
-            return new ViewPropertyAnimator(this);
-        }
 
         #endregion
 

@@ -37,8 +37,6 @@ namespace Android.Views
     public enum GravityFlags
     {
         /// <summary>No gravity.</summary>
-        NoGravity = 0,
-        /// <summary>No gravity.</summary>
         None = 0,
         /// <summary>Centered horizontally.</summary>
         CenterHorizontal = 0x01,
@@ -50,20 +48,12 @@ namespace Android.Views
         FillHorizontal = 0x07,
         /// <summary>Mask of the horizontal bits.</summary>
         HorizontalGravityMask = 0x07,
-        /// <summary>Clipped horizontally.</summary>
-        ClipHorizontal = 0x08,
         /// <summary>Centered vertically.</summary>
         CenterVertical = 0x10,
         /// <summary>Top.</summary>
         Top = 0x30,
         /// <summary>Bottom.</summary>
         Bottom = 0x50,
-        /// <summary>Filling vertically.</summary>
-        FillVertical = 0x70,
-        /// <summary>Mask of the vertical bits.</summary>
-        VerticalGravityMask = 0x70,
-        /// <summary>Clipped vertically.</summary>
-        ClipVertical = 0x80,
         /// <summary>Centered both ways.</summary>
         Center = 0x11,
         /// <summary>Filling both ways.</summary>
@@ -74,8 +64,6 @@ namespace Android.Views
         Start = 0x00800003,
         /// <summary>End.</summary>
         End = 0x00800005,
-        /// <summary>Mask of the relative horizontal bits.</summary>
-        RelativeHorizontalGravityMask = 0x00800007,
     }
 
     /// <summary>
@@ -96,10 +84,6 @@ namespace Android.Views
     /// </summary>
     public enum OverScrollMode
     {
-        /// <summary>Always over-scroll.</summary>
-        Always = 0,
-        /// <summary>Over-scroll when the content is large enough to scroll.</summary>
-        IfContentScrolls = 1,
         /// <summary>Never over-scroll.</summary>
         Never = 2,
     }
@@ -124,31 +108,10 @@ namespace Android.Views
     }
 
     /// <summary>
-    /// Whether a view is important for accessibility.
-    /// </summary>
-    public enum ImportantForAccessibility
-    {
-        /// <summary>Decided by the system.</summary>
-        Auto = 0,
-        /// <summary>Important.</summary>
-        Yes = 1,
-        /// <summary>Not important.</summary>
-        No = 2,
-        /// <summary>Neither the view nor its descendants.</summary>
-        NoHideDescendants = 4,
-    }
-
-    /// <summary>
     /// Layout directions of a view.
     /// </summary>
     public enum LayoutDirection
     {
-        /// <summary>Left to right.</summary>
-        Ltr = 0,
-        /// <summary>Right to left.</summary>
-        Rtl = 1,
-        /// <summary>From the parent.</summary>
-        Inherit = 2,
         /// <summary>From the locale.</summary>
         Locale = 3,
     }
@@ -161,18 +124,6 @@ namespace Android.Views
     {
         /// <summary>No state given.</summary>
         StateUnspecified = 0,
-        /// <summary>Leave the keyboard as it is.</summary>
-        StateUnchanged = 1,
-        /// <summary>Hide the keyboard.</summary>
-        StateHidden = 2,
-        /// <summary>Always hide the keyboard.</summary>
-        StateAlwaysHidden = 3,
-        /// <summary>Show the keyboard.</summary>
-        StateVisible = 4,
-        /// <summary>Always show the keyboard.</summary>
-        StateAlwaysVisible = 5,
-        /// <summary>No adjust given.</summary>
-        AdjustUnspecified = 0x00,
         /// <summary>Resize the window for the keyboard.</summary>
         AdjustResize = 0x10,
         /// <summary>Pan the window for the keyboard.</summary>

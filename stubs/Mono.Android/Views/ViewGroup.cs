@@ -210,25 +210,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Removes a child during layout.
-        /// </summary>
-        public virtual void RemoveViewInLayout(View view)
-        {
-            RemoveView(view);
-        }
-
-        /// <summary>
-        /// Removes the given number of children from an index.
-        /// </summary>
-        public virtual void RemoveViews(int start, int count)
-        {
-            for (int i = start + count - 1; i >= start; i--)
-            {
-                RemoveViewAt(i);
-            }
-        }
-
-        /// <summary>
         /// Removes every child.
         /// </summary>
         public virtual void RemoveAllViews()
@@ -237,14 +218,6 @@ namespace Android.Views
             {
                 RemoveViewAt(i);
             }
-        }
-
-        /// <summary>
-        /// Removes every child during layout.
-        /// </summary>
-        public virtual void RemoveAllViewsInLayout()
-        {
-            RemoveAllViews();
         }
 
         /// <summary>
@@ -293,14 +266,6 @@ namespace Android.Views
         /// Raised when a child was removed.
         /// </summary>
         public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
-
-        /// <summary>
-        /// Updates the layout parameters of a child.
-        /// </summary>
-        public virtual void UpdateViewLayout(View view, LayoutParams @params)
-        {
-            view.LayoutParameters = @params;
-        }
 
         internal override View FindViewTraversal(int id)
         {
@@ -418,41 +383,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Measures a child within the parent's specs.
-        /// </summary>
-        protected virtual void MeasureChild(View child, int parentWidthMeasureSpec, int parentHeightMeasureSpec)
-        {
-            var lp = child.LayoutParameters ?? GenerateDefaultLayoutParams();
-            child.Measure(GetChildMeasureSpec(parentWidthMeasureSpec, PaddingLeft + PaddingRight, lp.Width), GetChildMeasureSpec(parentHeightMeasureSpec, PaddingTop + PaddingBottom, lp.Height));
-        }
-
-        /// <summary>
-        /// Measures every child that is not gone.
-        /// </summary>
-        protected virtual void MeasureChildren(int widthMeasureSpec, int heightMeasureSpec)
-        {
-            foreach (var child in children.ToArray())
-            {
-                if (child.Visibility != ViewStates.Gone)
-                {
-                    MeasureChild(child, widthMeasureSpec, heightMeasureSpec);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Measures a child within the parent's specs, with its margins.
-        /// </summary>
-        protected virtual void MeasureChildWithMargins(View child, int parentWidthMeasureSpec, int widthUsed, int parentHeightMeasureSpec, int heightUsed)
-        {
-            var lp = child.LayoutParameters ?? GenerateDefaultLayoutParams();
-            var margins = lp as MarginLayoutParams;
-            int horizontal = PaddingLeft + PaddingRight + widthUsed + (margins == null ? 0 : margins.LeftMargin + margins.RightMargin);
-            int vertical = PaddingTop + PaddingBottom + heightUsed + (margins == null ? 0 : margins.TopMargin + margins.BottomMargin);
-            child.Measure(GetChildMeasureSpec(parentWidthMeasureSpec, horizontal, lp.Width), GetChildMeasureSpec(parentHeightMeasureSpec, vertical, lp.Height));
-        }
-
-        /// <summary>
         /// Whether children are clipped to the padding; nothing is drawn here.
         /// </summary>
         public virtual bool ClipToPadding { get; private set; } = true;
@@ -466,32 +396,9 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Whether children are clipped to their bounds; nothing is drawn here.
-        /// </summary>
-        public virtual bool ClipChildren { get; private set; } = true;
-
-        /// <summary>
-        /// Sets whether children are clipped to their bounds.
-        /// </summary>
-        public virtual void SetClipChildren(bool clipChildren)
-        {
-            ClipChildren = clipChildren;
-        }
-
-        /// <summary>
         /// Whether touch events may be split among children.
         /// </summary>
         public virtual bool MotionEventSplittingEnabled { get; set; } = true;
-
-        /// <summary>
-        /// How the group and its children take the focus.
-        /// </summary>
-        public virtual DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
-
-        /// <summary>
-        /// Whether the drawing of children is cached; nothing is drawn here.
-        /// </summary>
-        public virtual bool AlwaysDrawnWithCacheEnabled { get; set; }
 
         #endregion
 
@@ -590,24 +497,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The child that has or holds the focus, or null.
-        /// </summary>
-        public virtual View FocusedChild
-        {
-            get
-            {
-                foreach (var child in children)
-                {
-                    if (child.HasFocus)
-                    {
-                        return child;
-                    }
-                }
-                return null;
-            }
-        }
-
-        /// <summary>
         /// Takes the focus from the focused view of the group.
         /// </summary>
         public override void ClearFocus()
@@ -642,9 +531,6 @@ namespace Android.Views
             /// <summary>As big as the parent, less its padding.</summary>
             public const int MatchParent = -1;
 
-            /// <summary>As big as the parent, less its padding (old name).</summary>
-            public const int FillParent = -1;
-
             /// <summary>As big as the content.</summary>
             public const int WrapContent = -2;
 
@@ -674,14 +560,6 @@ namespace Android.Views
                 var set = attrs as LayoutAttributeSet;
                 Width = ReadSize(set, "android:layout_width");
                 Height = ReadSize(set, "android:layout_height");
-            }
-
-            /// <summary>
-            /// Creates layout parameters for a Java reference.
-            /// </summary>
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
-            {
             }
 
             static int ReadSize(LayoutAttributeSet set, string name)
@@ -765,14 +643,6 @@ namespace Android.Views
                 BottomMargin = set.GetDimensionPixels("android:layout_marginBottom", vertical);
             }
 
-            /// <summary>
-            /// Creates margin layout parameters for a Java reference.
-            /// </summary>
-            protected MarginLayoutParams(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
-            {
-            }
-
             /// <summary>Left margin in pixels.</summary>
             public int LeftMargin { get; set; }
 
@@ -784,20 +654,6 @@ namespace Android.Views
 
             /// <summary>Bottom margin in pixels.</summary>
             public int BottomMargin { get; set; }
-
-            /// <summary>Start margin in pixels.</summary>
-            public int MarginStart
-            {
-                get => LeftMargin;
-                set => LeftMargin = value;
-            }
-
-            /// <summary>End margin in pixels.</summary>
-            public int MarginEnd
-            {
-                get => RightMargin;
-                set => RightMargin = value;
-            }
 
             /// <summary>
             /// Sets the four margins.
@@ -855,19 +711,6 @@ namespace Android.Views
     }
 
     /// <summary>
-    /// How a view group and its children take the focus.
-    /// </summary>
-    public enum DescendantFocusability
-    {
-        /// <summary>The group before its children.</summary>
-        BeforeDescendants = 0x20000,
-        /// <summary>The group after its children.</summary>
-        AfterDescendants = 0x40000,
-        /// <summary>Never the children.</summary>
-        BlockDescendants = 0x60000,
-    }
-
-    /// <summary>
     /// The parent of a view.
     /// </summary>
     public partial interface IViewParent : IJavaObject
@@ -907,11 +750,6 @@ namespace Android.Views
         /// Adds a view with layout parameters.
         /// </summary>
         void AddView(View view, ViewGroup.LayoutParams @params);
-
-        /// <summary>
-        /// Updates the layout parameters of a view.
-        /// </summary>
-        void UpdateViewLayout(View view, ViewGroup.LayoutParams @params);
 
         /// <summary>
         /// Removes a view.

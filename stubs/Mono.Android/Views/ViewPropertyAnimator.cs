@@ -12,14 +12,6 @@ namespace Android.Views
         readonly View view;
         Action endAction;
 
-        /// <summary>
-        /// Creates an animator of a view.
-        /// </summary>
-        internal ViewPropertyAnimator(View view)
-        {
-            this.view = view;
-        }
-
         /// <summary>Sets the end opacity.</summary>
         public ViewPropertyAnimator Alpha(float value)
         {
@@ -48,13 +40,6 @@ namespace Android.Views
             return this;
         }
 
-        /// <summary>Sets the end vertical scale.</summary>
-        public ViewPropertyAnimator ScaleY(float value)
-        {
-            view.ScaleY = value;
-            return this;
-        }
-
         /// <summary>Sets the end rotation.</summary>
         public ViewPropertyAnimator Rotation(float value)
         {
@@ -71,13 +56,6 @@ namespace Android.Views
         /// <summary>Sets the start delay; nothing runs here.</summary>
         public ViewPropertyAnimator SetStartDelay(long startDelay)
         {
-            return this;
-        }
-
-        /// <summary>Sets an action run at the end.</summary>
-        public ViewPropertyAnimator WithEndAction(Action runnable)
-        {
-            endAction = runnable;
             return this;
         }
 

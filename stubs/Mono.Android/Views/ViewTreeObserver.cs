@@ -23,11 +23,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Whether the observer can still be used.
-        /// </summary>
-        public bool IsAlive => true;
-
-        /// <summary>
         /// Adds a listener of global layouts.
         /// </summary>
         public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener)
@@ -44,39 +39,6 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Removes a listener of global layouts (old name).
-        /// </summary>
-        public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener victim)
-        {
-            globalLayoutListeners.Remove(victim);
-        }
-
-        /// <summary>
-        /// Raised when the tree was laid out.
-        /// </summary>
-        public event EventHandler GlobalLayout
-        {
-            add => globalLayoutHandlers += value;
-            remove => globalLayoutHandlers -= value;
-        }
-
-        /// <summary>
-        /// Adds a listener called before drawing.
-        /// </summary>
-        public void AddOnPreDrawListener(IOnPreDrawListener listener)
-        {
-            preDrawListeners.Add(listener);
-        }
-
-        /// <summary>
-        /// Removes a listener called before drawing.
-        /// </summary>
-        public void RemoveOnPreDrawListener(IOnPreDrawListener victim)
-        {
-            preDrawListeners.Remove(victim);
-        }
-
-        /// <summary>
         /// Calls the global layout listeners; the device calls it when it has laid out the tree.
         /// </summary>
         public void DispatchOnGlobalLayout()
@@ -86,19 +48,6 @@ namespace Android.Views
                 listener.OnGlobalLayout();
             }
             globalLayoutHandlers?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>
-        /// Calls the pre-draw listeners; true unless one cancels the drawing.
-        /// </summary>
-        public bool DispatchOnPreDraw()
-        {
-            bool proceed = true;
-            foreach (var listener in preDrawListeners.ToArray())
-            {
-                proceed &= listener.OnPreDraw();
-            }
-            return proceed;
         }
 
         /// <summary>
@@ -127,10 +76,6 @@ namespace Android.Views
         /// </summary>
         public partial interface IOnPreDrawListener : IJavaObject
         {
-            /// <summary>
-            /// Called before drawing; false cancels the drawing.
-            /// </summary>
-            bool OnPreDraw();
         }
     }
 }

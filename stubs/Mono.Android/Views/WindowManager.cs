@@ -18,9 +18,6 @@ namespace Android.Views
     {
         /// <summary>The display of the window manager.</summary>
         Display DefaultDisplay { get; }
-
-        /// <summary>Removes a view at once.</summary>
-        void RemoveViewImmediate(View view);
     }
 
     /// <summary>
@@ -36,19 +33,9 @@ namespace Android.Views
             Android.App.ApplicationHost.ShowWindow(view, view);
         }
 
-        public void UpdateViewLayout(View view, ViewGroup.LayoutParams @params)
-        {
-            view.SetLayoutParametersQuietly(@params);
-        }
-
         public void RemoveView(View view)
         {
             Android.App.ApplicationHost.HideWindow(view);
-        }
-
-        public void RemoveViewImmediate(View view)
-        {
-            RemoveView(view);
         }
     }
 
@@ -90,9 +77,6 @@ namespace Android.Views
 
         /// <summary>The height in pixels.</summary>
         public int Height => Metrics.HeightPixels;
-
-        /// <summary>The refresh rate in frames per second.</summary>
-        public float RefreshRate => 60f;
 
         /// <summary>Copies the display metrics into <paramref name="outMetrics"/>.</summary>
         public void GetMetrics(DisplayMetrics outMetrics)
@@ -147,24 +131,6 @@ namespace Android.Views
 
         /// <summary>The distance a touch moves before it scrolls.</summary>
         public int ScaledTouchSlop => (int)(8 * Resources.System.DisplayMetrics.Density);
-
-        /// <summary>The distance a touch moves before it pages.</summary>
-        public int ScaledPagingTouchSlop => ScaledTouchSlop * 2;
-
-        /// <summary>The smallest fling speed.</summary>
-        public int ScaledMinimumFlingVelocity => (int)(50 * Resources.System.DisplayMetrics.Density);
-
-        /// <summary>The largest fling speed.</summary>
-        public int ScaledMaximumFlingVelocity => (int)(8000 * Resources.System.DisplayMetrics.Density);
-
-        /// <summary>The time of a long press in milliseconds.</summary>
-        public static int LongPressTimeout => 500;
-
-        /// <summary>The time of a tap in milliseconds.</summary>
-        public static int TapTimeout => 100;
-
-        /// <summary>The time between the taps of a double tap in milliseconds.</summary>
-        public static int DoubleTapTimeout => 300;
     }
 
     /// <summary>
@@ -175,26 +141,14 @@ namespace Android.Views
     {
         /// <summary>Visible.</summary>
         Visible = 0,
-        /// <summary>Low profile.</summary>
-        LowProfile = 1,
-        /// <summary>Navigation bar hidden.</summary>
-        HideNavigation = 2,
         /// <summary>Full screen.</summary>
         Fullscreen = 4,
         /// <summary>Light navigation bar.</summary>
         LightNavigationBar = 16,
         /// <summary>Stable layout.</summary>
         LayoutStable = 256,
-        /// <summary>Laid out under the navigation bar.</summary>
-        LayoutHideNavigation = 512,
-        /// <summary>Laid out under the status bar.</summary>
-        LayoutFullscreen = 1024,
         /// <summary>Immersive.</summary>
         Immersive = 2048,
-        /// <summary>Sticky immersive.</summary>
-        ImmersiveSticky = 4096,
-        /// <summary>Light status bar.</summary>
-        LightStatusBar = 8192,
     }
 
     /// <summary>
@@ -230,10 +184,6 @@ namespace Android.Views
         /// </summary>
         public partial class LayoutParams : WindowManagerLayoutParams
         {
-            /// <summary>Creates full-screen window parameters.</summary>
-            public LayoutParams()
-            {
-            }
         }
     }
 }

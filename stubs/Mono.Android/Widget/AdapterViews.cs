@@ -28,10 +28,8 @@ namespace Android.Widget
         public const long InvalidRowId = long.MinValue;
 
         IOnItemClickListener onItemClickListener;
-        IOnItemLongClickListener onItemLongClickListener;
         IOnItemSelectedListener onItemSelectedListener;
         EventHandler<ItemClickEventArgs> itemClickHandlers;
-        EventHandler<ItemLongClickEventArgs> itemLongClickHandlers;
         EventHandler<ItemSelectedEventArgs> itemSelectedHandlers;
         EventHandler<NothingSelectedEventArgs> nothingSelectedHandlers;
         View emptyView;
@@ -105,24 +103,6 @@ namespace Android.Widget
         public virtual int LastVisiblePosition => Count - 1;
 
         /// <summary>
-        /// The position of the item that a view (or one of its descendants) shows, or InvalidPosition.
-        /// </summary>
-        public virtual int GetPositionForView(View view)
-        {
-            View current = view;
-            while (current != null && current.Parent != this)
-            {
-                current = current.Parent as View;
-            }
-            if (current == null)
-            {
-                return InvalidPosition;
-            }
-            int index = IndexOfChild(current);
-            return index < 0 ? InvalidPosition : FirstVisiblePosition + index;
-        }
-
-        /// <summary>
         /// The view shown when there are no items.
         /// </summary>
         public virtual View EmptyView
@@ -181,19 +161,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// The listener of item long clicks (in place of the ItemLongClick handlers).
-        /// </summary>
-        public IOnItemLongClickListener OnItemLongClickListener
-        {
-            get => onItemLongClickListener;
-            set
-            {
-                onItemLongClickListener = value;
-                itemLongClickHandlers = null;
-            }
-        }
-
-        /// <summary>
         /// The listener of selections (in place of the ItemSelected handlers).
         /// </summary>
         public IOnItemSelectedListener OnItemSelectedListener
@@ -205,22 +172,6 @@ namespace Android.Widget
                 itemSelectedHandlers = null;
                 nothingSelectedHandlers = null;
             }
-        }
-
-        /// <summary>
-        /// Sets the listener of item clicks.
-        /// </summary>
-        public void SetOnItemClickListener(IOnItemClickListener listener)
-        {
-            OnItemClickListener = listener;
-        }
-
-        /// <summary>
-        /// Sets the listener of selections.
-        /// </summary>
-        public void SetOnItemSelectedListener(IOnItemSelectedListener listener)
-        {
-            OnItemSelectedListener = listener;
         }
 
         /// <summary>
@@ -236,22 +187,6 @@ namespace Android.Widget
             remove
             {
                 itemClickHandlers -= value;
-            }
-        }
-
-        /// <summary>
-        /// Raised when an item is long-clicked.
-        /// </summary>
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick
-        {
-            add
-            {
-                itemLongClickHandlers += value;
-                onItemLongClickListener = null;
-            }
-            remove
-            {
-                itemLongClickHandlers -= value;
             }
         }
 
@@ -272,22 +207,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// Raised when the selection becomes empty.
-        /// </summary>
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected
-        {
-            add
-            {
-                nothingSelectedHandlers += value;
-                onItemSelectedListener = null;
-            }
-            remove
-            {
-                nothingSelectedHandlers -= value;
-            }
-        }
-
-        /// <summary>
         /// Clicks the item at a position: calls the item click listener or ItemClick handlers.
         /// </summary>
         public virtual bool PerformItemClick(View view, int position, long id)
@@ -301,24 +220,6 @@ namespace Android.Widget
             {
                 itemClickHandlers(this, new ItemClickEventArgs(this, view, position, id));
                 return true;
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// Long-clicks the item at a position.
-        /// </summary>
-        internal bool PerformItemLongClick(View view, int position, long id)
-        {
-            if (onItemLongClickListener != null)
-            {
-                return onItemLongClickListener.OnItemLongClick(this, view, position, id);
-            }
-            if (itemLongClickHandlers != null)
-            {
-                var args = new ItemLongClickEventArgs(true, this, view, position, id);
-                itemLongClickHandlers(this, args);
-                return args.Handled;
             }
             return false;
         }
@@ -347,13 +248,6 @@ namespace Android.Widget
             void OnItemClick(AdapterView parent, View view, int position, long id);
         }
 
-        /// <summary>Listener of item long clicks.</summary>
-        public partial interface IOnItemLongClickListener : IJavaObject
-        {
-            /// <summary>Called when an item is long-clicked; true when handled.</summary>
-            bool OnItemLongClick(AdapterView parent, View view, int position, long id);
-        }
-
         /// <summary>Listener of selections.</summary>
         public partial interface IOnItemSelectedListener : IJavaObject
         {
@@ -375,35 +269,6 @@ namespace Android.Widget
                 Position = position;
                 Id = id;
             }
-
-            /// <summary>The adapter view.</summary>
-            public AdapterView Parent { get; }
-
-            /// <summary>The view of the item.</summary>
-            public View View { get; }
-
-            /// <summary>The position of the item.</summary>
-            public int Position { get; }
-
-            /// <summary>The id of the item.</summary>
-            public long Id { get; }
-        }
-
-        /// <summary>Arguments of the ItemLongClick event.</summary>
-        public partial class ItemLongClickEventArgs : EventArgs
-        {
-            /// <summary>Creates the arguments.</summary>
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id)
-            {
-                Handled = handled;
-                Parent = parent;
-                View = view;
-                Position = position;
-                Id = id;
-            }
-
-            /// <summary>Whether a handler handled the long click.</summary>
-            public bool Handled { get; set; }
 
             /// <summary>The adapter view.</summary>
             public AdapterView Parent { get; }
@@ -511,10 +376,6 @@ namespace Android.Widget
     {
         /// <summary>Not scrolling.</summary>
         Idle = 0,
-        /// <summary>Scrolling under the finger.</summary>
-        TouchScroll = 1,
-        /// <summary>Flinging.</summary>
-        Fling = 2,
     }
 
     /// <summary>
@@ -526,8 +387,6 @@ namespace Android.Widget
         Disabled = 0,
         /// <summary>When the last item is shown.</summary>
         Normal = 1,
-        /// <summary>Always.</summary>
-        AlwaysScroll = 2,
     }
 
     /// <summary>
@@ -842,18 +701,6 @@ namespace Android.Widget
             return checkedItems.TryGetValue(position, out bool value) && value;
         }
 
-        /// <summary>The chosen item in single choice mode, or InvalidPosition.</summary>
-        public virtual int CheckedItemPosition => checkedItems.Where(p => p.Value).Select(p => p.Key).DefaultIfEmpty(InvalidPosition).First();
-
-        /// <summary>The number of chosen items.</summary>
-        public virtual int CheckedItemCount => checkedItems.Count(p => p.Value);
-
-        /// <summary>Unchooses every item.</summary>
-        public virtual void ClearChoices()
-        {
-            checkedItems.Clear();
-        }
-
         /// <summary>
         /// Clicks the item at a position: in a choice mode it changes its chosen state, then the click listeners run.
         /// </summary>
@@ -940,32 +787,8 @@ namespace Android.Widget
             FireScroll();
         }
 
-        /// <summary>Scrolls the list by pixels.</summary>
-        public virtual void ScrollListBy(int y)
-        {
-            FireScroll();
-        }
-
         /// <summary>How the list scrolls to new items.</summary>
         public virtual TranscriptMode TranscriptMode { get; set; }
-
-        /// <summary>Whether the fast scroll thumb is shown.</summary>
-        public virtual bool FastScrollEnabled { get; set; }
-
-        /// <summary>Whether the items stack from the bottom.</summary>
-        public virtual bool StackFromBottom { get; set; }
-
-        /// <summary>Whether typing filters the items.</summary>
-        public virtual bool TextFilterEnabled { get; set; }
-
-        /// <summary>Whether the scrolling cache is used.</summary>
-        public virtual bool ScrollingCacheEnabled { get; set; }
-
-        /// <summary>The color hint of the cache.</summary>
-        public virtual int CacheColorHint { get; set; }
-
-        /// <summary>Whether the selector is drawn on top.</summary>
-        public virtual bool DrawSelectorOnTop { get; set; }
 
         /// <summary>Sets the selector of the items; nothing is drawn here.</summary>
         public virtual void SetSelector(int resID)
@@ -1030,12 +853,6 @@ namespace Android.Widget
                 : base(c, attrs)
             {
             }
-
-            /// <summary>Creates parameters for a Java reference.</summary>
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
-            {
-            }
         }
 
         /// <summary>Listener of scrolling.</summary>
@@ -1076,12 +893,6 @@ namespace Android.Widget
         /// <summary>Arguments of the ScrollStateChanged event.</summary>
         public partial class ScrollStateChangedEventArgs : EventArgs
         {
-            /// <summary>Creates the arguments.</summary>
-            public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState)
-            {
-                View = view;
-                ScrollState = scrollState;
-            }
 
             /// <summary>The list.</summary>
             public AbsListView View { get; }
@@ -1170,34 +981,11 @@ namespace Android.Widget
             Invalidated();
         }
 
-        /// <summary>Removes a footer view.</summary>
-        public virtual bool RemoveFooterView(View v)
-        {
-            bool removed = Footers.Remove(v);
-            if (removed)
-            {
-                if (v.Parent == this)
-                {
-                    RemoveView(v);
-                }
-                Invalidated();
-            }
-            return removed;
-        }
-
-        /// <summary>The number of footer views.</summary>
-        public virtual int FooterViewsCount => Footers.Count;
-
         /// <summary>The divider between rows; nothing is drawn here.</summary>
         public virtual Drawable Divider { get; set; }
 
         /// <summary>The height of the divider.</summary>
         public virtual int DividerHeight { get; set; }
-
-        /// <summary>Whether a divider is drawn under the headers.</summary>
-        public virtual void SetHeaderDividersEnabled(bool headerDividersEnabled)
-        {
-        }
 
         /// <summary>Whether a divider is drawn over the footers.</summary>
         public virtual void SetFooterDividersEnabled(bool footerDividersEnabled)
@@ -1232,11 +1020,6 @@ namespace Android.Widget
     /// </summary>
     public partial class GridView : AbsListView
     {
-        /// <summary>Creates a grid view in the given context.</summary>
-        public GridView(Context context)
-            : base(context)
-        {
-        }
 
         /// <summary>Creates a grid view from the attributes of a layout XML element.</summary>
         public GridView(Context context, IAttributeSet attrs)
@@ -1245,51 +1028,12 @@ namespace Android.Widget
             NumColumns = (attrs as LayoutAttributeSet)?.GetInt("android:numColumns", 1) ?? 1;
         }
 
-        /// <summary>Creates a grid view from the attributes of a layout XML element with a default style.</summary>
-        public GridView(Context context, IAttributeSet attrs, int defStyleAttr)
-            : base(context, attrs, defStyleAttr)
-        {
-        }
-
-        /// <summary>Creates a grid view for a Java reference.</summary>
-        protected GridView(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>The number of columns.</summary>
         public virtual int NumColumns { get; set; } = 1;
-
-        /// <summary>The width of a column.</summary>
-        public virtual int ColumnWidth { get; set; }
-
-        /// <summary>The horizontal spacing of cells.</summary>
-        public virtual int HorizontalSpacing { get; set; }
-
-        /// <summary>The vertical spacing of cells.</summary>
-        public virtual int VerticalSpacing { get; set; }
-
-        /// <summary>How the columns stretch.</summary>
-        public virtual StretchMode StretchMode { get; set; }
 
         /// <summary>Sets the placement of the cells.</summary>
         public virtual void SetGravity(GravityFlags gravity)
         {
         }
-    }
-
-    /// <summary>
-    /// How the columns of a grid stretch.
-    /// </summary>
-    public enum StretchMode
-    {
-        /// <summary>No stretching.</summary>
-        NoStretch = 0,
-        /// <summary>The spacing stretches.</summary>
-        StretchSpacing = 1,
-        /// <summary>The columns stretch.</summary>
-        StretchColumnWidth = 2,
-        /// <summary>The spacing stretches evenly.</summary>
-        StretchSpacingUniform = 3,
     }
 }

@@ -66,8 +66,6 @@ namespace Android.Widget
     /// </summary>
     public partial interface ISpinnerAdapter : IAdapter
     {
-        /// <summary>The view of the item at a position in the drop-down list.</summary>
-        View GetDropDownView(int position, View convertView, ViewGroup parent);
     }
 
     /// <summary>
@@ -127,12 +125,6 @@ namespace Android.Widget
             return true;
         }
 
-        /// <summary>The view of the item at a position in a drop-down list.</summary>
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent)
-        {
-            return GetView(position, convertView, parent);
-        }
-
         /// <summary>Registers an observer of data changes.</summary>
         public virtual void RegisterDataSetObserver(DataSetObserver observer)
         {
@@ -156,15 +148,6 @@ namespace Android.Widget
                 observer.OnChanged();
             }
         }
-
-        /// <summary>Tells the observers that the data is no longer valid.</summary>
-        public virtual void NotifyDataSetInvalidated()
-        {
-            foreach (var observer in observers.ToArray())
-            {
-                observer.OnInvalidated();
-            }
-        }
     }
 
     /// <summary>
@@ -174,12 +157,6 @@ namespace Android.Widget
     {
         /// <summary>Creates an adapter.</summary>
         public BaseAdapter()
-        {
-        }
-
-        /// <summary>Creates an adapter for a Java reference.</summary>
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
         {
         }
 
@@ -203,27 +180,9 @@ namespace Android.Widget
         readonly int textViewResourceId;
         readonly IList objects;
 
-        /// <summary>Creates an adapter with an empty list.</summary>
-        public ArrayAdapter(Context context, int resource)
-            : this(context, resource, 0, new ArrayList())
-        {
-        }
-
-        /// <summary>Creates an adapter with an empty list, the text going to a text view of the row.</summary>
-        public ArrayAdapter(Context context, int resource, int textViewResourceId)
-            : this(context, resource, textViewResourceId, new ArrayList())
-        {
-        }
-
         /// <summary>Creates an adapter over a list.</summary>
         public ArrayAdapter(Context context, int resource, IList objects)
             : this(context, resource, 0, objects)
-        {
-        }
-
-        /// <summary>Creates an adapter over an array.</summary>
-        public ArrayAdapter(Context context, int resource, Java.Lang.Object[] objects)
-            : this(context, resource, 0, new ArrayList(objects ?? new Java.Lang.Object[0]))
         {
         }
 
@@ -236,27 +195,11 @@ namespace Android.Widget
             this.objects = objects ?? new ArrayList();
         }
 
-        /// <summary>Creates an adapter for a Java reference.</summary>
-        protected ArrayAdapter(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            objects = new ArrayList();
-        }
-
         /// <summary>The context of the adapter.</summary>
         public Context Context => context;
 
         /// <summary>Whether changes tell the observers at once.</summary>
         public bool NotifyOnChange { get; set; } = true;
-
-        /// <summary>The layout of the drop-down rows.</summary>
-        public int DropDownViewResource { get; private set; }
-
-        /// <summary>Sets the layout of the drop-down rows.</summary>
-        public void SetDropDownViewResource(int resource)
-        {
-            DropDownViewResource = resource;
-        }
 
         /// <summary>The number of items.</summary>
         public override int Count => objects.Count;
@@ -272,12 +215,6 @@ namespace Android.Widget
         public override long GetItemId(int position)
         {
             return position;
-        }
-
-        /// <summary>The position of an item, or -1.</summary>
-        public virtual int GetPosition(Java.Lang.Object item)
-        {
-            return objects.IndexOf(item);
         }
 
         /// <summary>Adds an item at the end.</summary>
@@ -322,12 +259,6 @@ namespace Android.Widget
             return MakeView(position, convertView, parent, resource);
         }
 
-        /// <summary>The view of a drop-down row.</summary>
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent)
-        {
-            return MakeView(position, convertView, parent, DropDownViewResource != 0 ? DropDownViewResource : resource);
-        }
-
         View MakeView(int position, View convertView, ViewGroup parent, int layout)
         {
             View view = convertView ?? LayoutInflater.From(context).Inflate(layout, parent, false);
@@ -342,156 +273,6 @@ namespace Android.Widget
 
         /// <summary>The filter of the items (by their text).</summary>
         public virtual Filter Filter => null;
-    }
-
-    /// <summary>
-    /// An adapter over a list of typed objects.
-    /// </summary>
-    public partial class ArrayAdapter<T> : ArrayAdapter
-    {
-        readonly IList<T> items;
-
-        /// <summary>Creates an adapter with an empty list.</summary>
-        public ArrayAdapter(Context context, int textViewResourceId)
-            : this(context, textViewResourceId, new List<T>())
-        {
-        }
-
-        /// <summary>Creates an adapter over a list.</summary>
-        public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects)
-            : this(context, textViewResourceId, 0, objects)
-        {
-        }
-
-        /// <summary>Creates an adapter over an array.</summary>
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects)
-            : this(context, textViewResourceId, 0, new List<T>(objects ?? new T[0]))
-        {
-        }
-
-        /// <summary>Creates an adapter over a list, the text going to a text view of the row.</summary>
-        public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects)
-            : base(context, resource, textViewResourceId, new ListView<T>(objects ?? new List<T>()))
-        {
-            items = objects ?? new List<T>();
-        }
-
-        /// <summary>The typed item at a position.</summary>
-        public new T GetItem(int position)
-        {
-            return items[position];
-        }
-
-        /// <summary>Adds an item at the end.</summary>
-        public void Add(T @object)
-        {
-            items.Add(@object);
-            NotifyDataSetChanged();
-        }
-
-        /// <summary>Adds items at the end.</summary>
-        public void AddAll(ICollection<T> collection)
-        {
-            foreach (var item in collection)
-            {
-                items.Add(item);
-            }
-            NotifyDataSetChanged();
-        }
-
-        /// <summary>Removes an item.</summary>
-        public void Remove(T @object)
-        {
-            items.Remove(@object);
-            NotifyDataSetChanged();
-        }
-
-        /// <summary>The position of an item, or -1.</summary>
-        public int GetPosition(T item)
-        {
-            return items.IndexOf(item);
-        }
-
-        /// <summary>
-        /// A non-generic view of the typed list, so that the base class reads the same items.
-        /// </summary>
-        sealed class ListView<TItem> : IList
-        {
-            readonly IList<TItem> inner;
-
-            public ListView(IList<TItem> inner)
-            {
-                this.inner = inner;
-            }
-
-            public object this[int index]
-            {
-                get => inner[index];
-                set => inner[index] = (TItem)value;
-            }
-
-            public bool IsFixedSize => false;
-
-            public bool IsReadOnly => inner.IsReadOnly;
-
-            public int Count => inner.Count;
-
-            public bool IsSynchronized => false;
-
-            public object SyncRoot => this;
-
-            public int Add(object value)
-            {
-                inner.Add((TItem)value);
-                return inner.Count - 1;
-            }
-
-            public void Clear()
-            {
-                inner.Clear();
-            }
-
-            public bool Contains(object value)
-            {
-                return value is TItem item && inner.Contains(item);
-            }
-
-            public void CopyTo(Array array, int index)
-            {
-                foreach (var item in inner)
-                {
-                    array.SetValue(item, index++);
-                }
-            }
-
-            public IEnumerator GetEnumerator()
-            {
-                return inner.GetEnumerator();
-            }
-
-            public int IndexOf(object value)
-            {
-                return value is TItem item ? inner.IndexOf(item) : -1;
-            }
-
-            public void Insert(int index, object value)
-            {
-                inner.Insert(index, (TItem)value);
-            }
-
-            public void Remove(object value)
-            {
-                if (value is TItem item)
-                {
-                    inner.Remove(item);
-                }
-            }
-
-            public void RemoveAt(int index)
-            {
-                inner.RemoveAt(index);
-            }
-        }
     }
 
     /// <summary>
@@ -525,12 +306,6 @@ namespace Android.Widget
 
         /// <summary>The id of a child.</summary>
         long GetChildId(int groupPosition, int childPosition);
-
-        /// <summary>The id of a child unique in the whole list.</summary>
-        long GetCombinedChildId(long groupId, long childId);
-
-        /// <summary>The id of a group unique in the whole list.</summary>
-        long GetCombinedGroupId(long groupId);
 
         /// <summary>The view of a group.</summary>
         View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
@@ -584,12 +359,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates an adapter for a Java reference.</summary>
-        protected BaseExpandableListAdapter(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>The number of groups.</summary>
         public abstract int GroupCount { get; }
 
@@ -627,18 +396,6 @@ namespace Android.Widget
         public virtual bool AreAllItemsEnabled()
         {
             return true;
-        }
-
-        /// <summary>The id of a child unique in the whole list.</summary>
-        public virtual long GetCombinedChildId(long groupId, long childId)
-        {
-            return unchecked((long)0x8000000000000000UL | ((groupId & 0x7FFFFFFF) << 32) | (childId & 0xFFFFFFFF));
-        }
-
-        /// <summary>The id of a group unique in the whole list.</summary>
-        public virtual long GetCombinedGroupId(long groupId)
-        {
-            return (groupId & 0x7FFFFFFF) << 32;
         }
 
         /// <summary>The number of kinds of group views.</summary>
@@ -690,15 +447,6 @@ namespace Android.Widget
             foreach (var observer in observers.ToArray())
             {
                 observer.OnChanged();
-            }
-        }
-
-        /// <summary>Tells the observers that the data is no longer valid.</summary>
-        public virtual void NotifyDataSetInvalidated()
-        {
-            foreach (var observer in observers.ToArray())
-            {
-                observer.OnInvalidated();
             }
         }
     }

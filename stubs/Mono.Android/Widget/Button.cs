@@ -67,9 +67,6 @@ namespace Android.Widget
     {
         /// <summary>Whether it is checked.</summary>
         bool Checked { get; set; }
-
-        /// <summary>Changes the checked state.</summary>
-        void Toggle();
     }
 
     /// <summary>
@@ -185,15 +182,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// Sets the listener of checked changes (in place of the CheckedChange handlers).
-        /// </summary>
-        public virtual void SetOnCheckedChangeListener(IOnCheckedChangeListener listener)
-        {
-            checkedChangeListener = listener;
-            checkedChangeHandlers = null;
-        }
-
-        /// <summary>
         /// Raised when the checked state changes.
         /// </summary>
         public event EventHandler<CheckedChangeEventArgs> CheckedChange
@@ -215,11 +203,6 @@ namespace Android.Widget
         public virtual void SetButtonDrawable(int resId)
         {
         }
-
-        /// <summary>
-        /// The tint of the button drawable.
-        /// </summary>
-        public virtual ColorStateList ButtonTintList { get; set; }
 
         /// <summary>
         /// Listener of checked changes.
@@ -309,12 +292,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates a radio button from the attributes of a layout XML element with default styles.</summary>
-        public RadioButton(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base(context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
         /// <summary>Creates a radio button for a Java reference.</summary>
         protected RadioButton(IntPtr javaReference, JniHandleOwnership transfer)
             : base(javaReference, transfer)
@@ -343,27 +320,10 @@ namespace Android.Widget
     /// </summary>
     public partial class Switch : CompoundButton
     {
-        /// <summary>Creates a switch in the given context.</summary>
-        public Switch(Context context)
-            : base(context)
-        {
-        }
 
         /// <summary>Creates a switch from the attributes of a layout XML element.</summary>
         public Switch(Context context, IAttributeSet attrs)
             : base(context, attrs)
-        {
-        }
-
-        /// <summary>Creates a switch from the attributes of a layout XML element with a default style.</summary>
-        public Switch(Context context, IAttributeSet attrs, int defStyleAttr)
-            : base(context, attrs, defStyleAttr)
-        {
-        }
-
-        /// <summary>Creates a switch for a Java reference.</summary>
-        protected Switch(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
         {
         }
 

@@ -80,22 +80,6 @@ namespace Android.Widget
         {
             Select(start, stop);
         }
-
-        /// <summary>
-        /// Selects all the text.
-        /// </summary>
-        public void SelectAll()
-        {
-            Select(0, Text.Length);
-        }
-
-        /// <summary>
-        /// Selects the text between two indexes.
-        /// </summary>
-        public void ExtendSelection(int index)
-        {
-            Select(SelectionStart, index);
-        }
     }
 
     /// <summary>
@@ -180,15 +164,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>
-        /// Sets the listener of clicks on completions (in place of the ItemClick handlers).
-        /// </summary>
-        public void SetOnItemClickListener(AdapterView.IOnItemClickListener l)
-        {
-            onItemClickListener = l;
-            itemClickHandlers = null;
-        }
-
         AdapterView.IOnItemClickListener onItemClickListener;
         EventHandler<AdapterView.ItemClickEventArgs> itemClickHandlers;
 
@@ -238,22 +213,9 @@ namespace Android.Widget
         public int DropDownWidth { get; set; }
 
         /// <summary>
-        /// The height of the list of completions.
-        /// </summary>
-        public int DropDownHeight { get; set; }
-
-        /// <summary>
         /// Whether the list of completions is shown.
         /// </summary>
         public bool IsPopupShowing { get; private set; }
-
-        /// <summary>
-        /// Shows the list of completions.
-        /// </summary>
-        public void ShowDropDown()
-        {
-            IsPopupShowing = true;
-        }
 
         /// <summary>
         /// Hides the list of completions.

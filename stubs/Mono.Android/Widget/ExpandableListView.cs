@@ -49,22 +49,11 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates an expandable list from the attributes of a layout XML element with default styles.</summary>
-        public ExpandableListView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base(context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
         /// <summary>Creates an expandable list for a Java reference.</summary>
         protected ExpandableListView(IntPtr javaReference, JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
         }
-
-        /// <summary>
-        /// The expandable adapter.
-        /// </summary>
-        public virtual IExpandableListAdapter ExpandableListAdapter => expandableAdapter;
 
         /// <summary>
         /// Sets the expandable adapter whose groups and children the list shows.
@@ -295,20 +284,6 @@ namespace Android.Widget
             return index < 0 ? InvalidPosition : index + Headers.Count;
         }
 
-        /// <summary>Sets the listener of group clicks.</summary>
-        public void SetOnGroupClickListener(IOnGroupClickListener onGroupClickListener)
-        {
-            groupClickListener = onGroupClickListener;
-            groupClickHandlers = null;
-        }
-
-        /// <summary>Sets the listener of child clicks.</summary>
-        public void SetOnChildClickListener(IOnChildClickListener onChildClickListener)
-        {
-            childClickListener = onChildClickListener;
-            childClickHandlers = null;
-        }
-
         /// <summary>Sets the listener of group expansions.</summary>
         public void SetOnGroupExpandListener(IOnGroupExpandListener onGroupExpandListener)
         {
@@ -347,20 +322,6 @@ namespace Android.Widget
             {
                 childClickHandlers -= value;
             }
-        }
-
-        /// <summary>Raised when a group is expanded.</summary>
-        public event EventHandler<GroupExpandEventArgs> GroupExpand
-        {
-            add => groupExpandHandlers += value;
-            remove => groupExpandHandlers -= value;
-        }
-
-        /// <summary>Raised when a group is collapsed.</summary>
-        public event EventHandler<GroupCollapseEventArgs> GroupCollapse
-        {
-            add => groupCollapseHandlers += value;
-            remove => groupCollapseHandlers -= value;
         }
 
         /// <summary>

@@ -17,12 +17,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates a filter for a Java reference.</summary>
-        protected Filter(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>Filters the data by a constraint.</summary>
         protected abstract FilterResults PerformFiltering(ICharSequence constraint);
 
@@ -47,14 +41,6 @@ namespace Android.Widget
             {
                 run();
             }
-        }
-
-        /// <summary>
-        /// Filters by a constraint.
-        /// </summary>
-        public void InvokeFilter(string constraint)
-        {
-            InvokeFilter(constraint == null ? null : new Java.Lang.String(constraint));
         }
 
         /// <summary>

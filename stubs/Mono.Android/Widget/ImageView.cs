@@ -112,12 +112,6 @@ namespace Android.Widget
         /// <summary>The matrix that transforms the image.</summary>
         public virtual Matrix ImageMatrix { get; set; } = new Matrix();
 
-        /// <summary>The opacity of the image.</summary>
-        public virtual int ImageAlpha { get; set; } = 255;
-
-        /// <summary>The tint of the image.</summary>
-        public virtual ColorStateList ImageTintList { get; set; }
-
         /// <summary>The color filter of the image.</summary>
         public virtual ColorFilter ColorFilter { get; private set; }
 
@@ -143,16 +137,6 @@ namespace Android.Widget
         public void ClearColorFilter()
         {
             ColorFilter = null;
-        }
-
-        /// <summary>Sets the largest width.</summary>
-        public virtual void SetMaxWidth(int maxWidth)
-        {
-        }
-
-        /// <summary>Sets the largest height.</summary>
-        public virtual void SetMaxHeight(int maxHeight)
-        {
         }
 
         /// <summary>
@@ -183,26 +167,14 @@ namespace Android.Widget
             /// <summary>Scaled with the image matrix.</summary>
             public static ScaleType Matrix { get; } = new ScaleType("MATRIX");
 
-            /// <summary>Stretched to fill.</summary>
-            public static ScaleType FitXy { get; } = new ScaleType("FIT_XY");
-
-            /// <summary>Fitted at the start.</summary>
-            public static ScaleType FitStart { get; } = new ScaleType("FIT_START");
-
             /// <summary>Fitted in the center.</summary>
             public static ScaleType FitCenter { get; } = new ScaleType("FIT_CENTER");
-
-            /// <summary>Fitted at the end.</summary>
-            public static ScaleType FitEnd { get; } = new ScaleType("FIT_END");
 
             /// <summary>Centered, not scaled.</summary>
             public static ScaleType Center { get; } = new ScaleType("CENTER");
 
             /// <summary>Centered, scaled to cover.</summary>
             public static ScaleType CenterCrop { get; } = new ScaleType("CENTER_CROP");
-
-            /// <summary>Centered, scaled down to fit.</summary>
-            public static ScaleType CenterInside { get; } = new ScaleType("CENTER_INSIDE");
 
             /// <summary>The name of the scale type.</summary>
             public override string ToString()
@@ -217,13 +189,6 @@ namespace Android.Widget
     /// </summary>
     public partial class ImageButton : ImageView
     {
-        /// <summary>Creates an image button in the given context.</summary>
-        public ImageButton(Context context)
-            : base(context)
-        {
-            Clickable = true;
-            Focusable = true;
-        }
 
         /// <summary>Creates an image button from the attributes of a layout XML element.</summary>
         public ImageButton(Context context, IAttributeSet attrs)
@@ -237,12 +202,6 @@ namespace Android.Widget
         {
             Clickable = true;
             Focusable = true;
-        }
-
-        /// <summary>Creates an image button for a Java reference.</summary>
-        protected ImageButton(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
         }
     }
 
@@ -303,22 +262,10 @@ namespace Android.Widget
             set => progress = Math.Max(Min, Math.Min(Max, value));
         }
 
-        /// <summary>The secondary progress.</summary>
-        public virtual int SecondaryProgress { get; set; }
-
         /// <summary>Whether the progress is unknown (a spinning wheel).</summary>
         public virtual bool Indeterminate { get; set; }
 
         /// <summary>The drawable of unknown progress.</summary>
         public virtual Drawable IndeterminateDrawable { get; set; }
-
-        /// <summary>The drawable of the progress.</summary>
-        public virtual Drawable ProgressDrawable { get; set; }
-
-        /// <summary>Adds to the progress.</summary>
-        public void IncrementProgressBy(int diff)
-        {
-            Progress = progress + diff;
-        }
     }
 }

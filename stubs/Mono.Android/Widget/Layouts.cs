@@ -94,32 +94,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// Sets the horizontal placement of the children.
-        /// </summary>
-        public virtual void SetHorizontalGravity(GravityFlags horizontalGravity)
-        {
-            gravity = (gravity & ~GravityFlags.HorizontalGravityMask) | (horizontalGravity & GravityFlags.HorizontalGravityMask);
-        }
-
-        /// <summary>
-        /// Sets the vertical placement of the children.
-        /// </summary>
-        public virtual void SetVerticalGravity(GravityFlags verticalGravity)
-        {
-            gravity = (gravity & ~GravityFlags.VerticalGravityMask) | (verticalGravity & GravityFlags.VerticalGravityMask);
-        }
-
-        /// <summary>
-        /// Whether the children's baselines are aligned.
-        /// </summary>
-        public virtual bool BaselineAligned { get; set; } = true;
-
-        /// <summary>
-        /// Which dividers are shown between the children.
-        /// </summary>
-        public virtual ShowDividers ShowDividers { get; set; }
-
-        /// <summary>
         /// The default layout parameters: wrap content (match parent across a column).
         /// </summary>
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams()
@@ -205,34 +179,12 @@ namespace Android.Widget
                 }
             }
 
-            /// <summary>Creates parameters for a Java reference.</summary>
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
-            {
-            }
-
             /// <summary>The share of the extra space the child takes.</summary>
             public float Weight { get; set; }
 
             /// <summary>The placement of the child in its cell.</summary>
             public GravityFlags Gravity { get; set; }
         }
-    }
-
-    /// <summary>
-    /// Which dividers a linear layout shows.
-    /// </summary>
-    [Flags]
-    public enum ShowDividers
-    {
-        /// <summary>None.</summary>
-        None = 0,
-        /// <summary>Before the first child.</summary>
-        Beginning = 1,
-        /// <summary>Between children.</summary>
-        Middle = 2,
-        /// <summary>After the last child.</summary>
-        End = 4,
     }
 
     /// <summary>
@@ -268,19 +220,6 @@ namespace Android.Widget
         protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
-        }
-
-        /// <summary>
-        /// Whether all children are measured, or only visible ones.
-        /// </summary>
-        public virtual bool MeasureAllChildren { get; set; }
-
-        /// <summary>
-        /// Sets whether all children are measured.
-        /// </summary>
-        public virtual void SetMeasureAllChildren(bool measureAll)
-        {
-            MeasureAllChildren = measureAll;
         }
 
         /// <summary>
@@ -327,13 +266,6 @@ namespace Android.Widget
                 Gravity = (GravityFlags)(-1);
             }
 
-            /// <summary>Creates parameters of the given width, height and gravity.</summary>
-            public LayoutParams(int width, int height, GravityFlags gravity)
-                : base(width, height)
-            {
-                Gravity = gravity;
-            }
-
             /// <summary>Copies layout parameters.</summary>
             public LayoutParams(ViewGroup.LayoutParams source)
                 : base(source)
@@ -355,12 +287,6 @@ namespace Android.Widget
                 Gravity = (GravityFlags)((attrs as LayoutAttributeSet)?.GetInt("android:layout_gravity", -1) ?? -1);
             }
 
-            /// <summary>Creates parameters for a Java reference.</summary>
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
-            {
-            }
-
             /// <summary>The placement of the child.</summary>
             public GravityFlags Gravity { get; set; }
         }
@@ -371,50 +297,12 @@ namespace Android.Widget
     /// </summary>
     public enum LayoutRules
     {
-        /// <summary>Left of a sibling.</summary>
-        LeftOf = 0,
-        /// <summary>Right of a sibling.</summary>
-        RightOf = 1,
-        /// <summary>Above a sibling.</summary>
-        Above = 2,
-        /// <summary>Below a sibling.</summary>
-        Below = 3,
-        /// <summary>Baselines aligned with a sibling.</summary>
-        AlignBaseline = 4,
-        /// <summary>Left edges aligned with a sibling.</summary>
-        AlignLeft = 5,
-        /// <summary>Top edges aligned with a sibling.</summary>
-        AlignTop = 6,
-        /// <summary>Right edges aligned with a sibling.</summary>
-        AlignRight = 7,
-        /// <summary>Bottom edges aligned with a sibling.</summary>
-        AlignBottom = 8,
-        /// <summary>Left edge aligned with the parent.</summary>
-        AlignParentLeft = 9,
         /// <summary>Top edge aligned with the parent.</summary>
         AlignParentTop = 10,
-        /// <summary>Right edge aligned with the parent.</summary>
-        AlignParentRight = 11,
-        /// <summary>Bottom edge aligned with the parent.</summary>
-        AlignParentBottom = 12,
-        /// <summary>Centered in the parent.</summary>
-        CenterInParent = 13,
         /// <summary>Centered horizontally in the parent.</summary>
         CenterHorizontal = 14,
         /// <summary>Centered vertically in the parent.</summary>
         CenterVertical = 15,
-        /// <summary>Before a sibling.</summary>
-        StartOf = 16,
-        /// <summary>After a sibling.</summary>
-        EndOf = 17,
-        /// <summary>Start edges aligned with a sibling.</summary>
-        AlignStart = 18,
-        /// <summary>End edges aligned with a sibling.</summary>
-        AlignEnd = 19,
-        /// <summary>Start edge aligned with the parent.</summary>
-        AlignParentStart = 20,
-        /// <summary>End edge aligned with the parent.</summary>
-        AlignParentEnd = 21,
     }
 
     /// <summary>
@@ -553,12 +441,6 @@ namespace Android.Widget
                 }
             }
 
-            /// <summary>Creates parameters for a Java reference.</summary>
-            protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer)
-                : base(javaReference, transfer)
-            {
-            }
-
             /// <summary>Adds a rule that takes no sibling.</summary>
             public void AddRule(LayoutRules verb)
             {
@@ -569,24 +451,6 @@ namespace Android.Widget
             public void AddRule(LayoutRules verb, int subject)
             {
                 rules[(int)verb] = subject;
-            }
-
-            /// <summary>Removes a rule.</summary>
-            public void RemoveRule(LayoutRules verb)
-            {
-                rules[(int)verb] = 0;
-            }
-
-            /// <summary>The rules, by rule number.</summary>
-            public int[] GetRules()
-            {
-                return rules;
-            }
-
-            /// <summary>The value of a rule, or 0.</summary>
-            public int GetRule(LayoutRules verb)
-            {
-                return rules[(int)verb];
             }
         }
     }
@@ -615,22 +479,6 @@ namespace Android.Widget
             : base(javaReference, transfer)
         {
         }
-
-        /// <summary>Sets whether a column stretches.</summary>
-        public virtual void SetColumnStretchable(int columnIndex, bool isStretchable)
-        {
-        }
-
-        /// <summary>Sets whether a column shrinks.</summary>
-        public virtual void SetColumnShrinkable(int columnIndex, bool isShrinkable)
-        {
-        }
-
-        /// <summary>Sets whether every column stretches.</summary>
-        public virtual bool StretchAllColumns { get; set; }
-
-        /// <summary>Sets whether every column shrinks.</summary>
-        public virtual bool ShrinkAllColumns { get; set; }
     }
 
     /// <summary>
@@ -655,8 +503,5 @@ namespace Android.Widget
             : base(javaReference, transfer)
         {
         }
-
-        /// <summary>The number of cells.</summary>
-        public int VirtualChildCount => ChildCount;
     }
 }

@@ -30,20 +30,11 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates a number picker for a Java reference.</summary>
-        protected NumberPicker(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>The smallest value.</summary>
         public virtual int MinValue { get; set; }
 
         /// <summary>The largest value.</summary>
         public virtual int MaxValue { get; set; }
-
-        /// <summary>Whether the values wrap around.</summary>
-        public virtual bool WrapSelectorWheel { get; set; } = true;
 
         /// <summary>The value, within MinValue and MaxValue.</summary>
         public virtual int Value
@@ -71,12 +62,6 @@ namespace Android.Widget
         public virtual void SetDisplayedValues(string[] displayedValues)
         {
             this.displayedValues = displayedValues;
-        }
-
-        /// <summary>Sets the listener of value changes.</summary>
-        public virtual void SetOnValueChangedListener(IOnValueChangeListener onValueChangedListener)
-        {
-            this.onValueChangedListener = onValueChangedListener;
         }
 
         /// <summary>Raised when the value changes.</summary>
@@ -134,20 +119,6 @@ namespace Android.Widget
             Build();
         }
 
-        /// <summary>Creates a time picker from the attributes of a layout XML element with a default style.</summary>
-        public TimePicker(Context context, IAttributeSet attrs, int defStyleAttr)
-            : base(context, attrs, defStyleAttr)
-        {
-            Build();
-        }
-
-        /// <summary>Creates a time picker for a Java reference.</summary>
-        protected TimePicker(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            Build();
-        }
-
         void Build()
         {
             var row = new LinearLayout(Context) { Orientation = Orientation.Horizontal };
@@ -180,13 +151,6 @@ namespace Android.Widget
             set => minutePicker.Value = value;
         }
 
-        /// <summary>The hour of day (0-23).</summary>
-        public virtual Java.Lang.Integer CurrentHour
-        {
-            get => new Java.Lang.Integer(Hour);
-            set => Hour = value?.IntValue() ?? 0;
-        }
-
         /// <summary>The minute.</summary>
         public virtual Java.Lang.Integer CurrentMinute
         {
@@ -201,12 +165,6 @@ namespace Android.Widget
         public virtual void SetIs24HourView(Java.Lang.Boolean is24HourView)
         {
             Is24HourView = is24HourView != null && is24HourView.BooleanValue();
-        }
-
-        /// <summary>Sets the listener of time changes.</summary>
-        public virtual void SetOnTimeChangedListener(IOnTimeChangedListener onTimeChangedListener)
-        {
-            this.onTimeChangedListener = onTimeChangedListener;
         }
 
         /// <summary>Raised when the time changes.</summary>
@@ -258,13 +216,6 @@ namespace Android.Widget
             Today();
         }
 
-        /// <summary>Creates a date picker for a Java reference.</summary>
-        protected DatePicker(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            Today();
-        }
-
         void Today()
         {
             var now = DateTime.Now;
@@ -282,17 +233,8 @@ namespace Android.Widget
         /// <summary>The day of the month.</summary>
         public virtual int DayOfMonth { get; private set; }
 
-        /// <summary>The earliest date, in milliseconds since 1970.</summary>
-        public virtual long MinDate { get; set; }
-
         /// <summary>The latest date, in milliseconds since 1970.</summary>
         public virtual long MaxDate { get; set; }
-
-        /// <summary>Whether the calendar view is shown.</summary>
-        public virtual bool CalendarViewShown { get; set; }
-
-        /// <summary>Whether the spinners are shown.</summary>
-        public virtual bool SpinnersShown { get; set; } = true;
 
         /// <summary>Sets the date and the listener of date changes.</summary>
         public virtual void Init(int year, int monthOfYear, int dayOfMonth, IOnDateChangedListener onDateChangedListener)

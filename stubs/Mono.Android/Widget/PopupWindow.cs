@@ -35,39 +35,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates a popup showing a view.</summary>
-        public PopupWindow(View contentView)
-            : this(contentView, 0, 0, false)
-        {
-        }
-
-        /// <summary>Creates an empty popup of a size.</summary>
-        public PopupWindow(int width, int height)
-            : this(null, width, height, false)
-        {
-        }
-
-        /// <summary>Creates a popup of a size showing a view.</summary>
-        public PopupWindow(View contentView, int width, int height)
-            : this(contentView, width, height, false)
-        {
-        }
-
-        /// <summary>Creates a popup of a size showing a view, taking focus or not.</summary>
-        public PopupWindow(View contentView, int width, int height, bool focusable)
-        {
-            this.contentView = contentView;
-            Width = width;
-            Height = height;
-            Focusable = focusable;
-        }
-
-        /// <summary>Creates a popup for a Java reference.</summary>
-        protected PopupWindow(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>The view shown in the popup.</summary>
         public virtual View ContentView
         {
@@ -84,9 +51,6 @@ namespace Android.Widget
         /// <summary>Whether the popup takes the focus.</summary>
         public virtual bool Focusable { get; set; }
 
-        /// <summary>Whether the popup reacts to touches.</summary>
-        public virtual bool Touchable { get; set; } = true;
-
         /// <summary>Whether a touch outside the popup dismisses it.</summary>
         public virtual bool OutsideTouchable { get; set; }
 
@@ -95,12 +59,6 @@ namespace Android.Widget
 
         /// <summary>How the popup meets the soft keyboard.</summary>
         public virtual SoftInput SoftInputMode { get; set; }
-
-        /// <summary>Whether the popup may go outside the screen.</summary>
-        public virtual bool ClippingEnabled { get; set; } = true;
-
-        /// <summary>The elevation of the popup.</summary>
-        public virtual float Elevation { get; set; }
 
         /// <summary>The background of the popup.</summary>
         public virtual Drawable Background { get; private set; }
@@ -217,12 +175,6 @@ namespace Android.Widget
             this.context = context;
         }
 
-        /// <summary>Creates a toast for a Java reference.</summary>
-        protected Toast(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>Makes a toast with a text.</summary>
         public static Toast MakeText(Context context, string text, ToastLength duration)
         {
@@ -313,11 +265,6 @@ namespace Android.Widget
 
         /// <summary>Sets the image of an image view.</summary>
         public void SetImageViewResource(int viewId, int srcId)
-        {
-        }
-
-        /// <summary>Sets the visibility of a view.</summary>
-        public void SetViewVisibility(int viewId, ViewStates visibility)
         {
         }
     }

@@ -17,13 +17,6 @@ namespace Android.Widget
         EventHandler<CheckedChangeEventArgs> checkedChangeHandlers;
         bool updating;
 
-        /// <summary>Creates a radio group in the given context.</summary>
-        public RadioGroup(Context context)
-            : base(context)
-        {
-            Orientation = Orientation.Vertical;
-        }
-
         /// <summary>Creates a radio group from the attributes of a layout XML element.</summary>
         public RadioGroup(Context context, IAttributeSet attrs)
             : base(context, attrs)
@@ -38,12 +31,6 @@ namespace Android.Widget
             {
                 CheckedRadioButtonId = Android.Content.Res.ResourceTable.GetReferenceId(checkedButton);
             }
-        }
-
-        /// <summary>Creates a radio group for a Java reference.</summary>
-        protected RadioGroup(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
         }
 
         /// <summary>
@@ -80,14 +67,6 @@ namespace Android.Widget
                 updating = false;
             }
             SetCheckedId(id);
-        }
-
-        /// <summary>
-        /// Unchecks every radio button.
-        /// </summary>
-        public void ClearCheck()
-        {
-            Check(-1);
         }
 
         /// <summary>
@@ -150,15 +129,6 @@ namespace Android.Widget
             CheckedRadioButtonId = id;
             checkedChangeListener?.OnCheckedChanged(this, id);
             checkedChangeHandlers?.Invoke(this, new CheckedChangeEventArgs(id));
-        }
-
-        /// <summary>
-        /// Sets the listener of checked changes (in place of the CheckedChange handlers).
-        /// </summary>
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener listener)
-        {
-            checkedChangeListener = listener;
-            checkedChangeHandlers = null;
         }
 
         /// <summary>

@@ -32,12 +32,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>Creates a scroll view from the attributes of a layout XML element with default styles.</summary>
-        public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base(context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
         /// <summary>Creates a scroll view for a Java reference.</summary>
         protected ScrollView(IntPtr javaReference, JniHandleOwnership transfer)
             : base(javaReference, transfer)
@@ -48,11 +42,6 @@ namespace Android.Widget
         /// Whether the child is stretched to fill the viewport.
         /// </summary>
         public virtual bool FillViewport { get; set; }
-
-        /// <summary>
-        /// Whether scrolling is smooth.
-        /// </summary>
-        public virtual bool SmoothScrollingEnabled { get; set; } = true;
 
         /// <summary>
         /// Scrolls to the top or the bottom.
@@ -69,14 +58,6 @@ namespace Android.Widget
                 ScrollTo(ScrollX, child == null ? 0 : Math.Max(0, child.Height - Height));
             }
             return true;
-        }
-
-        /// <summary>
-        /// Scrolls by the given amounts.
-        /// </summary>
-        public void SmoothScrollBy(int dx, int dy)
-        {
-            ScrollBy(dx, dy);
         }
 
         /// <summary>
@@ -126,16 +107,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// Whether the child is stretched to fill the viewport.
-        /// </summary>
-        public virtual bool FillViewport { get; set; }
-
-        /// <summary>
-        /// Whether scrolling is smooth.
-        /// </summary>
-        public virtual bool SmoothScrollingEnabled { get; set; } = true;
-
-        /// <summary>
         /// Scrolls to the start or the end.
         /// </summary>
         public virtual bool FullScroll(FocusSearchDirection direction)
@@ -150,14 +121,6 @@ namespace Android.Widget
                 ScrollTo(child == null ? 0 : Math.Max(0, child.Width - Width), ScrollY);
             }
             return true;
-        }
-
-        /// <summary>
-        /// Scrolls by the given amounts.
-        /// </summary>
-        public void SmoothScrollBy(int dx, int dy)
-        {
-            ScrollBy(dx, dy);
         }
 
         /// <summary>

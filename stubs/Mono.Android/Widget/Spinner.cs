@@ -256,15 +256,6 @@ namespace Android.Widget
         /// <summary>How the choices are shown.</summary>
         public SpinnerMode Mode { get; } = SpinnerMode.Dropdown;
 
-        /// <summary>The prompt of the choice dialog.</summary>
-        public virtual string Prompt { get; set; }
-
-        /// <summary>The vertical offset of the drop-down list.</summary>
-        public virtual int DropDownVerticalOffset { get; set; }
-
-        /// <summary>The horizontal offset of the drop-down list.</summary>
-        public virtual int DropDownHorizontalOffset { get; set; }
-
         /// <summary>The width of the drop-down list.</summary>
         public virtual int DropDownWidth { get; set; }
     }

@@ -62,11 +62,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// The colors of the hint by state.
-        /// </summary>
-        public ColorStateList HintTextColors => hintTextColors;
-
-        /// <summary>
         /// Sets the color of the hint.
         /// </summary>
         public virtual void SetHintTextColor(Color color)
@@ -80,27 +75,6 @@ namespace Android.Widget
         public virtual void SetHintTextColor(ColorStateList colors)
         {
             hintTextColors = colors;
-        }
-
-        /// <summary>
-        /// Sets the color of links.
-        /// </summary>
-        public virtual void SetLinkTextColor(Color color)
-        {
-        }
-
-        /// <summary>
-        /// Sets the color of the selection highlight.
-        /// </summary>
-        public virtual void SetHighlightColor(Color color)
-        {
-        }
-
-        /// <summary>
-        /// Sets the shadow of the text.
-        /// </summary>
-        public virtual void SetShadowLayer(float radius, float dx, float dy, Color color)
-        {
         }
 
         /// <summary>
@@ -124,46 +98,5 @@ namespace Android.Widget
         /// The flags of the paint (underline, strike-through).
         /// </summary>
         public virtual PaintFlags PaintFlags { get; set; }
-
-        /// <summary>
-        /// Sets the drawables around the text.
-        /// </summary>
-        public virtual void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom)
-        {
-        }
-
-        /// <summary>
-        /// Sets the drawables around the text at their own size.
-        /// </summary>
-        public virtual void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
-        {
-        }
-
-        /// <summary>
-        /// Sets the drawable resources around the text at their own size.
-        /// </summary>
-        public virtual void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom)
-        {
-        }
-
-        /// <summary>
-        /// Sets the drawable resources around the text, start and end first.
-        /// </summary>
-        public virtual void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom)
-        {
-        }
-
-        /// <summary>
-        /// The space between the text and its drawables.
-        /// </summary>
-        public virtual int CompoundDrawablePadding { get; set; }
-
-        /// <summary>
-        /// Sets the error shown on the field with an icon.
-        /// </summary>
-        public virtual void SetError(string error, Drawable icon)
-        {
-            Error = error;
-        }
     }
 }

@@ -237,22 +237,6 @@ namespace Android.Widget
         {
         }
 
-        /// <summary>
-        /// Adds a text watcher.
-        /// </summary>
-        public void AddTextChangedListener(ITextWatcher watcher)
-        {
-            watchers.Add(watcher);
-        }
-
-        /// <summary>
-        /// Removes a text watcher.
-        /// </summary>
-        public void RemoveTextChangedListener(ITextWatcher watcher)
-        {
-            watchers.Remove(watcher);
-        }
-
         TextWatcherImplementor EventWatcher
         {
             get
@@ -303,34 +287,9 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// The hint, as a character sequence.
-        /// </summary>
-        public ICharSequence HintFormatted
-        {
-            get => hint;
-            set => hint = value;
-        }
-
-        /// <summary>
-        /// Sets the hint to a string resource.
-        /// </summary>
-        public void SetHint(int resid)
-        {
-            Hint = Resources.GetString(resid);
-        }
-
-        /// <summary>
         /// The error shown on the field, or null.
         /// </summary>
         public string Error { get; set; }
-
-        /// <summary>
-        /// Sets the error shown on the field.
-        /// </summary>
-        public virtual void SetError(string error)
-        {
-            Error = error;
-        }
 
         /// <summary>
         /// Sets the input filters that new text goes through.
@@ -378,24 +337,9 @@ namespace Android.Widget
         public virtual InputTypes InputType { get; set; }
 
         /// <summary>
-        /// Sets the kind of text without changing the key listener.
-        /// </summary>
-        public virtual void SetRawInputType(InputTypes type)
-        {
-            InputType = type;
-        }
-
-        /// <summary>
         /// The action of the input method's enter key and its option flags.
         /// </summary>
         public virtual ImeAction ImeOptions { get; set; }
-
-        /// <summary>
-        /// Sets the label and id of the input method's action key.
-        /// </summary>
-        public virtual void SetImeActionLabel(ICharSequence label, ImeAction actionId)
-        {
-        }
 
         /// <summary>
         /// The key listener of the field.
@@ -431,35 +375,6 @@ namespace Android.Widget
         public virtual void SetCursorVisible(bool visible)
         {
             IsCursorVisible = visible;
-        }
-
-        /// <summary>
-        /// Whether the text can be selected.
-        /// </summary>
-        public virtual bool TextIsSelectable { get; set; }
-
-        /// <summary>
-        /// Sets whether the text can be selected.
-        /// </summary>
-        public virtual void SetTextIsSelectable(bool selectable)
-        {
-            TextIsSelectable = selectable;
-        }
-
-        /// <summary>
-        /// Sets whether all the text is selected when the field gains focus.
-        /// </summary>
-        public virtual void SetSelectAllOnFocus(bool selectAllOnFocus)
-        {
-        }
-
-        /// <summary>
-        /// Sets the listener of editor actions (in place of the EditorAction handlers).
-        /// </summary>
-        public void SetOnEditorActionListener(IOnEditorActionListener l)
-        {
-            editorActionListener = l;
-            editorActionHandlers = null;
         }
 
         /// <summary>
@@ -562,21 +477,6 @@ namespace Android.Widget
         }
 
         /// <summary>
-        /// Sets the smallest number of lines.
-        /// </summary>
-        public virtual void SetMinLines(int minLines)
-        {
-        }
-
-        /// <summary>
-        /// Sets the exact number of lines.
-        /// </summary>
-        public virtual void SetLines(int lines)
-        {
-            maxLines = lines;
-        }
-
-        /// <summary>
         /// Shows the text on one line.
         /// </summary>
         public void SetSingleLine()
@@ -611,55 +511,6 @@ namespace Android.Widget
         public virtual void SetHeight(int pixels)
         {
             MinimumHeight = pixels;
-        }
-
-        /// <summary>
-        /// Sets the widest width in pixels.
-        /// </summary>
-        public virtual void SetMaxWidth(int maxPixels)
-        {
-        }
-
-        /// <summary>
-        /// Sets the width in ems.
-        /// </summary>
-        public virtual void SetEms(int ems)
-        {
-        }
-
-        /// <summary>
-        /// Sets the widest width in ems.
-        /// </summary>
-        public virtual void SetMaxEms(int maxEms)
-        {
-        }
-
-        /// <summary>
-        /// Sets the line spacing.
-        /// </summary>
-        public virtual void SetLineSpacing(float add, float mult)
-        {
-        }
-
-        /// <summary>
-        /// Sets whether the text is shown in capitals.
-        /// </summary>
-        public virtual void SetAllCaps(bool allCaps)
-        {
-        }
-
-        /// <summary>
-        /// Sets whether the text scrolls horizontally.
-        /// </summary>
-        public virtual void SetHorizontallyScrolling(bool whether)
-        {
-        }
-
-        /// <summary>
-        /// Sets whether the font padding is included.
-        /// </summary>
-        public virtual void SetIncludeFontPadding(bool includepad)
-        {
         }
 
         /// <summary>

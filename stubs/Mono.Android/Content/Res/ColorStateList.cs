@@ -23,16 +23,6 @@ namespace Android.Content.Res
         }
 
         /// <summary>
-        /// Creates a color state list for a Java reference.
-        /// </summary>
-        protected ColorStateList(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            states = new int[0][];
-            colors = new int[0];
-        }
-
-        /// <summary>
         /// A list of one color for every state.
         /// </summary>
         public static ColorStateList ValueOf(Color color)
@@ -44,37 +34,5 @@ namespace Android.Content.Res
         /// The color of the empty state set.
         /// </summary>
         public int DefaultColor => colors.Length == 0 ? 0 : colors[colors.Length - 1];
-
-        /// <summary>
-        /// Whether the colors differ by state.
-        /// </summary>
-        public bool IsStateful => colors.Length > 1;
-
-        /// <summary>
-        /// The color of the first state set that the given states match, or <paramref name="defaultColor"/>.
-        /// </summary>
-        public int GetColorForState(int[] stateSet, Color defaultColor)
-        {
-            stateSet = stateSet ?? new int[0];
-            for (int i = 0; i < states.Length && i < colors.Length; i++)
-            {
-                bool match = true;
-                foreach (int state in states[i])
-                {
-                    bool wanted = state > 0;
-                    bool present = Array.IndexOf(stateSet, Math.Abs(state)) >= 0;
-                    if (wanted != present)
-                    {
-                        match = false;
-                        break;
-                    }
-                }
-                if (match)
-                {
-                    return colors[i];
-                }
-            }
-            return defaultColor.ToArgb();
-        }
     }
 }

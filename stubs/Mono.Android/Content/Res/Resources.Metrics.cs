@@ -65,13 +65,5 @@ namespace Android.Content.Res
             }
             return size;
         }
-
-        /// <summary>
-        /// The dimension resource with the given number, in whole pixels (truncated).
-        /// </summary>
-        public virtual int GetDimensionPixelOffset(int id)
-        {
-            return (int)GetDimension(id);
-        }
     }
 }

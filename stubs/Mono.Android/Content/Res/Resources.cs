@@ -54,17 +54,6 @@ namespace Android.Content.Res
             InitializeMetrics(metrics);
         }
 
-        /// <summary>
-        /// Creates resources for a Java reference.
-        /// </summary>
-        protected Resources(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            Assets = new AssetManager();
-            Configuration = new Configuration();
-            InitializeMetrics(null);
-        }
-
         partial void InitializeMetrics(Android.Util.DisplayMetrics metrics);
 
         /// <summary>
@@ -170,41 +159,6 @@ namespace Android.Content.Res
                 throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x"));
             }
             return name.Value.Value;
-        }
-
-        /// <summary>
-        /// The kind name ("string") of the resource with the given number.
-        /// </summary>
-        public virtual string GetResourceTypeName(int resid)
-        {
-            var name = ResourceTable.GetName(resid);
-            if (name == null)
-            {
-                throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x"));
-            }
-            return name.Value.Key;
-        }
-
-        /// <summary>
-        /// Opens the raw resource with the given number.
-        /// </summary>
-        public virtual Stream OpenRawResource(int id)
-        {
-            var name = ResourceTable.GetName(id);
-            string path = name == null ? null : ResourceTable.FindFile(name.Value.Key, name.Value.Value);
-            if (path == null)
-            {
-                throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
-            }
-            return File.OpenRead(path);
-        }
-
-        /// <summary>
-        /// Reads the given attributes of an attribute set.
-        /// </summary>
-        public virtual TypedArray ObtainAttributes(Android.Util.IAttributeSet set, int[] attrs)
-        {
-            return new TypedArray(this, set, attrs);
         }
 
         /// <summary>

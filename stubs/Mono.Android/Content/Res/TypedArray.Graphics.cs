@@ -44,14 +44,6 @@ namespace Android.Content.Res
         }
 
         /// <summary>
-        /// The dimension at the index in whole pixels (truncated), or <paramref name="defValue"/>.
-        /// </summary>
-        public int GetDimensionPixelOffset(int index, int defValue)
-        {
-            return Resolved(index) == null ? defValue : (int)GetDimension(index, 0);
-        }
-
-        /// <summary>
         /// The drawable at the index, or null.
         /// </summary>
         public Drawable GetDrawable(int index)

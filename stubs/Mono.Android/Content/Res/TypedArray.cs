@@ -40,17 +40,6 @@ namespace Android.Content.Res
         }
 
         /// <summary>
-        /// Creates a typed array for a Java reference.
-        /// </summary>
-        protected TypedArray(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-            resources = Resources.System;
-            values = new string[0];
-            attributeNames = new string[0];
-        }
-
-        /// <summary>
         /// The number of indexes in the array.
         /// </summary>
         public int Length()

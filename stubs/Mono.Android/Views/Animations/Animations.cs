@@ -19,19 +19,6 @@ namespace Android.Views.Animations
         Absolute = 0,
         /// <summary>As a share of the view's size.</summary>
         RelativeToSelf = 1,
-        /// <summary>As a share of the parent's size.</summary>
-        RelativeToParent = 2,
-    }
-
-    /// <summary>
-    /// What an animation does when it repeats.
-    /// </summary>
-    public enum RepeatMode
-    {
-        /// <summary>Starts again.</summary>
-        Restart = 1,
-        /// <summary>Runs backwards.</summary>
-        Reverse = 2,
     }
 
     /// <summary>
@@ -143,10 +130,6 @@ namespace Android.Views.Animations
     /// </summary>
     public partial class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator
     {
-        /// <summary>Creates the interpolator.</summary>
-        public AccelerateDecelerateInterpolator()
-        {
-        }
 
         /// <summary>The share of the change at an elapsed share.</summary>
         public virtual float GetInterpolation(float input)
@@ -161,18 +144,6 @@ namespace Android.Views.Animations
     public partial class OvershootInterpolator : Java.Lang.Object, IInterpolator
     {
         readonly float tension;
-
-        /// <summary>Creates the interpolator.</summary>
-        public OvershootInterpolator()
-            : this(2f)
-        {
-        }
-
-        /// <summary>Creates the interpolator with a tension.</summary>
-        public OvershootInterpolator(float tension)
-        {
-            this.tension = tension;
-        }
 
         /// <summary>The share of the change at an elapsed share.</summary>
         public virtual float GetInterpolation(float input)
@@ -200,23 +171,11 @@ namespace Android.Views.Animations
         {
         }
 
-        /// <summary>Creates an animation for a Java reference.</summary>
-        protected Animation(IntPtr javaReference, JniHandleOwnership transfer)
-            : base(javaReference, transfer)
-        {
-        }
-
         /// <summary>The length in milliseconds.</summary>
         public virtual long Duration { get; set; }
 
-        /// <summary>The delay before the start in milliseconds.</summary>
-        public virtual long StartOffset { get; set; }
-
         /// <summary>Whether the end state stays after the end.</summary>
         public virtual bool FillAfter { get; set; }
-
-        /// <summary>Whether the start state applies before the start.</summary>
-        public virtual bool FillBefore { get; set; } = true;
 
         /// <summary>Whether FillBefore is taken into account.</summary>
         public virtual bool FillEnabled { get; set; }
@@ -224,14 +183,8 @@ namespace Android.Views.Animations
         /// <summary>How many times the animation repeats.</summary>
         public virtual int RepeatCount { get; set; }
 
-        /// <summary>What the animation does when it repeats.</summary>
-        public virtual RepeatMode RepeatMode { get; set; } = RepeatMode.Restart;
-
         /// <summary>The interpolator.</summary>
         public virtual IInterpolator Interpolator { get; set; }
-
-        /// <summary>The z order while running.</summary>
-        public virtual int ZAdjustment { get; set; }
 
         /// <summary>Whether the animation started.</summary>
         public bool HasStarted { get; private set; }
@@ -260,12 +213,6 @@ namespace Android.Views.Animations
             return true;
         }
 
-        /// <summary>Whether the animation changes the view's transformation.</summary>
-        public virtual bool WillChangeTransformationMatrix()
-        {
-            return true;
-        }
-
         /// <summary>Applies the animation at an interpolated time.</summary>
         protected virtual void ApplyTransformation(float interpolatedTime, Transformation t)
         {
@@ -276,12 +223,6 @@ namespace Android.Views.Animations
         {
             cancelled = false;
             HasEnded = false;
-        }
-
-        /// <summary>Marks the animation to start now.</summary>
-        public virtual void StartNow()
-        {
-            Start();
         }
 
         /// <summary>Cancels the animation.</summary>
@@ -296,12 +237,6 @@ namespace Android.Views.Animations
             HasStarted = false;
             HasEnded = false;
             cancelled = false;
-        }
-
-        /// <summary>Sets the listener of the animation's start, repeat and end.</summary>
-        public void SetAnimationListener(IAnimationListener listener)
-        {
-            this.listener = listener;
         }
 
         /// <summary>Raised when the animation starts.</summary>
@@ -398,11 +333,6 @@ namespace Android.Views.Animations
         /// <summary>Arguments of the AnimationRepeat event.</summary>
         public partial class AnimationRepeatEventArgs : EventArgs
         {
-            /// <summary>Creates the arguments.</summary>
-            public AnimationRepeatEventArgs(Animation animation)
-            {
-                Animation = animation;
-            }
 
             /// <summary>The animation.</summary>
             public Animation Animation { get; }
@@ -443,11 +373,6 @@ namespace Android.Views.Animations
         public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta)
         {
         }
-
-        /// <summary>Creates an animation between two offsets of the given kinds.</summary>
-        public TranslateAnimation(Dimension fromXType, float fromXValue, Dimension toXType, float toXValue, Dimension fromYType, float fromYValue, Dimension toYType, float toYValue)
-        {
-        }
     }
 
     /// <summary>
@@ -455,34 +380,9 @@ namespace Android.Views.Animations
     /// </summary>
     public partial class RotateAnimation : Animation
     {
-        /// <summary>Creates an animation between two angles.</summary>
-        public RotateAnimation(float fromDegrees, float toDegrees)
-        {
-        }
-
-        /// <summary>Creates an animation between two angles around a pivot in pixels.</summary>
-        public RotateAnimation(float fromDegrees, float toDegrees, float pivotX, float pivotY)
-        {
-        }
 
         /// <summary>Creates an animation between two angles around a pivot of the given kinds.</summary>
         public RotateAnimation(float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue)
-        {
-        }
-    }
-
-    /// <summary>
-    /// An animation of the scale.
-    /// </summary>
-    public partial class ScaleAnimation : Animation
-    {
-        /// <summary>Creates an animation between two scales.</summary>
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY)
-        {
-        }
-
-        /// <summary>Creates an animation between two scales around a pivot of the given kinds.</summary>
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue)
         {
         }
     }
@@ -533,9 +433,6 @@ namespace Android.Views.Animations
     /// </summary>
     public partial class AnimationUtils : Java.Lang.Object
     {
-        AnimationUtils()
-        {
-        }
 
         /// <summary>
         /// The animation of an anim resource; its steps are not read here, so an empty set.
@@ -543,22 +440,6 @@ namespace Android.Views.Animations
         public static Animation LoadAnimation(Context context, int id)
         {
             return new AnimationSet(true);
-        }
-
-        /// <summary>
-        /// The interpolator of a resource; a linear one here.
-        /// </summary>
-        public static IInterpolator LoadInterpolator(Context context, int id)
-        {
-            return new LinearInterpolator();
-        }
-
-        /// <summary>
-        /// The time of the current animation frame in milliseconds.
-        /// </summary>
-        public static long CurrentAnimationTimeMillis()
-        {
-            return global::System.Environment.TickCount64;
         }
     }
 }

@@ -14,13 +14,9 @@ namespace Android.Views.InputMethods
     public enum ImeAction
     {
         /// <summary>No action given.</summary>
-        ImeNull = 0,
-        /// <summary>No action given.</summary>
         Unspecified = 0,
         /// <summary>No action.</summary>
         None = 1,
-        /// <summary>Go.</summary>
-        Go = 2,
         /// <summary>Search.</summary>
         Search = 3,
         /// <summary>Send.</summary>
@@ -29,10 +25,6 @@ namespace Android.Views.InputMethods
         Next = 5,
         /// <summary>Done.</summary>
         Done = 6,
-        /// <summary>Previous field.</summary>
-        Previous = 7,
-        /// <summary>Mask of the action bits.</summary>
-        ImeMaskAction = 0xff,
     }
 
     /// <summary>
@@ -43,20 +35,8 @@ namespace Android.Views.InputMethods
     {
         /// <summary>No flag.</summary>
         None = 0,
-        /// <summary>No full-screen editor.</summary>
-        NoFullscreen = 0x2000000,
-        /// <summary>Navigate to the previous field.</summary>
-        NavigatePrevious = 0x4000000,
-        /// <summary>Navigate to the next field.</summary>
-        NavigateNext = 0x8000000,
-        /// <summary>No extracted text UI.</summary>
-        NoExtractUi = 0x10000000,
-        /// <summary>No accessory action.</summary>
-        NoAccessoryAction = 0x20000000,
         /// <summary>No enter action.</summary>
         NoEnterAction = 0x40000000,
-        /// <summary>ASCII only.</summary>
-        ForceAscii = unchecked((int)0x80000000),
     }
 
     /// <summary>
@@ -81,10 +61,6 @@ namespace Android.Views.InputMethods
     {
         /// <summary>No flag.</summary>
         None = 0,
-        /// <summary>Hide only if shown implicitly.</summary>
-        ImplicitOnly = 1,
-        /// <summary>Hide unless shown forced.</summary>
-        NotAlways = 2,
     }
 
     /// <summary>
@@ -92,12 +68,6 @@ namespace Android.Views.InputMethods
     /// </summary>
     public partial class EditorInfo : Java.Lang.Object
     {
-        /// <summary>
-        /// Creates editor attributes.
-        /// </summary>
-        public EditorInfo()
-        {
-        }
 
         /// <summary>
         /// The content type of the text.
@@ -110,11 +80,6 @@ namespace Android.Views.InputMethods
         public ImeFlags ImeOptions { get; set; }
 
         /// <summary>
-        /// The label of the action key.
-        /// </summary>
-        public string ActionLabel { get; set; }
-
-        /// <summary>
         /// The id of the action key.
         /// </summary>
         public int ActionId { get; set; }
@@ -125,25 +90,6 @@ namespace Android.Views.InputMethods
     /// </summary>
     public partial interface IInputConnection : IJavaObject
     {
-        /// <summary>
-        /// Commits text to the editor.
-        /// </summary>
-        bool CommitText(Java.Lang.ICharSequence text, int newCursorPosition);
-
-        /// <summary>
-        /// Sends a key event to the editor.
-        /// </summary>
-        bool SendKeyEvent(KeyEvent e);
-
-        /// <summary>
-        /// Deletes text around the cursor.
-        /// </summary>
-        bool DeleteSurroundingText(int beforeLength, int afterLength);
-
-        /// <summary>
-        /// Performs an editor action.
-        /// </summary>
-        bool PerformEditorAction(ImeAction editorAction);
     }
 
     /// <summary>
@@ -167,14 +113,6 @@ namespace Android.Views.InputMethods
         /// Whether the input method is active.
         /// </summary>
         public bool IsActive => IsSoftInputShown;
-
-        /// <summary>
-        /// Whether the input method is active for a view.
-        /// </summary>
-        public bool IsActiveFor(View view)
-        {
-            return IsSoftInputShown && view != null && view.IsFocused;
-        }
 
         /// <summary>
         /// Shows the soft keyboard for a view.
@@ -201,21 +139,6 @@ namespace Android.Views.InputMethods
         public void HideSoftInputFromInputMethod(IBinder token, HideSoftInputFlags flags)
         {
             IsSoftInputShown = false;
-        }
-
-        /// <summary>
-        /// Shows the soft keyboard if hidden, hides it if shown.
-        /// </summary>
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
-        {
-            IsSoftInputShown = !IsSoftInputShown;
-        }
-
-        /// <summary>
-        /// Tells the input method that the view was restarted.
-        /// </summary>
-        public void RestartInput(View view)
-        {
         }
     }
 }
