@@ -31,6 +31,12 @@ namespace Android.Runtime
         /// <summary>Raised for an exception that escapes the UI thread's code.</summary>
         public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
 
+        /// <summary>Forgets the handlers (when the device stops).</summary>
+        internal static void Reset()
+        {
+            UnhandledExceptionRaiser = null;
+        }
+
         /// <summary>Raises UnhandledExceptionRaiser; true when a handler set Handled.</summary>
         internal static bool RaiseUnhandled(Exception e)
         {

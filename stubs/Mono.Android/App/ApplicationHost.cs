@@ -209,7 +209,7 @@ namespace Android.App
 
         /// <summary>
         /// Destroys the activities and services, calls the application's OnTerminate and ends the UI
-        /// thread. The data folder is kept.
+        /// thread. The data folder is kept, so a new Start finds the app's files and preferences.
         /// </summary>
         public static void Stop()
         {
@@ -249,6 +249,8 @@ namespace Android.App
                 Application.ResetContext();
                 Receivers.Clear();
                 ServiceObjects.Clear();
+                Android.Locations.LocationManager.Reset();
+                Android.Runtime.AndroidEnvironment.Reset();
                 lock (Gate)
                 {
                     Stack.Clear();

@@ -97,6 +97,16 @@ namespace Android.Locations
             }
         }
 
+        /// <summary>Forgets the listeners and the last position (when the device stops).</summary>
+        internal static void Reset()
+        {
+            lock (Gate)
+            {
+                Listeners.Clear();
+                last = null;
+            }
+        }
+
         /// <summary>Turns the device's location on or off (IsProviderEnabled).</summary>
         public static void SetLocationEnabled(bool on)
         {
