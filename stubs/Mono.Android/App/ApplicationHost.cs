@@ -3,11 +3,15 @@
 // the tests drive the app through this class.
 //
 // How to run an app:
-//   ApplicationHost.DataDirectory = "/path/to/data";        // files, shared_prefs, databases, external/...
+//   ApplicationHost.DataDirectory = "/path/to/data";        // files, cache, shared_prefs, databases, external/...
+//   Resources.ResourcesFolder / AssetsFolder / ResourceClass // where the app's resources are (Android.Content.Res)
 //   ApplicationHost.Start(typeof(MainApplication).Assembly); // UI thread, [Application].OnCreate, MainLauncher
-//   ApplicationHost.Invoke(() => ...);                       // run code on the UI thread (e.g. tap a view)
-//   ApplicationHost.WaitForIdle();                           // wait until the UI thread has nothing due
-//   ApplicationHost.Back();                                  // the back key
+//   ApplicationHost.Invoke(() => ...);                       // run code on the UI thread (tap a view, type text)
+//   ApplicationHost.WaitForIdle();                           // until the UI thread and its async handlers are idle
+//   ApplicationHost.VisibleRoots                             // the view trees on the screen, bottom first
+//   ApplicationHost.Back();                                  // the back key (top dialog, else top activity)
+//   LocationManager.SetLocation(lat, lon);                   // feed a GPS position (Android.Locations)
+//   ConnectivityManager.SetOnline(false);                    // take the device offline (Android.Net)
 //   ApplicationHost.Stop();                                  // destroy the activities, end the UI thread
 using System;
 using System.Collections.Generic;
