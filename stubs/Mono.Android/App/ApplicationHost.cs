@@ -168,8 +168,8 @@ namespace Android.App
 
         /// <summary>
         /// Starts the UI thread, creates <paramref name="applicationType"/> (null: the plain Application)
-        /// and calls its OnCreate, then starts <paramref name="launcherActivity"/> (if not null).
-        /// Returns once that has run.
+        /// and calls its OnCreate (what they throw is rethrown), then starts
+        /// <paramref name="launcherActivity"/> (if not null). Returns once that has run.
         /// </summary>
         public static void Start(Type applicationType, Type launcherActivity)
         {
@@ -202,13 +202,25 @@ namespace Android.App
                 var app = (Application)Create(applicationType ?? typeof(Application));
                 Application = app;
                 app.OnCreate();
-                if (launcherActivity != null)
-                {
-                    var intent = new Intent(app, launcherActivity).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher);
-                    intent.AddFlags(ActivityFlags.NewTask);
-                    Launch(app, intent, -1);
-                }
             });
+            if (launcherActivity != null)
+            {
+                // Like every launch, a message of the UI thread: what it throws is an uncaught exception
+                // of the app, not of the caller.
+                Invoke(() =>
+                {
+                    var intent = new Intent(Application, launcherActivity).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher);
+                    intent.AddFlags(ActivityFlags.NewTask);
+                    try
+                    {
+                        Launch(Application, intent, -1);
+                    }
+                    catch (Exception e)
+                    {
+                        OnUncaughtException(e);
+                    }
+                });
+            }
         }
 
         /// <summary>
