@@ -44,31 +44,25 @@ namespace Android.App
         }
 
         /// <summary>
-        /// The back key, on the UI thread: goes to the dialog on top when one is shown, else to the top
-        /// activity's OnBackPressed.
+        /// The back key, on the UI thread: goes to the window on top when it takes keys (a dialog, a
+        /// focusable popup), else to the top activity's OnBackPressed.
         /// </summary>
         public static void Back()
         {
             Invoke(() =>
             {
-                Dialog dialog = TopDialog();
-                if (dialog != null)
+                Action onBack = null;
+                FindBackHandler(ref onBack);
+                if (onBack != null)
                 {
-                    dialog.OnBackPressed();
+                    onBack();
                     return;
                 }
                 CurrentActivity?.OnBackPressed();
             });
         }
 
-        static partial void FindTopDialog(ref Dialog dialog);
-
-        private static Dialog TopDialog()
-        {
-            Dialog dialog = null;
-            FindTopDialog(ref dialog);
-            return dialog;
-        }
+        static partial void FindBackHandler(ref Action onBack);
 
         /// <summary>The state of an activity.</summary>
         internal static ActivityState StateOf(Activity activity)

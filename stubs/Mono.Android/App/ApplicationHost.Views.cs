@@ -1,4 +1,5 @@
-// Stand-in for the Android platform: the windows on the screen: the top activity's window, then the dialogs and popups shown over it.
+// Stand-in for the Android platform: the windows on the screen: the top activity's window, then the dialogs and
+// popups shown over it; the back key goes to the top one that takes keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,12 +95,26 @@ namespace Android.App
             }
         }
 
-        static partial void FindTopDialog(ref Dialog dialog)
+        static partial void FindBackHandler(ref Action onBack)
         {
             var top = CurrentActivity;
+            List<ShownWindow> shown;
             lock (ShownWindows)
             {
-                dialog = ShownWindows.LastOrDefault(w => w.Owner is Dialog && (w.Activity == null || ReferenceEquals(w.Activity, top)))?.Owner as Dialog;
+                shown = ShownWindows.Where(w => w.Activity == null || ReferenceEquals(w.Activity, top)).ToList();
+            }
+            for (int i = shown.Count - 1; i >= 0; i--)
+            {
+                if (shown[i].Owner is Dialog dialog)
+                {
+                    onBack = dialog.OnBackPressed;
+                    return;
+                }
+                if (shown[i].Owner is Android.Widget.PopupWindow popup && popup.Focusable)
+                {
+                    onBack = popup.Dismiss;
+                    return;
+                }
             }
         }
 
