@@ -221,14 +221,6 @@ namespace Android.Views
             return Id == id ? this : null;
         }
 
-        /// <summary>
-        /// This view when its tag matches; view groups also search their children.
-        /// </summary>
-        internal virtual View FindViewWithTagTraversal(Java.Lang.Object tag)
-        {
-            return tag.Equals(this.tag) ? this : null;
-        }
-
         #endregion
 
         #region State

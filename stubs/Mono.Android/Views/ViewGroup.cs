@@ -284,24 +284,6 @@ namespace Android.Views
             return null;
         }
 
-        internal override View FindViewWithTagTraversal(Java.Lang.Object tag)
-        {
-            var self = base.FindViewWithTagTraversal(tag);
-            if (self != null)
-            {
-                return self;
-            }
-            foreach (var child in children)
-            {
-                var found = child.FindViewWithTagTraversal(tag);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         internal override void DispatchAttachedToWindow()
         {
             if (IsAttachedToWindow)
@@ -503,22 +485,6 @@ namespace Android.Views
         {
             base.ClearFocus();
             FindFocus()?.ClearFocus();
-        }
-
-        /// <summary>
-        /// Called when a child asks for the focus.
-        /// </summary>
-        public virtual void RequestChildFocus(View child, View focused)
-        {
-            Parent?.RequestChildFocus(this, focused);
-        }
-
-        /// <summary>
-        /// Called when a child gives the focus up.
-        /// </summary>
-        public virtual void ClearChildFocus(View child)
-        {
-            Parent?.ClearChildFocus(this);
         }
 
         #endregion
@@ -729,16 +695,6 @@ namespace Android.Views
         /// Asks the parent and its ancestors not to take touch events from their children.
         /// </summary>
         void RequestDisallowInterceptTouchEvent(bool disallowIntercept);
-
-        /// <summary>
-        /// Called when a child asks for the focus.
-        /// </summary>
-        void RequestChildFocus(View child, View focused);
-
-        /// <summary>
-        /// Called when a child gives the focus up.
-        /// </summary>
-        void ClearChildFocus(View child);
     }
 
     /// <summary>

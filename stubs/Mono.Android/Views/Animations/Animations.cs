@@ -126,34 +126,6 @@ namespace Android.Views.Animations
     }
 
     /// <summary>
-    /// An interpolator that starts and ends slowly.
-    /// </summary>
-    public partial class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator
-    {
-
-        /// <summary>The share of the change at an elapsed share.</summary>
-        public virtual float GetInterpolation(float input)
-        {
-            return (float)(Math.Cos((input + 1) * Math.PI) / 2.0 + 0.5);
-        }
-    }
-
-    /// <summary>
-    /// An interpolator that goes past the end and comes back.
-    /// </summary>
-    public partial class OvershootInterpolator : Java.Lang.Object, IInterpolator
-    {
-        readonly float tension;
-
-        /// <summary>The share of the change at an elapsed share.</summary>
-        public virtual float GetInterpolation(float input)
-        {
-            float t = input - 1f;
-            return t * t * ((tension + 1) * t + tension) + 1f;
-        }
-    }
-
-    /// <summary>
     /// An animation of a view. Here it runs to its end at once, on the UI thread.
     /// </summary>
     public abstract partial class Animation : Java.Lang.Object
@@ -245,9 +217,6 @@ namespace Android.Views.Animations
         /// <summary>Raised when the animation ends.</summary>
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
 
-        /// <summary>Raised when the animation repeats.</summary>
-        public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
-
         /// <summary>
         /// Queues the run of the animation on the view: start, final state, end.
         /// </summary>
@@ -299,9 +268,6 @@ namespace Android.Views.Animations
 
             /// <summary>The animation ended.</summary>
             void OnAnimationEnd(Animation animation);
-
-            /// <summary>The animation repeated.</summary>
-            void OnAnimationRepeat(Animation animation);
         }
 
         /// <summary>Arguments of the AnimationStart event.</summary>
@@ -325,14 +291,6 @@ namespace Android.Views.Animations
             {
                 Animation = animation;
             }
-
-            /// <summary>The animation.</summary>
-            public Animation Animation { get; }
-        }
-
-        /// <summary>Arguments of the AnimationRepeat event.</summary>
-        public partial class AnimationRepeatEventArgs : EventArgs
-        {
 
             /// <summary>The animation.</summary>
             public Animation Animation { get; }
