@@ -3,11 +3,15 @@
 // the tests drive the app through this class.
 //
 // How to run an app:
-//   ApplicationHost.DataDirectory = "/path/to/data";        // files, shared_prefs, databases, external/...
+//   ApplicationHost.DataDirectory = "/path/to/data";        // files, cache, shared_prefs, databases, external/...
+//   Resources.ResourcesFolder / AssetsFolder / ResourceClass // where the app's resources are (Android.Content.Res)
 //   ApplicationHost.Start(typeof(MainApplication).Assembly); // UI thread, [Application].OnCreate, MainLauncher
-//   ApplicationHost.Invoke(() => ...);                       // run code on the UI thread (e.g. tap a view)
-//   ApplicationHost.WaitForIdle();                           // wait until the UI thread has nothing due
-//   ApplicationHost.Back();                                  // the back key
+//   ApplicationHost.Invoke(() => ...);                       // run code on the UI thread (tap a view, type text)
+//   ApplicationHost.WaitForIdle();                           // until the UI thread and its async handlers are idle
+//   ApplicationHost.VisibleRoots                             // the view trees on the screen, bottom first
+//   ApplicationHost.Back();                                  // the back key (top dialog, else top activity)
+//   LocationManager.SetLocation(lat, lon);                   // feed a GPS position (Android.Locations)
+//   ConnectivityManager.SetOnline(false);                    // take the device offline (Android.Net)
 //   ApplicationHost.Stop();                                  // destroy the activities, end the UI thread
 using System;
 using System.Collections.Generic;
@@ -117,7 +121,10 @@ namespace Android.App
             }
         }
 
-        /// <summary>The exceptions thrown by messages of the UI thread (the device goes on after each).</summary>
+        /// <summary>
+        /// The exceptions thrown by messages of the UI thread. Each is written to the error output and
+        /// raised through AndroidEnvironment.UnhandledExceptionRaiser; the device goes on after each.
+        /// </summary>
         public static IReadOnlyList<Exception> Errors
         {
             get
@@ -161,8 +168,8 @@ namespace Android.App
 
         /// <summary>
         /// Starts the UI thread, creates <paramref name="applicationType"/> (null: the plain Application)
-        /// and calls its OnCreate, then starts <paramref name="launcherActivity"/> (if not null).
-        /// Returns once that has run.
+        /// and calls its OnCreate (what they throw is rethrown), then starts
+        /// <paramref name="launcherActivity"/> (if not null). Returns once that has run.
         /// </summary>
         public static void Start(Type applicationType, Type launcherActivity)
         {
@@ -195,18 +202,30 @@ namespace Android.App
                 var app = (Application)Create(applicationType ?? typeof(Application));
                 Application = app;
                 app.OnCreate();
-                if (launcherActivity != null)
-                {
-                    var intent = new Intent(app, launcherActivity).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher);
-                    intent.AddFlags(ActivityFlags.NewTask);
-                    Launch(app, intent, -1);
-                }
             });
+            if (launcherActivity != null)
+            {
+                // Like every launch, a message of the UI thread: what it throws is an uncaught exception
+                // of the app, not of the caller.
+                Invoke(() =>
+                {
+                    var intent = new Intent(Application, launcherActivity).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher);
+                    intent.AddFlags(ActivityFlags.NewTask);
+                    try
+                    {
+                        Launch(Application, intent, -1);
+                    }
+                    catch (Exception e)
+                    {
+                        OnUncaughtException(e);
+                    }
+                });
+            }
         }
 
         /// <summary>
         /// Destroys the activities and services, calls the application's OnTerminate and ends the UI
-        /// thread. The data folder is kept.
+        /// thread. The data folder is kept, so a new Start finds the app's files and preferences.
         /// </summary>
         public static void Stop()
         {
@@ -246,6 +265,8 @@ namespace Android.App
                 Application.ResetContext();
                 Receivers.Clear();
                 ServiceObjects.Clear();
+                Android.Locations.LocationManager.Reset();
+                Android.Runtime.AndroidEnvironment.Reset();
                 lock (Gate)
                 {
                     Stack.Clear();
@@ -281,6 +302,18 @@ namespace Android.App
             }
             Console.Error.WriteLine("Uncaught exception on the UI thread: " + e);
             UncaughtException?.Invoke(e);
+            try
+            {
+                Android.Runtime.AndroidEnvironment.RaiseUnhandled(e);
+            }
+            catch (Exception inHandler)
+            {
+                lock (Gate)
+                {
+                    ErrorList.Add(inHandler);
+                }
+                Console.Error.WriteLine("Exception in UnhandledExceptionRaiser: " + inHandler);
+            }
         }
 
         #endregion
