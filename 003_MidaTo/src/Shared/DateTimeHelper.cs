@@ -138,5 +138,14 @@ namespace MidaTo.Shared
             }
             return (week, start.Year);
         }
+
+        /// <summary>
+        /// The date as a query parameter, written with the invariant culture like the other
+        /// date parameters the data manager sends; empty when there is no date.
+        /// </summary>
+        public static string ToDateTimeStringParam(this DateTime? date)
+        {
+            return date.HasValue ? date.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
+        }
     }
 }

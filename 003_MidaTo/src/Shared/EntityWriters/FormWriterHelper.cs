@@ -1,4 +1,5 @@
 using System.Text;
+using MidaTo.Shared.Models;
 using Newtonsoft.Json;
 using MidaTo.Shared.Models.Forms.ControlsV2;
 using MidaTo.Shared.Models.Machines;

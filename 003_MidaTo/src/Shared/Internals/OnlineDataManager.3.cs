@@ -727,7 +727,7 @@ namespace MidaTo.Shared.Internals
                     {
                         for (int k = 0; k < d.Count; k++)
                         {
-                            WorkhourItem item = d[k];
+                            WorkhourItem item = d[k] as WorkhourItem;
                         }
                     }
                 }

@@ -3692,7 +3692,7 @@ namespace MidaTo.Shared.ViewModels
                 if (this.CurrentCategory.IsTemporary)
                 {
                     var index = 0;
-                    var searchCollection = this.ItemsTempForms;
+                    IEnumerable<FormCategory> searchCollection = this.ItemsTempForms;
                     var categoryChanged = false;
 
                     // The category trail is checked against the reloaded draft tree. At the first

@@ -133,6 +133,21 @@ namespace MidaTo.Shared.ViewModels
 
 		public int SubProjectCount { get; set; }
 
+		/// <summary>
+		/// The save button's text: Save for a new project, Save changes for a stored one.
+		/// </summary>
+		public string SaveText
+		{
+			get
+			{
+				if (currentItem == null || currentItem.Id == 0)
+				{
+					return StringService.Save;
+				}
+				return StringService.SaveChanges;
+			}
+		}
+
 		#region Collections
 
 		public ObservableCollection<INamed> Departments

@@ -249,7 +249,7 @@ namespace MidaTo.Shared.ViewModels
 					// Filtering is culture-aware and ignores case. Items that are already selected
 					// stay visible whatever the search term, so a multi-select never hides checked
 					// entries.
-					return new ObservableCollection<INamed>(contextAwareCollection.Where(x => CultureHelper.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm ?? string.Empty, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected));
+					return new ObservableCollection<INamed>(contextAwareCollection.Where(x => Culture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm ?? string.Empty, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected));
 				}
 			}
 			set { contextAwareCollection = value; }
@@ -500,7 +500,7 @@ namespace MidaTo.Shared.ViewModels
 								// responsible participant keeps the source AlternativeId, which is
 								// what matching relies on.
 								SJAParticipant.SuppressGuidGeneration = true;
-								currentSubtask.ResponsibleParticipant = (SJAParticipant)currentItem.Participants[contextItemIndex].Clone();
+								currentSubtask.ResponsibleParticipant = (SJAParticipant)((ICloneable)currentItem.Participants[contextItemIndex]).Clone();
 								currentSubtask.ResponsibleParticipant.Index = contextItemIndex;
 								SJAParticipant.SuppressGuidGeneration = false;
 								break;

@@ -192,6 +192,14 @@ namespace MidaTo.Shared.Models.WorkHours
         }
 
         /// <summary>
+        /// A new, empty status: no project and no old or new status chosen.
+        /// </summary>
+        public static UserStatus None
+        {
+            get { return new UserStatus(); }
+        }
+
+        /// <summary>
         /// Builds new, minimal project and status objects holding only the fields that Equals and
         /// the UI use. The backup is not copied.
         /// </summary>
