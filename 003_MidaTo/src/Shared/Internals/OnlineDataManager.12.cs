@@ -14,7 +14,6 @@ using MidaTo.Shared.Models.Results.RUH;
 using MidaTo.Shared.Models.Results.SafeJobAnalysis;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.ViewModels;
-using Xamarin.Essentials;
 
 namespace MidaTo.Shared.Internals
 {

@@ -14,7 +14,6 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.WorkHours;
-using Xamarin.Essentials;
 using MidaTo.Shared.ViewModels;
 using System.Globalization;
 using System.Linq;

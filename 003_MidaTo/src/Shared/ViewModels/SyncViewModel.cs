@@ -20,7 +20,6 @@ using MidaTo.Shared.Models.Results.Forms;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Projects;
 using Plugin.Connectivity;
-using Xamarin.Essentials;
 
 namespace MidaTo.Shared.ViewModels
 {

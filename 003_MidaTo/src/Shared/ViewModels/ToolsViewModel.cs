@@ -918,7 +918,7 @@ namespace MidaTo.Shared.ViewModels
                     return imageResult;
                 }
 
-                var dto = new ImageDTO(20, width: null, height: null, imgDocumentationType: null, deviceImageType: null, latitude: null, longitude: null, locationAccuracy: null, angle: null, image: this.currentItem.PictureUrl, details: String.Empty, isPublic: null, createdBy: null, creatorName: null);
+                var dto = new ImageDTO(20, primaryId: null, secondaryId: null, projectId: null, subProjectId: null, lat: null, lon: null, alt: null, acc: null, url: this.currentItem.PictureUrl, comment: String.Empty);
                 imageResult = await dManager.UploadImageAsync(data, new int[] { this.currentItem.Id }, dto);
 
                 if (imageResult.StatusCode == System.Net.HttpStatusCode.OK)

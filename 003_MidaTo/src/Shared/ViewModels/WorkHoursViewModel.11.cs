@@ -24,7 +24,6 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Wage;
 using MidaTo.Shared.Models.Results.WorkPlan;
 using Newtonsoft.Json.Serialization;
-using Xamarin.Essentials;
 
 namespace MidaTo.Shared.ViewModels
 {

@@ -3,7 +3,6 @@ using MidaTo.Shared.ViewModels;
 using System;
 using MidaTo.Shared.Models.GraphQL;
 using MidaTo.Shared.Models.Projects;
-using Xamarin.Essentials;
 
 namespace MidaTo.Shared.Models.Documents
 {
