@@ -3344,7 +3344,7 @@ namespace MidaTo.Shared
 			}
 		}
 
-		public void ObeyToRules(ref Triplog item)
+		public void ObeyToRules(ref Models.Triplog.Triplog item)
 		{
 			if (!isInitialized)
 			{
@@ -3355,7 +3355,7 @@ namespace MidaTo.Shared
 			item.ShowActivity = hasTriplogWorkDescription;
 		}
 
-		public void Validate(ref TriplogValidationResult validation, ref Triplog item)
+		public void Validate(ref TriplogValidationResult validation, ref Models.Triplog.Triplog item)
 		{
 			if (item == null)
 			{
