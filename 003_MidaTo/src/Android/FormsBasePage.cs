@@ -17,13 +17,13 @@ using MidaTo.Android.Controls.Fields.Dynamic.V2;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Models;
 using MidaTo.Android.Pages;
-using MidaTo.Android.Pages.BasePage;
+using MidaTo.Android;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.Forms.ControlsV2;
-using MidaTo.Shared.Models.General;
+using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Forms;
@@ -1159,7 +1159,7 @@ namespace MidaTo.Android
 						result.Message,
 						async () =>
 						{
-							NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+							NavigationManager.Backward(step: result.BackStepsCount + 1);
 						},
 						2000);
 				},
@@ -1300,7 +1300,7 @@ namespace MidaTo.Android
 						result.Message,
 						() =>
 						{
-							NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+							NavigationManager.Backward(step: result.BackStepsCount + 1);
 						},
 						timeTillToasterFadesAway);
 				},
@@ -1375,7 +1375,7 @@ namespace MidaTo.Android
 								vmMessage,
 								async () =>
 								{
-									NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+									NavigationManager.Backward(step: result.BackStepsCount + 1);
 								},
 								2000);
 							},
@@ -1405,7 +1405,7 @@ namespace MidaTo.Android
 							vmMessage,
 							async () =>
 							{
-								NavigationManager.Backward(stepsBack: result.BackStepsCount + 1);
+								NavigationManager.Backward(step: result.BackStepsCount + 1);
 							},
 							2000);
 						},

@@ -13,6 +13,8 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
+using MidaTo.Shared.Models.Machines;
 
 namespace MidaTo.Android
 {
@@ -281,8 +283,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,
-                        text: result.Error,
-                        completed: () =>
+                        message: result.Error,
+                        callback: () =>
                         {
                             if (View is ScrollView view)
                             {
@@ -330,8 +332,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Successful,
-                        text: LocalizationManager.Translate("Updated"),
-                        completed: () =>
+                        message: LocalizationManager.Translate("Updated"),
+                        callback: () =>
                         {
                             Reload();
                         });

@@ -15,6 +15,8 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Machines;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
+using MidaTo.Shared.Models.Machines;
 
 namespace MidaTo.Android
 {
@@ -338,8 +340,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Alarm,
-                        text: result.Error,
-                        completed: () =>
+                        message: result.Error,
+                        callback: () =>
                         {
                             if (View is ScrollView view)
                             {
@@ -396,8 +398,8 @@ namespace MidaTo.Android
                 {
                     ToasterManager.Show(
                         type: ToasterType.Successful,
-                        text: LocalizationManager.Translate("Saved"),
-                        completed: () =>
+                        message: LocalizationManager.Translate("Saved"),
+                        callback: () =>
                         {
                             Reload();
                         });

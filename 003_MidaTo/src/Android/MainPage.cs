@@ -55,6 +55,8 @@ using System.Threading.Tasks;
 using XamSvg;
 using XamSvg.Shared.Cross;
 using ConsoleLogger = MidaTo.Shared.ConsoleLogger;
+using ReportType = MidaTo.Shared.Models.RUH.ReportType;
+using Signature = global::Android.Content.PM.Signature;
 
 namespace MidaTo.Android
 {
@@ -66,7 +68,7 @@ namespace MidaTo.Android
         WindowSoftInputMode = SoftInput.AdjustResize,
         ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize,
         Theme = "@style/SplashTheme")]
-    public class MainPage : MidaToActivityBase, ExpandableListView.IOnGroupExpandListener, ExpandableListView.IOnGroupCollapseListener, IUserIconSupport
+    public partial class MainPage : MidaToActivityBase, ExpandableListView.IOnGroupExpandListener, ExpandableListView.IOnGroupCollapseListener, IUserIconSupport
     {
         #region Fields and Properties
 

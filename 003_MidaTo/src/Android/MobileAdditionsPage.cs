@@ -10,6 +10,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {
@@ -95,7 +96,7 @@ namespace MidaTo.Android
             TryCancelModelCallback = () =>
             {
                 var tc = new TaskCompletionSource<BaseResult>();
-                var result = ViewModel.ResetAdditions(forceCancel: false);
+                var result = ViewModel.ResetAdditions(force: false);
                 if (result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     ViewModel.AdditionType = AdditionType.None;
@@ -108,7 +109,7 @@ namespace MidaTo.Android
             ForceCancelModelCallback = () =>
             {
                 var tc = new TaskCompletionSource<BaseResult>();
-                var result = ViewModel.ResetAdditions(forceCancel: true);
+                var result = ViewModel.ResetAdditions(force: true);
                 ViewModel.AdditionType = AdditionType.None;
                 tc.SetResult(result);
                 return tc.Task;

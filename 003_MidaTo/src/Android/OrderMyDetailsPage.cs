@@ -28,7 +28,7 @@ using MidaTo.Shared.Enums;
 using MidaTo.Android.Pages;
 using XamSvg;
 using MidaTo.Shared.Models.Connectivity;
-using MidaTo.Shared.Settings;
+using MidaTo.Shared;
 using MidaTo.Shared.Helpers.Operation;
 using global::Android.Webkit;
 using global::Android.Content.PM;
@@ -45,6 +45,7 @@ using global::Android.Content.Res;
 using MidaTo.Android.Services;
 using global::Android.App;
 using global::Android.Renderscripts;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {

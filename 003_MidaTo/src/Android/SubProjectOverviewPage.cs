@@ -17,6 +17,7 @@ using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.SubProjects;
 using MidaTo.Android.Pages;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {
@@ -152,7 +153,7 @@ namespace MidaTo.Android
                 return;
             }
 
-            NavigationManager.Forward(typeof(SubProjectRegistrationPage), parameter: Parameter);
+            NavigationManager.Forward(typeof(SubProjectRegistrationPage), param: Parameter);
         }
 
         /// <summary>
@@ -206,7 +207,7 @@ namespace MidaTo.Android
                 return;
             }
 
-            NavigationManager.Forward(typeof(SubProjectRegistrationPage), parameter: Parameter);
+            NavigationManager.Forward(typeof(SubProjectRegistrationPage), param: Parameter);
         }
 
         void SearchEditText_EditorAction(object arg1, TextView.EditorActionEventArgs arg2)

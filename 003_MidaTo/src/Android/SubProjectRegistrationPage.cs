@@ -23,6 +23,7 @@ using global::Android.Net;
 using global::Android.Util;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Android.Pages;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {
@@ -537,7 +538,7 @@ namespace MidaTo.Android
 				SelectedId = id
 			};
 
-            NavigationManager.ForwardToUniversalSelectPage(moveToSelectedIndex, universalSelectAdapter, searchTermCallback, refreshCallback, viewModel: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(moveToSelectedIndex, universalSelectAdapter, searchTermCallback, refreshCallback, pushListener: ViewModel);
         }
 
         #endregion

@@ -5,6 +5,7 @@ using global::Android.Widget;
 using MidaTo.Shared.Models.Results;
 using System.Threading.Tasks;
 using MidaTo.Shared;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {
@@ -66,7 +67,7 @@ namespace MidaTo.Android
             {
                 TaskCompletionSource<BaseResult> callback = new TaskCompletionSource<BaseResult>();
 
-                BaseResult result = ViewModel.ResetAdditions(forceCancel: true);
+                BaseResult result = ViewModel.ResetAdditions(force: true);
 
                 callback.SetResult(result);
 

@@ -2,6 +2,7 @@ using System;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System.Threading.Tasks;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {
@@ -70,7 +71,7 @@ namespace MidaTo.Android.Pages
             return await tcs.Task;
         }
 
-        public override async Task<bool> Backward(bool showCancelDialog)
+        public override async Task<bool> Backward(bool showCancelDialog = true)
         {
             return await TryCancel(showCancelDialog);
         }        

@@ -10,6 +10,7 @@ using global::Android.Views.InputMethods;
 using global::Android.Content;
 using global::Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages
 {
@@ -84,7 +85,7 @@ namespace MidaTo.Android.Pages
             // is shown.
             UnassignEvents();
             listView.Enabled = false;
-            var result = await ViewModel.GetAvailableOrdersAsync(refreshAction: true);
+            var result = await ViewModel.GetAvailableOrdersAsync(force: true);
             // Refreshes the list even when the call fails, showing whatever the view model now
             // holds.
             adapter.UpdateAll(ViewModel.AvailableOrders);

@@ -17,7 +17,8 @@ using MidaTo.Shared.ViewModels;
 
 using global::Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Color = MidaTo.Shared.Models.Color;
+using Color = global::Android.Graphics.Color;
+using MidaTo.Android.Interfaces;
 
 namespace MidaTo.Android.Pages
 {
@@ -73,7 +74,7 @@ namespace MidaTo.Android.Pages
             listView.Enabled = false;
             // refreshAction true reloads from the start. The footer total is recomputed afterwards
             // because the sum may have changed.
-            var result = await ViewModel.GetOrderGoodsAsync(refreshAction: true);
+            var result = await ViewModel.GetOrderGoodsAsync(force: true);
             adapter.UpdateAll(ViewModel.OrderGoodsCollection);
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;

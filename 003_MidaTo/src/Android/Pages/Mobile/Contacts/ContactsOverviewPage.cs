@@ -6,10 +6,11 @@ using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.Contacts;
-using MidaTo.Android.Adapters.MachinesOverviewAdapter;
+using static MidaTo.Android.Adapters.MachinesOverviewAdapter;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Timers;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Contacts
 {

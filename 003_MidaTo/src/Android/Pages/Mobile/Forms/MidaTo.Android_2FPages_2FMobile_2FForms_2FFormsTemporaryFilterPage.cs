@@ -10,8 +10,9 @@ using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.pages.parameters;
-using MidaTo.Shared.RestApi.Models.Forms;
+using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Forms
 {

@@ -9,11 +9,12 @@ using MidaTo.Android.Common;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
-using MidaTo.Android.CustomViews.Input;
-using MidaTo.Android.Graphics;
+using MidaTo.Shared;
+using PushNotifications = MidaTo.Shared.Models.PushNotifications;
 using global::Android.Text;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Android.Measures;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects
 {
@@ -314,7 +315,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             var adapter = new UniversalSelectAdapter(Activity, ViewModel.ContextAwareCollection, Resource.Layout.universal_selection_item);
             adapter.SelectedId = id;
 
-            NavigationManager.ForwardToUniversalSelectPage(selectCallback, adapter, searchTermCallback, refreshCallback, model: ViewModel);
+            NavigationManager.ForwardToUniversalSelectPage(selectCallback, adapter, searchTermCallback, refreshCallback, pushListener: ViewModel);
         }
 
 

@@ -9,6 +9,7 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {
@@ -248,9 +249,9 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 universalSelectAdapter,
                 searchCallback,
                 refreshCallback,
-                model: ViewModel,
+                pushListener: ViewModel,
                 pulseUpdateCallback: pulseUpdateCallback,
-                instructionText: string.Empty);
+                headerString: string.Empty);
         }
 
         void PeriodSection_RowClicked(object sender, EventArgs e)

@@ -20,6 +20,7 @@ using MidaTo.Shared.Models.Results.SafeJobAnalysis;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.Services.LocalizationService;
 using MidaTo.Shared.ViewModels;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 {
@@ -216,7 +217,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             Action commitChanges = new Action(async () =>
             {
                 await this.ViewModel.CommitMultiSelectAsync();
-                this.NavigationManager.Backward();
+                NavigationManager.Backward();
             });
 
             SearchTermCallback searchTerm = new SearchTermCallback((searchTerm) =>
@@ -242,7 +243,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             Action callbackAction = new Action(() =>
             {
             });
-            this.NavigationManager.ForwardToUniversalMultiSelectPage(
+            NavigationManager.ForwardToUniversalMultiSelectPage(
                 selectCallback,
                 commitChanges,
                 adapter,
@@ -289,7 +290,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 AlternativeId = altId
             };
 
-            this.NavigationManager.ForwardToUniversalSelectPage(
+            NavigationManager.ForwardToUniversalSelectPage(
                 selectCallback,
                 adapter,
                 termCallback,
@@ -303,7 +304,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // Navigates back only when TryCancel reports that the edits may be dropped.
             if (await this.TryCancel())
             {
-                this.NavigationManager.Backward();
+                NavigationManager.Backward();
             }
         }
 
@@ -327,7 +328,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             var result = this.ViewModel.SaveCurrentSubtask();
             if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
-                this.NavigationManager.Backward();
+                NavigationManager.Backward();
             }
             else
             {

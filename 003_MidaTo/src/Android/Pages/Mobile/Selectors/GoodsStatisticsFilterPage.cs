@@ -21,6 +21,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Android.Adapters.GoodsPageAdapters;
 using MidaTo.Shared.Enums;
+using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Selectors
 {
@@ -107,7 +108,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
             // period. The period type is not used.
             this.ViewModel.StatisticsFilter.PeriodStart = start;
             this.ViewModel.StatisticsFilter.PeriodEnd = end;
-            this.NavigationManager.Backward();
+            NavigationManager.Backward();
         }
 
         protected override void AssignEvents()
@@ -205,7 +206,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
                 };
             }
 
-            this.NavigationManager.ForwardToUniversalSelectPage(
+            NavigationManager.ForwardToUniversalSelectPage(
                 selectCallback,
                 adapter,
                 termCallback,

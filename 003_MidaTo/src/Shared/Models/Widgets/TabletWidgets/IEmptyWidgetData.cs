@@ -1,7 +1,7 @@
 namespace MidaTo.Shared.Models.Widgets.TabletWidgets
 {
 	/// <summary>
-	/// A widget slot that shows no data.
+	/// The data of the placeholder widget: nothing beyond the name every widget data has.
 	/// </summary>
 	public interface IEmptyWidgetData : ITabletWidgetData
 	{
