@@ -14,7 +14,6 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.WorkHours;
-using Xamarin.Essentials;
 using MidaTo.Shared.ViewModels;
 using System.Globalization;
 using System.Linq;
@@ -727,7 +726,7 @@ namespace MidaTo.Shared.Internals
                     {
                         for (int k = 0; k < d.Count; k++)
                         {
-                            WorkhourItem item = d[k];
+                            WorkhourItem item = d[k] as WorkhourItem;
                         }
                     }
                 }
