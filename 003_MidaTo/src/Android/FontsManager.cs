@@ -6,7 +6,7 @@ namespace MidaTo.Android
     /// <summary>
     /// Holds the three bundled typefaces; Load must run before LoadByName, or it returns null.
     /// </summary>
-    public static class FontsManager
+    public static partial class FontsManager
     {
         public static string arialName = "arial";
         public static string arialBoldName = "arial_bold";

@@ -284,7 +284,7 @@ namespace MidaTo.Android
         protected override void OnSlideStateChanged()
         {
             base.OnSlideStateChanged();
-            if (Dashboard != null &&  SlideState == MidaToHorizontalScrollView.SlideStates.Left)
+            if (Dashboard != null &&  SlideState == SlideStates.Left)
             {
                 MidaToOverviewRegistrationView shortcut = Dashboard.ShortcutInDeleteMode;
                 if (shortcut != null && shortcut != this)

@@ -504,7 +504,7 @@ namespace MidaTo.Android
             ViewModel.CurrentMachineCategoryIndex = -1;
             ViewModel.CollectionContext = GoodsRegistrationCollectionContext.Vehicle;
 
-            ResultCallback resultCallback = (position) =>
+            Action<int> resultCallback = (position) =>
             {
                 ViewModel.ContextAwareSelectedIndex = position;
             };
@@ -532,7 +532,7 @@ namespace MidaTo.Android
                 return ViewModel.MachineCategories;
             };
 
-            ResultCallback resultCategoryCallback = (position) =>
+            Action<int> resultCategoryCallback = (position) =>
             {
                 ViewModel.CurrentMachineCategoryIndex = position;
                 ViewModel.CurrentNotificationType = NotificationType.vehicle;
@@ -858,7 +858,7 @@ namespace MidaTo.Android
                 ViewModel.CollectionContext = collectionContext;
                 ViewModel.CurrentNotificationType = notificationType;
             }
-            ResultCallback resultCallback = (position) =>
+            Action<int> resultCallback = (position) =>
             {
                 ViewModel.ContextAwareSelectedIndex = position;
             };

@@ -50,7 +50,7 @@ namespace MidaTo.Android
         {
             ViewModel.IsTablet = true;
 
-            facebookSection.Visibility = (ViewModel.NewsType == FilterType.All) ? ViewStates.Visible : ViewStates.Gone;
+            facebookSection.Visibility = (ViewModel.NewsType == NewsCompanyType.MidaTo) ? ViewStates.Visible : ViewStates.Gone;
 
             var newsSource = ViewModel.NewsSource;
             if (newsSource != null && newsSource.Count > 0)

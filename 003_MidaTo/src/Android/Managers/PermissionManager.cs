@@ -30,7 +30,7 @@ namespace MidaTo.Android.Managers
     /// </code>
     /// </example>
     /// </summary>
-    public class PermissionManager
+    public partial class PermissionManager
     {
         /// <summary>
         /// Lock object for the double-checked creation of the single instance below.

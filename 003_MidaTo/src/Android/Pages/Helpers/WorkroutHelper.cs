@@ -102,7 +102,7 @@ namespace MidaTo.Android.Pages.Helpers
             GPSActivatePopup gpsActivatePopup = new GPSActivatePopup(context);
             gpsActivatePopup.ActivateSelectedCallback += () =>
             {
-                Intent settingsIntent = new Intent(Settings.ActionLocationSourceSettings);
+                Intent settingsIntent = new Intent(global::Android.Provider.Settings.ActionLocationSourceSettings);
                 context.StartActivity(settingsIntent);
             };
             gpsActivatePopup.ShowAsDropDown();

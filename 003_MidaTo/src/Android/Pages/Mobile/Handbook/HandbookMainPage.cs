@@ -413,8 +413,8 @@ namespace MidaTo.Android.Pages.Mobile.Handbook
             var date = ViewModel.ChangeLog.Date.DisplayDateFormatWithTime();
             changeLogPopup.Show(
                 title: LocalizationManager.Translate("Changelog"),
-                message: ViewModel.ChangeLog.Description,
-                description: date);
+                description: ViewModel.ChangeLog.Description,
+                date: date);
         }
 
         /// <summary>

@@ -250,9 +250,9 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 searchTerm,
                 refreshCallback,
                 callbackAction,
-                viewModel: this.ViewModel,
-                selectionBehavior: SelectionBehavior.SingleSelection,
-                pageTitle: pageTitle);
+                pushListener: this.ViewModel,
+                behavior: SelectionBehavior.SingleSelection,
+                titleText: pageTitle);
         }
 
         private void UniversalPage(
@@ -294,7 +294,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 selectCallback,
                 adapter,
                 termCallback,
-                viewModel: this.ViewModel);
+                pushListener: this.ViewModel);
         }
 
         private async void CloseButton_Click(

@@ -211,7 +211,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
                 adapter,
                 termCallback,
                 refreshCallback,
-                viewModel: this.ViewModel);
+                pushListener: this.ViewModel);
 
         }
     }
