@@ -197,6 +197,14 @@ namespace MidaTo.Android
             }
         }
 
+        /// <summary>
+        /// Opens the single-point map; the point can be picked when there is a callback to take it.
+        /// </summary>
+        public static void ForwardToUniversalGPSPage(OnUniversalMapCallback resultCallback, LocationPoint coordinates)
+        {
+            ForwardToUniversalGPSPage(resultCallback, coordinates, resultCallback != null);
+        }
+
         public static void ForwardToUniversalGPSPage(OnUniversalMapCallback resultCallback, LocationPoint coordinates, bool isEditMode, bool showNavBtn = true)
         {
             if (!CanNavigate())

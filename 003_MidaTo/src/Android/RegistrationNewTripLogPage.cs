@@ -306,7 +306,7 @@ namespace MidaTo.Android
 
         private void StartTimeSection()
         {
-            this.startTimeSection.Value = new TimeSpan?(this.CurrentItem.StartTime);
+            this.startTimeSection.Value = this.CurrentItem.StartTime;
             this.startTimeSection.Enabled = !this.CurrentItem.IsLocked;
         }
 

@@ -496,7 +496,7 @@ public class TabletDashboardPage : BasePage
             pieChartSerie.Color = this.ColorFromPalette(index++);
             source1.Add(pieChartSerie);
         }
-        pieChartWidget.SetSource((IEnumerable<MidaToPieChartSerie>)source1);
+        pieChartWidget.SetSource((IList<MidaToPieChartSerie>)source1);
         foundWidget.Mode = WidgetsMode.Normal;
     }
 

@@ -390,13 +390,13 @@ namespace MidaTo.Android
 
         protected void Adapter_RegistrationSelected(object sender, RegistrationSelectedEventArgs e)
         {
-            ItemBase item = ViewModel.Weeks[e.GroupPosition][e.ChildPosition][e.Position];
+            ItemBase item = ((Day)ViewModel.Weeks[e.GroupPosition][e.ChildPosition])[e.Position];
             ItemSelected(item);
         }
 
         protected void Adapter_RegistrationNewSelected(object sender, RegistrationSelectedEventArgs e)
         {
-            ItemBase item = ViewModel.Weeks[e.GroupPosition][e.ChildPosition][e.Position];
+            ItemBase item = ((Day)ViewModel.Weeks[e.GroupPosition][e.ChildPosition])[e.Position];
             ItemSelected(item);
         }
 
@@ -441,7 +441,7 @@ namespace MidaTo.Android
             // open more dialogs. Every path (failure, success and cancel) must subscribe it again,
             // or deleting stops working.
             adapter.RegistrationDelete -= Adapter_RegistrationDelete;
-            var item = (WorkhourItem)ViewModel.Weeks[e.GroupPosition][e.ChildPosition][e.Position];
+            var item = (WorkhourItem)((Day)ViewModel.Weeks[e.GroupPosition][e.ChildPosition])[e.Position];
 			var askDeleteMessage = !item.IsAttestedByExternalApprover ? LocalizationManager.Translate("DeleteRegistration") : LocalizationManager.Translate("ExternalSignatureRemovalNoticeOnDelete");
 
 			AlertManager.Show(LocalizationManager.Translate("AlertInformation"), askDeleteMessage, LocalizationManager.Translate("Ok"),
