@@ -4,6 +4,7 @@ using global::Android.Runtime;
 using global::Android.Util;
 using global::Android.Widget;
 using MidaTo.Shared;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

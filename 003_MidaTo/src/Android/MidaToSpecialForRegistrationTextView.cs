@@ -5,6 +5,7 @@ using global::Android.Runtime;
 using global::Android.Util;
 using global::Android.Widget;
 using MidaTo.Android;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {
