@@ -62,7 +62,7 @@ namespace MidaTo.Android.Pages.Mobile.ExternalHours
 			AlertManager.Show(LocalizationManager.Translate("Warning"), LocalizationManager.Translate("ApproverRemovalWarning"), LocalizationManager.Translate("Yes"), LocalizationManager.Translate("No"), async () => {
 				var baseResult = await ViewModel.RemoveApproverAsync(position);
 				if (baseResult.StatusCode == 200) adapter.UpdateAll(ViewModel.Approvers);
-				ToasterManager.Show(baseResult.StatusCode == 200 ? ToasterType.Success : ToasterType.Error, baseResult.StatusCode == 200 ? LocalizationManager.Translate("Success") : baseResult.Error, null, 2000);
+				ToasterManager.Show(baseResult.StatusCode == 200 ? ToasterType.Successful : ToasterType.Alarm, baseResult.StatusCode == 200 ? LocalizationManager.Translate("Success") : baseResult.Error, null, 2000);
 			});
 		}
 
