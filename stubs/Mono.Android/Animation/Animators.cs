@@ -121,14 +121,17 @@ namespace Android.Animation
                 {
                     return;
                 }
-                Finish(reverse);
+                Finish(reverse, true);
             });
         }
 
-        /// <summary>Puts the animation at its end and ends it.</summary>
-        private void Finish(bool reverse)
+        /// <summary>Ends the animation, at its end value when <paramref name="apply"/>.</summary>
+        private void Finish(bool reverse, bool apply)
         {
-            ApplyEnd(reverse);
+            if (apply)
+            {
+                ApplyEnd(reverse);
+            }
             IsRunning = false;
             AnimationEnd?.Invoke(this, EventArgs.Empty);
         }
@@ -147,7 +150,7 @@ namespace Android.Animation
             }
             run++;
             AnimationCancel?.Invoke(this, EventArgs.Empty);
-            Finish(false);
+            Finish(false, false);
         }
 
         /// <summary>Puts the animation at its end now.</summary>
@@ -158,7 +161,7 @@ namespace Android.Animation
                 Begin(false);
             }
             run++;
-            Finish(false);
+            Finish(false, true);
         }
     }
 
