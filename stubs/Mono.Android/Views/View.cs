@@ -1,6 +1,6 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.view.View.
 // A node of the device's view tree: id, visibility, enabled and focus state, tags, padding, size,
-// the click/long-click/touch/focus events with their listener interfaces, and the lifecycle calls
+// the click/touch/focus events with their listener interfaces, and the lifecycle calls
 // (OnAttachedToWindow, OnMeasure, OnLayout, ...) that the app's views override. Drawing does nothing.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the Android platform (Xamarin.Android binding): the adapters of android.widget
-// (IAdapter, IListAdapter, ISpinnerAdapter, BaseAdapter, BaseAdapter<T>, ArrayAdapter, ArrayAdapter<T>,
+// (IAdapter, IListAdapter, ISpinnerAdapter, BaseAdapter, BaseAdapter<T>, ArrayAdapter,
 // IExpandableListAdapter, BaseExpandableListAdapter). NotifyDataSetChanged tells the registered
 // observers, so that the list views rebuild their rows through the adapter.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.widget.Button,
-// CompoundButton, CheckBox, RadioButton, Switch, ToggleButton and CheckedTextView.
+// CompoundButton, CheckBox, RadioButton, Switch and ToggleButton.
 // Compound buttons keep their checked state, toggle it when clicked and raise CheckedChange.
 using System;
 using Android.Content;

@@ -1,5 +1,5 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.widget.EditText,
-// AutoCompleteTextView and MultiAutoCompleteTextView: text views whose text the user edits.
+// AutoCompleteTextView: text views whose text the user edits.
 using System;
 using Android.Content;
 using Android.Runtime;
