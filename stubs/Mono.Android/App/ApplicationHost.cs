@@ -354,7 +354,7 @@ namespace Android.App
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {
-                looper.Enqueue(() =>
+                bool queued = looper.Enqueue(() =>
                 {
                     try
                     {
@@ -369,6 +369,10 @@ namespace Android.App
                         done.Set();
                     }
                 }, 0, null);
+                if (!queued)
+                {
+                    throw new InvalidOperationException("The device has stopped.");
+                }
                 done.Wait();
             }
             if (error != null)
