@@ -460,14 +460,18 @@ namespace Android.App
                 this.rows = rows;
             }
 
+            /// <inheritdoc/>
             public int Count => rows.Count;
 
+            /// <inheritdoc/>
             public void Close()
             {
             }
 
+            /// <inheritdoc/>
             public int GetColumnIndex(string columnName) => Array.IndexOf(Columns, columnName);
 
+            /// <inheritdoc/>
             public int GetColumnIndexOrThrow(string columnName)
             {
                 int index = GetColumnIndex(columnName);
@@ -487,12 +491,16 @@ namespace Android.App
                 return rows[position][columnIndex];
             }
 
+            /// <inheritdoc/>
             public int GetInt(int columnIndex) => Convert.ToInt32(Value(columnIndex) ?? 0);
 
+            /// <inheritdoc/>
             public string GetString(int columnIndex) => Value(columnIndex)?.ToString();
 
+            /// <inheritdoc/>
             public bool MoveToFirst() => MoveToPosition(0);
 
+            /// <inheritdoc/>
             public bool MoveToPosition(int position)
             {
                 if (position < 0 || position >= rows.Count)

@@ -63,14 +63,18 @@ namespace Android.Content
                 this.columns = columns;
             }
 
+            /// <inheritdoc/>
             public int Count => 0;
 
+            /// <inheritdoc/>
             public void Close()
             {
             }
 
+            /// <inheritdoc/>
             public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
 
+            /// <inheritdoc/>
             public int GetColumnIndexOrThrow(string columnName)
             {
                 int index = GetColumnIndex(columnName);
@@ -81,12 +85,16 @@ namespace Android.Content
                 return index;
             }
 
+            /// <inheritdoc/>
             public int GetInt(int columnIndex) => throw new Java.Lang.IllegalStateException("The cursor has no rows.");
 
+            /// <inheritdoc/>
             public string GetString(int columnIndex) => throw new Java.Lang.IllegalStateException("The cursor has no rows.");
 
+            /// <inheritdoc/>
             public bool MoveToFirst() => false;
 
+            /// <inheritdoc/>
             public bool MoveToPosition(int position) => false;
         }
     }

@@ -132,6 +132,7 @@ namespace Android.Content
             }
         }
 
+        /// <inheritdoc/>
         public IDictionary<string, object> All
         {
             get
@@ -143,6 +144,7 @@ namespace Android.Content
             }
         }
 
+        /// <inheritdoc/>
         public bool Contains(string key)
         {
             lock (gate)
@@ -151,6 +153,7 @@ namespace Android.Content
             }
         }
 
+        /// <inheritdoc/>
         public ISharedPreferencesEditor Edit()
         {
             return new Editor(this);
@@ -172,16 +175,22 @@ namespace Android.Content
             }
         }
 
+        /// <inheritdoc/>
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
 
+        /// <inheritdoc/>
         public float GetFloat(string key, float defValue) => Get(key, defValue);
 
+        /// <inheritdoc/>
         public int GetInt(string key, int defValue) => Get(key, defValue);
 
+        /// <inheritdoc/>
         public long GetLong(string key, long defValue) => Get(key, defValue);
 
+        /// <inheritdoc/>
         public string GetString(string key, string defValue) => Get(key, defValue);
 
+        /// <inheritdoc/>
         public ICollection<string> GetStringSet(string key, ICollection<string> defValues)
         {
             var set = Get<HashSet<string>>(key, null);
@@ -312,6 +321,7 @@ namespace Android.Content
                 return this;
             }
 
+            /// <inheritdoc/>
             public bool Commit()
             {
                 owner.Apply(changes, removed, clear);
@@ -321,17 +331,20 @@ namespace Android.Content
                 return true;
             }
 
+            /// <inheritdoc/>
             public void Apply()
             {
                 Commit();
             }
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor Clear()
             {
                 clear = true;
                 return this;
             }
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor Remove(string key)
             {
                 changes.Remove(key);
@@ -339,16 +352,22 @@ namespace Android.Content
                 return this;
             }
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
 
+            /// <inheritdoc/>
             public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values) => Put(key, values == null ? null : new HashSet<string>(values));
         }
     }
