@@ -264,7 +264,7 @@ namespace MidaTo.Android
 					// force: true skips the confirmation path used by TryCancelModelCallback,
 					// since the user has already confirmed in the alert.
 					var result = await ViewModel.CancelCurrentItemAsync(force: true);
-					if (result.StatusCode != Shared.Models.StatusCode.Ok)
+					if (result.StatusCode != System.Net.HttpStatusCode.OK)
 					{
 						ProgressManager.End();
 
@@ -289,7 +289,7 @@ namespace MidaTo.Android
 
 			SaveCommodityRegistrationResult result = await ViewModel.SaveCurrentItemAsync();
 
-			if (result.StatusCode != Shared.Models.StatusCode.Ok)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 
@@ -297,7 +297,7 @@ namespace MidaTo.Android
 
 				switch (result.StatusCode)
 				{
-					case Shared.Models.StatusCode.NotAcceptable:
+					case System.Net.HttpStatusCode.NotAcceptable:
 
 						ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
 						{
@@ -399,7 +399,7 @@ namespace MidaTo.Android
 		protected void UniversalSelectPage(
 			int id,
 			GoodsRegistrationCollectionContext collectionContext = GoodsRegistrationCollectionContext.None,
-			NotificationType notificationType = NotificationType.General,
+			NotificationType notificationType = NotificationType.None,
 			string title = "",
 			Action titleIconCallback = null)
 		{
@@ -418,7 +418,7 @@ namespace MidaTo.Android
 			RefreshCallback refreshCallback = async () =>
 			{
 				var result = await ViewModel.RefreshContextAwareCollectionAsync();
-				if (result.StatusCode != Shared.Models.StatusCode.Ok)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate(StringResources.Ok));
 				}

@@ -408,7 +408,7 @@ namespace MidaTo.Android
 
             var result = await ViewModel.GetSubProjectNumber();
 
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -526,7 +526,7 @@ namespace MidaTo.Android
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                if (result.StatusCode != StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -570,7 +570,7 @@ namespace MidaTo.Android
                 ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
                 var result = await ViewModel.CancelCurrentItemAsync(true, true);
-                if (result.StatusCode != StatusCode.OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -589,14 +589,14 @@ namespace MidaTo.Android
 			ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
 			var result = await ViewModel.SaveCurrentItemAsync();
-			if (result.StatusCode != StatusCode.OK)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				saveButton.Enabled = true;
 
                 // NotAcceptable is a validation failure: after the toast, the form scrolls to the
                 // field and marks it instead of showing an alert.
-                if (result.StatusCode == StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
 				{
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {
@@ -652,7 +652,7 @@ namespace MidaTo.Android
                     // When opened from transportation registration, the sub-projects are reloaded,
                     // this page is dropped from the back stack and the app goes back one step.
                     var getSubprojectResult = await ViewModel.GetSubprojectsAsync(false);
-                        if (getSubprojectResult.StatusCode != StatusCode.OK)
+                        if (getSubprojectResult.StatusCode != System.Net.HttpStatusCode.OK)
                         {
                             AlertManager.Show(getSubprojectResult.Title, getSubprojectResult.Error, LocalizationManager.Translate("Ok"));
                             return;

@@ -1515,7 +1515,7 @@ namespace MidaTo.Shared
 				return;
 			}
 
-			if (item.RegType == RegType.Hours)
+			if (item.RegType == HoursRegistrationType.Hours)
 			{
 				item.ShowWageToUser = showWageToUser;
 			}
@@ -1528,7 +1528,7 @@ namespace MidaTo.Shared
 			item.SubProjectRequired = mandatorySubProjectSelection;
 			item.RequiredMachine = mandatoryMachineHour;
 			item.UseBreak = useBreak;
-			if (item.RegType == RegType.Hours)
+			if (item.RegType == HoursRegistrationType.Hours)
 			{
 				item.ShowAllowance = diet;
 				item.ShowAllowanceComment = diet;
@@ -1653,7 +1653,7 @@ namespace MidaTo.Shared
 			bool foundNotSending = false;
 			for (int i = 0; i < item.Images.Count; i++)
 			{
-				if (item.Images[i].Status == ImageStatus.Ready || item.Images[i].Status == ImageStatus.Fail)
+				if (item.Images[i].Status == ImageStatus.Local || item.Images[i].Status == ImageStatus.Fail)
 				{
 					foundNotSending = true;
 					break;
@@ -1689,7 +1689,7 @@ namespace MidaTo.Shared
 			{
 				validation = new ValidationResult();
 			}
-			if (item.RegType == RegType.Hours)
+			if (item.RegType == HoursRegistrationType.Hours)
 			{
 				ValidateHours(ref validation, ref item, ref day, previosDay, nextDay);
 			}
@@ -2594,7 +2594,7 @@ namespace MidaTo.Shared
 					}
 			}
 			// Only real projects (ProjectType.Project) can offer subprojects.
-			item.ShowSubProject = item.Project != null && item.Project.ProjectType == ProjectType.Project && subProject;
+			item.ShowSubProject = item.Project != null && item.Project.ProjectType == ProjectBaseType.Project && subProject;
 			item.MandatorySubProjectSelection = mandatorySubProjectSelection;
 		}
 
@@ -2998,7 +2998,7 @@ namespace MidaTo.Shared
 			}
 			// Null hours or kilometres count as 0, and a workhour report needs at least one of
 			// them above zero.
-			if (item.Mode == MachineReportMode.Workhour && (item.Hours ?? 0) == 0 && (item.Kilometers ?? 0) == 0)
+			if (item.Mode == MachineReportMode.Hours && (item.Hours ?? 0) == 0 && (item.Kilometers ?? 0) == 0)
 			{
 				machineError = MachineValidationError.Error8;
 				SetMachineError(ref machineError, ref validation);
@@ -3350,7 +3350,7 @@ namespace MidaTo.Shared
 			{
 				return;
 			}
-			item.ShowSubProject = (item.Project == null || (item.Project != null && item.Project.ProjectType == ProjectType.Project)) && subProject;
+			item.ShowSubProject = (item.Project == null || (item.Project != null && item.Project.ProjectType == ProjectBaseType.Project)) && subProject;
 			item.MandatorySubProjectSelection = mandatorySubProjectSelection;
 			item.ShowActivity = hasTriplogWorkDescription;
 		}
@@ -3394,7 +3394,7 @@ namespace MidaTo.Shared
 				return;
 			}
 
-			if (subProject && mandatorySubProjectSelection && item.Project.ProjectType == ProjectType.Project)
+			if (subProject && mandatorySubProjectSelection && item.Project.ProjectType == ProjectBaseType.Project)
 			{
 				if ((item.Project as Project).HasSubProjects)
 				{

@@ -22,7 +22,6 @@ using System.Threading.Tasks;
 using MidaTo.Shared.EntityWriters;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Internals;
-using MidaTo.Shared.Models.OnlineOffline;
 
 namespace MidaTo.Shared.Internals
 {
@@ -40,7 +39,7 @@ namespace MidaTo.Shared.Internals
             EntityWriterBase entity = null;
             switch (item.RegType)
             {
-                case HoursRegistrationType.Production:
+                case HoursRegistrationType.Hours:
                     {
                         entity = new WorkhourItemWriter(ref item);
                         break;

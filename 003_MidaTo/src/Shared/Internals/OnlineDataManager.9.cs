@@ -7,11 +7,9 @@ using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Machines.FaultReports;
 using MidaTo.Shared.Models.Results.Forms;
 using MidaTo.Shared.Models.Results.Machines;
-using MidaTo.Shared.Models.Results.Scanning;
 using MidaTo.Shared.Models.Results.Tools;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.Results.WorkRoutes;
-using MidaTo.Shared.Models.Scanning;
 using MidaTo.Shared.Models.Tools;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.WorkRoutes;
@@ -164,7 +162,7 @@ namespace MidaTo.Shared.Internals
 
                 // Any status other than Updated counts as a failure even though HTTP returned OK.
                 // The body is read again as a ResponseMessage to get the text.
-                if (result.Id != Convert.ToInt32(FaultReportMessageStatus.Updated))
+                if (result.Id != Convert.ToInt32(Models.Machines.MachineValidationErrorCode.Success))
                 {
                     result.StatusCode = HttpStatusCode.NotAcceptable;
                     result.Error = GetResponceValue<ResponseMessage>(response).Message;

@@ -2012,6 +2012,14 @@ namespace MidaTo.Shared.Services
 
         #region FormRegistrationItemDTO
 
+        /// <summary>
+        /// Every stored form of the type, with no date, instance, category or paging filter.
+        /// </summary>
+        public IEnumerable<FormRegistrationItemDTO> GetFormRegistrationItemsByType(RegistrationItemTypeDescriptor type)
+        {
+            return GetFormRegistrationItemsByType(type, null, null, -1, -1, -1, -1);
+        }
+
         public IEnumerable<FormRegistrationItemDTO> GetFormRegistrationItemsByType(RegistrationItemTypeDescriptor type, DateTime? startDate, DateTime? endDate, int offset, int limit, int moduleInstanceId, int categoryId, int moduleSubInstanceId = -1, string searchTerm = null)
         {
             string query = $"SELECT * FROM FormRegistrationItemDTO WHERE TypeDescriptor=={(int)type}";
@@ -2143,8 +2151,8 @@ namespace MidaTo.Shared.Services
 
         public IEnumerable<ImageDTO> GetSubmittedImagesByFilter(DateTime? fromDate, DateTime? toDate, int projectId, int subProjectId, bool includeForms)
         {
-            string query = $"SELECT * FROM ImageDTO WHERE ( PictureType=={(int)ImageType.SubmittedPictures} OR " +
-                           $" PictureType=={(int)ImageType.SubmittedSnapchat} )";
+            string query = $"SELECT * FROM ImageDTO WHERE ( PictureType=={(int)PictureType.Project} OR " +
+                           $" PictureType=={(int)PictureType.SubProject} )";
             if (fromDate != null && toDate != null)
             {
                 // toDate is extended here too, and the extended value is passed to
@@ -2182,7 +2190,7 @@ namespace MidaTo.Shared.Services
         public IEnumerable<ImageDTO> GetSubmittedImagesFromForms(DateTime? fromDate, DateTime? toDate, int projectId, int subProjectId)
         {
             List<ImageDTO> images = new List<ImageDTO>();
-            string query = $"SELECT * FROM FormRegistrationItemDTO WHERE ( TypeDescriptor=={(int)RegistrationItemTypeDescriptor.SubmittedForms} OR TypeDescriptor=={(int)RegistrationItemTypeDescriptor.TimeForms} )";
+            string query = $"SELECT * FROM FormRegistrationItemDTO WHERE ( TypeDescriptor=={(int)RegistrationItemTypeDescriptor.ProjectForm} OR TypeDescriptor=={(int)RegistrationItemTypeDescriptor.ProjectTemporaryForm} )";
             // Unlike the other date filters, this one does not extend the end date itself. It
             // relies on the caller having done so.
             if (fromDate != null && toDate != null)
@@ -2228,7 +2236,7 @@ namespace MidaTo.Shared.Services
                     }
                 }
 
-                var embeded = GetImagesByPrimaryId(formItems.ElementAt(i).Id, (int)ImageType.EmbeddedInForm);
+                var embeded = GetImagesByPrimaryId(formItems.ElementAt(i).Id, (int)PictureType.Form);
                 for (int j = 0; j < embeded.Count(); j++)
                 {
                     embeded.ElementAt(j).ProjectId = formItems.ElementAt(i).ModuleInstanceId;

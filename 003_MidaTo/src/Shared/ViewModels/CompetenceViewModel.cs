@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MidaTo.Shared.Controllers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.Results;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models.CompetenceOverview;
-using MidaTo.Shared.Models.Position;
 
 namespace MidaTo.Shared.ViewModels
 {
@@ -280,7 +278,7 @@ namespace MidaTo.Shared.ViewModels
                     var item = md as ImageMetaData;
                     if (item != null)
                     {
-                        if (item.Status == ImageStatus.LocalUnassigned || item.Status == ImageStatus.Fail)
+                        if (item.Status == ImageStatus.Local || item.Status == ImageStatus.Fail)
                         {
                             MediaService.DeleteImageFile(item.LocalUrl);
                         }
@@ -380,7 +378,7 @@ namespace MidaTo.Shared.ViewModels
 
                 // Only images that are LocalUnassigned or Fail can be removed. Indexes outside the
                 // list, and images in any other state, are ignored.
-                if (md.MetaStatus == MetaDataStatus.Fail || md.MetaStatus == MetaDataStatus.LocalUnassigned)
+                if (md.MetaStatus == MetaDataStatus.Fail || md.MetaStatus == MetaDataStatus.Local)
                 {
                     currentItem.Images.RemoveAt(index);
                 }
@@ -446,7 +444,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // Meaning it has not been uploaded yet
                     // IMD.Url is path to image
-                    if (imd.Status == ImageStatus.LocalUnassigned)
+                    if (imd.Status == ImageStatus.Local)
                     {
                         var bytes = await MediaService.GetBytesAsync(imd.Url);
 
@@ -513,7 +511,7 @@ namespace MidaTo.Shared.ViewModels
             // in MetaStatus. Images whose bytes could not be read stay LocalUnassigned and are
             // counted here.
             int imagesFailedToUploadCount =
-                currentItem.Images.Count(md => md is ImageMetaData && (((ImageMetaData)md).Status == ImageStatus.LocalUnassigned || ((ImageMetaData)md).Status == ImageStatus.Fail || ((ImageMetaData)md).MetaStatus == MetaDataStatus.Unassigned));
+                currentItem.Images.Count(md => md is ImageMetaData && (((ImageMetaData)md).Status == ImageStatus.Local || ((ImageMetaData)md).Status == ImageStatus.Fail || ((ImageMetaData)md).MetaStatus == MetaDataStatus.Unassigned));
             if (imagesFailedToUploadCount > 0)
             {
                 result.StatusCode = HttpStatusCode.PartialContent;

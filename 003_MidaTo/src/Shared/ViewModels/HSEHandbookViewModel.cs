@@ -4,13 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Config;
 using MidaTo.Shared.Models.DTO;
 using MidaTo.Shared.Models.Handbook;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Handbook;
-using MidaTo.Shared.Shared.Resources;
 using static MidaTo.Shared.Models.PushNotifications.PushNotification;
 
 namespace MidaTo.Shared.ViewModels;
@@ -65,7 +63,7 @@ public class HSEHandbookViewModel : PushListenerViewModel
         else
             searchedToCList.Clear();
         // Reset runs again from Clear, so this Subscribe call repeats on every refresh.
-        Broker.Subscribe(this, NotificationType.SynchronizeHandbook, NotificationType.SynchronizationFinished);
+        Broker.Subscribe(this, NotificationType.HandbookVersionUpdate, NotificationType.HandbookVersionUpdatePulse);
     }
 
     public List<DocumentNodeCompact> ToCList
@@ -303,7 +301,7 @@ public class HSEHandbookViewModel : PushListenerViewModel
 
     protected override async void HandleRemotePush(PushNotification message)
     {
-        if (message.Type == NotificationType.SynchronizationFinished)
+        if (message.Type == NotificationType.HandbookVersionUpdatePulse)
         {
             var handler = HandbookUpdated;
             if (handler != null)

@@ -11,13 +11,10 @@ using MidaTo.Shared.Models.Results.Orders;
 using MidaTo.Shared.Models.Results.Departments;
 using MidaTo.Shared.Models.Results.Permissions;
 using MidaTo.Shared.Models.Results.Customers;
-using MidaTo.Shared.Models.Results.Images;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Results.Goods.Consumption;
-using CultureResources = Resources.Strings;
-using MidaTo.Shared.Models.Results.Images;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.Departments;
@@ -30,7 +27,6 @@ using System.Timers;
 using MidaTo.Shared.Models.Goods.Consumption;
 using MidaTo.Shared.Models.Results.Goods.Consumption;
 using MidaTo.Shared.Models.DTO;
-using MidaTo.Shared.Models.ValidationCodes;
 
 namespace MidaTo.Shared.ViewModels
 {
@@ -1799,7 +1795,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // Only images never uploaded (None) or that failed to upload are deleted from
                     // local storage when cancelling.
-                    if (im.Status == ImageStatus.None || im.Status == ImageStatus.Fail)
+                    if (im.Status == ImageStatus.Local || im.Status == ImageStatus.Fail)
                     {
                         MediaService.DeleteImageFile(im.LocalUrl);
                     }
@@ -2109,7 +2105,7 @@ namespace MidaTo.Shared.ViewModels
 
         public async Task<CustomerNumberResult> GetNextCustomerNumber()
         {
-            var result = await this.dManager.GetNextCustomerNumber();
+            var result = await dManager.GetNextCustomerNumber();
             currentCustomer.CustomerNumber = result.Number;
 
             return result;
@@ -2137,7 +2133,7 @@ namespace MidaTo.Shared.ViewModels
                 var image = currentItem.Images[index];
                 // Only images that failed or were never uploaded can be removed; Local and Web
                 // images stay.
-                if (image.Status == ImageStatus.Fail || image.Status == ImageStatus.None)
+                if (image.Status == ImageStatus.Fail || image.Status == ImageStatus.Local)
                 {
                     currentItem.Images.RemoveAt(index);
                 }

@@ -12,10 +12,6 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Settings;
 using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.Wage;
-using MidaTo.Shared.Services.Interfaces;
-using MidaTo.Shared.Settings;
-using MidaTo.Shared.Settings.Interfaces;
-using MidaTo.Shared.UIHelpers;
 
 
 namespace MidaTo.Shared.ViewModels
@@ -993,7 +989,7 @@ namespace MidaTo.Shared.ViewModels
                 WorkhourDay day = days [i];
 				// Only empty weekdays get a copy of the source day. Saturdays and Sundays are
 				// never filled.
-				if (day.IsEmpty && day.Day != DayOfWeek.Saturday && day.Day != DayOfWeek.Sunday) {
+				if (day.IsEmpty && (DayOfWeek)day.Day != DayOfWeek.Saturday && (DayOfWeek)day.Day != DayOfWeek.Sunday) {
                     day.CopyFrom(ref sourceWorkhourDay);
                 }
             }

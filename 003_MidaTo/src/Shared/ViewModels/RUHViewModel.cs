@@ -11,17 +11,12 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Services;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Shared.Services.DataProviders;
 using MidaTo.Shared.Models.Results.Machines;
-using MidaTo.Shared.Models.Workshop;
-using MidaTo.Shared.Models.Locations;
 using MidaTo.Shared.Models.RUH;
 using MidaTo.Shared.Models.Results.RUH;
-using MidaTo.Shared.Cache;
 using System.Net;
 using MidaTo.Shared.Models.ControlDataModels;
 using MidaTo.Shared.Models.DTO;
-using MidaTo.Shared.Models.Attributes;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.Results.Orders;
 using MidaTo.Shared.Models.PushNotifications;
@@ -166,7 +161,7 @@ namespace MidaTo.Shared.ViewModels
                 ruhOverviewItems.Clear();
             }
             Broker.Subscribe(this, NotificationType.ProjectCreated, NotificationType.SubProjectCreated,
-                    NotificationType.RUEReportMessageUpdated, NotificationType.QDReportMessageUpdated);
+                    NotificationType.RUHNewComment, NotificationType.QDNewComment);
         }
         #endregion
 
@@ -627,7 +622,7 @@ namespace MidaTo.Shared.ViewModels
             // Only the id and name are copied into a new Project or Order, so the filter never
             // holds the shared cache object. An order has no subprojects, so the subproject filter
             // is reset for it.
-            if (item.ProjectType == ProjectType.Project)
+            if (item.ProjectType == ProjectBaseType.Project)
             {
                 filter.Project = new Project();
             }
@@ -641,7 +636,7 @@ namespace MidaTo.Shared.ViewModels
             filter.Project.Name = item.Name;
             _currentFilterProjectId = item.Id;
             currentFilterSubProjects.Clear();
-            if (filter.Project.ProjectType == ProjectType.Project)
+            if (filter.Project.ProjectType == ProjectBaseType.Project)
             {
                 var proj = item as Project;
                 // The chosen subproject is kept when the same project is chosen again, and dropped
@@ -772,16 +767,16 @@ namespace MidaTo.Shared.ViewModels
                         // Control status is ordered, so "greater than" reads as "at least the next
                         // level". Only controls above Hidden are shown, and above Optional the
                         // required marker is shown. Photos always shows that marker.
-                        dataModel.IsVisible = control.Status > ControlStatus.Hidden;
-                        dataModel.IsVisibleRequired = control.Status > ControlStatus.Optional || control.ControlType == RUHControlType.Photos;
+                        dataModel.IsVisible = control.Status > ControlStatusType.Invisible;
+                        dataModel.IsVisibleRequired = control.Status > ControlStatusType.Visible || control.ControlType == RUHControlType.Photos;
                         // Required-ness is enforced only while creating, because existing reports
                         // are shown read-only.
                         if (item.Id == 0)
                         {
-                            dataModel.IsRequired = control.Status > ControlStatus.Visible;
+                            dataModel.IsRequired = control.Status > ControlStatusType.VisibleRequired;
                         }
                         dataModel.IsEnabled = item.Id == 0;
-                        if (control.Status > ControlStatus.Hidden)
+                        if (control.Status > ControlStatusType.Invisible)
                         {
                             dynamicSectionDataModels.Add(dataModel);
                         }
@@ -1226,7 +1221,7 @@ namespace MidaTo.Shared.ViewModels
                     var qdValRes = saveResult.Result;
                     // The save can succeed at HTTP level and still reject a field. Result then
                     // holds a validation code, which is reported as ExpectationFailed.
-                    if (qdValRes != (int)QDValidationResult.OK)
+                    if (qdValRes != (int)QDValidationResult.Success)
                     {
                         saveResult.StatusCode = HttpStatusCode.ExpectationFailed;
                         var cType = RUHControlType.Nothing;
@@ -1392,7 +1387,7 @@ namespace MidaTo.Shared.ViewModels
                 var imgMetaData = currentItem.Images[i];
                 if (imgMetaData.Status != ImageStatus.Web)
                 {
-                    var bytes = await MediaService.GetBytesAsync(imgMetaData.Url, default(MachinesImageSaveDTO));
+                    var bytes = await MediaService.GetBytesAsync(imgMetaData.Url, default(string[]));
 
                     if (bytes != null)
                     {
@@ -1760,7 +1755,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 prevId = currentItem.Project.Id;
             }
-            if (item.ProjectType == ProjectType.Project)
+            if (item.ProjectType == ProjectBaseType.Project)
             {
                 currentItem.Project = new Project();
             }
@@ -1774,7 +1769,7 @@ namespace MidaTo.Shared.ViewModels
             currentItem.Project.Name = item.Name;
             _currentProjectId = item.Id;
             currentSubProjects.Clear();
-            if (currentItem.Project.ProjectType == ProjectType.Project)
+            if (currentItem.Project.ProjectType == ProjectBaseType.Project)
             {
                 var project = item as Project;
                 if (project.Id != prevId)
@@ -2623,8 +2618,8 @@ namespace MidaTo.Shared.ViewModels
             var pushType = message.Type;
             switch (pushType)
             {
-                case NotificationType.RUEReportMessageUpdated:
-                case NotificationType.QDReportMessageUpdated:
+                case NotificationType.RUHNewComment:
+                case NotificationType.QDNewComment:
                     {
                         var id = currentItem.ReportType == ReportType.QD ? currentItem.ChatId : currentItem.Id;
                         var result = currentItem.ReportType == ReportType.QD ? await dManager.GetQDReportMessagesAsync(id) : await dManager.GetRUHReportMessagesAsync(id);

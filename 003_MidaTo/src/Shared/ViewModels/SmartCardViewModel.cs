@@ -373,7 +373,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 // if current item is a project and doesn't contain suitable subprojects
                 // or current item is a subproject geofence monitoring
-                if (CurrentProject?.ProjectType == ProjectType.Project &&
+                if (CurrentProject?.ProjectType == ProjectBaseType.Project &&
                     ((CurrentProject as Project)?.HasGeofence == true &&
                     CurrentSubProject == null) || CurrentSubProject?.HasGeofence == true)
                     return true;
@@ -1243,7 +1243,7 @@ namespace MidaTo.Shared.ViewModels
             // HandleRemotePush and HandleLocalPush.
             Broker.Subscribe(
                 this,
-                NotificationType.Geofence,
+                NotificationType.GeofenceInAppPulse,
                 NotificationType.ProjectUpdate
             );
         }
@@ -1289,7 +1289,7 @@ namespace MidaTo.Shared.ViewModels
             var type = message.Type;
             ViewModelBase.SynchronizationContext.Post((o) =>
             {
-                if (type == NotificationType.Geofence)
+                if (type == NotificationType.GeofenceInAppPulse)
                 {
                     // Ids[1] holds the geofence type and Ids[2] the item Id, with -1 meaning no
                     // item.

@@ -19,7 +19,6 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Forms;
 using MidaTo.Shared.Models.Results.Goods;
 using MidaTo.Shared.Models.Results.Projects;
-using MidaTo.Shared.Resources;
 using Plugin.Connectivity;
 using Xamarin.Essentials;
 
@@ -212,7 +211,7 @@ namespace MidaTo.Shared.ViewModels
                 GoOnlineLoading = true;
                 isSyncing = false;
 
-                await CollectionCache.Instance.PrefillCollectionsAsync(forceRefresh: true);
+                await CollectionCache.Instance.PrefillCollectionsAsync(force: true);
                 result.StatusCode = HttpStatusCode.OK;
                 DBService.DeleteLeftOvers();
                 result = await MainViewModel.Instance.ChangeApplicationStatus(ApplicationState.Online);
@@ -356,7 +355,7 @@ namespace MidaTo.Shared.ViewModels
             isSyncing = false;
             result = await MainViewModel.Instance.ChangeApplicationStatus(ApplicationState.Online);
 
-            await CollectionCache.Instance.PrefillCollectionsAsync(forceRefresh: true);
+            await CollectionCache.Instance.PrefillCollectionsAsync(force: true);
             result.StatusCode = HttpStatusCode.OK;
             GoOnlineLoading = false;
             OnSyncStatus?.Invoke(new SyncStatusEvent()
@@ -490,8 +489,8 @@ namespace MidaTo.Shared.ViewModels
             };
 
             List<ImageDTO> imgs = new List<ImageDTO>();
-            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.Image));
-            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.ImageOrder));
+            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.Project));
+            imgs.AddRange(DBService.GetImagesByPrimaryId(regItem.Id, PictureType.SubProject));
             if (imgs.Count == 0)
             {
                 return aggregateResult;
@@ -516,8 +515,8 @@ namespace MidaTo.Shared.ViewModels
                     OnlineId = projectId,
                     ImageDTOs = imgs,
                     Type = imgs.FirstOrDefault().SubProjectId.HasValue
-                        ? PictureType.ImageOrder
-                        : PictureType.Image,
+                        ? PictureType.SubProject
+                        : PictureType.Project,
                 }
             };
 
@@ -549,7 +548,7 @@ namespace MidaTo.Shared.ViewModels
                         if (project != null)
                         {
                             FormsViewModel.Instance.CurrentControl = projectsList;
-                            FormsViewModel.Instance.SetCurrentControlSubProjects(skipGetFromDb: true);
+                            FormsViewModel.Instance.SetCurrentControlSubProjects(changed: true);
                             // A Project carries subprojects that are copied into a fresh Project
                             // on the control. Any other kind of project is treated as an Order.
                             if (project is Project p)

@@ -548,7 +548,7 @@ namespace MidaTo.Shared.ViewModels
 				}
 
 				// Every access makes this instance the top listener, even when it already existed.
-				Models.Settings.Instance.TopListener = instance;
+				Settings.Instance.TopListener = instance;
 
 				return instance;
 			}
@@ -613,7 +613,7 @@ namespace MidaTo.Shared.ViewModels
 
 			Loading = true;
 
-			result = await this.dManager.GetTriplogRatesAsync();
+			result = await dManager.GetTriplogRatesAsync();
 
 			if (result.StatusCode == HttpStatusCode.OK)
 			{
@@ -644,7 +644,7 @@ namespace MidaTo.Shared.ViewModels
 
 			Loading = true;
 
-			result = await this.dManager.GetTriplogWorkDescriptionsAsync();
+			result = await dManager.GetTriplogWorkDescriptionsAsync();
 
 			if (result.StatusCode == HttpStatusCode.OK)
 			{

@@ -6,11 +6,8 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Projects;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Models.MachineDowntimes;
 using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.Areas;
-using MidaTo.Shared.Models.Busses;
-using MidaTo.Shared.Models.NegativeDeviations;
 using MidaTo.Shared.Models.Allowances;
 using MidaTo.Shared.Models.Wage;
 using System.Globalization;
@@ -152,7 +149,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // The category filter applies to Work registrations. It applies to Absence
                     // only when the rules allow descriptions on absence.
-                    if (currentItem.RegType == HoursRegistrationType.Work || ((currentItem.RegType == HoursRegistrationType.Absence) && RegistrationRules.Instance.AbsenceWithWorkDescription))
+                    if (currentItem.RegType == HoursRegistrationType.Hours || ((currentItem.RegType == HoursRegistrationType.Absence) && RegistrationRules.Instance.AbsenceWithWorkDescription))
                     {
                         var include = true;
                         // Without a category every description is offered. With a category, its
@@ -360,7 +357,7 @@ namespace MidaTo.Shared.ViewModels
                 // replaced by categoryWages. The list built above is then not used.
                 if (RegistrationRules.Instance.WorkDescriptionCategory)
                 {
-                    if (wageFilter != WageFilter.All && currentItem != null && currentItem.RegType == HoursRegistrationType.Work)
+                    if (wageFilter != WageFilter.All && currentItem != null && currentItem.RegType == HoursRegistrationType.Hours)
                         return categoryWages;
                 }
 

@@ -1,10 +1,5 @@
-using Focus.DataAnnotations.Validators;
-using Focus.Mobile.Extensions;
-using Focus.Services.Network;
-using MidaTo.Droid;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Allowances;
-using MidaTo.Shared.Models.Attests;
 using MidaTo.Shared.Models.Departments;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Projects;
@@ -12,16 +7,12 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Wage;
 using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Models.WorkHourTypes;
 using MidaTo.Shared.Models.Results.WorkHours;
 using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using MidaTo.Shared.Models.Wootricks;
-using MidaTo.Shared.Models.Dcc;
-using MidaTo.Shared.Models.Licenses;
 
 namespace MidaTo.Shared.ViewModels
 {
@@ -147,7 +138,7 @@ namespace MidaTo.Shared.ViewModels
                 currentItem.RegType = targeType;
 
                 // Set the wage filter according to the registration type
-                WageFilter filterValue = (currentItem.RegType == HoursRegistrationType.Absence) ? WageFilter.Absence : WageFilter.Work;
+                WageFilter filterValue = (currentItem.RegType == HoursRegistrationType.Absence) ? WageFilter.Absence : WageFilter.Hours;
                 // Saved items (Id > 0) search all wages, so the wage they already hold stays
                 // findable after the switch; new items are limited to wages matching the new type.
                 var wageSearch = currentItem.Id > 0 ? WageFilter.All : filterValue;
@@ -168,7 +159,7 @@ namespace MidaTo.Shared.ViewModels
 
                     if (Wages.Count > 0)
                     {
-                        if (currentItem.RegType == HoursRegistrationType.Normal)
+                        if (currentItem.RegType == HoursRegistrationType.Hours)
                         {
                             currentItem.ShowWorkDescriptionCategory = RegistrationRules.Instance.WorkDescriptionCategory;
 
@@ -250,7 +241,7 @@ namespace MidaTo.Shared.ViewModels
                     currentItem.ShowDayTime = currentItem.Wage.IsDaytime;
                 }
 
-                if (currentItem.RegType == HoursRegistrationType.Normal)
+                if (currentItem.RegType == HoursRegistrationType.Hours)
                 {
                     lastId = -1;
                     RestoreDepNew(ref lastId);
@@ -342,7 +333,7 @@ namespace MidaTo.Shared.ViewModels
 
                 bool showWorkDescriptions = false;
 
-                if (currentItem.RegType == HoursRegistrationType.Normal && RegistrationRules.Instance.WorkDescription)
+                if (currentItem.RegType == HoursRegistrationType.Hours && RegistrationRules.Instance.WorkDescription)
                 {
                     showWorkDescriptions = true;
                 }
@@ -410,7 +401,7 @@ namespace MidaTo.Shared.ViewModels
 
                 currentItem.IsSeries = false;
 
-                if (currentItem.RegType == HoursRegistrationType.Normal)
+                if (currentItem.RegType == HoursRegistrationType.Hours)
                 {
                     currentItem.IsSeries = false;
                     currentItem.SeriesEndDate = null;

@@ -138,14 +138,14 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 		/// page opens, so its callbacks read and refresh the right collection; None and Unknown
 		/// leave the previous values in place.
 		/// </summary>
-		protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = NotificationType.Unknown)
+		protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, NotificationType notificationType = NotificationType.None)
 		{
 			if (collectionContext != CollectionContext.None)
 			{
 				viewModel.CollectionContext = collectionContext;
 			}
 
-			if (notificationType != NotificationType.Unknown)
+			if (notificationType != NotificationType.None)
 			{
 				viewModel.CurrentNotificationType = notificationType;
 			}
@@ -167,7 +167,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 				var task = await viewModel.RefreshContextAwareCollectionAsync();
 				// A failed refresh shows an alert, but the current collection is still returned so
 				// the list keeps its contents.
-				if (task.StatusCode != StatusCode.ok)
+				if (task.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					AlertManager.Show(task.Title, task.Error, LocalizationManager.Translate("Ok"));
 				}

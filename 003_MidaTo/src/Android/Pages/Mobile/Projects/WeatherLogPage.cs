@@ -191,13 +191,13 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
             var result = await ViewModel.SaveWeatherLogAsync();
-            if (result.StatusCode != Shared.Models.Results.StatusCode.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
                 saveButton.Enabled = true;
 
-                if (result.StatusCode == Shared.Models.Results.StatusCode.NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
                     ToasterManager.Show(ToasterType.Alarm, result.Error, () =>
                     {
@@ -284,14 +284,14 @@ namespace MidaTo.Android.Pages.Mobile.Projects
         /// Unlike the photo page, the notification type is only overwritten when one is given, so
         /// NotSet leaves the previous value in place.
         /// </summary>
-        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, PushNotifications.NotificationType notificationType = PushNotifications.NotificationType.NotSet)
+        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, PushNotifications.NotificationType notificationType = PushNotifications.NotificationType.None)
         {
             if (collectionContext != CollectionContext.None)
             {
                 ViewModel.CollectionContext = collectionContext;
             }
 
-            if (notificationType != PushNotifications.NotificationType.NotSet)
+            if (notificationType != PushNotifications.NotificationType.None)
             {
                 ViewModel.CurrentNotificationType = notificationType;
             }
@@ -304,7 +304,7 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             RefreshCallback refreshCallback = new RefreshCallback(async () => {
 
                 var refreshResult = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (refreshResult.StatusCode != Shared.Models.Results.StatusCode.Ok)
+                if (refreshResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(refreshResult.Title, refreshResult.Error, LocalizationManager.Translate("Ok"), null, false);
                 }

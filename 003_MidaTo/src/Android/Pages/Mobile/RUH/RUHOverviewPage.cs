@@ -112,7 +112,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
             var result = await ViewModel.CreateNewAsync(reportType);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.ShowFromNavigation(result);
@@ -142,7 +142,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
             // the same order.
             Shared.Models.RUH.RUHReport item = ViewModel.RUHOverviewItems[e.Position];
             var result = await ViewModel.SetCurrentItemAsync(item);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
@@ -160,7 +160,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
 
             Shared.Models.RUH.RUHReport item = ViewModel.RUHOverviewItems[e];
             var result = await ViewModel.SetCurrentItemAsync(item);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
@@ -180,7 +180,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
         {
             // False requests the next page and keeps the current items.
             var result = await ViewModel.GetRUHReportsAsync(false);
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }
@@ -212,7 +212,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
 
             AssignEvents();
 
-            if (result.StatusCode != StatusCode.OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -217,7 +217,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
         private void InitSignPanelSection()
         {
-            if (CurrentItem.Phase == SJAPhase.Due)
+            if (CurrentItem.Phase == SJAPhase.Started)
             {
                 // An item with Id 0 has never been saved, so there is nothing to sign yet and the
                 // panel stays hidden.
@@ -229,7 +229,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 SignPanelSection.Visibility = ViewStates.Visible;
                 // Below Completed the button opens review and signing. From Completed upward the
                 // same button marks the item completed, and is always enabled.
-                if (CurrentItem.LockState < SJALockState.Completed)
+                if (CurrentItem.LockState < SJALockState.Signed)
                 {
                     signButton.Text = LocalizationManager.Translate("ReviewSign");
                     // Signing is offered only when the item allows it and Equals() reports no
@@ -331,7 +331,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         {
             // Items below Completing get the save, clear and template row. From Completing upward
             // they get the review and options row instead.
-            if (CurrentItem.LockState < SJALockState.Completing)
+            if (CurrentItem.LockState < SJALockState.Locked)
             {
                 firstButtonsSection.Visibility = ViewStates.Visible;
                 secondButtonsSection.Visibility = ViewStates.Gone;
@@ -385,7 +385,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             }
             // Reusing as a template needs a saved Due item with no pending edits. In that case
             // Save and Clear are hidden, so the three buttons never show together.
-            bool showTemplate = CurrentItem.Phase == SJAPhase.Due && CurrentItem.Id > 0 && CurrentItem.Equals();
+            bool showTemplate = CurrentItem.Phase == SJAPhase.Started && CurrentItem.Id > 0 && CurrentItem.Equals();
             useAsTemplateButton.Visibility = (showTemplate ? ViewStates.Visible : ViewStates.Gone);
             clearButton.Visibility = (showTemplate ? ViewStates.Gone : ViewStates.Visible);
             saveButton.Visibility = (showTemplate ? ViewStates.Gone : ViewStates.Visible);
@@ -549,13 +549,13 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
         private async void SignButtonOnClick(object sender, EventArgs e)
         {
-            if (CurrentItem.Phase != SJAPhase.Due)
+            if (CurrentItem.Phase != SJAPhase.Started)
             {
                 return;
             }
             // Lock states up to and including Completing open the review page for signing. Any
             // state above Completing toggles the completion state on the server instead.
-            if (CurrentItem.LockState <= SJALockState.Completing)
+            if (CurrentItem.LockState <= SJALockState.Locked)
             {
                 viewmodel.CollectionContext = SJACollectionContext.CurrentParticipants;
                 NavigationManager.ForwardToSJAReviewPage(false);
@@ -563,7 +563,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             else
             {
                 BaseResult result = await viewmodel.ToggleCompletionStateAsync();
-                if (result.StatusCode == StatusCode.Ok)
+                if (result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     Initialize();
                     ToasterManager.Show(ToasterType.Successful, ViewModelBase.StringService.Completed);
@@ -632,7 +632,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         {
             signButton.Enabled = !changed;
             signButton.Invalidate();
-            if (CurrentItem.LockState < SJALockState.Completing)
+            if (CurrentItem.LockState < SJALockState.Locked)
             {
                 InitFirstButtonsSection();
             }
@@ -666,7 +666,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             // gives null, and reading Signature then throws.
             if (CurrentItem.Id > 0 && CurrentItem.Participants.Any((INamed x) => (x as SJAParticipant).Signature != null))
             {
-                if (CurrentItem.Phase != SJAPhase.Due)
+                if (CurrentItem.Phase != SJAPhase.Started)
                 {
                     return;
                 }
@@ -700,7 +700,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             ProgressManager.End();
             // On failure the toast callback scrolls to the field named by the error type and marks
             // it with an alarm. Error types with no matching case scroll nowhere.
-            if (result.StatusCode == StatusCode.Ok)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 ToasterManager.Show(ToasterType.Successful, string.Format(ViewModelBase.StringService.SavedFormated, ViewModelBase.StringService.SafeJobAnalysis));
                 // Initialize runs while handlers are still attached. Re-assigning after
@@ -852,7 +852,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         private void CreateReportFromTemplate()
         {
             ProgressManager.Message(string.Empty);
-            if (viewmodel.CreateFromTemplate().StatusCode == StatusCode.Ok)
+            if (viewmodel.CreateFromTemplate().StatusCode == System.Net.HttpStatusCode.OK)
             {
                 Reload();
             }
@@ -865,7 +865,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         /// </summary>
         private async Task EditAsync()
         {
-            if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == StatusCode.Ok)
+            if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == System.Net.HttpStatusCode.OK)
             {
                 Reload();
             }
@@ -875,7 +875,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         {
             if (CurrentItem.Phase == SJAPhase.Completed)
             {
-                if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == StatusCode.Ok)
+                if ((await viewmodel.ToggleCompletionStateAsync()).StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     Reload();
                 }
@@ -926,7 +926,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             RefreshCallback refreshCallback = async delegate
             {
                 BaseResult baseResult = await viewmodel.RefreshContextAwareCollectionAsync();
-                if (baseResult.StatusCode != StatusCode.Ok)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"), null);
                 }
@@ -954,7 +954,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             RefreshCallback refreshCallback = async delegate
             {
                 BaseResult baseResult = await viewmodel.RefreshContextAwareCollectionAsync();
-                if (baseResult.StatusCode != StatusCode.Ok)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"), null);
                 }
