@@ -1291,7 +1291,7 @@ namespace MidaTo.Android
 					ProgressManager.End();
 
 					// A Time message stays 5000 ms, other messages 2000 ms.
-					var timeTillToasterFadesAway = (result.MessageType == FormSavedMessageType.Time)
+					var timeTillToasterFadesAway = (result.MessageType == SaveFormAdditionalErrorType.Email)
 						? 5000
 						: 2000;
 
