@@ -16,7 +16,7 @@ namespace MidaTo.Android
         private MidaToTextView titleTextView;
         private MidaToTextView messageTextView;
         private ImageView imageView;
-        private FrameLayout closeButton;
+        private MidaToButton closeButton;
 
         /// <summary>
         /// The information text.
@@ -32,15 +32,20 @@ namespace MidaTo.Android
         {
             this.SetCanceledOnTouchOutside(true);
 
-            var containerView = LayoutInflater.FromContext(context).Inflate(Resource.Layout.alert_Info, null);
+            // The popup's views are few, so they are built here rather than inflated.
+            var containerView = new LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
+            titleTextView = new MidaToTextView(context);
+            messageTextView = new MidaToTextView(context);
+            imageView = new ImageView(context);
+            closeButton = new MidaToButton(context);
+            containerView.AddView(titleTextView);
+            containerView.AddView(messageTextView);
+            containerView.AddView(imageView);
+            containerView.AddView(closeButton);
             SetContentView(containerView);
 
-            titleTextView = containerView.FindViewById<MidaToTextView>(Resource.Id.titleTextView);
-            messageTextView = containerView.FindViewById<MidaToTextView>(Resource.Id.messageTextView);
-            imageView = containerView.FindViewById<ImageView>(Resource.Id.imageView);
-            closeButton = containerView.FindViewById<FrameLayout>(Resource.Id.closeButton);
-
             titleTextView.Text = LocalizationManager.Translate("Information");
+            closeButton.Text = LocalizationManager.Translate("Close");
 
             containerView.Click += (object sender, EventArgs args) =>
             {

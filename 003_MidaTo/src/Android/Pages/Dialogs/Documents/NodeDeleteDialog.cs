@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using global::Android.Content;
 using global::Android.Text;
 using global::Android.Views;
+using global::Android.Widget;
 using MidaTo.Shared.Models.GraphQL;
 
 namespace MidaTo.Android.Pages.Dialogs.Documents
@@ -42,11 +43,14 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
         {
             base.Initialize();
 
-            var dialogView = inflater.Inflate(Resource.Layout.NodeDeleteDialog, null);
-
-            this.messageTextView = dialogView.FindViewById<MidaToTextView>(Resource.Id.messageTextView);
-            this.okButton = dialogView.FindViewById<MidaToButton>(Resource.Id.okButton);
-            this.cancelButton = dialogView.FindViewById<MidaToButton>(Resource.Id.cancelButton);
+            // The dialog's own views are few, so they are built here rather than inflated.
+            var dialogView = new LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
+            this.messageTextView = new MidaToTextView(context);
+            this.okButton = new MidaToButton(context);
+            this.cancelButton = new MidaToButton(context);
+            dialogView.AddView(this.messageTextView);
+            dialogView.AddView(this.okButton);
+            dialogView.AddView(this.cancelButton);
             this.okButton.Text = LocalizationManager.Translate("Ok");
             this.cancelButton.Text = LocalizationManager.Translate("Cancel");
 
