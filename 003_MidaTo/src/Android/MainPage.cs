@@ -1594,7 +1594,7 @@ namespace MidaTo.Android
 
                 if (packageInfo == null ||
                         packageInfo.Signatures == null ||
-                        packageInfo.Signatures.Count == 0 ||
+                        packageInfo.Signatures.Count() == 0 ||
                         packageInfo.Signatures[0] == null)
                 {
                     return null;
