@@ -55,7 +55,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             saveButton = view.FindViewById<MidaToButton>(Resource.Id.changeStatusPage_SaveButton);
 
             // Opens at 00:00; ShowTimePicker sets the real time before each display.
-            timePicker = new MidaToTimePickerDialog(Activity, TimePickerDialogTheme.Spinner, this, 0, 0, true);
+            timePicker = new MidaToTimePickerDialog(Activity, TimePickerDialog.ThemeHoloLight, this, 0, 0, true);
 
             Initialize();
             return view;
