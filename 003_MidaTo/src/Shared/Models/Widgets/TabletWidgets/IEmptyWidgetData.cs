@@ -1,7 +1,7 @@
 namespace MidaTo.Shared.Models.Widgets.TabletWidgets
 {
 	/// <summary>
-	/// The data of the placeholder widget: nothing beyond the name every widget data has.
+	/// A widget slot that shows no data.
 	/// </summary>
 	public interface IEmptyWidgetData : ITabletWidgetData
 	{
