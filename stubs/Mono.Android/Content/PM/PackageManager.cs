@@ -223,7 +223,7 @@ namespace Android.Content.PM
         public long LongVersionCode => VersionCode;
 
         /// <summary>The signatures (one, of the package name).</summary>
-        public Signature[] Signatures { get; set; }
+        public System.Collections.Generic.IList<Signature> Signatures { get; set; }
 
         /// <summary>The application.</summary>
         public ApplicationInfo ApplicationInfo { get; set; }
