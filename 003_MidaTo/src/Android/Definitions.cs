@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using global::Android.Views;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Goods;
+using Google.Android.Material.FloatingActionButton;
 
 namespace MidaTo.Android
 {

@@ -78,7 +78,7 @@ namespace MidaTo.Android
             validationBorderPaint = new Paint();
             validationBorderPaint.Color = Color.White;
             validationBorderPaint.StrokeWidth = ValueConverterManager.DpToPx(ALARM_BORDER_WIDTH);
-            validationBorderPaint.SetStyle(Paint.Style.Stroke);
+            validationBorderPaint.SetStyle(global::Android.Graphics.Paint.Style.Stroke);
             animator = new ValueAnimator();
             animator.SetDuration(ALARM_ANIMATION_TIME);
             animator.SetEvaluator(new ArgbEvaluator());

@@ -4,6 +4,7 @@ using global::Android.Graphics;
 using global::Android.Runtime;
 using global::Android.Util;
 using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Android;
 
 namespace MidaTo.Android

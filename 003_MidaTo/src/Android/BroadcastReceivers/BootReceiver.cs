@@ -1,3 +1,4 @@
+using global::Android.App;
 using global::Android.Content;
 using MidaTo.Android.Constants;
 using MidaTo.Android.Managers;

@@ -234,7 +234,7 @@ namespace MidaTo.Android.Controls
 				// Style and stroke width are restored after the border so the next frame's circle
 				// is filled again.
 				var temp = checkMarkPaint.GetStyle();
-				checkMarkPaint.SetStyle(Paint.Style.Stroke);
+				checkMarkPaint.SetStyle(global::Android.Graphics.Paint.Style.Stroke);
 				var tempStroke = checkMarkPaint.StrokeWidth;
 				checkMarkPaint.StrokeWidth = 2 * density;
 				canvas.DrawRect(destRect, checkMarkPaint);

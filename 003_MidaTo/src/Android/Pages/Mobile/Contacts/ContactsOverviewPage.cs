@@ -11,6 +11,7 @@ using MidaTo.Shared.ViewModels;
 using System;
 using System.Timers;
 using MidaTo.Android.Managers;
+using Google.Android.Material.FloatingActionButton;
 
 namespace MidaTo.Android.Pages.Mobile.Contacts
 {

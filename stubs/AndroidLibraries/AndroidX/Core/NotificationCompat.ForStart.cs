@@ -1,0 +1,17 @@
+// Stand-in for AndroidX Core (Xamarin.AndroidX.Core binding): NotificationCompat.Builder.SetGroup.
+namespace AndroidX.Core.App
+{
+    public partial class NotificationCompat
+    {
+        public partial class Builder
+        {
+            /// <summary>
+            /// Puts the notification into a group; nothing is shown on this device.
+            /// </summary>
+            public Builder SetGroup(string groupKey)
+            {
+                return this;
+            }
+        }
+    }
+}
