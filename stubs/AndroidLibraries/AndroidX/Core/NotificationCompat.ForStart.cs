@@ -12,6 +12,14 @@ namespace AndroidX.Core.App
             {
                 return this;
             }
+
+            /// <summary>
+            /// Whether the notification stays while its work runs; nothing is shown on this device.
+            /// </summary>
+            public Builder SetOngoing(bool ongoing)
+            {
+                return this;
+            }
         }
     }
 }
