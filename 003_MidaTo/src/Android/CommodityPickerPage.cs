@@ -312,7 +312,7 @@ namespace MidaTo.Android
             RefreshCallback refreshCallback = async () =>
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -357,7 +357,7 @@ namespace MidaTo.Android
                 RefreshCallback refreshCallback = async () =>
                 {
                     var result = await ViewModel.RefreshContextAwareCollectionAsync();
-                    if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -406,7 +406,7 @@ namespace MidaTo.Android
                 RefreshFenvarixCallback refreshCallback = async () =>
                 {
                     var result = await ViewModel.GetAhslsellVvsProducts(true, 0, 0);
-                    if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+                    if (result.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -448,7 +448,7 @@ namespace MidaTo.Android
             // Saving reports its outcome through a status code. On failure the progress indicator
             // is ended and the page stays open. On success the page navigates back.
             var result = ViewModel.SaveCommodity();
-            if (result.StatusCode != MidaTo.Shared.Models.HttpResult.StatusCode.Ok)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));

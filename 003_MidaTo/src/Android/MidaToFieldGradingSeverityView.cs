@@ -3,6 +3,7 @@ using global::Android.Content;
 using global::Android.Runtime;
 using global::Android.Util;
 using global::Android.Widget;
+using global::Android.Views;
 using MidaTo.Shared;
 
 namespace MidaTo.Android

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using global::Android.Views;
 using global::Android.Widget;
 using global::Android.OS;
+using global::Android.App;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;

@@ -405,8 +405,8 @@ namespace MidaTo.Android
 
 				switch (requestCode)
 				{
-					case ActivityManager.PHOTO_FROM_GALLERY_REQUEST:
-					case ActivityManager.PHOTO_FROM_CAMERA_REQUEST:
+					case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+					case PhotoManager.REQUEST_TAKE_PHOTO:
 						if (data == null) return;
 						result = data.GetStringExtra("data");
 						if (string.IsNullOrEmpty(result)) return;

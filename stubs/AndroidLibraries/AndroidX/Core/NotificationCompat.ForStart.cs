@@ -20,6 +20,25 @@ namespace AndroidX.Core.App
             {
                 return this;
             }
+
+            /// <summary>
+            /// The small text under the title; nothing is shown on this device.
+            /// </summary>
+            public Builder SetSubText(string text)
+            {
+                return this;
+            }
+        }
+
+        public partial class BigTextStyle
+        {
+            /// <summary>
+            /// The long text shown when the notification is expanded (styled text); nothing is shown on this device.
+            /// </summary>
+            public BigTextStyle BigText(Java.Lang.ICharSequence text)
+            {
+                return this;
+            }
         }
     }
 }
