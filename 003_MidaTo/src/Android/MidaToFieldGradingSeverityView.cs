@@ -5,6 +5,7 @@ using global::Android.Util;
 using global::Android.Widget;
 using global::Android.Views;
 using MidaTo.Shared;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {

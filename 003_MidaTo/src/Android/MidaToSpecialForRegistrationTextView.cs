@@ -6,6 +6,7 @@ using global::Android.Util;
 using global::Android.Widget;
 using global::Android.Views;
 using MidaTo.Android;
+using global::Android.Views;
 
 namespace MidaTo.Android
 {
