@@ -212,7 +212,7 @@ namespace Android.Content.PM
         public int VersionCode { get; set; }
 
         /// <summary>The signatures (one, of the package name).</summary>
-        public Signature[] Signatures { get; set; }
+        public System.Collections.Generic.IList<Signature> Signatures { get; set; }
 
         /// <summary>The application.</summary>
         public ApplicationInfo ApplicationInfo { get; set; }
