@@ -4,6 +4,7 @@ using global::Android.Views;
 using global::Android.Views.Animations;
 using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
+using Google.Android.Material.FloatingActionButton;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters.Contacts;
 using static MidaTo.Android.Adapters.MachinesOverviewAdapter;

@@ -167,7 +167,7 @@ namespace MidaTo.Android.Pages.Mobile.Forms
         {
             // Hidden for file clerks; the stored ByCurrentUser value is still written to the
             // checkbox.
-            submittedByMeSection.Visibility = Shared.Settings.Instance.UserObject.User.Role == Role.File_Clerk ? ViewStates.Gone : ViewStates.Visible;
+            submittedByMeSection.Visibility = Shared.Settings.Instance.UserObject.User.Role == Role.Guest ? ViewStates.Gone : ViewStates.Visible;
             submittedByMeSection.Value = FormsFilter.ByCurrentUser;
         }
         private void InitHeader()

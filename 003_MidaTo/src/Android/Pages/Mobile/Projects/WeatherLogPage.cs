@@ -60,9 +60,9 @@ namespace MidaTo.Android.Pages.Mobile.Projects
             // NumericKeyboardTransformationMethod so the typed digits still show. The sign is
             // changed with the field's own button, not typed.
             tempMinSection.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
-            tempMinSection.TransformationMethod = new global::Android.Text.Method.NumericKeyboardTransformationMethod();
+            tempMinSection.TransformationMethod = new NumericKeyboardTransformationMethod();
             tempMaxSection.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
-            tempMaxSection.TransformationMethod = new global::Android.Text.Method.NumericKeyboardTransformationMethod();
+            tempMaxSection.TransformationMethod = new NumericKeyboardTransformationMethod();
 
             Initialize();
 

@@ -55,7 +55,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             saveButton = view.FindViewById<MidaToButton>(Resource.Id.changeStatusPage_SaveButton);
 
             // Opens at 00:00; ShowTimePicker sets the real time before each display.
-            timePicker = new MidaToTimePickerDialog(Activity, TimePickerDialogTheme.Spinner, this, 0, 0, true);
+            timePicker = new MidaToTimePickerDialog(Activity, TimePickerDialog.ThemeHoloLight, this, 0, 0, true);
 
             Initialize();
             return view;
@@ -159,14 +159,14 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
             var result = await ViewModel.SetStatusAsync();
 
-            if (result.StatusCode != Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 saveButton.Enabled = true;
 
                 // A 406 marks a validation failure; tapping the toast highlights the field named
                 // by InvalidMemberType.
-                if (result.StatusCode == Shared.HttpClientImpl.EHttpStatusCode.Status406NotAcceptable)
+                if (result.StatusCode == System.Net.HttpStatusCode.NotAcceptable)
                 {
 
                     ToasterManager.Show(
@@ -224,7 +224,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
         protected void StatusSection_Click(object sender, EventArgs e)
         {
             ViewModel.CollectionContext = CollectionContext.Statuses;
-            UniversalSelectPage(ViewModel.CurrentStatus.NewStatus != null ? ViewModel.CurrentStatus.NewStatus.Id : -1, CollectionContext.None, Shared.Models.PushNotifications.NotificationType.Unknown);
+            UniversalSelectPage(ViewModel.CurrentStatus.NewStatus != null ? ViewModel.CurrentStatus.NewStatus.Id : -1, CollectionContext.None, Shared.Models.PushNotifications.NotificationType.None);
         }
 
         private void NumberOfDaysSection_ValueChanged(object sender, TextChangedEventArgs e)
@@ -260,7 +260,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
         /// A None context keeps whatever CollectionContext and notification type the caller already
         /// set on the view model.
         /// </summary>
-        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, Shared.Models.PushNotifications.NotificationType notificationType = Shared.Models.PushNotifications.NotificationType.Unknown)
+        protected void UniversalSelectPage(int id, CollectionContext collectionContext = CollectionContext.None, Shared.Models.PushNotifications.NotificationType notificationType = Shared.Models.PushNotifications.NotificationType.None)
         {
             if (collectionContext != CollectionContext.None)
             {
@@ -283,7 +283,7 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                if (result.StatusCode != Shared.HttpClientImpl.EHttpStatusCode.Status200OK)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
                 }
