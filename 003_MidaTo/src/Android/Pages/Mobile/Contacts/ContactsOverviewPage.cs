@@ -12,6 +12,7 @@ using MidaTo.Shared.ViewModels;
 using System;
 using System.Timers;
 using MidaTo.Android.Managers;
+using Google.Android.Material.FloatingActionButton;
 
 namespace MidaTo.Android.Pages.Mobile.Contacts
 {
