@@ -20,7 +20,7 @@ namespace MidaTo.Backend
     /// <summary>
     /// The backend replacement: users, tokens and a store of what the app sends.
     /// </summary>
-    public class BackendServer
+    public partial class BackendServer
     {
         private readonly string dataFolder;
         private readonly string stateFile;
@@ -116,7 +116,13 @@ namespace MidaTo.Backend
                 return;
             }
 
-            if (HttpMethods.IsGet(request.Method))
+            var route = FindRoute(request.Method, path);
+            if (route != null)
+            {
+                var answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                await WriteAsync(context, 200, answer);
+            }
+            else if (HttpMethods.IsGet(request.Method))
             {
                 await WriteAsync(context, 200, Read(path));
             }
@@ -173,6 +179,29 @@ namespace MidaTo.Backend
             await WriteAsync(context, 200, result);
         }
 
+        /// <summary>
+        /// The method that answers a request in its own way: one marked [Route(method, path)], where a path
+        /// segment "*" matches any one segment. Such a method takes (string path, JsonNode body) and returns the answer.
+        /// </summary>
+        private static System.Reflection.MethodInfo FindRoute(string method, string path)
+        {
+            var segments = path.TrimEnd('/').Split('/');
+            foreach (var candidate in typeof(BackendServer).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+            {
+                foreach (RouteAttribute route in candidate.GetCustomAttributes(typeof(RouteAttribute), false))
+                {
+                    var pattern = route.Path.TrimEnd('/').Split('/');
+                    if (string.Equals(route.Method, method, StringComparison.OrdinalIgnoreCase) && pattern.Length == segments.Length
+                        && pattern.Zip(segments).All(p => p.First == "*" || string.Equals(p.First, p.Second, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        return candidate;
+                    }
+                }
+            }
+
+            return null;
+        }
+
         private JsonNode Read(string path)
         {
             if (path.Equals("/Updates", StringComparison.OrdinalIgnoreCase))
@@ -206,7 +235,14 @@ namespace MidaTo.Backend
 
         private JsonNode Keep(string path, string body)
         {
-            var item = string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body);
+            return Keep(path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body));
+        }
+
+        /// <summary>
+        /// Keeps an item under a path: an object gets the next id unless it has one, and replaces the item of that id.
+        /// </summary>
+        private JsonNode Keep(string path, JsonNode item)
+        {
             lock (gate)
             {
                 var list = store[Key(path)] as JsonArray;
@@ -236,6 +272,23 @@ namespace MidaTo.Backend
                 Save();
                 return item;
             }
+        }
+
+        /// <summary>
+        /// Marks a method that answers one kind of request, e.g. [Route("POST", "/WorkHour")].
+        /// </summary>
+        [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+        private sealed class RouteAttribute : Attribute
+        {
+            public RouteAttribute(string method, string path)
+            {
+                Method = method;
+                Path = path;
+            }
+
+            public string Method { get; }
+
+            public string Path { get; }
         }
 
         private void Remove(string path)
