@@ -148,7 +148,8 @@ namespace MidaTo.Backend
                     && u["Password"]?.ToString() == password);
                 if (user == null)
                 {
-                    context.Response.StatusCode = 400;
+                    // A refused log-in answers 400 with the message the app shows (ResponseMessage).
+                    await WriteAsync(context, 400, new JsonObject { ["Message"] = "The user name or password is incorrect." });
                     return;
                 }
             }

@@ -265,7 +265,7 @@ namespace Android.Widget
         /// <summary>Whether the progress is unknown (a spinning wheel).</summary>
         public virtual bool Indeterminate { get; set; }
 
-        /// <summary>The drawable of unknown progress.</summary>
-        public virtual Drawable IndeterminateDrawable { get; set; }
+        /// <summary>The drawable of unknown progress (the theme gives every progress bar one).</summary>
+        public virtual Drawable IndeterminateDrawable { get; set; } = new Android.Graphics.Drawables.ColorDrawable();
     }
 }
