@@ -52,6 +52,11 @@ namespace MidaTo.Backend
         public string Url { get; private set; }
 
         /// <summary>
+        /// The user names that hold a token the server has handed out (signed in and not renewed since).
+        /// </summary>
+        public IReadOnlyCollection<string> SignedInUsers => tokens.Values.Distinct().ToList();
+
+        /// <summary>
         /// What has been stored under a path (without its query), or null.
         /// </summary>
         public JsonArray Stored(string path)

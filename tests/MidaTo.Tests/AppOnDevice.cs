@@ -1,0 +1,118 @@
+namespace MidaTo.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Reflection;
+    using System.Runtime.Loader;
+    using System.Text.RegularExpressions;
+
+    /// <summary>
+    /// The app on the device stand-in, started as a phone starts it: in a fresh process image of its own
+    /// (a load context of its own, so no static state of an earlier start is seen), over its own data folder.
+    /// It is driven through the device's typed commands and read through its screen.
+    /// </summary>
+    public sealed class AppOnDevice : IDisposable
+    {
+        private static readonly string[] Shared = { "System.", "Microsoft.", "netstandard", "mscorlib", "xunit" };
+        private readonly DeviceContext context;
+        private readonly Type runner;
+
+        private AppOnDevice(string dataFolder, string serverUrl)
+        {
+            DataFolder = dataFolder;
+            context = new DeviceContext(AppContext.BaseDirectory);
+            var device = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "MidaTo.Device.dll"));
+            runner = device.GetType("MidaTo.Device.DeviceRunner", true);
+            Call("Start", dataFolder, serverUrl);
+        }
+
+        /// <summary>
+        /// The app's data folder (files, preferences, databases).
+        /// </summary>
+        public string DataFolder { get; }
+
+        /// <summary>
+        /// Starts the app over <paramref name="dataFolder"/> with its server setting pointed at <paramref name="serverUrl"/>.
+        /// </summary>
+        public static AppOnDevice Start(string dataFolder, string serverUrl)
+        {
+            return new AppOnDevice(dataFolder, serverUrl);
+        }
+
+        /// <summary>
+        /// The visible screen as the device prints it.
+        /// </summary>
+        public string Screen()
+        {
+            return (string)Call("Screen");
+        }
+
+        /// <summary>
+        /// Runs a typed command (tap, type, back).
+        /// </summary>
+        public string Execute(string line)
+        {
+            return (string)Call("Execute", line);
+        }
+
+        /// <summary>
+        /// The name of the activity on top.
+        /// </summary>
+        public string Activity()
+        {
+            return Screen().Split('\n')[0].Replace("activity", string.Empty).Trim();
+        }
+
+        /// <summary>
+        /// Whether a visible view has the given id name.
+        /// </summary>
+        public bool Shows(string id)
+        {
+            return Regex.IsMatch(Screen(), "#" + Regex.Escape(id) + "(\\s|$)", RegexOptions.Multiline);
+        }
+
+        /// <summary>
+        /// Ends the app and unloads it; the data folder stays.
+        /// </summary>
+        public void Dispose()
+        {
+            Call("Stop");
+            context.Unload();
+        }
+
+        private object Call(string name, params object[] arguments)
+        {
+            try
+            {
+                return runner.GetMethod(name, arguments.Select(a => typeof(string)).ToArray()).Invoke(null, arguments);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        private sealed class DeviceContext : AssemblyLoadContext
+        {
+            private readonly string folder;
+
+            public DeviceContext(string folder)
+                : base("device", isCollectible: true)
+            {
+                this.folder = folder;
+            }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                if (Shared.Any(p => name.Name.StartsWith(p, StringComparison.Ordinal)))
+                {
+                    return null;
+                }
+
+                var path = Path.Combine(folder, name.Name + ".dll");
+                return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
+        }
+    }
+}
