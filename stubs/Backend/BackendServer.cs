@@ -1,7 +1,8 @@
 // Stand-in for the app's backend (the MobileAPI server): a small ASP.NET Core server on 127.0.0.1.
 // It knows its users from data/users.json, hands out tokens on POST /Authorize and renews them on
-// GET /Authorize, and keeps what is posted or put under each path, returning it on GET. Seed data for a
-// path (data/Menu.json for /Menu, …) is returned until something is stored there. Nothing else is served.
+// GET /Authorize (the tokens are kept in the state folder, so a session outlives a restart), and keeps
+// what is posted or put under each path, returning it on GET. Seed data for a path (data/Menu.json for
+// /Menu, …) is returned until something is stored there. Nothing else is served.
 namespace MidaTo.Backend
 {
     using System;
@@ -24,6 +25,7 @@ namespace MidaTo.Backend
     {
         private readonly string dataFolder;
         private readonly string stateFile;
+        private readonly string tokensFile;
         private readonly object gate = new object();
         private readonly ConcurrentDictionary<string, string> tokens = new ConcurrentDictionary<string, string>();
         private JsonObject store = new JsonObject();
@@ -38,6 +40,16 @@ namespace MidaTo.Backend
             this.dataFolder = dataFolder;
             Directory.CreateDirectory(stateFolder);
             stateFile = Path.Combine(stateFolder, "store.json");
+            tokensFile = Path.Combine(stateFolder, "tokens.json");
+            if (File.Exists(tokensFile))
+            {
+                // Tokens handed out before a restart stay valid, as on the real server.
+                foreach (var pair in JsonNode.Parse(File.ReadAllText(tokensFile)).AsObject())
+                {
+                    tokens[pair.Key] = pair.Value.ToString();
+                }
+            }
+
             if (File.Exists(stateFile))
             {
                 store = JsonNode.Parse(File.ReadAllText(stateFile)) as JsonObject ?? new JsonObject();
@@ -172,6 +184,7 @@ namespace MidaTo.Backend
 
             var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
             tokens[token] = user["Username"].ToString();
+            SaveTokens();
             var result = (JsonObject)user.DeepClone();
             result.Remove("Password");
             result.Remove("Username");
@@ -255,6 +268,20 @@ namespace MidaTo.Backend
                     parent.Remove(old);
                     Save();
                 }
+            }
+        }
+
+        private void SaveTokens()
+        {
+            lock (gate)
+            {
+                var all = new JsonObject();
+                foreach (var pair in tokens)
+                {
+                    all[pair.Key] = pair.Value;
+                }
+
+                File.WriteAllText(tokensFile, all.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
             }
         }
 
