@@ -1,6 +1,5 @@
 using System;
 using global::Android.Content;
-using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
@@ -30,16 +29,12 @@ namespace MidaTo.Android.Pages.Dialogs
         {
             base.Initialize();
 
-            // The dialog's own views are few, so they are built here rather than inflated.
-            var dialogView = new LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
-            this.usernameEditText = new MidaToEditText(context);
-            this.passwordEditText = new MidaToEditText(context);
-            this.okButton = new MidaToButton(context);
-            this.cancelButton = new MidaToButton(context);
-            dialogView.AddView(this.usernameEditText);
-            dialogView.AddView(this.passwordEditText);
-            dialogView.AddView(this.okButton);
-            dialogView.AddView(this.cancelButton);
+            var dialogView = inflater.Inflate(Resource.Layout.LoginDialog, null);
+
+            this.usernameEditText = dialogView.FindViewById<MidaToEditText>(Resource.Id.usernameEditText);
+            this.passwordEditText = dialogView.FindViewById<MidaToEditText>(Resource.Id.passwordEditText);
+            this.okButton = dialogView.FindViewById<MidaToButton>(Resource.Id.okButton);
+            this.cancelButton = dialogView.FindViewById<MidaToButton>(Resource.Id.cancelButton);
 
             this.Title = LocalizationManager.Translate("LogIn");
             this.usernameEditText.Hint = LocalizationManager.Translate("Username");

@@ -1,7 +1,6 @@
 using System;
 using global::Android.Content;
 using global::Android.Views;
-using global::Android.Widget;
 
 namespace MidaTo.Android.Pages.Dialogs
 {
@@ -27,14 +26,11 @@ namespace MidaTo.Android.Pages.Dialogs
         {
             base.Initialize();
 
-            // The dialog's own views are few, so they are built here rather than inflated.
-            var dialogView = new LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
-            this.messageTextView = new MidaToTextView(context);
-            this.okButton = new MidaToButton(context);
-            this.cancelButton = new MidaToButton(context);
-            dialogView.AddView(this.messageTextView);
-            dialogView.AddView(this.okButton);
-            dialogView.AddView(this.cancelButton);
+            var dialogView = inflater.Inflate(Resource.Layout.PermissionDisclosureDialog, null);
+
+            this.messageTextView = dialogView.FindViewById<MidaToTextView>(Resource.Id.messageTextView);
+            this.okButton = dialogView.FindViewById<MidaToButton>(Resource.Id.okButton);
+            this.cancelButton = dialogView.FindViewById<MidaToButton>(Resource.Id.cancelButton);
 
             this.Title = LocalizationManager.Translate("LocationDisclosureTitle");
             this.messageTextView.Text = LocalizationManager.Translate("LocationDisclosureMessage");

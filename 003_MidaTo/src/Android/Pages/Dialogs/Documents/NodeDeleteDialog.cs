@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using global::Android.Content;
 using global::Android.Text;
 using global::Android.Views;
-using global::Android.Widget;
 using MidaTo.Shared.Models.GraphQL;
 
 namespace MidaTo.Android.Pages.Dialogs.Documents
@@ -43,14 +42,11 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
         {
             base.Initialize();
 
-            // The dialog's own views are few, so they are built here rather than inflated.
-            var dialogView = new LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
-            this.messageTextView = new MidaToTextView(context);
-            this.okButton = new MidaToButton(context);
-            this.cancelButton = new MidaToButton(context);
-            dialogView.AddView(this.messageTextView);
-            dialogView.AddView(this.okButton);
-            dialogView.AddView(this.cancelButton);
+            var dialogView = inflater.Inflate(Resource.Layout.NodeDeleteDialog, null);
+
+            this.messageTextView = dialogView.FindViewById<MidaToTextView>(Resource.Id.messageTextView);
+            this.okButton = dialogView.FindViewById<MidaToButton>(Resource.Id.okButton);
+            this.cancelButton = dialogView.FindViewById<MidaToButton>(Resource.Id.cancelButton);
             this.okButton.Text = LocalizationManager.Translate("Ok");
             this.cancelButton.Text = LocalizationManager.Translate("Cancel");
 

@@ -1,7 +1,6 @@
 using System;
 using global::Android.OS;
 using global::Android.Views;
-using global::Android.Widget;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.CompetenceOverview;
 using MidaTo.Shared.ViewModels;
@@ -35,21 +34,13 @@ namespace MidaTo.Android.Pages.Mobile.CompetenceOverview
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			// The page is a name above four read-only fields, built here rather than inflated.
-			var context = inflater.Context;
-			var view = new LinearLayout(context) { Orientation = global::Android.Widget.Orientation.Vertical };
+			var view = inflater.Inflate(Resource.Layout.CompetenceDetailsLayout, null);
 
-			NameTextView = new MidaToTextView(context);
-			CategorySection = new MidaToFieldSelectView(context) { LabelText = LocalizationManager.Translate("Category") };
-			CompletionDateSection = new MidaToFieldSelectView(context) { LabelText = LocalizationManager.Translate("CompletionDate") };
-			ExpiryDateSection = new MidaToFieldSelectView(context) { LabelText = LocalizationManager.Translate("ExpiryDate") };
-			CommentSection = new MidaToFieldSelectView(context) { LabelText = LocalizationManager.Translate("Comment") };
-
-			view.AddView(NameTextView);
-			view.AddView(CategorySection);
-			view.AddView(CompletionDateSection);
-			view.AddView(ExpiryDateSection);
-			view.AddView(CommentSection);
+			NameTextView = view.FindViewById<MidaToTextView>(Resource.Id.NameTextView);
+			CategorySection = view.FindViewById<MidaToFieldSelectView>(Resource.Id.CompetenceDetailsCategoryFieldSelectView);
+			CompletionDateSection = view.FindViewById<MidaToFieldSelectView>(Resource.Id.CompetenceDetailsCompletionDateFieldSelectView);
+			ExpiryDateSection = view.FindViewById<MidaToFieldSelectView>(Resource.Id.CompetenceDetailsExpiryDateFieldSelectView);
+			CommentSection = view.FindViewById<MidaToFieldSelectView>(Resource.Id.CompetenceDetailsCommentFieldSelectView);
 
 			Initialize();
 
