@@ -10,7 +10,7 @@ namespace MidaTo.Tests
 
     /// <summary>
     /// What the app's start-up gives the shared code before any rule runs: a data folder for the
-    /// preferences and databases, the application context, the texts, the device details and the culture (en-GB).
+    /// preferences and databases, the application context, the texts, the device details, the culture (en-GB) and the SQLite database.
     /// Tests that use it belong to the "device" collection, since all of it is static.
     /// </summary>
     internal static class TestDevice
@@ -31,7 +31,8 @@ namespace MidaTo.Tests
         }
 
         /// <summary>
-        /// Sets the data folder, the application context, the string service and the system info once.
+        /// Sets the data folder, the application context, the string service, the system info, the
+        /// culture and the database once.
         /// </summary>
         public static void Prepare()
         {
@@ -50,6 +51,7 @@ namespace MidaTo.Tests
                 ViewModelBase.SystemInfo = new TestSystemInfo();
                 ViewModelBase.StringService = new KeyStringService();
                 Settings.Instance.SetApplicationCulture("en-GB");
+                ViewModelBase.DBService = new MidaTo.Android.DBService();
             }
         }
 
