@@ -108,7 +108,7 @@ namespace MidaTo.Shared.Models.Goods.Consumption
                 SetProperty(ref this.flow, value);
                 // The field is written directly instead of through FlowId, so only this setter's
                 // Track call runs. The id and the object stay in step.
-                this.flowId = flow.Id;
+                this.flowId = flow?.Id;
 
                 var equals = Equals();
                 Track(ref equals);
@@ -138,7 +138,7 @@ namespace MidaTo.Shared.Models.Goods.Consumption
                 SetProperty(ref this.location, value);
                 // As with Flow, the field is set directly so tracking runs once, after both values
                 // are in place.
-                locationId = location.Id;
+                locationId = location?.Id;
                 var equals = this.Equals();
                 Track(ref equals);
             }
