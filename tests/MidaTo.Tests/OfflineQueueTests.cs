@@ -18,11 +18,12 @@ namespace MidaTo.Tests
     [Collection("device")]
     public class OfflineQueueTests
     {
-        private readonly OfflineDataManager offline = new OfflineDataManager();
+        private readonly OfflineDataManager offline;
 
         public OfflineQueueTests()
         {
             TestDevice.Prepare();
+            offline = new OfflineDataManager();
         }
 
         internal static GoodsItem Goods(int id, string name, double amount)

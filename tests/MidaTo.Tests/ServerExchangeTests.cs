@@ -1,0 +1,107 @@
+namespace MidaTo.Tests
+{
+    using System;
+    using System.Linq;
+    using System.Net;
+    using System.Threading.Tasks;
+    using MidaTo.Shared;
+    using MidaTo.Shared.Internals;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
+    using Xunit;
+
+    /// <summary>
+    /// A registration sent to the server: the JSON the entity writer makes, and how the answer,
+    /// or the lack of one, becomes the result that the screens show (RequestSender,
+    /// RequestExecutor and the online data manager).
+    /// </summary>
+    [Collection("device")]
+    public class ServerExchangeTests
+    {
+        private readonly OnlineDataManager online;
+
+        public ServerExchangeTests()
+        {
+            TestDevice.Prepare();
+            online = new OnlineDataManager();
+        }
+
+        [Fact]
+        public async Task ATransportIsPostedInTheShapeTheServerReads()
+        {
+            using var server = new TestServer((method, path) => (200, "{\"Id\":1000,\"Result\":[{\"Id\":55}]}"));
+            Settings.Instance.MainUrl = server.Url;
+            var transport = OfflineQueueTests.Transport();
+            transport.Date = new DateTime(2025, 3, 5);
+            transport.PickedUpClock = new TimeSpan(7, 30, 0);
+            transport.Comment = "Load \"A\"";
+
+            var result = await online.SaveGoodsRegistrationAsync(transport);
+
+            Assert.Equal(55, Assert.Single(result.Items).Id);
+            var request = Assert.Single(server.Requests, r => r.Path != "/Connection");
+            Assert.Equal(("POST", "/Transportations"), (request.Method, request.Path));
+            var body = JsonConvert.DeserializeObject<JObject>(request.Body, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
+            Assert.Equal("2025-03-05T00:00:00", (string)body["Date"]);
+            Assert.Equal("07:30:00", (string)body["PickedUpClock"]);
+            Assert.Equal(7, (int)body["Project"]);
+            Assert.Equal(4, (int)body["Product"]);
+            Assert.Equal(5d, (double)body["AmountTrailer"]);
+            Assert.Equal("Load \"A\"", (string)body["Comment"]);
+        }
+
+        [Theory]
+        [InlineData(200, "{\"Id\":1000,\"Result\":[{\"Id\":55}]}", HttpStatusCode.OK, null)]
+        [InlineData(200, "{\"Id\":1001,\"Message\":\"Closed project\"}", HttpStatusCode.NotAcceptable, "Closed project")]
+        [InlineData(400, "{\"Message\":\"Bad date\"}", HttpStatusCode.BadRequest, "Bad date")]
+        [InlineData(500, "<html><body>Server error</body></html>", HttpStatusCode.InternalServerError, "UnexpectedError")]
+        public async Task TheServersAnswerBecomesTheResultShown(int status, string body, HttpStatusCode expected, string error)
+        {
+            using var server = new TestServer((method, path) => (status, body));
+            Settings.Instance.MainUrl = server.Url;
+
+            var result = await online.SaveGoodsRegistrationAsync(OfflineQueueTests.Transport());
+
+            Assert.Equal(expected, result.StatusCode);
+            Assert.Equal(error, result.Error);
+        }
+
+        [Fact]
+        public async Task WithoutANetworkNothingIsSentAndTheResultIs504()
+        {
+            using var server = new TestServer((method, path) => (200, "{\"Id\":1000}"));
+            Settings.Instance.MainUrl = server.Url;
+            global::Android.Net.ConnectivityManager.SetOnline(false);
+            try
+            {
+                var result = await online.SaveGoodsRegistrationAsync(OfflineQueueTests.Transport());
+
+                Assert.Equal(HttpStatusCode.GatewayTimeout, result.StatusCode);
+                Assert.Equal("NoInternet", result.Error);
+                Assert.DoesNotContain(server.Requests, r => r.Path == "/Transportations");
+            }
+            finally
+            {
+                global::Android.Net.ConnectivityManager.SetOnline(true);
+                NetMon.Exit(true);
+            }
+        }
+
+        [Fact]
+        public async Task AServerThatCannotBeReachedGives503()
+        {
+            Settings.Instance.MainUrl = "http://127.0.0.1:" + TestServer.FreePort();
+            try
+            {
+                var result = await online.SaveGoodsRegistrationAsync(OfflineQueueTests.Transport());
+
+                Assert.Equal(HttpStatusCode.ServiceUnavailable, result.StatusCode);
+                Assert.Equal("UnexpectedError", result.Error);
+            }
+            finally
+            {
+                NetMon.Exit(true);
+            }
+        }
+    }
+}
