@@ -3,15 +3,17 @@ namespace MidaTo.Tests
     using System;
     using MidaTo.Shared;
     using MidaTo.Shared.Models;
+    using MidaTo.Shared.Models.Goods;
     using MidaTo.Shared.Models.Projects;
     using MidaTo.Shared.Models.UserObject;
     using MidaTo.Shared.Models.WorkHours;
+    using MidaTo.Shared.ViewModels;
     using Modules = MidaTo.Shared.Models.UserObject.Modules;
     using Xunit;
 
     /// <summary>
     /// The company's rules as the sign-in gives them (Settings.UserObject → RegistrationRules.Initialize),
-    /// and what they allow when hours are saved and which fields a registration shows.
+    /// and what they allow when hours and goods are saved and which fields a registration shows.
     /// </summary>
     [Collection("device")]
     public class RegistrationRulesTests
@@ -175,6 +177,45 @@ namespace MidaTo.Tests
 
             Assert.False(rules.OfflineSupport);
             Assert.Empty(rules.OfflineTOC);
+        }
+
+        [Theory]
+        [InlineData("", ApplicationState.Online, 0, Valid)]
+        [InlineData("no project", ApplicationState.Online, 0, 4)]
+        [InlineData("no goods", ApplicationState.Online, 0, 9)]
+        [InlineData("negative", ApplicationState.Online, 0, 3)]
+        [InlineData("", ApplicationState.Overdue, 0, 50)]    // nothing new once the offline days are over
+        [InlineData("", ApplicationState.Overdue, 12, Valid)] // but what is queued may still be edited
+        public void ATransportNeedsAProjectGoodsAndNoNegativeAmount(string fault, ApplicationState state, int id, int expected)
+        {
+            SignIn();
+            _ = SyncViewModel.Instance;
+            GoodsItemBase transport = OfflineQueueTests.Transport();
+            transport.Id = id;
+            if (fault == "no project")
+            {
+                transport.Project = null;
+            }
+            if (fault == "no goods")
+            {
+                transport.Product = null;
+            }
+            if (fault == "negative")
+            {
+                transport.Amount = -1;
+            }
+            ViewModelBase.AppState = state;
+            try
+            {
+                ValidationResult result = null;
+                RegistrationRules.Instance.Validate(ref result, ref transport);
+
+                Assert.Equal(expected, result.Code);
+            }
+            finally
+            {
+                ViewModelBase.AppState = ApplicationState.Online;
+            }
         }
 
         [Theory]

@@ -11,7 +11,8 @@ namespace MidaTo.Tests
     /// <summary>
     /// What the app's start-up gives the shared code before any rule runs: a data folder for the
     /// preferences and databases, the application context, the texts, the device details, the culture (en-GB) and the SQLite database.
-    /// Tests that use it belong to the "device" collection, since all of it is static.
+    /// Tests that use it belong to the "device" collection, since all of it is static. The data
+    /// folder is removed when the test run ends.
     /// </summary>
     internal static class TestDevice
     {
@@ -44,6 +45,7 @@ namespace MidaTo.Tests
                 }
                 folder = Path.Combine(Path.GetTempPath(), "midato-tests-" + Guid.NewGuid().ToString("N"));
                 global::Android.App.ApplicationHost.DataDirectory = folder;
+                AppDomain.CurrentDomain.ProcessExit += (sender, e) => DeleteFolder();
                 if (global::Android.App.Application.Context == null)
                 {
                     new global::Android.App.Application();
@@ -52,6 +54,17 @@ namespace MidaTo.Tests
                 ViewModelBase.StringService = new KeyStringService();
                 Settings.Instance.SetApplicationCulture("en-GB");
                 ViewModelBase.DBService = new MidaTo.Android.DBService();
+            }
+        }
+
+        private static void DeleteFolder()
+        {
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
             }
         }
 
