@@ -38,6 +38,7 @@ namespace MidaTo.Tests
 
             var result = await online.SaveGoodsRegistrationAsync(transport);
 
+            Assert.Equal(HttpStatusCode.OK, result.StatusCode);
             Assert.Equal(55, Assert.Single(result.Items).Id);
             var request = Assert.Single(server.Requests, r => r.Path != "/Connection");
             Assert.Equal(("POST", "/Transportations"), (request.Method, request.Path));
@@ -51,8 +52,8 @@ namespace MidaTo.Tests
         }
 
         [Theory]
-        [InlineData(200, "{\"Id\":1000,\"Result\":[{\"Id\":55}]}", HttpStatusCode.OK, null)]
         [InlineData(200, "{\"Id\":1001,\"Message\":\"Closed project\"}", HttpStatusCode.NotAcceptable, "Closed project")]
+        [InlineData(200, "{\"Id\":9,\"Message\":\"\"}", HttpStatusCode.NotAcceptable, "GoodsError9")] // the code's own text
         [InlineData(400, "{\"Message\":\"Bad date\"}", HttpStatusCode.BadRequest, "Bad date")]
         [InlineData(500, "<html><body>Server error</body></html>", HttpStatusCode.InternalServerError, "UnexpectedError")]
         public async Task TheServersAnswerBecomesTheResultShown(int status, string body, HttpStatusCode expected, string error)
