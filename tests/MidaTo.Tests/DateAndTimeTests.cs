@@ -12,7 +12,7 @@ namespace MidaTo.Tests
     /// The date and hour arithmetic that the hour lists and calendars rest on: weeks start on
     /// Monday, ISO week numbers across the new year, day suffixes and hour formats (culture en-GB).
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class DateAndTimeTests
     {
         public DateAndTimeTests()

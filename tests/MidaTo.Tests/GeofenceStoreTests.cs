@@ -14,7 +14,7 @@ namespace MidaTo.Tests
     /// The geofences of the geopositioning library: read from the server's JSON and kept in
     /// SQLite, found by project and by their own id, and removed by project.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class GeofenceStoreTests
     {
         [Fact]

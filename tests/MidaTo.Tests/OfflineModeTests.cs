@@ -15,7 +15,7 @@ namespace MidaTo.Tests
     /// The app's state picks the data manager: offline and overdue read and write SQLite, online
     /// and syncing go to the server; lookups then come from the tables the last prefill wrote.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class OfflineModeTests
     {
         public OfflineModeTests()

@@ -15,7 +15,7 @@ namespace MidaTo.Tests
     /// The offline queue: what OfflineDataManager writes to the app's SQLite database while the
     /// app is offline, and what it reads back for the overview screens.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class OfflineQueueTests
     {
         private readonly OfflineDataManager offline;

@@ -15,7 +15,7 @@ namespace MidaTo.Tests
     /// The company's rules as the sign-in gives them (Settings.UserObject → RegistrationRules.Initialize),
     /// and what they allow when hours and goods are saved and which fields a registration shows.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class RegistrationRulesTests
     {
         private const int Valid = 1000;

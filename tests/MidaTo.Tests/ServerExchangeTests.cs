@@ -15,7 +15,7 @@ namespace MidaTo.Tests
     /// or the lack of one, becomes the result that the screens show (RequestSender,
     /// RequestExecutor and the online data manager).
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class ServerExchangeTests
     {
         private readonly OnlineDataManager online;

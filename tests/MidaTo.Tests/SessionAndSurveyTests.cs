@@ -11,7 +11,7 @@ namespace MidaTo.Tests
     /// The signed-in user kept in the preferences (without the token, with a backup that a
     /// damaged copy falls back to), and the survey SDK's binding called the way the app calls it.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class SessionAndSurveyTests
     {
         public SessionAndSurveyTests()

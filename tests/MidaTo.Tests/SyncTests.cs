@@ -14,7 +14,7 @@ namespace MidaTo.Tests
     /// Going back online: SyncViewModel sends what was queued offline through the online data
     /// manager, removes what the server took, and keeps what it refused for a retry.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public class SyncTests
     {
         public SyncTests()

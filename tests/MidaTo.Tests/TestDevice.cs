@@ -11,7 +11,7 @@ namespace MidaTo.Tests
     /// <summary>
     /// What the app's start-up gives the shared code before any rule runs: a data folder for the
     /// preferences and databases, the application context, the texts, the device details, the
-    /// culture (en-GB) and the SQLite database. Tests that use it belong to the "device"
+    /// culture (en-GB) and the SQLite database. Tests that use it belong to the "Device"
     /// collection, since all of it is static. The data folder is removed when the test run ends.
     /// </summary>
     internal static class TestDevice
