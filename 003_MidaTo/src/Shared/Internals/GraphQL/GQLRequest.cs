@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using MidaTo.Geopositioning.Models;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.GraphQL;
 using MidaTo.Shared.Models.Results.Documents;
@@ -87,20 +88,20 @@ namespace MidaTo.Shared.Internals.GraphQL {
         /// The Login operation authenticates with the stored Smart API token. Every other operation
         /// uses the cached BFF token, fetching one first if none is cached.
         /// </summary>
-        private async Task<TokenResult> GetTokenAsync() {
+        private async Task<TokenObject> GetTokenAsync() {
             if (_operationName == "Login") {
-                return new TokenResult { StatusCode = HttpStatusCode.OK, Token = Settings.Instance.Token };
+                return new TokenObject { StatusCode = HttpStatusCode.OK, Token = Settings.Instance.Token };
             }
             return Settings.Instance.BffToken == null 
                 ? await RenewTokenAsync() 
-                : new TokenResult { StatusCode = HttpStatusCode.OK, Token = Settings.Instance.BffToken };
+                : new TokenObject { StatusCode = HttpStatusCode.OK, Token = Settings.Instance.BffToken };
         }
 
         /// <summary>
         /// Renewal runs a Login request. That request takes its token from Settings.Token through
         /// GetTokenAsync, so renewal does not recurse.
         /// </summary>
-        private async Task<TokenResult> RenewTokenAsync() {
+        private async Task<TokenObject> RenewTokenAsync() {
             var variables = new GQLLoginVariables {
                 Token = Settings.Instance.Token,
                 Scope = new List<GQLLoginScope> {
@@ -113,10 +114,10 @@ namespace MidaTo.Shared.Internals.GraphQL {
             var parsedResponse = JsonConvert.DeserializeObject<GQLResponse<GQLLoginWrapper>>(tokenResponse.Content);
             if (tokenResponse.StatusCode != HttpStatusCode.OK || parsedResponse?.Data?.Login == null) {
                 Console.WriteLine("Error: Could not get BFF token");
-                return new TokenResult { StatusCode = HttpStatusCode.Unauthorized };
+                return new TokenObject { StatusCode = HttpStatusCode.Unauthorized };
             }
             Settings.Instance.BffToken = parsedResponse.Data.Login.Token;
-            return new TokenResult { StatusCode = HttpStatusCode.OK, Token = Settings.Instance.BffToken };
+            return new TokenObject { StatusCode = HttpStatusCode.OK, Token = Settings.Instance.BffToken };
         }
 
         private string GenerateRequest() {
