@@ -25,7 +25,7 @@ namespace MidaTo.Tests.Geopositioning
     /// Then the rules the geofencing rests on: what is stored follows the switches, and a position
     /// is inside a fence when its distance is below the radius.
     /// </summary>
-    [Collection("device")]
+    [Collection("Device")]
     public sealed class GeofenceMonitoringTests : IAsyncLifetime
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-geo-" + Guid.NewGuid().ToString("N"));
