@@ -180,7 +180,7 @@ namespace MidaTo.Backend
             else
             {
                 var old = context.Request.Query["token"].ToString();
-                if (!tokens.TryRemove(old, out var name))
+                if (!tokens.TryGetValue(old, out var name))
                 {
                     await WriteAsync(context, 401, new JsonObject { ["Message"] = "Invalid token." });
                     return;
