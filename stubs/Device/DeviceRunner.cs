@@ -138,7 +138,9 @@ namespace MidaTo.Device
                 }
                 else if (view is ViewGroup group && row < group.ChildCount)
                 {
-                    group.GetChildAt(row).PerformClick();
+                    // The touch lands on the row, or on the first view in it that handles clicks (a field row's stack row).
+                    var child = group.GetChildAt(row);
+                    (Walk(child).FirstOrDefault(v => v.Clickable) ?? child).PerformClick();
                 }
                 else
                 {
