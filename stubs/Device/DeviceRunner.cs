@@ -127,10 +127,10 @@ namespace MidaTo.Device
                 {
                     view.PerformClick();
                 }
-                else if (view is AdapterView list && list.GetChildAt(row) is View item && item.Clickable)
+                else if (view is AdapterView list && list.GetChildAt(row) is View item && TouchedOn(item) is View target)
                 {
-                    // A row that handles its own clicks takes the touch, as on a phone; the list sees none.
-                    item.PerformClick();
+                    // A row that handles its own clicks (or whose content does) takes the touch, as on a phone; the list sees none.
+                    target.PerformClick();
                 }
                 else if (view is AdapterView list2)
                 {
@@ -148,6 +148,23 @@ namespace MidaTo.Device
                 }
             });
             ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// The view that takes a finger put on a list row's first text: the innermost view around that text
+        /// (the row included) that handles clicks, or null when none does.
+        /// </summary>
+        private static View TouchedOn(View row)
+        {
+            for (var touched = Walk(row).OfType<TextView>().FirstOrDefault() as View ?? row; touched != null; touched = touched == row ? null : touched.Parent as View)
+            {
+                if (touched.Clickable)
+                {
+                    return touched;
+                }
+            }
+
+            return null;
         }
 
         /// <summary>
