@@ -1,0 +1,310 @@
+namespace MidaTo.Tests.Jobs
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Net.Http;
+    using System.Text;
+    using System.Text.Json.Nodes;
+    using System.Text.RegularExpressions;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
+    using Xunit;
+
+    /// <summary>
+    /// Machines, as a user does them from the left menu after logging in: browse the machine register and
+    /// open a machine's card (menu 610), report a fault on a machine (menu 607) and write a machine log
+    /// entry (menu 604); then the rules these jobs rest on.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class MachinesTests : IAsyncLifetime
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-machines-" + Guid.NewGuid().ToString("N"));
+        private BackendServer server;
+
+        public async Task InitializeAsync()
+        {
+            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
+            await server.StartAsync(0);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await server.StopAsync();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void TheRegisterListsTheMachinesByCategoryAndOpensAMachinesCard()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Machine overview");
+                var screen = app.Screen();
+                Assert.Contains("#machine_name_textview \"Excavator CAT 320\"", screen);
+                Assert.Contains("#machine_name_textview \"Wheel loader Volvo L60\"", screen);
+                Assert.Contains("#machine_name_textview \"Truck Scania R450\"", screen);
+                Assert.Contains("#valueTextView \"(All)\"", screen);
+
+                app.Execute("tap org_section/stackRowView");
+                app.Execute("tap listView " + Row(app, "listView", "Trucks"));
+
+                screen = app.Screen();
+                Assert.Contains("#valueTextView \"(Trucks)\"", screen);
+                Assert.Contains("#machine_name_textview \"Truck Scania R450\"", screen);
+                Assert.DoesNotContain("Excavator CAT 320", screen);
+
+                app.Execute("tap recycler_view 0");
+
+                screen = app.Screen();
+                Assert.Contains("#Header \"Truck Scania R450\"", screen);
+                Assert.Contains("\"TR 90817\"", screen);
+                Assert.Contains("\"Main depot\"", screen);
+                Assert.Contains("\"R450\"", screen);
+                Assert.Contains("\"2019\"", screen);
+                Assert.Matches("#FaultReports \\(disabled\\)\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"0\"", screen);
+                Assert.Contains("#value1TextView \"0\"", screen);
+            }
+        }
+
+        [Fact]
+        public void AFaultReportTypedInThePageLandsInTheServer()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Report a fault");
+                Assert.True(app.Shows("reports_machines_fault_new_page_save"));
+
+                app.Execute("tap reports_machines_fault_new_page_machine_field/stack_row_view");
+                app.Execute("tap template_list " + Row(app, "template_list", "Wheel loader Volvo L60"));
+                Assert.Contains("#field_value_tv \"Wheel loader Volvo L60\"", app.Screen());
+
+                app.Execute("tap content 1");
+                app.Execute("tap listView " + Row(app, "listView", "Leak"));
+                Assert.Contains("#value_textview \"Hydraulics (Leak)\"", app.Screen());
+
+                app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value Oil on the boom cylinder");
+                app.Execute("type reports_machines_fault_new_page_hours_used_field/valueEditText 2215");
+                app.Execute("tap reports_machines_fault_new_page_can_not_be_used_field/midatocheckbox_value");
+                app.Execute("tap reports_machines_fault_new_page_save");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"ReportSaved\"");
+                var kept = Assert.Single(server.Stored("/Machines/FaultReports")).AsObject();
+                Assert.Equal(32, (int)kept["Machine"]["Id"]);
+                var code = Assert.Single(kept["ErrorCodes"].AsArray());
+                Assert.Equal("Hydraulics", (string)code["ProblemWith"]["Name"]);
+                Assert.Equal("Leak", (string)code["ErrorType"]["Name"]);
+                Assert.Equal("Oil on the boom cylinder", (string)kept["Comments"]);
+                Assert.Equal(2215, (int)kept["Hours"]);
+                Assert.True((bool)kept["CanNotBeUsed"]);
+                Assert.Equal("Demo User", (string)kept["SubmittedBy"]["Name"]);
+            }
+        }
+
+        [Fact]
+        public void ALogEntryTypedInThePageLandsInTheServer()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Machine log");
+
+                app.Execute("tap machine_select_section/stack_row_view");
+                app.Execute("tap template_list " + Row(app, "template_list", "Truck Scania R450"));
+                app.Execute("type topic_select_section/midatoedittext_value Weekly service");
+                app.Execute("tap work_done_section/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Oil change"));
+                app.Execute("tap listView " + Row(app, "listView", "Greasing"));
+                app.Execute("tap okPanel");
+                Assert.Contains("#field_value_tv \"Oil change\\nGreasing\"", app.Screen());
+                app.Execute("type description_multiline_edit/midatoedittext_value Greased all points, changed the engine oil");
+                app.Execute("type hours_used_singleline_edit/valueEditText 1200");
+                app.Execute("tap save_button");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"Saved\"");
+                var kept = Assert.Single(server.Stored("/Machines/Remarks")).AsObject();
+                Assert.Equal(41, (int)kept["Machine"]["Id"]);
+                Assert.Equal("Weekly service", (string)kept["Subject"]);
+                Assert.Equal("Greased all points, changed the engine oil", (string)kept["Description"]);
+                Assert.Equal(new[] { "Oil change", "Greasing" }, kept["WorkDoneCollection"].AsArray().Select(w => (string)w["Name"]));
+                Assert.Equal(1200, (int)kept["Hours"]);
+            }
+        }
+
+        [Fact]
+        public async Task AMachinesCardCountsTheFaultReportsAndLogEntriesTheServerHolds()
+        {
+            await SaveElsewhereAsync("/Machines/32/FaultReports", new JsonObject
+            {
+                ["CanNotBeUsed"] = false,
+                ["ErrorCodes"] = new JsonArray(new JsonObject { ["PartId"] = 3, ["ErrorTypeId"] = 2 }),
+                ["Comments"] = "Squeaking brakes",
+                ["Kilometers"] = null,
+                ["Hours"] = null,
+                ["SmsesToResponsible"] = new JsonArray(),
+            });
+            await SaveElsewhereAsync("/Machines/Remark/32", new JsonObject
+            {
+                ["Kilometers"] = null,
+                ["Hours"] = 2300,
+                ["Subject"] = "Bucket teeth",
+                ["Description"] = "Replaced two teeth",
+                ["WorkDoneIds"] = new JsonArray(3),
+            });
+
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Machine overview");
+                app.Execute("tap recycler_view 1");
+
+                var screen = app.Screen();
+                Assert.Contains("#Header \"Wheel loader Volvo L60\"", screen);
+                Assert.Matches("#FaultReports\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"1\"", screen);
+                Assert.Contains("#value1TextView \"1\"", screen);
+            }
+        }
+
+        [Fact]
+        public void AFaultReportWithoutAFaultyPartIsNotSent()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Report a fault");
+                app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value Something is wrong");
+                app.Execute("tap reports_machines_fault_new_page_save");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError10\"");
+                Assert.True(app.Shows("reports_machines_fault_new_page_save"));
+                Assert.Null(server.Stored("/Machines/FaultReports"));
+            }
+        }
+
+        [Fact]
+        public void ALogEntryNeedsATopicThenWorkDoneThenADescription()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Machine log");
+
+                app.Execute("tap save_button");
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError12\"");
+                WaitForToasterToClose(app);
+
+                app.Execute("type topic_select_section/midatoedittext_value Weekly service");
+                app.Execute("tap save_button");
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError13\"");
+                WaitForToasterToClose(app);
+
+                app.Execute("tap work_done_section/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Greasing"));
+                app.Execute("tap okPanel");
+                app.Execute("tap save_button");
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError9\"");
+
+                Assert.Null(server.Stored("/Machines/Remarks"));
+            }
+        }
+
+        /// <summary>
+        /// Starts the app on a fresh data folder and logs in as the demo user.
+        /// </summary>
+        private AppOnDevice LoggedIn()
+        {
+            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
+            app.Execute("tap loginButton");
+            app.Execute("type usernameEditText demo");
+            app.Execute("type passwordEditText demo123");
+            app.Execute("tap loginButton");
+            Assert.Equal("MainPage", app.Activity());
+            return app;
+        }
+
+        /// <summary>
+        /// Opens the left menu, its "Machines" group and the child row of that name.
+        /// </summary>
+        private static void OpenMenu(AppOnDevice app, string item)
+        {
+            app.Execute("tap menu_sector");
+            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Machines"));
+            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", item));
+        }
+
+        /// <summary>
+        /// The number of the row of list <paramref name="list"/> that shows <paramref name="text"/>.
+        /// </summary>
+        private static int Row(AppOnDevice app, string list, string text)
+        {
+            var lines = app.Screen().Split('\n');
+            var start = Array.FindLastIndex(lines, l => Regex.IsMatch(l, "#" + Regex.Escape(list) + "(\\s|$)"));
+            Assert.True(start >= 0, "no list " + list);
+            var depth = lines[start].Length - lines[start].TrimStart().Length;
+            var row = -1;
+            foreach (var line in lines.Skip(start + 1).TakeWhile(l => l.Length - l.TrimStart().Length > depth))
+            {
+                var number = Regex.Match(line, "^\\s*\\[(\\d+)\\]");
+                if (number.Success)
+                {
+                    row = int.Parse(number.Groups[1].Value);
+                }
+                else if (row >= 0 && line.Contains("\"" + text + "\""))
+                {
+                    return row;
+                }
+            }
+
+            throw new Xunit.Sdk.XunitException("no row \"" + text + "\" in " + list);
+        }
+
+        /// <summary>
+        /// Waits, as a user does, until the screen shows <paramref name="text"/> (a toaster comes a moment after a save).
+        /// </summary>
+        private static void WaitFor(AppOnDevice app, string text)
+        {
+            for (var waited = 0; !app.Screen().Contains(text) && waited < 5000; waited += 100)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.Contains(text, app.Screen());
+        }
+
+        /// <summary>
+        /// Waits, as a user does, until the toaster has closed by itself.
+        /// </summary>
+        private static void WaitForToasterToClose(AppOnDevice app)
+        {
+            for (var waited = 0; app.Shows("layoutToasterTxtHeader") && waited < 5000; waited += 250)
+            {
+                Thread.Sleep(250);
+            }
+
+            Assert.False(app.Shows("layoutToasterTxtHeader"));
+        }
+
+        /// <summary>
+        /// Saves a machine report the way another client does: logs in as the demo user and puts it.
+        /// </summary>
+        private async Task SaveElsewhereAsync(string path, JsonNode body)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(server.Url) })
+            {
+                var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
+                var token = (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"];
+                http.DefaultRequestHeaders.Add("Token", token);
+                var saved = await http.PutAsync(path, Json(body));
+                Assert.True(saved.IsSuccessStatusCode);
+            }
+        }
+
+        private static StringContent Json(JsonNode node)
+        {
+            return new StringContent(node.ToJsonString(), Encoding.UTF8, "application/json");
+        }
+    }
+}
