@@ -1,4 +1,4 @@
-// Stand-in for the app's backend: the machine register, fault reports and machine log entries.
+// Stand-in for the app's backend: the machine register (with favourites), fault reports and machine log entries.
 // The machines are data/Machines.json (or what is kept under /Machines), each counted with the fault
 // reports kept for it; the overview pages through them by category and search text. A new fault report
 // (PUT /Machines/{id}/FaultReports) is kept under /Machines/FaultReports in the shape the app reads a
@@ -145,12 +145,29 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// POST /FavoriteMachine?machineId={id}&amp;isFavorite={True|False}: keeps the user's choice; the machines
+        /// read back carry the last choice made for each.
+        /// </summary>
+        [Route("POST", "/FavoriteMachine")]
+        private JsonNode SetFavoriteMachine(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            Keep("/FavoriteMachine", new JsonObject
+            {
+                ["MachineId"] = int.Parse(query["machineId"].ToString()),
+                ["IsFavorite"] = bool.Parse(query["isFavorite"].ToString()),
+            });
+            return null;
+        }
+
+        /// <summary>
         /// The machines of a category (none or -1: all) whose name, number or registration holds the search text,
-        /// each with the number of fault reports kept for it.
+        /// each with the number of fault reports kept for it and the user's last favourite choice.
         /// </summary>
         private System.Collections.Generic.List<JsonObject> FilteredMachines(string categoryId, string searchQuery)
         {
             var reports = (Stored("/Machines/FaultReports") ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var favorites = (Stored("/FavoriteMachine") ?? new JsonArray()).OfType<JsonObject>().ToList();
             return Read("/Machines").AsArray().OfType<JsonObject>()
                 .Where(m => string.IsNullOrEmpty(categoryId) || categoryId == "-1" || (int)m["Category"]["Id"] == int.Parse(categoryId))
                 .Where(m => string.IsNullOrEmpty(searchQuery) || new[] { "Name", "InternalNumber", "RegistrationNo" }
@@ -159,6 +176,12 @@ namespace MidaTo.Backend
                 {
                     var machine = m.DeepClone().AsObject();
                     machine["NumberOfFaultReports"] = reports.Count(r => (int)r["Machine"]["Id"] == IdOf(m));
+                    var favorite = favorites.LastOrDefault(f => (int)f["MachineId"] == IdOf(m));
+                    if (favorite != null)
+                    {
+                        machine["IsFavorite"] = favorite["IsFavorite"].DeepClone();
+                    }
+
                     return machine;
                 })
                 .ToList();

@@ -171,6 +171,29 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void AMachineStarredInTheSelectorIsKeptAsAFavouriteAndShowsStarredAgain()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Machine log");
+                app.Execute("tap machine_select_section/stack_row_view");
+                Assert.Contains("#machineName \"Truck Scania R450\"", app.Screen());
+                Assert.DoesNotContain("#starInactive", app.Screen());
+
+                // The truck is the last row: its star is the last one on the screen.
+                app.Execute("tap favoriteLayout");
+                app.Execute("back");
+                app.Execute("tap machine_select_section/stack_row_view");
+
+                var favorite = Assert.Single(server.Stored("/FavoriteMachine"));
+                Assert.Equal(41, (int)favorite["MachineId"]);
+                Assert.True((bool)favorite["IsFavorite"]);
+                Assert.Matches("#machineName \"Truck Scania R450\"[^\\[]*#starInactive", app.Screen());
+                Assert.Single(Regex.Matches(app.Screen(), "#starInactive"));
+            }
+        }
+
+        [Fact]
         public void AFaultReportWithoutAFaultyPartIsNotSent()
         {
             using (var app = LoggedIn())
