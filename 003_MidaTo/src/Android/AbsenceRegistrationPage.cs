@@ -14,7 +14,6 @@ using MidaTo.Android.Pages;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.WorkHours;
 using MidaTo.Shared.Models.WorkHours;

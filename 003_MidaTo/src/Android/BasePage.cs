@@ -7,7 +7,6 @@ using global::Android.Widget;
 using AndroidX.CoordinatorLayout.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using MidaTo.Android.Fragments.BaseFragments;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Widgets;
 using System;

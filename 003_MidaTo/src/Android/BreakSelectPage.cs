@@ -7,8 +7,6 @@ using global::Android.Content;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
-using MidaTo.Shared.Managers;
-using MidaTo.Shared.Localizations;
 
 namespace MidaTo.Android
 {

@@ -8,12 +8,9 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using global::Android.Icu.Text;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
-using MidaTo.Shared.Comparers;
 using MidaTo.Shared.Enums;
-using MidaTo.Shared.Responces;
 using MidaTo.Shared.Services;
 using MidaTo.Shared.ViewModels;
-using Xamarin.Essentials;
 using MidaTo.Shared.Models.UserObject;
 
 namespace MidaTo.Android

@@ -12,7 +12,6 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.ViewModels;
 using System;
-using Xamarin.Essentials;
 using XamSvg;
 
 namespace MidaTo.Android

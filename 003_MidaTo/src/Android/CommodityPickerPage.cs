@@ -11,7 +11,6 @@ using MidaTo.Android.Managers;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Sign;
 using MidaTo.Shared.Models.Transportation;
 using MidaTo.Shared.ViewModels;
 using System;

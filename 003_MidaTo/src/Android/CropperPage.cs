@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using global::Android.OS;

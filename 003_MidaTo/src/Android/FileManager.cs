@@ -5,7 +5,6 @@ using global::Android.Content;
 using global::Android.Graphics;
 using global::Android.Media;
 using global::Android.OS;
-using MidaTo.Shared.Managers;
 using Directory = Java.IO.File;
 using static global::Android.OS.Environment;
 using System.Threading.Tasks;

@@ -11,7 +11,6 @@ using MidaTo.Shared.ViewModels;
 using System.Threading.Tasks;
 using MidaTo.Shared.Models.Forms;
 using SwipeRefreshLayout = AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout;
-using MidaTo.Shared.Enumerations;
 using MidaTo.Shared.Models.Projects;
 using global::Android.Widget;
 using MidaTo.Android.Managers;

@@ -14,8 +14,6 @@ using SDProgressView = MidaTo.Android.SDProgressView;
 
 using Bumptech.Glide.Load.Engine;
 using Bumptech.Glide.Request;
-using MidaTo.Android.ViewAssets;
-using MidaTo.Shared.Services.Photo;
 
 namespace MidaTo.Android
 {

@@ -13,7 +13,6 @@ using Bumptech.Glide.Request;
 using BD = Bumptech.Glide.Request.Target;
 
 using MidaTo.Android.Managers;
-using MidaTo.Android.ViewAssets;
 using MidaTo.Shared.Models;
 using SDProgressView = MidaTo.Android.SDProgressView;
 

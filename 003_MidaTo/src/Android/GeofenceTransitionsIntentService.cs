@@ -12,7 +12,6 @@ using AndroidX.Core.App;
 using MidaTo.Geopositioning.Managers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.DTO;
-using MidaTo.Shared.Models.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

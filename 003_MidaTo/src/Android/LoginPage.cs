@@ -17,7 +17,6 @@ using XamSvg;
 using System.Text.RegularExpressions;
 using MidaTo.Shared.Models;
 using MidaTo.Android.Adapters;
-using MidaTo.Android.Sync;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

@@ -5,7 +5,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
-using MidaTo.Shared.Macros;
 using MidaTo.Shared.Models.Machines;
 using XamSvg;
 

@@ -8,7 +8,6 @@ using global::Android.Widget;
 using Microsoft.AppCenter.Crashes;
 using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Pages;
-using MidaTo.Geopositioning.Geolocators;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Machines;

@@ -2,8 +2,6 @@ using global::Android.OS;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Pages;
-using MidaTo.Android.Utilities;
-using MidaTo.Shared.Constants;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Machines;

@@ -5,7 +5,6 @@ using MidaTo.Shared.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Xamarin.Essentials;
 using XamSvg;
 
 namespace MidaTo.Android

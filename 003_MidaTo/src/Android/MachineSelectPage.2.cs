@@ -7,7 +7,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using MidaTo.Android.Adapters;
-using MidaTo.Shared.Infrastructure;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Machines;
 using MidaTo.Shared.Models.Results;
@@ -15,7 +14,6 @@ using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using System;
 using MidaTo.Shared;
-using MidaTo.Shared.Models.CurrentOperator;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android

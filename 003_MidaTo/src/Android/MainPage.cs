@@ -31,7 +31,6 @@ using MidaTo.Shared.Internals;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.Goods;
-using MidaTo.Shared.Models.Machines.Hours;
 using MidaTo.Shared.Models.Menu;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.Models.PushNotifications;

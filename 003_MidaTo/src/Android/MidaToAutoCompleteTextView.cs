@@ -10,7 +10,6 @@ using global::Android.Views;
 using global::Android.Views.InputMethods;
 using global::Android.Widget;
 using Java.Lang;
-using MidaTo.Shared.Models.Extensions;
 
 namespace MidaTo.Android
 {

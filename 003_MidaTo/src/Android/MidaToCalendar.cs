@@ -8,7 +8,6 @@ using global::Android.Widget;
 using AndroidX.ViewPager.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared;
-using MidaTo.Shared.Extensions;
 using Object = Java.Lang.Object;
 
 namespace MidaTo.Android

@@ -10,7 +10,6 @@ using global::Android.Widget;
 using Java.Lang;
 using MidaTo.Android.Managers;
 using Vector.Xamarin;
-using Xamarin.Essentials;
 using XamSvg;
 using static MidaTo.Android.MidaToFieldExpandableInfoEditType1View;
 

@@ -5,7 +5,6 @@ using global::Android.Runtime;
 using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Extensions;
 using System;
 
 namespace MidaTo.Android

@@ -11,7 +11,6 @@ using global::Android.Text;
 using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Android.Validation;
 using MidaTo.Shared;
 using String = Java.Lang.String;
 

@@ -5,7 +5,6 @@ using global::Android.Util;
 using Firebase.Iid;
 using Firebase.Messaging;
 using MidaTo.Android.BroadcastReceivers;
-using MidaTo.Android.Startup;
 using MidaTo.Android.Managers;
 using MidaTo.Geopositioning.Managers;
 using MidaTo.Shared;

@@ -9,7 +9,6 @@ using global::Android.Views;
 using global::Android.Views.Animations;
 using global::Android.Widget;
 using System;
-using Xamarin.Essentials;
 
 namespace MidaTo.Android
 {

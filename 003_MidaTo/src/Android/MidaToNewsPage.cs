@@ -16,11 +16,7 @@ using Java.Lang;
 using Java.IO;
 
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Repositories;
-using MidaTo.Shared.Models.Requests;
-using MidaTo.Shared.Models.Responses;
 using MidaTo.Shared;
-using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared;

@@ -5,7 +5,6 @@ using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Adapters;
-using Xamarin.Essentials;
 
 namespace MidaTo.Android
 {

@@ -6,7 +6,6 @@ using global::Android.Views;
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Path = global::Android.Graphics.Path;
 
 namespace MidaTo.Android

@@ -2,8 +2,6 @@ using System;
 using global::Android.Content;
 using global::Android.Runtime;
 using global::Android.Util;
-using MidaTo.Android.Abstractions;
-using MidaTo.Shared.Interfaces;
 
 namespace MidaTo.Android
 {

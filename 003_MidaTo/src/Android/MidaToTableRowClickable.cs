@@ -3,7 +3,6 @@ using global::Android.Content;
 using global::Android.Runtime;
 using global::Android.Util;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Interfaces;
 
 namespace MidaTo.Android
 {

@@ -4,7 +4,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Helpers;
 using MidaTo.Android.Pages.Helpers;
-using MidaTo.Android.Services.Interfaces;
 using MidaTo.Android.Widgets;
 using MidaTo.Shared;
 using MidaTo.Shared.Enums;
@@ -14,7 +13,6 @@ using MidaTo.Shared.Models.Widgets;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Results;
 

@@ -10,7 +10,6 @@ using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.ComponentModel;
-using Xamarin.Essentials;
 
 namespace MidaTo.Android
 {

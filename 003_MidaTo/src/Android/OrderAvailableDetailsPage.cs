@@ -1,4 +1,3 @@
-using MidaTo.Android.Managers.Localization;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Orders;

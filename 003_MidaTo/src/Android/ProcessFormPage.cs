@@ -15,7 +15,6 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Services;
 using MidaTo.Android.Pages;
-using MidaTo.Shared.Models.Collections;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Helpers;
 using String = System.String;

@@ -17,7 +17,6 @@ using MidaTo.Android.Adapters;
 using System.Threading.Tasks;
 using MidaTo.Android.Adapters.Goods;
 using MidaTo.Shared;
-using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Transportation;

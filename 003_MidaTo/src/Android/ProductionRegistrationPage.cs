@@ -17,7 +17,6 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
 using MidaTo.Android.Adapters.Recycler;
 using MidaTo.Android.Adapters.UniversalSelectPageAdapters;
-using MidaTo.Android.Pages.Modals.Forms;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;

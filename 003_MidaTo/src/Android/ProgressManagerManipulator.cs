@@ -8,7 +8,6 @@ using global::Android.Widget;
 
 using Vector.Xamarin;
 using Vector.Xamarin.Plugins.CurrentActivity;
-using Vector.Xamarin.Plugins.ViewAccessor;
 
 using global::Android.Content.Res;
 using global::Android.Graphics;

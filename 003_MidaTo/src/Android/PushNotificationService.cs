@@ -6,9 +6,6 @@ using Firebase.Iid;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.ViewModels;
-using MidaTo.Shared.ViewModels.Base;
-using MidaTo.Shared.Models.Navigation;
-using MidaTo.Shared.Models.Navigation.Parameters;
 using System;
 using System.Linq;
 

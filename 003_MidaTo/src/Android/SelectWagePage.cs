@@ -3,7 +3,6 @@ using global::Android.Text;
 using global::Android.Views;
 using global::Android.Widget;
 using System;
-using MidaTo.Droid.Helpers;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models.Results;
 using static global::Android.Widget.AbsListView;

@@ -7,12 +7,10 @@ using global::Android.Widget;
 using AndroidX.Core.App;
 using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;
-using MidaTo.Android.Utils;
 using MidaTo.Geopositioning.Managers;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Settings;
-using MidaTo.Shared.Utils;
 using LocationManager = MidaTo.Android.LocationManager;
 using Math = System.Math;
 

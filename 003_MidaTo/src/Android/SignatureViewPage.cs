@@ -8,7 +8,6 @@ using Bumptech.Glide;
 using Bumptech.Glide.Load.Engine;
 using Bumptech.Glide.Request;
 using MidaTo.Shared;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using System;

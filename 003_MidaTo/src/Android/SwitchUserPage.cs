@@ -6,7 +6,6 @@ using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
-using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared;
 using MidaTo.Android.Managers;

@@ -11,12 +11,8 @@ using System.Threading.Tasks;
 using global::Android.Locations;
 using global::Android.Runtime;
 using MidaTo.Android.Controls;
-using MidaTo.Android.Listeners;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Models.Results.Maintenance;
-using MidaTo.Shared.Models.SwitchProjects;
 using MidaTo.Shared.ViewModels;
-using Xamarin.Essentials;
 
 namespace MidaTo.Android
 {

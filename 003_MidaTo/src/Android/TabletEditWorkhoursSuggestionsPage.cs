@@ -6,7 +6,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
-using MidaTo.Shared.Exceptions;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.ViewModels;

@@ -9,15 +9,9 @@ using global::Android.Views.Animations;
 using global::Android.Graphics.Drawables;
 using global::Android.Graphics;
 using global::Android.Graphics.Drawables.Shapes;
-using MidaTo.App.Extensions;
-using MidaTo.App.BarcodeManagement;
 using MidaTo.Geopositioning;
-using MidaTo.App;
 using XamSvg;
-using MidaTo.App.Logging;
-using MidaTo.App.Services;
 using static global::Android.Util.Xml;
-using MidaTo.App;
 using System.Collections.Generic;
 using MidaTo.Shared.Models;
 

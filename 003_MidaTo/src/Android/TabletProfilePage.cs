@@ -8,7 +8,6 @@ using Java.Lang;
 using Newtonsoft.Json;
 using global::Android.Content.Res;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Exceptions;
 using MidaTo.Shared.Models;
 using System.Globalization;
 using MidaTo.Shared.ViewModels;

@@ -10,14 +10,9 @@ using global::Android.Graphics.Drawables;
 using global::Android.Graphics;
 using global::Android.Graphics.Drawables.Shapes;
 using System.Collections.Generic;
-using MidaTo.App.Extensions;
 using XamSvg;
-using MidaTo.App;
 using MidaTo.Geopositioning;
-using MidaTo.App.BarcodeManagement;
 using MidaTo.Shared.Models;
-using MidaTo.App.Logging;
-using MidaTo.App.Services;
 
 namespace MidaTo.Android
 {

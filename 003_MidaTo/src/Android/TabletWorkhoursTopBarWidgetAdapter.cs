@@ -14,19 +14,11 @@ using global::Android.Views.Animations;
 using global::Android.Graphics;
 using global::Android.Text;
 using global::Android.Util;
-using MidaTo.App.UserInterface;
 using global::Android.Views.InputMethods;
 using static global::Android.Widget.TextView;
-using MidaTo.App;
-using MidaTo.App.Extensions;
-using MidaTo.App.BarcodeManagement;
 using global::Android.Locations;
-using MidaTo.App.Logging;
-using MidaTo.App;
 using MidaTo.Geopositioning;
-using MidaTo.App.Services;
 using MidaTo.Shared.Models;
-using MidaTo.App.BarcodeManagement;
 using Java.Lang;
 
 namespace MidaTo.Android

@@ -11,7 +11,6 @@ using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using Java.IO;
 using Newtonsoft.Json;
-using MidaTo.Shared.Methods;
 
 namespace MidaTo.Android
 {

@@ -9,7 +9,6 @@ using global::Android.Content;
 using global::Android.Content.Res;
 using Bumptech.Glide;
 using Java.Lang;
-using Xamarin.Essentials;
 using Double = System.Double;
 using Exception = System.Exception;
 using File = Java.IO.File;

@@ -6,7 +6,6 @@ using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages.Helpers;
 using MidaTo.Shared;
-using MidaTo.Shared.Infrastructure;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.WorkRoutes;
 using MidaTo.Shared.ViewModels;

@@ -6,9 +6,7 @@ using global::Android.Text;
 using global::Android.Views;
 using global::Android.Widget;
 
-using MidaTo.Android.Extensions;
 using MidaTo.Android.Pages;
-using MidaTo.Shared.Extensions;
 using MidaTo.Shared.Models.Orders;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;

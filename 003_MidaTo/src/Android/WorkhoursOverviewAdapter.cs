@@ -10,7 +10,6 @@ using global::Android.Text;
 using global::Android.Util;
 using global::Android.Graphics.Drawables;
 using global::Android.Animation;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.WorkHours;
 

@@ -7,13 +7,10 @@ using global::Android.Widget;
 
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Dispatch;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.Models.Services;
 using MidaTo.Shared.ViewModels;
 using Debug = System.Diagnostics.Debug;
-using MidaTo.Shared.Models.ServiceForms;
 using MidaTo.Android.Pages;
 using MidaTo.Android.Managers;
 

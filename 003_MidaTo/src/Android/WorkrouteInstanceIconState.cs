@@ -4,7 +4,6 @@ using global::Android.OS;
 using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Models.Batches.ServerToMobile;
 
 namespace MidaTo.Android
 {

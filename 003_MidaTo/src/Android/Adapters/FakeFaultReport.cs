@@ -2,8 +2,6 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using Newtonsoft.Json;
-using MidaTo.Shared.Converters;
-using MidaTo.Shared.Database;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models.Machines.FaultReports;

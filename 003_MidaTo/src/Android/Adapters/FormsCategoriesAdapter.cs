@@ -6,17 +6,9 @@ using global::Android.OS;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Pages.Mobile.Forms;
-using MidaTo.Android.Pages.Mobile.Forms.Locations;
-using MidaTo.Android.Pages.Mobile.Forms.Locations.Widget;
-using MidaTo.Android.Pages.Mobile.Forms.Lookups;
-using MidaTo.Android.Pages.Mobile.Forms.Lookups.Widget;
-using MidaTo.Android.Pages.Mobile.Forms.Mail;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Forms;
-using MidaTo.Shared.Models.Forms.Attachments;
-using MidaTo.Shared.Models.Forms.Attachments.Multidata;
-using MidaTo.Shared.Models.Forms.Code;
 
 namespace MidaTo.Android.Adapters
 {

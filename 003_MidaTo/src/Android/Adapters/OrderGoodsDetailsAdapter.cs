@@ -5,7 +5,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared;
-using MidaTo.Shared.Converters;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models.Goods.Consumption;

@@ -4,8 +4,6 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
-using MidaTo.Shared.Converters;
-using MidaTo.Shared.Database;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models.WorkDescriptions;

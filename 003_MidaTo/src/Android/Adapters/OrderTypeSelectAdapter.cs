@@ -4,8 +4,6 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using Newtonsoft.Json;
-using MidaTo.Shared.Converters;
-using MidaTo.Shared.Database;
 using MidaTo.Shared.Models;
 
 namespace MidaTo.Android.Adapters

@@ -4,7 +4,6 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
-using MidaTo.Shared.Database;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Tools;
 

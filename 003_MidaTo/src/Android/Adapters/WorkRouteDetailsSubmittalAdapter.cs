@@ -4,11 +4,7 @@ using global::Android.Content;
 using global::Android.Text;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Converters;
-using MidaTo.Shared.Database;
-using MidaTo.Shared.Geolocation;
 using MidaTo.Shared.Localization;
-using MidaTo.Shared.Localization.StringFormatters;
 using MidaTo.Shared.Models.WorkRoutes;
 using MidaTo.Shared.Services;
 

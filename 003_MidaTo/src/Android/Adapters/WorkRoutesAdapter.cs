@@ -7,7 +7,6 @@ using global::Android.Text.Style;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
-using MidaTo.Shared.Database;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared.Models.WorkRoutes;

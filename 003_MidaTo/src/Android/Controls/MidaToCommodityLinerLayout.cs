@@ -8,7 +8,6 @@ using global::Android.Util;
 using global::Android.Views;
 using global::Android.Views.InputMethods;
 using global::Android.Widget;
-using MidaTo.Android.Managers.ValueConverter;
 
 namespace MidaTo.Android.Controls
 {

@@ -1,8 +1,6 @@
 using System;
 using global::Android.Graphics;
 using global::Android.Graphics.Drawables;
-using MidaTo.Android.Interfaces.UI.GraphQL;
-using MidaTo.Shared.Metadata.DocumentView.Entities;
 using MidaTo.Shared.Models.Documents;
 using MidaTo.Shared.Models.GraphQL;
 

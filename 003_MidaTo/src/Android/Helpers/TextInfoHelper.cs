@@ -1,7 +1,6 @@
 using global::Android.Graphics;
 using global::Android.OS;
 using MidaTo.Android.Managers;
-using MidaTo.Android.Managers.ValueConverter;
 
 namespace MidaTo.Android.Helpers
 {

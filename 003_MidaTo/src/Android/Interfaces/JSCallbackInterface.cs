@@ -6,12 +6,10 @@ using global::Android.Webkit;
 using Java.Interop;
 using Java.Lang;
 using MidaTo.Android.Managers;
-using MidaTo.Android.Managers.ValueConverter;
 using System;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.Documents;
 using MidaTo.Shared.Models.GraphQL;
-using MidaTo.Shared.Interfaces.Editor;
 using global::Android.App;
 
 namespace MidaTo.Android.Interfaces

@@ -7,7 +7,6 @@ using global::Android.Media;
 using Newtonsoft.Json;
 using MidaTo.Android.Pages;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;

@@ -3,7 +3,6 @@ using global::Android.App;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Adapters;
-using MidaTo.Android.Utils;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using global::Android.Views.InputMethods;

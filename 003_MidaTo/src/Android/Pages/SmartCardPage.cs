@@ -11,7 +11,6 @@ using global::Android.Widget;
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Enums;
 using MidaTo.Android.Managers;
-using MidaTo.Android.Utils;
 using MidaTo.Geopositioning;
 using MidaTo.Geopositioning.Managers;
 using MidaTo.Shared;

@@ -6,14 +6,10 @@ using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 
-using MidaTo.Android.Activities.Base;
 using MidaTo.Android.Adapters;
-using MidaTo.Android.Adapters.ListViews;
-using MidaTo.Android.Adapters.ListViews.TransportationAdapters;
 using MidaTo.Android.Helpers;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Pages;
-using MidaTo.Android.Pages.Weighing;
 using MidaTo.Shared.Models.Goods;
 using MidaTo.Shared.Models.Goods.Transportation;
 using MidaTo.Shared.Models.Results;

@@ -8,9 +8,7 @@ using AndroidX.Core.App;
 using Newtonsoft.Json;
 using MidaTo.Android.Managers;
 using MidaTo.Shared;
-using MidaTo.Shared.Constants;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Housekeeping;
 using MidaTo.Shared.Internals;
 using MidaTo.Shared.Services;
 

@@ -7,7 +7,6 @@ using global::Android.OS;
 using AndroidX.Core.App;
 using Newtonsoft.Json;
 using MidaTo.Android.Managers;
-using MidaTo.Android.Services.ResponseModels;
 
 namespace MidaTo.Android.Services
 {

@@ -10,8 +10,6 @@ using global::Android.Widget;
 using MidaTo.Android.Widgets;
 using MidaTo.Android.Widgets.Interfaces;
 using global::Android.Util;
-using MidaTo.Android.DialogFragments;
-using MidaTo.Shared.Viewmodels;
 
 namespace MidaTo.Android.Widgets
 {

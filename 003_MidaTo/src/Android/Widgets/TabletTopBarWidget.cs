@@ -12,7 +12,6 @@ using System.Collections.Specialized;
 using MidaTo.Shared.Models.Widgets;
 using System.Collections.ObjectModel;
 using MidaTo.Android.Widgets.Interfaces;
-using MidaTo.Android.MidaToViewPagerBounceWidget;
 using AndroidX.ViewPager.Widget;
 
 namespace MidaTo.Android.Widgets

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Android.Collections;
-using MidaTo.Android.ViewModels;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.RoadRefV3;
 

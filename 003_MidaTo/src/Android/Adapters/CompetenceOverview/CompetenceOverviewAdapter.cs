@@ -4,7 +4,6 @@ using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Helpers;
-using MidaTo.Android.ViewModels;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.CompetenceOverview;
 using MidaTo.Shared.ViewModels;

@@ -5,7 +5,6 @@ using global::Android.Widget;
 using Bumptech.Glide;
 using Bumptech.Glide.Request;
 using MidaTo.Shared.Models.Contacts;
-using MidaTo.Android.Adapters.Compass;
 using System;
 using System.Collections.Generic;
 using XamSvg;

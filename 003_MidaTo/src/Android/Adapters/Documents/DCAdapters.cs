@@ -6,7 +6,6 @@ using global::Android.Widget;
 using System;
 using System.Collections.Generic;
 using MidaTo.Android.Helpers;
-using MidaTo.Android.Models.Documents;
 using MidaTo.Shared.Models.GraphQL;
 
 namespace MidaTo.Android.Adapters.Documents

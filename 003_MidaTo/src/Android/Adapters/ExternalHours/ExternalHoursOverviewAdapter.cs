@@ -7,11 +7,9 @@ using global::Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using MidaTo.Android.Helper;
 using MidaTo.Shared;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.ExternalHours;
-using MidaTo.Shared.Models.ProductionHours;
 using MidaTo.Shared.ViewModels;
 
 namespace MidaTo.Android.Adapters.ExternalHours

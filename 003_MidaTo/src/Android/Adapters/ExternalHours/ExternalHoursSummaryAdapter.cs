@@ -4,7 +4,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.ExternalHours;
-using MidaTo.Shared.Models.ProductionHours;
 
 namespace MidaTo.Android.Adapters.ExternalHours
 {

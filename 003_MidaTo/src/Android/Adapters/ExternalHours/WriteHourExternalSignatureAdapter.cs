@@ -8,14 +8,7 @@ using MidaTo.Android.Helpers;
 using MidaTo.Shared;
 using global::Android.Runtime;
 using AndroidX.RecyclerView.Widget;
-using MidaTo.Shared.Models.NewUniversalList;
-using MidaTo.Android.Controls.CacheProviders;
-using MidaTo.Android.Pages.Mobile.WorkHoursPage;
-using MidaTo.Android.Pages.Mobile.UniversalPage;
-using MidaTo.Android.Axml;
 using MidaTo.Shared;
-using MidaTo.Shared.Models.WorkHours.External;
-using MidaTo.Android.Pages.Dialogs.V2;
 using global::Android.Graphics;
 
 namespace MidaTo.Android.Adapters.ExternalHours

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Vector.Xamarin;
 using Vector.Xamarin.Plugins.CurrentActivity;
-using Xamarin.Essentials;
 using static global::Android.Provider.MediaStore;
 namespace MidaTo.Android.Adapters.PickCaptureAdapters
 {

@@ -4,7 +4,6 @@ using global::Android.Graphics;
 using global::Android.Widget;
 using global::Android.Views;
 using MidaTo.Shared.Models.SafeJobAnalysis;
-using MidaTo.Android.Pages.Mobile.SafeJobAnalysis.Subtasks;
 using MidaTo.Shared.Models;
 
 namespace MidaTo.Android.Adapters.SafeJobAnalysis

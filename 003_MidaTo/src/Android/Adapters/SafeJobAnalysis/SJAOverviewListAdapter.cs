@@ -5,7 +5,6 @@ using global::Android.Widget;
 using global::Android.Views;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.SafeJobAnalysis;
-using MidaTo.Android.Pages.Mobile.SafeJobAnalysis.Subtasks;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Helpers;
 

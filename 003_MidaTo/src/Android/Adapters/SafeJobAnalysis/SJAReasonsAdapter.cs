@@ -7,7 +7,6 @@ using global::Android.Widget;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MidaTo.Android.Fragments.Mobile;
 using MidaTo.Android.Widgets;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.SafeJobAnalysis;

@@ -5,7 +5,6 @@ using global::Android.Views;
 using AndroidX.Core.App;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
-using MidaTo.Android.Fragments.Mobile;
 using MidaTo.Android.Pages.Mobile.SafeJobAnalysis;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;

@@ -3,7 +3,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Shared.Models;
 using System.Collections.Generic;
-using MidaTo.Android.Fragments.Mobile;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using XamSvg;
 using MidaTo.Shared.Helpers;

@@ -9,7 +9,6 @@ using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.Models.RUH;
 using XamSvg.Droid;
-using MidaTo.Shared.Helpers.ListCollection;
 
 namespace MidaTo.Android.Adapters.SafeJobAnalysis
 {

@@ -5,7 +5,6 @@ using global::Android.App;
 using global::Android.Content;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Android.Pages.Mobile.Commodities;
 using MidaTo.Shared.Models.Tools;
 
 namespace MidaTo.Android.Adapters.Tools

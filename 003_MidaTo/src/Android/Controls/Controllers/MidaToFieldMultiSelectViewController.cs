@@ -6,7 +6,6 @@ using global::Android.Content.Res;
 using global::Android.Graphics;
 using global::Android.Runtime;
 using MidaTo.Android.Adapters;
-using MidaTo.Android.Behaviors.Dynamic;
 using MidaTo.Android.Controls.Fields.Dynamic;
 using MidaTo.Android.Controls.Fields.Dynamic.V2.Adapters;
 using MidaTo.Android.Enums;

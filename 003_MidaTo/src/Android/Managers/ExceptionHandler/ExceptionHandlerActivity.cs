@@ -2,19 +2,12 @@ using global::Android.App;
 using global::Android.OS;
 using global::Android.Widget;
 using global::Android.Views;
-using MidaTo.Shared.Interfaces.UI;
-using MidaTo.Android.Interfaces.UI.GraphQL;
-using MidaTo.Shared.Interfaces;
 using System;
-using MidaTo.Shared.Metadata.Repositories;
-using MidaTo.Shared.UI.Presenters.Authentication;
-using MidaTo.Shared.UI;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using global::Android.Text.Method;
 using global::Android.Util;
 using MidaTo.Shared.Models.UserObject;
-using MidaTo.Shared.UI.ViewModels;
 
 namespace MidaTo.Android.Managers.ExceptionHandler
 {

@@ -5,7 +5,6 @@ using global::Android.Graphics;
 using global::Android.Util;
 using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.DF;
 using MidaTo.Android.Helpers;
 using global::Android.App;
 using global::Android.Graphics.Drawables;
@@ -14,12 +13,7 @@ using MidaTo.Shared;
 using global::Android.Runtime;
 using MidaTo.Android.Pages.Dialogs;
 using MidaTo.Shared.Localization;
-using MidaTo.Android.Pages.Dialogs.Base;
-using MidaTo.Shared.Models.NewUniversalList;
-using MidaTo.Android.Controls.CacheProviders;
 using Newtonsoft.Json;
-using MidaTo.Android.Extensions;
-using MidaTo.Android.Models.Page;
 
 namespace MidaTo.Android.Pages.Dialogs
 {

@@ -4,7 +4,6 @@ using global::Android.Content;
 
 using MidaTo.Android.Adapters;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Shortcuts;
 using MidaTo.Shared.ViewModels;
 

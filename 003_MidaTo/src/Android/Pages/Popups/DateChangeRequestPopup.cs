@@ -9,7 +9,6 @@ using global::Android.Runtime;
 using global::Android.Widget;
 using static global::Android.Views.ViewGroup;
 using global::Android.Graphics;
-using MidaTo.Shared.Managers;
 using MidaTo.Android.Managers;
 using MidaTo.Android.Adapters;
 

@@ -6,9 +6,7 @@ using global::Android.Graphics.Drawables;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.DataObject;
 using System;
 
 namespace MidaTo.Android.Pages.Popups

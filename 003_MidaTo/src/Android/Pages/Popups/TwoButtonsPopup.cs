@@ -6,7 +6,6 @@ using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Managers;
-using MidaTo.Model;
 using System;
 using XamSvg;
 

@@ -8,7 +8,6 @@ using global::Android.Runtime;
 using global::Android.Widget;
 using static global::Android.Views.ViewGroup;
 using global::Android.Graphics;
-using MidaTo.Shared.Managers;
 
 namespace MidaTo.Android.Pages.Popups
 {

@@ -2,18 +2,14 @@ using System.Threading.Tasks;
 using global::Android.Content;
 using global::Android.Views;
 using AndroidX.AppCompat.App;
-using MidaTo.Android.Pages.Dialogs.Base;
 using MidaTo.Android.Adapters;
 using global::Android.Text;
 using MidaTo.Android.Controls;
 using global::Android.Runtime;
 using MidaTo.Shared;
 using AndroidX.RecyclerView.Widget;
-using MidaTo.Android.Adapters.Handbook;
-using MidaTo.Android.Controls.Buttons;
 using MidaTo.Shared.Localization;
 using MidaTo.Shared;
-using MidaTo.Android.Controls.Directory;
 using MidaTo.Android.Controls;
 using MidaTo.Shared.Models.Documents;
 

@@ -8,7 +8,6 @@ using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Adapters.Documents;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Documents;
 
 namespace MidaTo.Android.Pages.Dialogs.Documents

@@ -5,7 +5,6 @@ using global::Android.Runtime;
 using global::Android.Views;
 using MidaTo.Android.Helpers;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.GraphQL;
 using MidaTo.Shared.ViewModels;
 

@@ -9,7 +9,6 @@ using global::Android.Graphics.Drawables;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Managers;
 
 namespace MidaTo.Android.Pages.Dialogs.Documents
 {

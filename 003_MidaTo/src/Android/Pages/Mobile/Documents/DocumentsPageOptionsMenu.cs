@@ -12,7 +12,6 @@ using Newtonsoft.Json.Linq;
 using MidaTo.Android.Helpers;
 using MidaTo.Shared.Models.Documents;
 using MidaTo.Shared.Models.GraphQL;
-using MidaTo.Shared.Resx;
 using MidaTo.Shared.ViewModels;
 using Debug = System.Diagnostics.Debug;
 

@@ -9,7 +9,6 @@ using MidaTo.Android.Widgets;
 using MidaTo.Shared;
 using MidaTo.Shared.Models.ExternalHours;
 using MidaTo.Shared.Models.Results.ExternalHours;
-using MidaTo.Shared.RestClient;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;
 

@@ -2,7 +2,6 @@ using global::Android.Content;
 using global::Android.Text;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Enumerations;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.PushNotifications;

@@ -9,7 +9,6 @@ using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
-using MidaTo.Shared.pages.parameters;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;

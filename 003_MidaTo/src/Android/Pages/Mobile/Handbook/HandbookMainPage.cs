@@ -13,7 +13,6 @@ using AndroidX.DrawerLayout.Widget;
 using AndroidX.RecyclerView.Widget;
 using MidaTo.Android.Controls.WebView;
 using MidaTo.Android.Helpers;
-using MidaTo.Android.Listener;
 using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared.Helpers;
 using MidaTo.Shared.Models.Handbook;

@@ -7,7 +7,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using global::Android.Gms.Maps.Model;
 using MidaTo.Android.Adapters.Recycler;
-using MidaTo.Android.Common;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
 using MidaTo.Shared;

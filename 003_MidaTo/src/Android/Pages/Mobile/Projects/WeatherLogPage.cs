@@ -5,7 +5,6 @@ using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
 using global::Android.Gms.Maps.Model;
-using MidaTo.Android.Common;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Shared.Models;
@@ -13,7 +12,6 @@ using MidaTo.Shared;
 using PushNotifications = MidaTo.Shared.Models.PushNotifications;
 using global::Android.Text;
 using MidaTo.Shared.Models.Projects;
-using MidaTo.Android.Measures;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android.Pages.Mobile.Projects

@@ -7,7 +7,6 @@ using global::Android.OS;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Controls.Controllers;
-using MidaTo.Android.Pages.Mobile.Profile;
 using MidaTo.Shared;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Results;

@@ -12,7 +12,6 @@ using MidaTo.Android.Pages.Popups;
 using MidaTo.Shared;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models;
-using MidaTo.Shared.Models.Common;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.SafeJobAnalysis;

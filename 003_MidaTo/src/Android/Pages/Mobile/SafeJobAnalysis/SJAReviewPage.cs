@@ -4,7 +4,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.ViewPager.Widget;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
-using MidaTo.Android.Components;
 using MidaTo.Shared;
 using MidaTo.Shared.ViewModels;
 using System;

@@ -4,7 +4,6 @@ using global::Android.OS;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
-using MidaTo.Android.Themes;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 
 namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis

@@ -4,10 +4,6 @@ using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Adapters.SafeJobAnalysis;
-using MidaTo.Android.AppSetup;
-using MidaTo.Android.Common.Controls.ButtonControl;
-using MidaTo.Android.Common.Controls.TextControl;
-using MidaTo.Android.Organisms;
 using MidaTo.Shared.Models.SafeJobAnalysis;
 using MidaTo.Shared.ViewModels;
 

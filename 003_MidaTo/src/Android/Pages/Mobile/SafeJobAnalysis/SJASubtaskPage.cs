@@ -7,18 +7,11 @@ using global::Android.Runtime;
 using global::Android.Text;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Android.Common.Controls.ButtonControl;
-using MidaTo.Android.Common.Controls.FieldControls;
-using MidaTo.Android.Common.Controls.TextControl;
-using MidaTo.Android.Common.Enums;
-using MidaTo.Android.Organisms;
-using MidaTo.Android.Organisms.StackTableControl;
 using MidaTo.Shared.Enums;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results.SafeJobAnalysis;
 using MidaTo.Shared.Models.SafeJobAnalysis;
-using MidaTo.Shared.Services.LocalizationService;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;
 

@@ -5,13 +5,10 @@ using global::Android.Runtime;
 using global::Android.Views;
 using System;
 using MidaTo.Android.Adapters;
-using MidaTo.Android.Controls.Buttons;
 using MidaTo.Android.Helpers;
 using MidaTo.Android.Pages.Dialogs;
-using MidaTo.Android.Pages.Dialogs.Base;
 using MidaTo.Android.Widgets;
 using MidaTo.Shared.Localization;
-using MidaTo.Shared.Models.Web_Services;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared;
 using MidaTo.Shared;
@@ -22,7 +19,6 @@ using global::Android.Views.InputMethods;
 using MidaTo.Android.Controls;
 using AndroidX.AppCompat.App;
 using static global::Android.Widget.AbsListView;
-using MidaTo.Android.Pages.Base;
 using global::Android.Gestures;
 
 namespace MidaTo.Android.Pages.Mobile.Selectors

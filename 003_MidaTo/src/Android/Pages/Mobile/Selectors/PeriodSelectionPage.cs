@@ -5,10 +5,7 @@ using global::Android.Runtime;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Adapters.WorkhoursSummary;
-using MidaTo.Android.Common.Controls.FieldControls;
-using MidaTo.Android.Common.Controls.TextControl;
 using MidaTo.Shared.Models.WorkHours;
-using MidaTo.Shared.Services.LocalizationService;
 
 namespace MidaTo.Android.Pages.Mobile.Selectors
 {

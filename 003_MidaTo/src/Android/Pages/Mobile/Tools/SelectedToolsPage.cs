@@ -4,7 +4,6 @@ using MidaTo.Android.Adapters;
 using MidaTo.Shared.ViewModels;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Shared.Models.Login;
 using MidaTo.Shared.Models.Tools;
 using MidaTo.Android.Managers;
 

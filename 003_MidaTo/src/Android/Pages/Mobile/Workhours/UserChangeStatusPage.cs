@@ -5,7 +5,6 @@ using global::Android.Content.Res;
 using global::Android.Text;
 using global::Android.Views;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Interfaces;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using MidaTo.Android.Managers;

@@ -4,7 +4,6 @@ using global::Android.App;
 using global::Android.Views;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Helpers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models.Forms.ControlsV2;
 
 namespace MidaTo.Android.Controls.Fields.Dynamic.V2

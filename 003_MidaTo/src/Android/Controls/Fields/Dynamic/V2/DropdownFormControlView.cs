@@ -6,7 +6,6 @@ using global::Android.Util;
 using global::Android.Views;
 using global::Android.Widget;
 using MidaTo.Android.Managers;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms.ControlsV2;
 

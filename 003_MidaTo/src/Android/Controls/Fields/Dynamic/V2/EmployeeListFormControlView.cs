@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using global::Android.Widget;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Enums;
-using MidaTo.Shared.Managers;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.Forms.ControlsV2;

@@ -3,7 +3,6 @@ using global::Android.Text;
 using global::Android.Views;
 using global::Android.Views.InputMethods;
 using global::Android.Widget;
-using MidaTo.Android.Base;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Forms.Controls;

@@ -3,7 +3,6 @@ using global::Android.Content.Res;
 using global::Android.Text;
 using global::Android.Text.Method;
 using global::Android.Util;
-using MidaTo.Android.Base;
 using MidaTo.Android.Controls.Filters;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Helpers;

@@ -12,7 +12,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using System.Timers;
 
-using Xamarin.Essentials;
 
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Forms;

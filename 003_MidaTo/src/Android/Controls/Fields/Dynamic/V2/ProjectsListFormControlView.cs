@@ -1,5 +1,4 @@
 using global::Android.Content;
-using MidaTo.Android.Base;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Forms;
 using MidaTo.Shared.Models.Forms.Controls;

@@ -11,7 +11,6 @@ using global::Android.Views;
 using global::Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Java.Lang;
-using MidaTo.Android.Base;
 using MidaTo.Android.Controls.Fields.Dynamic.V2.SDTable2ViewElements;
 using MidaTo.Android.Managers;
 using MidaTo.Shared.Models.Forms.ControlsV2;

@@ -4,7 +4,6 @@ using global::Android.Content;
 using global::Android.Graphics;
 using global::Android.Views;
 using global::Android.Widget;
-using MidaTo.Android.Behaviors.Dynamic;
 using MidaTo.Android.Controls;
 using MidaTo.Android.Controls.Fields.Dynamic;
 using MidaTo.Android.Enums;
