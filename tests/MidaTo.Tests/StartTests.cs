@@ -96,6 +96,7 @@ namespace MidaTo.Tests
                 var screen = app.Screen();
                 Assert.Contains("\"Work hours\"", screen);
                 Assert.Contains("\"Goods\"", screen);
+                Assert.DoesNotContain("\"Error\"", screen);
                 Assert.Equal(new[] { "demo" }, server.SignedInUsers);
             }
 
