@@ -21,7 +21,7 @@ namespace MidaTo.Shared.Models.DTO
             {
                 return typeDescriptor;
             }
-            protected set
+            set
             {
                 typeDescriptor = value;
             }
@@ -42,7 +42,7 @@ namespace MidaTo.Shared.Models.DTO
         [SQLite.Ignore]
         public string Error { get; set; }
 
-        public string Json { get; protected set; }
+        public string Json { get; set; }
 
         /// <summary>
         /// Creation time is local device time at construction.
