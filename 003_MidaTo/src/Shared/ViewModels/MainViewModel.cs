@@ -274,11 +274,13 @@ namespace MidaTo.Shared.ViewModels
                 return result;
             }
 
-            result = await GetUserMenuAsync();
-            if (result.StatusCode != HttpStatusCode.OK)
+            // While offline the user menu is replaced by the offline panel; the offline manager
+            // answers it with an empty result, which is no failure.
+            BaseResult userMenuResult = await GetUserMenuAsync();
+            if (userMenuResult.StatusCode != HttpStatusCode.OK && AppState == ApplicationState.Online)
             {
                 Loading = false;
-                return result;
+                return userMenuResult;
             }
 
             if (AppState == ApplicationState.Online)
