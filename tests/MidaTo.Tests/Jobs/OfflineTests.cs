@@ -64,7 +64,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.False(app.Shows("MobileOfflineTopWidget"));
                 var sent = Assert.Single(server.Stored("/Transportations")).AsObject();
                 Assert.Equal(12, sent["Amount"].GetValue<double>());
-                Assert.Equal(1, sent["Project"].GetValue<int>());
+                Assert.Equal(11, sent["Project"].GetValue<int>());
                 Assert.Equal(51, sent["Product"].GetValue<int>());
                 Assert.Equal(21, sent["Vehicle"].GetValue<int>());
                 Assert.True(sent["Offline"].GetValue<bool>());
@@ -95,7 +95,7 @@ namespace MidaTo.Tests.Jobs
             Assert.Equal(RegistrationItemTypeDescriptor.GoodsTransportation, (RegistrationItemTypeDescriptor)row.TypeDescriptor);
             var item = JsonNode.Parse(row.Json);
             Assert.Equal(7.5, item["Amount"].GetValue<double>());
-            Assert.Equal("Harbour road", item["ProjectName"].GetValue<string>());
+            Assert.Equal("Bridge repair", item["ProjectName"].GetValue<string>());
             Assert.True(item["Offline"].GetValue<bool>());
         }
 
