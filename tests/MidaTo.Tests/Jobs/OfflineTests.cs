@@ -165,6 +165,10 @@ namespace MidaTo.Tests.Jobs
             app.Execute("tap SaveButton");
 
             WaitFor(app, s => s.Contains("\"TransportationSaved\""));
+
+            // The follow-up popup's last choice, Close.
+            app.Execute("tap buttonsSection/itemView");
+            WaitFor(app, s => !s.Contains("\"TransportationSaved\""));
         }
 
         /// <summary>
