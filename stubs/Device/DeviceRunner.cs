@@ -51,6 +51,15 @@ namespace MidaTo.Device
         }
 
         /// <summary>
+        /// Switches the device's network on ("true") or off ("false"); the app hears it through the connectivity broadcast.
+        /// </summary>
+        public static void SetOnline(string online)
+        {
+            ApplicationHost.Invoke(() => global::Android.Net.ConnectivityManager.SetOnline(bool.Parse(online)));
+            ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
         /// Runs one typed command and returns what it prints.
         /// </summary>
         public static string Execute(string line)

@@ -73,6 +73,14 @@ namespace MidaTo.Tests
         }
 
         /// <summary>
+        /// Switches the device's network on or off.
+        /// </summary>
+        public void SetOnline(bool online)
+        {
+            Call("SetOnline", online ? "true" : "false");
+        }
+
+        /// <summary>
         /// Ends the app and unloads it; the data folder stays.
         /// </summary>
         public void Dispose()

@@ -73,6 +73,29 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public async Task ANetworkDropOnTheDashboardOffersOfflineAndGoingOnlineWithoutNetworkStaysOffline()
+        {
+            using (var app = AppOnDevice.Start(Device, server.Url))
+            {
+                LogIn(app);
+
+                // The network goes: the phone reports it and the server no longer answers.
+                await server.StopAsync();
+                app.SetOnline(false);
+                WaitFor(app, s => Regex.IsMatch(s, "#yesButton(\\s|$)", RegexOptions.Multiline));
+                app.Execute("tap yesButton");
+                Assert.True(app.Shows("MobileOfflineTopWidget"));
+
+                // Going online finds no server: the popup offers to stay offline.
+                app.Execute("tap go_online_button");
+                WaitFor(app, s => Regex.IsMatch(s, "#yesButton(\\s|$)", RegexOptions.Multiline));
+                app.Execute("tap yesButton");
+                Assert.True(app.Shows("MobileOfflineTopWidget"));
+                Assert.False(app.Shows("syncProgressBar"));
+            }
+        }
+
+        [Fact]
         public async Task AfterARestartOfflineTheAppRegistersIntoItsQueueWithoutTheServer()
         {
             using (var app = AppOnDevice.Start(Device, server.Url))
