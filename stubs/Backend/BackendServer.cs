@@ -136,6 +136,7 @@ namespace MidaTo.Backend
             var route = FindRoute(request.Method, path);
             if (route != null)
             {
+                CurrentRequest.Value = request;
                 var answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
                 await WriteAsync(context, 200, answer);
             }

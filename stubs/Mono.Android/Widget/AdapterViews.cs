@@ -981,8 +981,8 @@ namespace Android.Widget
             Invalidated();
         }
 
-        /// <summary>The divider between rows; nothing is drawn here.</summary>
-        public virtual Drawable Divider { get; set; }
+        /// <summary>The divider between rows (the theme's divider drawable until set); nothing is drawn here.</summary>
+        public virtual Drawable Divider { get; set; } = new ColorDrawable();
 
         /// <summary>The height of the divider.</summary>
         public virtual int DividerHeight { get; set; }
