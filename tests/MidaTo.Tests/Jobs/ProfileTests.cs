@@ -82,6 +82,25 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void ANewPasswordUnlikeItsRepetitionStopsTheWholeSave()
+        {
+            using (var app = SignedIn())
+            {
+                OpenProfile(app);
+
+                app.Execute("type Name_Edit Dana Demo");
+                app.Execute("type OldPassword_Edit demo123");
+                app.Execute("type NewPassword_Edit Summer2026x");
+                app.Execute("type ConfirmNewPassword_Edit Winter2026x");
+                app.Execute("tap SaveButton");
+
+                Assert.Contains("\"PasswordsDoNotMatch\"", app.Screen());
+                Assert.Null(server.Stored("/UserPassword/UpdatePassword"));
+                Assert.Null(server.Stored("/User"));
+            }
+        }
+
         /// <summary>
         /// Opens the user menu and its first item, My profile.
         /// </summary>
