@@ -72,7 +72,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type ProjectNameSection/valueEditText Canal bridge");
                 app.Execute("tap SaveButton");
 
-                Assert.Contains("\"ProjectSaved\"", app.Screen());
+                // The notice follows the save after a short delay.
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"ProjectSaved\""));
                 var saved = server.Stored("/Projects").OfType<JsonObject>().Single(p => p["Name"]?.ToString() == "Canal bridge");
                 Assert.Equal("P-201", saved["Number"].ToString());
                 Assert.True(saved["IsActive"].GetValue<bool>());
