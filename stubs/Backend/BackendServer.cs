@@ -33,6 +33,11 @@ namespace MidaTo.Backend
         private WebApplication app;
 
         /// <summary>
+        /// The request being answered by a [Route] method, for its headers and query.
+        /// </summary>
+        private static readonly System.Threading.AsyncLocal<HttpRequest> CurrentRequest = new System.Threading.AsyncLocal<HttpRequest>();
+
+        /// <summary>
         /// Creates the server over a data folder (users.json and seed files) and a state folder where what is posted is kept.
         /// </summary>
         public BackendServer(string dataFolder, string stateFolder)
