@@ -57,6 +57,33 @@ namespace MidaTo.Tests
         }
 
         /// <summary>
+        /// The number of the row of a list on screen whose text is <paramref name="text"/>.
+        /// </summary>
+        public int RowOf(string list, string text)
+        {
+            var lines = Screen().Split('\n');
+            var start = Array.FindIndex(lines, l => Regex.IsMatch(l, "#" + list + "\\s*$"));
+            Xunit.Assert.True(start >= 0, list + " is not on screen");
+            var indent = lines[start].Length - lines[start].TrimStart().Length;
+            var row = -1;
+            for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
+            {
+                var number = Regex.Match(lines[i], "^\\s*\\[(\\d+)\\]");
+                if (number.Success)
+                {
+                    row = int.Parse(number.Groups[1].Value);
+                }
+
+                if (lines[i].Contains("\"" + text + "\""))
+                {
+                    return row;
+                }
+            }
+
+            throw new Xunit.Sdk.XunitException("no row \"" + text + "\" in " + list);
+        }
+
+        /// <summary>
         /// The name of the activity on top.
         /// </summary>
         public string Activity()

@@ -316,18 +316,25 @@ namespace Android.Content
                 {
                     return Remove(key);
                 }
-                changes[key] = value;
-                removed.Remove(key);
+                lock (changes)
+                {
+                    changes[key] = value;
+                    removed.Remove(key);
+                }
                 return this;
             }
 
             /// <inheritdoc/>
             public bool Commit()
             {
-                owner.Apply(changes, removed, clear);
-                changes.Clear();
-                removed.Clear();
-                clear = false;
+                // As on Android, one editor may be used from several threads at once.
+                lock (changes)
+                {
+                    owner.Apply(changes, removed, clear);
+                    changes.Clear();
+                    removed.Clear();
+                    clear = false;
+                }
                 return true;
             }
 
@@ -347,8 +354,11 @@ namespace Android.Content
             /// <inheritdoc/>
             public ISharedPreferencesEditor Remove(string key)
             {
-                changes.Remove(key);
-                removed.Add(key);
+                lock (changes)
+                {
+                    changes.Remove(key);
+                    removed.Add(key);
+                }
                 return this;
             }
 

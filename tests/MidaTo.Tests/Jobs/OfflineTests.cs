@@ -136,7 +136,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = AppOnDevice.Start(Device, server.Url))
             {
                 app.Execute("tap menu_sector");
-                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Goods"));
+                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
 
                 Assert.DoesNotContain("\"OfflinePeriodExpired\"", app.Screen());
                 Assert.Contains("\"Register transportation\"", app.Screen());
@@ -146,7 +146,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = AppOnDevice.Start(Device, server.Url))
             {
                 app.Execute("tap menu_sector");
-                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Goods"));
+                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
 
                 var screen = app.Screen();
                 Assert.Contains("\"OfflinePeriodExpired\"", screen);
@@ -170,7 +170,7 @@ namespace MidaTo.Tests.Jobs
         private static void GoOffline(AppOnDevice app)
         {
             app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Go offline"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Go offline"));
             app.Execute("tap yesButton");
         }
 
@@ -180,8 +180,8 @@ namespace MidaTo.Tests.Jobs
         private static void RegisterTransportation(AppOnDevice app, string amount)
         {
             app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Goods"));
-            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Register transportation"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Register transportation"));
             Assert.True(app.Shows("AmountSection"));
 
             app.Execute("type AmountSection/valueEditText " + amount);
@@ -197,29 +197,6 @@ namespace MidaTo.Tests.Jobs
         /// <summary>
         /// The number of the row of a list on screen that shows the given text.
         /// </summary>
-        private static int Row(AppOnDevice app, string list, string text)
-        {
-            var lines = app.Screen().Split('\n');
-            var start = Array.FindIndex(lines, l => Regex.IsMatch(l, "#" + list + "\\s*$"));
-            Assert.True(start >= 0, list + " is not on screen");
-            var indent = lines[start].Length - lines[start].TrimStart().Length;
-            var row = -1;
-            for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
-            {
-                var number = Regex.Match(lines[i], "^\\s*\\[(\\d+)\\]");
-                if (number.Success)
-                {
-                    row = int.Parse(number.Groups[1].Value);
-                }
-
-                if (lines[i].Contains("\"" + text + "\""))
-                {
-                    return row;
-                }
-            }
-
-            throw new Xunit.Sdk.XunitException("no row \"" + text + "\" in " + list);
-        }
 
         /// <summary>
         /// Waits for what the app shows after a delayed post (a popup after a save, the dashboard after a sync).

@@ -44,7 +44,7 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
-                OpenProjectsMenuItem(app, 3);
+                OpenProjectsMenuItem(app, "Project overview");
 
                 var list = app.Screen();
                 Assert.Contains("#theView_text \"Harbour road\"", list);
@@ -65,7 +65,7 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
-                OpenProjectsMenuItem(app, 4);
+                OpenProjectsMenuItem(app, "New project");
                 Assert.Contains("#HeaderTextView \"ProjectNew\"", app.Screen());
                 Assert.Contains("#ValueEditText \"P-201\"", app.Screen());
 
@@ -82,7 +82,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => s.Contains("#ValueEditText \"P-202\""));
 
                 app.Execute("tap menu_sector");
-                app.Execute("tap leftDrawer 3");
+                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Project overview"));
                 Assert.Contains("#theView_text \"Canal bridge\"", app.Screen());
             }
         }
@@ -92,7 +92,7 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
-                OpenProjectsMenuItem(app, 4);
+                OpenProjectsMenuItem(app, "New project");
 
                 app.Execute("tap SaveButton");
                 Assert.Contains("#layoutToasterTxtHeader \"Projecterror2\"", app.Screen());
@@ -108,13 +108,13 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Opens the left menu, the Projects group and its item at row <paramref name="row"/> (3 overview, 4 new project).
+        /// Opens the left menu, the Projects group and its item <paramref name="item"/>.
         /// </summary>
-        private static void OpenProjectsMenuItem(AppOnDevice app, int row)
+        private static void OpenProjectsMenuItem(AppOnDevice app, string item)
         {
             app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer 2");
-            app.Execute("tap leftDrawer " + row);
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Projects"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", item));
         }
 
         private AppOnDevice SignedIn()
