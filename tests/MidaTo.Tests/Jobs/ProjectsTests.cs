@@ -51,7 +51,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#theView_text_line2 \"P-100\"", list);
                 Assert.Contains("#theView_text \"School extension\"", list);
 
-                app.Execute("tap listView 1");
+                app.Execute("tap listView " + app.RowOf("listView", "Harbour road"));
 
                 var details = app.Screen();
                 Assert.Contains("#HeaderTextView \"ProjectDetails\"", details);
