@@ -107,7 +107,7 @@ namespace MidaTo.Tests.Jobs
         private static void OpenProfile(AppOnDevice app)
         {
             app.Execute("tap profile_sector");
-            app.Execute("tap userMenu " + app.RowOf("userMenu", "My profile"));
+            app.Execute("tap userMenu 0");
             Assert.Contains("#User_Profile_Page_Header", app.Screen());
         }
 
