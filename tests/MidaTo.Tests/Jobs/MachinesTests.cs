@@ -54,11 +54,12 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#valueTextView \"(All)\"", screen);
 
                 app.Execute("tap org_section/stackRowView");
-                app.Execute("tap listView " + Row(app, "listView", "Trucks"));
+                app.Execute("tap listView " + app.RowOf("listView", "Trucks"));
 
                 screen = app.Screen();
                 Assert.Contains("#valueTextView \"(Trucks)\"", screen);
                 Assert.Contains("#machine_name_textview \"Truck Scania R450\"", screen);
+                Assert.Contains("#machine_name_textview \"Truck 12\"", screen);
                 Assert.DoesNotContain("Excavator CAT 320", screen);
 
                 app.Execute("tap recycler_view 0");
@@ -83,11 +84,11 @@ namespace MidaTo.Tests.Jobs
                 Assert.True(app.Shows("reports_machines_fault_new_page_save"));
 
                 app.Execute("tap reports_machines_fault_new_page_machine_field/stack_row_view");
-                app.Execute("tap template_list " + Row(app, "template_list", "Wheel loader Volvo L60"));
+                app.Execute("tap template_list " + app.RowOf("template_list", "Wheel loader Volvo L60"));
                 Assert.Contains("#field_value_tv \"Wheel loader Volvo L60\"", app.Screen());
 
                 app.Execute("tap content 1");
-                app.Execute("tap listView " + Row(app, "listView", "Leak"));
+                app.Execute("tap listView " + app.RowOf("listView", "Leak"));
                 Assert.Contains("#value_textview \"Hydraulics (Leak)\"", app.Screen());
 
                 app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value Oil on the boom cylinder");
@@ -116,11 +117,11 @@ namespace MidaTo.Tests.Jobs
                 OpenMenu(app, "Machine log");
 
                 app.Execute("tap machine_select_section/stack_row_view");
-                app.Execute("tap template_list " + Row(app, "template_list", "Truck Scania R450"));
+                app.Execute("tap template_list " + app.RowOf("template_list", "Truck Scania R450"));
                 app.Execute("type topic_select_section/midatoedittext_value Weekly service");
                 app.Execute("tap work_done_section/stack_row_view");
-                app.Execute("tap listView " + Row(app, "listView", "Oil change"));
-                app.Execute("tap listView " + Row(app, "listView", "Greasing"));
+                app.Execute("tap listView " + app.RowOf("listView", "Oil change"));
+                app.Execute("tap listView " + app.RowOf("listView", "Greasing"));
                 app.Execute("tap okPanel");
                 Assert.Contains("#field_value_tv \"Oil change\\nGreasing\"", app.Screen());
                 app.Execute("type description_multiline_edit/midatoedittext_value Greased all points, changed the engine oil");
@@ -177,18 +178,18 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenMenu(app, "Machine log");
                 app.Execute("tap machine_select_section/stack_row_view");
-                Assert.Contains("#machineName \"Truck Scania R450\"", app.Screen());
+                Assert.Contains("#machineName \"Truck 12\"", app.Screen());
                 Assert.DoesNotContain("#starInactive", app.Screen());
 
-                // The truck is the last row: its star is the last one on the screen.
+                // Truck 12 is the last row: its star is the last one on the screen.
                 app.Execute("tap favoriteLayout");
                 app.Execute("back");
                 app.Execute("tap machine_select_section/stack_row_view");
 
                 var favorite = Assert.Single(server.Stored("/FavoriteMachine"));
-                Assert.Equal(41, (int)favorite["MachineId"]);
+                Assert.Equal(21, (int)favorite["MachineId"]);
                 Assert.True((bool)favorite["IsFavorite"]);
-                Assert.Matches("#machineName \"Truck Scania R450\"[^\\[]*#starInactive", app.Screen());
+                Assert.Matches("#machineName \"Truck 12\"[^\\[]*#starInactive", app.Screen());
                 Assert.Single(Regex.Matches(app.Screen(), "#starInactive"));
             }
         }
@@ -225,7 +226,7 @@ namespace MidaTo.Tests.Jobs
                 WaitForToasterToClose(app);
 
                 app.Execute("tap work_done_section/stack_row_view");
-                app.Execute("tap listView " + Row(app, "listView", "Greasing"));
+                app.Execute("tap listView " + app.RowOf("listView", "Greasing"));
                 app.Execute("tap okPanel");
                 app.Execute("tap save_button");
                 WaitFor(app, "#layoutToasterTxtHeader \"MachinesError9\"");
@@ -254,34 +255,8 @@ namespace MidaTo.Tests.Jobs
         private static void OpenMenu(AppOnDevice app, string item)
         {
             app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Machines"));
-            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", item));
-        }
-
-        /// <summary>
-        /// The number of the row of list <paramref name="list"/> that shows <paramref name="text"/>.
-        /// </summary>
-        private static int Row(AppOnDevice app, string list, string text)
-        {
-            var lines = app.Screen().Split('\n');
-            var start = Array.FindLastIndex(lines, l => Regex.IsMatch(l, "#" + Regex.Escape(list) + "(\\s|$)"));
-            Assert.True(start >= 0, "no list " + list);
-            var depth = lines[start].Length - lines[start].TrimStart().Length;
-            var row = -1;
-            foreach (var line in lines.Skip(start + 1).TakeWhile(l => l.Length - l.TrimStart().Length > depth))
-            {
-                var number = Regex.Match(line, "^\\s*\\[(\\d+)\\]");
-                if (number.Success)
-                {
-                    row = int.Parse(number.Groups[1].Value);
-                }
-                else if (row >= 0 && line.Contains("\"" + text + "\""))
-                {
-                    return row;
-                }
-            }
-
-            throw new Xunit.Sdk.XunitException("no row \"" + text + "\" in " + list);
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Machines"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", item));
         }
 
         /// <summary>
