@@ -175,7 +175,7 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Goods, Register transportation, with the project, vehicle and goods the page proposes and the given amount.
+        /// Goods, Register transportation, with the project and goods the page proposes, the vehicle Truck 12 and the given amount.
         /// </summary>
         private static void RegisterTransportation(AppOnDevice app, string amount)
         {
@@ -184,6 +184,8 @@ namespace MidaTo.Tests.Jobs
             app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Register transportation"));
             Assert.True(app.Shows("AmountSection"));
 
+            app.Execute("tap VehicleSection/stack_row_view");
+            app.Execute("tap template_list " + app.RowOf("template_list", "Truck 12"));
             app.Execute("type AmountSection/valueEditText " + amount);
             app.Execute("tap SaveButton");
 
