@@ -106,6 +106,12 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(2215, (int)kept["Hours"]);
                 Assert.True((bool)kept["CanNotBeUsed"]);
                 Assert.Equal("Demo User", (string)kept["SubmittedBy"]["Name"]);
+
+                // Once the notice has gone, the page stands ready for the next report.
+                WaitForToasterToClose(app);
+                var screen = app.Screen();
+                Assert.Contains("#value_textview hint=\"Hydraulics\"", screen);
+                Assert.DoesNotContain("Oil on the boom cylinder", screen);
             }
         }
 
