@@ -230,6 +230,11 @@ namespace MidaTo.Device
                 }
             }
 
+            if (view is global::Android.Webkit.WebView web && PageText(web) is string page && page.Length > 0)
+            {
+                line.Append(" \"").Append(page).Append('"');
+            }
+
             if (view is CompoundButton button)
             {
                 line.Append(button.Checked ? " [x]" : " [ ]");
@@ -251,6 +256,23 @@ namespace MidaTo.Device
             }
         }
 
+        /// <summary>
+        /// The text a web view shows of the data it loaded: without scripts, styles and tags, its spaces collapsed.
+        /// </summary>
+        private static string PageText(global::Android.Webkit.WebView web)
+        {
+            var data = typeof(global::Android.Webkit.WebView).GetProperty("Data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(web) as string;
+            if (string.IsNullOrEmpty(data))
+            {
+                return null;
+            }
+
+            var text = System.Text.RegularExpressions.Regex.Replace(data, "<(script|style)[^>]*>.*?</\\1>", " ", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            text = System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", " ");
+            text = System.Net.WebUtility.HtmlDecode(text);
+            return System.Text.RegularExpressions.Regex.Replace(text, "\\s+", " ").Trim();
+        }
+
         private static string IdName(View view)
         {
             if (view.Id <= 0)
@@ -264,8 +286,18 @@ namespace MidaTo.Device
             }
             catch (Exception)
             {
-                return null;
+                return FrameworkIdName(view.Id);
             }
+        }
+
+        /// <summary>
+        /// The name of a framework id (android.R.id), as the platform's own dialogs use them: "button1" is the positive button.
+        /// </summary>
+        private static string FrameworkIdName(int id)
+        {
+            var field = typeof(global::Android.Resource.Id).GetFields()
+                .FirstOrDefault(f => f.IsLiteral && f.FieldType == typeof(int) && (int)f.GetRawConstantValue() == id);
+            return field == null ? null : char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
         }
 
         private static string FindResourcesFolder()
