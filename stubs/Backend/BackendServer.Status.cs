@@ -1,6 +1,7 @@
 // Stand-in for the app's backend (the MobileAPI server): the user's presence status. POST /Status keeps the
 // status the app writes ({StatusId, ProjectId, NumberOfDays, ValidUntil, Comment}); GET /Status and the save
-// answer the last one kept in the shape the app reads (its status named from /Status/all under "Status").
+// answer the last one kept in the shape the app reads: its status named from /Status/all under "Status", the
+// time it is valid until and the comment (the number of days only served to reckon that time).
 namespace MidaTo.Backend
 {
     using System.Linq;
@@ -41,7 +42,6 @@ namespace MidaTo.Backend
                 ["ProjectId"] = kept["ProjectId"]?.DeepClone(),
                 ["Status"] = status?.DeepClone(),
                 ["ValidUntil"] = kept["ValidUntil"]?.DeepClone(),
-                ["NumberOfDays"] = kept["NumberOfDays"]?.DeepClone(),
                 ["Comment"] = kept["Comment"]?.DeepClone(),
             };
         }

@@ -1,0 +1,138 @@
+namespace MidaTo.Tests.Jobs
+{
+    using System;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Text.RegularExpressions;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
+    using Xunit;
+
+    /// <summary>
+    /// What the tests of the jobs reached from the menus share: the backend replacement on a loopback port, a fresh
+    /// data folder for each test, a signed-in start, and the menus opened and read as a user does.
+    /// </summary>
+    public abstract class MenuJobTests : IAsyncLifetime
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-menujob-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// The backend replacement the app talks to.
+        /// </summary>
+        protected BackendServer Server { get; private set; }
+
+        /// <summary>
+        /// The app's data folder on the device.
+        /// </summary>
+        protected string DeviceFolder => Path.Combine(folder, "device");
+
+        public async Task InitializeAsync()
+        {
+            Server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
+            await Server.StartAsync(0);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await Server.StopAsync();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Starts the app over the test's data folder.
+        /// </summary>
+        protected AppOnDevice Start()
+        {
+            return AppOnDevice.Start(DeviceFolder, Server.Url);
+        }
+
+        /// <summary>
+        /// A first start, past the promo, signed in as the demo user (the password remembered if asked).
+        /// </summary>
+        protected AppOnDevice SignedIn(bool rememberPassword = false)
+        {
+            var app = Start();
+            app.Execute("tap loginButton");
+            app.Execute("type usernameEditText demo");
+            app.Execute("type passwordEditText demo123");
+            if (rememberPassword)
+            {
+                app.Execute("tap rememberPasswordCheckBox");
+            }
+
+            app.Execute("tap loginButton");
+            Assert.Equal("MainPage", app.Activity());
+            return app;
+        }
+
+        /// <summary>
+        /// Opens the user menu (the profile sector) and taps its item with the given title.
+        /// </summary>
+        protected static void OpenUserMenuItem(AppOnDevice app, string title)
+        {
+            app.Execute("tap profile_sector");
+            app.Execute("tap userMenu " + Row(app, "userMenu", title));
+        }
+
+        /// <summary>
+        /// Opens the main menu, unfolds a group and taps its item with the given title.
+        /// </summary>
+        protected static void OpenMenuItem(AppOnDevice app, string group, string title)
+        {
+            app.Execute("tap menu_sector");
+            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", group));
+            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", title));
+        }
+
+        /// <summary>
+        /// The number of the row of a list that shows the given text.
+        /// </summary>
+        protected static int Row(AppOnDevice app, string list, string text)
+        {
+            var lines = app.Screen().Split('\n');
+            var start = Array.FindIndex(lines, l => Regex.IsMatch(l, "#" + list + "\\s*$"));
+            Assert.True(start >= 0, list + " is not on screen");
+            var indent = lines[start].Length - lines[start].TrimStart().Length;
+            var row = -1;
+            for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
+            {
+                var number = Regex.Match(lines[i], "^\\s*\\[(\\d+)\\]");
+                if (number.Success)
+                {
+                    row = int.Parse(number.Groups[1].Value);
+                }
+
+                if (lines[i].Contains("\"" + text + "\""))
+                {
+                    return row;
+                }
+            }
+
+            throw new Xunit.Sdk.XunitException("no row \"" + text + "\" in " + list);
+        }
+
+        /// <summary>
+        /// Waits until the screen shows what a delayed post puts there (a toast after a save).
+        /// </summary>
+        protected static string WaitFor(AppOnDevice app, string text)
+        {
+            var clock = Stopwatch.StartNew();
+            var screen = app.Screen();
+            while (!screen.Contains(text) && clock.Elapsed < TimeSpan.FromSeconds(5))
+            {
+                Thread.Sleep(50);
+                screen = app.Screen();
+            }
+
+            Assert.Contains(text, screen);
+            return screen;
+        }
+    }
+}
