@@ -145,7 +145,7 @@ namespace MidaTo.Device
                     throw new ArgumentException(id + " has no row " + row);
                 }
             });
-            ApplicationHost.WaitForIdle();
+            WaitUntilSettled();
         }
 
         /// <summary>
@@ -300,6 +300,22 @@ namespace MidaTo.Device
             catch (Exception)
             {
                 return FrameworkIdName(view.Id);
+            }
+        }
+
+        /// <summary>
+        /// Waits until the app is idle, or until it shows an alert and has nothing else to do: a handler that awaits
+        /// the user's answer to the alert (log off asks first) waits for the next tap, as the phone does.
+        /// </summary>
+        private static void WaitUntilSettled()
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!ApplicationHost.WaitForIdle(200, 1000))
+            {
+                if (clock.ElapsedMilliseconds >= 30000 || (ApplicationHost.WaitForIdle(200, 1000, false) && Find("button1") != null))
+                {
+                    return;
+                }
             }
         }
 
