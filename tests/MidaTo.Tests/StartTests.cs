@@ -93,6 +93,7 @@ namespace MidaTo.Tests
 
                 Assert.Equal("MainPage", app.Activity());
                 Assert.True(app.Shows("shortcutDashboard"));
+                app.Execute("tap menu_sector");
                 var screen = app.Screen();
                 Assert.Contains("\"Work hours\"", screen);
                 Assert.Contains("\"Goods\"", screen);
