@@ -70,9 +70,12 @@ namespace MidaTo.Backend
 
         private static void Rename(JsonObject item, string from, string to)
         {
-            var value = item[from]?.DeepClone();
-            item.Remove(from);
-            item[to] = value;
+            if (item.ContainsKey(from))
+            {
+                var value = item[from]?.DeepClone();
+                item.Remove(from);
+                item[to] = value;
+            }
         }
 
         /// <summary>
