@@ -1,0 +1,201 @@
+namespace MidaTo.Tests.Jobs
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Net.Http;
+    using System.Text;
+    using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
+    using Xunit;
+
+    /// <summary>
+    /// Work hours, as a user does them from the left menu after logging in: register hours (menu 101) and
+    /// review them in the week overview (menu 103); then the rules the registration rests on.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class WorkHoursTests : IAsyncLifetime
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-hours-" + Guid.NewGuid().ToString("N"));
+        private BackendServer server;
+
+        public async Task InitializeAsync()
+        {
+            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
+            await server.StartAsync(0);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await server.StopAsync();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void ARegistrationTypedInThePageLandsInTheServer()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, 1);
+                Assert.Contains("\"HourRegistrationNew\"", app.Screen());
+
+                app.Execute("tap stack_row_view");
+                app.Execute("tap listView 2");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap activitySection");
+                app.Execute("tap listView 1");
+                Assert.Contains("#field_value_tv \"Road works\"", app.Screen());
+                Assert.Contains("#hoursSumTextView \"8 Hrs. (8.00H)\"", app.Screen());
+
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"WorkhourSaved\"");
+                var kept = Assert.Single(server.Stored("/WorkHour")).AsObject();
+                Assert.Equal(12, (int)kept["Project"]["Id"]);
+                Assert.Equal(21, (int)kept["WorkDescription"]["Id"]);
+                Assert.Equal("08:00:00", (string)kept["TimeFrom"]);
+                Assert.Equal("16:00:00", (string)kept["TimeTo"]);
+                Assert.StartsWith(DateTime.Today.ToString("yyyy-MM-dd"), (string)kept["Date"]);
+            }
+        }
+
+        [Fact]
+        public async Task AnItemTheServerHoldsShowsInTheWeekOverview()
+        {
+            await RegisterElsewhereAsync(DateTime.Today, "07:30:00", "15:00:00");
+
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, 3);
+                app.Execute("tap overviewListView 0");
+                app.Execute("tap overviewDayLinerLayout");
+
+                var screen = app.Screen();
+                Assert.Contains("#overviewDayTitleTextView \"" + DateTime.Today.DayOfWeek + " " + DateTime.Today.ToString("dd.MM.yyyy") + "\"", screen);
+                Assert.Contains("#overviewRegistrationTimeTextView \"07:30 - 15:00\"", screen);
+                Assert.Matches("#overviewRegistrationValueTextView \"7[.,]5\"", screen);
+            }
+        }
+
+        [Fact]
+        public async Task ARegistrationTheRulesRefuseStaysOnThePhoneWithTheirMessage()
+        {
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00");
+
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, 1);
+
+                // No end time yet (RegistrationRules: TimeTo below zero).
+                app.Execute("tap saveButton");
+                Assert.Contains("#layoutToasterTxtHeader \"Error34\"", app.Screen());
+                WaitForToasterToClose(app);
+
+                // 08:00-10:00 overlaps the 07:00-12:00 the server holds for the day.
+                app.Execute("tap fromSection");
+                app.Execute("type FromTextView 08:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 10:00");
+                app.Execute("tap SaveButton");
+                Assert.Contains("#fromTextView \"08:00\"", app.Screen());
+                app.Execute("tap saveButton");
+                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+
+                Assert.Contains("\"HourRegistrationNew\"", app.Screen());
+                Assert.Single(server.Stored("/WorkHour"));
+            }
+        }
+
+        /// <summary>
+        /// Starts the app on a fresh data folder and logs in as the demo user.
+        /// </summary>
+        private AppOnDevice LoggedIn()
+        {
+            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
+            app.Execute("tap loginButton");
+            app.Execute("type usernameEditText demo");
+            app.Execute("type passwordEditText demo123");
+            app.Execute("tap loginButton");
+            Assert.Equal("MainPage", app.Activity());
+            return app;
+        }
+
+        /// <summary>
+        /// Opens the left menu, the "Work hours" group, and its child row <paramref name="row"/>
+        /// (1 Register hours, 2 Register absence, 3 Hours overview).
+        /// </summary>
+        private static void OpenMenu(AppOnDevice app, int row)
+        {
+            app.Execute("tap menu_sector");
+            app.Execute("tap leftDrawer 0");
+            app.Execute("tap leftDrawer " + row);
+        }
+
+        /// <summary>
+        /// Waits until the screen shows <paramref name="text"/> (the answer of the server may take a moment).
+        /// </summary>
+        private static void WaitFor(AppOnDevice app, string text)
+        {
+            for (var waited = 0; !app.Screen().Contains(text) && waited < 5000; waited += 100)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            Assert.Contains(text, app.Screen());
+        }
+
+        /// <summary>
+        /// Waits, as a user does, until the toaster has closed by itself (it stays two seconds).
+        /// </summary>
+        private static void WaitForToasterToClose(AppOnDevice app)
+        {
+            for (var waited = 0; app.Shows("layoutToasterTxtHeader") && waited < 5000; waited += 250)
+            {
+                System.Threading.Thread.Sleep(250);
+            }
+
+            Assert.False(app.Shows("layoutToasterTxtHeader"));
+        }
+
+        /// <summary>
+        /// Registers hours for the demo user the way another client does: logs in and posts the registration.
+        /// </summary>
+        private async Task RegisterElsewhereAsync(DateTime date, string from, string to)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(server.Url) })
+            {
+                var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
+                var token = (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"];
+                http.DefaultRequestHeaders.Add("Token", token);
+                var saved = await http.PostAsync("/WorkHour", Json(new JsonObject
+                {
+                    ["Id"] = 0,
+                    ["Date"] = date.ToString("yyyy-MM-ddT00:00:00"),
+                    ["ProjectId"] = 11,
+                    ["WorkDescriptionId"] = 22,
+                    ["TimeFrom"] = from,
+                    ["TimeTo"] = to,
+                    ["Break"] = "00:00:00",
+                    ["Type"] = 0,
+                    ["IsAbsence"] = false,
+                }));
+                Assert.Equal(1000, (int)JsonNode.Parse(await saved.Content.ReadAsStringAsync())["Id"]);
+            }
+        }
+
+        private static StringContent Json(JsonNode node)
+        {
+            return new StringContent(node.ToJsonString(), Encoding.UTF8, "application/json");
+        }
+    }
+}
