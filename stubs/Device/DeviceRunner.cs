@@ -149,13 +149,17 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// Enters text into the view with the given id name, as the keyboard does.
+        /// Taps the view with the given id name and enters text into it, as the finger and the keyboard do.
         /// </summary>
         public static void Type(string id, string text)
         {
             ApplicationHost.Invoke(() =>
             {
                 var view = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
+
+                // The finger taps the field first, so the page sees the touch it reacts to (a focus switch, …).
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
                 view.RequestFocus();
                 view.Text = text;
             });
