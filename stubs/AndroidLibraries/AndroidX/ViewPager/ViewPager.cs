@@ -32,6 +32,8 @@ namespace AndroidX.ViewPager.Widget
         private readonly List<ItemInfo> items = new List<ItemInfo>();
         private PagerAdapter adapter;
         private int currentItem;
+        private bool firstLayout = true;
+        private bool layoutPosted;
 
         /// <summary>
         /// Creates a pager.
@@ -175,7 +177,7 @@ namespace AndroidX.ViewPager.Widget
                 if (adapter != null)
                 {
                     adapter.Pager = this;
-                    Populate();
+                    RequestPopulate();
                     OnPageScrolled(currentItem, 0f, 0);
                 }
             }
@@ -223,7 +225,7 @@ namespace AndroidX.ViewPager.Widget
 
             var changed = item != currentItem;
             currentItem = item;
-            Populate();
+            RequestPopulate();
             if (changed && PageSelected != null)
             {
                 PageSelected(this, new PageSelectedEventArgs(item));
@@ -286,6 +288,34 @@ namespace AndroidX.ViewPager.Widget
             }
 
             Populate();
+        }
+
+        /// <summary>
+        /// Makes the pages now, or, before the first layout pass, on that pass (a posted action), as
+        /// ViewPager does: an adapter and a current item set one after the other make only the pages
+        /// around that item.
+        /// </summary>
+        private void RequestPopulate()
+        {
+            if (!firstLayout)
+            {
+                Populate();
+                return;
+            }
+
+            if (!layoutPosted)
+            {
+                layoutPosted = true;
+                Post(() =>
+                {
+                    layoutPosted = false;
+                    firstLayout = false;
+                    if (adapter != null)
+                    {
+                        Populate();
+                    }
+                });
+            }
         }
 
         /// <summary>
