@@ -103,8 +103,6 @@ namespace MidaTo.Tests.Jobs
                 // 08:00-10:00 overlaps the 07:00-12:00 the server holds for the day.
                 app.Execute("tap fromSection");
                 app.Execute("type FromTextView 08:00");
-                app.Execute("tap SaveButton");
-                app.Execute("tap toSection");
                 app.Execute("type ToTextView 10:00");
                 app.Execute("tap SaveButton");
                 Assert.Contains("#fromTextView \"08:00\"", app.Screen());
