@@ -136,6 +136,7 @@ namespace MidaTo.Backend
             var route = FindRoute(request.Method, path);
             if (route != null)
             {
+                CurrentRequest.Value = request;
                 var answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
                 await WriteAsync(context, 200, answer);
             }
@@ -179,7 +180,7 @@ namespace MidaTo.Backend
             else
             {
                 var old = context.Request.Query["token"].ToString();
-                if (!tokens.TryRemove(old, out var name))
+                if (!tokens.TryGetValue(old, out var name))
                 {
                     await WriteAsync(context, 401, new JsonObject { ["Message"] = "Invalid token." });
                     return;
