@@ -46,7 +46,7 @@ namespace MidaTo.Tests.Jobs
                 OpenMenu(app, 1);
                 Assert.Contains("\"HourRegistrationNew\"", app.Screen());
 
-                app.Execute("tap stack_row_view");
+                app.Execute("tap projectSection/stack_row_view");
                 app.Execute("tap listView 2");
                 app.Execute("tap toSection");
                 app.Execute("type ToTextView 16:00");
@@ -58,7 +58,8 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("tap saveButton");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"WorkhourSaved\"");
+                // Saved: the follow-up popup offers what to register next (the menu has transportations too).
+                WaitFor(app, "#buttonsSection");
                 var kept = Assert.Single(server.Stored("/WorkHour")).AsObject();
                 Assert.Equal(12, (int)kept["Project"]["Id"]);
                 Assert.Equal(21, (int)kept["WorkDescription"]["Id"]);
