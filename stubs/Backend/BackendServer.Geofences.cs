@@ -22,11 +22,6 @@ namespace MidaTo.Backend
         private static readonly string[] GeofenceContexts = { "None", "Project", "SubProject" };
 
         /// <summary>
-        /// The request being answered by a [Route] method, for its query.
-        /// </summary>
-        private static readonly AsyncLocal<HttpRequest> CurrentRequest = new AsyncLocal<HttpRequest>();
-
-        /// <summary>
         /// PUT /Geofence/SwitchMonitoringState/{parentId}?context={Project|SubProject}&amp;state={True|False}: keeps the switch.
         /// </summary>
         [Route("PUT", "/Geofence/SwitchMonitoringState/*")]
