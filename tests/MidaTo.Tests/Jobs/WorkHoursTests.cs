@@ -43,16 +43,16 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = LoggedIn())
             {
-                OpenMenu(app, 1);
+                OpenMenu(app, "Register hours");
                 Assert.Contains("\"HourRegistrationNew\"", app.Screen());
 
                 app.Execute("tap projectSection/stack_row_view");
-                app.Execute("tap listView 2");
+                app.Execute("tap listView " + app.RowOf("listView", "Road works"));
                 app.Execute("tap toSection");
                 app.Execute("type ToTextView 16:00");
                 app.Execute("tap SaveButton");
                 app.Execute("tap activitySection");
-                app.Execute("tap listView 1");
+                app.Execute("tap listView " + app.RowOf("listView", "Concrete work"));
                 Assert.Contains("#field_value_tv \"Road works\"", app.Screen());
                 Assert.Contains("#hoursSumTextView \"8 Hrs. (8.00H)\"", app.Screen());
 
@@ -76,7 +76,7 @@ namespace MidaTo.Tests.Jobs
 
             using (var app = LoggedIn())
             {
-                OpenMenu(app, 3);
+                OpenMenu(app, "Hours overview");
                 app.Execute("tap overviewListView 0");
                 app.Execute("tap overviewDayLinerLayout");
 
@@ -94,7 +94,7 @@ namespace MidaTo.Tests.Jobs
 
             using (var app = LoggedIn())
             {
-                OpenMenu(app, 1);
+                OpenMenu(app, "Register hours");
 
                 // No end time yet (RegistrationRules: TimeTo below zero).
                 app.Execute("tap saveButton");
@@ -130,14 +130,13 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Opens the left menu, the "Work hours" group, and its child row <paramref name="row"/>
-        /// (1 Register hours, 2 Register absence, 3 Hours overview).
+        /// Opens the left menu, the "Work hours" group, and its item <paramref name="item"/>.
         /// </summary>
-        private static void OpenMenu(AppOnDevice app, int row)
+        private static void OpenMenu(AppOnDevice app, string item)
         {
             app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer 0");
-            app.Execute("tap leftDrawer " + row);
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Work hours"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", item));
         }
 
         /// <summary>
