@@ -156,7 +156,7 @@ namespace MidaTo.Device
                     throw new ArgumentException(id + " has no row " + row);
                 }
             });
-            ApplicationHost.WaitForIdle();
+            WaitUntilSettled();
         }
 
         /// <summary>
@@ -177,13 +177,17 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// Enters text into the view with the given id name, as the keyboard does.
+        /// Taps the view with the given id name and enters text into it, as the finger and the keyboard do.
         /// </summary>
         public static void Type(string id, string text)
         {
             ApplicationHost.Invoke(() =>
             {
                 var view = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
+
+                // The finger taps the field first, so the page sees the touch it reacts to (a focus switch, …).
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
                 view.RequestFocus();
                 view.Text = text;
             });
@@ -271,6 +275,11 @@ namespace MidaTo.Device
                 }
             }
 
+            if (view is global::Android.Webkit.WebView web && PageText(web) is string page && page.Length > 0)
+            {
+                line.Append(" \"").Append(page).Append('"');
+            }
+
             if (view is CompoundButton button)
             {
                 line.Append(button.Checked ? " [x]" : " [ ]");
@@ -292,6 +301,23 @@ namespace MidaTo.Device
             }
         }
 
+        /// <summary>
+        /// The text a web view shows of the data it loaded: without scripts, styles and tags, its spaces collapsed.
+        /// </summary>
+        private static string PageText(global::Android.Webkit.WebView web)
+        {
+            var data = typeof(global::Android.Webkit.WebView).GetProperty("Data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(web) as string;
+            if (string.IsNullOrEmpty(data))
+            {
+                return null;
+            }
+
+            var text = System.Text.RegularExpressions.Regex.Replace(data, "<(script|style)[^>]*>.*?</\\1>", " ", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            text = System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", " ");
+            text = System.Net.WebUtility.HtmlDecode(text);
+            return System.Text.RegularExpressions.Regex.Replace(text, "\\s+", " ").Trim();
+        }
+
         private static string IdName(View view)
         {
             if (view.Id <= 0)
@@ -305,8 +331,34 @@ namespace MidaTo.Device
             }
             catch (Exception)
             {
-                return null;
+                return FrameworkIdName(view.Id);
             }
+        }
+
+        /// <summary>
+        /// Waits until the app is idle, or until it shows an alert and has nothing else to do: a handler that awaits
+        /// the user's answer to the alert (log off asks first) waits for the next tap, as the phone does.
+        /// </summary>
+        private static void WaitUntilSettled()
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!ApplicationHost.WaitForIdle(200, 1000))
+            {
+                if (clock.ElapsedMilliseconds >= 30000 || (ApplicationHost.WaitForIdle(200, 1000, false) && Find("button1") != null))
+                {
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The name of a framework id (android.R.id), as the platform's own dialogs use them: "button1" is the positive button.
+        /// </summary>
+        private static string FrameworkIdName(int id)
+        {
+            var field = typeof(global::Android.Resource.Id).GetFields()
+                .FirstOrDefault(f => f.IsLiteral && f.FieldType == typeof(int) && (int)f.GetRawConstantValue() == id);
+            return field == null ? null : char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
         }
 
         private static string FindResourcesFolder()
