@@ -113,6 +113,12 @@ namespace MidaTo.Tests
         public void Dispose()
         {
             Call("Stop");
+
+            // On a phone the app's process ends with it; here its image lives on, so the cache's three-minute
+            // refresh timer is stopped as the app stops it on log off (else it fires into a stopped device).
+            var cache = context.Assemblies.FirstOrDefault(a => a.GetName().Name == "MidaTo")?.GetType("MidaTo.Shared.LocalCache.CollectionCache");
+            var instance = cache?.GetField("instnace", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            instance?.GetType().GetMethod("StopPulsing").Invoke(instance, null);
             context.Unload();
         }
 
