@@ -16,6 +16,7 @@ namespace MidaTo.Backend
     using Microsoft.AspNetCore.Builder;
     using Microsoft.AspNetCore.Hosting;
     using Microsoft.AspNetCore.Http;
+    using Microsoft.Extensions.Hosting;
     using Microsoft.Extensions.Logging;
 
     /// <summary>
@@ -96,6 +97,14 @@ namespace MidaTo.Backend
             app.Run(HandleAsync);
             await app.StartAsync();
             Url = app.Urls.First();
+        }
+
+        /// <summary>
+        /// Waits until the server is told to stop (Ctrl+C or a termination signal).
+        /// </summary>
+        public Task WaitForShutdownAsync()
+        {
+            return app.WaitForShutdownAsync();
         }
 
         /// <summary>

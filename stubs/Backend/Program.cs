@@ -33,7 +33,7 @@ namespace MidaTo.Backend
             var server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), state);
             await server.StartAsync(port);
             Console.WriteLine($"MidaTo backend replacement listening on {server.Url} (state in {state})");
-            await Task.Delay(System.Threading.Timeout.Infinite);
+            await server.WaitForShutdownAsync();
         }
     }
 }
