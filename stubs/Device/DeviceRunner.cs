@@ -127,9 +127,14 @@ namespace MidaTo.Device
                 {
                     view.PerformClick();
                 }
-                else if (view is AdapterView list)
+                else if (view is AdapterView list && list.GetChildAt(row) is View item && item.Clickable)
                 {
-                    list.PerformItemClick(list.GetChildAt(row), row, list.GetItemIdAtPosition(row));
+                    // A row that handles its own clicks takes the touch, as on a phone; the list sees none.
+                    item.PerformClick();
+                }
+                else if (view is AdapterView list2)
+                {
+                    list2.PerformItemClick(list2.GetChildAt(row), row, list2.GetItemIdAtPosition(row));
                 }
                 else if (view is ViewGroup group && row < group.ChildCount)
                 {
