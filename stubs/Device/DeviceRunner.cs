@@ -163,10 +163,18 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// The topmost visible view whose id has the given name.
+        /// The topmost visible view whose id has the given name; "SECTION/ID" looks for ID inside the view named SECTION
+        /// (a field whose inner views share their id names with the other fields).
         /// </summary>
         public static View Find(string id)
         {
+            var slash = id.IndexOf('/');
+            if (slash > 0)
+            {
+                var section = Find(id.Substring(0, slash));
+                return section == null ? null : ApplicationHost.Invoke(() => Walk(section).LastOrDefault(v => IdName(v) == id.Substring(slash + 1)));
+            }
+
             return ApplicationHost.Invoke(() =>
             {
                 foreach (var root in ApplicationHost.VisibleRoots.Reverse())
