@@ -84,18 +84,15 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// Reads the attributes that every view takes (id, visibility, enabled, padding, tag).
+        /// Reads the attributes that every view takes (visibility, enabled, padding, tag). The id is given by the
+        /// inflater once the constructor has run, so a compound view that inflates its own layout in its constructor
+        /// finds its inner views by ids that its element in the page layout also carries.
         /// </summary>
         void ApplyAttributes(LayoutAttributeSet attrs)
         {
             if (attrs == null)
             {
                 return;
-            }
-            string id = attrs.GetValue("android:id");
-            if (id != null)
-            {
-                Id = ResourceTable.GetReferenceId(id);
             }
             int visibilityValue;
             if (FrameworkAttributeValues.TryGet("visibility", attrs.GetValue("android:visibility"), out visibilityValue))
