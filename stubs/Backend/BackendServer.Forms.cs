@@ -30,7 +30,7 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// PUT /Forms/Save: keeps the form (a new one, FormId 0, gets the next id; a kept one is replaced) with what
-        /// the server adds to it (who filled it out, the project's name and number, the ids of the answers), and
+        /// the server adds to it (who filled it out, the names and numbers of its project and subproject, the ids of the answers), and
         /// answers the save result, Id 1000 meaning saved.
         /// </summary>
         [Route("PUT", "/Forms/Save")]
@@ -46,6 +46,16 @@ namespace MidaTo.Backend
             var project = Projects().OfType<JsonObject>().FirstOrDefault(p => IdOf(p) == projectId);
             form["ModuleInstanceName"] = project?["Name"]?.DeepClone();
             form["ModuleInstanceNumber"] = project?["Number"]?.DeepClone();
+            var subProjectId = form["ModuleSubInstanceId"]?.GetValueKind() == System.Text.Json.JsonValueKind.Number ? form["ModuleSubInstanceId"].GetValue<int>() : 0;
+            if (subProjectId == -1)
+            {
+                // The online writer sends -1 for a project without subproject; the form is kept with none.
+                form["ModuleSubInstanceId"] = null;
+            }
+
+            var subProject = (Read("/SubProjects") as JsonArray ?? new JsonArray()).OfType<JsonObject>().FirstOrDefault(p => IdOf(p) == subProjectId);
+            form["ModuleSubInstanceName"] = subProject?["Name"]?.DeepClone();
+            form["ModuleSubInstanceNumber"] = subProject?["Number"]?.DeepClone();
 
             lock (gate)
             {
