@@ -30,7 +30,7 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// PUT /Forms/Save: keeps the form (a new one, FormId 0, gets the next id; a kept one is replaced) with what
-        /// the server adds to it (who filled it out, the names and numbers of its project and subproject, the ids of the answers), and
+        /// the server adds to it (who filled it out, its definition as FormTemplate, the names and numbers of its project and subproject, the ids of the answers), and
         /// answers the save result, Id 1000 meaning saved.
         /// </summary>
         [Route("PUT", "/Forms/Save")]
@@ -42,6 +42,7 @@ namespace MidaTo.Backend
             form["FilledOutBy"] = RequestUser()["Name"]?.DeepClone();
             var definition = Read("/Forms/Definitions").AsArray().OfType<JsonObject>().FirstOrDefault(d => IdOf(d) == (form["DefFormId"]?.GetValue<int>() ?? 0));
             form["FormDefinitionCategoryId"] = definition?["FormDefinitionCategoryId"]?.DeepClone();
+            form["FormTemplate"] = definition?.DeepClone();
             var projectId = form["ModuleInstanceId"]?.GetValueKind() == System.Text.Json.JsonValueKind.Number ? form["ModuleInstanceId"].GetValue<int>() : 0;
             var project = Projects().OfType<JsonObject>().FirstOrDefault(p => IdOf(p) == projectId);
             form["ModuleInstanceName"] = project?["Name"]?.DeepClone();
