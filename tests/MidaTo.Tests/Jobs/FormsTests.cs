@@ -1,0 +1,196 @@
+namespace MidaTo.Tests.Jobs
+{
+    using System;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+    using System.Text.RegularExpressions;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
+    using Xunit;
+
+    /// <summary>
+    /// Project forms (left menu, group Forms): a new form (1201) is chosen by category and definition, filled in
+    /// and submitted to the server; the submitted forms (1204) list what the server holds and open a form read-only
+    /// with its answers. Then the rules the submit rests on: a form needs its project and its required fields.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class FormsTests : IAsyncLifetime
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-forms-" + Guid.NewGuid().ToString("N"));
+        private BackendServer server;
+
+        public async Task InitializeAsync()
+        {
+            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
+            await server.StartAsync(0);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await server.StopAsync();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void AFormFilledInAndSubmittedIsStoredByTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                OpenFormsMenuItem(app, "New form");
+                Assert.Contains("#header_section \"SelectCategory\"", app.Screen());
+                Assert.Contains("#name \"Safety\"", app.Screen());
+
+                app.Execute("tap listView 0");
+                Assert.Contains("#header_section \"Safety\"", app.Screen());
+                Assert.Contains("#nameTextView \"Site inspection\"", app.Screen());
+
+                app.Execute("tap listView/listView 2");
+                var form = app.Screen();
+                Assert.Contains("#tableHeadlineView \"Site inspection\"", form);
+                Assert.Contains("#title \"*Findings\"", form);
+
+                app.Execute("type dynamicSection/value Cracked kerb at the gate");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 1");
+                Assert.Contains("#field_value_tv \"Bridge repair\"", app.Screen());
+                app.Execute("tap saveButton");
+
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"FormSubmitted\""));
+                var saved = server.Stored("/Forms").OfType<JsonObject>().Single();
+                Assert.Equal(10, (int)saved["DefFormId"]);
+                Assert.Equal(1, (int)saved["ModuleId"]);
+                Assert.Equal(11, (int)saved["ModuleInstanceId"]);
+                Assert.False((bool)saved["TemporarilySaved"]);
+                var answers = saved["Elements"].AsArray().OfType<JsonObject>().ToDictionary(e => (int)e["FormControlId"], e => e["TextBoxValue"]?.ToString());
+                Assert.Equal("Cracked kerb at the gate", answers[103]);
+                Assert.Null(answers[102]);
+            }
+        }
+
+        [Fact]
+        public void ASubmittedFormIsListedAndOpensReadOnlyWithItsAnswers()
+        {
+            using (var app = SignedIn())
+            {
+                OpenFormsMenuItem(app, "New form");
+                app.Execute("tap listView 0");
+                app.Execute("tap listView/listView 2");
+                app.Execute("type dynamicSection/value Cracked kerb at the gate");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 1");
+                app.Execute("tap saveButton");
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"FormSubmitted\""));
+
+                OpenFormsMenuItem(app, "Submitted forms");
+                var list = app.Screen();
+                Assert.Contains("#temporaryFormCaption \"Site inspection\"", list);
+                Assert.Contains("#temporaryFormSubmittedBy \"Demo User\"", list);
+                Assert.Contains("#temporaryFormInstance \"Bridge repair\"", list);
+                Assert.Contains("#temporaryFormInstanceNumber \"P-11\"", list);
+
+                app.Execute("tap recyclerView 0");
+                var opened = app.Screen();
+                Assert.Contains("#tableHeadlineView \"Site inspection\"", opened);
+                Assert.Contains("MidaToFieldSelectView #projectSection (disabled)", opened);
+                Assert.Contains("#value \"Cracked kerb at the gate\"", opened);
+                Assert.DoesNotContain("#saveButton", opened);
+            }
+        }
+
+        [Fact]
+        public void AFormWithoutItsProjectOrARequiredAnswerIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenFormsMenuItem(app, "New form");
+                app.Execute("tap listView 0");
+                app.Execute("tap listView/listView 2");
+
+                // The required answer given, the project not chosen.
+                app.Execute("type dynamicSection/value Cracked kerb at the gate");
+                app.Execute("tap saveButton");
+                Assert.Contains("#layoutToasterTxtHeader \"FormError5\"", app.Screen());
+                WaitFor(app, s => !s.Contains("#layoutToasterTxtHeader"));
+
+                // The project chosen, the required answer emptied; the optional one was never given.
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 1");
+                app.Execute("type dynamicSection/value ");
+                app.Execute("tap saveButton");
+                Assert.Contains("#layoutToasterTxtHeader \"FormError7\"", app.Screen());
+
+                Assert.Null(server.Stored("/Forms"));
+            }
+        }
+
+        /// <summary>
+        /// Opens the left menu, the Forms group and its item named <paramref name="item"/>, found by their names
+        /// (other groups come before Forms).
+        /// </summary>
+        private static void OpenFormsMenuItem(AppOnDevice app, string item)
+        {
+            app.Execute("tap menu_sector");
+            app.Execute("tap leftDrawer " + MenuRow(app.Screen(), "Forms"));
+            app.Execute("tap leftDrawer " + MenuRow(app.Screen(), item));
+        }
+
+        /// <summary>
+        /// The row of the left menu that shows <paramref name="name"/>.
+        /// </summary>
+        private static int MenuRow(string screen, string name)
+        {
+            var lines = screen.Split('\n');
+            var start = Array.FindIndex(lines, l => l.Contains("#leftDrawer"));
+            var indent = lines[start].Length - lines[start].TrimStart().Length;
+            var row = -1;
+            for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
+            {
+                var match = Regex.Match(lines[i], @"^\s*\[(\d+)\]");
+                if (match.Success)
+                {
+                    row = int.Parse(match.Groups[1].Value);
+                }
+
+                if (lines[i].Contains("\"" + name + "\""))
+                {
+                    return row;
+                }
+            }
+
+            throw new InvalidOperationException("no menu row " + name + ":\n" + screen);
+        }
+
+        private AppOnDevice SignedIn()
+        {
+            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
+            app.Execute("tap loginButton");
+            app.Execute("type usernameEditText demo");
+            app.Execute("type passwordEditText demo123");
+            app.Execute("tap loginButton");
+            Assert.Equal("MainPage", app.Activity());
+            return app;
+        }
+
+        /// <summary>
+        /// Waits (up to ten seconds) for something that follows a delay on the device, such as a notice that closes itself.
+        /// </summary>
+        private static void WaitFor(AppOnDevice app, Func<string, bool> shown)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!shown(app.Screen()))
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10), "not shown in time:\n" + app.Screen());
+                Thread.Sleep(100);
+            }
+        }
+    }
+}
