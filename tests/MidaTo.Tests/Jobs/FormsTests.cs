@@ -134,12 +134,17 @@ namespace MidaTo.Tests.Jobs
 
         /// <summary>
         /// Opens the left menu, the Forms group and its item named <paramref name="item"/>, found by their names
-        /// (other groups come before Forms).
+        /// (other groups come before Forms); the group is opened unless it is open.
         /// </summary>
         private static void OpenFormsMenuItem(AppOnDevice app, string item)
         {
             app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + MenuRow(app.Screen(), "Forms"));
+            if (!app.Screen().Contains("#txtTitle \"" + item + "\""))
+            {
+                // The group opens on a tap and stays open until tapped again.
+                app.Execute("tap leftDrawer " + MenuRow(app.Screen(), "Forms"));
+            }
+
             app.Execute("tap leftDrawer " + MenuRow(app.Screen(), item));
         }
 
