@@ -30,8 +30,8 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// PUT /Forms/Save: keeps the form (a new one, FormId 0, gets the next id; a kept one is replaced) with what
-        /// the server adds to it (who filled it out, its definition as FormTemplate, the names and numbers of its project and subproject, the ids of the answers), and
-        /// answers the save result, Id 1000 meaning saved.
+        /// the server adds to it (who filled it out, its definition as FormTemplate, the names and numbers of its
+        /// project and subproject, the ids of the answers), and answers the save result, Id 1000 meaning saved.
         /// </summary>
         [Route("PUT", "/Forms/Save")]
         private JsonNode SaveForm(string path, JsonNode body)
