@@ -1,14 +1,9 @@
 namespace MidaTo.Tests.Jobs
 {
     using System;
-    using System.Diagnostics;
-    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
     using System.Text.RegularExpressions;
-    using System.Threading;
-    using System.Threading.Tasks;
-    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
@@ -17,29 +12,8 @@ namespace MidaTo.Tests.Jobs
     /// with its answers. Then the rules the submit rests on: a form needs its project and its required fields.
     /// </summary>
     [Collection("Device")]
-    public sealed class FormsTests : IAsyncLifetime
+    public sealed class FormsTests : MenuJobTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-forms-" + Guid.NewGuid().ToString("N"));
-        private BackendServer server;
-
-        public async Task InitializeAsync()
-        {
-            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
-            await server.StartAsync(0);
-        }
-
-        public async Task DisposeAsync()
-        {
-            await server.StopAsync();
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void AFormFilledInAndSubmittedIsStoredByTheServer()
         {
@@ -65,7 +39,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap saveButton");
 
                 WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"FormSubmitted\""));
-                var saved = server.Stored("/Forms").OfType<JsonObject>().Single();
+                var saved = Server.Stored("/Forms").OfType<JsonObject>().Single();
                 Assert.Equal(10, (int)saved["DefFormId"]);
                 Assert.Equal(1, (int)saved["ModuleId"]);
                 Assert.Equal(11, (int)saved["ModuleInstanceId"]);
@@ -128,7 +102,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap saveButton");
                 Assert.Contains("#layoutToasterTxtHeader \"FormError7\"", app.Screen());
 
-                Assert.Null(server.Stored("/Forms"));
+                Assert.Null(Server.Stored("/Forms"));
             }
         }
 
@@ -172,30 +146,6 @@ namespace MidaTo.Tests.Jobs
             }
 
             throw new InvalidOperationException("no menu row " + name + ":\n" + screen);
-        }
-
-        private AppOnDevice SignedIn()
-        {
-            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
-            app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
-            app.Execute("tap loginButton");
-            Assert.Equal("MainPage", app.Activity());
-            return app;
-        }
-
-        /// <summary>
-        /// Waits (up to ten seconds) for something that follows a delay on the device, such as a notice that closes itself.
-        /// </summary>
-        private static void WaitFor(AppOnDevice app, Func<string, bool> shown)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!shown(app.Screen()))
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10), "not shown in time:\n" + app.Screen());
-                Thread.Sleep(100);
-            }
         }
     }
 }

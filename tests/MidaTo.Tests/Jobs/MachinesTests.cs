@@ -1,15 +1,12 @@
 namespace MidaTo.Tests.Jobs
 {
     using System;
-    using System.IO;
     using System.Linq;
     using System.Net.Http;
     using System.Text;
     using System.Text.Json.Nodes;
     using System.Text.RegularExpressions;
-    using System.Threading;
     using System.Threading.Tasks;
-    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
@@ -18,35 +15,14 @@ namespace MidaTo.Tests.Jobs
     /// entry (menu 604); then the rules these jobs rest on.
     /// </summary>
     [Collection("Device")]
-    public sealed class MachinesTests : IAsyncLifetime
+    public sealed class MachinesTests : MenuJobTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-machines-" + Guid.NewGuid().ToString("N"));
-        private BackendServer server;
-
-        public async Task InitializeAsync()
-        {
-            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
-            await server.StartAsync(0);
-        }
-
-        public async Task DisposeAsync()
-        {
-            await server.StopAsync();
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void TheRegisterListsTheMachinesByCategoryAndOpensAMachinesCard()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Machine overview");
+                OpenMenuItem(app, "Machines", "Machine overview");
                 var screen = app.Screen();
                 Assert.Contains("#machine_name_textview \"Excavator CAT 320\"", screen);
                 Assert.Contains("#machine_name_textview \"Wheel loader Volvo L60\"", screen);
@@ -78,9 +54,9 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void AFaultReportTypedInThePageLandsInTheServer()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Report a fault");
+                OpenMenuItem(app, "Machines", "Report a fault");
                 Assert.True(app.Shows("reports_machines_fault_new_page_save"));
 
                 app.Execute("tap reports_machines_fault_new_page_machine_field/stack_row_view");
@@ -97,7 +73,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap reports_machines_fault_new_page_save");
 
                 WaitFor(app, "#layoutToasterTxtHeader \"ReportSaved\"");
-                var kept = Assert.Single(server.Stored("/Machines/FaultReports")).AsObject();
+                var kept = Assert.Single(Server.Stored("/Machines/FaultReports")).AsObject();
                 Assert.Equal(32, (int)kept["Machine"]["Id"]);
                 var code = Assert.Single(kept["ErrorCodes"].AsArray());
                 Assert.Equal("Hydraulics", (string)code["ProblemWith"]["Name"]);
@@ -118,9 +94,9 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void ALogEntryTypedInThePageLandsInTheServer()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Machine log");
+                OpenMenuItem(app, "Machines", "Machine log");
 
                 app.Execute("tap machine_select_section/stack_row_view");
                 app.Execute("tap template_list " + app.RowOf("template_list", "Truck Scania R450"));
@@ -135,7 +111,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap save_button");
 
                 WaitFor(app, "#layoutToasterTxtHeader \"Saved\"");
-                var kept = Assert.Single(server.Stored("/Machines/Remarks")).AsObject();
+                var kept = Assert.Single(Server.Stored("/Machines/Remarks")).AsObject();
                 Assert.Equal(41, (int)kept["Machine"]["Id"]);
                 Assert.Equal("Weekly service", (string)kept["Subject"]);
                 Assert.Equal("Greased all points, changed the engine oil", (string)kept["Description"]);
@@ -165,9 +141,9 @@ namespace MidaTo.Tests.Jobs
                 ["WorkDoneIds"] = new JsonArray(3),
             });
 
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Machine overview");
+                OpenMenuItem(app, "Machines", "Machine overview");
                 app.Execute("tap recycler_view 1");
 
                 var screen = app.Screen();
@@ -180,9 +156,9 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void AMachineStarredInTheSelectorIsKeptAsAFavouriteAndShowsStarredAgain()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Machine log");
+                OpenMenuItem(app, "Machines", "Machine log");
                 app.Execute("tap machine_select_section/stack_row_view");
                 Assert.Contains("#machineName \"Truck 12\"", app.Screen());
                 Assert.DoesNotContain("#starInactive", app.Screen());
@@ -192,7 +168,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("back");
                 app.Execute("tap machine_select_section/stack_row_view");
 
-                var favorite = Assert.Single(server.Stored("/FavoriteMachine"));
+                var favorite = Assert.Single(Server.Stored("/FavoriteMachine"));
                 Assert.Equal(21, (int)favorite["MachineId"]);
                 Assert.True((bool)favorite["IsFavorite"]);
                 Assert.Matches("#machineName \"Truck 12\"[^\\[]*#starInactive", app.Screen());
@@ -203,24 +179,24 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void AFaultReportWithoutAFaultyPartIsNotSent()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Report a fault");
+                OpenMenuItem(app, "Machines", "Report a fault");
                 app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value Something is wrong");
                 app.Execute("tap reports_machines_fault_new_page_save");
 
                 WaitFor(app, "#layoutToasterTxtHeader \"MachinesError10\"");
                 Assert.True(app.Shows("reports_machines_fault_new_page_save"));
-                Assert.Null(server.Stored("/Machines/FaultReports"));
+                Assert.Null(Server.Stored("/Machines/FaultReports"));
             }
         }
 
         [Fact]
         public void ALogEntryNeedsATopicThenWorkDoneThenADescription()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Machine log");
+                OpenMenuItem(app, "Machines", "Machine log");
 
                 app.Execute("tap save_button");
                 WaitFor(app, "#layoutToasterTxtHeader \"MachinesError12\"");
@@ -237,58 +213,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap save_button");
                 WaitFor(app, "#layoutToasterTxtHeader \"MachinesError9\"");
 
-                Assert.Null(server.Stored("/Machines/Remarks"));
+                Assert.Null(Server.Stored("/Machines/Remarks"));
             }
-        }
-
-        /// <summary>
-        /// Starts the app on a fresh data folder and logs in as the demo user.
-        /// </summary>
-        private AppOnDevice LoggedIn()
-        {
-            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
-            app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
-            app.Execute("tap loginButton");
-            Assert.Equal("MainPage", app.Activity());
-            return app;
-        }
-
-        /// <summary>
-        /// Opens the left menu, its "Machines" group and the child row of that name.
-        /// </summary>
-        private static void OpenMenu(AppOnDevice app, string item)
-        {
-            app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Machines"));
-            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", item));
-        }
-
-        /// <summary>
-        /// Waits, as a user does, until the screen shows <paramref name="text"/> (a toaster comes a moment after a save).
-        /// </summary>
-        private static void WaitFor(AppOnDevice app, string text)
-        {
-            for (var waited = 0; !app.Screen().Contains(text) && waited < 5000; waited += 100)
-            {
-                Thread.Sleep(100);
-            }
-
-            Assert.Contains(text, app.Screen());
-        }
-
-        /// <summary>
-        /// Waits, as a user does, until the toaster has closed by itself.
-        /// </summary>
-        private static void WaitForToasterToClose(AppOnDevice app)
-        {
-            for (var waited = 0; app.Shows("layoutToasterTxtHeader") && waited < 5000; waited += 250)
-            {
-                Thread.Sleep(250);
-            }
-
-            Assert.False(app.Shows("layoutToasterTxtHeader"));
         }
 
         /// <summary>
@@ -296,7 +222,7 @@ namespace MidaTo.Tests.Jobs
         /// </summary>
         private async Task SaveElsewhereAsync(string path, JsonNode body)
         {
-            using (var http = new HttpClient { BaseAddress = new Uri(server.Url) })
+            using (var http = new HttpClient { BaseAddress = new Uri(Server.Url) })
             {
                 var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
                 var token = (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"];

@@ -134,5 +134,32 @@ namespace MidaTo.Tests.Jobs
             Assert.Contains(text, screen);
             return screen;
         }
+
+        /// <summary>
+        /// Waits (up to the given seconds) for something that follows a delay on the device, such as a notice that
+        /// closes itself or the dashboard after a sync.
+        /// </summary>
+        protected static void WaitFor(AppOnDevice app, Func<string, bool> shown, int seconds = 10)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!shown(app.Screen()))
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(seconds), "not shown in time:\n" + app.Screen());
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>
+        /// Waits, as a user does, until the toaster has closed by itself.
+        /// </summary>
+        protected static void WaitForToasterToClose(AppOnDevice app)
+        {
+            for (var waited = 0; app.Shows("layoutToasterTxtHeader") && waited < 5000; waited += 250)
+            {
+                Thread.Sleep(250);
+            }
+
+            Assert.False(app.Shows("layoutToasterTxtHeader"));
+        }
     }
 }

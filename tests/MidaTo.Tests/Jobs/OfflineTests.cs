@@ -1,14 +1,11 @@
 namespace MidaTo.Tests.Jobs
 {
     using System;
-    using System.Diagnostics;
     using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
     using System.Text.RegularExpressions;
-    using System.Threading;
     using System.Threading.Tasks;
-    using MidaTo.Backend;
     using MidaTo.Shared.Models.DTO;
     using SQLite;
     using Xunit;
@@ -20,49 +17,25 @@ namespace MidaTo.Tests.Jobs
     /// the queue row carries its type, and the state turns Overdue after the allowed days.
     /// </summary>
     [Collection("Device")]
-    public sealed class OfflineTests : IAsyncLifetime
+    public sealed class OfflineTests : MenuJobTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-offline-" + Guid.NewGuid().ToString("N"));
-        private BackendServer server;
-
-        private string Device => Path.Combine(folder, "device");
-
-        public async Task InitializeAsync()
-        {
-            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
-            await server.StartAsync(0);
-        }
-
-        public async Task DisposeAsync()
-        {
-            await server.StopAsync();
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void ATransportationRegisteredOfflineIsQueuedAndSentWhenBackOnline()
         {
-            using (var app = AppOnDevice.Start(Device, server.Url))
+            using (var app = SignedIn())
             {
-                LogIn(app);
                 GoOffline(app);
                 Assert.True(app.Shows("MobileOfflineTopWidget"));
 
                 RegisterTransportation(app, "12");
 
-                Assert.Null(server.Stored("/Transportations"));
+                Assert.Null(Server.Stored("/Transportations"));
 
                 app.Execute("tap go_online_button");
 
-                WaitFor(app, s => Regex.IsMatch(s, "#userMenu(\\s|$)", RegexOptions.Multiline));
+                WaitFor(app, s => Regex.IsMatch(s, "#userMenu(\\s|$)", RegexOptions.Multiline), 30);
                 Assert.False(app.Shows("MobileOfflineTopWidget"));
-                var sent = Assert.Single(server.Stored("/Transportations")).AsObject();
+                var sent = Assert.Single(Server.Stored("/Transportations")).AsObject();
                 Assert.Equal(12, sent["Amount"].GetValue<double>());
                 Assert.Equal(11, sent["Project"].GetValue<int>());
                 Assert.Equal(51, sent["Product"].GetValue<int>());
@@ -75,20 +48,18 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public async Task ANetworkDropOnTheDashboardOffersOfflineAndGoingOnlineWithoutNetworkStaysOffline()
         {
-            using (var app = AppOnDevice.Start(Device, server.Url))
+            using (var app = SignedIn())
             {
-                LogIn(app);
-
                 // The network goes: the phone reports it and the server no longer answers.
-                await server.StopAsync();
+                await Server.StopAsync();
                 app.SetOnline(false);
-                WaitFor(app, s => Regex.IsMatch(s, "#yesButton(\\s|$)", RegexOptions.Multiline));
+                WaitFor(app, s => Regex.IsMatch(s, "#yesButton(\\s|$)", RegexOptions.Multiline), 30);
                 app.Execute("tap yesButton");
                 Assert.True(app.Shows("MobileOfflineTopWidget"));
 
                 // Going online finds no server: the popup offers to stay offline.
                 app.Execute("tap go_online_button");
-                WaitFor(app, s => Regex.IsMatch(s, "#yesButton(\\s|$)", RegexOptions.Multiline));
+                WaitFor(app, s => Regex.IsMatch(s, "#yesButton(\\s|$)", RegexOptions.Multiline), 30);
                 app.Execute("tap yesButton");
                 Assert.True(app.Shows("MobileOfflineTopWidget"));
                 Assert.False(app.Shows("syncProgressBar"));
@@ -98,15 +69,14 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public async Task AfterARestartOfflineTheAppRegistersIntoItsQueueWithoutTheServer()
         {
-            using (var app = AppOnDevice.Start(Device, server.Url))
+            using (var app = SignedIn())
             {
-                LogIn(app);
                 GoOffline(app);
             }
 
-            var url = server.Url;
-            await server.StopAsync();
-            using (var app = AppOnDevice.Start(Device, url))
+            var url = Server.Url;
+            await Server.StopAsync();
+            using (var app = AppOnDevice.Start(DeviceFolder, url))
             {
                 Assert.Equal("MainPage", app.Activity());
                 Assert.True(app.Shows("MobileOfflineTopWidget"));
@@ -125,15 +95,14 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void OfflineLongerThanTheAllowedDaysIsOverdueAndKeepsOnlyTheOverviews()
         {
-            using (var app = AppOnDevice.Start(Device, server.Url))
+            using (var app = SignedIn())
             {
-                LogIn(app);
                 GoOffline(app);
             }
 
             // The demo company allows 7 days offline: the 7th day is still Offline.
             MoveOfflineStartBack(TimeSpan.FromDays(6));
-            using (var app = AppOnDevice.Start(Device, server.Url))
+            using (var app = Start())
             {
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
@@ -143,7 +112,7 @@ namespace MidaTo.Tests.Jobs
             }
 
             MoveOfflineStartBack(TimeSpan.FromDays(1));
-            using (var app = AppOnDevice.Start(Device, server.Url))
+            using (var app = Start())
             {
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
@@ -153,15 +122,6 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("\"Transportations\"", screen);
                 Assert.DoesNotContain("\"Register transportation\"", screen);
             }
-        }
-
-        private static void LogIn(AppOnDevice app)
-        {
-            app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
-            app.Execute("tap loginButton");
-            Assert.Equal("MainPage", app.Activity());
         }
 
         /// <summary>
@@ -189,28 +149,11 @@ namespace MidaTo.Tests.Jobs
             app.Execute("type AmountSection/valueEditText " + amount);
             app.Execute("tap SaveButton");
 
-            WaitFor(app, s => s.Contains("\"TransportationSaved\""));
+            WaitFor(app, s => s.Contains("\"TransportationSaved\""), 30);
 
             // The follow-up popup's last choice, Close.
             app.Execute("tap buttonsSection/itemView");
-            WaitFor(app, s => !s.Contains("\"TransportationSaved\""));
-        }
-
-        /// <summary>
-        /// The number of the row of a list on screen that shows the given text.
-        /// </summary>
-
-        /// <summary>
-        /// Waits for what the app shows after a delayed post (a popup after a save, the dashboard after a sync).
-        /// </summary>
-        private static void WaitFor(AppOnDevice app, Func<string, bool> shown)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!shown(app.Screen()))
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "not shown:\n" + app.Screen());
-                Thread.Sleep(100);
-            }
+            WaitFor(app, s => !s.Contains("\"TransportationSaved\""), 30);
         }
 
         /// <summary>
@@ -218,7 +161,7 @@ namespace MidaTo.Tests.Jobs
         /// </summary>
         private void MoveOfflineStartBack(TimeSpan time)
         {
-            var file = Path.Combine(Device, "shared_prefs", "AppConfig.xml");
+            var file = Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml");
             var text = File.ReadAllText(file);
             text = Regex.Replace(text, "(name=\"OfflineStartDate\" value=\")(\\d+)", m => m.Groups[1].Value + (long.Parse(m.Groups[2].Value) - time.Ticks));
             File.WriteAllText(file, text);
@@ -226,7 +169,7 @@ namespace MidaTo.Tests.Jobs
 
         private QueuedRow[] QueuedRows()
         {
-            using (var database = new SQLiteConnection(Path.Combine(Device, "databases", "MidaTo.db3"), SQLiteOpenFlags.ReadOnly))
+            using (var database = new SQLiteConnection(Path.Combine(DeviceFolder, "databases", "MidaTo.db3"), SQLiteOpenFlags.ReadOnly))
             {
                 return database.Query<QueuedRow>("SELECT TypeDescriptor, Json FROM RegistrationItemDTOBase").ToArray();
             }

@@ -1,11 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
-    using System;
-    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
-    using System.Threading.Tasks;
-    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
@@ -14,29 +10,8 @@ namespace MidaTo.Tests.Jobs
     /// a valid e-mail address.
     /// </summary>
     [Collection("Device")]
-    public sealed class ProfileTests : IAsyncLifetime
+    public sealed class ProfileTests : MenuJobTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-profile-" + Guid.NewGuid().ToString("N"));
-        private BackendServer server;
-
-        public async Task InitializeAsync()
-        {
-            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
-            await server.StartAsync(0);
-        }
-
-        public async Task DisposeAsync()
-        {
-            await server.StopAsync();
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void AnEditedProfileIsStoredByTheServerAndShownAgain()
         {
@@ -51,7 +26,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type Mobile_Edit 98765432");
                 app.Execute("tap SaveButton");
 
-                var profile = server.Stored("/User").OfType<JsonObject>().Single();
+                var profile = Server.Stored("/User").OfType<JsonObject>().Single();
                 Assert.Equal("Dana Demo", profile["Name"].ToString());
                 Assert.Equal("98765432", profile["PhoneNumber"].ToString());
                 Assert.Equal("demo@demo-company.example", profile["Email"].ToString());
@@ -78,7 +53,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
                 Assert.Contains("\"DoesNotSeemToBeValid\"", app.Screen());
 
-                Assert.Null(server.Stored("/User"));
+                Assert.Null(Server.Stored("/User"));
             }
         }
 
@@ -96,8 +71,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
 
                 Assert.Contains("\"PasswordsDoNotMatch\"", app.Screen());
-                Assert.Null(server.Stored("/UserPassword/UpdatePassword"));
-                Assert.Null(server.Stored("/User"));
+                Assert.Null(Server.Stored("/UserPassword/UpdatePassword"));
+                Assert.Null(Server.Stored("/User"));
             }
         }
 
@@ -109,17 +84,6 @@ namespace MidaTo.Tests.Jobs
             app.Execute("tap profile_sector");
             app.Execute("tap userMenu 0");
             Assert.Contains("#User_Profile_Page_Header", app.Screen());
-        }
-
-        private AppOnDevice SignedIn()
-        {
-            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
-            app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
-            app.Execute("tap loginButton");
-            Assert.Equal("MainPage", app.Activity());
-            return app;
         }
     }
 }

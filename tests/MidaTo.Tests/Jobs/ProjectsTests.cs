@@ -1,13 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
-    using System;
-    using System.Diagnostics;
-    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
-    using System.Threading;
-    using System.Threading.Tasks;
-    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
@@ -16,35 +10,14 @@ namespace MidaTo.Tests.Jobs
     /// project needs a name and a number.
     /// </summary>
     [Collection("Device")]
-    public sealed class ProjectsTests : IAsyncLifetime
+    public sealed class ProjectsTests : MenuJobTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-projects-" + Guid.NewGuid().ToString("N"));
-        private BackendServer server;
-
-        public async Task InitializeAsync()
-        {
-            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
-            await server.StartAsync(0);
-        }
-
-        public async Task DisposeAsync()
-        {
-            await server.StopAsync();
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void AProjectTheServerHoldsIsListedAndOpensWithItsDetails()
         {
             using (var app = SignedIn())
             {
-                OpenProjectsMenuItem(app, "Project overview");
+                OpenMenuItem(app, "Projects", "Project overview");
 
                 var list = app.Screen();
                 Assert.Contains("#theView_text \"Harbour road\"", list);
@@ -65,7 +38,7 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
-                OpenProjectsMenuItem(app, "New project");
+                OpenMenuItem(app, "Projects", "New project");
                 Assert.Contains("#HeaderTextView \"ProjectNew\"", app.Screen());
                 Assert.Contains("#ValueEditText \"P-201\"", app.Screen());
 
@@ -74,7 +47,7 @@ namespace MidaTo.Tests.Jobs
 
                 // The notice follows the save after a short delay.
                 WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"ProjectSaved\""));
-                var saved = server.Stored("/Projects").OfType<JsonObject>().Single(p => p["Name"]?.ToString() == "Canal bridge");
+                var saved = Server.Stored("/Projects").OfType<JsonObject>().Single(p => p["Name"]?.ToString() == "Canal bridge");
                 Assert.Equal("P-201", saved["Number"].ToString());
                 Assert.True(saved["IsActive"].GetValue<bool>());
 
@@ -92,7 +65,7 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
-                OpenProjectsMenuItem(app, "New project");
+                OpenMenuItem(app, "Projects", "New project");
 
                 app.Execute("tap SaveButton");
                 Assert.Contains("#layoutToasterTxtHeader \"Projecterror2\"", app.Screen());
@@ -103,41 +76,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
                 Assert.Contains("#layoutToasterTxtHeader \"Projecterror3\"", app.Screen());
 
-                Assert.Null(server.Stored("/Projects"));
-            }
-        }
-
-        /// <summary>
-        /// Opens the left menu, the Projects group and its item <paramref name="item"/>.
-        /// </summary>
-        private static void OpenProjectsMenuItem(AppOnDevice app, string item)
-        {
-            app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Projects"));
-            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", item));
-        }
-
-        private AppOnDevice SignedIn()
-        {
-            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
-            app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
-            app.Execute("tap loginButton");
-            Assert.Equal("MainPage", app.Activity());
-            return app;
-        }
-
-        /// <summary>
-        /// Waits (up to ten seconds) for something that follows a delay on the device, such as a notice that closes itself.
-        /// </summary>
-        private static void WaitFor(AppOnDevice app, Func<string, bool> shown)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!shown(app.Screen()))
-            {
-                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10), "not shown in time:\n" + app.Screen());
-                Thread.Sleep(100);
+                Assert.Null(Server.Stored("/Projects"));
             }
         }
     }

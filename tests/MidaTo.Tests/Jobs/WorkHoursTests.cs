@@ -1,13 +1,11 @@
 namespace MidaTo.Tests.Jobs
 {
     using System;
-    using System.IO;
     using System.Linq;
     using System.Net.Http;
     using System.Text;
     using System.Text.Json.Nodes;
     using System.Threading.Tasks;
-    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
@@ -15,35 +13,14 @@ namespace MidaTo.Tests.Jobs
     /// review them in the week overview (menu 103); then the rules the registration rests on.
     /// </summary>
     [Collection("Device")]
-    public sealed class WorkHoursTests : IAsyncLifetime
+    public sealed class WorkHoursTests : MenuJobTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-hours-" + Guid.NewGuid().ToString("N"));
-        private BackendServer server;
-
-        public async Task InitializeAsync()
-        {
-            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
-            await server.StartAsync(0);
-        }
-
-        public async Task DisposeAsync()
-        {
-            await server.StopAsync();
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
-        }
-
         [Fact]
         public void ARegistrationTypedInThePageLandsInTheServer()
         {
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Register hours");
+                OpenMenuItem(app, "Work hours", "Register hours");
                 Assert.Contains("\"HourRegistrationNew\"", app.Screen());
 
                 app.Execute("tap projectSection/stack_row_view");
@@ -60,7 +37,7 @@ namespace MidaTo.Tests.Jobs
 
                 // Saved: the follow-up popup offers what to register next (the menu has transportations too).
                 WaitFor(app, "#buttonsSection");
-                var kept = Assert.Single(server.Stored("/WorkHour")).AsObject();
+                var kept = Assert.Single(Server.Stored("/WorkHour")).AsObject();
                 Assert.Equal(12, (int)kept["Project"]["Id"]);
                 Assert.Equal(21, (int)kept["WorkDescription"]["Id"]);
                 Assert.Equal("08:00:00", (string)kept["TimeFrom"]);
@@ -74,9 +51,9 @@ namespace MidaTo.Tests.Jobs
         {
             await RegisterElsewhereAsync(DateTime.Today, "07:30:00", "15:00:00");
 
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Hours overview");
+                OpenMenuItem(app, "Work hours", "Hours overview");
                 app.Execute("tap overviewListView 0");
                 app.Execute("tap overviewDayLinerLayout");
 
@@ -92,9 +69,9 @@ namespace MidaTo.Tests.Jobs
         {
             await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00");
 
-            using (var app = LoggedIn())
+            using (var app = SignedIn())
             {
-                OpenMenu(app, "Register hours");
+                OpenMenuItem(app, "Work hours", "Register hours");
 
                 // No end time yet (RegistrationRules: TimeTo below zero).
                 app.Execute("tap saveButton");
@@ -111,58 +88,8 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
 
                 Assert.Contains("\"HourRegistrationNew\"", app.Screen());
-                Assert.Single(server.Stored("/WorkHour"));
+                Assert.Single(Server.Stored("/WorkHour"));
             }
-        }
-
-        /// <summary>
-        /// Starts the app on a fresh data folder and logs in as the demo user.
-        /// </summary>
-        private AppOnDevice LoggedIn()
-        {
-            var app = AppOnDevice.Start(Path.Combine(folder, "device"), server.Url);
-            app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
-            app.Execute("tap loginButton");
-            Assert.Equal("MainPage", app.Activity());
-            return app;
-        }
-
-        /// <summary>
-        /// Opens the left menu, the "Work hours" group, and its item <paramref name="item"/>.
-        /// </summary>
-        private static void OpenMenu(AppOnDevice app, string item)
-        {
-            app.Execute("tap menu_sector");
-            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Work hours"));
-            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", item));
-        }
-
-        /// <summary>
-        /// Waits until the screen shows <paramref name="text"/> (the answer of the server may take a moment).
-        /// </summary>
-        private static void WaitFor(AppOnDevice app, string text)
-        {
-            for (var waited = 0; !app.Screen().Contains(text) && waited < 5000; waited += 100)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
-
-            Assert.Contains(text, app.Screen());
-        }
-
-        /// <summary>
-        /// Waits, as a user does, until the toaster has closed by itself (it stays two seconds).
-        /// </summary>
-        private static void WaitForToasterToClose(AppOnDevice app)
-        {
-            for (var waited = 0; app.Shows("layoutToasterTxtHeader") && waited < 5000; waited += 250)
-            {
-                System.Threading.Thread.Sleep(250);
-            }
-
-            Assert.False(app.Shows("layoutToasterTxtHeader"));
         }
 
         /// <summary>
@@ -170,7 +97,7 @@ namespace MidaTo.Tests.Jobs
         /// </summary>
         private async Task RegisterElsewhereAsync(DateTime date, string from, string to)
         {
-            using (var http = new HttpClient { BaseAddress = new Uri(server.Url) })
+            using (var http = new HttpClient { BaseAddress = new Uri(Server.Url) })
             {
                 var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
                 var token = (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"];
