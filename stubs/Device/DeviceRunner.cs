@@ -96,8 +96,22 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "network":
+                        SetOnline((parts.Length > 1 && parts[1] == "on").ToString());
+                        return string.Empty;
+                    case "gps":
+                        if (parts.Length < 3)
+                        {
+                            return "usage: gps LATITUDE LONGITUDE";
+                        }
+
+                        ApplicationHost.Invoke(() => global::Android.Locations.LocationManager.SetLocation(
+                            double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture),
+                            double.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
