@@ -61,6 +61,23 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void AnAbsenceWithoutItsEndTimeStaysOnThePhoneWithTheRulesMessage()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app, "Register absence");
+                Assert.Contains("#page_absenceRegistration_fromToTextView \"08:00 - NotSet\"", app.Screen());
+
+                // No end time yet (RegistrationRules: TimeTo below zero).
+                app.Execute("tap page_absenceRegistration_saveButton");
+
+                Assert.Contains("#layoutToasterTxtHeader \"Error34\"", app.Screen());
+                Assert.Contains("\"AbsenceRegistrationNew\"", app.Screen());
+                Assert.Null(server.Stored("/WorkHour"));
+            }
+        }
+
         /// <summary>
         /// Starts the app on a fresh data folder and logs in as the demo user.
         /// </summary>
