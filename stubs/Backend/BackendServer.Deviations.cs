@@ -22,7 +22,7 @@ namespace MidaTo.Backend
         [Route("POST", "/Deviations")]
         private JsonNode SaveDeviation(string path, JsonNode body)
         {
-            var kept = Keep("/Deviations", body);
+            var kept = Keep("/Deviations", body).AsObject();
             return new JsonObject
             {
                 ["Id"] = DeviationSaveSuccess,
