@@ -61,11 +61,7 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("tap saveButton");
 
-                for (var waited = 0; server.Stored("/Deviations") == null && waited < 5000; waited += 100)
-                {
-                    Thread.Sleep(100);
-                }
-
+                WaitFor(app, "#layoutToasterTxtHeader \"DeviationSaved\"");
                 var kept = Assert.Single(server.Stored("/Deviations")).AsObject();
                 Assert.Equal(11, (int)kept["ProjectId"]);
                 Assert.Equal(2, (int)kept["ReasonId"]);
@@ -73,6 +69,21 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(3, (int)kept["SeverityId"]);
                 Assert.Equal("Cracked railing", (string)kept["Topic"]);
                 Assert.Equal("The railing on the east side is cracked", (string)kept["Description"]);
+            }
+        }
+
+        [Fact]
+        public void ADeviationWithoutAProjectIsNotSent()
+        {
+            using (var app = LoggedIn())
+            {
+                OpenMenu(app);
+                app.Execute("type topicSection/valueEditText Cracked railing");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"Deviationerror1\"");
+                Assert.True(app.Shows("saveButton"));
+                Assert.Null(server.Stored("/Deviations"));
             }
         }
 
@@ -98,6 +109,19 @@ namespace MidaTo.Tests.Jobs
             app.Execute("tap menu_sector");
             app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Deviations"));
             app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Report a deviation"));
+        }
+
+        /// <summary>
+        /// Waits, as a user does, until the screen shows <paramref name="text"/> (a toaster comes a moment after a save).
+        /// </summary>
+        private static void WaitFor(AppOnDevice app, string text)
+        {
+            for (var waited = 0; !app.Screen().Contains(text) && waited < 5000; waited += 100)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.Contains(text, app.Screen());
         }
     }
 }
