@@ -2,8 +2,10 @@
 // /GoodsProductions and /GoodsConsumptions keep the registration the app writes (GoodsTransportationWriter,
 // GoodsProductionsWriter, GoodsConsumptionsWriter) and answer SaveGoodsRegistrationResult {Id: 1000, Message,
 // Result: [{Id}]}, the id it is kept under. The offline sync replays its queue through these.
+// GET /Goods/HasBarcode answers a bare true/false (OnlineDataManager.GetCompanyHasBarcode bool.Parses the body).
 namespace MidaTo.Backend
 {
+    using System.Linq;
     using System.Text.Json.Nodes;
 
     /// <summary>
@@ -31,6 +33,16 @@ namespace MidaTo.Backend
                 ["Message"] = null,
                 ["Result"] = new JsonArray(new JsonObject { ["Id"] = kept?["Id"]?.DeepClone() }),
             };
+        }
+
+        /// <summary>
+        /// GET /Goods/HasBarcode: whether any goods item kept (or seeded) under /Goods has a barcode.
+        /// </summary>
+        [Route("GET", "/Goods/HasBarcode")]
+        private JsonNode GetCompanyHasBarcode(string path, JsonNode body)
+        {
+            var goods = Read("/Goods") as JsonArray ?? new JsonArray();
+            return JsonValue.Create(goods.OfType<JsonObject>().Any(g => !string.IsNullOrEmpty(g["Barcode"]?.ToString())));
         }
 
         #endregion
