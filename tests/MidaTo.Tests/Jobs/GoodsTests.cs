@@ -1,0 +1,80 @@
+namespace MidaTo.Tests.Jobs
+{
+    using System;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
+    using Xunit;
+
+    /// <summary>
+    /// Goods (job F1): the user, online, registers a transportation of goods from the left menu (Goods, then
+    /// Register transportation) and it is saved on the server.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class GoodsTests : IAsyncLifetime
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "midato-goods-" + Guid.NewGuid().ToString("N"));
+        private BackendServer server;
+
+        private string Device => Path.Combine(folder, "device");
+
+        public async Task InitializeAsync()
+        {
+            server = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(folder, "backend"));
+            await server.StartAsync(0);
+        }
+
+        public async Task DisposeAsync()
+        {
+            await server.StopAsync();
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void ATransportationRegisteredOnlineIsSavedOnTheServer()
+        {
+            using (var app = AppOnDevice.Start(Device, server.Url))
+            {
+                app.Execute("tap loginButton");
+                app.Execute("type usernameEditText demo");
+                app.Execute("type passwordEditText demo123");
+                app.Execute("tap loginButton");
+                Assert.Equal("MainPage", app.Activity());
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
+                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Register transportation"));
+                Assert.True(app.Shows("AmountSection"), app.Screen());
+
+                app.Execute("tap VehicleSection/stack_row_view");
+                app.Execute("tap template_list " + app.RowOf("template_list", "Truck 12"));
+                app.Execute("type AmountSection/valueEditText 7");
+                app.Execute("tap SaveButton");
+
+                WaitFor(app, s => s.Contains("\"TransportationSaved\""));
+                var sent = Assert.Single(server.Stored("/Transportations")).AsObject();
+                Assert.Equal(7, sent["Amount"].GetValue<double>());
+                Assert.Equal(21, sent["Vehicle"].GetValue<int>());
+                Assert.False(sent["Offline"].GetValue<bool>());
+            }
+        }
+
+        private static void WaitFor(AppOnDevice app, Func<string, bool> shown)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!shown(app.Screen()))
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "not shown:\n" + app.Screen());
+                Thread.Sleep(100);
+            }
+        }
+    }
+}
