@@ -10,7 +10,7 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// Goods (job F1): the user, online, registers a transportation of goods from the left menu (Goods, then
-    /// Register transportation) and it is saved on the server.
+    /// Register transportation) and it is saved on the server and listed in the transportations overview.
     /// </summary>
     [Collection("Device")]
     public sealed class GoodsTests : IAsyncLifetime
@@ -64,6 +64,15 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(7, sent["Amount"].GetValue<double>());
                 Assert.Equal(21, sent["Vehicle"].GetValue<int>());
                 Assert.False(sent["Offline"].GetValue<bool>());
+
+                // The follow-up popup's last choice, Close; then the transportations overview lists it.
+                app.Execute("tap buttonsSection/itemView");
+                WaitFor(app, s => !s.Contains("\"TransportationSaved\""));
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Transportations"));
+                WaitFor(app, s => s.Contains("MidaToOverviewTransportationView"));
+                Assert.Equal(0, app.RowOf("ListView", "7 t"));
+                Assert.Contains("#machine \"Truck 12\"", app.Screen());
             }
         }
 
