@@ -10,7 +10,8 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// Goods (job F1): the user, online, registers a transportation of goods from the left menu (Goods, then
-    /// Register transportation) and it is saved on the server and listed in the transportations overview.
+    /// Register transportation) and it is saved on the server and listed in the transportations overview. Then the rule it rests on:
+    /// a transportation without a vehicle is refused.
     /// </summary>
     [Collection("Device")]
     public sealed class GoodsTests : IAsyncLifetime
@@ -43,16 +44,8 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = AppOnDevice.Start(Device, server.Url))
             {
-                app.Execute("tap loginButton");
-                app.Execute("type usernameEditText demo");
-                app.Execute("type passwordEditText demo123");
-                app.Execute("tap loginButton");
-                Assert.Equal("MainPage", app.Activity());
-
-                app.Execute("tap menu_sector");
-                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
-                app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Register transportation"));
-                Assert.True(app.Shows("AmountSection"), app.Screen());
+                LogIn(app);
+                OpenRegistration(app);
 
                 app.Execute("tap VehicleSection/stack_row_view");
                 app.Execute("tap template_list " + app.RowOf("template_list", "Truck 12"));
@@ -74,6 +67,40 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(0, app.RowOf("ListView", "7 t"));
                 Assert.Contains("#machine \"Truck 12\"", app.Screen());
             }
+        }
+
+        [Fact]
+        public void ATransportationWithoutAVehicleIsRefusedAndNotSent()
+        {
+            using (var app = AppOnDevice.Start(Device, server.Url))
+            {
+                LogIn(app);
+                OpenRegistration(app);
+
+                app.Execute("type AmountSection/valueEditText 7");
+                app.Execute("tap SaveButton");
+
+                Assert.Contains("#layoutToasterTxtHeader \"GoodsError17\"", app.Screen());
+                Assert.True(app.Shows("AmountSection"));
+                Assert.Null(server.Stored("/Transportations"));
+            }
+        }
+
+        private static void LogIn(AppOnDevice app)
+        {
+            app.Execute("tap loginButton");
+            app.Execute("type usernameEditText demo");
+            app.Execute("type passwordEditText demo123");
+            app.Execute("tap loginButton");
+            Assert.Equal("MainPage", app.Activity());
+        }
+
+        private static void OpenRegistration(AppOnDevice app)
+        {
+            app.Execute("tap menu_sector");
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
+            app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Register transportation"));
+            Assert.True(app.Shows("AmountSection"));
         }
 
         private static void WaitFor(AppOnDevice app, Func<string, bool> shown)
