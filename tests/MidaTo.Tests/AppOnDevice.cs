@@ -6,6 +6,7 @@ namespace MidaTo.Tests
     using System.Reflection;
     using System.Runtime.Loader;
     using System.Text.RegularExpressions;
+    using System.Xml.Linq;
 
     /// <summary>
     /// The app on the device stand-in, started as a phone starts it: in a fresh process image of its own
@@ -38,6 +39,23 @@ namespace MidaTo.Tests
         public static AppOnDevice Start(string dataFolder, string serverUrl)
         {
             return new AppOnDevice(dataFolder, serverUrl);
+        }
+
+        /// <summary>
+        /// The text the app shows for a string key: its resource in Resources/values/strings.xml, or the key itself
+        /// where there is none (as LocalizationManager.Translate answers).
+        /// </summary>
+        public static string Text(string key)
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "003_MidaTo", "Resources", "values", "strings.xml")))
+            {
+                dir = dir.Parent;
+            }
+
+            var strings = XDocument.Load(Path.Combine(dir.FullName, "003_MidaTo", "Resources", "values", "strings.xml"));
+            var text = strings.Root.Elements("string").FirstOrDefault(e => (string)e.Attribute("name") == key)?.Value;
+            return text == null ? key : text.Replace("\\'", "'").Replace("\\\"", "\"");
         }
 
         /// <summary>
