@@ -39,7 +39,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = LoggedIn())
             {
                 OpenMenu(app, "Register absence");
-                Assert.Contains("\"AbsenceRegistrationNew\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("AbsenceRegistrationNew") + "\"", app.Screen());
 
                 app.Execute("tap page_absenceRegistration_salaryTypeSection");
                 app.Execute("tap listView " + app.RowOf("listView", "Holiday"));
@@ -51,7 +51,7 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("tap page_absenceRegistration_saveButton");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"AbsenceSaved\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("AbsenceSaved") + "\"");
                 var kept = Assert.Single(server.Stored("/WorkHour")).AsObject();
                 Assert.True((bool)kept["IsAbsence"]);
                 Assert.Equal(42, (int)kept["Wage"]["Id"]);
@@ -67,13 +67,13 @@ namespace MidaTo.Tests.Jobs
             using (var app = LoggedIn())
             {
                 OpenMenu(app, "Register absence");
-                Assert.Contains("#page_absenceRegistration_fromToTextView \"08:00 - NotSet\"", app.Screen());
+                Assert.Contains("#page_absenceRegistration_fromToTextView \"08:00 - " + AppOnDevice.Text("NotSet") + "\"", app.Screen());
 
                 // No end time yet (RegistrationRules: TimeTo below zero).
                 app.Execute("tap page_absenceRegistration_saveButton");
 
-                Assert.Contains("#layoutToasterTxtHeader \"Error34\"", app.Screen());
-                Assert.Contains("\"AbsenceRegistrationNew\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error34") + "\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("AbsenceRegistrationNew") + "\"", app.Screen());
                 Assert.Null(server.Stored("/WorkHour"));
             }
         }

@@ -61,7 +61,7 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("tap saveButton");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"DeviationSaved\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("DeviationSaved") + "\"");
                 var kept = Assert.Single(server.Stored("/Deviations")).AsObject();
                 Assert.Equal(11, (int)kept["ProjectId"]);
                 Assert.Equal(2, (int)kept["ReasonId"]);
@@ -81,7 +81,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type topicSection/valueEditText Cracked railing");
                 app.Execute("tap saveButton");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"Deviationerror1\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Deviationerror1") + "\"");
                 Assert.True(app.Shows("saveButton"));
                 Assert.Null(server.Stored("/Deviations"));
             }

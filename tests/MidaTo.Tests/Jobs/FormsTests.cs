@@ -20,7 +20,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenFormsMenuItem(app, "New form");
-                Assert.Contains("#header_section \"SelectCategory\"", app.Screen());
+                Assert.Contains("#header_section \"" + AppOnDevice.Text("SelectCategory") + "\"", app.Screen());
                 Assert.Contains("#name \"Safety\"", app.Screen());
 
                 app.Execute("tap listView 0");
@@ -38,7 +38,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#field_value_tv \"Bridge repair\"", app.Screen());
                 app.Execute("tap saveButton");
 
-                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"FormSubmitted\""));
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\""));
                 var saved = Server.Stored("/Forms").OfType<JsonObject>().Single();
                 Assert.Equal(10, (int)saved["DefFormId"]);
                 Assert.Equal(1, (int)saved["ModuleId"]);
@@ -62,7 +62,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap projectSection/stack_row_view");
                 app.Execute("tap listView 1");
                 app.Execute("tap saveButton");
-                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"FormSubmitted\""));
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\""));
 
                 OpenFormsMenuItem(app, "Submitted forms");
                 var list = app.Screen();
@@ -92,7 +92,7 @@ namespace MidaTo.Tests.Jobs
                 // The required answer given, the project not chosen.
                 app.Execute("type dynamicSection/value Cracked kerb at the gate");
                 app.Execute("tap saveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"FormError5\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormError5") + "\"", app.Screen());
                 WaitFor(app, s => !s.Contains("#layoutToasterTxtHeader"));
 
                 // The project chosen, the required answer emptied; the optional one was never given.
@@ -100,7 +100,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView 1");
                 app.Execute("type dynamicSection/value ");
                 app.Execute("tap saveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"FormError7\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormError7") + "\"", app.Screen());
 
                 Assert.Null(Server.Stored("/Forms"));
             }

@@ -52,7 +52,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type AmountSection/valueEditText 7");
                 app.Execute("tap SaveButton");
 
-                WaitFor(app, s => s.Contains("\"TransportationSaved\""));
+                WaitFor(app, s => s.Contains("\"" + AppOnDevice.Text("TransportationSaved") + "\""));
                 var sent = Assert.Single(server.Stored("/Transportations")).AsObject();
                 Assert.Equal(7, sent["Amount"].GetValue<double>());
                 Assert.Equal(21, sent["Vehicle"].GetValue<int>());
@@ -60,7 +60,7 @@ namespace MidaTo.Tests.Jobs
 
                 // The follow-up popup's last choice, Close; then the transportations overview lists it.
                 app.Execute("tap buttonsSection/itemView");
-                WaitFor(app, s => !s.Contains("\"TransportationSaved\""));
+                WaitFor(app, s => !s.Contains("\"" + AppOnDevice.Text("TransportationSaved") + "\""));
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Transportations"));
                 WaitFor(app, s => s.Contains("MidaToOverviewTransportationView"));
@@ -80,7 +80,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type AmountSection/valueEditText 7");
                 app.Execute("tap SaveButton");
 
-                Assert.Contains("#layoutToasterTxtHeader \"GoodsError17\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("GoodsError17") + "\"", app.Screen());
                 Assert.True(app.Shows("AmountSection"));
                 Assert.Null(server.Stored("/Transportations"));
             }

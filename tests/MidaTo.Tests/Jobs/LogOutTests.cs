@@ -17,14 +17,14 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenUserMenuItem(app, "Log off");
-                Assert.Contains("\"AreYouSureYouWantToLogOut\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("AreYouSureYouWantToLogOut") + "\"", app.Screen());
 
                 app.Execute("tap button1");
 
                 Assert.Equal("LoginPage", app.Activity());
                 var screen = app.Screen();
                 Assert.Contains("#usernameEditText \"demo\"", screen);
-                Assert.Matches("#passwordEditText\\s*\\n", screen);
+                Assert.Matches("#passwordEditText( hint=\"[^\"]*\")?\\s*\\n", screen);
             }
 
             var preferences = File.ReadAllText(Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml"));

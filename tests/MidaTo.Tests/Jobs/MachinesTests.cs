@@ -72,7 +72,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap reports_machines_fault_new_page_can_not_be_used_field/midatocheckbox_value");
                 app.Execute("tap reports_machines_fault_new_page_save");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"ReportSaved\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ReportSaved") + "\"");
                 var kept = Assert.Single(Server.Stored("/Machines/FaultReports")).AsObject();
                 Assert.Equal(32, (int)kept["Machine"]["Id"]);
                 var code = Assert.Single(kept["ErrorCodes"].AsArray());
@@ -110,7 +110,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type hours_used_singleline_edit/valueEditText 1200");
                 app.Execute("tap save_button");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"Saved\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Saved") + "\"");
                 var kept = Assert.Single(Server.Stored("/Machines/Remarks")).AsObject();
                 Assert.Equal(41, (int)kept["Machine"]["Id"]);
                 Assert.Equal("Weekly service", (string)kept["Subject"]);
@@ -185,7 +185,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value Something is wrong");
                 app.Execute("tap reports_machines_fault_new_page_save");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError10\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError10") + "\"");
                 Assert.True(app.Shows("reports_machines_fault_new_page_save"));
                 Assert.Null(Server.Stored("/Machines/FaultReports"));
             }
@@ -199,19 +199,19 @@ namespace MidaTo.Tests.Jobs
                 OpenMenuItem(app, "Machines", "Machine log");
 
                 app.Execute("tap save_button");
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError12\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError12") + "\"");
                 WaitForToasterToClose(app);
 
                 app.Execute("type topic_select_section/midatoedittext_value Weekly service");
                 app.Execute("tap save_button");
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError13\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError13") + "\"");
                 WaitForToasterToClose(app);
 
                 app.Execute("tap work_done_section/stack_row_view");
                 app.Execute("tap listView " + app.RowOf("listView", "Greasing"));
                 app.Execute("tap okPanel");
                 app.Execute("tap save_button");
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError9\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError9") + "\"");
 
                 Assert.Null(Server.Stored("/Machines/Remarks"));
             }

@@ -107,7 +107,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
 
-                Assert.DoesNotContain("\"OfflinePeriodExpired\"", app.Screen());
+                Assert.DoesNotContain("\"" + AppOnDevice.Text("OfflinePeriodExpired") + "\"", app.Screen());
                 Assert.Contains("\"Register transportation\"", app.Screen());
             }
 
@@ -118,7 +118,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));
 
                 var screen = app.Screen();
-                Assert.Contains("\"OfflinePeriodExpired\"", screen);
+                Assert.Contains("\"" + AppOnDevice.Text("OfflinePeriodExpired") + "\"", screen);
                 Assert.Contains("\"Transportations\"", screen);
                 Assert.DoesNotContain("\"Register transportation\"", screen);
             }
@@ -149,11 +149,11 @@ namespace MidaTo.Tests.Jobs
             app.Execute("type AmountSection/valueEditText " + amount);
             app.Execute("tap SaveButton");
 
-            WaitFor(app, s => s.Contains("\"TransportationSaved\""), 30);
+            WaitFor(app, s => s.Contains("\"" + AppOnDevice.Text("TransportationSaved") + "\""), 30);
 
             // The follow-up popup's last choice, Close.
             app.Execute("tap buttonsSection/itemView");
-            WaitFor(app, s => !s.Contains("\"TransportationSaved\""), 30);
+            WaitFor(app, s => !s.Contains("\"" + AppOnDevice.Text("TransportationSaved") + "\""), 30);
         }
 
         /// <summary>

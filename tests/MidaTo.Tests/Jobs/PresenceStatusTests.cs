@@ -22,7 +22,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenStatusPage(app);
-                Assert.Contains("#changeStatusPage_txtBoxPreviousStatus \"None\"", app.Screen());
+                Assert.Contains("#changeStatusPage_txtBoxPreviousStatus \"" + AppOnDevice.Text("None") + "\"", app.Screen());
                 Assert.Contains("#field_value_tv \"" + project["Name"] + "\"", app.Screen());
 
                 ChooseStatus(app, "Holiday");
@@ -30,7 +30,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type changeStatusPage_Comment/midatoedittext_value Back on Monday");
                 app.Execute("tap changeStatusPage_SaveButton");
 
-                var screen = WaitFor(app, "#layoutToasterTxtHeader \"Updated\"");
+                var screen = WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Updated") + "\"");
                 Assert.Contains("#changeStatusPage_txtBoxPreviousStatus \"Holiday\"", screen);
                 var status = Server.Stored("/Status").OfType<JsonObject>().Single();
                 Assert.Equal(3, (int)status["StatusId"]);
@@ -45,7 +45,7 @@ namespace MidaTo.Tests.Jobs
                 OpenStatusPage(app);
                 var screen = app.Screen();
                 Assert.Contains("#changeStatusPage_txtBoxPreviousStatus \"Holiday\"", screen);
-                Assert.Contains("#changeStatusPage_txtBoxPreviousValidUntil \"ValidUntil " + DateTime.Today.AddDays(3).ToString("dd.MM.yyyy"), screen);
+                Assert.Contains("#changeStatusPage_txtBoxPreviousValidUntil \"" + AppOnDevice.Text("ValidUntil") + " " + DateTime.Today.AddDays(3).ToString("dd.MM.yyyy"), screen);
             }
         }
 
@@ -58,7 +58,7 @@ namespace MidaTo.Tests.Jobs
                 ChooseStatus(app, "Sick");
                 app.Execute("tap changeStatusPage_SaveButton");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"StatusError3\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("StatusError3") + "\"");
                 Assert.Null(Server.Stored("/Status"));
             }
         }

@@ -46,12 +46,12 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("type Name_Edit  ");
                 app.Execute("tap SaveButton");
-                Assert.Contains("\"CannotBeEmpty\"", app.Screen());
+                Assert.Contains("\"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Name")) + "\"", app.Screen());
 
                 app.Execute("type Name_Edit Demo User");
                 app.Execute("type Email_Edit demo@localhost");
                 app.Execute("tap SaveButton");
-                Assert.Contains("\"DoesNotSeemToBeValid\"", app.Screen());
+                Assert.Contains("\"" + string.Format(AppOnDevice.Text("DoesNotSeemToBeValid"), AppOnDevice.Text("Email")) + "\"", app.Screen());
 
                 Assert.Null(Server.Stored("/User"));
             }
@@ -70,7 +70,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type ConfirmNewPassword_Edit Winter2026x");
                 app.Execute("tap SaveButton");
 
-                Assert.Contains("\"PasswordsDoNotMatch\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("PasswordsDoNotMatch") + "\"", app.Screen());
                 Assert.Null(Server.Stored("/UserPassword/UpdatePassword"));
                 Assert.Null(Server.Stored("/User"));
             }

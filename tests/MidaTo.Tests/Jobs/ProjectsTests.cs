@@ -27,7 +27,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView " + app.RowOf("listView", "Harbour road"));
 
                 var details = app.Screen();
-                Assert.Contains("#HeaderTextView \"ProjectDetails\"", details);
+                Assert.Contains("#HeaderTextView \"" + AppOnDevice.Text("ProjectDetails") + "\"", details);
                 Assert.Contains("#valueEditText \"Harbour road\"", details);
                 Assert.Contains("#ValueEditText \"P-100\"", details);
             }
@@ -39,14 +39,14 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Projects", "New project");
-                Assert.Contains("#HeaderTextView \"ProjectNew\"", app.Screen());
+                Assert.Contains("#HeaderTextView \"" + AppOnDevice.Text("ProjectNew") + "\"", app.Screen());
                 Assert.Contains("#ValueEditText \"P-201\"", app.Screen());
 
                 app.Execute("type ProjectNameSection/valueEditText Canal bridge");
                 app.Execute("tap SaveButton");
 
                 // The notice follows the save after a short delay.
-                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"ProjectSaved\""));
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("ProjectSaved") + "\""));
                 var saved = Server.Stored("/Projects").OfType<JsonObject>().Single(p => p["Name"]?.ToString() == "Canal bridge");
                 Assert.Equal("P-201", saved["Number"].ToString());
                 Assert.True(saved["IsActive"].GetValue<bool>());
@@ -68,13 +68,13 @@ namespace MidaTo.Tests.Jobs
                 OpenMenuItem(app, "Projects", "New project");
 
                 app.Execute("tap SaveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"Projecterror2\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Projecterror2") + "\"", app.Screen());
                 WaitFor(app, s => !s.Contains("#layoutToasterTxtHeader"));
 
                 app.Execute("type ProjectNameSection/valueEditText Canal bridge");
                 app.Execute("type ProjectNumberSection/ValueEditText  ");
                 app.Execute("tap SaveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"Projecterror3\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Projecterror3") + "\"", app.Screen());
 
                 Assert.Null(Server.Stored("/Projects"));
             }

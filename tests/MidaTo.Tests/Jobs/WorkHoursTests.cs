@@ -21,7 +21,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Work hours", "Register hours");
-                Assert.Contains("\"HourRegistrationNew\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("HourRegistrationNew") + "\"", app.Screen());
 
                 app.Execute("tap projectSection/stack_row_view");
                 app.Execute("tap listView " + app.RowOf("listView", "Road works"));
@@ -31,7 +31,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap activitySection");
                 app.Execute("tap listView " + app.RowOf("listView", "Concrete work"));
                 Assert.Contains("#field_value_tv \"Road works\"", app.Screen());
-                Assert.Contains("#hoursSumTextView \"8 Hrs. (8.00H)\"", app.Screen());
+                Assert.Contains("#hoursSumTextView \"8 " + AppOnDevice.Text("Hrs") + ". (8.00" + AppOnDevice.Text("H") + ")\"", app.Screen());
 
                 app.Execute("tap saveButton");
 
@@ -75,7 +75,7 @@ namespace MidaTo.Tests.Jobs
 
                 // No end time yet (RegistrationRules: TimeTo below zero).
                 app.Execute("tap saveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"Error34\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error34") + "\"", app.Screen());
                 WaitForToasterToClose(app);
 
                 // 08:00-10:00 overlaps the 07:00-12:00 the server holds for the day.
@@ -85,9 +85,9 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
                 Assert.Contains("#fromTextView \"08:00\"", app.Screen());
                 app.Execute("tap saveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error21") + "\"", app.Screen());
 
-                Assert.Contains("\"HourRegistrationNew\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("HourRegistrationNew") + "\"", app.Screen());
                 Assert.Single(Server.Stored("/WorkHour"));
             }
         }
