@@ -44,7 +44,7 @@ namespace MidaTo.Android
             var view = inflater.Inflate(Resource.Layout.layout_forms_subproject_overview_page, null);
 
             headerSection = view.FindViewById<MidaToTextView>(Resource.Id.header_section);
-            listView = view.FindViewById<ListViewWithSearchField>(Resource.Id.listView);
+            listView = view.FindViewById<ListViewWithSearchField>(Resource.Id.list);
 
             Initialize();
             return view;

@@ -31,7 +31,7 @@ namespace MidaTo.Android
 		{
 			View view = inflater.Inflate(Resource.Layout.goods_overview_page, null);
 #pragma warning disable XA0030 // “listView”: Consolidate 'FindViewById' call(s)
-			listView = view.FindViewById<ListViewWithSearchField>(Resource.Id.listView);
+			listView = view.FindViewById<ListViewWithSearchField>(Resource.Id.list);
 #pragma warning restore XA0030 // “listView”: Consolidate 'FindViewById' call(s)
 
 			addButton = view.FindViewById<FrameLayout>(Resource.Id.addButton);

@@ -46,7 +46,7 @@ namespace MidaTo.Android
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.SubProjectOverviewPage, null);
-            listView = view.FindViewById<ListViewWithSearchField>(Resource.Id.listView);
+            listView = view.FindViewById<ListViewWithSearchField>(Resource.Id.list);
             addButton = view.FindViewById<FrameLayout>(Resource.Id.addButton);
 
             // Set before the adapter is built so ContextAwareCollection and the refresh call act

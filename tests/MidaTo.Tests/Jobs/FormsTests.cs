@@ -47,6 +47,11 @@ namespace MidaTo.Tests.Jobs
                 var answers = saved["Elements"].AsArray().OfType<JsonObject>().ToDictionary(e => (int)e["FormControlId"], e => e["TextBoxValue"]?.ToString());
                 Assert.Equal("Cracked kerb at the gate", answers[103]);
                 Assert.Null(answers[102]);
+
+                // When the notice closes, the forms list of the category opens again where it was left.
+                WaitFor(app, s => !s.Contains("#layoutToasterTxtHeader"));
+                Assert.Equal("MainPage", app.Activity());
+                Assert.Contains("#header_section \"Safety\"", app.Screen());
             }
         }
 

@@ -46,7 +46,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             itemsCountTextView = view.FindViewById<MidaToTextView>(MidaTo.Android.Resource.Id.itemsCountTextView);
             addExtParticipantSection = view.FindViewById<LinearLayout>(MidaTo.Android.Resource.Id.addExtParticipantSection);
 
-            listView = view.FindViewById<ListViewWithSearchField>(MidaTo.Android.Resource.Id.listView);
+            listView = view.FindViewById<ListViewWithSearchField>(MidaTo.Android.Resource.Id.list);
             Initialize();
             return view;
         }
