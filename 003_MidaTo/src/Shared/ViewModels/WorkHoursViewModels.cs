@@ -217,7 +217,7 @@ namespace MidaTo.Shared.ViewModels
 
                 // The list is reloaded before the item is reset, while currentItem still describes
                 // the saved entry used below.
-                await GetWorkHoursAsync();
+                await GetWorkHoursAsync(true);
 
                 subsequentOptions.Clear();
                 if (RegistrationRules.Instance.MassTransport)
