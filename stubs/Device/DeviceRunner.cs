@@ -35,6 +35,15 @@ namespace MidaTo.Device
                 editor.PutString("WebUrl", serverUrl);
                 editor.PutString("BffUrl", serverUrl + "/graphql");
                 editor.PutBoolean("SuppressUrlLookup", true);
+
+                // The fixed servers that the log-in looks up once a log-out has dropped the above.
+                foreach (var endpoint in new[] { "ProductionNorway", "ProductionSweden" })
+                {
+                    editor.PutString(endpoint + "Url", serverUrl);
+                    editor.PutString(endpoint + "WebUrl", serverUrl);
+                    editor.PutString(endpoint + "BffUrl", serverUrl + "/graphql");
+                }
+
                 editor.Commit();
             }
 

@@ -37,5 +37,19 @@ namespace MidaTo.Tests.Jobs
                 Assert.Single(Server.Stored("/WorkHour"));
             }
         }
+
+        [Fact]
+        public void ALogInAfterALogOutReachesTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                OpenUserMenuItem(app, "Log off");
+                app.Execute("tap button1");
+                app.Execute("type passwordEditText demo123");
+                app.Execute("tap loginButton");
+
+                Assert.Equal("MainPage", app.Activity());
+            }
+        }
     }
 }

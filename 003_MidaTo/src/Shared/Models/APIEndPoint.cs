@@ -97,7 +97,9 @@ namespace MidaTo.Shared.Models
 		static APIEndPoint productionNorway;
 		/// <summary>
 		/// Created lazily on first read and then reused, so every caller gets the same instance,
-		/// and Id 0 stays reserved for it.
+		/// and Id 0 stays reserved for it. Its addresses are the settings ProductionNorwayUrl,
+		/// ProductionNorwayWebUrl and ProductionNorwayBffUrl (Sweden likewise), the fixed ones
+		/// their defaults.
 		/// </summary>
 		public static APIEndPoint ProductionNorway
 		{
@@ -106,9 +108,9 @@ namespace MidaTo.Shared.Models
                 if (productionNorway == null)
                 {
                     productionNorway = new APIEndPoint() { Name = "Production Norway", Id = 0,
-                        Urls = new UrlsCollection() { Url = "https://mobileapi.north.example",
-                            WebUrl = "https://web.north.example",
-                            BffUrl = "https://bff2.north.example"
+                        Urls = new UrlsCollection() { Url = MidaTo.Shared.Settings.Instance.GetValue("ProductionNorwayUrl", "https://mobileapi.north.example"),
+                            WebUrl = MidaTo.Shared.Settings.Instance.GetValue("ProductionNorwayWebUrl", "https://web.north.example"),
+                            BffUrl = MidaTo.Shared.Settings.Instance.GetValue("ProductionNorwayBffUrl", "https://bff2.north.example")
                         }
                     };
                 }
@@ -128,9 +130,9 @@ namespace MidaTo.Shared.Models
 				{
 					productionSweden = new APIEndPoint() { Name = "Production Sweden", Id = 1, 
                         Urls = new UrlsCollection() { 
-                            Url = "https://mobileapi.east.example",
-                            WebUrl = "https://web.east.example",
-							BffUrl = "https://bff2.east.example"
+                            Url = MidaTo.Shared.Settings.Instance.GetValue("ProductionSwedenUrl", "https://mobileapi.east.example"),
+                            WebUrl = MidaTo.Shared.Settings.Instance.GetValue("ProductionSwedenWebUrl", "https://web.east.example"),
+							BffUrl = MidaTo.Shared.Settings.Instance.GetValue("ProductionSwedenBffUrl", "https://bff2.east.example")
 						}
 					};
 
