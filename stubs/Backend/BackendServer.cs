@@ -141,17 +141,28 @@ namespace MidaTo.Backend
                 return;
             }
 
-            if (!tokens.ContainsKey(request.Headers["Token"].ToString()))
+            var route = FindRoute(request.Method, path);
+            if (!tokens.ContainsKey(request.Headers["Token"].ToString()) && route?.IsDefined(typeof(OpenAttribute), false) != true)
             {
                 await WriteAsync(context, 401, new JsonObject { ["Message"] = "Authorization has been denied for this request." });
                 return;
             }
 
-            var route = FindRoute(request.Method, path);
             if (route != null)
             {
                 CurrentRequest.Value = request;
-                var answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                JsonNode answer;
+                try
+                {
+                    answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                }
+                catch (System.Reflection.TargetInvocationException e) when (e.InnerException is BadHttpRequestException refused)
+                {
+                    // A route refuses a request by throwing: its status, with the message the app shows (ResponseMessage).
+                    await WriteAsync(context, refused.StatusCode, new JsonObject { ["Message"] = refused.Message });
+                    return;
+                }
+
                 await WriteAsync(context, 200, answer);
             }
             else if (HttpMethods.IsGet(request.Method))
@@ -183,7 +194,7 @@ namespace MidaTo.Backend
                 var name = login?["Username"]?.ToString();
                 var password = login?["Password"]?.ToString();
                 user = users.FirstOrDefault(u => string.Equals(u["Username"]?.ToString(), name, StringComparison.OrdinalIgnoreCase)
-                    && u["Password"]?.ToString() == password);
+                    && PasswordOf(u) == password);
                 if (user == null)
                 {
                     // A refused log-in answers 400 with the message the app shows (ResponseMessage).
@@ -323,6 +334,14 @@ namespace MidaTo.Backend
             public string Method { get; }
 
             public string Path { get; }
+        }
+
+        /// <summary>
+        /// Marks a route that answers without a token (a request the app sends before log-in).
+        /// </summary>
+        [AttributeUsage(AttributeTargets.Method)]
+        private sealed class OpenAttribute : Attribute
+        {
         }
 
         private void Remove(string path)

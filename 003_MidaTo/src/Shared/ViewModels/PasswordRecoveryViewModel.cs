@@ -155,7 +155,8 @@ namespace MidaTo.Shared.ViewModels
 
 		public override void Clear()
 		{
-			Step1Completed = false;
+			// The field: the property's false would wipe the stored user name that is read back below.
+			step1Completed = false;
 			UserName = string.Empty;
 			SMSCode = string.Empty;
 			step1Completed = Settings.Instance.IsResetingPassword;

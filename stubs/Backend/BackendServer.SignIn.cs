@@ -1,0 +1,109 @@
+// Stand-in for the app's backend (the MobileAPI server) and its SMS gateway: password recovery before log-in.
+// POST /PasswordRecovery makes a code for a known user, keeps it and "sends" it by writing it to the log;
+// PUT /PasswordRecovery with the right code makes a new password, keeps it (it outranks the one in
+// data/users.json on the next log-in) and sends that the same way; a wrong code is refused.
+namespace MidaTo.Backend
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+    using Microsoft.AspNetCore.Http;
+
+    /// <summary>
+    /// The sign-in requests beyond the plain log-in.
+    /// </summary>
+    public partial class BackendServer
+    {
+        #region Password recovery
+
+        /// <summary>
+        /// POST /PasswordRecovery {"UserName"}: makes an SMS code for the user and writes the SMS to the log.
+        /// </summary>
+        [Route("POST", "/PasswordRecovery")]
+        [Open]
+        private JsonNode RequestRecoveryCode(string path, JsonNode body)
+        {
+            var name = UserEntry(body?["UserName"]?.ToString())?["Username"]?.ToString()
+                ?? throw new BadHttpRequestException("There is no user with this user name.");
+            var code = Random.Shared.Next(100000, 1000000).ToString();
+            KeepRecovery(name, new JsonObject { ["UserName"] = name, ["Code"] = code });
+            Console.WriteLine($"SMS to {name}: your code to restore the password is {code}");
+            return new JsonObject { ["Message"] = "The code is sent by SMS." };
+        }
+
+        /// <summary>
+        /// PUT /PasswordRecovery {"UserName", "Code"}: with the code last sent to the user, makes a new password
+        /// and writes the SMS with it to the log; any other code is refused.
+        /// </summary>
+        [Route("PUT", "/PasswordRecovery")]
+        [Open]
+        private JsonNode RecoverPassword(string path, JsonNode body)
+        {
+            var name = UserEntry(body?["UserName"]?.ToString())?["Username"]?.ToString();
+            var code = body?["Code"]?.ToString();
+            if (name == null || string.IsNullOrEmpty(code) || Recovery(name)?["Code"]?.ToString() != code)
+            {
+                throw new BadHttpRequestException("The SMS code is wrong.");
+            }
+
+            var password = Guid.NewGuid().ToString("N")[..8];
+            KeepRecovery(name, new JsonObject { ["UserName"] = name, ["Password"] = password });
+            Console.WriteLine($"SMS to {name}: your new password is {password}");
+            return new JsonObject { ["Message"] = "The new password is sent by SMS." };
+        }
+
+        /// <summary>
+        /// The user's password: the one last made by password recovery, else the one in data/users.json.
+        /// </summary>
+        private string PasswordOf(JsonObject user)
+        {
+            return Recovery(user["Username"]?.ToString())?["Password"]?.ToString() ?? user["Password"]?.ToString();
+        }
+
+        /// <summary>
+        /// What password recovery keeps for a user (its code, or the new password), or null.
+        /// </summary>
+        private JsonObject Recovery(string name)
+        {
+            lock (gate)
+            {
+                return (store[Key("/PasswordRecovery")] as JsonArray)?.OfType<JsonObject>()
+                    .FirstOrDefault(r => string.Equals(r["UserName"]?.ToString(), name, StringComparison.OrdinalIgnoreCase))?.DeepClone() as JsonObject;
+            }
+        }
+
+        private void KeepRecovery(string name, JsonObject recovery)
+        {
+            lock (gate)
+            {
+                var list = store[Key("/PasswordRecovery")] as JsonArray;
+                if (list == null)
+                {
+                    list = new JsonArray();
+                    store[Key("/PasswordRecovery")] = list;
+                }
+
+                var old = list.OfType<JsonObject>().FirstOrDefault(r => r["UserName"]?.ToString() == name);
+                if (old != null)
+                {
+                    list.Remove(old);
+                }
+
+                list.Add(recovery);
+                Save();
+            }
+        }
+
+        /// <summary>
+        /// The entry in data/users.json with the given user name, or null.
+        /// </summary>
+        private JsonObject UserEntry(string name)
+        {
+            var users = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "users.json"))).AsArray().OfType<JsonObject>();
+            return users.FirstOrDefault(u => string.Equals(u["Username"]?.ToString(), name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        #endregion
+    }
+}
