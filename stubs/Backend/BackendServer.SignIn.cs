@@ -2,9 +2,14 @@
 // POST /PasswordRecovery makes a code for a known user, keeps it and "sends" it by writing it to the log;
 // PUT /PasswordRecovery with the right code makes a new password, keeps it (it outranks the one in
 // data/users.json on the next log-in) and sends that the same way; a wrong code is refused.
+// GET /Authorize?userName=… (with the signed-in user's token) hands out a session as another user: one of
+// the user's LinkedUsers (change of company), or, for a user marked "SuperUser" in data/users.json, any user
+// of the same company (impersonation). GET /UserMenu offers "Change company" only to a user with linked
+// users and "Super user" only to a super-user and the users it acts as.
 namespace MidaTo.Backend
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
@@ -47,7 +52,7 @@ namespace MidaTo.Backend
                 throw new BadHttpRequestException("The SMS code is wrong.");
             }
 
-            var password = Guid.NewGuid().ToString("N")[..8];
+            var password = "pw" + Random.Shared.Next(100000, 1000000);
             KeepRecovery(name, new JsonObject { ["UserName"] = name, ["Password"] = password });
             Console.WriteLine($"SMS to {name}: your new password is {password}");
             return new JsonObject { ["Message"] = "The new password is sent by SMS." };
@@ -102,6 +107,74 @@ namespace MidaTo.Backend
         {
             var users = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "users.json"))).AsArray().OfType<JsonObject>();
             return users.FirstOrDefault(u => string.Equals(u["Username"]?.ToString(), name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        #endregion
+
+        #region Change of company and super-user
+
+        /// <summary>
+        /// The users.json entry that the signed-in user <paramref name="caller"/> may have a session as: a linked
+        /// user, or for a super-user one of its company, which then gets the token made here. Null when not allowed.
+        /// </summary>
+        private JsonObject SwitchTo(List<JsonObject> users, string caller, string other)
+        {
+            var from = users.First(u => string.Equals(u["Username"]?.ToString(), caller, StringComparison.OrdinalIgnoreCase));
+            var to = users.FirstOrDefault(u => string.Equals(u["Username"]?.ToString(), other, StringComparison.OrdinalIgnoreCase));
+            if (to == null)
+            {
+                return null;
+            }
+
+            if ((from["LinkedUsers"] as JsonArray)?.OfType<JsonObject>().Any(l => string.Equals(l["UserName"]?.ToString(), other, StringComparison.OrdinalIgnoreCase)) == true)
+            {
+                return to;
+            }
+
+            if (IsSuperUser(from) && to["Company"]?["Id"]?.ToString() == from["Company"]?["Id"]?.ToString())
+            {
+                var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
+                Keep("/SuperUser/Impersonations", new JsonObject { ["Token"] = token, ["By"] = from["Username"]?.ToString() });
+                var acting = (JsonObject)to.DeepClone();
+                acting["Token"] = token;
+                return acting;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// GET /UserMenu: the items of data/UserMenu.json that the signed-in user may use.
+        /// </summary>
+        [Route("GET", "/UserMenu")]
+        private JsonNode GetUserMenu(string path, JsonNode body)
+        {
+            var token = CurrentRequest.Value.Headers["Token"].ToString();
+            var user = UserEntry(tokens[token]);
+            bool impersonating;
+            lock (gate)
+            {
+                impersonating = (store[Key("/SuperUser/Impersonations")] as JsonArray)?.OfType<JsonObject>().Any(i => i["Token"]?.ToString() == token) == true;
+            }
+
+            var menu = (JsonObject)Read(path);
+            var items = (JsonArray)menu["Instances"];
+            foreach (var item in items.OfType<JsonObject>().ToList())
+            {
+                var icon = item["IconName"]?.ToString() ?? string.Empty;
+                if ((icon.StartsWith("changecompany", StringComparison.OrdinalIgnoreCase) && !(user["LinkedUsers"] is JsonArray { Count: > 1 }))
+                    || (IdOf(item) == int.MaxValue && !IsSuperUser(user) && !impersonating))
+                {
+                    items.Remove(item);
+                }
+            }
+
+            return menu;
+        }
+
+        private static bool IsSuperUser(JsonObject user)
+        {
+            return user["SuperUser"]?.GetValueKind() == System.Text.Json.JsonValueKind.True;
         }
 
         #endregion

@@ -205,16 +205,29 @@ namespace MidaTo.Backend
             else
             {
                 var old = context.Request.Query["token"].ToString();
-                if (!tokens.TryGetValue(old, out var name))
+                var other = context.Request.Query["userName"].ToString();
+                if (other.Length > 0 && tokens.TryGetValue(context.Request.Headers["Token"].ToString(), out var caller))
+                {
+                    // The signed-in user asks for a session as another user (change of company, super-user).
+                    user = SwitchTo(users, caller, other);
+                    if (user == null)
+                    {
+                        await WriteAsync(context, 400, new JsonObject { ["Message"] = "You cannot sign in as this user." });
+                        return;
+                    }
+                }
+                else if (!tokens.TryGetValue(old, out var name))
                 {
                     await WriteAsync(context, 401, new JsonObject { ["Message"] = "Invalid token." });
                     return;
                 }
-
-                user = users.First(u => u["Username"]?.ToString() == name);
+                else
+                {
+                    user = users.First(u => u["Username"]?.ToString() == name);
+                }
             }
 
-            var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
+            var token = user["Token"]?.ToString() ?? Convert.ToBase64String(Guid.NewGuid().ToByteArray());
             tokens[token] = user["Username"].ToString();
             SaveTokens();
             var result = (JsonObject)user.DeepClone();

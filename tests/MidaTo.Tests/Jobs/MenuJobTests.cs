@@ -54,14 +54,14 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// A first start, past the promo, signed in as the demo user (the password remembered if asked).
+        /// A first start, past the promo, signed in as the demo user or the one given (the password remembered if asked).
         /// </summary>
-        protected AppOnDevice SignedIn(bool rememberPassword = false)
+        protected AppOnDevice SignedIn(bool rememberPassword = false, string user = "demo", string password = "demo123")
         {
             var app = Start();
             app.Execute("tap loginButton");
-            app.Execute("type usernameEditText demo");
-            app.Execute("type passwordEditText demo123");
+            app.Execute("type usernameEditText " + user);
+            app.Execute("type passwordEditText " + password);
             if (rememberPassword)
             {
                 app.Execute("tap rememberPasswordCheckBox");
