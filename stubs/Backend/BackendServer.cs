@@ -206,7 +206,7 @@ namespace MidaTo.Backend
             {
                 var old = context.Request.Query["token"].ToString();
                 var other = context.Request.Query["userName"].ToString();
-                if (other.Length > 0 && tokens.TryGetValue(context.Request.Headers["Token"].ToString(), out var caller))
+                if (context.Request.Query.ContainsKey("userName") && tokens.TryGetValue(context.Request.Headers["Token"].ToString(), out var caller))
                 {
                     // The signed-in user asks for a session as another user (change of company, super-user).
                     user = SwitchTo(users, caller, other);
