@@ -141,17 +141,28 @@ namespace MidaTo.Backend
                 return;
             }
 
-            if (!tokens.ContainsKey(request.Headers["Token"].ToString()))
+            var route = FindRoute(request.Method, path);
+            if (!tokens.ContainsKey(request.Headers["Token"].ToString()) && route?.IsDefined(typeof(OpenAttribute), false) != true)
             {
                 await WriteAsync(context, 401, new JsonObject { ["Message"] = "Authorization has been denied for this request." });
                 return;
             }
 
-            var route = FindRoute(request.Method, path);
             if (route != null)
             {
                 CurrentRequest.Value = request;
-                var answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                JsonNode answer;
+                try
+                {
+                    answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                }
+                catch (System.Reflection.TargetInvocationException e) when (e.InnerException is BadHttpRequestException refused)
+                {
+                    // A route refuses a request by throwing: its status, with the message the app shows (ResponseMessage).
+                    await WriteAsync(context, refused.StatusCode, new JsonObject { ["Message"] = refused.Message });
+                    return;
+                }
+
                 await WriteAsync(context, 200, answer);
             }
             else if (HttpMethods.IsGet(request.Method))
@@ -183,7 +194,7 @@ namespace MidaTo.Backend
                 var name = login?["Username"]?.ToString();
                 var password = login?["Password"]?.ToString();
                 user = users.FirstOrDefault(u => string.Equals(u["Username"]?.ToString(), name, StringComparison.OrdinalIgnoreCase)
-                    && u["Password"]?.ToString() == password);
+                    && PasswordOf(u) == password);
                 if (user == null)
                 {
                     // A refused log-in answers 400 with the message the app shows (ResponseMessage).
@@ -194,16 +205,29 @@ namespace MidaTo.Backend
             else
             {
                 var old = context.Request.Query["token"].ToString();
-                if (!tokens.TryGetValue(old, out var name))
+                var other = context.Request.Query["userName"].ToString();
+                if (context.Request.Query.ContainsKey("userName") && tokens.TryGetValue(context.Request.Headers["Token"].ToString(), out var caller))
+                {
+                    // The signed-in user asks for a session as another user (change of company, super-user).
+                    user = SwitchTo(users, caller, other);
+                    if (user == null)
+                    {
+                        await WriteAsync(context, 400, new JsonObject { ["Message"] = "You cannot sign in as this user." });
+                        return;
+                    }
+                }
+                else if (!tokens.TryGetValue(old, out var name))
                 {
                     await WriteAsync(context, 401, new JsonObject { ["Message"] = "Invalid token." });
                     return;
                 }
-
-                user = users.First(u => u["Username"]?.ToString() == name);
+                else
+                {
+                    user = users.First(u => u["Username"]?.ToString() == name);
+                }
             }
 
-            var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
+            var token = user["Token"]?.ToString() ?? Convert.ToBase64String(Guid.NewGuid().ToByteArray());
             tokens[token] = user["Username"].ToString();
             SaveTokens();
             var result = (JsonObject)user.DeepClone();
@@ -323,6 +347,14 @@ namespace MidaTo.Backend
             public string Method { get; }
 
             public string Path { get; }
+        }
+
+        /// <summary>
+        /// Marks a route that answers without a token (a request the app sends before log-in).
+        /// </summary>
+        [AttributeUsage(AttributeTargets.Method)]
+        private sealed class OpenAttribute : Attribute
+        {
         }
 
         private void Remove(string path)
