@@ -98,6 +98,15 @@ namespace MidaTo.Shared.Helpers
                 case "extras":
                     iconType = ItemType.Extras;
                     break;
+                case "helpvideos":
+                    iconType = ItemType.HelpVideos;
+                    break;
+                case "competences":
+                    iconType = ItemType.Competences;
+                    break;
+                case "suggestions":
+                    iconType = ItemType.Suggestions;
+                    break;
             }
 
             return iconType;
