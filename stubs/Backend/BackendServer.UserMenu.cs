@@ -1,0 +1,24 @@
+// Stand-in for the app's backend (the MobileAPI server): what the user menu's pages read beyond the general
+// store. GET /MidaToNews lists the vendor's articles (seed data/MidaToNews.json, or what is kept there);
+// GET /MidaToNews/{id} answers one article of that list.
+namespace MidaTo.Backend
+{
+    using System.Linq;
+    using System.Text.Json.Nodes;
+
+    /// <summary>
+    /// The user menu's requests: MidaTo news, …
+    /// </summary>
+    public partial class BackendServer
+    {
+        /// <summary>
+        /// One article of the MidaTo news list, by its id (the last path segment).
+        /// </summary>
+        [Route("GET", "/MidaToNews/*")]
+        private JsonNode ReadMidaToNewsArticle(string path, JsonNode body)
+        {
+            int.TryParse(path.TrimEnd('/').Split('/').Last(), out var id);
+            return (Read("/MidaToNews") as JsonArray)?.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id)?.DeepClone();
+        }
+    }
+}
