@@ -96,6 +96,8 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "intents":
+                        return Intents();
                     case "network":
                         SetOnline((parts.Length > 1 && parts[1] == "on").ToString());
                         return string.Empty;
@@ -111,7 +113,7 @@ namespace MidaTo.Device
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, back, intents, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
@@ -136,6 +138,32 @@ namespace MidaTo.Device
 
                 return text.ToString();
             });
+        }
+
+        /// <summary>
+        /// The intents the app sent outside itself (to the dialer, the browser, a mail app, …), one a line: action,
+        /// data, and extras (an intent inside one in braces).
+        /// </summary>
+        public static string Intents()
+        {
+            return ApplicationHost.Invoke(() => string.Concat(ApplicationHost.ExternalIntents.Select(i => "intent " + Describe(i) + "\n")));
+        }
+
+        private static string Describe(Intent intent)
+        {
+            var text = new StringBuilder(intent.Action ?? "-");
+            if (intent.Data != null)
+            {
+                text.Append(' ').Append(intent.Data);
+            }
+
+            foreach (var key in intent.Extras?.KeySet() ?? new List<string>())
+            {
+                var value = intent.Extras.Get(key);
+                text.Append(' ').Append(key).Append('=').Append(value is Intent inner ? "{" + Describe(inner) + "}" : value?.ToString());
+            }
+
+            return text.ToString();
         }
 
         /// <summary>
@@ -292,6 +320,10 @@ namespace MidaTo.Device
             if (view is global::Android.Webkit.WebView web && PageText(web) is string page && page.Length > 0)
             {
                 line.Append(" \"").Append(page).Append('"');
+            }
+            else if (view is global::Android.Webkit.WebView shown && !string.IsNullOrEmpty(shown.Url))
+            {
+                line.Append(" url=\"").Append(shown.Url).Append('"');
             }
 
             if (view is CompoundButton button)
