@@ -2,14 +2,15 @@
 // store. GET /MidaToNews lists the vendor's articles (seed data/MidaToNews.json, or what is kept there);
 // GET /MidaToNews/{id} answers one article of that list. GET /User/GetPrivacyPolicy?language=… answers the
 // address of the privacy policy in that language (data/PrivacyPolicy.json, by culture name, else by its language
-// part, else English).
+// part, else English). GET and PUT /User/ReminderState read and keep the signed-in user's registration
+// reminder state (off until the user sets it).
 namespace MidaTo.Backend
 {
     using System.Linq;
     using System.Text.Json.Nodes;
 
     /// <summary>
-    /// The user menu's requests: MidaTo news, privacy policy, …
+    /// The user menu's requests: MidaTo news, privacy policy, reminder state, …
     /// </summary>
     public partial class BackendServer
     {
@@ -32,6 +33,28 @@ namespace MidaTo.Backend
             var language = CurrentRequest.Value.Query["language"].ToString();
             var addresses = (JsonObject)Read("/PrivacyPolicy");
             return (addresses[language] ?? addresses[language.Split('-')[0]] ?? addresses["en"]).DeepClone();
+        }
+
+        /// <summary>
+        /// GET /User/ReminderState: whether the signed-in user's registration reminder is on (false until set).
+        /// </summary>
+        [Route("GET", "/User/ReminderState")]
+        private JsonNode GetReminderState(string path, JsonNode body)
+        {
+            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            var kept = (Read("/User/ReminderState") as JsonArray)?.OfType<JsonObject>().LastOrDefault(o => o["User"]?.ToString() == user);
+            return kept?["IsEnabled"]?.DeepClone() ?? JsonValue.Create(false);
+        }
+
+        /// <summary>
+        /// PUT /User/ReminderState: keeps the state the app sends (true or false) for the signed-in user and answers it.
+        /// </summary>
+        [Route("PUT", "/User/ReminderState")]
+        private JsonNode SaveReminderState(string path, JsonNode body)
+        {
+            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            Keep("/User/ReminderState", new JsonObject { ["User"] = user, ["IsEnabled"] = body.GetValue<bool>() });
+            return body.DeepClone();
         }
     }
 }

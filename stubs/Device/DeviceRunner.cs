@@ -330,6 +330,11 @@ namespace MidaTo.Device
             {
                 line.Append(button.Checked ? " [x]" : " [ ]");
             }
+            else if (view.GetType().GetProperty("IsChecked")?.GetValue(view) is bool on)
+            {
+                // A switch the app draws itself (a View with IsChecked) shows its state the same way.
+                line.Append(on ? " [x]" : " [ ]");
+            }
 
             if (!view.Enabled)
             {
