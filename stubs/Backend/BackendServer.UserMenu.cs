@@ -3,14 +3,17 @@
 // GET /MidaToNews/{id} answers one article of that list. GET /User/GetPrivacyPolicy?language=… answers the
 // address of the privacy policy in that language (data/PrivacyPolicy.json, by culture name, else by its language
 // part, else English). GET and PUT /User/ReminderState read and keep the signed-in user's registration
-// reminder state (off until the user sets it).
+// reminder state (off until the user sets it). GET /WorkhourSuggestion/get answers the signed-in user's default
+// working hours as kept by PUT /WorkhourSuggestion (the standard wage id the app sends becomes that wage of
+// /Wages, an unnamed one when it names none), or before the first save the seed
+// data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json.
 namespace MidaTo.Backend
 {
     using System.Linq;
     using System.Text.Json.Nodes;
 
     /// <summary>
-    /// The user menu's requests: MidaTo news, privacy policy, reminder state, …
+    /// The user menu's requests: MidaTo news, privacy policy, reminder state, default working hours, …
     /// </summary>
     public partial class BackendServer
     {
@@ -55,6 +58,49 @@ namespace MidaTo.Backend
             var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
             Keep("/User/ReminderState", new JsonObject { ["User"] = user, ["IsEnabled"] = body.GetValue<bool>() });
             return body.DeepClone();
+        }
+
+        /// <summary>
+        /// GET /WorkhourSuggestion/get: the signed-in user's default working hours, or the seed for them.
+        /// </summary>
+        [Route("GET", "/WorkhourSuggestion/get")]
+        private JsonNode GetWorkhourSuggestion(string path, JsonNode body)
+        {
+            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            var kept = (Read("/WorkhourSuggestion") as JsonArray)?.OfType<JsonObject>().LastOrDefault(o => o["User"]?.ToString() == user);
+            if (kept != null)
+            {
+                var answer = (JsonObject)kept.DeepClone();
+                answer.Remove("User");
+                answer.Remove("Id");
+                return answer;
+            }
+
+            // Before the first save: the user's own seed (data/WorkhourSuggestion/{user}.json), else the general one.
+            var seed = Read("/WorkhourSuggestion/" + user);
+            return seed is JsonObject ? seed : Read(path);
+        }
+
+        /// <summary>
+        /// PUT /WorkhourSuggestion: keeps the signed-in user's default working hours and answers them as GET does.
+        /// </summary>
+        [Route("PUT", "/WorkhourSuggestion")]
+        private JsonNode SaveWorkhourSuggestion(string path, JsonNode body)
+        {
+            var suggestion = (JsonObject)body.DeepClone();
+            var wageId = suggestion["StandardWage"]?.GetValueKind() == System.Text.Json.JsonValueKind.Number ? suggestion["StandardWage"].GetValue<int>() : 0;
+            var wage = (Read("/Wages") as JsonArray)?.OfType<JsonObject>().FirstOrDefault(w => IdOf(w) == wageId);
+            suggestion["StandardWage"] = wage?.DeepClone() ?? new JsonObject { ["Id"] = 0, ["Name"] = string.Empty };
+
+            suggestion["User"] = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            lock (gate)
+            {
+                var list = store[Key("/WorkhourSuggestion")] as JsonArray;
+                list?.Remove(list.OfType<JsonObject>().FirstOrDefault(o => o["User"]?.ToString() == suggestion["User"].ToString()));
+            }
+
+            Keep("/WorkhourSuggestion", suggestion);
+            return GetWorkhourSuggestion(path, null);
         }
     }
 }

@@ -98,6 +98,17 @@ namespace MidaTo.Device
                         return string.Empty;
                     case "intents":
                         return Intents();
+                    case "time":
+                        // The finger turns the wheels of the time picker on top to HH:MM.
+                        var time = TimeSpan.Parse(parts.Length > 1 ? parts[1] : string.Empty, System.Globalization.CultureInfo.InvariantCulture);
+                        ApplicationHost.Invoke(() =>
+                        {
+                            var picker = ApplicationHost.VisibleRoots.Reverse().SelectMany(Walk).OfType<TimePicker>().FirstOrDefault() ?? throw new ArgumentException("no time picker on screen");
+                            picker.Hour = time.Hours;
+                            picker.Minute = time.Minutes;
+                        });
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
                     case "network":
                         SetOnline((parts.Length > 1 && parts[1] == "on").ToString());
                         return string.Empty;
@@ -113,7 +124,7 @@ namespace MidaTo.Device
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, intents, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, back, intents, time HH:MM, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
