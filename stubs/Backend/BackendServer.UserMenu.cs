@@ -6,14 +6,15 @@
 // reminder state (off until the user sets it). GET /WorkhourSuggestion/get answers the signed-in user's default
 // working hours as kept by PUT /WorkhourSuggestion (the standard wage id the app sends becomes that wage of
 // /Wages, an unnamed one when it names none), or before the first save the seed
-// data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json.
+// data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json. GET /Competence?offset&limit
+// answers that page of the competences (seed data/Competence.json, or what is kept there).
 namespace MidaTo.Backend
 {
     using System.Linq;
     using System.Text.Json.Nodes;
 
     /// <summary>
-    /// The user menu's requests: MidaTo news, privacy policy, reminder state, default working hours, …
+    /// The user menu's requests: MidaTo news, privacy policy, reminder state, default working hours, competences.
     /// </summary>
     public partial class BackendServer
     {
@@ -101,6 +102,22 @@ namespace MidaTo.Backend
 
             Keep("/WorkhourSuggestion", suggestion);
             return GetWorkhourSuggestion(path, null);
+        }
+
+        /// <summary>
+        /// GET /Competence?offset=…&amp;limit=…: one page of the user's competences.
+        /// </summary>
+        [Route("GET", "/Competence")]
+        private JsonNode GetCompetences(string path, JsonNode body)
+        {
+            int.TryParse(CurrentRequest.Value.Query["offset"].ToString(), out var offset);
+            if (!int.TryParse(CurrentRequest.Value.Query["limit"].ToString(), out var limit))
+            {
+                limit = int.MaxValue;
+            }
+
+            var all = (Read(path) as JsonArray)?.Select(c => c?.DeepClone()) ?? Enumerable.Empty<JsonNode>();
+            return new JsonArray(all.Skip(offset).Take(limit).ToArray());
         }
     }
 }
