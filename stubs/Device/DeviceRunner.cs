@@ -105,6 +105,19 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "intents":
+                        return Intents();
+                    case "time":
+                        // The finger turns the wheels of the time picker on top to HH:MM.
+                        var time = TimeSpan.Parse(parts.Length > 1 ? parts[1] : string.Empty, System.Globalization.CultureInfo.InvariantCulture);
+                        ApplicationHost.Invoke(() =>
+                        {
+                            var picker = ApplicationHost.VisibleRoots.Reverse().SelectMany(Walk).OfType<TimePicker>().FirstOrDefault() ?? throw new ArgumentException("no time picker on screen");
+                            picker.Hour = time.Hours;
+                            picker.Minute = time.Minutes;
+                        });
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
                     case "network":
                         SetOnline((parts.Length > 1 && parts[1] == "on").ToString());
                         return string.Empty;
@@ -120,7 +133,7 @@ namespace MidaTo.Device
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, back, intents, time HH:MM, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
@@ -145,6 +158,32 @@ namespace MidaTo.Device
 
                 return text.ToString();
             });
+        }
+
+        /// <summary>
+        /// The intents the app sent outside itself (to the dialer, the browser, a mail app, …), one a line: action,
+        /// data, and extras (an intent inside one in braces).
+        /// </summary>
+        public static string Intents()
+        {
+            return ApplicationHost.Invoke(() => string.Concat(ApplicationHost.ExternalIntents.Select(i => "intent " + Describe(i) + "\n")));
+        }
+
+        private static string Describe(Intent intent)
+        {
+            var text = new StringBuilder(intent.Action ?? "-");
+            if (intent.Data != null)
+            {
+                text.Append(' ').Append(intent.Data);
+            }
+
+            foreach (var key in intent.Extras?.KeySet() ?? new List<string>())
+            {
+                var value = intent.Extras.Get(key);
+                text.Append(' ').Append(key).Append('=').Append(value is Intent inner ? "{" + Describe(inner) + "}" : value?.ToString());
+            }
+
+            return text.ToString();
         }
 
         /// <summary>
@@ -302,10 +341,19 @@ namespace MidaTo.Device
             {
                 line.Append(" \"").Append(page).Append('"');
             }
+            else if (view is global::Android.Webkit.WebView shown && !string.IsNullOrEmpty(shown.Url))
+            {
+                line.Append(" url=\"").Append(shown.Url).Append('"');
+            }
 
             if (view is CompoundButton button)
             {
                 line.Append(button.Checked ? " [x]" : " [ ]");
+            }
+            else if (view.GetType().GetProperty("IsChecked")?.GetValue(view) is bool on)
+            {
+                // A switch the app draws itself (a View with IsChecked) shows its state the same way.
+                line.Append(on ? " [x]" : " [ ]");
             }
 
             if (!view.Enabled)

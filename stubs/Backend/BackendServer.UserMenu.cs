@@ -1,0 +1,123 @@
+// Stand-in for the app's backend (the MobileAPI server): what the user menu's pages read beyond the general
+// store. GET /MidaToNews lists the vendor's articles (seed data/MidaToNews.json, or what is kept there);
+// GET /MidaToNews/{id} answers one article of that list. GET /User/GetPrivacyPolicy?language=… answers the
+// address of the privacy policy in that language (data/PrivacyPolicy.json, by culture name, else by its language
+// part, else English). GET and PUT /User/ReminderState read and keep the signed-in user's registration
+// reminder state (off until the user sets it). GET /WorkhourSuggestion/get answers the signed-in user's default
+// working hours as kept by PUT /WorkhourSuggestion (the standard wage id the app sends becomes that wage of
+// /Wages, an unnamed one when it names none), or before the first save the seed
+// data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json. GET /Competence?offset&limit
+// answers that page of the competences (seed data/Competence.json, or what is kept there).
+namespace MidaTo.Backend
+{
+    using System.Linq;
+    using System.Text.Json.Nodes;
+
+    /// <summary>
+    /// The user menu's requests: MidaTo news, privacy policy, reminder state, default working hours, competences.
+    /// </summary>
+    public partial class BackendServer
+    {
+        /// <summary>
+        /// One article of the MidaTo news list, by its id (the last path segment).
+        /// </summary>
+        [Route("GET", "/MidaToNews/*")]
+        private JsonNode ReadMidaToNewsArticle(string path, JsonNode body)
+        {
+            int.TryParse(path.TrimEnd('/').Split('/').Last(), out var id);
+            return (Read("/MidaToNews") as JsonArray)?.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id)?.DeepClone();
+        }
+
+        /// <summary>
+        /// The address of the privacy policy in the language the app asks for, as a JSON string.
+        /// </summary>
+        [Route("GET", "/User/GetPrivacyPolicy")]
+        private JsonNode GetPrivacyPolicy(string path, JsonNode body)
+        {
+            var language = CurrentRequest.Value.Query["language"].ToString();
+            var addresses = (JsonObject)Read("/PrivacyPolicy");
+            return (addresses[language] ?? addresses[language.Split('-')[0]] ?? addresses["en"]).DeepClone();
+        }
+
+        /// <summary>
+        /// GET /User/ReminderState: whether the signed-in user's registration reminder is on (false until set).
+        /// </summary>
+        [Route("GET", "/User/ReminderState")]
+        private JsonNode GetReminderState(string path, JsonNode body)
+        {
+            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            var kept = (Read("/User/ReminderState") as JsonArray)?.OfType<JsonObject>().LastOrDefault(o => o["User"]?.ToString() == user);
+            return kept?["IsEnabled"]?.DeepClone() ?? JsonValue.Create(false);
+        }
+
+        /// <summary>
+        /// PUT /User/ReminderState: keeps the state the app sends (true or false) for the signed-in user and answers it.
+        /// </summary>
+        [Route("PUT", "/User/ReminderState")]
+        private JsonNode SaveReminderState(string path, JsonNode body)
+        {
+            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            Keep("/User/ReminderState", new JsonObject { ["User"] = user, ["IsEnabled"] = body.GetValue<bool>() });
+            return body.DeepClone();
+        }
+
+        /// <summary>
+        /// GET /WorkhourSuggestion/get: the signed-in user's default working hours, or the seed for them.
+        /// </summary>
+        [Route("GET", "/WorkhourSuggestion/get")]
+        private JsonNode GetWorkhourSuggestion(string path, JsonNode body)
+        {
+            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            var kept = (Read("/WorkhourSuggestion") as JsonArray)?.OfType<JsonObject>().LastOrDefault(o => o["User"]?.ToString() == user);
+            if (kept != null)
+            {
+                var answer = (JsonObject)kept.DeepClone();
+                answer.Remove("User");
+                answer.Remove("Id");
+                return answer;
+            }
+
+            // Before the first save: the user's own seed (data/WorkhourSuggestion/{user}.json), else the general one.
+            var seed = Read("/WorkhourSuggestion/" + user);
+            return seed is JsonObject ? seed : Read(path);
+        }
+
+        /// <summary>
+        /// PUT /WorkhourSuggestion: keeps the signed-in user's default working hours and answers them as GET does.
+        /// </summary>
+        [Route("PUT", "/WorkhourSuggestion")]
+        private JsonNode SaveWorkhourSuggestion(string path, JsonNode body)
+        {
+            var suggestion = (JsonObject)body.DeepClone();
+            var wageId = suggestion["StandardWage"]?.GetValueKind() == System.Text.Json.JsonValueKind.Number ? suggestion["StandardWage"].GetValue<int>() : 0;
+            var wage = (Read("/Wages") as JsonArray)?.OfType<JsonObject>().FirstOrDefault(w => IdOf(w) == wageId);
+            suggestion["StandardWage"] = wage?.DeepClone() ?? new JsonObject { ["Id"] = 0, ["Name"] = string.Empty };
+
+            suggestion["User"] = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            lock (gate)
+            {
+                var list = store[Key("/WorkhourSuggestion")] as JsonArray;
+                list?.Remove(list.OfType<JsonObject>().FirstOrDefault(o => o["User"]?.ToString() == suggestion["User"].ToString()));
+            }
+
+            Keep("/WorkhourSuggestion", suggestion);
+            return GetWorkhourSuggestion(path, null);
+        }
+
+        /// <summary>
+        /// GET /Competence?offset=…&amp;limit=…: one page of the user's competences.
+        /// </summary>
+        [Route("GET", "/Competence")]
+        private JsonNode GetCompetences(string path, JsonNode body)
+        {
+            int.TryParse(CurrentRequest.Value.Query["offset"].ToString(), out var offset);
+            if (!int.TryParse(CurrentRequest.Value.Query["limit"].ToString(), out var limit))
+            {
+                limit = int.MaxValue;
+            }
+
+            var all = (Read(path) as JsonArray)?.Select(c => c?.DeepClone()) ?? Enumerable.Empty<JsonNode>();
+            return new JsonArray(all.Skip(offset).Take(limit).ToArray());
+        }
+    }
+}
