@@ -238,7 +238,7 @@ namespace MidaTo.Device
 
         private static IEnumerable<View> Walk(View view)
         {
-            if (view == null || view.Visibility != ViewStates.Visible)
+            if (!OnScreen(view))
             {
                 yield break;
             }
@@ -256,9 +256,18 @@ namespace MidaTo.Device
             }
         }
 
+        /// <summary>
+        /// Whether a view is visible and within the screen: of a pager's pages only the current one is.
+        /// </summary>
+        private static bool OnScreen(View view)
+        {
+            return view != null && view.Visibility == ViewStates.Visible
+                && !(view.Parent is global::AndroidX.ViewPager.Widget.ViewPager pager && !pager.IsCurrentPage(view));
+        }
+
         private static void Print(View view, int depth, string row, StringBuilder text)
         {
-            if (view == null || view.Visibility != ViewStates.Visible)
+            if (!OnScreen(view))
             {
                 return;
             }

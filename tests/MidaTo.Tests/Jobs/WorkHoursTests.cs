@@ -47,6 +47,37 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ADayPickedInTheCalendarIsTheRegistrationsDate()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Register hours");
+                app.Execute("tap dateSection");
+
+                // The pager shows one month at a time; two days ago may lie in the month before.
+                var day = DateTime.Today.AddDays(-2);
+                app.Execute("tap nextMonthButton");
+                app.Execute("tap prevMonthButton");
+                if (day.Month != DateTime.Today.Month)
+                {
+                    app.Execute("tap prevMonthButton");
+                }
+
+                Assert.Contains("#monthAndYearButton \"" + day.ToString("MMMM yyyy") + "\"", app.Screen());
+                app.Execute("tap MonthDaysGridView " + (app.RowOf("MonthDaysGridView", "1") + day.Day - 1));
+                Assert.Contains("#dateTextView \"" + day.ToString("dd.MM.yyyy") + "\"", app.Screen());
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#buttonsSection");
+                var kept = Assert.Single(Server.Stored("/WorkHour")).AsObject();
+                Assert.StartsWith(day.ToString("yyyy-MM-dd"), (string)kept["Date"]);
+            }
+        }
+
+        [Fact]
         public async Task AnItemTheServerHoldsShowsInTheWeekOverview()
         {
             await RegisterElsewhereAsync(DateTime.Today, "07:30:00", "15:00:00");

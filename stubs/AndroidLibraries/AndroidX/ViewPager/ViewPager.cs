@@ -235,6 +235,16 @@ namespace AndroidX.ViewPager.Widget
         }
 
         /// <summary>
+        /// Whether a child of the pager is the current page, the one Android shows in the pager's bounds (the
+        /// others lie beside it, off the screen); the device's host part shows only that one.
+        /// </summary>
+        public bool IsCurrentPage(View child)
+        {
+            var current = items.Find(i => i.Position == currentItem);
+            return current != null && adapter != null && adapter.IsViewFromObject(child, current.Object);
+        }
+
+        /// <summary>
         /// Lays out the pages; there is no layout pass here.
         /// </summary>
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
