@@ -45,6 +45,7 @@ namespace MidaTo.Backend
             Rename(item, "HoursToTimeBank", "HoursToHourBank");
             item["TimeTotal"] = Total(item).ToString("c", CultureInfo.InvariantCulture);
             item["Editable"] = true;
+            LogWorkHourChange(item);
 
             var kept = Keep("/WorkHour", item);
             return new JsonObject

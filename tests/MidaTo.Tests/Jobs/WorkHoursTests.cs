@@ -123,6 +123,56 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public async Task AnItemEditedFromTheWeekIsPutWithItsChangeLogAndOneDeletedIsGone()
+        {
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00");
+            await RegisterElsewhereAsync(DateTime.Today, "13:00:00", "16:00:00");
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Hours overview");
+                app.Execute("tap overviewListView 0");
+                app.Execute("tap overviewDayLinerLayout");
+                app.Execute("tap overviewRegistrationContent");
+                Assert.Contains("\"HourRegistrationEdit\"", app.Screen());
+                Assert.Contains("#fromTextView \"13:00\"", app.Screen());
+
+                // 11:00 overlaps the morning's 07:00-12:00: the rules refuse it and nothing is put.
+                app.Execute("tap fromSection");
+                app.Execute("type FromTextView 11:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Equal("13:00:00", (string)Server.Stored("/WorkHour")[1]["TimeFrom"]);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap fromSection");
+                app.Execute("type FromTextView 12:30");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                var options = WaitFor(app, "#buttonsSection").Split('\n').SkipWhile(l => !l.Contains("#buttonsSection")).Where(l => l.Contains("#navigationTextView")).ToList();
+                app.Execute("tap buttonsSection " + options.FindIndex(l => l.Contains("\"" + AppOnDevice.Text("Close") + "\"")));
+                Assert.Equal("12:30:00", (string)Server.Stored("/WorkHour").Single(i => (string)i["TimeTo"] == "16:00:00")["TimeFrom"]);
+
+                // Opened again, the item shows what changed, by whom.
+                app.Execute("tap overviewRegistrationContent");
+                app.Execute("tap changeLogSection");
+                Assert.Contains("#loggingTextView \"TimeFrom: 13:00:00 -> 12:30:00\"", app.Screen());
+                Assert.Contains("#changerTextView \"demo - ", app.Screen());
+                app.Execute("back");
+
+
+                // Deleted from the week (its day still open), it is gone from the server and the day.
+                app.Execute("tap overviewListView 0");
+                app.Execute("tap overviewRegistrationDeleteFrameLayout");
+                app.Execute("tap button1");
+                Assert.Equal("07:00:00", (string)Assert.Single(Server.Stored("/WorkHour"))["TimeFrom"]);
+                Assert.DoesNotContain("- 16:00\"", app.Screen());
+                Assert.Contains("#overviewRegistrationTimeTextView \"07:00 - 12:00\"", app.Screen());
+            }
+        }
+
         /// <summary>
         /// Registers hours for the demo user the way another client does: logs in and posts the registration.
         /// </summary>
