@@ -173,6 +173,40 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public async Task TheSalarySummarySumsTheHoursOfThePeriodPicked()
+        {
+            var lastMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00");
+            await RegisterElsewhereAsync(lastMonth.AddDays(4), "08:00:00", "10:30:00");
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Hours overview");
+                app.Execute("tap WageSummaryFrameLayout");
+                Assert.Contains("#periodTextView \"" + DateTime.Today.ToString("01.MM.yyyy") + " - ", app.Screen());
+                app.Execute("tap expandableListView " + app.RowOf("expandableListView", "Projects"));
+                Assert.Contains("#name \"Bridge repair\"", app.Screen());
+                Assert.Contains("#valueTextView \"5\"", app.Screen());
+
+                // A custom period: the 1st to the 25th of last month, its end forgotten once.
+                app.Execute("tap changePeriodLayout");
+                app.Execute("tap goodsFilterOverlay_periodListView " + app.RowOf("goodsFilterOverlay_periodListView", AppOnDevice.Text("CustomPeriod")));
+                app.Execute("tap prevMonthButton");
+                var first = app.RowOf("MonthDaysGridView", "1");
+                app.Execute("tap MonthDaysGridView " + first);
+                app.Execute("tap SaveButton");
+                Assert.Contains("#message \"" + AppOnDevice.Text("PleaseSelectEndDate") + "\"", app.Screen());
+                app.Execute("tap button1");
+                app.Execute("tap MonthDaysGridView " + (first + 24));
+                app.Execute("tap SaveButton");
+
+                Assert.Contains("#periodTextView \"" + lastMonth.ToString("dd.MM.yyyy") + " - " + lastMonth.AddDays(24).ToString("dd.MM.yyyy") + "\"", app.Screen());
+                app.Execute("tap expandableListView " + app.RowOf("expandableListView", "Projects"));
+                Assert.Contains("#valueTextView \"2.5\"", app.Screen());
+            }
+        }
+
         /// <summary>
         /// Registers hours for the demo user the way another client does: logs in and posts the registration.
         /// </summary>
