@@ -207,6 +207,44 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void HoursPutInTheHourBankShowInItsBalanceAndTransactions()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Register hours");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 14:30");
+                app.Execute("tap SaveButton");
+                app.Execute("tap transferAllSection");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#buttonsSection");
+                Assert.Equal("06:30:00", (string)Assert.Single(Server.Stored("/WorkHour"))["HoursToHourBank"]);
+
+                // The group is still open in the menu; the balance is the seeded 4 hours and the deposit.
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Hour bank"));
+                Assert.Contains("#saldoValue \"10.5\"", app.Screen());
+                Assert.Contains("#value \"+ 6H 30m\"", app.Screen());
+
+                // The first two days of last month hold no transactions (the calendar opens on the month the period
+                // starts in, or on the month of the date picked last).
+                var lastMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+                app.Execute("tap selectTimePeriod");
+                if (!app.Screen().Contains("#monthAndYearButton \"" + lastMonth.ToString("MMMM yyyy") + "\""))
+                {
+                    app.Execute("tap prevMonthButton");
+                }
+
+                var first = app.RowOf("MonthDaysGridView", "1");
+                app.Execute("tap MonthDaysGridView " + first);
+                app.Execute("tap MonthDaysGridView " + (first + 1));
+                app.Execute("tap SaveButton");
+                Assert.Contains("#selectTimePeriod \"" + lastMonth.ToString("dd.MM.yy") + " - " + lastMonth.AddDays(1).ToString("dd.MM.yy") + "\"", app.Screen());
+                Assert.DoesNotContain("#value ", app.Screen());
+            }
+        }
+
         /// <summary>
         /// Registers hours for the demo user the way another client does: logs in and posts the registration.
         /// </summary>

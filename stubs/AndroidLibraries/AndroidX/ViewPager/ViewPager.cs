@@ -303,7 +303,7 @@ namespace AndroidX.ViewPager.Widget
         /// <summary>
         /// Makes the pages now, or, before the first layout pass, on that pass (a posted action), as
         /// ViewPager does: an adapter and a current item set one after the other make only the pages
-        /// around that item.
+        /// around that item; the first layout scrolls to the current item, which reports PageScrolled.
         /// </summary>
         private void RequestPopulate()
         {
@@ -323,6 +323,7 @@ namespace AndroidX.ViewPager.Widget
                     if (adapter != null)
                     {
                         Populate();
+                        OnPageScrolled(currentItem, 0f, 0);
                     }
                 });
             }
