@@ -245,6 +245,24 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void TheWorkPlanListsThePlannedDaysAndShowsOnesResources()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Work plan");
+                var screen = app.Screen();
+                Assert.Contains("#workHoursWorkPlanRow_Hours \"07:00 - 15:00\"", screen);
+                Assert.Contains("#workHoursWorkPlanRow_Hours \"08:00 - 12:00\"", screen);
+
+                app.Execute("tap workHoursWorkPlanPage_ValuesList 0");
+                screen = app.Screen();
+                Assert.Contains("fieldProject", screen);
+                Assert.Contains("#valueTextView \"Bridge repair\"", screen);
+                Assert.Contains("#valueTextView \"Kari Nordmann\\nExcavator CAT 320\\n\"", screen);
+            }
+        }
+
         /// <summary>
         /// Registers hours for the demo user the way another client does: logs in and posts the registration.
         /// </summary>
