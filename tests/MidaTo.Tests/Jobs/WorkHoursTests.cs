@@ -47,6 +47,37 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ADayPickedInTheCalendarIsTheRegistrationsDate()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Register hours");
+                app.Execute("tap dateSection");
+
+                // The pager shows one month at a time; two days ago may lie in the month before.
+                var day = DateTime.Today.AddDays(-2);
+                app.Execute("tap nextMonthButton");
+                app.Execute("tap prevMonthButton");
+                if (day.Month != DateTime.Today.Month)
+                {
+                    app.Execute("tap prevMonthButton");
+                }
+
+                Assert.Contains("#monthAndYearButton \"" + day.ToString("MMMM yyyy") + "\"", app.Screen());
+                app.Execute("tap MonthDaysGridView " + (app.RowOf("MonthDaysGridView", "1") + day.Day - 1));
+                Assert.Contains("#dateTextView \"" + day.ToString("dd.MM.yyyy") + "\"", app.Screen());
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#buttonsSection");
+                var kept = Assert.Single(Server.Stored("/WorkHour")).AsObject();
+                Assert.StartsWith(day.ToString("yyyy-MM-dd"), (string)kept["Date"]);
+            }
+        }
+
+        [Fact]
         public async Task AnItemTheServerHoldsShowsInTheWeekOverview()
         {
             await RegisterElsewhereAsync(DateTime.Today, "07:30:00", "15:00:00");
@@ -89,6 +120,146 @@ namespace MidaTo.Tests.Jobs
 
                 Assert.Contains("\"" + AppOnDevice.Text("HourRegistrationNew") + "\"", app.Screen());
                 Assert.Single(Server.Stored("/WorkHour"));
+            }
+        }
+
+        [Fact]
+        public async Task AnItemEditedFromTheWeekIsPutWithItsChangeLogAndOneDeletedIsGone()
+        {
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00");
+            await RegisterElsewhereAsync(DateTime.Today, "13:00:00", "16:00:00");
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Hours overview");
+                app.Execute("tap overviewListView 0");
+                app.Execute("tap overviewDayLinerLayout");
+                app.Execute("tap overviewRegistrationContent");
+                Assert.Contains("\"HourRegistrationEdit\"", app.Screen());
+                Assert.Contains("#fromTextView \"13:00\"", app.Screen());
+
+                // 11:00 overlaps the morning's 07:00-12:00: the rules refuse it and nothing is put.
+                app.Execute("tap fromSection");
+                app.Execute("type FromTextView 11:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Equal("13:00:00", (string)Server.Stored("/WorkHour")[1]["TimeFrom"]);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap fromSection");
+                app.Execute("type FromTextView 12:30");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                var options = WaitFor(app, "#buttonsSection").Split('\n').SkipWhile(l => !l.Contains("#buttonsSection")).Where(l => l.Contains("#navigationTextView")).ToList();
+                app.Execute("tap buttonsSection " + options.FindIndex(l => l.Contains("\"" + AppOnDevice.Text("Close") + "\"")));
+                Assert.Equal("12:30:00", (string)Server.Stored("/WorkHour").Single(i => (string)i["TimeTo"] == "16:00:00")["TimeFrom"]);
+
+                // Opened again, the item shows what changed, by whom.
+                app.Execute("tap overviewRegistrationContent");
+                app.Execute("tap changeLogSection");
+                Assert.Contains("#loggingTextView \"TimeFrom: 13:00:00 -> 12:30:00\"", app.Screen());
+                Assert.Contains("#changerTextView \"demo - ", app.Screen());
+                app.Execute("back");
+
+
+                // Deleted from the week (its day still open), it is gone from the server and the day.
+                app.Execute("tap overviewListView 0");
+                app.Execute("tap overviewRegistrationDeleteFrameLayout");
+                app.Execute("tap button1");
+                Assert.Equal("07:00:00", (string)Assert.Single(Server.Stored("/WorkHour"))["TimeFrom"]);
+                Assert.DoesNotContain("- 16:00\"", app.Screen());
+                Assert.Contains("#overviewRegistrationTimeTextView \"07:00 - 12:00\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public async Task TheSalarySummarySumsTheHoursOfThePeriodPicked()
+        {
+            var lastMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00");
+            await RegisterElsewhereAsync(lastMonth.AddDays(4), "08:00:00", "10:30:00");
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Hours overview");
+                app.Execute("tap WageSummaryFrameLayout");
+                Assert.Contains("#periodTextView \"" + DateTime.Today.ToString("01.MM.yyyy") + " - ", app.Screen());
+                app.Execute("tap expandableListView " + app.RowOf("expandableListView", "Projects"));
+                Assert.Contains("#name \"Bridge repair\"", app.Screen());
+                Assert.Contains("#valueTextView \"5\"", app.Screen());
+
+                // A custom period: the 1st to the 25th of last month, its end forgotten once.
+                app.Execute("tap changePeriodLayout");
+                app.Execute("tap goodsFilterOverlay_periodListView " + app.RowOf("goodsFilterOverlay_periodListView", AppOnDevice.Text("CustomPeriod")));
+                app.Execute("tap prevMonthButton");
+                var first = app.RowOf("MonthDaysGridView", "1");
+                app.Execute("tap MonthDaysGridView " + first);
+                app.Execute("tap SaveButton");
+                Assert.Contains("#message \"" + AppOnDevice.Text("PleaseSelectEndDate") + "\"", app.Screen());
+                app.Execute("tap button1");
+                app.Execute("tap MonthDaysGridView " + (first + 24));
+                app.Execute("tap SaveButton");
+
+                Assert.Contains("#periodTextView \"" + lastMonth.ToString("dd.MM.yyyy") + " - " + lastMonth.AddDays(24).ToString("dd.MM.yyyy") + "\"", app.Screen());
+                app.Execute("tap expandableListView " + app.RowOf("expandableListView", "Projects"));
+                Assert.Contains("#valueTextView \"2.5\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void HoursPutInTheHourBankShowInItsBalanceAndTransactions()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Register hours");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 14:30");
+                app.Execute("tap SaveButton");
+                app.Execute("tap transferAllSection");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#buttonsSection");
+                Assert.Equal("06:30:00", (string)Assert.Single(Server.Stored("/WorkHour"))["HoursToHourBank"]);
+
+                // The group is still open in the menu; the balance is the seeded 4 hours and the deposit.
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Hour bank"));
+                Assert.Contains("#saldoValue \"10.5\"", app.Screen());
+                Assert.Contains("#value \"+ 6H 30m\"", app.Screen());
+
+                // The first two days of last month hold no transactions (the calendar opens on the month the period
+                // starts in, or on the month of the date picked last).
+                var lastMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+                app.Execute("tap selectTimePeriod");
+                if (!app.Screen().Contains("#monthAndYearButton \"" + lastMonth.ToString("MMMM yyyy") + "\""))
+                {
+                    app.Execute("tap prevMonthButton");
+                }
+
+                var first = app.RowOf("MonthDaysGridView", "1");
+                app.Execute("tap MonthDaysGridView " + first);
+                app.Execute("tap MonthDaysGridView " + (first + 1));
+                app.Execute("tap SaveButton");
+                Assert.Contains("#selectTimePeriod \"" + lastMonth.ToString("dd.MM.yy") + " - " + lastMonth.AddDays(1).ToString("dd.MM.yy") + "\"", app.Screen());
+                Assert.DoesNotContain("#value ", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void TheWorkPlanListsThePlannedDaysAndShowsOnesResources()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Work plan");
+                var screen = app.Screen();
+                Assert.Contains("#workHoursWorkPlanRow_Hours \"07:00 - 15:00\"", screen);
+                Assert.Contains("#workHoursWorkPlanRow_Hours \"08:00 - 12:00\"", screen);
+
+                app.Execute("tap workHoursWorkPlanPage_ValuesList 0");
+                screen = app.Screen();
+                Assert.Contains("fieldProject", screen);
+                Assert.Contains("#valueTextView \"Bridge repair\"", screen);
+                Assert.Contains("#valueTextView \"Kari Nordmann\\nExcavator CAT 320\\n\"", screen);
             }
         }
 

@@ -235,6 +235,16 @@ namespace AndroidX.ViewPager.Widget
         }
 
         /// <summary>
+        /// Whether a child of the pager is the current page, the one Android shows in the pager's bounds (the
+        /// others lie beside it, off the screen); the device's host part shows only that one.
+        /// </summary>
+        public bool IsCurrentPage(View child)
+        {
+            var current = items.Find(i => i.Position == currentItem);
+            return current != null && adapter != null && adapter.IsViewFromObject(child, current.Object);
+        }
+
+        /// <summary>
         /// Lays out the pages; there is no layout pass here.
         /// </summary>
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
@@ -293,7 +303,7 @@ namespace AndroidX.ViewPager.Widget
         /// <summary>
         /// Makes the pages now, or, before the first layout pass, on that pass (a posted action), as
         /// ViewPager does: an adapter and a current item set one after the other make only the pages
-        /// around that item.
+        /// around that item; the first layout scrolls to the current item, which reports PageScrolled.
         /// </summary>
         private void RequestPopulate()
         {
@@ -313,6 +323,7 @@ namespace AndroidX.ViewPager.Widget
                     if (adapter != null)
                     {
                         Populate();
+                        OnPageScrolled(currentItem, 0f, 0);
                     }
                 });
             }
