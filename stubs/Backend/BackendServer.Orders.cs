@@ -4,7 +4,9 @@
 // Customer, Recipients, Workers and Permissions as the items they name, CompletedIn, Location, DocumentUrl.
 // An order nobody works on is available to its recipients; accepting it (PUT /V2/Orders/My/Accept/{id}) makes
 // the signed-in user its worker, and it is then one of "my" orders until it is completed. The seeded orders
-// (data/V2/Orders.json) are the server's own and stay beside those the app adds.
+// (data/V2/Orders.json) are the server's own and stay beside those the app adds. An order's hours are the kept
+// /WorkHour registrations made for it (OrderId), its goods the kept /GoodsConsumptions whose Project is its id;
+// GET /GoodsConsumptions answers the kept consumptions in the shape GoodsConsumption reads, one for each goods line.
 namespace MidaTo.Backend
 {
     using System;
@@ -69,13 +71,14 @@ namespace MidaTo.Backend
                 written["CreatedDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
                 written["Workers"] = new JsonArray();
                 written["Completed"] = false;
+                written["Billable"] = false;
             }
             else
             {
                 // What the server adds (the creation time, the workers, completion) is not part of what the app writes.
-                foreach (var kept in new[] { "CreatedDate", "Workers", "Completed", "Billable" })
+                foreach (var kept in new[] { "CreatedDate", "Workers", "Completed", "Billable" }.Where(k => old[k] != null))
                 {
-                    written[kept] = old[kept]?.DeepClone();
+                    written[kept] = old[kept].DeepClone();
                 }
             }
 
@@ -130,6 +133,85 @@ namespace MidaTo.Backend
             order["Completed"] = true;
             order["Billable"] = body?.GetValue<bool>() ?? false;
             return OrderResult(order);
+        }
+
+        /// <summary>
+        /// GET /V2/Orders/hours/{id}: the work hours registered for an order (WorkhourItemCompact: worker, work description, times).
+        /// </summary>
+        [Route("GET", "/V2/Orders/hours/*")]
+        private JsonNode GetOrderHours(string path, JsonNode body)
+        {
+            var id = path.TrimEnd('/').Split('/').Last();
+            var hours = (Stored("/WorkHour") ?? new JsonArray()).OfType<JsonObject>().Where(h => h["OrderId"]?.ToString() == id).Select(h =>
+            {
+                var item = (JsonObject)h.DeepClone();
+                item["Worker"] = Referenced("/PermissionsUsers", new JsonArray(h["WorkerId"]?.DeepClone()), "Id").FirstOrDefault()?.DeepClone();
+                return (JsonNode)item;
+            });
+            return new JsonArray(hours.ToArray());
+        }
+
+        /// <summary>
+        /// GET /V2/Orders/goodsconsumptions/{id}?offset&amp;limit: the goods consumed on an order (the consumptions whose
+        /// Project is the order), one item for each goods line, as GoodsConsumption reads it.
+        /// </summary>
+        [Route("GET", "/V2/Orders/goodsconsumptions/*")]
+        private JsonNode GetOrderGoods(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var offset = int.TryParse(query["offset"].ToString(), out var o) ? o : 0;
+            var limit = int.TryParse(query["limit"].ToString(), out var l) ? l : int.MaxValue;
+            return new JsonArray(OrderGoods(path.TrimEnd('/').Split('/').Last()).Skip(offset).Take(limit).ToArray<JsonNode>());
+        }
+
+        private JsonObject[] OrderGoods(string id)
+        {
+            return ConsumptionLines().Where(c => c["Project"]?["Id"]?.ToString() == id).ToArray();
+        }
+
+        /// <summary>
+        /// GET /GoodsConsumptions?offset&amp;limit: a page of the kept consumptions, newest first, as GoodsConsumption reads them.
+        /// </summary>
+        [Route("GET", "/GoodsConsumptions")]
+        private JsonNode GetConsumptions(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var offset = int.TryParse(query["offset"].ToString(), out var o) ? o : 0;
+            var limit = int.TryParse(query["limit"].ToString(), out var l) ? l : int.MaxValue;
+            return new JsonArray(ConsumptionLines().Reverse().Skip(offset).Take(limit).ToArray<JsonNode>());
+        }
+
+        /// <summary>
+        /// The kept consumptions (GoodsConsumptionsWriter: Project, Goods [{Id, Amount}] or Commodity and Amount) in the shape
+        /// GoodsConsumption reads: one item for each goods line, with its project or order, goods item, cost and user.
+        /// </summary>
+        private JsonObject[] ConsumptionLines()
+        {
+            var goods = Read("/Goods") as JsonArray ?? new JsonArray();
+            var projects = (Read("/Projects") as JsonArray ?? new JsonArray()).OfType<JsonObject>().Concat(Orders()).ToList();
+            var user = Referenced("/PermissionsUsers", new JsonArray(JsonValue.Create(SignedInUserId())), "Id").FirstOrDefault();
+            return (Stored("/GoodsConsumptions") ?? new JsonArray()).OfType<JsonObject>()
+                .SelectMany(c => (c["Goods"] as JsonArray ?? new JsonArray(new JsonObject { ["Id"] = c["Commodity"]?.DeepClone(), ["Amount"] = c["Amount"]?.DeepClone() }))
+                    .OfType<JsonObject>().Select(line =>
+                    {
+                        var item = goods.OfType<JsonObject>().FirstOrDefault(g => IdOf(g) == IdOf(line))?.DeepClone() as JsonObject ?? new JsonObject();
+                        var amount = line["Amount"]?.GetValue<double>() ?? 0;
+                        var price = item["Price"]?.GetValue<double>() ?? 0;
+                        var project = projects.FirstOrDefault(p => p["Id"]?.ToString() == c["Project"]?.ToString());
+                        item["Amount"] = amount;
+                        return new JsonObject
+                        {
+                            ["Id"] = IdOf(c),
+                            ["Date"] = c["Date"]?.DeepClone(),
+                            ["Comment"] = c["Comment"]?.DeepClone(),
+                            ["Project"] = project == null ? null : new JsonObject { ["Id"] = IdOf(project), ["Name"] = project["Name"]?.DeepClone(), ["Number"] = project["Number"]?.DeepClone() },
+                            ["Commodity"] = new JsonArray(item),
+                            ["Amount"] = amount,
+                            ["Price"] = price,
+                            ["TotalCost"] = amount * price,
+                            ["User"] = user?.DeepClone(),
+                        };
+                    })).ToArray();
         }
 
         /// <summary>
@@ -201,6 +283,13 @@ namespace MidaTo.Backend
             item["CompletedIn"] = kept["CompletedBefore"]?.DeepClone();
             item["Location"] = kept["PositionDetails"]?.DeepClone();
             item["DocumentUrl"] = kept["LinkToDocuments"]?.DeepClone();
+
+            // Hours and goods may be registered on an order until it is completed; the order sums them up.
+            item["ShowInRegistrations"] = kept["Completed"]?.GetValue<bool>() != true;
+            var path = "/V2/Orders/hours/" + IdOf(kept);
+            item["SumHours"] = GetOrderHours(path, null).AsArray().OfType<JsonObject>()
+                .Sum(h => TimeSpan.Parse(h["TimeTotal"]?.ToString() ?? "0", CultureInfo.InvariantCulture).TotalHours);
+            item["SumGoods"] = OrderGoods(IdOf(kept).ToString(CultureInfo.InvariantCulture)).Sum(g => g["TotalCost"].GetValue<double>());
             return item;
         }
 

@@ -31,6 +31,9 @@ namespace MidaTo.Backend
                 item[property.Key] = property.Value?.DeepClone();
             }
 
+            // Hours on an order carry the order's id as ProjectId; the order lists them (GET /V2/Orders/hours/{id}).
+            item["OrderId"] = Order("/" + item["ProjectId"]) != null ? item["ProjectId"].DeepClone() : null;
+
             // The ids the writer sends become the objects the reader expects, from the lists the server holds.
             Replace(item, "ProjectId", "Project", "/Projects");
             Replace(item, "SubProjectId", "SubProject", "/SubProjects");

@@ -832,6 +832,7 @@ namespace MidaTo.Shared.Models.Orders
             clone.SumGoods = SumGoods;
             clone.smsReminder = smsReminder;
             clone.smsToCustomer = smsToCustomer;
+            clone.smsToRecipients = smsToRecipients;
             clone.emailToCustomer = emailToCustomer;
             clone.hasPictures = hasPictures;
             clone.completed = completed;
