@@ -1,6 +1,7 @@
 // Stand-in for Google Play Services Maps (Xamarin.GooglePlayServices.Maps binding): the types of
 // com.google.android.gms.maps that the app uses. Maps are not drawn on this device: a MapView hands
-// its GoogleMap to the app on the UI thread, and the map keeps what the app sets on it.
+// its GoogleMap to the app on the UI thread, and the map keeps what the app sets on it. A tap on a MapView
+// (the device's "tap") is a tap on its map where the camera looks.
 using System;
 using Android.Content;
 using Android.Gms.Maps.Model;
@@ -37,6 +38,8 @@ namespace Android.Gms.Maps
     [Register("com/google/android/gms/maps/MapView", DoNotGenerateAcw = true)]
     public partial class MapView : FrameLayout
     {
+        private GoogleMap map;
+
         /// <summary>
         /// Creates the view.
         /// </summary>
@@ -74,7 +77,17 @@ namespace Android.Gms.Maps
         /// </summary>
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
-            Post(() => callback.OnMapReady(new GoogleMap()));
+            map = map ?? new GoogleMap();
+            Post(() => callback.OnMapReady(map));
+        }
+
+        /// <summary>
+        /// A finger on the map: the map is tapped at the point its camera looks at.
+        /// </summary>
+        public override bool PerformClick()
+        {
+            map?.Tap();
+            return map != null || base.PerformClick();
         }
 
         /// <summary>
@@ -201,6 +214,19 @@ namespace Android.Gms.Maps
         }
 
         /// <summary>
+        /// The point the camera looks at, once it has been moved to one.
+        /// </summary>
+        internal LatLng Target { get; private set; }
+
+        /// <summary>
+        /// Raises MapClick at the point the camera looks at.
+        /// </summary>
+        internal void Tap()
+        {
+            MapClick?.Invoke(this, new MapClickEventArgs(Target ?? new LatLng(0, 0)));
+        }
+
+        /// <summary>
         /// Adds a marker.
         /// </summary>
         public Marker AddMarker(MarkerOptions options)
@@ -240,6 +266,8 @@ namespace Android.Gms.Maps
             {
                 cameraPosition = new CameraPosition(update.Zoom.Value);
             }
+
+            Target = update.Target ?? Target;
         }
 
         /// <summary>
@@ -302,10 +330,16 @@ namespace Android.Gms.Maps
     [Register("com/google/android/gms/maps/CameraUpdate", DoNotGenerateAcw = true)]
     public sealed partial class CameraUpdate : Java.Lang.Object
     {
-        internal CameraUpdate(float? zoom)
+        internal CameraUpdate(float? zoom, LatLng target = null)
         {
             Zoom = zoom;
+            Target = target;
         }
+
+        /// <summary>
+        /// The point the move looks at, if any.
+        /// </summary>
+        internal LatLng Target { get; private set; }
 
         /// <summary>
         /// The zoom the move sets, if any.
@@ -333,7 +367,7 @@ namespace Android.Gms.Maps
         /// </summary>
         public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom)
         {
-            return new CameraUpdate(zoom);
+            return new CameraUpdate(zoom, latLng);
         }
     }
 }

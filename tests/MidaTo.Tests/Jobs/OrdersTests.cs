@@ -7,7 +7,7 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Orders (left menu, group Orders), as the foreman (role 2; the demo subcontractor gets no orders): an
     /// available order is accepted and becomes one of mine (E2); hours and workers are added to my order, which
-    /// is saved and completed (E3).
+    /// is saved and completed (E3); a new order is made, placed where the phone is (E1).
     /// </summary>
     [Collection("Device")]
     public sealed class OrdersTests : MenuJobTests
@@ -96,6 +96,52 @@ namespace MidaTo.Tests.Jobs
                 Assert.True(Order(503)["Completed"].GetValue<bool>());
                 Assert.False(Order(503)["Billable"].GetValue<bool>());
                 Assert.DoesNotContain("Service lamp posts at the depot", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void ANewOrderWithItsPlaceFromTheGpsIsSentOnceItHasAName()
+        {
+            using (var app = ForemanSignedIn())
+            {
+                OpenMenuItem(app, "Orders", "New order");
+                Assert.Contains("#ValueEditText \"1004\"", app.Screen());
+
+                // Without a name the rules refuse it, and nothing is sent.
+                app.Execute("type mobilePageOrder_CompletedBefore_tv/valueEditText 4");
+                app.Execute("tap mobilePageOrder_complete_bt");
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader"));
+                Assert.Null(Server.Stored("/V2/Orders"));
+                WaitForToasterToClose(app);
+
+                app.Execute("type mobilePageOrder_name_tv/valueEditText Repaint the ferry ramp");
+                app.Execute("tap mobilePageOrder_ordertype_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Installation"));
+                app.Execute("tap mobilePageOrder_recipient_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Willa Welder"));
+                app.Execute("tap okPanel");
+                app.Execute("tap mobilePageOrder_customer_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "City School Board"));
+
+                // The place: the map opens where the phone is, and a tap on it sets the order there.
+                app.Execute("gps 59.9139 10.7522");
+                app.Execute("tap PositionButton");
+                app.Execute("tap mapView");
+                app.Execute("tap saveButton");
+                app.Execute("tap mobilePageOrder_complete_bt");
+
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("OrderSaved") + "\""));
+                var sent = Assert.Single(Server.Stored("/V2/Orders").OfType<JsonObject>(), o => o["Name"]?.ToString() == "Repaint the ferry ramp");
+                Assert.Equal("1004", sent["Number"].ToString());
+                Assert.Equal(2, sent["OrderType"].GetValue<int>());
+                Assert.Equal(2, sent["CustomerId"].GetValue<int>());
+                Assert.Equal(4, sent["CompletedBefore"].GetValue<int>());
+                Assert.Equal("c1d2e3f4-a5b6-4c78-9d01-e2f3a4b5c6d7", Assert.Single(sent["Recipients"].AsArray()).ToString());
+                Assert.Equal(59.9139, sent["Position"]["Latitude"].GetValue<double>());
+                Assert.Equal(10.7522, sent["Position"]["Longitude"].GetValue<double>());
+
+                // The page is emptied for the next order, which gets the next number.
+                WaitFor(app, s => s.Contains("#ValueEditText \"1005\""));
             }
         }
 
