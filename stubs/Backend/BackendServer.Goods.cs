@@ -29,13 +29,54 @@ namespace MidaTo.Backend
         [Route("PUT", "/GoodsConsumptions")]
         private JsonNode SaveGoodsRegistration(string path, JsonNode body)
         {
-            var kept = Keep(path, body?.DeepClone() ?? new JsonObject()) as JsonObject;
+            // A new consumption or production lists its goods under "Goods": each becomes a registration of its own, in
+            // the shape an edit writes (the goods id under "Commodity" or "Product", with its "Amount").
+            var written = body?.DeepClone() as JsonObject ?? new JsonObject();
+            var single = path.EndsWith("Consumptions", StringComparison.OrdinalIgnoreCase) ? "Commodity" : "Product";
+            var items = written["Goods"] is JsonArray goods && !path.EndsWith("Transportations", StringComparison.OrdinalIgnoreCase)
+                ? goods.OfType<JsonObject>().Select(g =>
+                {
+                    var one = written.DeepClone().AsObject();
+                    one["Goods"] = null;
+                    one[single] = g["Id"]?.DeepClone();
+                    one["Amount"] = g["Amount"]?.DeepClone();
+                    one["Source"] = g["Source"]?.DeepClone();
+                    return one;
+                }).ToList()
+                : new System.Collections.Generic.List<JsonObject> { written };
+            var kept = items.Select(i => Keep(path, i) as JsonObject).ToList();
             return new JsonObject
             {
                 ["Id"] = 1000,
                 ["Message"] = null,
-                ["Result"] = new JsonArray(new JsonObject { ["Id"] = kept?["Id"]?.DeepClone() }),
+                ["Result"] = new JsonArray(kept.Select(k => (JsonNode)new JsonObject { ["Id"] = k?["Id"]?.DeepClone() }).ToArray()),
             };
+        }
+
+        /// <summary>
+        /// GET /GoodsConsumptions or /GoodsProductions ?offset&amp;limit: a page of the kept registrations, newest first, as
+        /// the app reads them.
+        /// </summary>
+        [Route("GET", "/GoodsConsumptions")]
+        [Route("GET", "/GoodsProductions")]
+        private JsonNode GetGoodsRegistrations(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var offset = int.TryParse(query["offset"].ToString(), out var o) ? o : 0;
+            var limit = int.TryParse(query["limit"].ToString(), out var l) ? l : int.MaxValue;
+            var kept = (Stored(path) ?? new JsonArray()).OfType<JsonObject>().Reverse().Skip(offset).Take(limit);
+            return new JsonArray(kept.Select(AsGoodsRegistration).ToArray<JsonNode>());
+        }
+
+        /// <summary>
+        /// GET /GoodsConsumptions/{id} or /GoodsProductions/{id}: one kept registration, as the app reads it.
+        /// </summary>
+        [Route("GET", "/GoodsConsumptions/*")]
+        [Route("GET", "/GoodsProductions/*")]
+        private JsonNode GetGoodsRegistration(string path, JsonNode body)
+        {
+            var kept = Read(path) as JsonObject;
+            return kept == null ? null : AsGoodsRegistration(kept);
         }
 
         /// <summary>
@@ -69,6 +110,70 @@ namespace MidaTo.Backend
         {
             var goods = Read("/Goods") as JsonArray ?? new JsonArray();
             return JsonValue.Create(goods.OfType<JsonObject>().Any(g => !string.IsNullOrEmpty(g["Barcode"]?.ToString())));
+        }
+
+        /// <summary>
+        /// GET /Goods/BarcodeSearch?Barcode=: the id of the goods item with that barcode, or null.
+        /// </summary>
+        [Route("GET", "/Goods/BarcodeSearch")]
+        private JsonNode SearchGoodsByBarcode(string path, JsonNode body)
+        {
+            var barcode = CurrentRequest.Value.Query["Barcode"].ToString();
+            var goods = Read("/Goods") as JsonArray ?? new JsonArray();
+            var found = goods.OfType<JsonObject>().FirstOrDefault(g => !string.IsNullOrEmpty(barcode) && g["Barcode"]?.ToString() == barcode);
+            return found == null ? null : JsonValue.Create(IdOf(found));
+        }
+
+        /// <summary>
+        /// GET /FenvarixVvs?searchQuery&amp;offset&amp;limit: the supplier's products (seed FenvarixVvs.json) whose name or number
+        /// holds the query, a page of them.
+        /// </summary>
+        [Route("GET", "/FenvarixVvs")]
+        private JsonNode SearchSupplierProducts(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var term = query["searchQuery"].ToString();
+            var offset = int.TryParse(query["offset"].ToString(), out var o) ? o : 0;
+            var limit = int.TryParse(query["limit"].ToString(), out var l) && l > 0 ? l : int.MaxValue;
+            var found = (Read(path) as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(p => (p["Name"] + " " + p["Number"]).Contains(term, StringComparison.OrdinalIgnoreCase));
+            return new JsonArray(found.Skip(offset).Take(limit).Select(p => p.DeepClone()).ToArray());
+        }
+
+        /// <summary>
+        /// A consumption or production as written (ids) turned into the shape GoodsConsumption and GoodsProduction read:
+        /// the items of those ids, the goods item with its amount as the one commodity.
+        /// </summary>
+        private JsonObject AsGoodsRegistration(JsonObject written)
+        {
+            var item = written.DeepClone().AsObject();
+            var goodsId = written["Commodity"] ?? written["Product"];
+            var goods = (Named("/Goods", goodsId) ?? Named("/FenvarixVvs", goodsId)) as JsonObject;
+            if (goods != null)
+            {
+                goods["Amount"] = written["Amount"]?.DeepClone();
+                goods["Source"] = written["Source"]?.DeepClone();
+            }
+
+            item["Commodity"] = goods == null ? new JsonArray() : new JsonArray(goods);
+            item["Product"] = goods?.DeepClone();
+            item["Goods"] = null;
+            item["Project"] = Named("/Projects", written["Project"]);
+            item["SubProject"] = Named("/SubProjects", written["SubProject"]);
+            item["Flow"] = Named("/GoodsLocations/Flows", written["FlowId"]);
+            item["Location"] = Named("/GoodsLocations", written["LocationId"]);
+            item["Vehicle"] = Named("/Machines", written["Machine"]);
+            item["Hours"] = written["Duration"]?.DeepClone();
+            return item;
+        }
+
+        /// <summary>
+        /// The item of the given id in the list read under a path, or null.
+        /// </summary>
+        private JsonNode Named(string list, JsonNode id)
+        {
+            var wanted = id?.GetValueKind() == System.Text.Json.JsonValueKind.Number ? id.GetValue<int>() : 0;
+            return (Read(list) as JsonArray)?.OfType<JsonObject>().FirstOrDefault(i => IdOf(i) == wanted)?.DeepClone();
         }
 
         /// <summary>

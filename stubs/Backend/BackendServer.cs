@@ -124,9 +124,18 @@ namespace MidaTo.Backend
             var request = context.Request;
             var path = request.Path.Value ?? "/";
             string body;
-            using (var reader = new StreamReader(request.Body))
+            if (request.HasFormContentType)
             {
-                body = await reader.ReadToEndAsync();
+                // A multipart upload (a picture, a signature): its JSON part "metadata" is the body; the routes read the
+                // files from CurrentRequest's Form.
+                body = (await request.ReadFormAsync())["metadata"].ToString();
+            }
+            else
+            {
+                using (var reader = new StreamReader(request.Body))
+                {
+                    body = await reader.ReadToEndAsync();
+                }
             }
 
             if (path.Equals("/Authorize", StringComparison.OrdinalIgnoreCase))

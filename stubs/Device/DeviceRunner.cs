@@ -110,8 +110,20 @@ namespace MidaTo.Device
                             double.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "draw":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: draw ID";
+                        }
+
+                        Draw(parts[1]);
+                        return string.Empty;
+                    case "barcode":
+                        // The camera reads this code at the next scan (ZXing.Mobile's MobileBarcodeScanner).
+                        global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
+                        return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)
@@ -204,6 +216,22 @@ namespace MidaTo.Device
                 view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
                 view.RequestFocus();
                 view.Text = text;
+            });
+            ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// A finger draws one stroke across the view with the given id name (a signature on a signature pad).
+        /// </summary>
+        public static void Draw(string id)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 20, 60, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 10, MotionEventActions.Move, 60, 20, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 20, MotionEventActions.Move, 100, 70, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 30, MotionEventActions.Up, 140, 30, 0));
             });
             ApplicationHost.WaitForIdle();
         }

@@ -83,9 +83,9 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The drawing cache of the view; no bitmap is drawn here, so null.
+        /// The drawing cache of the view while it is enabled: a blank bitmap of the view's size (nothing is drawn here).
         /// </summary>
-        public virtual Bitmap DrawingCache => null;
+        public virtual Bitmap DrawingCache => DrawingCacheEnabled ? Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Bitmap.Config.Argb8888) : null;
 
         /// <summary>
         /// The drawing cache of the view; no bitmap is drawn here, so null.
