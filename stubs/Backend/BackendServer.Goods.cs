@@ -113,6 +113,40 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// POST/PUT /Goods: keeps a goods item of the catalogue (CommodityWriter's CategoryId and UnitId as the category
+        /// and unit they name) beside the seeded ones, and answers the save result with its id.
+        /// </summary>
+        [Route("POST", "/Goods")]
+        [Route("PUT", "/Goods")]
+        private JsonNode SaveGoodsItem(string path, JsonNode body)
+        {
+            if (Stored("/Goods") == null)
+            {
+                // The first item kept joins the seeded catalogue, which the store then holds.
+                foreach (var seeded in (Read("/Goods") as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+                {
+                    Keep("/Goods", seeded);
+                    lock (gate)
+                    {
+                        // New ids go past the seeded ones, so no new item replaces one of them.
+                        nextId = Math.Max(nextId, IdOf(seeded) + 1);
+                    }
+                }
+            }
+
+            var item = body?.DeepClone() as JsonObject ?? new JsonObject();
+            item["Category"] = Named("/GoodsCategories", item["CategoryId"]);
+            item["Unit"] = Named("/GoodsUnits", item["UnitId"]);
+            var kept = Keep("/Goods", item) as JsonObject;
+            return new JsonObject
+            {
+                ["Id"] = 1000,
+                ["Message"] = null,
+                ["Result"] = new JsonArray(new JsonObject { ["Id"] = kept?["Id"]?.DeepClone(), ["Name"] = kept?["Name"]?.DeepClone() }),
+            };
+        }
+
+        /// <summary>
         /// GET /Goods/BarcodeSearch?Barcode=: the id of the goods item with that barcode, or null.
         /// </summary>
         [Route("GET", "/Goods/BarcodeSearch")]
