@@ -101,6 +101,14 @@ namespace MidaTo.Device
 
                         Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                         return string.Empty;
+                    case "swipe":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: swipe ID [back]";
+                        }
+
+                        Swipe(parts[1], parts.Length > 2 && parts[2] == "back");
+                        return string.Empty;
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
@@ -145,7 +153,7 @@ namespace MidaTo.Device
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)
@@ -229,6 +237,19 @@ namespace MidaTo.Device
                 {
                     throw new ArgumentException(id + " has no row " + row);
                 }
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// Swipes the pager with the given id name on to its next page, or with <paramref name="back"/> to its previous one.
+        /// </summary>
+        public static void Swipe(string id, bool back)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var pager = Find(id) as AndroidX.ViewPager.Widget.ViewPager ?? throw new ArgumentException("no visible pager " + id);
+                pager.SetCurrentItem(pager.CurrentItem + (back ? -1 : 1), true);
             });
             WaitUntilSettled();
         }
