@@ -5,7 +5,9 @@
 // GET /Authorize?userName=… (with the signed-in user's token) hands out a session as another user: one of
 // the user's LinkedUsers (change of company), or, for a user marked "SuperUser" in data/users.json, any user
 // of the same company (impersonation). GET /UserMenu offers "Change company" only to a user with linked
-// users and "Super user" only to a super-user and the users it acts as.
+// users and "Super user" only to a super-user and the users it acts as. It also stands in for the developer
+// portal's list of environments (GET /environments.json, data/environments.json), whose addresses it gives
+// as paths on itself.
 namespace MidaTo.Backend
 {
     using System;
@@ -170,6 +172,26 @@ namespace MidaTo.Backend
             }
 
             return menu;
+        }
+
+        /// <summary>
+        /// GET /environments.json: the servers of data/environments.json, their addresses (paths there) on this server.
+        /// </summary>
+        [Route("GET", "/environments.json")]
+        [Open]
+        private JsonNode GetEnvironments(string path, JsonNode body)
+        {
+            var self = CurrentRequest.Value.Scheme + "://" + CurrentRequest.Value.Host;
+            var environments = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "environments.json"))).AsArray();
+            foreach (var urls in environments.Select(e => e["urls"]).OfType<JsonObject>())
+            {
+                foreach (var key in urls.Select(u => u.Key).ToList())
+                {
+                    urls[key] = self + urls[key];
+                }
+            }
+
+            return environments;
         }
 
         private static bool IsSuperUser(JsonObject user)

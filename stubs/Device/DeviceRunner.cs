@@ -35,6 +35,7 @@ namespace MidaTo.Device
                 editor.PutString("WebUrl", serverUrl);
                 editor.PutString("BffUrl", serverUrl + "/graphql");
                 editor.PutBoolean("SuppressUrlLookup", true);
+                editor.PutString("DevPortalEndpoints", serverUrl + "/environments.json");
 
                 // The fixed servers that the log-in looks up once a log-out has dropped the above.
                 foreach (var endpoint in new[] { "ProductionNorway", "ProductionSweden" })

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.widget.AbsSpinner and
 // Spinner. The spinner shows the view of its selected item (made through the adapter) as its one
-// child; SetSelection changes the item and tells the selection listeners.
+// child; SetSelection changes the item and tells the selection listeners. A tap on a Spinner lists its
+// choices in a dialog, where the row tapped is selected.
 using System;
 using Android.Content;
 using Android.Content.Res;
@@ -258,5 +259,19 @@ namespace Android.Widget
 
         /// <summary>The width of the drop-down list.</summary>
         public virtual int DropDownWidth { get; set; }
+
+        /// <summary>
+        /// A tap shows the choices (the adapter's rows) in a list on top; the row tapped there is selected.
+        /// </summary>
+        public override bool PerformClick()
+        {
+            if (Adapter is IListAdapter choices && choices.Count > 0)
+            {
+                new Android.App.AlertDialog.Builder(Context).SetAdapter(choices, (sender, e) => SetSelection(e.Which)).Show();
+                return true;
+            }
+
+            return base.PerformClick();
+        }
     }
 }

@@ -438,9 +438,10 @@ namespace MidaTo.Shared.Internals
 				StatusCode = HttpStatusCode.OK
 			};
 
-			// Uses an absolute URL, not a path on the configured server, and the result is only
+			// Uses an absolute URL, not a path on the configured server: the setting
+			// DevPortalEndpoints, DataConstants.DevPortalEndpoints its default. The result is only
 			// filled on 200. On failure no error text is set, only the status code.
-			ServerResponse response = await RequestSender.SendGetRequest("https://portal.devhost.example/environments.json", true, false);
+			ServerResponse response = await RequestSender.SendGetRequest(Settings.Instance.GetValue("DevPortalEndpoints", DataConstants.DevPortalEndpoints), true, false);
 			if (response.StatusCode == HttpStatusCode.OK)
 			{
 				typedResult.EndPoints = GetResponceValue<List<APIEndPoint>>(response);
