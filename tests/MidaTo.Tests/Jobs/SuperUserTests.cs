@@ -4,7 +4,8 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// Super-user (A7, user menu): a super-user acts as another user of the company and switches back to itself;
-    /// a user name the server refuses shows its message and changes nothing. Only a super-user is offered it.
+    /// a user name the server refuses shows its message and changes nothing. Its server section keeps only an
+    /// address where the super-user can sign in. Only a super-user is offered it.
     /// </summary>
     [Collection("Device")]
     public sealed class SuperUserTests : MenuJobTests
@@ -31,6 +32,32 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap switchToSuperButton");
                 app.Execute("tap button1");
                 Assert.Contains("#Name_Edit \"Bo Boss\"", Profile(app));
+            }
+        }
+
+        [Fact]
+        public void TheServerSectionKeepsOnlyAServerThatSignsIn()
+        {
+            using (var app = SignedIn(user: "boss", password: "Boss-2026x"))
+            {
+                OpenUserMenuItem(app, "Super user");
+                app.Execute("tap serverSection");
+                app.Execute("type mainUrlEditText/midatoedittext_value http://127.0.0.1:9");
+                app.Execute("tap saveButton");
+                app.Execute("type usernameEditText boss");
+                app.Execute("type passwordEditText Boss-2026x");
+                app.Execute("tap okButton");
+                Assert.Contains("#title \"Error\"", app.Screen());
+                app.Execute("tap button1");
+                app.Execute("tap cancelButton");
+
+                app.Execute("tap serversDropDown");
+                app.Execute("tap list " + Row(app, "list", "Backend replacement"));
+                app.Execute("tap saveButton");
+                app.Execute("type usernameEditText boss");
+                app.Execute("type passwordEditText Boss-2026x");
+                app.Execute("tap okButton");
+                Assert.Contains("#mobileApiTextView \"" + Server.Url + "\"", app.Screen());
             }
         }
 
