@@ -4,7 +4,9 @@
 // (PUT /Machines/{id}/FaultReports) is kept under /Machines/FaultReports in the shape the app reads a
 // report in, and answered with the save result the app parses (Id 1000, Result [report]). A log entry
 // (PUT /Machines/Remark/{id}) is kept under /Machines/Remarks in the shape of the app's machine report,
-// and the remarks are read back for a machine and a period.
+// and the remarks are read back for a machine and a period. A reading of hours and kilometres
+// (PUT /Machines/Mileage/{id}) or a refuelling (PUT /Machines/FuelConsumption/{id}) is kept with its machine,
+// and the machines read back carry the last reading.
 namespace MidaTo.Backend
 {
     using System;
@@ -145,6 +147,21 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// PUT /Machines/Mileage/{machineId} (a reading of hours and kilometres) and /Machines/FuelConsumption/{machineId}
+        /// (a refuelling): keeps the report with its machine and date; the machines read back carry the last hours and
+        /// kilometres reported for each.
+        /// </summary>
+        [Route("PUT", "/Machines/Mileage/*")]
+        [Route("PUT", "/Machines/FuelConsumption/*")]
+        private JsonNode SaveMachineReading(string path, JsonNode body)
+        {
+            var report = body.DeepClone().AsObject();
+            report["MachineId"] = LastSegment(path);
+            report["SubmittedDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            return Keep(path.Substring(0, path.LastIndexOf('/')), report);
+        }
+
+        /// <summary>
         /// POST /FavoriteMachine?machineId={id}&amp;isFavorite={True|False}: keeps the user's choice; the machines
         /// read back carry the last choice made for each.
         /// </summary>
@@ -162,12 +179,14 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// The machines of a category (none or -1: all) whose name, number or registration holds the search text,
-        /// each with the number of fault reports kept for it and the user's last favourite choice.
+        /// each with the number of fault reports kept for it, its last reported hours and kilometres and the user's last
+        /// favourite choice.
         /// </summary>
         private System.Collections.Generic.List<JsonObject> FilteredMachines(string categoryId, string searchQuery)
         {
             var reports = (Stored("/Machines/FaultReports") ?? new JsonArray()).OfType<JsonObject>().ToList();
             var favorites = (Stored("/FavoriteMachine") ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var readings = (Stored("/Machines/Mileage") ?? new JsonArray()).OfType<JsonObject>().ToList();
             return Read("/Machines").AsArray().OfType<JsonObject>()
                 .Where(m => string.IsNullOrEmpty(categoryId) || categoryId == "-1" || (int)m["Category"]["Id"] == int.Parse(categoryId))
                 .Where(m => string.IsNullOrEmpty(searchQuery) || new[] { "Name", "InternalNumber", "RegistrationNo" }
@@ -176,6 +195,12 @@ namespace MidaTo.Backend
                 {
                     var machine = m.DeepClone().AsObject();
                     machine["NumberOfFaultReports"] = reports.Count(r => (int)r["Machine"]["Id"] == IdOf(m));
+                    foreach (var reading in readings.Where(r => (int)r["MachineId"] == IdOf(m)))
+                    {
+                        machine["HoursUsed"] = reading["Hours"]?.DeepClone() ?? machine["HoursUsed"]?.DeepClone();
+                        machine["Mileage"] = reading["Kilometers"]?.DeepClone() ?? machine["Mileage"]?.DeepClone();
+                    }
+
                     var favorite = favorites.LastOrDefault(f => (int)f["MachineId"] == IdOf(m));
                     if (favorite != null)
                     {

@@ -217,6 +217,35 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void AMileageReadingIsSentAndTheMachinesCardShowsIt()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Machines", "Machine hours");
+                app.Execute("tap SelectView_Machine/stack_row_view");
+                app.Execute("tap template_list " + app.RowOf("template_list", "Truck Scania R450"));
+                app.Execute("tap Button_Save");
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError8\"");
+                Assert.Null(Server.Stored("/Machines/Mileage"));
+                WaitForToasterToClose(app);
+
+                app.Execute("type SingleLineEditView_Odometer/valueEditText 185120");
+                app.Execute("tap Button_Save");
+                WaitFor(app, "#layoutToasterTxtHeader \"Updated\"");
+                var kept = Assert.Single(Server.Stored("/Machines/Mileage"));
+                Assert.Equal(41, (int)kept["MachineId"]);
+                Assert.Equal(185120, (int)kept["Kilometers"]);
+
+                WaitForToasterToClose(app);
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Machine overview"));
+                app.Execute("tap recycler_view 2");
+                Assert.Contains("#Header \"Truck Scania R450\"", app.Screen());
+                Assert.Matches("#Mileage \\(disabled\\)\\s+LinearLayout\\s+MidaToTextView #labelTextView[^\\n]*\\s+MidaToEditText #valueEditText \"185120\"", app.Screen());
+            }
+        }
+
         /// <summary>
         /// Saves a machine report the way another client does: logs in as the demo user and puts it.
         /// </summary>
