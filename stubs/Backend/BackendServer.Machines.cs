@@ -6,7 +6,7 @@
 // (PUT /Machines/Remark/{id}) is kept under /Machines/Remarks in the shape of the app's machine report,
 // and the remarks are read back for a machine and a period. A reading of hours and kilometres
 // (PUT /Machines/Mileage/{id}) or a refuelling (PUT /Machines/FuelConsumption/{id}) is kept with its machine,
-// and the machines read back carry the last reading.
+// and the machines read back carry the last hours and kilometres of either.
 namespace MidaTo.Backend
 {
     using System;
@@ -149,7 +149,7 @@ namespace MidaTo.Backend
         /// <summary>
         /// PUT /Machines/Mileage/{machineId} (a reading of hours and kilometres) and /Machines/FuelConsumption/{machineId}
         /// (a refuelling): keeps the report with its machine and date; the machines read back carry the last hours and
-        /// kilometres reported for each.
+        /// kilometres reported for each, by either.
         /// </summary>
         [Route("PUT", "/Machines/Mileage/*")]
         [Route("PUT", "/Machines/FuelConsumption/*")]
@@ -186,7 +186,8 @@ namespace MidaTo.Backend
         {
             var reports = (Stored("/Machines/FaultReports") ?? new JsonArray()).OfType<JsonObject>().ToList();
             var favorites = (Stored("/FavoriteMachine") ?? new JsonArray()).OfType<JsonObject>().ToList();
-            var readings = (Stored("/Machines/Mileage") ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var readings = (Stored("/Machines/Mileage") ?? new JsonArray()).Concat(Stored("/Machines/FuelConsumption") ?? new JsonArray())
+                .OfType<JsonObject>().OrderBy(IdOf).ToList();
             return Read("/Machines").AsArray().OfType<JsonObject>()
                 .Where(m => string.IsNullOrEmpty(categoryId) || categoryId == "-1" || (int)m["Category"]["Id"] == int.Parse(categoryId))
                 .Where(m => string.IsNullOrEmpty(searchQuery) || new[] { "Name", "InternalNumber", "RegistrationNo" }

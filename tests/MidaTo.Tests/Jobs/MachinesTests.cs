@@ -246,6 +246,35 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void ARefuellingIsSentWithItsLitresAndOdometer()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Machines", "Refuelling");
+                app.Execute("tap SelectView_Machine/stack_row_view");
+                app.Execute("tap template_list " + app.RowOf("template_list", "Truck 12"));
+                app.Execute("tap Button_Save");
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError2\"");
+                Assert.Null(Server.Stored("/Machines/FuelConsumption"));
+                WaitForToasterToClose(app);
+
+                app.Execute("type SingleLineEditView_FuelLiters/valueEditText 312.5");
+                app.Execute("type SingleLineEditView_AdBlueLiters/valueEditText 14");
+                app.Execute("type SingleLineEditView_Odometer/valueEditText 96750");
+                app.Execute("type MultiLineEditView_Comment/midatoedittext_value Full tank at the depot");
+                app.Execute("tap Button_Save");
+                WaitFor(app, "#layoutToasterTxtHeader \"Saved\"");
+
+                var kept = Assert.Single(Server.Stored("/Machines/FuelConsumption"));
+                Assert.Equal(21, (int)kept["MachineId"]);
+                Assert.Equal(312.5, (double)kept["Liters"]);
+                Assert.Equal(14, (double)kept["AdBlue"]);
+                Assert.Equal(96750, (int)kept["Kilometers"]);
+                Assert.Equal("Full tank at the depot", (string)kept["Comments"]);
+            }
+        }
+
         /// <summary>
         /// Saves a machine report the way another client does: logs in as the demo user and puts it.
         /// </summary>
