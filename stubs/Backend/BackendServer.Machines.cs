@@ -6,7 +6,8 @@
 // (PUT /Machines/Remark/{id}) is kept under /Machines/Remarks in the shape of the app's machine report,
 // and the remarks are read back for a machine and a period. A reading of hours and kilometres
 // (PUT /Machines/Mileage/{id}) or a refuelling (PUT /Machines/FuelConsumption/{id}) is kept with its machine,
-// and the machines read back carry the last hours and kilometres of either.
+// and the machines read back carry the last hours and kilometres of either. The fault reports are listed by
+// the app's filter and changed (PUT /Machines/FaultReports/{id}) in place.
 namespace MidaTo.Backend
 {
     using System;
@@ -44,7 +45,8 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// GET /Machines/{id} (one machine), /Machines/Overview?[categoryId=&amp;][searchQuery=&amp;]offset=&amp;limit=
-        /// (a page of machines), /Machines/Remarks?offset&amp;limit[&amp;machineid]&amp;from&amp;to (log entries, newest first);
+        /// (a page of machines), /Machines/FaultReports?offset&amp;limit&amp;… (fault reports, newest first),
+        /// /Machines/Remarks?offset&amp;limit[&amp;machineid]&amp;from&amp;to (log entries, newest first);
         /// any other /Machines/X is read as kept or seeded.
         /// </summary>
         [Route("GET", "/Machines/*")]
@@ -62,6 +64,11 @@ namespace MidaTo.Backend
                 var page = FilteredMachines(query["categoryId"].ToString(), query["searchQuery"].ToString())
                     .Skip(int.Parse(query["offset"].ToString())).Take(int.Parse(query["limit"].ToString()));
                 return new JsonArray(page.ToArray<JsonNode>());
+            }
+
+            if (segment.Equals("FaultReports", StringComparison.OrdinalIgnoreCase))
+            {
+                return new JsonArray(FilteredFaultReports(query).Select(r => r.DeepClone()).ToArray());
             }
 
             if (segment.Equals("Remarks", StringComparison.OrdinalIgnoreCase))
@@ -94,7 +101,13 @@ namespace MidaTo.Backend
             var report = new JsonObject
             {
                 ["Id"] = 0,
-                ["Machine"] = new JsonObject { ["Id"] = machineId, ["Name"] = machine["Name"]?.DeepClone(), ["Category"] = machine["Category"]?.DeepClone() },
+                ["Machine"] = new JsonObject
+                {
+                    ["Id"] = machineId,
+                    ["Name"] = machine["Name"]?.DeepClone(),
+                    ["InternalNumber"] = machine["InternalNumber"]?.DeepClone(),
+                    ["Category"] = machine["Category"]?.DeepClone(),
+                },
                 ["ErrorCodes"] = new JsonArray(body["ErrorCodes"].AsArray().Select(code => (JsonNode)new JsonObject
                 {
                     ["ProblemWith"] = parts.First(p => IdOf(p) == (int)code["PartId"]).DeepClone(),
@@ -109,7 +122,10 @@ namespace MidaTo.Backend
                 ["Status"] = status?["Name"]?.DeepClone(),
                 ["FaultStatusType"] = status?.DeepClone(),
                 ["SubmittedBy"] = SubmittingUser(),
+                ["ResponsibleUsers"] = machine["ResponsibleUsers"]?.DeepClone(),
             };
+            Keep("/Machines/FaultReports", report);
+            report["ErrorMessageNumber"] = IdOf(report);
             Keep("/Machines/FaultReports", report);
             return new JsonObject
             {
@@ -117,6 +133,64 @@ namespace MidaTo.Backend
                 ["Message"] = string.Empty,
                 ["Result"] = new JsonArray(report.DeepClone()),
             };
+        }
+
+        /// <summary>
+        /// PUT /Machines/FaultReports/{id}: keeps the change of a fault report (its faults, comments, status, feedback,
+        /// who repairs it, who repaired it and when) and answers the save result.
+        /// </summary>
+        [Route("PUT", "/Machines/FaultReports/*")]
+        private JsonNode UpdateFaultReport(string path, JsonNode body)
+        {
+            var report = Read(path)?.AsObject();
+            if (report == null)
+            {
+                return new JsonObject { ["Id"] = 0, ["Message"] = "The fault report is not found." };
+            }
+
+            var parts = Read("/Machines/FaultReports/ErrorCodes/Parts").AsArray().OfType<JsonObject>().ToList();
+            var errorTypes = Read("/Machines/FaultReports/ErrorCodes/ErrorTypes").AsArray().OfType<JsonObject>().ToList();
+            var fixer = Read("/PermissionsUsers").AsArray().OfType<JsonObject>().FirstOrDefault(u => u["Id"]?.ToString() == body["BeeingFixedBy"]?.ToString());
+            report["ErrorCodes"] = new JsonArray(body["ErrorCodes"].AsArray().Select(code => (JsonNode)new JsonObject
+            {
+                ["ProblemWith"] = parts.First(p => IdOf(p) == (int)code["PartId"]).DeepClone(),
+                ["ErrorType"] = errorTypes.First(t => IdOf(t) == (int)code["ErrorTypeId"]).DeepClone(),
+            }).ToArray());
+            foreach (var key in new[] { "Comments", "Kilometers", "Hours", "CanNotBeUsed", "Feedback", "RepairedBy", "SmsToSubmitter", "SmsesToResponsible" })
+            {
+                report[key] = body[key]?.DeepClone();
+            }
+
+            report["FaultStatusType"] = body["StatusType"]?.DeepClone();
+            report["Status"] = body["StatusType"]?["Name"]?.DeepClone();
+            report["BeeingFixedBy"] = fixer?.DeepClone();
+            report["DateRepaired"] = body["RepairedDate"]?.DeepClone();
+            Keep("/Machines/FaultReports", report);
+            return new JsonObject
+            {
+                ["Id"] = MachineSaveSuccess,
+                ["Message"] = string.Empty,
+                ["Result"] = new JsonArray(report.DeepClone()),
+            };
+        }
+
+        /// <summary>
+        /// GET /Machines/FaultReports/SubmittedByList (the users who submitted the kept fault reports) and
+        /// /RepairedByList (the names written as repairers of the kept fault reports).
+        /// </summary>
+        [Route("GET", "/Machines/FaultReports/SubmittedByList")]
+        [Route("GET", "/Machines/FaultReports/RepairedByList")]
+        private JsonNode GetFaultReportPeople(string path, JsonNode body)
+        {
+            var reports = (Stored("/Machines/FaultReports") ?? new JsonArray()).OfType<JsonObject>().ToList();
+            if (path.EndsWith("RepairedByList", StringComparison.OrdinalIgnoreCase))
+            {
+                return new JsonArray(reports.Select(r => r["RepairedBy"]?.ToString()).Where(n => !string.IsNullOrWhiteSpace(n))
+                    .Distinct().Select(n => (JsonNode)n).ToArray());
+            }
+
+            return new JsonArray(reports.Select(r => r["SubmittedBy"]).Where(u => u != null)
+                .GroupBy(u => u["Id"]?.ToString()).Select(g => g.First().DeepClone()).ToArray());
         }
 
         /// <summary>
@@ -214,14 +288,37 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
-        /// The signed-in user of the request, as a submitter (AlternativeId is the user's id).
+        /// The kept fault reports that pass the list's filter (submitter, machine, category, status, not usable, period;
+        /// the repaired ones only when asked), newest first, one page of them.
+        /// </summary>
+        private System.Collections.Generic.IEnumerable<JsonObject> FilteredFaultReports(Microsoft.AspNetCore.Http.IQueryCollection query)
+        {
+            var fixedStatuses = Read("/Machines/FaultReports/StatusTypes").AsArray().OfType<JsonObject>()
+                .Where(t => t["IsFixed"]?.GetValue<bool>() == true).Select(IdOf).ToList();
+            var machines = FilteredMachines(query["machineCategoryId"].ToString(), null).Select(IdOf).ToList();
+            string Value(string key) => query[key].ToString();
+            return (Stored("/Machines/FaultReports") ?? new JsonArray()).OfType<JsonObject>()
+                .Where(r => Value("submittedBy") == string.Empty || r["SubmittedBy"]?["Id"]?.ToString() == Value("submittedBy"))
+                .Where(r => Value("machineId") == string.Empty || (int)r["Machine"]["Id"] == int.Parse(Value("machineId")))
+                .Where(r => machines.Contains((int)r["Machine"]["Id"]))
+                .Where(r => Value("statusId") == string.Empty || IdOf(r["FaultStatusType"].AsObject()) == int.Parse(Value("statusId")))
+                .Where(r => Value("notUsable") != "True" || (bool)r["CanNotBeUsed"])
+                .Where(r => Value("includeFixed") == "True" || !fixedStatuses.Contains(IdOf(r["FaultStatusType"].AsObject())))
+                .Where(r => Value("numberOfDays") == string.Empty
+                    || DateTime.Parse((string)r["DateCreated"], CultureInfo.InvariantCulture) >= DateTime.Today.AddDays(-int.Parse(Value("numberOfDays"))))
+                .Reverse()
+                .Skip(int.Parse(Value("offset"))).Take(int.Parse(Value("limit")));
+        }
+
+        /// <summary>
+        /// The signed-in user of the request, as a submitter (a user permission, whose Id is the user's id).
         /// </summary>
         private JsonObject SubmittingUser()
         {
             var name = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
             var user = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "users.json"))).AsArray().OfType<JsonObject>()
                 .First(u => u["Username"]?.ToString() == name)["User"];
-            return new JsonObject { ["AlternativeId"] = user["Id"]?.DeepClone(), ["Name"] = user["Name"]?.DeepClone() };
+            return new JsonObject { ["Id"] = user["Id"]?.DeepClone(), ["Name"] = user["Name"]?.DeepClone() };
         }
     }
 }

@@ -1,6 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
     using System;
+    using System.IO;
     using System.Linq;
     using System.Net.Http;
     using System.Text;
@@ -273,6 +274,105 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(96750, (int)kept["Kilometers"]);
                 Assert.Equal("Full tank at the depot", (string)kept["Comments"]);
             }
+        }
+
+        [Fact]
+        public void AFaultReportIsListedAsMineAndItsRepairIsKept()
+        {
+            using (var app = SignedIn())
+            {
+                ReportAFault(app, "Excavator CAT 320", "Engine rattles when cold");
+                WaitForToasterToClose(app);
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My fault reports"));
+                var screen = app.Screen();
+                Assert.Contains("#machineNameTextView \"Excavator CAT 320\"", screen);
+                Assert.Contains("#commentTextView \"Engine rattles when cold\"", screen);
+                Assert.Contains("#currentStatusTextView \"New\"", screen);
+            }
+
+            using (var app = Foreman())
+            {
+                OpenMenuItem(app, "Machines", "Fault reports");
+                app.Execute("tap listView " + app.RowOf("listView", "Excavator CAT 320"));
+                app.Execute("tap statusSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Repaired"));
+                app.Execute("tap beingRepairedBySection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Willa Welder"));
+                app.Execute("type repairedBySection/midatoedittext_value Willa");
+                app.Execute("type feedbackSection/midatoedittext_value New injector fitted");
+                Assert.Contains("#midatotextview_label \"Mary Mechanic\"", app.Screen());
+                app.Execute("tap responsible1Section/midatocheckbox_value");
+                app.Execute("tap updateButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"FaultReportUpdated\"");
+
+                var kept = Assert.Single(Server.Stored("/Machines/FaultReports"));
+                Assert.Equal("Repaired", (string)kept["Status"]);
+                Assert.Equal("Willa Welder", (string)kept["BeeingFixedBy"]["Name"]);
+                Assert.Equal("Willa", (string)kept["RepairedBy"]);
+                Assert.Equal("New injector fitted", (string)kept["Feedback"]);
+                Assert.Equal("5", (string)Assert.Single(kept["SmsesToResponsible"].AsArray()));
+
+                // Back on the list, a repaired report shows only when the repaired ones are included.
+                WaitForToasterToClose(app);
+                Assert.DoesNotContain("Excavator CAT 320", app.Screen());
+                app.Execute("tap includeReportsField/midatocheckbox_value");
+                Assert.Contains("#currentStatusTextView \"Repaired\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void ARepairDatedBeforeTheReportIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                ReportAFault(app, "Excavator CAT 320", "Engine rattles when cold");
+            }
+
+            using (var app = Foreman())
+            {
+                OpenMenuItem(app, "Machines", "Fault reports");
+                app.Execute("tap listView 0");
+                app.Execute("tap statusSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Repaired"));
+
+                // The first day of the month's grid lies before today, the day the report was made.
+                app.Execute("tap repairedDateSection/stack_row_view");
+                app.Execute("tap MonthDaysGridView 0");
+                app.Execute("tap updateButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError11\"");
+                Assert.Equal("New", (string)Assert.Single(Server.Stored("/Machines/FaultReports"))["Status"]);
+            }
+        }
+
+        /// <summary>
+        /// Reports a fault on a machine through the fault report page (menu 607): the first part, its first error type.
+        /// </summary>
+        private static void ReportAFault(AppOnDevice app, string machine, string comment)
+        {
+            OpenMenuItem(app, "Machines", "Report a fault");
+            app.Execute("tap reports_machines_fault_new_page_machine_field/stack_row_view");
+            app.Execute("tap template_list " + app.RowOf("template_list", machine));
+            app.Execute("tap content 1");
+            app.Execute("tap listView 1");
+            app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value " + comment);
+            app.Execute("tap reports_machines_fault_new_page_save");
+            WaitFor(app, "#layoutToasterTxtHeader \"ReportSaved\"");
+        }
+
+        /// <summary>
+        /// The foreman (a role that follows fault reports up) signed in on a phone of their own.
+        /// </summary>
+        private AppOnDevice Foreman()
+        {
+            var app = AppOnDevice.Start(Path.Combine(Path.GetDirectoryName(DeviceFolder), "foreman"), Server.Url);
+            app.Execute("tap loginButton");
+            app.Execute("type usernameEditText foreman");
+            app.Execute("type passwordEditText foreman123");
+            app.Execute("tap loginButton");
+            Assert.Equal("MainPage", app.Activity());
+            return app;
         }
 
         /// <summary>
