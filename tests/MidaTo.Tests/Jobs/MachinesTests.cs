@@ -227,13 +227,13 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SelectView_Machine/stack_row_view");
                 app.Execute("tap template_list " + app.RowOf("template_list", "Truck Scania R450"));
                 app.Execute("tap Button_Save");
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError8\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError8") + "\"");
                 Assert.Null(Server.Stored("/Machines/Mileage"));
                 WaitForToasterToClose(app);
 
                 app.Execute("type SingleLineEditView_Odometer/valueEditText 185120");
                 app.Execute("tap Button_Save");
-                WaitFor(app, "#layoutToasterTxtHeader \"Updated\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Updated") + "\"");
                 var kept = Assert.Single(Server.Stored("/Machines/Mileage"));
                 Assert.Equal(41, (int)kept["MachineId"]);
                 Assert.Equal(185120, (int)kept["Kilometers"]);
@@ -256,7 +256,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SelectView_Machine/stack_row_view");
                 app.Execute("tap template_list " + app.RowOf("template_list", "Truck 12"));
                 app.Execute("tap Button_Save");
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError2\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError2") + "\"");
                 Assert.Null(Server.Stored("/Machines/FuelConsumption"));
                 WaitForToasterToClose(app);
 
@@ -265,7 +265,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type SingleLineEditView_Odometer/valueEditText 96750");
                 app.Execute("type MultiLineEditView_Comment/midatoedittext_value Full tank at the depot");
                 app.Execute("tap Button_Save");
-                WaitFor(app, "#layoutToasterTxtHeader \"Saved\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Saved") + "\"");
 
                 var kept = Assert.Single(Server.Stored("/Machines/FuelConsumption"));
                 Assert.Equal(21, (int)kept["MachineId"]);
@@ -304,7 +304,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#midatotextview_label \"Mary Mechanic\"", app.Screen());
                 app.Execute("tap responsible1Section/midatocheckbox_value");
                 app.Execute("tap updateButton");
-                WaitFor(app, "#layoutToasterTxtHeader \"FaultReportUpdated\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FaultReportUpdated") + "\"");
 
                 var kept = Assert.Single(Server.Stored("/Machines/FaultReports"));
                 Assert.Equal("Repaired", (string)kept["Status"]);
@@ -341,8 +341,51 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap MonthDaysGridView 0");
                 app.Execute("tap updateButton");
 
-                WaitFor(app, "#layoutToasterTxtHeader \"MachinesError11\"");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("MachinesError11") + "\"");
                 Assert.Equal("New", (string)Assert.Single(Server.Stored("/Machines/FaultReports"))["Status"]);
+            }
+        }
+
+        [Fact]
+        public async Task TheRemarksOverviewFiltersByMachineAndOpensAnEntry()
+        {
+            await SaveElsewhereAsync("/Machines/Remark/41", new JsonObject
+            {
+                ["Kilometers"] = 185200,
+                ["Hours"] = null,
+                ["Subject"] = "Weekly service",
+                ["Description"] = "Greased all points",
+                ["WorkDoneIds"] = new JsonArray(),
+            });
+            await SaveElsewhereAsync("/Machines/Remark/31", new JsonObject
+            {
+                ["Kilometers"] = null,
+                ["Hours"] = 4530,
+                ["Subject"] = "Track tension",
+                ["Description"] = "Adjusted both tracks",
+                ["WorkDoneIds"] = new JsonArray(),
+            });
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Machines", "Machine remarks");
+                var screen = app.Screen();
+                Assert.Contains("#topicTextView \"Weekly service\"", screen);
+                Assert.Contains("#topicTextView \"Track tension\"", screen);
+
+                app.Execute("tap machine_remarks_change_period");
+                app.Execute("tap machine_remarks_filter_select_machine/stack_row_view");
+                app.Execute("tap template_list " + app.RowOf("template_list", "Truck Scania R450"));
+                app.Execute("tap machine_overtime_filter_button_ok");
+                screen = app.Screen();
+                Assert.Contains("Truck Scania R450\"", screen);
+                Assert.DoesNotContain("Track tension", screen);
+
+                app.Execute("tap machines_list_view 0");
+                screen = app.Screen();
+                Assert.Contains("#header_textview \"" + AppOnDevice.Text("ViewMachineRemark") + "\"", screen);
+                Assert.Contains("#midatoedittext_value \"Greased all points\"", screen);
+                Assert.Contains("#valueEditText \"185200\"", screen);
             }
         }
 
@@ -358,7 +401,7 @@ namespace MidaTo.Tests.Jobs
             app.Execute("tap listView 1");
             app.Execute("type reports_machines_fault_new_page_comment_field/midatoedittext_value " + comment);
             app.Execute("tap reports_machines_fault_new_page_save");
-            WaitFor(app, "#layoutToasterTxtHeader \"ReportSaved\"");
+            WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ReportSaved") + "\"");
         }
 
         /// <summary>
