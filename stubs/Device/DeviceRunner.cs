@@ -92,6 +92,20 @@ namespace MidaTo.Device
 
                         Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                         return string.Empty;
+                    case "action":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: action ID";
+                        }
+
+                        // The keyboard's action key on a text field: the action its imeOptions name (search, done, …).
+                        ApplicationHost.Invoke(() =>
+                        {
+                            var field = Find(parts[1]) as TextView ?? throw new ArgumentException("no visible text field " + parts[1]);
+                            field.OnEditorAction(field.ImeOptions);
+                        });
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
@@ -111,7 +125,7 @@ namespace MidaTo.Device
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
