@@ -33,7 +33,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
                 app.Execute("tap saveButton");
 
-                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error21") + "\"", app.Screen());
                 Assert.Single(Server.Stored("/WorkHour"));
             }
         }

@@ -135,7 +135,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap overviewListView 0");
                 app.Execute("tap overviewDayLinerLayout");
                 app.Execute("tap overviewRegistrationContent");
-                Assert.Contains("\"HourRegistrationEdit\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("HourRegistrationEdit") + "\"", app.Screen());
                 Assert.Contains("#fromTextView \"13:00\"", app.Screen());
 
                 // 11:00 overlaps the morning's 07:00-12:00: the rules refuse it and nothing is put.
@@ -143,7 +143,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type FromTextView 11:00");
                 app.Execute("tap SaveButton");
                 app.Execute("tap saveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error21") + "\"", app.Screen());
                 Assert.Equal("13:00:00", (string)Server.Stored("/WorkHour")[1]["TimeFrom"]);
                 WaitForToasterToClose(app);
 
