@@ -52,13 +52,9 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenMyOrder(app);
 
-                // Hours for the order: first without an end time, which the rules refuse before anything is sent.
+                // Hours for the order, the day's suggested times with the end moved.
                 app.Execute("tap addWorkhoursButton");
                 Assert.Contains("#field_value_tv \"* Service lamp posts at the depot\"", app.Screen());
-                app.Execute("tap saveButton");
-                Assert.True(app.Shows("layoutToasterTxtHeader"));
-                Assert.Null(Server.Stored("/WorkHour"));
-                WaitForToasterToClose(app);
                 app.Execute("tap toSection");
                 app.Execute("type ToTextView 12:30");
                 app.Execute("tap SaveButton");

@@ -20,7 +20,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap loginButton");
                 app.Execute("tap forgotPasswordTextView");
                 app.Execute("tap sendSMSButton");
-                Assert.Contains("\"" + AppOnDevice.Text("CannotBeEmpty") + "\"", app.Screen());
+                Assert.Contains("\"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Username")) + "\"", app.Screen());
                 Assert.Null(Server.Stored("/PasswordRecovery"));
                 app.Execute("tap button1");
 

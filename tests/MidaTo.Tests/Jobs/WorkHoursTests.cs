@@ -163,8 +163,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("back");
 
 
-                // Deleted from the week (its day still open), it is gone from the server and the day.
-                app.Execute("tap overviewListView 0");
+                // Deleted from the week (the reloaded week and its day still open), it is gone from the server and the day.
                 app.Execute("tap overviewRegistrationDeleteFrameLayout");
                 app.Execute("tap button1");
                 Assert.Equal("07:00:00", (string)Assert.Single(Server.Stored("/WorkHour"))["TimeFrom"]);
@@ -225,7 +224,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Hour bank"));
                 Assert.Contains("#saldoValue \"10.5\"", app.Screen());
-                Assert.Contains("#value \"+ 6H 30m\"", app.Screen());
+                Assert.Contains("#value \"+ 6" + AppOnDevice.Text("H") + " 30m\"", app.Screen());
 
                 // The first two days of last month hold no transactions (the calendar opens on the month the period
                 // starts in, or on the month of the date picked last).
