@@ -206,6 +206,14 @@ namespace MidaTo.Device
         {
             ApplicationHost.Invoke(() =>
             {
+                if (Find(id) is NumberPicker picker)
+                {
+                    // Typed into a number picker's field: the number, or the row of the texts it shows.
+                    var shown = Array.IndexOf(picker.GetDisplayedValues() ?? new string[0], text);
+                    picker.Value = shown >= 0 ? picker.MinValue + shown : int.Parse(text);
+                    return;
+                }
+
                 var view = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
 
                 // The finger taps the field first, so the page sees the touch it reacts to (a focus switch, …).

@@ -25,6 +25,12 @@ namespace Android
 
             /// <summary>A list.</summary>
             public const int List = 16908298;
+
+            /// <summary>The hour wheel of a time picker.</summary>
+            public const int Hour = 16909171;
+
+            /// <summary>The minute wheel of a time picker.</summary>
+            public const int Minute = 16909223;
         }
     }
 }

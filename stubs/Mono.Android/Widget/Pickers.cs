@@ -122,8 +122,8 @@ namespace Android.Widget
         void Build()
         {
             var row = new LinearLayout(Context) { Orientation = Orientation.Horizontal };
-            hourPicker = new NumberPicker(Context) { Id = GenerateViewId(), MinValue = 0, MaxValue = 23 };
-            minutePicker = new NumberPicker(Context) { Id = GenerateViewId(), MinValue = 0, MaxValue = 59 };
+            hourPicker = new NumberPicker(Context) { Id = Android.Resource.Id.Hour, MinValue = 0, MaxValue = 23 };
+            minutePicker = new NumberPicker(Context) { Id = Android.Resource.Id.Minute, MinValue = 0, MaxValue = 59 };
             hourPicker.ValueChanged += (sender, e) => TimeChangedInternal();
             minutePicker.ValueChanged += (sender, e) => TimeChangedInternal();
             row.AddView(hourPicker);

@@ -1,5 +1,6 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System;
     using Xunit;
 
     /// <summary>
@@ -50,6 +51,41 @@ namespace MidaTo.Tests.Jobs
 
                 Assert.Equal("MainPage", app.Activity());
             }
+        }
+
+        [Fact]
+        public void AThreeDayAbsenceIsSentAsAPeriod()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "Register absence");
+                app.Execute("tap page_absenceRegistration_fromToSection");
+                app.Execute("tap periodRadio");
+                app.Execute("tap MonthDaysGridView " + DayRow(15));
+                app.Execute("tap MonthDaysGridView " + DayRow(17));
+                app.Execute("tap hoursPerDayAmountTextView");
+                app.Execute("type hour 7");
+                app.Execute("type minute 30");
+                app.Execute("tap button1");
+                app.Execute("tap saveButton");
+                app.Execute("tap page_absenceRegistration_saveButton");
+
+                WaitFor(app, s => Server.Stored("/AbsencePeriod") != null);
+                var period = Assert.Single(Server.Stored("/AbsencePeriod")).AsObject();
+                Assert.Equal(new DateTime(DateTime.Today.Year, DateTime.Today.Month, 15), DateTime.Parse((string)period["DateFrom"]));
+                Assert.Equal(new DateTime(DateTime.Today.Year, DateTime.Today.Month, 17), DateTime.Parse((string)period["DateTo"]));
+                Assert.Equal("07:30:00", (string)period["HoursPrDay"]);
+            }
+        }
+
+        /// <summary>
+        /// The row of this month's day <paramref name="day"/> in the calendar's grid of the month: a Monday-first grid
+        /// led by one to seven days of the month before.
+        /// </summary>
+        private static int DayRow(int day)
+        {
+            var lead = (int)new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddDays(-1).DayOfWeek;
+            return (lead == 0 ? 7 : lead) + day - 1;
         }
     }
 }
