@@ -101,6 +101,14 @@ namespace MidaTo.Device
 
                         Type(parts[1], parts.Length > 2 ? parts[2] : string.Empty);
                         return string.Empty;
+                    case "action":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: action ID [search|done|go|next|send]";
+                        }
+
+                        Action(parts[1], parts.Length > 2 ? parts[2] : null);
+                        return string.Empty;
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
@@ -120,7 +128,7 @@ namespace MidaTo.Device
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID [ACTION], back, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
@@ -223,6 +231,22 @@ namespace MidaTo.Device
                 view.Text = text;
             });
             ApplicationHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// Presses the keyboard's action key (Search, Done, …) on the text field with the given id name: the action named,
+        /// else the field's own (Done where it has none).
+        /// </summary>
+        public static void Action(string id, string action = null)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var field = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
+                var own = (global::Android.Views.InputMethods.ImeAction)((int)field.ImeOptions & 0xff);
+                field.OnEditorAction(action != null ? Enum.Parse<global::Android.Views.InputMethods.ImeAction>(action, true)
+                    : own == global::Android.Views.InputMethods.ImeAction.Unspecified ? global::Android.Views.InputMethods.ImeAction.Done : own);
+            });
+            WaitUntilSettled();
         }
 
         /// <summary>
