@@ -104,13 +104,32 @@ namespace MidaTo.Device
                     case "action":
                         if (parts.Length < 2)
                         {
-                            return "usage: action ID [search|done|go|next|send]";
+                            return "usage: action ID";
                         }
 
-                        Action(parts[1], parts.Length > 2 ? parts[2] : null);
+                        // The keyboard's action key on a text field: the action its imeOptions name (search, done, …).
+                        ApplicationHost.Invoke(() =>
+                        {
+                            var field = Find(parts[1]) as TextView ?? throw new ArgumentException("no visible text field " + parts[1]);
+                            field.OnEditorAction(field.ImeOptions);
+                        });
+                        ApplicationHost.WaitForIdle();
                         return string.Empty;
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
+                    case "intents":
+                        return Intents();
+                    case "time":
+                        // The finger turns the wheels of the time picker on top to HH:MM.
+                        var time = TimeSpan.Parse(parts.Length > 1 ? parts[1] : string.Empty, System.Globalization.CultureInfo.InvariantCulture);
+                        ApplicationHost.Invoke(() =>
+                        {
+                            var picker = ApplicationHost.VisibleRoots.Reverse().SelectMany(Walk).OfType<TimePicker>().FirstOrDefault() ?? throw new ArgumentException("no time picker on screen");
+                            picker.Hour = time.Hours;
+                            picker.Minute = time.Minutes;
+                        });
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     case "network":
@@ -127,8 +146,20 @@ namespace MidaTo.Device
                             double.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "draw":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: draw ID";
+                        }
+
+                        Draw(parts[1]);
+                        return string.Empty;
+                    case "barcode":
+                        // The camera reads this code at the next scan (ZXing.Mobile's MobileBarcodeScanner).
+                        global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
+                        return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID [ACTION], back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)
@@ -153,6 +184,32 @@ namespace MidaTo.Device
 
                 return text.ToString();
             });
+        }
+
+        /// <summary>
+        /// The intents the app sent outside itself (to the dialer, the browser, a mail app, …), one a line: action,
+        /// data, and extras (an intent inside one in braces).
+        /// </summary>
+        public static string Intents()
+        {
+            return ApplicationHost.Invoke(() => string.Concat(ApplicationHost.ExternalIntents.Select(i => "intent " + Describe(i) + "\n")));
+        }
+
+        private static string Describe(Intent intent)
+        {
+            var text = new StringBuilder(intent.Action ?? "-");
+            if (intent.Data != null)
+            {
+                text.Append(' ').Append(intent.Data);
+            }
+
+            foreach (var key in intent.Extras?.KeySet() ?? new List<string>())
+            {
+                var value = intent.Extras.Get(key);
+                text.Append(' ').Append(key).Append('=').Append(value is Intent inner ? "{" + Describe(inner) + "}" : value?.ToString());
+            }
+
+            return text.ToString();
         }
 
         /// <summary>
@@ -214,14 +271,6 @@ namespace MidaTo.Device
         {
             ApplicationHost.Invoke(() =>
             {
-                if (Find(id) is NumberPicker picker)
-                {
-                    // Typed into a number picker's field: the number, or the row of the texts it shows.
-                    var shown = Array.IndexOf(picker.GetDisplayedValues() ?? new string[0], text);
-                    picker.Value = shown >= 0 ? picker.MinValue + shown : int.Parse(text);
-                    return;
-                }
-
                 var view = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
 
                 // The finger taps the field first, so the page sees the touch it reacts to (a focus switch, …).
@@ -234,19 +283,19 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// Presses the keyboard's action key (Search, Done, …) on the text field with the given id name: the action named,
-        /// else the field's own (Done where it has none).
+        /// A finger draws one stroke across the view with the given id name (a signature on a signature pad).
         /// </summary>
-        public static void Action(string id, string action = null)
+        public static void Draw(string id)
         {
             ApplicationHost.Invoke(() =>
             {
-                var field = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
-                var own = (global::Android.Views.InputMethods.ImeAction)((int)field.ImeOptions & 0xff);
-                field.OnEditorAction(action != null ? Enum.Parse<global::Android.Views.InputMethods.ImeAction>(action, true)
-                    : own == global::Android.Views.InputMethods.ImeAction.Unspecified ? global::Android.Views.InputMethods.ImeAction.Done : own);
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 20, 60, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 10, MotionEventActions.Move, 60, 20, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 20, MotionEventActions.Move, 100, 70, 0));
+                view.DispatchTouchEvent(MotionEvent.Obtain(0, 30, MotionEventActions.Up, 140, 30, 0));
             });
-            WaitUntilSettled();
+            ApplicationHost.WaitForIdle();
         }
 
         /// <summary>
@@ -279,7 +328,7 @@ namespace MidaTo.Device
 
         private static IEnumerable<View> Walk(View view)
         {
-            if (view == null || view.Visibility != ViewStates.Visible)
+            if (!OnScreen(view))
             {
                 yield break;
             }
@@ -297,9 +346,18 @@ namespace MidaTo.Device
             }
         }
 
+        /// <summary>
+        /// Whether a view is visible and within the screen: of a pager's pages only the current one is.
+        /// </summary>
+        private static bool OnScreen(View view)
+        {
+            return view != null && view.Visibility == ViewStates.Visible
+                && !(view.Parent is global::AndroidX.ViewPager.Widget.ViewPager pager && !pager.IsCurrentPage(view));
+        }
+
         private static void Print(View view, int depth, string row, StringBuilder text)
         {
-            if (view == null || view.Visibility != ViewStates.Visible)
+            if (!OnScreen(view))
             {
                 return;
             }
@@ -334,10 +392,19 @@ namespace MidaTo.Device
             {
                 line.Append(" \"").Append(page).Append('"');
             }
+            else if (view is global::Android.Webkit.WebView shown && !string.IsNullOrEmpty(shown.Url))
+            {
+                line.Append(" url=\"").Append(shown.Url).Append('"');
+            }
 
             if (view is CompoundButton button)
             {
                 line.Append(button.Checked ? " [x]" : " [ ]");
+            }
+            else if (view.GetType().GetProperty("IsChecked")?.GetValue(view) is bool on)
+            {
+                // A switch the app draws itself (a View with IsChecked) shows its state the same way.
+                line.Append(on ? " [x]" : " [ ]");
             }
 
             if (!view.Enabled)

@@ -34,7 +34,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
                 app.Execute("tap saveButton");
 
-                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error21") + "\"", app.Screen());
                 Assert.Single(Server.Stored("/WorkHour"));
             }
         }
@@ -64,8 +64,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap MonthDaysGridView " + DayRow(15));
                 app.Execute("tap MonthDaysGridView " + DayRow(17));
                 app.Execute("tap hoursPerDayAmountTextView");
-                app.Execute("type hour 7");
-                app.Execute("type minute 30");
+                app.Execute("time 07:30");
                 app.Execute("tap button1");
                 app.Execute("tap saveButton");
                 app.Execute("tap page_absenceRegistration_saveButton");
