@@ -110,6 +110,20 @@ namespace MidaTo.Device
 
                         Swipe(parts[1], parts.Length > 2 && parts[2] == "back");
                         return string.Empty;
+                    case "action":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: action ID";
+                        }
+
+                        // The keyboard's action key on a text field: the action its imeOptions name (search, done, …).
+                        ApplicationHost.Invoke(() =>
+                        {
+                            var field = Find(parts[1]) as TextView ?? throw new ArgumentException("no visible text field " + parts[1]);
+                            field.OnEditorAction(field.ImeOptions);
+                        });
+                        ApplicationHost.WaitForIdle();
+                        return string.Empty;
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
@@ -154,7 +168,7 @@ namespace MidaTo.Device
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)

@@ -135,7 +135,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap overviewListView 0");
                 app.Execute("tap overviewDayLinerLayout");
                 app.Execute("tap overviewRegistrationContent");
-                Assert.Contains("\"HourRegistrationEdit\"", app.Screen());
+                Assert.Contains("\"" + AppOnDevice.Text("HourRegistrationEdit") + "\"", app.Screen());
                 Assert.Contains("#fromTextView \"13:00\"", app.Screen());
 
                 // 11:00 overlaps the morning's 07:00-12:00: the rules refuse it and nothing is put.
@@ -143,7 +143,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type FromTextView 11:00");
                 app.Execute("tap SaveButton");
                 app.Execute("tap saveButton");
-                Assert.Contains("#layoutToasterTxtHeader \"Error21\"", app.Screen());
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Error21") + "\"", app.Screen());
                 Assert.Equal("13:00:00", (string)Server.Stored("/WorkHour")[1]["TimeFrom"]);
                 WaitForToasterToClose(app);
 
@@ -163,8 +163,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("back");
 
 
-                // Deleted from the week (its day still open), it is gone from the server and the day.
-                app.Execute("tap overviewListView 0");
+                // Deleted from the week (the reloaded week and its day still open), it is gone from the server and the day.
                 app.Execute("tap overviewRegistrationDeleteFrameLayout");
                 app.Execute("tap button1");
                 Assert.Equal("07:00:00", (string)Assert.Single(Server.Stored("/WorkHour"))["TimeFrom"]);
@@ -225,7 +224,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Hour bank"));
                 Assert.Contains("#saldoValue \"10.5\"", app.Screen());
-                Assert.Contains("#value \"+ 6H 30m\"", app.Screen());
+                Assert.Contains("#value \"+ 6" + AppOnDevice.Text("H") + " 30m\"", app.Screen());
 
                 // The first two days of last month hold no transactions (the calendar opens on the month the period
                 // starts in, or on the month of the date picked last).
