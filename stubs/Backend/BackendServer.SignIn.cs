@@ -5,7 +5,8 @@
 // GET /Authorize?userName=… (with the signed-in user's token) hands out a session as another user: one of
 // the user's LinkedUsers (change of company), or, for a user marked "SuperUser" in data/users.json, any user
 // of the same company (impersonation). GET /UserMenu offers "Change company" only to a user with linked
-// users and "Super user" only to a super-user and the users it acts as. It also stands in for the developer
+// users and "Super user" only to a super-user and the users it acts as; GET /Menu only the groups of the user's
+// company where data/users.json lists them ("MenuGroups"). It also stands in for the developer
 // portal's list of environments (GET /environments.json, data/environments.json), whose addresses it gives
 // as paths on itself.
 namespace MidaTo.Backend
@@ -166,6 +167,25 @@ namespace MidaTo.Backend
                 var icon = item["IconName"]?.ToString() ?? string.Empty;
                 if ((icon.StartsWith("changecompany", StringComparison.OrdinalIgnoreCase) && !(user["LinkedUsers"] is JsonArray { Count: > 1 }))
                     || (IdOf(item) == int.MaxValue && !IsSuperUser(user) && !impersonating))
+                {
+                    items.Remove(item);
+                }
+            }
+
+            return menu;
+        }
+
+        /// <summary>
+        /// GET /Menu: the groups of data/Menu.json, only those of the company's "MenuGroups" (in data/users.json) where it lists them.
+        /// </summary>
+        [Route("GET", "/Menu")]
+        private JsonNode GetMenu(string path, JsonNode body)
+        {
+            var menu = (JsonObject)Read(path);
+            if (UserEntry(tokens[CurrentRequest.Value.Headers["Token"].ToString()])["Company"]?["MenuGroups"] is JsonArray groups)
+            {
+                var items = (JsonArray)menu["Instances"];
+                foreach (var item in items.OfType<JsonObject>().Where(i => !groups.Any(g => (int)g == IdOf(i))).ToList())
                 {
                     items.Remove(item);
                 }

@@ -4,7 +4,7 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// Change company (A6, user menu): a user employed by two companies picks the other one; after a confirmation
-    /// the app holds a session as that company's user and shows its name. Answering No keeps the company.
+    /// the app holds a session as that company's user and shows its name and its menu. Answering No keeps the company.
     /// </summary>
     [Collection("Device")]
     public sealed class ChangeCompanyTests : MenuJobTests
@@ -15,6 +15,9 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn(user: "anna", password: "anna123"))
             {
                 Assert.Contains("#logo_text \"Demo Company\"", app.Screen());
+                app.Execute("tap menu_sector");
+                Assert.Contains("\"Goods\"", app.Screen());
+                app.Execute("tap menu_sector");
                 OpenUserMenuItem(app, "Change company");
                 var row = Row(app, "companiesListView", "North Company");
 
@@ -28,6 +31,9 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("anna.north", Server.SignedInUsers);
                 Assert.Contains("#logo_text \"North Company\"", app.Screen());
                 Assert.True(app.Shows("shortcutDashboard"));
+                app.Execute("tap menu_sector");
+                Assert.Contains("\"Forms\"", app.Screen());
+                Assert.DoesNotContain("\"Goods\"", app.Screen());
             }
         }
     }
