@@ -223,6 +223,44 @@ namespace MidaTo.Backend
             return JsonValue.Create(Orders().Select(o => long.TryParse(o["Number"]?.ToString(), out var n) ? n : 0).DefaultIfEmpty(1000).Max() + 1);
         }
 
+        /// <summary>
+        /// GET /Customers/NextAvailableCustomerNumber: one above the highest customer number in use, as a JSON string.
+        /// </summary>
+        [Route("GET", "/Customers/NextAvailableCustomerNumber")]
+        private JsonNode GetNextCustomerNumber(string path, JsonNode body)
+        {
+            var customers = (Read("/Customers/Get") as JsonArray ?? new JsonArray()).OfType<JsonObject>();
+            return JsonValue.Create((customers.Select(c => long.TryParse(c["CustomerNumber"]?.ToString(), out var n) ? n : 0).DefaultIfEmpty(100).Max() + 1).ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// POST /Customers: a new customer (CustomerEx), kept in the list of /Customers/Get with the next id, active and
+        /// named; answers the customer as kept.
+        /// </summary>
+        [Route("POST", "/Customers")]
+        private JsonNode SaveCustomer(string path, JsonNode body)
+        {
+            var customer = body as JsonObject ?? new JsonObject();
+            lock (gate)
+            {
+                var customers = Read("/Customers/Get") as JsonArray ?? new JsonArray();
+                if (Stored("/Customers/Get") == null)
+                {
+                    foreach (var seeded in customers)
+                    {
+                        Keep("/Customers/Get", seeded);
+                    }
+                }
+
+                customer["Id"] = customers.OfType<JsonObject>().Select(IdOf).DefaultIfEmpty(0).Max() + 1;
+                customer["Active"] = true;
+
+                // The app writes the name as CustomerName (CustomerEx) and reads it as Name (Customer).
+                customer["Name"] = customer["CustomerName"]?.DeepClone();
+                return Keep("/Customers/Get", customer);
+            }
+        }
+
         private JsonNode OrderResult(JsonObject order)
         {
             KeepOrder(order);

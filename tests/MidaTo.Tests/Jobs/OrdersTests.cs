@@ -120,8 +120,17 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap mobilePageOrder_recipient_tv/stack_row_view");
                 app.Execute("tap listView " + app.RowOf("listView", "Willa Welder"));
                 app.Execute("tap okPanel");
+
+                // A customer not yet listed is made on the spot, with the next free customer number.
                 app.Execute("tap mobilePageOrder_customer_tv/stack_row_view");
-                app.Execute("tap listView " + app.RowOf("listView", "City School Board"));
+                Assert.Contains("\"City School Board\"", app.Screen());
+                app.Execute("tap PlusButton");
+                app.Execute("type nameSection/midatoedittext_value Ferry Company");
+                app.Execute("tap FindNumberButton");
+                Assert.Contains("#ValueEditText \"104\"", app.Screen());
+                app.Execute("tap SaveButton");
+                WaitForToasterToClose(app);
+                Assert.Contains("#field_value_tv \"Ferry Company\"", app.Screen());
 
                 // The place: the map opens where the phone is, and a tap on it sets the order there.
                 app.Execute("gps 59.9139 10.7522");
@@ -134,7 +143,7 @@ namespace MidaTo.Tests.Jobs
                 var sent = Assert.Single(Server.Stored("/V2/Orders").OfType<JsonObject>(), o => o["Name"]?.ToString() == "Repaint the ferry ramp");
                 Assert.Equal("1004", sent["Number"].ToString());
                 Assert.Equal(2, sent["OrderType"].GetValue<int>());
-                Assert.Equal(2, sent["CustomerId"].GetValue<int>());
+                Assert.Equal(4, sent["CustomerId"].GetValue<int>());
                 Assert.Equal(4, sent["CompletedBefore"].GetValue<int>());
                 Assert.Equal("c1d2e3f4-a5b6-4c78-9d01-e2f3a4b5c6d7", Assert.Single(sent["Recipients"].AsArray()).ToString());
                 Assert.Equal(59.9139, sent["Position"]["Latitude"].GetValue<double>());
