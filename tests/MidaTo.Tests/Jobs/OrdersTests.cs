@@ -117,9 +117,12 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type mobilePageOrder_name_tv/valueEditText Repaint the ferry ramp");
                 app.Execute("tap mobilePageOrder_ordertype_tv/stack_row_view");
                 app.Execute("tap listView " + app.RowOf("listView", "Installation"));
-                app.Execute("tap mobilePageOrder_recipient_tv/stack_row_view");
-                app.Execute("tap listView " + app.RowOf("listView", "Willa Welder"));
+
+                // The workshop has one worker, who becomes the recipient.
+                app.Execute("tap mobilePageOrder_OrderRecipientsDepartments_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Workshop"));
                 app.Execute("tap okPanel");
+                Assert.Contains("#field_value_tv \"Willa Welder\"", app.Screen());
 
                 // A customer not yet listed is made on the spot, with the next free customer number.
                 app.Execute("tap mobilePageOrder_customer_tv/stack_row_view");
