@@ -6,7 +6,7 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// Orders (left menu, group Orders), as the foreman (role 2; the demo subcontractor gets no orders): an
-    /// available order is accepted and becomes one of mine (E2); hours and workers are added to my order, which
+    /// available order is accepted and becomes one of mine (E2); hours, goods and workers are added to my order, which
     /// is saved and completed (E3); a new order is made, placed where the phone is (E1).
     /// </summary>
     [Collection("Device")]
@@ -46,7 +46,7 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void HoursAndWorkersAreAddedToMyOrderWhichIsSavedAndCompleted()
+        public void HoursGoodsAndWorkersAreAddedToMyOrderWhichIsSavedAndCompleted()
         {
             using (var app = ForemanSignedIn())
             {
@@ -72,6 +72,25 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap hoursSection/stackRowView");
                 WaitFor(app, s => s.Contains("#workhourAmountTextView"));
                 Assert.Contains("#userNameTextView \"Frida Foreman\"", app.Screen());
+                app.Execute("back");
+
+                // Goods used on the order: a consumption registered from it is listed on it.
+                app.Execute("tap addGoodsButton");
+                Assert.Contains("#field_value_tv \"*Service lamp posts at the depot\"", app.Screen());
+                app.Execute("tap consumption_registration_commodity_section/stack_row_view");
+                app.Execute("tap goods/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Gravel 0-32 (t)"));
+                app.Execute("type quantity/valueTextView 5");
+                app.Execute("tap save_button");
+                app.Execute("tap consumption_registration_save_button");
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader"));
+                Assert.Equal(503, Assert.Single(Server.Stored("/GoodsConsumptions"))["Project"].GetValue<int>());
+                WaitForToasterToClose(app);
+                OpenMyOrder(app);
+                app.Execute("tap goodsSection/stackRowView");
+                WaitFor(app, s => s.Contains("#amountUnitTextView"));
+                Assert.Contains("#titleTextView \"Gravel 0-32 (t)\"", app.Screen());
+                Assert.Contains("#amountUnitTextView \"5 t\"", app.Screen());
                 app.Execute("back");
 
                 // A second worker; the choice is saved at once.
