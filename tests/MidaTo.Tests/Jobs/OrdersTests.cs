@@ -1,7 +1,9 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using SQLite;
     using Xunit;
 
     /// <summary>
@@ -42,6 +44,12 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "My orders"));
                 Assert.Contains("\"Leaking valve at pier 3\"", app.Screen());
+
+                // The orders the server holds are cached on the phone (OrderDTO) for offline use.
+                using (var database = new SQLiteConnection(Path.Combine(DeviceFolder, "databases", "MidaTo.db3"), SQLiteOpenFlags.ReadOnly))
+                {
+                    Assert.Equal(new[] { 501, 502, 503 }, database.QueryScalars<int>("SELECT Id FROM OrderDTO ORDER BY Id"));
+                }
             }
         }
 
