@@ -7,6 +7,7 @@
 // (data/V2/Orders.json) are the server's own and stay beside those the app adds. An order's hours are the kept
 // /WorkHour registrations made for it (OrderId), its goods the kept /GoodsConsumptions whose Project is its id;
 // GET /GoodsConsumptions answers the kept consumptions in the shape GoodsConsumption reads, one for each goods line.
+// A customer made from an order (POST /Customers, with /Customers/NextAvailableCustomerNumber) joins /Customers/Get.
 namespace MidaTo.Backend
 {
     using System;
