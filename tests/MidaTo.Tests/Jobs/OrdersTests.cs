@@ -1,12 +1,14 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using SQLite;
     using Xunit;
 
     /// <summary>
     /// Orders (left menu, group Orders), as the foreman (role 2; the demo subcontractor gets no orders): an
-    /// available order is accepted and becomes one of mine (E2); hours and workers are added to my order, which
+    /// available order is accepted and becomes one of mine (E2); hours, goods and workers are added to my order, which
     /// is saved and completed (E3); a new order is made, placed where the phone is (E1).
     /// </summary>
     [Collection("Device")]
@@ -42,11 +44,17 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "My orders"));
                 Assert.Contains("\"Leaking valve at pier 3\"", app.Screen());
+
+                // The orders the server holds are cached on the phone (OrderDTO) for offline use.
+                using (var database = new SQLiteConnection(Path.Combine(DeviceFolder, "databases", "MidaTo.db3"), SQLiteOpenFlags.ReadOnly))
+                {
+                    Assert.Equal(new[] { 501, 502, 503 }, database.QueryScalars<int>("SELECT Id FROM OrderDTO ORDER BY Id"));
+                }
             }
         }
 
         [Fact]
-        public void HoursAndWorkersAreAddedToMyOrderWhichIsSavedAndCompleted()
+        public void HoursGoodsAndWorkersAreAddedToMyOrderWhichIsSavedAndCompleted()
         {
             using (var app = ForemanSignedIn())
             {
@@ -68,6 +76,25 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap hoursSection/stackRowView");
                 WaitFor(app, s => s.Contains("#workhourAmountTextView"));
                 Assert.Contains("#userNameTextView \"Frida Foreman\"", app.Screen());
+                app.Execute("back");
+
+                // Goods used on the order: a consumption registered from it is listed on it.
+                app.Execute("tap addGoodsButton");
+                Assert.Contains("#field_value_tv \"*Service lamp posts at the depot\"", app.Screen());
+                app.Execute("tap consumption_registration_commodity_section/stack_row_view");
+                app.Execute("tap goods/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Gravel 0-32 (t)"));
+                app.Execute("type quantity/valueTextView 5");
+                app.Execute("tap save_button");
+                app.Execute("tap consumption_registration_save_button");
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader"));
+                Assert.Equal(503, Assert.Single(Server.Stored("/GoodsConsumptions"))["Project"].GetValue<int>());
+                WaitForToasterToClose(app);
+                OpenMyOrder(app);
+                app.Execute("tap goodsSection/stackRowView");
+                WaitFor(app, s => s.Contains("#amountUnitTextView"));
+                Assert.Contains("#titleTextView \"Gravel 0-32 (t)\"", app.Screen());
+                Assert.Contains("#amountUnitTextView \"5 t\"", app.Screen());
                 app.Execute("back");
 
                 // A second worker; the choice is saved at once.
@@ -113,11 +140,23 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type mobilePageOrder_name_tv/valueEditText Repaint the ferry ramp");
                 app.Execute("tap mobilePageOrder_ordertype_tv/stack_row_view");
                 app.Execute("tap listView " + app.RowOf("listView", "Installation"));
-                app.Execute("tap mobilePageOrder_recipient_tv/stack_row_view");
-                app.Execute("tap listView " + app.RowOf("listView", "Willa Welder"));
+
+                // The workshop has one worker, who becomes the recipient.
+                app.Execute("tap mobilePageOrder_OrderRecipientsDepartments_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Workshop"));
                 app.Execute("tap okPanel");
+                Assert.Contains("#field_value_tv \"Willa Welder\"", app.Screen());
+
+                // A customer not yet listed is made on the spot, with the next free customer number.
                 app.Execute("tap mobilePageOrder_customer_tv/stack_row_view");
-                app.Execute("tap listView " + app.RowOf("listView", "City School Board"));
+                Assert.Contains("\"City School Board\"", app.Screen());
+                app.Execute("tap PlusButton");
+                app.Execute("type nameSection/midatoedittext_value Ferry Company");
+                app.Execute("tap FindNumberButton");
+                Assert.Contains("#ValueEditText \"104\"", app.Screen());
+                app.Execute("tap SaveButton");
+                WaitForToasterToClose(app);
+                Assert.Contains("#field_value_tv \"Ferry Company\"", app.Screen());
 
                 // The place: the map opens where the phone is, and a tap on it sets the order there.
                 app.Execute("gps 59.9139 10.7522");
@@ -130,7 +169,7 @@ namespace MidaTo.Tests.Jobs
                 var sent = Assert.Single(Server.Stored("/V2/Orders").OfType<JsonObject>(), o => o["Name"]?.ToString() == "Repaint the ferry ramp");
                 Assert.Equal("1004", sent["Number"].ToString());
                 Assert.Equal(2, sent["OrderType"].GetValue<int>());
-                Assert.Equal(2, sent["CustomerId"].GetValue<int>());
+                Assert.Equal(4, sent["CustomerId"].GetValue<int>());
                 Assert.Equal(4, sent["CompletedBefore"].GetValue<int>());
                 Assert.Equal("c1d2e3f4-a5b6-4c78-9d01-e2f3a4b5c6d7", Assert.Single(sent["Recipients"].AsArray()).ToString());
                 Assert.Equal(59.9139, sent["Position"]["Latitude"].GetValue<double>());
