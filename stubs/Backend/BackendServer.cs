@@ -124,9 +124,17 @@ namespace MidaTo.Backend
             var request = context.Request;
             var path = request.Path.Value ?? "/";
             string body;
-            using (var reader = new StreamReader(request.Body))
+            if (request.HasFormContentType)
             {
-                body = await reader.ReadToEndAsync();
+                // A multipart request (a signature and its metadata): the "metadata" part is the body, the files stay in Form.
+                body = (await request.ReadFormAsync())["metadata"].ToString();
+            }
+            else
+            {
+                using (var reader = new StreamReader(request.Body))
+                {
+                    body = await reader.ReadToEndAsync();
+                }
             }
 
             if (path.Equals("/Authorize", StringComparison.OrdinalIgnoreCase))

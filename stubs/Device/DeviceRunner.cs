@@ -96,6 +96,14 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "draw":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: draw ID";
+                        }
+
+                        Draw(parts[1]);
+                        return string.Empty;
                     case "network":
                         SetOnline((parts.Length > 1 && parts[1] == "on").ToString());
                         return string.Empty;
@@ -111,7 +119,7 @@ namespace MidaTo.Device
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, back, network on|off, gps LAT LON, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, draw ID, back, network on|off, gps LAT LON, quit";
                 }
             }
             catch (Exception e)
@@ -168,6 +176,25 @@ namespace MidaTo.Device
                 else
                 {
                     throw new ArgumentException(id + " has no row " + row);
+                }
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// Draws a stroke with the finger across the view with the given id name (a signature on a pad): down, a few
+        /// moves, up.
+        /// </summary>
+        public static void Draw(string id)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                float[][] stroke = { new[] { 20f, 60f }, new[] { 60f, 20f }, new[] { 100f, 70f }, new[] { 140f, 30f }, new[] { 180f, 60f } };
+                for (int i = 0; i < stroke.Length; i++)
+                {
+                    var action = i == 0 ? MotionEventActions.Down : i == stroke.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
+                    view.DispatchTouchEvent(MotionEvent.Obtain(0, i * 20, action, stroke[i][0], stroke[i][1], 0));
                 }
             });
             WaitUntilSettled();

@@ -83,9 +83,23 @@ namespace Android.Views
         }
 
         /// <summary>
-        /// The drawing cache of the view; no bitmap is drawn here, so null.
+        /// The drawing cache of the view: with the cache enabled, a bitmap of the view's size (at least one pixel,
+        /// as no layout pass sizes views here) that the view has drawn itself into; otherwise null.
         /// </summary>
-        public virtual Bitmap DrawingCache => null;
+        public virtual Bitmap DrawingCache
+        {
+            get
+            {
+                if (!DrawingCacheEnabled)
+                {
+                    return null;
+                }
+
+                var cache = Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Bitmap.Config.Argb8888);
+                Draw(new Canvas(cache));
+                return cache;
+            }
+        }
 
         /// <summary>
         /// The drawing cache of the view; no bitmap is drawn here, so null.

@@ -47,8 +47,10 @@ namespace Android.Widget
         public Button(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
             : base(context, attrs, defStyleAttr, defStyleRes)
         {
-            Clickable = true;
-            Focusable = true;
+            // A button's style makes it clickable and focusable unless its layout element says otherwise.
+            var set = attrs as global::Android.Views.LayoutAttributeSet;
+            Clickable = set?.GetValue("android:clickable") == null ? true : Clickable;
+            Focusable = set?.GetValue("android:focusable") == null ? true : Focusable;
         }
 
         /// <summary>

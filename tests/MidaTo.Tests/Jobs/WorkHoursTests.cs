@@ -263,6 +263,62 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public async Task HoursSignedByANewExternalApproverAreApprovedInTheServer()
+        {
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "15:00:00");
+            var hourId = (int)Server.Stored("/WorkHour")[0]["Id"];
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "External approval");
+                app.Execute("tap filter_view");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Bridge repair"));
+                app.Execute("tap applyFilterButton");
+                Assert.Contains("#external_item_lbl_time \"07:00 - 15:00\"", app.Screen());
+
+                app.Execute("tap list_view 0");
+                app.Execute("tap get_signature_view");
+                app.Execute("tap approveAndSignView");
+                app.Execute("tap newApproverButton");
+                app.Execute("type NameSection/valueEditText Ola Hansen");
+                app.Execute("type CompanySection/valueEditText Fjord AS");
+                app.Execute("type EmailSection/midatoedittext_value ola@fjord.no");
+                app.Execute("tap PrefixSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Norway"));
+                app.Execute("type MobileSection/valueEditText 91234567");
+                app.Execute("tap MobileSection/actionButton");
+
+                // The code the SMS brought (the backend's log; its store here).
+                var code = (string)Assert.Single(Server.Stored("/verificationcode"))["Code"];
+                app.Execute("type CodeSection/valueEditText " + code);
+                app.Execute("tap SaveButton");
+                var approver = Assert.Single(Server.Stored("/ExternalApprover")).AsObject();
+                Assert.Equal("Ola Hansen", (string)approver["Name"]);
+                Assert.Equal("SignatureDrawPage", app.Activity());
+
+                // Not signed yet: the app says so and sends nothing.
+                app.Execute("tap okPanel");
+                Assert.Contains("#message \"" + AppOnDevice.Text("EmptyDrawSignatureProcess") + "\"", app.Screen());
+                app.Execute("tap button1");
+                Assert.Null(Server.Stored("/WorkhourExternalApprove"));
+
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                var approval = Assert.Single(Server.Stored("/WorkhourExternalApprove")).AsObject();
+                Assert.Equal((int)approver["Id"], (int)approval["ExternalApproverId"]);
+                Assert.Equal(hourId, (int)Assert.Single(approval["WorkhourIds"].AsArray()));
+                Assert.True((long)approval["SignatureBytes"] > 0);
+                Assert.True((bool)Server.Stored("/WorkHour")[0]["IsAttestedByExternalApprover"]);
+
+                // Back on the overview, the approved hours are no longer offered.
+                app.Execute("tap ok_button");
+                Assert.Contains("#txt_header", app.Screen());
+                Assert.DoesNotContain("07:00 - 15:00", app.Screen());
+            }
+        }
+
         /// <summary>
         /// Registers hours for the demo user the way another client does: logs in and posts the registration.
         /// </summary>
