@@ -319,16 +319,48 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public async Task AnApproverRemovedIsNoLongerOffered()
+        {
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "15:00:00");
+            using (var http = await SignedInClientAsync())
+            {
+                var codeId = JsonNode.Parse(await (await http.PostAsync("/verificationcode/sendsms?mobileNumber=4791234567", null)).Content.ReadAsStringAsync());
+                var code = (string)Server.Stored("/verificationcode")[0]["Code"];
+                var saved = await http.PostAsync("/ExternalApprover", Json(new JsonObject
+                {
+                    ["Id"] = 0, ["VerificationCodeId"] = (string)codeId, ["VerificationCode"] = code, ["Name"] = "Kari Fjell",
+                    ["CompanyName"] = "Fjord AS", ["Email"] = "kari@fjord.no", ["Prefix"] = 47, ["Mobile"] = "91234567", ["ProjectId"] = 11,
+                }));
+                Assert.True(saved.IsSuccessStatusCode);
+            }
+
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Work hours", "External approval");
+                app.Execute("tap filter_view");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Bridge repair"));
+                app.Execute("tap applyFilterButton");
+                app.Execute("tap list_view 0");
+                app.Execute("tap get_signature_view");
+                app.Execute("tap approveAndSignView");
+                Assert.Contains("#swh_approverItem_name \"Kari Fjell\"", app.Screen());
+
+                app.Execute("tap swh_approverItem_delete_fl_bg");
+                app.Execute("tap button1");
+                Assert.DoesNotContain("Kari Fjell", app.Screen());
+                Assert.False((bool)Assert.Single(Server.Stored("/ExternalApprover"))["Active"]);
+            }
+        }
+
         /// <summary>
         /// Registers hours for the demo user the way another client does: logs in and posts the registration.
         /// </summary>
         private async Task RegisterElsewhereAsync(DateTime date, string from, string to)
         {
-            using (var http = new HttpClient { BaseAddress = new Uri(Server.Url) })
+            using (var http = await SignedInClientAsync())
             {
-                var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
-                var token = (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"];
-                http.DefaultRequestHeaders.Add("Token", token);
                 var saved = await http.PostAsync("/WorkHour", Json(new JsonObject
                 {
                     ["Id"] = 0,
@@ -343,6 +375,17 @@ namespace MidaTo.Tests.Jobs
                 }));
                 Assert.Equal(1000, (int)JsonNode.Parse(await saved.Content.ReadAsStringAsync())["Id"]);
             }
+        }
+
+        /// <summary>
+        /// A client of the server signed in as the demo user, as another device is.
+        /// </summary>
+        private async Task<HttpClient> SignedInClientAsync()
+        {
+            var http = new HttpClient { BaseAddress = new Uri(Server.Url) };
+            var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
+            http.DefaultRequestHeaders.Add("Token", (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"]);
+            return http;
         }
 
         private static StringContent Json(JsonNode node)
