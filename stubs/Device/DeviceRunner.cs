@@ -248,6 +248,25 @@ namespace MidaTo.Device
         }
 
         /// <summary>
+        /// Draws a stroke with the finger across the view with the given id name (a signature on a pad): down, a few
+        /// moves, up.
+        /// </summary>
+        public static void Draw(string id)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                float[][] stroke = { new[] { 20f, 60f }, new[] { 60f, 20f }, new[] { 100f, 70f }, new[] { 140f, 30f }, new[] { 180f, 60f } };
+                for (int i = 0; i < stroke.Length; i++)
+                {
+                    var action = i == 0 ? MotionEventActions.Down : i == stroke.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
+                    view.DispatchTouchEvent(MotionEvent.Obtain(0, i * 20, action, stroke[i][0], stroke[i][1], 0));
+                }
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
         /// The view that takes a finger put on a list row's first text: the innermost view around that text
         /// (the row included) that handles clicks, or null when none does.
         /// </summary>
@@ -278,22 +297,6 @@ namespace MidaTo.Device
                 view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
                 view.RequestFocus();
                 view.Text = text;
-            });
-            ApplicationHost.WaitForIdle();
-        }
-
-        /// <summary>
-        /// A finger draws one stroke across the view with the given id name (a signature on a signature pad).
-        /// </summary>
-        public static void Draw(string id)
-        {
-            ApplicationHost.Invoke(() =>
-            {
-                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 20, 60, 0));
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 10, MotionEventActions.Move, 60, 20, 0));
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 20, MotionEventActions.Move, 100, 70, 0));
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 30, MotionEventActions.Up, 140, 30, 0));
             });
             ApplicationHost.WaitForIdle();
         }
