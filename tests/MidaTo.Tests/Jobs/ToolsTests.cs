@@ -41,6 +41,72 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void ToolsPickedInTheSearchAreMovedAndTheNextSearchShowsThemThere()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Tools", "Find tools");
+
+                // The picked tools stay on top of the list; the one just found is the last row.
+                PickLastToolAt(app, "Main depot");
+                PickLastToolAt(app, "Tool container site A");
+                app.Execute("tap selectedButton");
+                Assert.Contains("#nameLabel \"Angle grinder 125 mm\"", app.Screen());
+                Assert.Contains("#nameLabel \"Rotating laser level\"", app.Screen());
+
+                app.Execute("tap select_moveTools_button");
+                app.Execute("tap moveToLocationSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Service van 7"));
+                app.Execute("type section_Comment/midatoedittext_value For the job at the school");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ToolsMoved") + "\"");
+
+                var move = Assert.Single(Server.Stored("/Tools/move"));
+                Assert.Equal(new[] { 502, 503 }, move["MovedToolIds"].AsArray().Select(id => (int)id));
+                Assert.Equal(3, (int)move["LocationId"]);
+                Assert.Equal("For the job at the school", (string)move["Comments"]);
+
+                WaitForToasterToClose(app);
+                app.Execute("tap locationSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Service van 7"));
+                var screen = app.Screen();
+                Assert.Contains("#nameLabel \"Angle grinder 125 mm\"", screen);
+                Assert.Contains("#nameLabel \"Rotating laser level\"", screen);
+                Assert.Contains("#nameLabel \"Chain hoist 1 t\"", screen);
+                Assert.Equal(3, CountOf(screen, "#locationTextView \"Service van 7\""));
+            }
+        }
+
+        [Fact]
+        public void AToolMovedToWhereItIsIsNotMoved()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Tools", "Find tools");
+                PickLastToolAt(app, "Service van 7");
+                app.Execute("tap selectedButton");
+                app.Execute("tap select_moveTools_button");
+                app.Execute("tap moveToLocationSection/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Service van 7"));
+                app.Execute("tap saveButton");
+
+                var screen = WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ToolNotMoved") + "\"");
+                Assert.Contains(string.Format(AppOnDevice.Text("ToolsAlreadyInPlace"), 1, AppOnDevice.Text("UnitSpecial")), screen);
+                Assert.Empty(Assert.Single(Server.Stored("/Tools/move"))["MovedToolIds"].AsArray());
+            }
+        }
+
+        /// <summary>
+        /// Shows the tools at a location and ticks the last one listed.
+        /// </summary>
+        private static void PickLastToolAt(AppOnDevice app, string location)
+        {
+            app.Execute("tap locationSection/stack_row_view");
+            app.Execute("tap listView " + app.RowOf("listView", location));
+            app.Execute("tap selectedCheckBox");
+        }
+
         private static int CountOf(string screen, string text)
         {
             return screen.Split('\n').Count(l => l.Contains(text));
