@@ -7,7 +7,8 @@
 // and the remarks are read back for a machine and a period. A reading of hours and kilometres
 // (PUT /Machines/Mileage/{id}) or a refuelling (PUT /Machines/FuelConsumption/{id}) is kept with its machine,
 // and the machines read back carry the last hours and kilometres of either. The fault reports are listed by
-// the app's filter and changed (PUT /Machines/FaultReports/{id}) in place.
+// the app's filter and changed (PUT /Machines/FaultReports/{id}) in place. The projects or machines holding forms
+// saved for later (GET /Forms/Temporary) are counted from the kept forms.
 namespace MidaTo.Backend
 {
     using System;
@@ -207,7 +208,7 @@ namespace MidaTo.Backend
             {
                 ["Id"] = 0,
                 ["Mode"] = 2,
-                ["Machine"] = new JsonObject { ["Id"] = machineId, ["Name"] = machine["Name"]?.DeepClone() },
+                ["Machine"] = new JsonObject { ["Id"] = machineId, ["Name"] = machine["Name"]?.DeepClone(), ["InternalNumber"] = machine["InternalNumber"]?.DeepClone() },
                 ["Subject"] = body["Subject"]?.DeepClone(),
                 ["Description"] = body["Description"]?.DeepClone(),
                 ["Kilometers"] = body["Kilometers"]?.DeepClone(),
@@ -236,6 +237,27 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// GET /Forms/Temporary?moduleId=: the projects (module 1) or machines (module 2) that hold forms saved for later,
+        /// each with their number, in the shape of a form category whose Id is the project's or machine's.
+        /// </summary>
+        [Route("GET", "/Forms/Temporary")]
+        private JsonNode GetItemsWithTemporaryForms(string path, JsonNode body)
+        {
+            var moduleId = CurrentRequest.Value.Query["moduleId"].ToString();
+            var items = (moduleId == "2" ? FilteredMachines(null, null) : Projects().OfType<JsonObject>()).ToList();
+            var drafts = (Stored("/Forms") ?? new JsonArray()).OfType<JsonObject>()
+                .Where(f => f["ModuleId"]?.ToString() == moduleId && f["TemporarilySaved"]?.GetValue<bool>() == true);
+            return new JsonArray(drafts.GroupBy(f => f["ModuleInstanceId"]?.ToString()).Select(g => (JsonNode)new JsonObject
+            {
+                ["Id"] = int.Parse(g.Key, CultureInfo.InvariantCulture),
+                ["Name"] = items.FirstOrDefault(i => IdOf(i).ToString(CultureInfo.InvariantCulture) == g.Key)?["Name"]?.DeepClone(),
+                ["AmountOfForms"] = g.Count(),
+                ["AmountOfTemporaryForms"] = g.Count(),
+                ["ChildFormCategories"] = new JsonArray(),
+            }).ToArray());
+        }
+
+        /// <summary>
         /// POST /FavoriteMachine?machineId={id}&amp;isFavorite={True|False}: keeps the user's choice; the machines
         /// read back carry the last choice made for each.
         /// </summary>
@@ -253,13 +275,14 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// The machines of a category (none or -1: all) whose name, number or registration holds the search text,
-        /// each with the number of fault reports kept for it, its last reported hours and kilometres and the user's last
-        /// favourite choice.
+        /// each with the number of fault reports and submitted forms (module 2, machines) kept for it, its last reported
+        /// hours and kilometres and the user's last favourite choice.
         /// </summary>
         private System.Collections.Generic.List<JsonObject> FilteredMachines(string categoryId, string searchQuery)
         {
             var reports = (Stored("/Machines/FaultReports") ?? new JsonArray()).OfType<JsonObject>().ToList();
             var favorites = (Stored("/FavoriteMachine") ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var forms = (Stored("/Forms") ?? new JsonArray()).OfType<JsonObject>().ToList();
             var readings = (Stored("/Machines/Mileage") ?? new JsonArray()).Concat(Stored("/Machines/FuelConsumption") ?? new JsonArray())
                 .OfType<JsonObject>().OrderBy(IdOf).ToList();
             return Read("/Machines").AsArray().OfType<JsonObject>()
@@ -270,6 +293,8 @@ namespace MidaTo.Backend
                 {
                     var machine = m.DeepClone().AsObject();
                     machine["NumberOfFaultReports"] = reports.Count(r => (int)r["Machine"]["Id"] == IdOf(m));
+                    machine["SubmittedFormsCount"] = forms.Count(f => f["ModuleId"]?.ToString() == "2" && f["ModuleInstanceId"]?.ToString() == IdOf(m).ToString(CultureInfo.InvariantCulture)
+                        && f["TemporarilySaved"]?.GetValue<bool>() != true);
                     foreach (var reading in readings.Where(r => (int)r["MachineId"] == IdOf(m)))
                     {
                         machine["HoursUsed"] = reading["Hours"]?.DeepClone() ?? machine["HoursUsed"]?.DeepClone();

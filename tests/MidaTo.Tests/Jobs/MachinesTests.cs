@@ -389,6 +389,113 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public async Task AMachinesCardLinksToItsFaultReportRemarksAndSubmittedForms()
+        {
+            await SaveElsewhereAsync("/Machines/31/FaultReports", new JsonObject
+            {
+                ["CanNotBeUsed"] = false,
+                ["ErrorCodes"] = new JsonArray(new JsonObject { ["PartId"] = 2, ["ErrorTypeId"] = 1 }),
+                ["Comments"] = "Boom cylinder leaks",
+                ["Kilometers"] = null,
+                ["Hours"] = null,
+                ["SmsesToResponsible"] = new JsonArray(),
+            });
+            await SaveElsewhereAsync("/Machines/Remark/31", new JsonObject
+            {
+                ["Kilometers"] = null,
+                ["Hours"] = 4530,
+                ["Subject"] = "Track tension",
+                ["Description"] = "Adjusted both tracks",
+                ["WorkDoneIds"] = new JsonArray(),
+            });
+
+            using (var app = SignedIn())
+            {
+                FillInAMachineForm(app, "Excavator CAT 320", "Oil level fine");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\"");
+                WaitForToasterToClose(app);
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Machine overview"));
+                app.Execute("tap recycler_view 0");
+                Assert.Matches("#Forms\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"1\"", app.Screen());
+
+                app.Execute("tap FaultReports/stack_row_view");
+                Assert.Contains("#midatoedittext_value \"Boom cylinder leaks\"", app.Screen());
+                app.Execute("back");
+
+                app.Execute("tap Remarks/midaToStackRowView");
+                Assert.Contains("#topicTextView \"" + AppOnDevice.Text("Topic") + ": Track tension\"", app.Screen());
+                app.Execute("back");
+
+                app.Execute("tap Forms/stack_row_view");
+                var screen = app.Screen();
+                Assert.Contains("#temporaryFormCaption \"Daily machine check\"", screen);
+                Assert.Contains("#temporaryFormSubmittedBy \"Demo User\"", screen);
+            }
+        }
+
+        [Fact]
+        public void AMachineFormSavedForLaterIsFoundUnderItsMachineAndSubmittedFromThere()
+        {
+            using (var app = SignedIn())
+            {
+                FillInAMachineForm(app, "Truck 12", "Low, topped up");
+                app.Execute("tap saveTemporaryButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormTemporarilySaved") + "\"");
+                WaitForToasterToClose(app);
+                Assert.True((bool)Assert.Single(Server.Stored("/Forms"))["TemporarilySaved"]);
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Machine form drafts"));
+                Assert.Contains("#txt_form_name \"Truck 12\"", app.Screen());
+                app.Execute("tap listView 0");
+                app.Execute("tap forms_list_view 0");
+                Assert.Contains("#value \"Low, topped up\"", app.Screen());
+                app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\"");
+                WaitForToasterToClose(app);
+
+                var form = Assert.Single(Server.Stored("/Forms"));
+                Assert.False((bool)form["TemporarilySaved"]);
+                Assert.Equal(21, (int)form["ModuleInstanceId"]);
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Submitted machine forms"));
+                Assert.Contains("#temporaryFormCaption \"Daily machine check\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void AMachineFormWithoutAMachineIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Machines", "Machine form");
+                app.Execute("tap listView 0");
+                app.Execute("tap listView/listView " + app.RowOf("listView", "Daily machine check"));
+                app.Execute("type dynamicSection/value Oil level fine");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormError6") + "\"");
+                Assert.Null(Server.Stored("/Forms"));
+            }
+        }
+
+        /// <summary>
+        /// Opens the daily machine check (menu 601, its category) and fills it in for a machine.
+        /// </summary>
+        private static void FillInAMachineForm(AppOnDevice app, string machine, string oilLevel)
+        {
+            OpenMenuItem(app, "Machines", "Machine form");
+            app.Execute("tap listView " + app.RowOf("listView", "Machine checks"));
+            app.Execute("tap listView/listView " + app.RowOf("listView", "Daily machine check"));
+            app.Execute("tap machineSection/stack_row_view");
+            app.Execute("tap template_list " + app.RowOf("template_list", machine));
+            app.Execute("type dynamicSection/value " + oilLevel);
+        }
+
         /// <summary>
         /// Reports a fault on a machine through the fault report page (menu 607): the first part, its first error type.
         /// </summary>
