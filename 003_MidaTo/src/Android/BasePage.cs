@@ -257,10 +257,11 @@ namespace MidaTo.Android
                     {
                         SetListViewScrollPosition(listView, data);
                     }
-                    else if (viewById is RecyclerView recycler)
+                    else
                     {
-                        // A list inside a view of the same Id (ListViewWithSearchField and its
-                        // inner ListView) finds the outer view, whose position is not restored.
+                        // Any found view that is not a ListView is assumed to be a RecyclerView;
+                        // another view type with the saved Id would throw here.
+                        var recycler = (RecyclerView)viewById;
                         SetRecyclerScrollPosition(recycler, data);
                     }
                 }
