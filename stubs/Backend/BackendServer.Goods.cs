@@ -40,7 +40,11 @@ namespace MidaTo.Backend
                     one["Goods"] = null;
                     one[single] = g["Id"]?.DeepClone();
                     one["Amount"] = g["Amount"]?.DeepClone();
-                    one["Source"] = g["Source"]?.DeepClone();
+                    if (g["Source"] != null)
+                    {
+                        one["Source"] = g["Source"].DeepClone();
+                    }
+
                     return one;
                 }).ToList()
                 : new System.Collections.Generic.List<JsonObject> { written };
@@ -186,7 +190,10 @@ namespace MidaTo.Backend
             if (goods != null)
             {
                 goods["Amount"] = written["Amount"]?.DeepClone();
-                goods["Source"] = written["Source"]?.DeepClone();
+                if (written["Source"] != null)
+                {
+                    goods["Source"] = written["Source"].DeepClone();
+                }
             }
 
             item["Commodity"] = goods == null ? new JsonArray() : new JsonArray(goods);
