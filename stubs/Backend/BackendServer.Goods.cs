@@ -151,6 +151,36 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// GET /TransportStatistics, /GoodsProductionStatistics, /GoodsConsumptionStatistics ?from&amp;to[&amp;projectId[&amp;subprojectId]]:
+        /// the amounts of the kept registrations dated from..to (and of that project), summed up a goods item, in the
+        /// shape GoodsStatistics reads.
+        /// </summary>
+        [Route("GET", "/TransportStatistics")]
+        [Route("GET", "/GoodsProductionStatistics")]
+        [Route("GET", "/GoodsConsumptionStatistics")]
+        private JsonNode GetGoodsStatistics(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            var from = DateTime.Parse(query["from"].ToString(), culture);
+            var to = DateTime.Parse(query["to"].ToString(), culture);
+            var (list, type) = path.StartsWith("/Transport", StringComparison.OrdinalIgnoreCase) ? ("/Transportations", 0)
+                : path.Contains("Production", StringComparison.OrdinalIgnoreCase) ? ("/GoodsProductions", 1) : ("/GoodsConsumptions", 2);
+            bool Matches(JsonObject r, string key, string wanted) => string.IsNullOrEmpty(wanted) || r[key]?.ToString() == wanted;
+            var sums = (Stored(list) ?? new JsonArray()).OfType<JsonObject>()
+                .Where(r => DateTime.TryParse(r["Date"]?.ToString(), culture, System.Globalization.DateTimeStyles.None, out var d) && d >= from && d <= to)
+                .Where(r => Matches(r, "Project", query["projectId"].ToString()) && Matches(r, "SubProject", query["subprojectId"].ToString()))
+                .GroupBy(r => (r["Product"] ?? r["Commodity"])?.ToString())
+                .Select(g => new JsonObject
+                {
+                    ["Commodity"] = Named("/Goods", g.First()["Product"] ?? g.First()["Commodity"]) ?? Named("/FenvarixVvs", g.First()["Product"] ?? g.First()["Commodity"]),
+                    ["Amount"] = g.Sum(r => r["Amount"]?.GetValueKind() == System.Text.Json.JsonValueKind.Number ? r["Amount"].GetValue<double>() : 0),
+                    ["Type"] = type,
+                });
+            return new JsonArray(sums.ToArray<JsonNode>());
+        }
+
+        /// <summary>
         /// GET /Goods/BarcodeSearch?Barcode=: the id of the goods item with that barcode, or null.
         /// </summary>
         [Route("GET", "/Goods/BarcodeSearch")]
@@ -196,8 +226,17 @@ namespace MidaTo.Backend
                 }
             }
 
-            item["Commodity"] = goods == null ? new JsonArray() : new JsonArray(goods);
-            item["Product"] = goods?.DeepClone();
+            if (written.ContainsKey("Product"))
+            {
+                // A production reads its one product (which the app then lists as its commodity).
+                item["Product"] = goods;
+                item.Remove("Commodity");
+            }
+            else
+            {
+                item["Commodity"] = goods == null ? new JsonArray() : new JsonArray(goods);
+            }
+
             item["Goods"] = null;
             item["Project"] = Named("/Projects", written["Project"]);
             item["SubProject"] = Named("/SubProjects", written["SubProject"]);
