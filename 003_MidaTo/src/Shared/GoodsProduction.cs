@@ -312,7 +312,9 @@ namespace MidaTo.Shared
                 amount = amount,
                 fuelConsumption = fuelConsumption,
                 machine = machine,
-                number = number
+                number = number,
+                Offline = Offline,
+                OfflineRegisteredDate = OfflineRegisteredDate
 
             };
 
