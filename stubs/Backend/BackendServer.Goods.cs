@@ -244,6 +244,16 @@ namespace MidaTo.Backend
             item["Location"] = Named("/GoodsLocations", written["LocationId"]);
             item["Vehicle"] = Named("/Machines", written["Machine"]);
             item["Hours"] = written["Duration"]?.DeepClone();
+            return Marked(item);
+        }
+
+        /// <summary>
+        /// A registration as read, marked signed when a signature is kept for it (the app then reads /Signature/{id}).
+        /// </summary>
+        private JsonObject Marked(JsonObject item)
+        {
+            var id = IdOf(item);
+            item["IsSigned"] = (Stored("/Signature") ?? new JsonArray()).OfType<JsonObject>().Any(s => s["ItemId"]?.GetValue<int>() == id);
             return item;
         }
 
@@ -277,7 +287,7 @@ namespace MidaTo.Backend
             item["DeliveredLocation"] = Named("/Locations", written["DeliveredTo"]);
             item["PickedUpLocationString"] = written["PickedUpAtString"]?.DeepClone();
             item["DeliveredLocationString"] = written["DeliveredToString"]?.DeepClone();
-            return item;
+            return Marked(item);
         }
 
         #endregion

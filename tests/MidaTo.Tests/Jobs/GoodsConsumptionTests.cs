@@ -6,7 +6,7 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Goods consumption (job F2): the user, online, opens Goods, then Register consumption, picks a goods item by its
     /// barcode and another from the supplier catalogue, signs, and saves; the server keeps one consumption a goods item
-    /// with the signature, and the consumptions overview lists them. A barcode the company does not know shows the
+    /// with the signature, and the consumptions overview lists them, signed. A barcode the company does not know shows the
     /// app's message and picks nothing.
     /// </summary>
     [Collection("Device")]
@@ -56,6 +56,10 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => s.Contains("MidaToOverviewConsumptionView"));
                 Assert.Contains("#amount \"3 t\"", app.Screen());
                 Assert.Contains("#name \"Pipe PEX 16 mm\"", app.Screen());
+
+                // Opened again, the signed consumption shows its signer.
+                app.Execute("tap ListView " + Row(app, "ListView", "3 t"));
+                WaitFor(app, "#field_value_tv \"Kari Nordmann\"");
             }
         }
 
