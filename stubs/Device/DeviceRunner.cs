@@ -308,7 +308,7 @@ namespace MidaTo.Device
             if (slash > 0)
             {
                 var section = Find(id.Substring(0, slash));
-                return section == null ? null : ApplicationHost.Invoke(() => Walk(section).LastOrDefault(v => IdName(v) == id.Substring(slash + 1)));
+                return section == null ? null : ApplicationHost.Invoke(() => Within(section, id.Substring(slash + 1)));
             }
 
             return ApplicationHost.Invoke(() =>
@@ -324,6 +324,16 @@ namespace MidaTo.Device
 
                 return null;
             });
+        }
+
+        /// <summary>
+        /// The view at a path inside a view: "ID", "ID/…", or "N/…" for its N-th child (a field the app adds without an id).
+        /// </summary>
+        private static View Within(View view, string path)
+        {
+            var parts = path.Split('/', 2);
+            var found = int.TryParse(parts[0], out var n) && view is ViewGroup group ? group.GetChildAt(n) : Walk(view).LastOrDefault(v => IdName(v) == parts[0]);
+            return parts.Length == 1 || found == null ? found : Within(found, parts[1]);
         }
 
         private static IEnumerable<View> Walk(View view)

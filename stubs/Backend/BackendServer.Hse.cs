@@ -1,0 +1,198 @@
+// Stand-in for the app's backend: HSE reports, undesirable events (RUE) and quality deviations (QD). The values
+// a report picks from (data/RUE/values.json, data/QD/values.json) and the company's report definitions
+// (data/RUE/definition.json, data/QD/definition.json) are seeds. GET /RUE/report/0 (/QD/report/0) is a new report
+// of the definition; a posted report is kept as the app wrote it, with its submitter and time, and read back with
+// its definition and its chosen values as ids. The submitter's reports of both kinds are listed on
+// /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
+// /rue/message?reportId= and /chat/messages?chatId=.
+namespace MidaTo.Backend
+{
+    using System;
+    using System.Globalization;
+    using System.IO;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+    using Microsoft.AspNetCore.Http;
+
+    /// <summary>
+    /// The HSE requests.
+    /// </summary>
+    public partial class BackendServer
+    {
+        /// <summary>
+        /// The save result of a report the server took (QDValidationResult.Success).
+        /// </summary>
+        private const int ReportSaveSuccess = 1000;
+
+        /// <summary>
+        /// GET /RUE/report/{id}: a new report of the definition (id 0) or a kept one.
+        /// </summary>
+        [Route("GET", "/RUE/report/*")]
+        private JsonNode GetRueReport(string path, JsonNode body)
+        {
+            return ReadReport("RUE", 0, int.Parse(path[(path.LastIndexOf('/') + 1)..], CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// GET /QD/report/{id}: a new quality deviation of the definition (id 0) or a kept one.
+        /// </summary>
+        [Route("GET", "/QD/report/*")]
+        private JsonNode GetQdReport(string path, JsonNode body)
+        {
+            return ReadReport("QD", 1, int.Parse(path[(path.LastIndexOf('/') + 1)..], CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// POST /RUE/report[?anonymous=true]: keeps the report and answers with its id.
+        /// </summary>
+        [Route("POST", "/RUE/report")]
+        private JsonNode SaveRueReport(string path, JsonNode body)
+        {
+            return SaveReport("RUE", 0, body.AsObject());
+        }
+
+        /// <summary>
+        /// POST /QD/report: keeps the quality deviation and answers with its id, its chat and its attachments.
+        /// </summary>
+        [Route("POST", "/QD/report")]
+        private JsonNode SaveQdReport(string path, JsonNode body)
+        {
+            return SaveReport("QD", 1, body.AsObject());
+        }
+
+        /// <summary>
+        /// GET /reg/myregistrations?offset&amp;limit[&amp;projectId][&amp;registrationType]: the caller's reports, newest first.
+        /// </summary>
+        [Route("GET", "/reg/myregistrations")]
+        private JsonNode GetMyRegistrations(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var me = SubmittingUser()["Id"]?.ToString();
+            var all = new[] { "RUE", "QD" }.SelectMany((kind, type) => (Read("/" + kind + "/report") as JsonArray ?? new JsonArray())
+                .OfType<JsonObject>().Select(r => ReadReport(kind, type, IdOf(r))));
+            return new JsonArray(all
+                .Where(r => r["SubmitterId"]?.ToString() == me)
+                .Where(r => !query.ContainsKey("projectId") || r["ProjectId"]?.ToString() == query["projectId"].ToString())
+                .Where(r => !query.ContainsKey("registrationType") || r["RegistrationType"]?.ToString() == query["registrationType"].ToString())
+                .OrderByDescending(r => (string)r["SubmitDate"], StringComparer.Ordinal)
+                .Skip(int.Parse(query["offset"].ToString(), CultureInfo.InvariantCulture))
+                .Take(int.Parse(query["limit"].ToString(), CultureInfo.InvariantCulture))
+                .Select(r => (JsonNode)r).ToArray());
+        }
+
+        /// <summary>
+        /// GET /rue/message?reportId=: the messages of an undesirable event.
+        /// </summary>
+        [Route("GET", "/rue/message")]
+        private JsonNode GetRueMessages(string path, JsonNode body)
+        {
+            return Messages("/rue/message", "ReportId", CurrentRequest.Value.Query["reportId"].ToString());
+        }
+
+        /// <summary>
+        /// GET /chat/messages?chatId=: the messages of a quality deviation's chat.
+        /// </summary>
+        [Route("GET", "/chat/messages")]
+        private JsonNode GetChatMessages(string path, JsonNode body)
+        {
+            return Messages("/chat/message", "ChatId", CurrentRequest.Value.Query["chatId"].ToString());
+        }
+
+        /// <summary>
+        /// POST /rue/message: appends a message to an undesirable event.
+        /// </summary>
+        [Route("POST", "/rue/message")]
+        private JsonNode AppendRueMessage(string path, JsonNode body)
+        {
+            return AppendMessage("/rue/message", body.AsObject());
+        }
+
+        /// <summary>
+        /// POST /chat/message: appends a message to a quality deviation's chat.
+        /// </summary>
+        [Route("POST", "/chat/message")]
+        private JsonNode AppendChatMessage(string path, JsonNode body)
+        {
+            return AppendMessage("/chat/message", body.AsObject());
+        }
+
+        /// <summary>
+        /// A report in the shape RUHReport reads: the kept one (or a new one for id 0) with its definition, its
+        /// type, its project's name and its chosen values as ids by value type.
+        /// </summary>
+        private JsonObject ReadReport(string kind, int type, int id)
+        {
+            var definition = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, kind, "definition.json")));
+            var report = id == 0 ? new JsonObject { ["Id"] = 0 } : Read("/" + kind + "/report/" + id) as JsonObject;
+            if (report == null)
+            {
+                throw new BadHttpRequestException("The report is not found.", 404);
+            }
+
+            report[type == 0 ? "RUEDefinitionId" : "DefinitionId"] = IdOf(definition.AsObject());
+            report["RegistrationType"] = type;
+            report["Definition"] = definition;
+            report["ProjectName"] = Named("/Projects", report["ProjectId"])?["Name"]?.DeepClone();
+            report["Values"] = new JsonArray((report["Values"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(v => (JsonNode)new JsonObject
+            {
+                ["ValueType"] = v["Type"]?.DeepClone(),
+                ["Values"] = new JsonArray(v["Values"].AsArray().Select(i => (JsonNode)(i is JsonObject o ? IdOf(o) : (int)i)).ToArray()),
+            }).ToArray());
+            if (id > 0)
+            {
+                report["MessageCount"] = type == 0 ? Messages("/rue/message", "ReportId", id.ToString(CultureInfo.InvariantCulture)).Count
+                    : Messages("/chat/message", "ChatId", report["ChatId"]?.ToString()).Count;
+            }
+
+            return report;
+        }
+
+        /// <summary>
+        /// Keeps a posted report with its submitter and time, and answers the save result the app reads.
+        /// </summary>
+        private JsonNode SaveReport(string kind, int type, JsonObject report)
+        {
+            report["SubmitterId"] = SubmittingUser()["Id"]?.ToString();
+            report["SubmitDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            report["AnonymousSubmission"] = CurrentRequest.Value.Query["anonymous"].ToString() == "true";
+            var kept = Keep("/" + kind + "/report", report).AsObject();
+            var id = IdOf(kept);
+            if (type == 1)
+            {
+                kept["ChatId"] = id;
+                kept["AttachmentId"] = id;
+                Keep("/" + kind + "/report", kept);
+            }
+
+            return new JsonObject { ["Value"] = id, ["Result"] = ReportSaveSuccess, ["ChatId"] = id, ["AttachmentId"] = id };
+        }
+
+        /// <summary>
+        /// The messages kept under a path whose given key has the given value, each marked as the caller's or not.
+        /// </summary>
+        private JsonArray Messages(string path, string key, string value)
+        {
+            var me = SubmittingUser()["Id"]?.ToString();
+            var all = (Read(path) as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(m => m[key]?.ToString() == value).ToList();
+            foreach (var message in all)
+            {
+                message["IsMy"] = message["SubmitterId"]?.ToString() == me;
+            }
+
+            return new JsonArray(all.Select(m => (JsonNode)m).ToArray());
+        }
+
+        /// <summary>
+        /// Keeps a message with its sender and time.
+        /// </summary>
+        private JsonNode AppendMessage(string path, JsonObject message)
+        {
+            var user = SubmittingUser();
+            message["SubmitterId"] = user["Id"]?.ToString();
+            message["SubmitterName"] = user["Name"]?.DeepClone();
+            message["TimeStamp"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            Keep(path, message);
+            return new JsonObject { ["Id"] = IdOf(message) };
+        }
+    }
+}

@@ -1,0 +1,63 @@
+namespace MidaTo.Tests.Jobs
+{
+    using Xunit;
+
+    /// <summary>
+    /// HSE jobs from the Deviations group of the left menu (issue 21): an undesirable event reported, followed up
+    /// and discussed; improvement suggestions; safe job analyses.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class HseTests : MenuJobTests
+    {
+        [Fact]
+        public void AnUndesirableEventTypedInThePageLandsInTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                ReportAnEvent(app, "Slipped on the ramp");
+
+                var kept = Assert.Single(Server.Stored("/RUE/report")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal(2, (int)kept["Values"][0]["Values"][0]["Id"]);
+                Assert.Equal(2, (int)kept["Severity"]);
+                Assert.Equal("Slipped on the ramp", (string)kept["Title"]);
+                Assert.Equal("Wet steel ramp at the east abutment", (string)kept["Description"]);
+            }
+        }
+
+        [Fact]
+        public void AnEventWithoutItsTypeIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Report an event");
+                app.Execute("tap firstButton");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+                app.Execute("type dynamicSection/1/valueEditText Slipped on the ramp");
+                app.Execute("tap sendButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("DoesNotSeemToBeValid"), AppOnDevice.Text("EventType")) + "\"");
+                Assert.Null(Server.Stored("/RUE/report"));
+            }
+        }
+
+        /// <summary>
+        /// Reports an undesirable event on Bridge repair, a personal injury of medium severity, with the given title.
+        /// </summary>
+        private static void ReportAnEvent(AppOnDevice app, string title)
+        {
+            OpenMenuItem(app, "Deviations", "Report an event");
+            app.Execute("tap firstButton");
+            app.Execute("tap projectSection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+            app.Execute("tap dynamicSection/0/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Personal injury"));
+            app.Execute("type dynamicSection/1/valueEditText " + title);
+            app.Execute("type dynamicSection/2/midatoedittext_value Wet steel ramp at the east abutment");
+            app.Execute("tap dynamicSection/3/mediumBtn");
+            app.Execute("tap sendButton");
+            WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ReportSaved") + "\"");
+        }
+    }
+}
