@@ -179,7 +179,7 @@ namespace MidaTo.Backend
                 message["IsMy"] = message["SubmitterId"]?.ToString() == me;
             }
 
-            return new JsonArray(all.Select(m => (JsonNode)m).ToArray());
+            return new JsonArray(all.Select(m => m.DeepClone()).ToArray());
         }
 
         /// <summary>

@@ -42,6 +42,31 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void MyReportIsListedAndAMessageAppendedToItShowsOnTheNextLoad()
+        {
+            using (var app = SignedIn())
+            {
+                ReportAnEvent(app, "Slipped on the ramp");
+                WaitForToasterToClose(app);
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My reports"));
+                Assert.Contains("#listitem_task_serialnumber \"Slipped on the ramp\"", app.Screen());
+                app.Execute("tap listView " + Row(app, "listView", "Slipped on the ramp"));
+                app.Execute("tap dynamicSection/5/fieldButton");
+                app.Execute("type txt_input The ramp is now covered with grit");
+                app.Execute("tap btn_send");
+                WaitFor(app, "#ruh_comment_list_ruh_overview_txtComment \"The ramp is now covered with grit\"");
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My reports"));
+                app.Execute("tap listView " + Row(app, "listView", "Slipped on the ramp"));
+                Assert.Matches("#labelTextView \"" + AppOnDevice.Text("Messages") + "\"\\s+\\S+ #valueTextView \"1\"", app.Screen());
+                Assert.Equal(1, (int)Assert.Single(Server.Stored("/rue/message"))["ReportId"]);
+            }
+        }
+
         /// <summary>
         /// Reports an undesirable event on Bridge repair, a personal injury of medium severity, with the given title.
         /// </summary>
