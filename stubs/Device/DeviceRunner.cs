@@ -35,6 +35,8 @@ namespace MidaTo.Device
                 editor.PutString("WebUrl", serverUrl);
                 editor.PutString("BffUrl", serverUrl + "/graphql");
                 editor.PutBoolean("SuppressUrlLookup", true);
+                editor.PutString("GoogleMapsUrl", serverUrl);
+                editor.PutString("RoadServiceUrl", serverUrl);
 
                 // The fixed servers that the log-in looks up once a log-out has dropped the above.
                 foreach (var endpoint in new[] { "ProductionNorway", "ProductionSweden" })

@@ -480,7 +480,7 @@ namespace MidaTo.Shared.Internals
             // locale is. The 0.##### format keeps up to five decimals and drops trailing zeros.
             // For example, 59.912345678 is sent as 59.91235, and 10.5 is sent as 10.5.
             CultureInfo enUsCulture = new CultureInfo("en-US");
-            string path = "https://www.vegvesen.no/nvdb/api/v3/posisjon" + 
+            string path = MidaTo.Shared.Settings.Instance.GetValue("RoadServiceUrl", "https://www.vegvesen.no") + "/nvdb/api/v3/posisjon" + 
                 string.Format(enUsCulture, "?lat={0:0.#####}&lon={1:0.#####}",
                     lat, lon);
 
@@ -505,7 +505,7 @@ namespace MidaTo.Shared.Internals
         {
             MunicipalityResult typedResult = new MunicipalityResult();
 
-            string path = "https://www.vegvesen.no/nvdb/api/v3/omrader/kommuner";
+            string path = MidaTo.Shared.Settings.Instance.GetValue("RoadServiceUrl", "https://www.vegvesen.no") + "/nvdb/api/v3/omrader/kommuner";
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers.Add("User-Agent", string.Format("no.MidaTo.{0}", ViewModelBase.DevicePlatform.PlatformName.ToUpper()));
             
@@ -525,7 +525,7 @@ namespace MidaTo.Shared.Internals
         {
             CountiesResult typedResult = new CountiesResult();
 
-            string path = "https://www.vegvesen.no/nvdb/api/v3/omrader/fylker";
+            string path = MidaTo.Shared.Settings.Instance.GetValue("RoadServiceUrl", "https://www.vegvesen.no") + "/nvdb/api/v3/omrader/fylker";
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers.Add("User-Agent", string.Format("no.MidaTo.{0}", ViewModelBase.DevicePlatform.PlatformName.ToUpper()));
 
@@ -547,7 +547,7 @@ namespace MidaTo.Shared.Internals
             CultureInfo enUsCulture = new CultureInfo("en-US");
             // Coordinates are rounded to four decimals here, one fewer than the road lookups use.
             // For example, 59.912345 becomes 59.9123.
-            string path = string.Format(enUsCulture, "https://maps.googleapis.com/maps/api/geocode/json?latlng={0:0.####},{1:0.####}&key={2}", lat, lon, "YOUR_GOOGLE_API_KEY");
+            string path = string.Format(enUsCulture, MidaTo.Shared.Settings.Instance.GetValue("GoogleMapsUrl", "https://maps.googleapis.com") + "/maps/api/geocode/json?latlng={0:0.####},{1:0.####}&key={2}", lat, lon, "YOUR_GOOGLE_API_KEY");
 
             var ServerResponse = await RequestSender.SendGetRequest(path, true, false, false);
             if (ServerResponse.StatusCode == HttpStatusCode.OK)
@@ -574,7 +574,7 @@ namespace MidaTo.Shared.Internals
             // maks_avstand is the GPS accuracy clamped to the range 30–150 and then cast to an
             // integer. For example, 12 becomes 30, 400 becomes 150 and 75.8 becomes 75. At most 10
             // roads are requested.
-            string path = "https://www.vegvesen.no/nvdb/api/v3/posisjon" +
+            string path = MidaTo.Shared.Settings.Instance.GetValue("RoadServiceUrl", "https://www.vegvesen.no") + "/nvdb/api/v3/posisjon" +
                 string.Format(enUsCulture, "?lat={0:0.#####}&lon={1:0.#####}&maks_avstand={2}&maks_antall={3}",
                     point.Lat, point.Lon, (int)MathHelper.Clamp(point.Accuracy, 30, 150), 10);
 

@@ -12,8 +12,8 @@ namespace MidaTo.Android.Managers.Google
     /// </summary>
     public static class GoogleApiAddressManager
     {
-        private const string API_GET_ADDRESS_BY_NAME_URL = "https://maps.googleapis.com/maps/api/geocode/json?address={address}&key={apiKey}";
-        private const string API_GET_ADDRESS_BY_LOCATION_URL = "https://maps.googleapis.com/maps/api/geocode/json?latlng={latitude},{longitude}&key={apiKey}";
+        private static string API_GET_ADDRESS_BY_NAME_URL => MidaTo.Shared.Settings.Instance.GetValue("GoogleMapsUrl", "https://maps.googleapis.com") + "/maps/api/geocode/json?address={address}&key={apiKey}";
+        private static string API_GET_ADDRESS_BY_LOCATION_URL => MidaTo.Shared.Settings.Instance.GetValue("GoogleMapsUrl", "https://maps.googleapis.com") + "/maps/api/geocode/json?latlng={latitude},{longitude}&key={apiKey}";
 
         public static async Task<IList<GoogleApiAddressInfo>> GetFromLocationNameListAsync(string address)
         {

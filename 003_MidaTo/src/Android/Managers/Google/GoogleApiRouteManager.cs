@@ -18,7 +18,7 @@ namespace MidaTo.Android.Managers.Google
     /// </summary>
     public static class GoogleApiRouteManager
     {
-        private const string API_URL = "https://maps.googleapis.com/maps/api/directions/json?origin={origin}&destination={destination}{waypoints}&key={apiKey}";
+        private static string API_URL => MidaTo.Shared.Settings.Instance.GetValue("GoogleMapsUrl", "https://maps.googleapis.com") + "/maps/api/directions/json?origin={origin}&destination={destination}{waypoints}&key={apiKey}";
 
         public static async Task<Route> ReceiveRoute(IList<MapPoint> points)
         {
