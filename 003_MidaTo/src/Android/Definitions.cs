@@ -170,7 +170,8 @@ namespace MidaTo.Android
         SJAAnalysis = 1209,
         SJAOverview = 1210,
         HSEHandbook = 1299,
-        ImprovementsObservations = 1290
+        ImprovementsObservations = 1290,
+        RoadReference = 2010
     }
 
     public enum ListViewItemState

@@ -263,10 +263,10 @@ namespace Android.Content.PM
             };
         }
 
-        /// <summary>Whether the device has a feature (it has camera and GPS, and no telephony).</summary>
+        /// <summary>Whether the device has a feature (a phone: it has camera, GPS and telephony).</summary>
         public virtual bool HasSystemFeature(string name)
         {
-            return name != FeatureTelephony;
+            return true;
         }
 
         /// <summary>
