@@ -1,5 +1,5 @@
 // Stand-in for the app's backend (the MobileAPI server), the form drafts: GET /Forms/Temporary?moduleId= lists the
-// projects that hold kept forms of that module saved for later (TemporarilySaved), each with its number of drafts (AmountOfForms, which the list shows, and AmountOfTemporaryForms)
+// projects (module 1) or machines (module 2) that hold kept forms of that module saved for later (TemporarilySaved), each with its number of drafts (AmountOfForms, which the list shows, and AmountOfTemporaryForms)
 // and the subprojects that hold some (FormCategory: Id, Name, AmountOfTemporaryForms, SubProjects with ParentId).
 // The drafts themselves are read through GET /Forms/Submitted?…&temporaryForms=true and GET /Forms/{id}.
 namespace MidaTo.Backend
@@ -15,7 +15,7 @@ namespace MidaTo.Backend
         #region FormDrafts
 
         /// <summary>
-        /// GET /Forms/Temporary?moduleId=: the projects (by ModuleInstanceId) with drafts of that module.
+        /// GET /Forms/Temporary?moduleId=: the projects or machines (by ModuleInstanceId) with drafts of that module.
         /// </summary>
         [Route("GET", "/Forms/Temporary")]
         private JsonNode GetItemsWithDrafts(string path, JsonNode body)
@@ -24,10 +24,11 @@ namespace MidaTo.Backend
             var drafts = (Stored("/Forms") ?? new JsonArray()).OfType<JsonObject>()
                 .Where(f => f["ModuleId"]?.ToString() == module && (f["TemporarilySaved"]?.GetValue<bool>() ?? false)).ToList();
             var subProjects = (Read("/SubProjects") as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var owners = (module == "2" ? FilteredMachines(null, null) : Projects().OfType<JsonObject>()).ToList();
             var items = new JsonArray();
             foreach (var group in drafts.GroupBy(f => f["ModuleInstanceId"]?.ToString()))
             {
-                var project = Projects().OfType<JsonObject>().FirstOrDefault(p => IdOf(p).ToString() == group.Key);
+                var project = owners.FirstOrDefault(p => IdOf(p).ToString() == group.Key);
                 var subs = new JsonArray();
                 foreach (var sub in group.Where(f => f["ModuleSubInstanceId"] != null).GroupBy(f => f["ModuleSubInstanceId"].ToString()))
                 {

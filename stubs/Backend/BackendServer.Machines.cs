@@ -7,8 +7,7 @@
 // and the remarks are read back for a machine and a period. A reading of hours and kilometres
 // (PUT /Machines/Mileage/{id}) or a refuelling (PUT /Machines/FuelConsumption/{id}) is kept with its machine,
 // and the machines read back carry the last hours and kilometres of either. The fault reports are listed by
-// the app's filter and changed (PUT /Machines/FaultReports/{id}) in place. The projects or machines holding forms
-// saved for later (GET /Forms/Temporary) are counted from the kept forms.
+// the app's filter and changed (PUT /Machines/FaultReports/{id}) in place.
 namespace MidaTo.Backend
 {
     using System;
@@ -234,27 +233,6 @@ namespace MidaTo.Backend
             report["MachineId"] = LastSegment(path);
             report["SubmittedDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             return Keep(path.Substring(0, path.LastIndexOf('/')), report);
-        }
-
-        /// <summary>
-        /// GET /Forms/Temporary?moduleId=: the projects (module 1) or machines (module 2) that hold forms saved for later,
-        /// each with their number, in the shape of a form category whose Id is the project's or machine's.
-        /// </summary>
-        [Route("GET", "/Forms/Temporary")]
-        private JsonNode GetItemsWithTemporaryForms(string path, JsonNode body)
-        {
-            var moduleId = CurrentRequest.Value.Query["moduleId"].ToString();
-            var items = (moduleId == "2" ? FilteredMachines(null, null) : Projects().OfType<JsonObject>()).ToList();
-            var drafts = (Stored("/Forms") ?? new JsonArray()).OfType<JsonObject>()
-                .Where(f => f["ModuleId"]?.ToString() == moduleId && f["TemporarilySaved"]?.GetValue<bool>() == true);
-            return new JsonArray(drafts.GroupBy(f => f["ModuleInstanceId"]?.ToString()).Select(g => (JsonNode)new JsonObject
-            {
-                ["Id"] = int.Parse(g.Key, CultureInfo.InvariantCulture),
-                ["Name"] = items.FirstOrDefault(i => IdOf(i).ToString(CultureInfo.InvariantCulture) == g.Key)?["Name"]?.DeepClone(),
-                ["AmountOfForms"] = g.Count(),
-                ["AmountOfTemporaryForms"] = g.Count(),
-                ["ChildFormCategories"] = new JsonArray(),
-            }).ToArray());
         }
 
         /// <summary>
