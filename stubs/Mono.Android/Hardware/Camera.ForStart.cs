@@ -1,6 +1,6 @@
 // Stand-in for the Android platform (Xamarin.Android binding): the old android.hardware.Camera API that
 // the capture screen uses on older phones. The device has no camera: opening gives a camera whose
-// preview and pictures do nothing.
+// preview does nothing; a picture taken is the JPEG the device was given (CameraInput, the `picture` command).
 using System.Collections.Generic;
 using Android.Runtime;
 using Android.Views;
@@ -16,6 +16,31 @@ namespace Android.Hardware
         Back = 0,
         /// <summary>The same way as the screen.</summary>
         Front = 1,
+    }
+
+    /// <summary>
+    /// What the device puts before the camera: each picture taken gives the next JPEG given here.
+    /// </summary>
+    public static class CameraInput
+    {
+        private static readonly Queue<byte[]> Pictures = new Queue<byte[]>();
+
+        /// <summary>Gives the camera the JPEG its next picture takes.</summary>
+        public static void Give(byte[] jpeg)
+        {
+            lock (Pictures)
+            {
+                Pictures.Enqueue(jpeg);
+            }
+        }
+
+        internal static byte[] Take()
+        {
+            lock (Pictures)
+            {
+                return Pictures.Count > 0 ? Pictures.Dequeue() : null;
+            }
+        }
     }
 
     public partial class Camera
@@ -75,9 +100,15 @@ namespace Android.Hardware
         {
         }
 
-        /// <summary>Takes a picture; this device has no camera, so no picture comes.</summary>
+        /// <summary>Takes a picture: the JPEG the device was given for it (CameraInput) comes to the jpeg callback
+        /// on the UI thread; without one no picture comes.</summary>
         public void TakePicture(IShutterCallback shutter, IPictureCallback raw, IPictureCallback jpeg)
         {
+            var data = CameraInput.Take();
+            if (data != null && jpeg != null)
+            {
+                new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => jpeg.OnPictureTaken(data, this));
+            }
         }
 
         /// <summary>Focuses; this device has no camera, so no focus is reported.</summary>

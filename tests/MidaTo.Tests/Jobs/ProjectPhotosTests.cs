@@ -1,0 +1,93 @@
+namespace MidaTo.Tests.Jobs
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+    using Xunit;
+
+    /// <summary>
+    /// Project photos (left menu, Projects): photos taken with the phone's camera are submitted for a project (802),
+    /// uploaded with their comment, and not before a project is chosen; my photos (1206) lists what was sent and opens
+    /// its details.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class ProjectPhotosTests : MenuJobTests
+    {
+        /// <summary>
+        /// A small JPEG, the picture the camera takes.
+        /// </summary>
+        private const string Jpeg = "/9j/4AAQSkZJRgABAQEAAQABAAD/2wBDAAMCAgICAgMCAgIDAwMDBAYEBAQEBAgGBgUGCQgKCgkICQkKDA8MCgsOCwkJDRENDg8QEBEQCgwSExIQEw8QEBD/2wBDAQMDAwQDBAgEBAgQCwkLEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBD/wAARCAAQABADASIAAhEBAxEB/8QAFgABAQEAAAAAAAAAAAAAAAAABwQF/8QAJBAAAQQBBAICAwAAAAAAAAAAAQIDBAYFBwgSExEiABQJMTL/xAAVAQEBAAAAAAAAAAAAAAAAAAAABv/EACMRAAECBQMFAAAAAAAAAAAAAAECEQMEBQYhABIxFRZhgeH/2gAMAwEAAhEDEQA/ABSm0mobc8HmExLUlRzzEWPkJWW+ulrsaUVAseUgslSlH9LKuPryIKuWPZdskzXmm3fX5m2nF4GlVxx/HOpx4ks51+MiU/Iaad7UcUo4tILoS4kqcWkezS0hO/HvuRp0rO6hWnWO1UisZVuFi4GFeyEpmGepa5S5SWVPuciFKRFLgSrwetnyPIB+Vb4N9mKhQMzo5po9XLdDs9d6ZVix2VEhiL9kuNPxw2gEKcDQ/rs8AuA8VAe0vdl7VOYn+27flGAUgmITjbhSmCg3BYlyeWDkMolvw4KOp1KM6iCNvngZHwetf//Z";
+
+        [Fact]
+        public void APhotoTakenIsSubmittedForAProject()
+        {
+            using (var app = SignedIn())
+            {
+                TakePhoto(app);
+                app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("PhotoBucketError1") + "\"");
+                Assert.Null(Server.Stored("/Picture"));
+                WaitForToasterToClose(app);
+
+                Submit(app);
+                var picture = Server.Stored("/Picture").OfType<JsonObject>().Single();
+                Assert.Equal(16, (int)picture["Type"]);
+                Assert.Equal(11, (int)picture["Ids"][0]);
+                Assert.Equal("Crack in the abutment", (string)picture["Text"]);
+            }
+        }
+
+        [Fact]
+        public void MyPhotosListWhatWasSentAndOpenIt()
+        {
+            using (var app = SignedIn())
+            {
+                TakePhoto(app);
+                Submit(app);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap menu_sector");
+                if (!app.Screen().Contains("#txtTitle \"My photos\""))
+                {
+                    app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Projects"));
+                }
+
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My photos"));
+                WaitFor(app, "#txtCommentDescription \"Crack in the abutment\"");
+                Assert.Contains("#txtProjectDescription \"Bridge repair\"", app.Screen());
+                app.Execute("tap SubmittedPhotosProject 0");
+                WaitFor(app, "#titleTextView \"" + AppOnDevice.Text("PhotoDetails") + "\"");
+                Assert.Contains("#valueTextView \"Demo User\"", app.Screen());
+            }
+        }
+
+        /// <summary>
+        /// Opens Submit photos, whose gallery opens the camera, takes one picture and comes back with it.
+        /// </summary>
+        private void TakePhoto(AppOnDevice app)
+        {
+            var file = Path.Combine(DeviceFolder, "..", "site.jpg");
+            File.WriteAllBytes(file, Convert.FromBase64String(Jpeg));
+            OpenMenuItem(app, "Projects", "Submit photos");
+            WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"));
+            app.Execute("picture " + file);
+            app.Execute("tap btnPicture");
+            app.Execute("tap btnSave");
+            app.Execute("tap saveButton");
+            WaitFor(app, "#value \"1\"");
+        }
+
+        /// <summary>
+        /// Chooses the project, writes the comment and submits.
+        /// </summary>
+        private static void Submit(AppOnDevice app)
+        {
+            app.Execute("tap project/stack_row_view");
+            app.Execute("tap listView 1");
+            app.Execute("type comment/midatoedittext_value Crack in the abutment");
+            app.Execute("tap saveButton");
+            WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("PhotosSubmitted") + "\"");
+        }
+    }
+}
