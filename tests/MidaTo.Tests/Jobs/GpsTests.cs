@@ -36,5 +36,43 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("Trondheimsveien", sms);
             }
         }
+
+        [Fact]
+        public void ATripBetweenTwoPositionsIsRegisteredWithItsDistance()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Trips and GPS", "Register trip");
+                app.Execute("tap InpProjectSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "Road works"));
+                app.Execute("tap InpRateSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "Car (4.50 per km)"));
+
+                // The destination's and then the start's "my position" button, each at the phone's position then.
+                app.Execute("gps 59.9220 10.7680");
+                app.Execute("tap TripBoxSection/currentLocationSection");
+                WaitFor(app, s => s.Contains("#valueEditText \"Trondheimsveien\""));
+                app.Execute("gps 59.9140 10.7250");
+                app.Execute("tap TripBoxSection/currentLocationSection");
+                WaitFor(app, s => s.Contains("#valueEditText \"Drammensveien\"") && s.Contains("#valueEditText \"2.556\""));
+
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TriplogError19") + "\"");
+                Assert.Null(Server.Stored("/Triplog"));
+                WaitForToasterToClose(app);
+
+                app.Execute("type InpPurpose/midatoedittext_value Material to the bridge");
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
+                var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
+                Assert.Equal("Material to the bridge", (string)trip["Purpose"]);
+                Assert.Equal(12, (int)trip["ProjectId"]);
+                Assert.Equal(1, (int)trip["RateId"]);
+                Assert.Equal(2.556, (double)trip["Distance"]);
+                Assert.Equal(new[] { "Drammensveien", "Trondheimsveien" }, trip["Waypoints"].AsArray().Select(w => (string)w["Name"]));
+            }
+        }
     }
 }
