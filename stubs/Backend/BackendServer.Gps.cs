@@ -1,4 +1,5 @@
-// Stand-in for the app's backend on trips (/Triplog), and for the two outside servers of the GPS jobs, which the app
+// Stand-in for the app's backend on trips (/Triplog: a trip is kept as posted, with the ids of its project, rate and
+// work description, and read back with those and its price, its distance at the rate's price per km), and for the two outside servers of the GPS jobs, which the app
 // reaches here through its settings "GoogleMapsUrl" and "RoadServiceUrl": the geocoding and directions of Google Maps
 // (/maps/api/geocode/json, /maps/api/directions/json) and the Norwegian road database (/nvdb/api/v3/posisjon,
 // /nvdb/api/v3/omrader/kommuner and fylker). Addresses come from data/Gps/Places.json; roads and street names are
@@ -28,6 +29,48 @@ namespace MidaTo.Backend
         {
             Keep(path, body);
             return new JsonObject { ["Id"] = 1000 };
+        }
+
+        /// <summary>
+        /// GET /Triplog?offset=&amp;limit=: a page of the trips kept, the latest first, each as <see cref="Trip"/> reads it.
+        /// </summary>
+        [Route("GET", "/Triplog")]
+        private JsonNode GetTrips(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var trips = (Read(path) as JsonArray).OfType<JsonObject>().OrderByDescending(t => (string)t["Date"])
+                .Skip(int.Parse(query["offset"])).Take(int.Parse(query["limit"]));
+            return new JsonArray(trips.Select(Trip).ToArray());
+        }
+
+        /// <summary>
+        /// GET /Triplog/{id} (one trip, as <see cref="Trip"/> reads it); any other /Triplog/X (rates, additions, work
+        /// descriptions) is read as seeded.
+        /// </summary>
+        [Route("GET", "/Triplog/*")]
+        private JsonNode GetTrip(string path, JsonNode body)
+        {
+            return int.TryParse(path.Split('/').Last(), out _) ? Trip(Read(path) as JsonObject) : Read(path);
+        }
+
+        /// <summary>
+        /// A trip kept as posted, read back as the app reads it: its project, rate and work description by their
+        /// ids, and its price.
+        /// </summary>
+        private JsonNode Trip(JsonObject kept)
+        {
+            if (kept == null)
+            {
+                return null;
+            }
+
+            JsonNode Find(string seed, string id) => (Read(seed) as JsonArray).OfType<JsonObject>().FirstOrDefault(o => kept[id] != null && IdOf(o) == (int)kept[id])?.DeepClone();
+            var trip = (JsonObject)kept.DeepClone();
+            trip["Project"] = Find("/Projects", "ProjectId");
+            trip["Rate"] = Find("/Triplog/Rates", "RateId");
+            trip["WorkDescription"] = Find("/Triplog/WorkDescriptions", "WorkDescriptionId");
+            trip["Price"] = Math.Round(((double?)trip["Distance"] ?? 0) * ((double?)trip["Rate"]?["PricePerKm"] ?? 0), 2);
+            return trip;
         }
 
         /// <summary>

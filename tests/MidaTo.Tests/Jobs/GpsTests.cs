@@ -42,6 +42,63 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
+                FillTrip(app);
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TriplogError19") + "\"");
+                Assert.Null(Server.Stored("/Triplog"));
+                WaitForToasterToClose(app);
+
+                app.Execute("type InpPurpose/midatoedittext_value Material to the bridge");
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
+                var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
+                Assert.Equal("Material to the bridge", (string)trip["Purpose"]);
+                Assert.Equal(12, (int)trip["ProjectId"]);
+                Assert.Equal(1, (int)trip["RateId"]);
+                Assert.Equal(2.556, (double)trip["Distance"]);
+                Assert.Equal(new[] { "Drammensveien", "Trondheimsveien" }, trip["Waypoints"].AsArray().Select(w => (string)w["Name"]));
+            }
+        }
+
+        [Fact]
+        public void MyTripIsOpenedMadeARoundTripAndDeleted()
+        {
+            using (var app = SignedIn())
+            {
+                FillTrip(app);
+                app.Execute("type InpPurpose/midatoedittext_value Fetch tools");
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
+
+                // The group that the new trip was opened from is still unfolded.
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My trips"));
+                WaitFor(app, s => s.Contains("#mileageTextView \"2.556 " + AppOnDevice.Text("KmShort") + " / 11.5 " + AppOnDevice.Text("CurrencyShort") + "\""));
+                app.Execute("tap generalListView/contentLayout");
+                WaitFor(app, s => s.Contains("#field_value_tv \"Road works\"") && s.Contains("#midatoedittext_value \"Fetch tools\""));
+                Assert.Contains("#field_value_tv \"Car (4.50 per km)\"", app.Screen());
+
+                app.Execute("tap InpRoundTripSection/midatocheckbox_value");
+                app.Execute("tap OnSave");
+                // Updated, the trip is shown in the list again, at twice the distance and price.
+                WaitFor(app, s => s.Contains("#mileageTextView \"5.112 " + AppOnDevice.Text("KmShort") + " / 23 " + AppOnDevice.Text("CurrencyShort") + "\""));
+                var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
+                Assert.True((bool)trip["RoundTrip"]);
+                Assert.Equal(5.112, (double)trip["Distance"]);
+
+                app.Execute("tap generalListView/deleteFrameLayout");
+                app.Execute("tap button1");
+                WaitFor(app, s => !s.Contains("#mileageTextView"));
+                Assert.Empty(Server.Stored("/Triplog"));
+            }
+        }
+
+        /// <summary>
+        /// Opens a new trip and fills it: the project Road works, the car rate, from the phone's position at
+        /// Drammensveien to that at Trondheimsveien (the destination's "my position" button first).
+        /// </summary>
+        private static void FillTrip(AppOnDevice app)
+        {
                 OpenMenuItem(app, "Trips and GPS", "Register trip");
                 app.Execute("tap InpProjectSection/stack_row_view");
                 WaitFor(app, s => s.Contains("#listView"));
@@ -58,21 +115,6 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap TripBoxSection/currentLocationSection");
                 WaitFor(app, s => s.Contains("#valueEditText \"Drammensveien\"") && s.Contains("#valueEditText \"2.556\""));
 
-                app.Execute("tap OnSave");
-                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TriplogError19") + "\"");
-                Assert.Null(Server.Stored("/Triplog"));
-                WaitForToasterToClose(app);
-
-                app.Execute("type InpPurpose/midatoedittext_value Material to the bridge");
-                app.Execute("tap OnSave");
-                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
-                var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
-                Assert.Equal("Material to the bridge", (string)trip["Purpose"]);
-                Assert.Equal(12, (int)trip["ProjectId"]);
-                Assert.Equal(1, (int)trip["RateId"]);
-                Assert.Equal(2.556, (double)trip["Distance"]);
-                Assert.Equal(new[] { "Drammensveien", "Trondheimsveien" }, trip["Waypoints"].AsArray().Select(w => (string)w["Name"]));
-            }
         }
     }
 }
