@@ -1,4 +1,5 @@
-// Stand-in for the app's backend on trips (/Triplog: a trip is kept as posted, with the ids of its project, rate and
+// Stand-in for the app's backend on tracked positions (POST /Gps, each kept under /Gps; the interval of tracking the
+// answer), on trips (/Triplog: a trip is kept as posted, with the ids of its project, rate and
 // work description, and read back with those and its price, its distance at the rate's price per km), and for the two outside servers of the GPS jobs, which the app
 // reaches here through its settings "GoogleMapsUrl" and "RoadServiceUrl": the geocoding and directions of Google Maps
 // (/maps/api/geocode/json, /maps/api/directions/json) and the Norwegian road database (/nvdb/api/v3/posisjon,
@@ -71,6 +72,20 @@ namespace MidaTo.Backend
             trip["WorkDescription"] = Find("/Triplog/WorkDescriptions", "WorkDescriptionId");
             trip["Price"] = Math.Round(((double?)trip["Distance"] ?? 0) * ((double?)trip["Rate"]?["PricePerKm"] ?? 0), 2);
             return trip;
+        }
+
+        /// <summary>
+        /// POST /Gps [points]: keeps each tracked position and answers the interval of tracking, as a JSON string.
+        /// </summary>
+        [Route("POST", "/Gps")]
+        private JsonNode PostPositions(string path, JsonNode body)
+        {
+            foreach (var point in body.AsArray())
+            {
+                Keep(path, point.DeepClone());
+            }
+
+            return JsonValue.Create("00:03:00");
         }
 
         /// <summary>

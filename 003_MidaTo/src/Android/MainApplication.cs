@@ -87,6 +87,20 @@ namespace MidaTo.Android
 			ViewModelBase.StringService = new LocalizationManager();
 			ViewModelBase.SystemInfo = new SystemInfo();
 			ViewModelBase.LocationManager = LocationManager.Instance;
+			// The positions tracked are posted (PostLocation keeps them until a batch is due or the server answers),
+			// and an interval the server answers anew becomes the tracking interval.
+			ViewModelBase.LocationManager.LocationPointReceived += async points =>
+			{
+				if (ViewModelBase.LocationManager.IsTracking)
+				{
+					var result = await ViewModelBase.DataManager.PostLocation(points);
+					if (result.StatusCode == System.Net.HttpStatusCode.OK && result.Interval > TimeSpan.Zero && result.Interval != MidaTo.Shared.Settings.Instance.GPSUpdateInterval)
+					{
+						MidaTo.Shared.Settings.Instance.GPSUpdateInterval = result.Interval;
+						await ViewModelBase.LocationManager.UpdateIntervalAsync(result.Interval);
+					}
+				}
+			};
 			ViewModelBase.MediaService = new MediaService();
 			ViewModelBase.DBService = new DBService();
 			// GeoDataManager takes the DBService connection, so DBService must be created first.

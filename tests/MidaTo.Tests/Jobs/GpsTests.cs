@@ -93,6 +93,40 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void TrackedPositionsAreSentAndThoseOfftheNetworkWhenItReturns()
+        {
+            // A phone whose tracking interval is three minutes, so each position goes out at once (at the default five
+            // seconds the app sends them in batches of two minutes).
+            SignedIn().Dispose();
+            var preferences = System.IO.Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml");
+            System.IO.File.WriteAllText(preferences, System.IO.File.ReadAllText(preferences).Replace("</map>", "<int name=\"GpsIntervalSeconds\" value=\"180\" /></map>"));
+            using (var app = Start())
+            {
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", AppOnDevice.Text("StartGPS")));
+                app.Execute("gps 59.9140 10.7250");
+                app.Execute("gps 59.9150 10.7300");
+                WaitFor(app, s => Server.Stored("/Gps")?.Count == 2);
+                Assert.Equal(new[] { 59.914, 59.915 }, Server.Stored("/Gps").Select(p => (double)p["Latitude"]));
+                app.Execute("tap menu_sector");
+                Assert.Equal(Row(app, "leftDrawer", AppOnDevice.Text("StopGPS")), Row(app, "leftDrawer", "Trips and GPS") + 1);
+
+                app.SetOnline(false);
+                app.Execute("gps 59.9220 10.7680");
+                Assert.Equal(2, Server.Stored("/Gps").Count);
+                app.SetOnline(true);
+                WaitFor(app, s => Server.Stored("/Gps").Count == 3);
+                Assert.Equal(10.768, (double)Server.Stored("/Gps")[2]["Longitude"]);
+
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", AppOnDevice.Text("StopGPS")));
+                app.Execute("gps 59.9230 10.7700");
+                app.Execute("tap menu_sector");
+                Assert.Contains("\"" + AppOnDevice.Text("StartGPS") + "\"", app.Screen());
+                Assert.Equal(3, Server.Stored("/Gps").Count);
+            }
+        }
+
         /// <summary>
         /// Opens a new trip and fills it: the project Road works, the car rate, from the phone's position at
         /// Drammensveien to that at Trondheimsveien (the destination's "my position" button first).
