@@ -36,5 +36,119 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("Trondheimsveien", sms);
             }
         }
+
+        [Fact]
+        public void ATripBetweenTwoPositionsIsRegisteredWithItsDistance()
+        {
+            using (var app = SignedIn())
+            {
+                FillTrip(app);
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TriplogError19") + "\"");
+                Assert.Null(Server.Stored("/Triplog"));
+                WaitForToasterToClose(app);
+
+                app.Execute("type InpPurpose/midatoedittext_value Material to the bridge");
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
+                var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
+                Assert.Equal("Material to the bridge", (string)trip["Purpose"]);
+                Assert.Equal(12, (int)trip["ProjectId"]);
+                Assert.Equal(1, (int)trip["RateId"]);
+                Assert.Equal(2.556, (double)trip["Distance"]);
+                Assert.Equal(new[] { "Drammensveien", "Trondheimsveien" }, trip["Waypoints"].AsArray().Select(w => (string)w["Name"]));
+            }
+        }
+
+        [Fact]
+        public void MyTripIsOpenedMadeARoundTripAndDeleted()
+        {
+            using (var app = SignedIn())
+            {
+                FillTrip(app);
+                app.Execute("type InpPurpose/midatoedittext_value Fetch tools");
+                app.Execute("tap OnSave");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
+
+                // The group that the new trip was opened from is still unfolded.
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My trips"));
+                WaitFor(app, s => s.Contains("#mileageTextView \"2.556 " + AppOnDevice.Text("KmShort") + " / 11.5 " + AppOnDevice.Text("CurrencyShort") + "\""));
+                app.Execute("tap generalListView/contentLayout");
+                WaitFor(app, s => s.Contains("#field_value_tv \"Road works\"") && s.Contains("#midatoedittext_value \"Fetch tools\""));
+                Assert.Contains("#field_value_tv \"Car (4.50 per km)\"", app.Screen());
+
+                app.Execute("tap InpRoundTripSection/midatocheckbox_value");
+                app.Execute("tap OnSave");
+                // Updated, the trip is shown in the list again, at twice the distance and price.
+                WaitFor(app, s => s.Contains("#mileageTextView \"5.112 " + AppOnDevice.Text("KmShort") + " / 23 " + AppOnDevice.Text("CurrencyShort") + "\""));
+                var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
+                Assert.True((bool)trip["RoundTrip"]);
+                Assert.Equal(5.112, (double)trip["Distance"]);
+
+                app.Execute("tap generalListView/deleteFrameLayout");
+                app.Execute("tap button1");
+                WaitFor(app, s => !s.Contains("#mileageTextView"));
+                Assert.Empty(Server.Stored("/Triplog"));
+            }
+        }
+
+        [Fact]
+        public void TrackedPositionsAreSentAndThoseOfftheNetworkWhenItReturns()
+        {
+            // A phone whose tracking interval is three minutes, so each position goes out at once (at the default five
+            // seconds the app sends them in batches of two minutes).
+            SignedIn().Dispose();
+            var preferences = System.IO.Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml");
+            System.IO.File.WriteAllText(preferences, System.IO.File.ReadAllText(preferences).Replace("</map>", "<int name=\"GpsIntervalSeconds\" value=\"180\" /></map>"));
+            using (var app = Start())
+            {
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", AppOnDevice.Text("StartGPS")));
+                app.Execute("gps 59.9140 10.7250");
+                app.Execute("gps 59.9150 10.7300");
+                WaitFor(app, s => Server.Stored("/Gps")?.Count == 2);
+                Assert.Equal(new[] { 59.914, 59.915 }, Server.Stored("/Gps").Select(p => (double)p["Latitude"]));
+                app.Execute("tap menu_sector");
+                Assert.Equal(Row(app, "leftDrawer", AppOnDevice.Text("StopGPS")), Row(app, "leftDrawer", "Trips and GPS") + 1);
+
+                app.SetOnline(false);
+                app.Execute("gps 59.9220 10.7680");
+                Assert.Equal(2, Server.Stored("/Gps").Count);
+                app.SetOnline(true);
+                WaitFor(app, s => Server.Stored("/Gps").Count == 3);
+                Assert.Equal(10.768, (double)Server.Stored("/Gps")[2]["Longitude"]);
+
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", AppOnDevice.Text("StopGPS")));
+                app.Execute("gps 59.9230 10.7700");
+                app.Execute("tap menu_sector");
+                Assert.Contains("\"" + AppOnDevice.Text("StartGPS") + "\"", app.Screen());
+                Assert.Equal(3, Server.Stored("/Gps").Count);
+            }
+        }
+
+        /// <summary>
+        /// Opens a new trip and fills it: the project Road works, the car rate, from the phone's position at
+        /// Drammensveien to that at Trondheimsveien (the destination's "my position" button first).
+        /// </summary>
+        private static void FillTrip(AppOnDevice app)
+        {
+                OpenMenuItem(app, "Trips and GPS", "Register trip");
+                app.Execute("tap InpProjectSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "Road works"));
+                app.Execute("tap InpRateSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "Car (4.50 per km)"));
+
+                // The destination's and then the start's "my position" button, each at the phone's position then.
+                app.Execute("gps 59.9220 10.7680");
+                app.Execute("tap TripBoxSection/currentLocationSection");
+                WaitFor(app, s => s.Contains("#valueEditText \"Trondheimsveien\""));
+                app.Execute("gps 59.9140 10.7250");
+                app.Execute("tap TripBoxSection/currentLocationSection");
+                WaitFor(app, s => s.Contains("#valueEditText \"Drammensveien\"") && s.Contains("#valueEditText \"2.556\""));
+
+        }
     }
 }
