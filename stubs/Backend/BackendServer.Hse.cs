@@ -4,7 +4,8 @@
 // of the definition; a posted report is kept as the app wrote it, with its submitter and time, and read back with
 // its definition and its chosen values as ids. The submitter's reports of both kinds are listed on
 // /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
-// /rue/message?reportId= and /chat/messages?chatId=.
+// /rue/message?reportId= and /chat/messages?chatId=. Improvement observations and suggestions (/observationssuggestions)
+// are kept with their submitter and listed by submitter on /observationssuggestions/overview.
 namespace MidaTo.Backend
 {
     using System;
@@ -114,6 +115,36 @@ namespace MidaTo.Backend
         private JsonNode AppendChatMessage(string path, JsonNode body)
         {
             return AppendMessage("/chat/message", body.AsObject());
+        }
+
+        /// <summary>
+        /// POST /observationssuggestions: keeps an improvement observation or suggestion with its submitter and time.
+        /// </summary>
+        [Route("POST", "/observationssuggestions")]
+        private JsonNode SaveObservationSuggestion(string path, JsonNode body)
+        {
+            var user = SubmittingUser();
+            body["OwnerId"] = user["Id"]?.ToString();
+            body["SubmitterName"] = user["Name"]?.DeepClone();
+            body["DateSubmitted"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            body["ProjectName"] = Named("/Projects", body["ProjectId"])?["Name"]?.DeepClone();
+            return Keep("/observationssuggestions", body);
+        }
+
+        /// <summary>
+        /// GET /observationssuggestions/overview?submitterId&amp;offset&amp;count: the submitter's observations and suggestions,
+        /// newest first.
+        /// </summary>
+        [Route("GET", "/observationssuggestions/overview")]
+        private JsonNode GetObservationSuggestions(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            return new JsonArray((Read("/observationssuggestions") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(o => o["OwnerId"]?.ToString() == query["submitterId"].ToString())
+                .Reverse()
+                .Skip(int.Parse(query["offset"].ToString(), CultureInfo.InvariantCulture))
+                .Take(int.Parse(query["count"].ToString(), CultureInfo.InvariantCulture))
+                .Select(o => o.DeepClone()).ToArray());
         }
 
         /// <summary>

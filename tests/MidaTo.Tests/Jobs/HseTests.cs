@@ -67,6 +67,43 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void AnImprovementSuggestionIsSentAndListed()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Improvement suggestions");
+                app.Execute("tap PlusBackground");
+                app.Execute("tap projectsection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+                app.Execute("tap typesection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Improvement suggestion"));
+                app.Execute("type titlesection/midatoedittext_value Grit box at the ramp");
+                app.Execute("type descriptionsection/midatoedittext_value Put a grit box by the east ramp");
+                app.Execute("tap savebutton");
+
+                WaitFor(app, "#observationSuggestionTitleTextView \"Grit box at the ramp\"");
+                var kept = Assert.Single(Server.Stored("/observationssuggestions")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal("Put a grit box by the east ramp", (string)kept["Description"]);
+            }
+        }
+
+        [Fact]
+        public void ASuggestionWithoutAProjectIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Improvement suggestions");
+                app.Execute("tap PlusBackground");
+                app.Execute("type titlesection/midatoedittext_value Grit box at the ramp");
+                app.Execute("tap savebutton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Project")) + "\"");
+                Assert.Null(Server.Stored("/observationssuggestions"));
+            }
+        }
+
         /// <summary>
         /// Reports an undesirable event on Bridge repair, a personal injury of medium severity, with the given title.
         /// </summary>
