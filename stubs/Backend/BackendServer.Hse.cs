@@ -5,7 +5,8 @@
 // its definition and its chosen values as ids. The submitter's reports of both kinds are listed on
 // /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
 // /rue/message?reportId= and /chat/messages?chatId=. Improvement observations and suggestions (/observationssuggestions)
-// are kept with their submitter and listed by submitter on /observationssuggestions/overview.
+// are kept with their submitter and listed by submitter on /observationssuggestions/overview. Safe job analyses
+// (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview.
 namespace MidaTo.Backend
 {
     using System;
@@ -145,6 +146,76 @@ namespace MidaTo.Backend
                 .Skip(int.Parse(query["offset"].ToString(), CultureInfo.InvariantCulture))
                 .Take(int.Parse(query["count"].ToString(), CultureInfo.InvariantCulture))
                 .Select(o => o.DeepClone()).ToArray());
+        }
+
+        /// <summary>
+        /// POST /sja/document: keeps a new safe job analysis, open (status 0), with its submitter and time.
+        /// </summary>
+        [Route("POST", "/sja/document")]
+        private JsonNode SaveSafeJobAnalysis(string path, JsonNode body)
+        {
+            var user = SubmittingUser();
+            body["SubmittedById"] = user["Id"]?.ToString();
+            body["SubmittedByName"] = user["Name"]?.DeepClone();
+            body["SubmittedDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            body["Status"] = 0;
+            return SafeJobAnalysisSaved(body.AsObject());
+        }
+
+        /// <summary>
+        /// PUT /sja/document?id=: keeps the changed analysis; its submitter, time and status stay.
+        /// </summary>
+        [Route("PUT", "/sja/document")]
+        private JsonNode UpdateSafeJobAnalysis(string path, JsonNode body)
+        {
+            var old = Read("/sja/document/" + CurrentRequest.Value.Query["id"]) as JsonObject
+                ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            foreach (var kept in new[] { "SubmittedById", "SubmittedByName", "SubmittedDate", "Status", "Signatures", "SignaturesRequested" })
+            {
+                body[kept] = old[kept]?.DeepClone();
+            }
+
+            return SafeJobAnalysisSaved(body.AsObject());
+        }
+
+        /// <summary>
+        /// GET /sja/overview?Skip&amp;Take[&amp;ProjectId][&amp;Status][&amp;TitleSearch]: the analyses, newest first, as
+        /// { data, total }.
+        /// </summary>
+        [Route("GET", "/sja/overview")]
+        private JsonNode GetSafeJobAnalyses(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var all = (Read("/sja/document") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(a => !query.ContainsKey("ProjectId") || a["ProjectId"]?.ToString() == query["ProjectId"].ToString())
+                .Where(a => !query.ContainsKey("Status") || a["Status"]?.ToString() == query["Status"].ToString())
+                .Where(a => !query.ContainsKey("TitleSearch") || ((string)a["Title"] ?? string.Empty).Contains(query["TitleSearch"].ToString(), StringComparison.OrdinalIgnoreCase))
+                .Reverse().ToList();
+            return new JsonObject
+            {
+                ["data"] = new JsonArray(all.Skip(int.Parse(query["Skip"].ToString(), CultureInfo.InvariantCulture))
+                    .Take(int.Parse(query["Take"].ToString(), CultureInfo.InvariantCulture)).Select(a => a.DeepClone()).ToArray()),
+                ["total"] = all.Count,
+            };
+        }
+
+        /// <summary>
+        /// Keeps an analysis with its project's name and counts, and answers the save result the app reads.
+        /// </summary>
+        private JsonNode SafeJobAnalysisSaved(JsonObject analysis)
+        {
+            // The app writes "Subtasks" and reads "SubTasks".
+            if (analysis["Subtasks"] is JsonArray subtasks)
+            {
+                analysis.Remove("Subtasks");
+                analysis["SubTasks"] = subtasks;
+            }
+
+            analysis["ProjectName"] = Named("/Projects", analysis["ProjectId"])?["Name"]?.DeepClone();
+            analysis["SubTasksCount"] = (analysis["SubTasks"] as JsonArray)?.Count ?? 0;
+            analysis["ParticipantsCount"] = (analysis["Participants"] as JsonArray)?.Count ?? 0;
+            var id = IdOf(Keep("/sja/document", analysis).AsObject());
+            return new JsonObject { ["SJAId"] = id, ["Value"] = id, ["Result"] = ReportSaveSuccess, ["IsSuccess"] = true };
         }
 
         /// <summary>

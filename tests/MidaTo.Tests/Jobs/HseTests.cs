@@ -104,6 +104,81 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void ASafeJobAnalysisWithASubtaskLandsInTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                WriteAnAnalysis(app);
+
+                var kept = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal(2, (int)kept["Reasons"][0]["Id"]);
+                Assert.Equal("Rig the crane", (string)kept["SubTasks"][0]["Title"]);
+                Assert.Equal(2, (int)kept["SubTasks"][0]["PotentialHazardId"]);
+                Assert.Equal("Barrier the lift zone", (string)kept["SubTasks"][0]["PreventiveMeasures"]);
+                Assert.Contains("#textTextView \"Rig the crane\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void AnAnalysisWithoutAProjectIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Safe job analysis");
+                app.Execute("type titleSection/midatoedittext_value Lift the bridge beams");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Project")) + "\"");
+                Assert.Null(Server.Stored("/sja/document"));
+            }
+        }
+
+        [Fact]
+        public void TheAnalysesListTheOneWrittenAndOpenIt()
+        {
+            using (var app = SignedIn())
+            {
+                WriteAnAnalysis(app);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Safe job analyses"));
+                var screen = app.Screen();
+                Assert.Contains("#textTextView \"Lift the bridge beams\"", screen);
+                Assert.Contains("#subtasksCountTextView \"1\"", screen);
+                app.Execute("tap ListView1 " + Row(app, "ListView1", "Lift the bridge beams"));
+
+                Assert.Contains("#midatoedittext_value \"Crane lift of four steel beams\"", app.Screen());
+            }
+        }
+
+        /// <summary>
+        /// Writes a safe job analysis on Bridge repair (work at height) with one subtask, and saves it.
+        /// </summary>
+        private static void WriteAnAnalysis(AppOnDevice app)
+        {
+            OpenMenuItem(app, "Deviations", "Safe job analysis");
+            app.Execute("tap ProjectSection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+            app.Execute("tap reasonsEmptySection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Work at height"));
+            app.Execute("tap okPanel");
+            app.Execute("type titleSection/midatoedittext_value Lift the bridge beams");
+            app.Execute("type descriptionSection/midatoedittext_value Crane lift of four steel beams");
+            app.Execute("tap subtasksWithBtnSection/fieldButton");
+            app.Execute("type sJASubtaskPage_titleSection/midatoedittext_value Rig the crane");
+            app.Execute("type sJASubtaskPage_descriptionSection/midatoedittext_value Set up outriggers on mats");
+            app.Execute("type sJASubtaskPage_preventiveMeasuresSection/midatoedittext_value Barrier the lift zone");
+            app.Execute("tap sJASubtaskPage_hazardSection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Falling objects"));
+            app.Execute("tap okPanel");
+            app.Execute("tap sJASubtaskPage_addButton");
+            app.Execute("tap saveButton");
+            WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("SavedFormated"), AppOnDevice.Text("SafeJobAnalysis")) + "\"");
+        }
+
         /// <summary>
         /// Reports an undesirable event on Bridge repair, a personal injury of medium severity, with the given title.
         /// </summary>
