@@ -179,6 +179,53 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// GET /sja/document/{id}: the analysis, each participant with the signature kept for it (type 24).
+        /// </summary>
+        [Route("GET", "/sja/document/*")]
+        private JsonNode GetSafeJobAnalysis(string path, JsonNode body)
+        {
+            var analysis = Read(path) as JsonObject ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            var signatures = (Read("/Signature") as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(s => (int)s["Type"] == 24).ToList();
+            foreach (var participant in (analysis["Participants"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                var signature = signatures.LastOrDefault(s => (int)s["ItemId"] == IdOf(participant));
+                participant["SignatureUrl"] = signature?["Url"]?.DeepClone();
+                participant["SignatureDate"] = signature?["SignatureDate"]?.DeepClone();
+            }
+
+            return analysis;
+        }
+
+        /// <summary>
+        /// POST /sja/change-status?id&amp;status: sets the analysis' status (completed, or started again).
+        /// </summary>
+        [Route("POST", "/sja/change-status")]
+        private JsonNode ChangeSafeJobAnalysisStatus(string path, JsonNode body)
+        {
+            return ChangeSafeJobAnalysis(CurrentRequest.Value.Query["id"].ToString(), "Status", int.Parse(CurrentRequest.Value.Query["status"].ToString(), CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// PUT /sja/document/{id}/notifications: the participants are asked for their signatures.
+        /// </summary>
+        [Route("PUT", "/sja/document/*/notifications")]
+        private JsonNode RequestSafeJobAnalysisSignatures(string path, JsonNode body)
+        {
+            return ChangeSafeJobAnalysis(path.Split('/')[3], "SignaturesRequested", true);
+        }
+
+        /// <summary>
+        /// Sets one value of a kept analysis.
+        /// </summary>
+        private JsonNode ChangeSafeJobAnalysis(string id, string name, JsonNode value)
+        {
+            var analysis = Read("/sja/document/" + id) as JsonObject ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            analysis[name] = value;
+            Keep("/sja/document", analysis);
+            return new JsonObject { ["Id"] = IdOf(analysis) };
+        }
+
+        /// <summary>
         /// GET /sja/overview?Skip&amp;Take[&amp;ProjectId][&amp;Status][&amp;TitleSearch]: the analyses, newest first, as
         /// { data, total }.
         /// </summary>
@@ -209,6 +256,14 @@ namespace MidaTo.Backend
             {
                 analysis.Remove("Subtasks");
                 analysis["SubTasks"] = subtasks;
+            }
+
+            foreach (var participant in (analysis["Participants"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(p => IdOf(p) <= 0))
+            {
+                lock (gate)
+                {
+                    participant["Id"] = nextId++;
+                }
             }
 
             analysis["ProjectName"] = Named("/Projects", analysis["ProjectId"])?["Name"]?.DeepClone();

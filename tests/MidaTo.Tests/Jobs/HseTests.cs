@@ -154,8 +154,37 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void AnAnalysisIsReviewedSignedAndCompleted()
+        {
+            using (var app = SignedIn())
+            {
+                WriteAnAnalysis(app);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap signButton");
+                Assert.Contains("#subtasksTextView", app.Screen());
+                app.Execute("tap nextButton");
+                Assert.Contains("#measuresTextView \"Barrier the lift zone\"", app.Screen());
+                app.Execute("tap nextButton");
+                app.Execute("tap listView/button_sign");
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                Assert.DoesNotContain("#textSignedDate \"" + AppOnDevice.Text("Unsigned") + "\"", app.Screen());
+                app.Execute("tap nextButton");
+                app.Execute("tap signButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Completed") + "\"");
+                var analysis = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal(1, (int)analysis["Status"]);
+                var signature = Assert.Single(Server.Stored("/Signature")).AsObject();
+                Assert.Equal(24, (int)signature["Type"]);
+                Assert.Equal((int)analysis["Participants"][0]["Id"], (int)signature["ItemId"]);
+            }
+        }
+
         /// <summary>
-        /// Writes a safe job analysis on Bridge repair (work at height) with one subtask, and saves it.
+        /// Writes a safe job analysis on Bridge repair (work at height) with one subtask of medium severity, and saves it.
         /// </summary>
         private static void WriteAnAnalysis(AppOnDevice app)
         {
@@ -174,6 +203,7 @@ namespace MidaTo.Tests.Jobs
             app.Execute("tap sJASubtaskPage_hazardSection/stack_row_view");
             app.Execute("tap listView " + Row(app, "listView", "Falling objects"));
             app.Execute("tap okPanel");
+            app.Execute("tap sJASubtaskPage_severitySection/mediumBtn");
             app.Execute("tap sJASubtaskPage_addButton");
             app.Execute("tap saveButton");
             WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("SavedFormated"), AppOnDevice.Text("SafeJobAnalysis")) + "\"");
