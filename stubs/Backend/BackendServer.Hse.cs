@@ -6,7 +6,8 @@
 // /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
 // /rue/message?reportId= and /chat/messages?chatId=. Improvement observations and suggestions (/observationssuggestions)
 // are kept with their submitter and listed by submitter on /observationssuggestions/overview. Safe job analyses
-// (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview.
+// (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview. The BFF's GraphQL
+// query for the latest published HSE handbook (POST /graphql) answers data/graphql/HSE.json.
 namespace MidaTo.Backend
 {
     using System;
@@ -271,6 +272,30 @@ namespace MidaTo.Backend
             analysis["ParticipantsCount"] = (analysis["Participants"] as JsonArray)?.Count ?? 0;
             var id = IdOf(Keep("/sja/document", analysis).AsObject());
             return new JsonObject { ["SJAId"] = id, ["Value"] = id, ["Result"] = ReportSaveSuccess, ["IsSuccess"] = true };
+        }
+
+        /// <summary>
+        /// POST /graphql (the BFF, Settings.BffUrl): the query latestDocument(documentType: X) answers the published document
+        /// of that type from data/graphql/X.json, to a caller with a valid bearer token.
+        /// </summary>
+        [Open]
+        [Route("POST", "/graphql")]
+        private JsonNode GraphQL(string path, JsonNode body)
+        {
+            var bearer = CurrentRequest.Value.Headers["Authorization"].ToString();
+            if (!bearer.StartsWith("Bearer ", StringComparison.Ordinal) || !tokens.ContainsKey(bearer.Substring(7)))
+            {
+                throw new BadHttpRequestException("Authorization has been denied for this request.", 401);
+            }
+
+            var type = System.Text.RegularExpressions.Regex.Match((string)body?["query"] ?? string.Empty, @"latestDocument\(documentType:\s*(\w+)\)");
+            var seed = Path.Combine(dataFolder, "graphql", type.Groups[1].Value + ".json");
+            if (!type.Success || !File.Exists(seed))
+            {
+                return new JsonObject { ["data"] = new JsonObject { ["latestDocument"] = null } };
+            }
+
+            return new JsonObject { ["data"] = new JsonObject { ["latestDocument"] = JsonNode.Parse(File.ReadAllText(seed)) } };
         }
 
         /// <summary>

@@ -175,12 +175,12 @@ namespace Android.App
             return sticky;
         }
 
-        /// <summary>Unregisters a receiver.</summary>
-        internal static void UnregisterReceiver(BroadcastReceiver receiver)
+        /// <summary>Unregisters a receiver from the context that registered it (each context keeps its own).</summary>
+        internal static void UnregisterReceiver(Context context, BroadcastReceiver receiver)
         {
             lock (Receivers)
             {
-                int removed = Receivers.RemoveAll(r => ReferenceEquals(r.Receiver, receiver));
+                int removed = Receivers.RemoveAll(r => ReferenceEquals(r.Receiver, receiver) && ReferenceEquals(r.Context, context));
                 if (removed == 0)
                 {
                     throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);

@@ -190,7 +190,7 @@ namespace Android.Content
         /// <summary>Unregisters a receiver.</summary>
         public virtual void UnregisterReceiver(BroadcastReceiver receiver)
         {
-            ApplicationHost.UnregisterReceiver(receiver);
+            ApplicationHost.UnregisterReceiver(this, receiver);
         }
 
         /// <summary>Whether the app holds a permission (the device grants every permission).</summary>

@@ -183,6 +183,28 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void TheHandbookOpensItsChaptersAndSearchesTheirText()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "HSE handbook");
+                Assert.Equal("HandbookMainPage", app.Activity());
+                var screen = app.Screen();
+                Assert.Contains("#name_main_text \"Personal protective equipment\"", screen);
+                Assert.Contains("#footerLeftArrow (disabled)", screen);
+                app.Execute("tap footerRightArrow");
+                Assert.DoesNotContain("#footerLeftArrow (disabled)", app.Screen());
+
+                app.Execute("type searchEditTextDrawer crane");
+
+                screen = app.Screen();
+                Assert.Contains("#name_main_text \"Crane lifts\"", screen);
+                Assert.Contains("#name_main_text \"Lifting operations\"", screen);
+                Assert.DoesNotContain("#name_main_text \"Personal protective equipment\"", screen);
+            }
+        }
+
         /// <summary>
         /// Writes a safe job analysis on Bridge repair (work at height) with one subtask of medium severity, and saves it.
         /// </summary>
