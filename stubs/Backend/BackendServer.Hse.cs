@@ -4,7 +4,10 @@
 // of the definition; a posted report is kept as the app wrote it, with its submitter and time, and read back with
 // its definition and its chosen values as ids. The submitter's reports of both kinds are listed on
 // /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
-// /rue/message?reportId= and /chat/messages?chatId=.
+// /rue/message?reportId= and /chat/messages?chatId=. Improvement observations and suggestions (/observationssuggestions)
+// are kept with their submitter and listed by submitter on /observationssuggestions/overview. Safe job analyses
+// (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview. The BFF's GraphQL
+// query for the latest published HSE handbook (POST /graphql) answers data/graphql/HSE.json.
 namespace MidaTo.Backend
 {
     using System;
@@ -114,6 +117,185 @@ namespace MidaTo.Backend
         private JsonNode AppendChatMessage(string path, JsonNode body)
         {
             return AppendMessage("/chat/message", body.AsObject());
+        }
+
+        /// <summary>
+        /// POST /observationssuggestions: keeps an improvement observation or suggestion with its submitter and time.
+        /// </summary>
+        [Route("POST", "/observationssuggestions")]
+        private JsonNode SaveObservationSuggestion(string path, JsonNode body)
+        {
+            var user = SubmittingUser();
+            body["OwnerId"] = user["Id"]?.ToString();
+            body["SubmitterName"] = user["Name"]?.DeepClone();
+            body["DateSubmitted"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            body["ProjectName"] = Named("/Projects", body["ProjectId"])?["Name"]?.DeepClone();
+            return Keep("/observationssuggestions", body);
+        }
+
+        /// <summary>
+        /// GET /observationssuggestions/overview?submitterId&amp;offset&amp;count: the submitter's observations and suggestions,
+        /// newest first.
+        /// </summary>
+        [Route("GET", "/observationssuggestions/overview")]
+        private JsonNode GetObservationSuggestions(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            return new JsonArray((Read("/observationssuggestions") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(o => o["OwnerId"]?.ToString() == query["submitterId"].ToString())
+                .Reverse()
+                .Skip(int.Parse(query["offset"].ToString(), CultureInfo.InvariantCulture))
+                .Take(int.Parse(query["count"].ToString(), CultureInfo.InvariantCulture))
+                .Select(o => o.DeepClone()).ToArray());
+        }
+
+        /// <summary>
+        /// POST /sja/document: keeps a new safe job analysis, open (status 0), with its submitter and time.
+        /// </summary>
+        [Route("POST", "/sja/document")]
+        private JsonNode SaveSafeJobAnalysis(string path, JsonNode body)
+        {
+            var user = SubmittingUser();
+            body["SubmittedById"] = user["Id"]?.ToString();
+            body["SubmittedByName"] = user["Name"]?.DeepClone();
+            body["SubmittedDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+            body["Status"] = 0;
+            return SafeJobAnalysisSaved(body.AsObject());
+        }
+
+        /// <summary>
+        /// PUT /sja/document?id=: keeps the changed analysis; its submitter, time and status stay.
+        /// </summary>
+        [Route("PUT", "/sja/document")]
+        private JsonNode UpdateSafeJobAnalysis(string path, JsonNode body)
+        {
+            var old = Read("/sja/document/" + CurrentRequest.Value.Query["id"]) as JsonObject
+                ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            foreach (var kept in new[] { "SubmittedById", "SubmittedByName", "SubmittedDate", "Status", "Signatures", "SignaturesRequested" })
+            {
+                body[kept] = old[kept]?.DeepClone();
+            }
+
+            return SafeJobAnalysisSaved(body.AsObject());
+        }
+
+        /// <summary>
+        /// GET /sja/document/{id}: the analysis, each participant with the signature kept for it (type 24).
+        /// </summary>
+        [Route("GET", "/sja/document/*")]
+        private JsonNode GetSafeJobAnalysis(string path, JsonNode body)
+        {
+            var analysis = Read(path) as JsonObject ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            var signatures = (Read("/Signature") as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(s => (int)s["Type"] == 24).ToList();
+            foreach (var participant in (analysis["Participants"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                var signature = signatures.LastOrDefault(s => (int)s["ItemId"] == IdOf(participant));
+                participant["SignatureUrl"] = signature?["Url"]?.DeepClone();
+                participant["SignatureDate"] = signature?["SignatureDate"]?.DeepClone();
+            }
+
+            return analysis;
+        }
+
+        /// <summary>
+        /// POST /sja/change-status?id&amp;status: sets the analysis' status (completed, or started again).
+        /// </summary>
+        [Route("POST", "/sja/change-status")]
+        private JsonNode ChangeSafeJobAnalysisStatus(string path, JsonNode body)
+        {
+            return ChangeSafeJobAnalysis(CurrentRequest.Value.Query["id"].ToString(), "Status", int.Parse(CurrentRequest.Value.Query["status"].ToString(), CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// PUT /sja/document/{id}/notifications: the participants are asked for their signatures.
+        /// </summary>
+        [Route("PUT", "/sja/document/*/notifications")]
+        private JsonNode RequestSafeJobAnalysisSignatures(string path, JsonNode body)
+        {
+            return ChangeSafeJobAnalysis(path.Split('/')[3], "SignaturesRequested", true);
+        }
+
+        /// <summary>
+        /// Sets one value of a kept analysis.
+        /// </summary>
+        private JsonNode ChangeSafeJobAnalysis(string id, string name, JsonNode value)
+        {
+            var analysis = Read("/sja/document/" + id) as JsonObject ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            analysis[name] = value;
+            Keep("/sja/document", analysis);
+            return new JsonObject { ["Id"] = IdOf(analysis) };
+        }
+
+        /// <summary>
+        /// GET /sja/overview?Skip&amp;Take[&amp;ProjectId][&amp;Status][&amp;TitleSearch]: the analyses, newest first, as
+        /// { data, total }.
+        /// </summary>
+        [Route("GET", "/sja/overview")]
+        private JsonNode GetSafeJobAnalyses(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var all = (Read("/sja/document") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(a => !query.ContainsKey("ProjectId") || a["ProjectId"]?.ToString() == query["ProjectId"].ToString())
+                .Where(a => !query.ContainsKey("Status") || a["Status"]?.ToString() == query["Status"].ToString())
+                .Where(a => !query.ContainsKey("TitleSearch") || ((string)a["Title"] ?? string.Empty).Contains(query["TitleSearch"].ToString(), StringComparison.OrdinalIgnoreCase))
+                .Reverse().ToList();
+            return new JsonObject
+            {
+                ["data"] = new JsonArray(all.Skip(int.Parse(query["Skip"].ToString(), CultureInfo.InvariantCulture))
+                    .Take(int.Parse(query["Take"].ToString(), CultureInfo.InvariantCulture)).Select(a => a.DeepClone()).ToArray()),
+                ["total"] = all.Count,
+            };
+        }
+
+        /// <summary>
+        /// Keeps an analysis with its project's name and counts, and answers the save result the app reads.
+        /// </summary>
+        private JsonNode SafeJobAnalysisSaved(JsonObject analysis)
+        {
+            // The app writes "Subtasks" and reads "SubTasks".
+            if (analysis["Subtasks"] is JsonArray subtasks)
+            {
+                analysis.Remove("Subtasks");
+                analysis["SubTasks"] = subtasks;
+            }
+
+            foreach (var participant in (analysis["Participants"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(p => IdOf(p) <= 0))
+            {
+                lock (gate)
+                {
+                    participant["Id"] = nextId++;
+                }
+            }
+
+            analysis["ProjectName"] = Named("/Projects", analysis["ProjectId"])?["Name"]?.DeepClone();
+            analysis["SubTasksCount"] = (analysis["SubTasks"] as JsonArray)?.Count ?? 0;
+            analysis["ParticipantsCount"] = (analysis["Participants"] as JsonArray)?.Count ?? 0;
+            var id = IdOf(Keep("/sja/document", analysis).AsObject());
+            return new JsonObject { ["SJAId"] = id, ["Value"] = id, ["Result"] = ReportSaveSuccess, ["IsSuccess"] = true };
+        }
+
+        /// <summary>
+        /// POST /graphql (the BFF, Settings.BffUrl): the query latestDocument(documentType: X) answers the published document
+        /// of that type from data/graphql/X.json, to a caller with a valid bearer token.
+        /// </summary>
+        [Open]
+        [Route("POST", "/graphql")]
+        private JsonNode GraphQL(string path, JsonNode body)
+        {
+            var bearer = CurrentRequest.Value.Headers["Authorization"].ToString();
+            if (!bearer.StartsWith("Bearer ", StringComparison.Ordinal) || !tokens.ContainsKey(bearer.Substring(7)))
+            {
+                throw new BadHttpRequestException("Authorization has been denied for this request.", 401);
+            }
+
+            var type = System.Text.RegularExpressions.Regex.Match((string)body?["query"] ?? string.Empty, @"latestDocument\(documentType:\s*(\w+)\)");
+            var seed = Path.Combine(dataFolder, "graphql", type.Groups[1].Value + ".json");
+            if (!type.Success || !File.Exists(seed))
+            {
+                return new JsonObject { ["data"] = new JsonObject { ["latestDocument"] = null } };
+            }
+
+            return new JsonObject { ["data"] = new JsonObject { ["latestDocument"] = JsonNode.Parse(File.ReadAllText(seed)) } };
         }
 
         /// <summary>

@@ -67,6 +67,170 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void AnImprovementSuggestionIsSentAndListed()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Improvement suggestions");
+                app.Execute("tap PlusBackground");
+                app.Execute("tap projectsection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+                app.Execute("tap typesection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Improvement suggestion"));
+                app.Execute("type titlesection/midatoedittext_value Grit box at the ramp");
+                app.Execute("type descriptionsection/midatoedittext_value Put a grit box by the east ramp");
+                app.Execute("tap savebutton");
+
+                WaitFor(app, "#observationSuggestionTitleTextView \"Grit box at the ramp\"");
+                var kept = Assert.Single(Server.Stored("/observationssuggestions")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal("Put a grit box by the east ramp", (string)kept["Description"]);
+            }
+        }
+
+        [Fact]
+        public void ASuggestionWithoutAProjectIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Improvement suggestions");
+                app.Execute("tap PlusBackground");
+                app.Execute("type titlesection/midatoedittext_value Grit box at the ramp");
+                app.Execute("tap savebutton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Project")) + "\"");
+                Assert.Null(Server.Stored("/observationssuggestions"));
+            }
+        }
+
+        [Fact]
+        public void ASafeJobAnalysisWithASubtaskLandsInTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                WriteAnAnalysis(app);
+
+                var kept = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal(2, (int)kept["Reasons"][0]["Id"]);
+                Assert.Equal("Rig the crane", (string)kept["SubTasks"][0]["Title"]);
+                Assert.Equal(2, (int)kept["SubTasks"][0]["PotentialHazardId"]);
+                Assert.Equal("Barrier the lift zone", (string)kept["SubTasks"][0]["PreventiveMeasures"]);
+                Assert.Contains("#textTextView \"Rig the crane\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void AnAnalysisWithoutAProjectIsNotSent()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Safe job analysis");
+                app.Execute("type titleSection/midatoedittext_value Lift the bridge beams");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Project")) + "\"");
+                Assert.Null(Server.Stored("/sja/document"));
+            }
+        }
+
+        [Fact]
+        public void TheAnalysesListTheOneWrittenAndOpenIt()
+        {
+            using (var app = SignedIn())
+            {
+                WriteAnAnalysis(app);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Safe job analyses"));
+                var screen = app.Screen();
+                Assert.Contains("#textTextView \"Lift the bridge beams\"", screen);
+                Assert.Contains("#subtasksCountTextView \"1\"", screen);
+                app.Execute("tap ListView1 " + Row(app, "ListView1", "Lift the bridge beams"));
+
+                Assert.Contains("#midatoedittext_value \"Crane lift of four steel beams\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void AnAnalysisIsReviewedSignedAndCompleted()
+        {
+            using (var app = SignedIn())
+            {
+                WriteAnAnalysis(app);
+                WaitForToasterToClose(app);
+
+                app.Execute("tap signButton");
+                Assert.Contains("#subtasksTextView", app.Screen());
+                app.Execute("tap nextButton");
+                Assert.Contains("#measuresTextView \"Barrier the lift zone\"", app.Screen());
+                app.Execute("tap nextButton");
+                app.Execute("tap listView/button_sign");
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                Assert.DoesNotContain("#textSignedDate \"" + AppOnDevice.Text("Unsigned") + "\"", app.Screen());
+                app.Execute("tap nextButton");
+                app.Execute("tap signButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Completed") + "\"");
+                var analysis = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal(1, (int)analysis["Status"]);
+                var signature = Assert.Single(Server.Stored("/Signature")).AsObject();
+                Assert.Equal(24, (int)signature["Type"]);
+                Assert.Equal((int)analysis["Participants"][0]["Id"], (int)signature["ItemId"]);
+            }
+        }
+
+        [Fact]
+        public void TheHandbookOpensItsChaptersAndSearchesTheirText()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "HSE handbook");
+                Assert.Equal("HandbookMainPage", app.Activity());
+                var screen = app.Screen();
+                Assert.Contains("#name_main_text \"Personal protective equipment\"", screen);
+                Assert.Contains("#footerLeftArrow (disabled)", screen);
+                app.Execute("tap footerRightArrow");
+                Assert.DoesNotContain("#footerLeftArrow (disabled)", app.Screen());
+
+                app.Execute("type searchEditTextDrawer crane");
+
+                screen = app.Screen();
+                Assert.Contains("#name_main_text \"Crane lifts\"", screen);
+                Assert.Contains("#name_main_text \"Lifting operations\"", screen);
+                Assert.DoesNotContain("#name_main_text \"Personal protective equipment\"", screen);
+            }
+        }
+
+        /// <summary>
+        /// Writes a safe job analysis on Bridge repair (work at height) with one subtask of medium severity, and saves it.
+        /// </summary>
+        private static void WriteAnAnalysis(AppOnDevice app)
+        {
+            OpenMenuItem(app, "Deviations", "Safe job analysis");
+            app.Execute("tap ProjectSection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+            app.Execute("tap reasonsEmptySection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Work at height"));
+            app.Execute("tap okPanel");
+            app.Execute("type titleSection/midatoedittext_value Lift the bridge beams");
+            app.Execute("type descriptionSection/midatoedittext_value Crane lift of four steel beams");
+            app.Execute("tap subtasksWithBtnSection/fieldButton");
+            app.Execute("type sJASubtaskPage_titleSection/midatoedittext_value Rig the crane");
+            app.Execute("type sJASubtaskPage_descriptionSection/midatoedittext_value Set up outriggers on mats");
+            app.Execute("type sJASubtaskPage_preventiveMeasuresSection/midatoedittext_value Barrier the lift zone");
+            app.Execute("tap sJASubtaskPage_hazardSection/stack_row_view");
+            app.Execute("tap listView " + Row(app, "listView", "Falling objects"));
+            app.Execute("tap okPanel");
+            app.Execute("tap sJASubtaskPage_severitySection/mediumBtn");
+            app.Execute("tap sJASubtaskPage_addButton");
+            app.Execute("tap saveButton");
+            WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("SavedFormated"), AppOnDevice.Text("SafeJobAnalysis")) + "\"");
+        }
+
         /// <summary>
         /// Reports an undesirable event on Bridge repair, a personal injury of medium severity, with the given title.
         /// </summary>
