@@ -128,6 +128,11 @@ namespace Android.Views
             PaddingRight = attrs.GetDimensionPixels("android:paddingRight", attrs.GetDimensionPixels("android:paddingEnd", PaddingRight));
             PaddingTop = attrs.GetDimensionPixels("android:paddingTop", PaddingTop);
             PaddingBottom = attrs.GetDimensionPixels("android:paddingBottom", PaddingBottom);
+            string backgroundValue = attrs.GetValue("android:background");
+            if (backgroundValue != null && backgroundValue.StartsWith("@drawable/", StringComparison.Ordinal))
+            {
+                SetBackgroundResource(ResourceTable.GetReferenceId(backgroundValue));
+            }
             float alpha;
             if (float.TryParse(attrs.GetValue("android:alpha"), global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out alpha))
             {

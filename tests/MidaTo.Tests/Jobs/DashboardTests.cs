@@ -1,0 +1,48 @@
+namespace MidaTo.Tests.Jobs
+{
+    using Xunit;
+
+    /// <summary>
+    /// The phone dashboard (MobileDashboardPage): the top-bar widget of a user whose MainWidgetId is the work hours
+    /// (GET /Widget/Workhours) counts what the user registered; its taps open the registration of an empty day and the
+    /// salary summary (GET /WorkhourSummary). The shortcuts (GET /Buttons): a tap opens the menu item, a delete
+    /// (PUT /Buttons/{id}?type=) takes it off for the next load.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class DashboardTests : MenuJobTests
+    {
+        [Fact]
+        public void TheWeeksHoursShowTheRegistrationAndOpenTheSalarySummary()
+        {
+            using (var app = SignedIn(user: "worker", password: "worker123"))
+            {
+                var h = AppOnDevice.Text("H_Short");
+                Assert.Contains("#topSectionValueTextView \"0" + h + "\"", app.Screen());
+
+                // The Register hours shortcut, 08:00 - 16:00 today on a project.
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Register hours"));
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 2");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                app.Execute("tap home_layout");
+
+                var dashboard = app.Screen();
+                Assert.Contains("#topSectionValueTextView \"8" + h + "\"", dashboard);
+                Assert.Contains("#valueTextView \"8" + h + "\"", dashboard);
+
+                // A day of the strip without hours opens a new registration on that day.
+                app.Execute("tap itemsViewPagerBounce 0");
+                Assert.Contains("#hoursSumTextView", app.Screen());
+                app.Execute("tap home_layout");
+
+                app.Execute("tap statSectionFrame");
+                var summary = app.Screen();
+                Assert.Contains("#name \"Normal hours\"", summary);
+                Assert.Contains("#valueTextView \"8\"", summary);
+            }
+        }
+    }
+}
