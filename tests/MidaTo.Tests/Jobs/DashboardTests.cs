@@ -44,5 +44,29 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#valueTextView \"8\"", summary);
             }
         }
+
+        [Fact]
+        public void AShortcutOpensItsMenuItemAndADeletedOneStaysGone()
+        {
+            using (var app = SignedIn(user: "worker", password: "worker123"))
+            {
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Hours overview"));
+                Assert.Contains("#overviewListView", app.Screen());
+                app.Execute("tap home_layout");
+
+                // The delete area of the last shortcut, Find tools.
+                app.Execute("tap shortcutDashboard/deleteFrameLayout");
+                var dashboard = app.Screen();
+                Assert.Contains("#titleTextView \"New form\"", dashboard);
+                Assert.DoesNotContain("#titleTextView \"Find tools\"", dashboard);
+            }
+
+            using (var again = Start())
+            {
+                var dashboard = again.Screen();
+                Assert.Contains("#titleTextView \"Register hours\"", dashboard);
+                Assert.DoesNotContain("#titleTextView \"Find tools\"", dashboard);
+            }
+        }
     }
 }

@@ -619,17 +619,15 @@ namespace MidaTo.Shared.ViewModels
             ShortcutsResult result = await DataManager.DeleteShortcutAsync(id, type);
 
             // After a delete, the server's list is compared to the local one, and the first
-            // shortcut the local list lacks is appended to fill the gap. If there is none, the
-            // removed shortcut is put back at its old index. The result then holds only the added
-            // shortcut.
+            // shortcut the local list lacks is appended to fill the gap. The result then holds
+            // only the added shortcut. The page's adapter puts the removed one back for its fade
+            // (EndRemove) and takes it out after it.
             if (result.StatusCode == HttpStatusCode.OK)
             {
                 Shortcut sc = shortcuts.FirstOrDefault(x => x.Id == id && x.Type == type);
 
                 if (sc != null)
                 {
-                    int index = shortcuts.IndexOf(sc);
-
                     shortcuts.Remove(sc);
 
                     List<Shortcut> delta = result.Shortcuts.Except(shortcuts, new ShortcutComparer()).ToList();
@@ -639,8 +637,6 @@ namespace MidaTo.Shared.ViewModels
                         shortcuts.Add(delta.First());
                         result.Shortcuts = (delta);
                     }
-                    else
-                        shortcuts.Insert(index, sc);
 
                     OnPropertyChanged(nameof(Shortcuts));
                 }
