@@ -1,7 +1,10 @@
 // Stand-in for the app's backend (the MobileAPI server), the phone dashboard: the top-bar widgets computed from
 // what is kept (GET /Widget/Workhours, /Widget/FormsAndImages, /Widget/Tools?startDate&endDate, dates as the app
 // sends them, invariant culture) and the shortcuts: GET /Buttons lists data/Buttons.json, or what is left of it
-// after PUT /Buttons/{id}?type={int}, the app's delete, which answers the remaining list.
+// after PUT /Buttons/{id}?type={int}, the app's delete, which answers the remaining list. The tablet dashboard:
+// GET /WidgetList lists data/WidgetList.json in the order a PUT /WidgetList (the widget ids) last gave it; the
+// widgets' data, GET /Widget/MyRegisteredHours and /Widget/WorkHourPerProjectSummary?startDate&endDate, computed
+// from the kept work hours.
 namespace MidaTo.Backend
 {
     using System;
@@ -92,6 +95,62 @@ namespace MidaTo.Backend
             }
 
             return Read("/Buttons");
+        }
+
+        /// <summary>
+        /// The worked hours of today and of this week (Monday to Sunday).
+        /// </summary>
+        [Route("GET", "/Widget/MyRegisteredHours")]
+        private JsonNode GetMyRegisteredHoursWidget(string path, JsonNode body)
+        {
+            var today = DateTime.Today;
+            var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+            var items = (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
+            return new JsonObject
+            {
+                ["Today"] = Math.Round(items.Where(i => DayOf(i) == today).Sum(i => Total(i).TotalHours), 2),
+                ["ThisWeek"] = Math.Round(items.Where(i => DayOf(i) >= monday && DayOf(i) < monday.AddDays(7)).Sum(i => Total(i).TotalHours), 2),
+            };
+        }
+
+        /// <summary>
+        /// The worked hours of the period on each project.
+        /// </summary>
+        [Route("GET", "/Widget/WorkHourPerProjectSummary")]
+        private JsonNode GetWorkHourPerProjectWidget(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var start = DateTime.Parse(query["startDate"].ToString(), CultureInfo.InvariantCulture).Date;
+            var end = DateTime.Parse(query["endDate"].ToString(), CultureInfo.InvariantCulture).Date;
+            var projects = (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(i => i["Project"] is JsonObject && DayOf(i) >= start && DayOf(i) <= end)
+                .GroupBy(i => IdOf(i["Project"].AsObject()))
+                .Select(g => (JsonNode)new JsonObject
+                {
+                    ["Id"] = g.Key,
+                    ["Name"] = g.First()["Project"]["Name"]?.ToString(),
+                    ["TotalHours"] = Math.Round(g.Sum(i => Total(i).TotalHours), 2),
+                });
+            return new JsonArray(projects.ToArray());
+        }
+
+        /// <summary>
+        /// The widgets in the order of the ids sent (those not sent keep their place after them); kept for the next GET.
+        /// </summary>
+        [Route("PUT", "/WidgetList")]
+        private JsonNode ReorderWidgets(string path, JsonNode body)
+        {
+            var ids = (body as JsonArray ?? new JsonArray()).Select(id => (int)id).ToList();
+            var widgets = (Read("/WidgetList") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .OrderBy(w => ids.Contains(IdOf(w)) ? ids.IndexOf(IdOf(w)) : ids.Count)
+                .Select(w => (JsonNode)w.DeepClone()).ToArray();
+            lock (gate)
+            {
+                store[Key("/WidgetList")] = new JsonArray(widgets);
+                Save();
+            }
+
+            return null;
         }
 
         /// <summary>

@@ -25,6 +25,22 @@ namespace MidaTo.Device
         /// </summary>
         public static void Start(string dataFolder, string serverUrl)
         {
+            Start(dataFolder, serverUrl, null);
+        }
+
+        /// <summary>
+        /// Starts the app as above on a screen of <paramref name="screen"/> pixels ("WIDTHxHEIGHT", at the phone's
+        /// density: "2560x1600" is a 9.4 inch tablet), or on the phone's 720 x 1280 when it is null.
+        /// </summary>
+        public static void Start(string dataFolder, string serverUrl, string screen)
+        {
+            if (!string.IsNullOrEmpty(screen))
+            {
+                var size = screen.Split('x');
+                Resources.System.DisplayMetrics.WidthPixels = int.Parse(size[0]);
+                Resources.System.DisplayMetrics.HeightPixels = int.Parse(size[1]);
+            }
+
             ApplicationHost.DataDirectory = dataFolder;
             Resources.ResourcesFolder = FindResourcesFolder();
             Resources.ResourceClass = typeof(global::MidaTo.Android.Resource);

@@ -1,5 +1,5 @@
 // Stand-in for the phone that runs the app: starts MidaTo and reads typed commands from standard input.
-//   dotnet run --project stubs/Device -- [--data data/device] [--server http://127.0.0.1:5080]
+//   dotnet run --project stubs/Device -- [--data data/device] [--server http://127.0.0.1:5080] [--screen 2560x1600]
 namespace MidaTo.Device
 {
     using System;
@@ -17,6 +17,7 @@ namespace MidaTo.Device
         {
             var data = Path.Combine(Environment.CurrentDirectory, "data", "device");
             string server = null;
+            string screen = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--data")
@@ -27,9 +28,13 @@ namespace MidaTo.Device
                 {
                     server = args[i + 1];
                 }
+                else if (args[i] == "--screen")
+                {
+                    screen = args[i + 1];
+                }
             }
 
-            DeviceRunner.Start(data, server);
+            DeviceRunner.Start(data, server, screen);
             Console.Write(DeviceRunner.Screen());
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")

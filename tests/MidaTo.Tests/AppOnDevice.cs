@@ -19,13 +19,13 @@ namespace MidaTo.Tests
         private readonly DeviceContext context;
         private readonly Type runner;
 
-        private AppOnDevice(string dataFolder, string serverUrl)
+        private AppOnDevice(string dataFolder, string serverUrl, string screen)
         {
             DataFolder = dataFolder;
             context = new DeviceContext(AppContext.BaseDirectory);
             var device = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "MidaTo.Device.dll"));
             runner = device.GetType("MidaTo.Device.DeviceRunner", true);
-            Call("Start", dataFolder, serverUrl);
+            Call("Start", dataFolder, serverUrl, screen);
         }
 
         /// <summary>
@@ -34,11 +34,12 @@ namespace MidaTo.Tests
         public string DataFolder { get; }
 
         /// <summary>
-        /// Starts the app over <paramref name="dataFolder"/> with its server setting pointed at <paramref name="serverUrl"/>.
+        /// Starts the app over <paramref name="dataFolder"/> with its server setting pointed at <paramref name="serverUrl"/>,
+        /// on a phone or on a screen of the given pixels (the device's --screen, e.g. "2560x1600" for a tablet).
         /// </summary>
-        public static AppOnDevice Start(string dataFolder, string serverUrl)
+        public static AppOnDevice Start(string dataFolder, string serverUrl, string screen = null)
         {
-            return new AppOnDevice(dataFolder, serverUrl);
+            return new AppOnDevice(dataFolder, serverUrl, screen);
         }
 
         /// <summary>

@@ -68,5 +68,35 @@ namespace MidaTo.Tests.Jobs
                 Assert.DoesNotContain("#titleTextView \"Find tools\"", dashboard);
             }
         }
+
+        [Fact]
+        public void OnATabletTheWidgetsShowTheRegisteredHours()
+        {
+            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            {
+                app.Execute("tap loginButton");
+                app.Execute("type usernameEditText worker");
+                app.Execute("type passwordEditText worker123");
+                app.Execute("tap loginButton");
+                var dashboard = app.Screen();
+                Assert.Contains("#firstValueTextView \"0\"", dashboard);
+                Assert.Contains("#TitleTextView \"" + AppOnDevice.Text("MyShortcuts") + "\"", dashboard);
+                Assert.Contains("#news_listitem_title_textview \"Christmas lunch\"", dashboard);
+
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Register hours"));
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 2");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                app.Execute("tap home_layout");
+
+                dashboard = app.Screen();
+                Assert.Contains("#firstValueTextView \"8\"", dashboard);
+                Assert.Contains("#secondValueTextView \"8\"", dashboard);
+                Assert.Contains("#pieChartLegendText \"Road works\"", dashboard);
+            }
+        }
     }
 }
