@@ -1,0 +1,102 @@
+namespace MidaTo.Tests.Jobs
+{
+    using Xunit;
+
+    /// <summary>
+    /// The phone dashboard (MobileDashboardPage): the top-bar widget of a user whose MainWidgetId is the work hours
+    /// (GET /Widget/Workhours) counts what the user registered; its taps open the registration of an empty day and the
+    /// salary summary (GET /WorkhourSummary). The shortcuts (GET /Buttons): a tap opens the menu item, a delete
+    /// (PUT /Buttons/{id}?type=) takes it off for the next load.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class DashboardTests : MenuJobTests
+    {
+        [Fact]
+        public void TheWeeksHoursShowTheRegistrationAndOpenTheSalarySummary()
+        {
+            using (var app = SignedIn(user: "worker", password: "worker123"))
+            {
+                var h = AppOnDevice.Text("H_Short");
+                Assert.Contains("#topSectionValueTextView \"0" + h + "\"", app.Screen());
+
+                // The Register hours shortcut, 08:00 - 16:00 today on a project.
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Register hours"));
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 2");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                app.Execute("tap home_layout");
+
+                var dashboard = app.Screen();
+                Assert.Contains("#topSectionValueTextView \"8" + h + "\"", dashboard);
+                Assert.Contains("#valueTextView \"8" + h + "\"", dashboard);
+
+                // A day of the strip without hours opens a new registration on that day.
+                app.Execute("tap itemsViewPagerBounce 0");
+                Assert.Contains("#hoursSumTextView", app.Screen());
+                app.Execute("tap home_layout");
+
+                app.Execute("tap statSectionFrame");
+                var summary = app.Screen();
+                Assert.Contains("#name \"Normal hours\"", summary);
+                Assert.Contains("#valueTextView \"8\"", summary);
+            }
+        }
+
+        [Fact]
+        public void AShortcutOpensItsMenuItemAndADeletedOneStaysGone()
+        {
+            using (var app = SignedIn(user: "worker", password: "worker123"))
+            {
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Hours overview"));
+                Assert.Contains("#overviewListView", app.Screen());
+                app.Execute("tap home_layout");
+
+                // The delete area of the last shortcut, Find tools.
+                app.Execute("tap shortcutDashboard/deleteFrameLayout");
+                var dashboard = app.Screen();
+                Assert.Contains("#titleTextView \"New form\"", dashboard);
+                Assert.DoesNotContain("#titleTextView \"Find tools\"", dashboard);
+            }
+
+            using (var again = Start())
+            {
+                var dashboard = again.Screen();
+                Assert.Contains("#titleTextView \"Register hours\"", dashboard);
+                Assert.DoesNotContain("#titleTextView \"Find tools\"", dashboard);
+            }
+        }
+
+        [Fact]
+        public void OnATabletTheWidgetsShowTheRegisteredHours()
+        {
+            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            {
+                app.Execute("tap loginButton");
+                app.Execute("type usernameEditText worker");
+                app.Execute("type passwordEditText worker123");
+                app.Execute("tap loginButton");
+                var dashboard = app.Screen();
+                Assert.Contains("#firstValueTextView \"0\"", dashboard);
+                Assert.Contains("#TitleTextView \"" + AppOnDevice.Text("MyShortcuts") + "\"", dashboard);
+                Assert.Contains("#news_listitem_title_textview \"Christmas lunch\"", dashboard);
+
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Register hours"));
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView 2");
+                app.Execute("tap toSection");
+                app.Execute("type ToTextView 16:00");
+                app.Execute("tap SaveButton");
+                app.Execute("tap saveButton");
+                app.Execute("tap home_layout");
+
+                dashboard = app.Screen();
+                Assert.Contains("#firstValueTextView \"8\"", dashboard);
+                Assert.Contains("#secondValueTextView \"8\"", dashboard);
+                Assert.Contains("#pieChartLegendText \"Road works\"", dashboard);
+            }
+        }
+    }
+}
