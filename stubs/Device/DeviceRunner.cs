@@ -119,6 +119,11 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "home":
+                        // The user leaves the app with the home key and opens it again.
+                        ApplicationHost.HomeAndReturn();
+                        WaitUntilSettled();
+                        return string.Empty;
                     case "intents":
                         return Intents();
                     case "time":
@@ -159,7 +164,7 @@ namespace MidaTo.Device
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)

@@ -64,6 +64,23 @@ namespace Android.App
 
         static partial void FindBackHandler(ref Action onBack);
 
+        /// <summary>
+        /// The home key and then the app's icon again, on the UI thread: the top activity is stopped and comes back
+        /// (restarted and resumed).
+        /// </summary>
+        public static void HomeAndReturn()
+        {
+            Invoke(() =>
+            {
+                var top = Top;
+                if (top != null)
+                {
+                    Stop(top);
+                    Resume(top);
+                }
+            });
+        }
+
         /// <summary>The state of an activity.</summary>
         internal static ActivityState StateOf(Activity activity)
         {
