@@ -124,6 +124,11 @@ namespace MidaTo.Device
                         ApplicationHost.HomeAndReturn();
                         WaitUntilSettled();
                         return string.Empty;
+                    case "crash":
+                        // A fault in the app: an exception that escapes a message of the UI thread.
+                        ApplicationHost.Post(() => throw new InvalidOperationException("crash on the UI thread"));
+                        WaitUntilSettled();
+                        return string.Empty;
                     case "intents":
                         return Intents();
                     case "time":
@@ -164,7 +169,7 @@ namespace MidaTo.Device
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, crash, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)
