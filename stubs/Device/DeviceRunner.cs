@@ -85,6 +85,14 @@ namespace MidaTo.Device
                 {
                     case "screen":
                         return Screen();
+                    case "tap" when parts.Length > 2 && parts[1] == "notification":
+                        TapNotification(int.Parse(parts[2]));
+                        return string.Empty;
+                    case "push":
+                        Push(line.Trim().Substring(4).Trim());
+                        return string.Empty;
+                    case "notifications":
+                        return Notifications();
                     case "tap":
                         if (parts.Length < 2)
                         {
@@ -169,7 +177,7 @@ namespace MidaTo.Device
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, crash, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)
@@ -220,6 +228,78 @@ namespace MidaTo.Device
             }
 
             return text.ToString();
+        }
+
+        /// <summary>
+        /// A push message as Firebase hands it to the app's messaging service: its data as KEY=VALUE words (a word
+        /// without "=" goes on the value before it), e.g. "Type=7 Ids=[3] Title=News Message=A new article".
+        /// </summary>
+        public static void Push(string data)
+        {
+            var extras = new global::Android.OS.Bundle();
+            string key = null;
+            foreach (var word in data.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var equals = word.IndexOf('=');
+                if (equals > 0)
+                {
+                    key = word.Substring(0, equals);
+                    extras.PutString(key, word.Substring(equals + 1));
+                }
+                else if (key != null)
+                {
+                    extras.PutString(key, extras.GetString(key) + " " + word);
+                }
+            }
+
+            ApplicationHost.Invoke(() =>
+            {
+                var intent = new Intent("com.google.firebase.MESSAGING_EVENT");
+                foreach (var name in extras.KeySet())
+                {
+                    intent.PutExtra(name, extras.GetString(name));
+                }
+
+                ApplicationHost.Application.StartService(intent);
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// The notifications the app keeps posted, one a line: number, tag, title and text.
+        /// </summary>
+        public static string Notifications()
+        {
+            return ApplicationHost.Invoke(() => string.Concat(ActiveNotifications().Select((n, i) => "notification " + i + " " + n.Tag
+                + " \"" + n.Notification.Extras.GetString(Notification.ExtraTitle) + "\" \"" + n.Notification.Extras.GetString(Notification.ExtraText) + "\"\n")));
+        }
+
+        /// <summary>
+        /// Taps notification <paramref name="number"/> of the list: its intent is sent, and an auto-cancel one goes away.
+        /// </summary>
+        public static void TapNotification(int number)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var posted = ActiveNotifications()[number];
+                if (posted.Notification.Flags.HasFlag(NotificationFlags.AutoCancel))
+                {
+                    Manager().Cancel(posted.Tag, posted.Id);
+                }
+
+                posted.Notification.ContentIntent?.Send();
+            });
+            WaitUntilSettled();
+        }
+
+        private static NotificationManager Manager()
+        {
+            return (NotificationManager)ApplicationHost.Application.GetSystemService(Context.NotificationService);
+        }
+
+        private static StatusBarNotification[] ActiveNotifications()
+        {
+            return Manager().GetActiveNotifications();
         }
 
         /// <summary>

@@ -132,6 +132,12 @@ namespace MidaTo.Android
                 case NotificationType.WorkDayMessageForCurrentMonth:
                     PrepareNotificationParameters(bdl, ref parameters, PushNotificationAction.OpenTask, NotificationType.WorkDayMessageForCurrentMonth, false);
                     break;
+
+                default:
+                    // The other handlers (news, fault report, admin edit, SJA, handbook) read one
+                    // PushNotification with the pushed ids.
+                    PrepareNotificationParameters(bdl, ref parameters, 0, nType);
+                    break;
             }
 
             // Throws if no handler was ever registered, because the dictionary is created only on

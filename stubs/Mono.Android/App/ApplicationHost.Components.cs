@@ -69,7 +69,9 @@ namespace Android.App
         /// <summary>Starts the service an intent names; OnCreate and OnStartCommand run on the UI thread.</summary>
         internal static ComponentName StartService(Context from, Intent intent)
         {
-            Type type = intent?.ComponentType;
+            // An intent that names no class goes to the app's service whose [IntentFilter] takes its action.
+            Type type = intent?.ComponentType ?? (intent?.Action == null || AppAssembly == null ? null : ComponentTypes().FirstOrDefault(t => typeof(Service).IsAssignableFrom(t)
+                && t.GetCustomAttributes<IntentFilterAttribute>(false).Any(f => f.Actions != null && f.Actions.Contains(intent.Action))));
             if (type == null || !typeof(Service).IsAssignableFrom(type))
             {
                 return null;

@@ -1,6 +1,7 @@
 // Stand-in for AndroidX Core (Xamarin.AndroidX.Core binding): androidx.core.app.NotificationCompat and
-// its Builder and BigTextStyle. Notifications are not shown on this device: the builder's settings
-// are not kept and Build returns a plain platform Notification.
+// its Builder and BigTextStyle. The builder keeps what the platform's builder keeps (title, text,
+// the intent of a tap, auto-cancel, channel), so the notification manager holds them; styles and
+// actions are not kept.
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -25,11 +26,14 @@ namespace AndroidX.Core.App
         [Register("androidx/core/app/NotificationCompat$Builder", DoNotGenerateAcw = true)]
         public partial class Builder : Java.Lang.Object
         {
+            private readonly Notification.Builder platform;
+
             /// <summary>
             /// Creates a builder.
             /// </summary>
             public Builder(Context context)
             {
+                platform = new Notification.Builder(context);
             }
 
             /// <summary>
@@ -37,6 +41,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder(Context context, string channelId)
             {
+                platform = new Notification.Builder(context, channelId);
             }
 
             /// <summary>
@@ -52,7 +57,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Notification Build()
             {
-                return new Notification();
+                return platform.Build();
             }
 
             /// <summary>
@@ -60,6 +65,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder SetAutoCancel(bool autoCancel)
             {
+                platform.SetAutoCancel(autoCancel);
                 return this;
             }
 
@@ -68,6 +74,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder SetChannelId(string channelId)
             {
+                platform.SetChannelId(channelId);
                 return this;
             }
 
@@ -76,6 +83,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder SetContentIntent(PendingIntent intent)
             {
+                platform.SetContentIntent(intent);
                 return this;
             }
 
@@ -84,6 +92,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder SetContentText(string text)
             {
+                platform.SetContentText(text);
                 return this;
             }
 
@@ -92,6 +101,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder SetContentTitle(string title)
             {
+                platform.SetContentTitle(title);
                 return this;
             }
 
