@@ -86,7 +86,14 @@ namespace MidaTo.Device
                     case "screen":
                         return Screen();
                     case "tap" when parts.Length > 2 && parts[1] == "notification":
-                        TapNotification(int.Parse(parts[2]));
+                        var words = parts[2].Split(' ', 2);
+                        TapNotification(int.Parse(words[0]), words.Length > 1 ? words[1] : null);
+                        return string.Empty;
+                    case "wait":
+                        // Time passes on the device: the alarms due by then fire.
+                        var minutes = parts.Length > 1 ? double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 0;
+                        ApplicationHost.Invoke(() => ((AlarmManager)ApplicationHost.Application.GetSystemService(Context.AlarmService)).LetTimePass((long)(minutes * 60000)));
+                        WaitUntilSettled();
                         return string.Empty;
                     case "push":
                         Push(line.Trim().Substring(4).Trim());
@@ -177,7 +184,7 @@ namespace MidaTo.Device
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, quit";
                 }
             }
             catch (Exception e)
@@ -271,17 +278,25 @@ namespace MidaTo.Device
         public static string Notifications()
         {
             return ApplicationHost.Invoke(() => string.Concat(ActiveNotifications().Select((n, i) => "notification " + i + " " + n.Tag
-                + " \"" + n.Notification.Extras.GetString(Notification.ExtraTitle) + "\" \"" + n.Notification.Extras.GetString(Notification.ExtraText) + "\"\n")));
+                + " \"" + n.Notification.Extras.GetString(Notification.ExtraTitle) + "\" \"" + n.Notification.Extras.GetString(Notification.ExtraText) + "\""
+                + string.Concat(n.Notification.Actions.Select(a => " [" + a.Title + "]")) + "\n")));
         }
 
         /// <summary>
-        /// Taps notification <paramref name="number"/> of the list: its intent is sent, and an auto-cancel one goes away.
+        /// Taps notification <paramref name="number"/> of the list, or its button titled <paramref name="button"/>: the
+        /// intent is sent, and a tap on an auto-cancel notification removes it.
         /// </summary>
-        public static void TapNotification(int number)
+        public static void TapNotification(int number, string button = null)
         {
             ApplicationHost.Invoke(() =>
             {
                 var posted = ActiveNotifications()[number];
+                if (button != null)
+                {
+                    (posted.Notification.Actions.FirstOrDefault(a => a.Title == button) ?? throw new ArgumentException("no button " + button)).ActionIntent.Send();
+                    return;
+                }
+
                 if (posted.Notification.Flags.HasFlag(NotificationFlags.AutoCancel))
                 {
                     Manager().Cancel(posted.Tag, posted.Id);

@@ -227,7 +227,7 @@ namespace Android.App
     }
 
     /// <summary>
-    /// Schedules intents; the stand-in records the alarms and does not fire them.
+    /// Schedules intents; the stand-in records the alarms and fires them when the device lets time pass.
     /// </summary>
     public partial class AlarmManager : Java.Lang.Object
     {
@@ -280,6 +280,44 @@ namespace Android.App
         public void Set([Android.Runtime.GeneratedEnum] AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
             Add(type, triggerAtMillis, 0, operation);
+        }
+
+        /// <summary>
+        /// The device lets time pass: its clocks (SystemClock, and the wall clock that alarms are set on) move on by
+        /// <paramref name="millis"/>, and the alarms due by then fire in the order of their times (a repeating one is
+        /// set again).
+        /// </summary>
+        public void LetTimePass(long millis)
+        {
+            Android.OS.SystemClock.Passed += millis;
+            while (true)
+            {
+                Alarm due;
+                lock (alarms)
+                {
+                    due = alarms.Where(a => a.TriggerAtMillis <= Now(a.Type)).OrderBy(a => a.TriggerAtMillis - Now(a.Type)).FirstOrDefault();
+                    if (due == null)
+                    {
+                        return;
+                    }
+
+                    alarms.Remove(due);
+                    if (due.IntervalMillis > 0)
+                    {
+                        alarms.Add(new Alarm { Type = due.Type, TriggerAtMillis = due.TriggerAtMillis + due.IntervalMillis, IntervalMillis = due.IntervalMillis, Operation = due.Operation });
+                    }
+                }
+
+                due.Operation.Send();
+            }
+        }
+
+        /// <summary>The time of the clock an alarm type is set on: since boot, or the wall clock (ms since 1970).</summary>
+        private static long Now(AlarmType type)
+        {
+            return type == AlarmType.ElapsedRealtime || type == AlarmType.ElapsedRealtimeWakeup
+                ? Android.OS.SystemClock.ElapsedRealtime()
+                : DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + Android.OS.SystemClock.Passed;
         }
 
         /// <summary>Cancels the alarms of <paramref name="operation"/>.</summary>

@@ -95,6 +95,28 @@ namespace Android.App
         /// <summary>The category.</summary>
         public string Category { get; set; }
 
+        /// <summary>The buttons shown under the notification.</summary>
+        public Action[] Actions { get; set; } = new Action[0];
+
+        /// <summary>
+        /// A button of a notification: its title and the intent it sends.
+        /// </summary>
+        public partial class Action : Java.Lang.Object
+        {
+            /// <summary>Creates a button.</summary>
+            public Action(int icon, string title, PendingIntent intent)
+            {
+                Title = title;
+                ActionIntent = intent;
+            }
+
+            /// <summary>The title.</summary>
+            public string Title { get; set; }
+
+            /// <summary>The intent sent when pressed.</summary>
+            public PendingIntent ActionIntent { get; set; }
+        }
+
         /// <summary>The visibility on the lock screen.</summary>
         public NotificationVisibility Visibility { get; set; }
 
@@ -161,6 +183,13 @@ namespace Android.App
             public Builder SetChannelId(string channelId)
             {
                 notification.ChannelId = channelId;
+                return this;
+            }
+
+            /// <summary>Adds a button.</summary>
+            public Builder AddAction(int icon, string title, PendingIntent intent)
+            {
+                notification.Actions = notification.Actions.Append(new Action(icon, title, intent)).ToArray();
                 return this;
             }
 

@@ -17,10 +17,13 @@ namespace Android.OS
         {
         }
 
+        /// <summary>Milliseconds the device was let pass at once (AlarmManager.LetTimePass).</summary>
+        internal static long Passed { get; set; }
+
         /// <summary>Milliseconds since the device started.</summary>
         public static long ElapsedRealtime()
         {
-            return Boot.ElapsedMilliseconds;
+            return Boot.ElapsedMilliseconds + Passed;
         }
 
         /// <summary>Milliseconds the calling thread has run.</summary>

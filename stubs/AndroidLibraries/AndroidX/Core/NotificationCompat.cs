@@ -1,7 +1,7 @@
 // Stand-in for AndroidX Core (Xamarin.AndroidX.Core binding): androidx.core.app.NotificationCompat and
 // its Builder and BigTextStyle. The builder keeps what the platform's builder keeps (title, text,
-// the intent of a tap, auto-cancel, channel), so the notification manager holds them; styles and
-// actions are not kept.
+// the intent of a tap, its buttons, auto-cancel, channel), so the notification manager holds them;
+// styles are not kept.
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -49,6 +49,7 @@ namespace AndroidX.Core.App
             /// </summary>
             public Builder AddAction(int icon, string title, PendingIntent intent)
             {
+                platform.AddAction(icon, title, intent);
                 return this;
             }
 

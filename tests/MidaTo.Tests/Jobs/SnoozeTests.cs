@@ -1,0 +1,31 @@
+namespace MidaTo.Tests.Jobs
+{
+    using Xunit;
+
+    /// <summary>
+    /// "Remind me in 1 hour" (BG11): the button of an SJA signature request push (SnoozeReceiver) takes the
+    /// notification away and sets an alarm; an hour later AlarmReceiver posts it again, with the button.
+    /// </summary>
+    [Collection("Device")]
+    public sealed class SnoozeTests : MenuJobTests
+    {
+        [Fact]
+        public void ASnoozedRequestComesBackAfterAnHour()
+        {
+            using (var app = SignedIn())
+            {
+                app.Execute("push Type=9 Ids=[5] Title=Safe job analysis Message=Please sign the SJA");
+                const string Posted = "notification 0 SJA_REQUEST_SIGN_NOTIFICATION \"Safe job analysis\" \"Please sign the SJA\" [Remind me in 1 hour]\n";
+                Assert.Equal(Posted, app.Execute("notifications"));
+
+                app.Execute("tap notification 0 Remind me in 1 hour");
+                Assert.Equal(string.Empty, app.Execute("notifications"));
+
+                app.Execute("wait 59");
+                Assert.Equal(string.Empty, app.Execute("notifications"));
+                app.Execute("wait 1");
+                Assert.Equal(Posted, app.Execute("notifications"));
+            }
+        }
+    }
+}
