@@ -1663,7 +1663,9 @@ namespace MidaTo.Android
                 previousOrientation = Resources.Configuration.Orientation;
             }
 
-            // Initialize PushNotificationHub if needed
+            // Initialize PushNotificationHub if needed; the token reaches the server (log-off clears the subscriber).
+            ViewModelBase.Broker.HandleReceived -= RegisterPushHandleAsync;
+            ViewModelBase.Broker.HandleReceived += RegisterPushHandleAsync;
             PushNotificationService.Instance.RegisterHandle();
 
             // If the login screen has not been loaded in this process, this activity cannot run.
@@ -1801,6 +1803,17 @@ namespace MidaTo.Android
             }
 
             ViewModelBase.SurveyService.AllowShowing(this);
+        }
+
+        /// <summary>
+        /// Sends the device's push token to the server (/Authorize/PushNotifications) and keeps it once accepted.
+        /// </summary>
+        private static async Task RegisterPushHandleAsync(MidaTo.Shared.Models.PushNotifications.DeviceHandle handle)
+        {
+            if ((await ViewModelBase.DataManager.RegisterPushHandleAsync(handle)).StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                Settings.Instance.PushHandle = handle.Handle;
+            }
         }
 
         private async void StartProcessIntent()

@@ -1,7 +1,7 @@
 // Stand-in for Firebase Common (Xamarin.Firebase.Common binding): com.google.firebase.FirebaseApp and
 // FirebaseOptions, and for Firebase Instance ID (Xamarin.Firebase.Iid binding):
 // com.google.firebase.iid.FirebaseInstanceId. Push is not rebuilt: the app is initialised, and the
-// instance id task succeeds without a token.
+// instance id task succeeds with this install's token (made once and kept in the app's preferences).
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -107,12 +107,31 @@ namespace Firebase.Iid
         }
 
         /// <summary>
-        /// Gets the instance id and its token; push is not rebuilt, so the task succeeds with no
-        /// result.
+        /// Gets the instance id and its token: the token of this install, made at its first request.
         /// </summary>
         public Android.Gms.Tasks.Task GetInstanceId()
         {
-            return new Android.Gms.Tasks.Task(null);
+            var preferences = Android.App.Application.Context.GetSharedPreferences("com.google.firebase.iid", FileCreationMode.Private);
+            var token = preferences.GetString("token", null);
+            if (token == null)
+            {
+                token = Guid.NewGuid().ToString("N");
+                preferences.Edit().PutString("token", token).Commit();
+            }
+
+            return new Android.Gms.Tasks.Task(new InstanceIdResult { Token = token });
         }
+    }
+
+    /// <summary>
+    /// The instance id and its push token.
+    /// </summary>
+    [Register("com/google/firebase/iid/InstanceIdResult", DoNotGenerateAcw = true)]
+    public partial class InstanceIdResult : Java.Lang.Object
+    {
+        /// <summary>
+        /// The token push messages are addressed to.
+        /// </summary>
+        public string Token { get; set; }
     }
 }

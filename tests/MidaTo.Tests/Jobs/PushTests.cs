@@ -1,9 +1,10 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System.IO;
     using Xunit;
 
     /// <summary>
-    /// Push (BG1/BG2): a message Firebase hands to the messaging service is kept as a notification; a tap on it
+    /// Push (BG1/BG2/BG3): the device's push token reaches the server. a message Firebase hands to the messaging service is kept as a notification; a tap on it
     /// opens MainPage with its bundle, and NotificationHandler runs the handler of its type (a company news post
     /// opens its article). A message that arrives while logged out is dropped.
     /// </summary>
@@ -24,6 +25,17 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("New site office at Harbour road The site office moves to the north gate.", app.Screen());
                 Assert.Equal(string.Empty, app.Execute("notifications"));
             }
+        }
+
+        [Fact]
+        public void TheDevicesPushTokenReachesTheServer()
+        {
+            SignedIn().Dispose();
+
+            var registered = Assert.Single(Server.Stored("/Authorize/PushNotifications"));
+            var token = registered["Key"].ToString();
+            Assert.Contains("<string name=\"token\">" + token + "</string>", File.ReadAllText(Path.Combine(DeviceFolder, "shared_prefs", "com.google.firebase.iid.xml")));
+            Assert.Contains("<string name=\"PushHandle\">" + token + "</string>", File.ReadAllText(Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml")));
         }
 
         [Fact]
