@@ -104,6 +104,21 @@ namespace MidaTo.Device
                 {
                     case "screen":
                         return Screen();
+                    case "tap" when parts.Length > 2 && parts[1] == "notification":
+                        var words = parts[2].Split(' ', 2);
+                        TapNotification(int.Parse(words[0]), words.Length > 1 ? words[1] : null);
+                        return string.Empty;
+                    case "wait":
+                        // Time passes on the device: the alarms due by then fire.
+                        var minutes = parts.Length > 1 ? double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 0;
+                        ApplicationHost.Invoke(() => ((AlarmManager)ApplicationHost.Application.GetSystemService(Context.AlarmService)).LetTimePass((long)(minutes * 60000)));
+                        WaitUntilSettled();
+                        return string.Empty;
+                    case "push":
+                        Push(line.Trim().Substring(4).Trim());
+                        return string.Empty;
+                    case "notifications":
+                        return Notifications();
                     case "tap":
                         if (parts.Length < 2)
                         {
@@ -145,6 +160,16 @@ namespace MidaTo.Device
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
+                        return string.Empty;
+                    case "home":
+                        // The user leaves the app with the home key and opens it again.
+                        ApplicationHost.HomeAndReturn();
+                        WaitUntilSettled();
+                        return string.Empty;
+                    case "crash":
+                        // A fault in the app: an exception that escapes a message of the UI thread.
+                        ApplicationHost.Post(() => throw new InvalidOperationException("crash on the UI thread"));
+                        WaitUntilSettled();
                         return string.Empty;
                     case "intents":
                         return Intents();
@@ -190,7 +215,7 @@ namespace MidaTo.Device
                         global::Android.Hardware.CameraInput.Give(File.ReadAllBytes(string.Join(" ", parts.Skip(1))));
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, quit";
                 }
             }
             catch (Exception e)
@@ -241,6 +266,86 @@ namespace MidaTo.Device
             }
 
             return text.ToString();
+        }
+
+        /// <summary>
+        /// A push message as Firebase hands it to the app's messaging service: its data as KEY=VALUE words (a word
+        /// without "=" goes on the value before it), e.g. "Type=7 Ids=[3] Title=News Message=A new article".
+        /// </summary>
+        public static void Push(string data)
+        {
+            var extras = new global::Android.OS.Bundle();
+            string key = null;
+            foreach (var word in data.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var equals = word.IndexOf('=');
+                if (equals > 0)
+                {
+                    key = word.Substring(0, equals);
+                    extras.PutString(key, word.Substring(equals + 1));
+                }
+                else if (key != null)
+                {
+                    extras.PutString(key, extras.GetString(key) + " " + word);
+                }
+            }
+
+            ApplicationHost.Invoke(() =>
+            {
+                var intent = new Intent("com.google.firebase.MESSAGING_EVENT");
+                foreach (var name in extras.KeySet())
+                {
+                    intent.PutExtra(name, extras.GetString(name));
+                }
+
+                ApplicationHost.Application.StartService(intent);
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// The notifications the app keeps posted, one a line: number, tag, title and text.
+        /// </summary>
+        public static string Notifications()
+        {
+            return ApplicationHost.Invoke(() => string.Concat(ActiveNotifications().Select((n, i) => "notification " + i + " " + n.Tag
+                + " \"" + n.Notification.Extras.GetString(Notification.ExtraTitle) + "\" \"" + n.Notification.Extras.GetString(Notification.ExtraText) + "\""
+                + string.Concat(n.Notification.Actions.Select(a => " [" + a.Title + "]")) + "\n")));
+        }
+
+        /// <summary>
+        /// Taps notification <paramref name="number"/> of the list, or its button titled <paramref name="button"/>: the
+        /// intent is sent, and a tap on an auto-cancel notification removes it.
+        /// </summary>
+        public static void TapNotification(int number, string button = null)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var posted = ActiveNotifications()[number];
+                if (button != null)
+                {
+                    (posted.Notification.Actions.FirstOrDefault(a => a.Title == button) ?? throw new ArgumentException("no button " + button)).ActionIntent.Send();
+                    return;
+                }
+
+                if (posted.Notification.Flags.HasFlag(NotificationFlags.AutoCancel))
+                {
+                    Manager().Cancel(posted.Tag, posted.Id);
+                }
+
+                posted.Notification.ContentIntent?.Send();
+            });
+            WaitUntilSettled();
+        }
+
+        private static NotificationManager Manager()
+        {
+            return (NotificationManager)ApplicationHost.Application.GetSystemService(Context.NotificationService);
+        }
+
+        private static StatusBarNotification[] ActiveNotifications()
+        {
+            return Manager().GetActiveNotifications();
         }
 
         /// <summary>
