@@ -1,4 +1,7 @@
-// Stand-in for the app's backend on tracked positions (POST /Gps, each kept under /Gps; the interval of tracking the
+// Stand-in for the app's backend on smart-card check-in (POST /SmartCard: refused, as the server's geofence check
+// does, with code 14 without a position and 15 outside the project's geofences of data/Geofence.json; else kept under
+// /SmartCard, checking in and out in turn; GET /SmartCard?cardType: those of the card, the latest first), on tracked
+// positions (POST /Gps, each kept under /Gps; the interval of tracking the
 // answer), on trips (/Triplog: a trip is kept as posted, with the ids of its project, rate and
 // work description, and read back with those and its price, its distance at the rate's price per km), and for the two outside servers of the GPS jobs, which the app
 // reaches here through its settings "GoogleMapsUrl" and "RoadServiceUrl": the geocoding and directions of Google Maps
@@ -72,6 +75,64 @@ namespace MidaTo.Backend
             trip["WorkDescription"] = Find("/Triplog/WorkDescriptions", "WorkDescriptionId");
             trip["Price"] = Math.Round(((double?)trip["Distance"] ?? 0) * ((double?)trip["Rate"]?["PricePerKm"] ?? 0), 2);
             return trip;
+        }
+
+        /// <summary>
+        /// POST /SmartCard {ProjectId, SubProjectId, CardType, Location}: checks the position against the geofences of
+        /// the subproject (or else the project), if it has any; keeps the registration, in or out by turn.
+        /// </summary>
+        [Route("POST", "/SmartCard")]
+        private JsonNode RegisterCard(string path, JsonNode body)
+        {
+            var sub = (int?)body["SubProjectId"] ?? 0;
+            var (parent, context) = sub > 0 ? (sub, 2) : ((int)body["ProjectId"], 1);
+            var fences = Read("/Geofence").AsArray().OfType<JsonObject>().Where(f => (int)f["ParentId"] == parent && (int)f["Context"] == context).ToList();
+            var at = body["Location"] as JsonObject;
+            if (fences.Count > 0 && at == null)
+            {
+                return new JsonObject { ["Id"] = 14 };
+            }
+
+            if (fences.Count > 0 && !fences.Any(f => Meters(new[] { (double)f["Latitude"], (double)f["Longitude"] }, new[] { (double)at["Latitude"], (double)at["Longitude"] })
+                <= ((double?)f["GeofenceRadius"] ?? 100) + ((double?)at["Accuracy"] ?? 0)))
+            {
+                return new JsonObject { ["Id"] = 15 };
+            }
+
+            var earlier = (Stored(path) ?? new JsonArray()).OfType<JsonObject>().Count(r => (int)r["ProjectId"] == (int)body["ProjectId"] && (int)r["CardType"] == (int)body["CardType"]);
+            var kept = Keep(path, new JsonObject
+            {
+                ["ProjectId"] = (int)body["ProjectId"],
+                ["SubProjectId"] = sub > 0 ? sub : null,
+                ["CardType"] = (int)body["CardType"],
+                ["Date"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture),
+                ["IsRegisteringIn"] = earlier % 2 == 0,
+                ["Location"] = at?.DeepClone(),
+            }).AsObject();
+            return new JsonObject { ["Id"] = 1000, ["Result"] = new JsonArray(Registration(kept)) };
+        }
+
+        /// <summary>
+        /// GET /SmartCard?cardType=&amp;offset=&amp;limit=: a page of the registrations of the card, the latest first.
+        /// </summary>
+        [Route("GET", "/SmartCard")]
+        private JsonNode GetCardRegistrations(string path, JsonNode body)
+        {
+            var query = CurrentRequest.Value.Query;
+            var registrations = (Stored(path) ?? new JsonArray()).OfType<JsonObject>().Where(r => (int)r["CardType"] == int.Parse(query["cardType"]))
+                .Reverse().Skip(int.Parse(query["offset"])).Take(int.Parse(query["limit"]));
+            return new JsonArray(registrations.Select(Registration).ToArray());
+        }
+
+        /// <summary>
+        /// A registration kept, as the app reads it: with its project (and subproject).
+        /// </summary>
+        private JsonNode Registration(JsonObject kept)
+        {
+            var registration = (JsonObject)kept.DeepClone();
+            registration["Project"] = (Read("/Projects") as JsonArray).OfType<JsonObject>().FirstOrDefault(p => IdOf(p) == (int)kept["ProjectId"])?.DeepClone();
+            registration["SubProject"] = (Read("/SubProjects") as JsonArray).OfType<JsonObject>().FirstOrDefault(p => kept["SubProjectId"] != null && IdOf(p) == (int)kept["SubProjectId"])?.DeepClone();
+            return registration;
         }
 
         /// <summary>

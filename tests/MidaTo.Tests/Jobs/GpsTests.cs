@@ -127,6 +127,38 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void TheCardChecksInOnlyInsideTheSiteAndThenOut()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Trips and GPS", "Byggekort");
+                app.Execute("tap projectSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "School extension"));
+                WaitFor(app, s => s.Contains("#field_value_tv \"School extension\""));
+
+                // Oslo, far from the site in Bergen: the geofence check refuses.
+                app.Execute("gps 59.9100 10.7200");
+                app.Execute("tap registerButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("SmartCardError15") + "\"");
+                Assert.Null(Server.Stored("/SmartCard"));
+                WaitForToasterToClose(app);
+
+                app.Execute("gps 60.3915 5.3225");
+                app.Execute("tap registerButton");
+                WaitFor(app, s => s.Contains("#smartcard_status_textview"));
+                var registration = Assert.Single(Server.Stored("/SmartCard")).AsObject();
+                Assert.Equal(2, (int)registration["ProjectId"]);
+                Assert.Equal(60.3915, (double)registration["Location"]["Latitude"]);
+                Assert.Contains("#smartcard_project_name_textview \"School extension\"", app.Screen());
+
+                app.Execute("tap registerButton");
+                WaitFor(app, s => Server.Stored("/SmartCard").Count == 2);
+                Assert.False((bool)Server.Stored("/SmartCard")[1]["IsRegisteringIn"]);
+            }
+        }
+
         /// <summary>
         /// Opens a new trip and fills it: the project Road works, the car rate, from the phone's position at
         /// Drammensveien to that at Trondheimsveien (the destination's "my position" button first).

@@ -441,7 +441,7 @@ namespace MidaTo.Shared.Internals
 
                     if (string.IsNullOrEmpty(typedResult.Message) || string.IsNullOrWhiteSpace(typedResult.Message))
                     {
-                        typedResult.Error = SmartCardValidationError.Items[typedResult.Id].Error;
+                        typedResult.Error = SmartCardValidationError.Items[typedResult.Id - 1].Error;
                     }
                     else
                     {
