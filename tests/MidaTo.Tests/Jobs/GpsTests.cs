@@ -128,7 +128,7 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void TheCardChecksInOnlyInsideTheSiteAndThenOut()
+        public void TheSiteIsMonitoredAndTheCardChecksInOnlyInsideItAndThenOut()
         {
             using (var app = SignedIn())
             {
@@ -137,6 +137,14 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => s.Contains("#listView"));
                 app.Execute("tap listView " + app.RowOf("listView", "School extension"));
                 WaitFor(app, s => s.Contains("#field_value_tv \"School extension\""));
+
+                // The site is monitored once geofence monitoring is turned on.
+                app.Execute("tap addGeofenceSection/midatocheckbox_value");
+                app.Execute("tap button1");
+                WaitFor(app, s => s.Contains("#midatocheckbox_value [x]"));
+                var monitoring = Assert.Single(Server.Stored("/Geofence/SwitchMonitoringState"));
+                Assert.Equal(2, (int)monitoring["ParentId"]);
+                Assert.True((bool)monitoring["State"]);
 
                 // Oslo, far from the site in Bergen: the geofence check refuses.
                 app.Execute("gps 59.9100 10.7200");
