@@ -136,6 +136,37 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
+        /// GET /Workroutes/{id} (one work route of data/Workroutes.json); any other /Workroutes/X is read as seeded.
+        /// </summary>
+        [Route("GET", "/Workroutes/*")]
+        private JsonNode GetWorkroute(string path, JsonNode body)
+        {
+            return int.TryParse(path.Split('/').Last(), out var id) ? Read("/Workroutes").AsArray().OfType<JsonObject>().FirstOrDefault(r => IdOf(r) == id)?.DeepClone() : Read(path);
+        }
+
+        /// <summary>
+        /// POST /Workroutes/Done {Id, Date} (a route started) or PUT (finished): keeps it and answers the id of the run.
+        /// </summary>
+        [Route("POST", "/Workroutes/Done")]
+        [Route("PUT", "/Workroutes/Done")]
+        private JsonNode WorkrouteDone(string path, JsonNode body)
+        {
+            var run = new JsonObject { ["WorkrouteId"] = (int)body["Id"], ["Date"] = (string)body["Date"], ["Finished"] = CurrentRequest.Value.Method == "PUT" };
+            return JsonValue.Create(IdOf(Keep(path, run).AsObject()));
+        }
+
+        /// <summary>
+        /// POST or PUT /Workroutes/Done/Instance: keeps the checkpoint done and answers it with its date and doer.
+        /// </summary>
+        [Route("POST", "/Workroutes/Done/Instance")]
+        [Route("PUT", "/Workroutes/Done/Instance")]
+        private JsonNode WorkrouteInstanceDone(string path, JsonNode body)
+        {
+            var kept = Keep(path, body).AsObject();
+            return new JsonObject { ["Id"] = IdOf(kept), ["DoneDate"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture), ["DoneByUser"] = SubmittingUser().DeepClone() };
+        }
+
+        /// <summary>
         /// POST /Gps [points]: keeps each tracked position and answers the interval of tracking, as a JSON string.
         /// </summary>
         [Route("POST", "/Gps")]

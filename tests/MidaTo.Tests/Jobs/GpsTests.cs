@@ -167,6 +167,32 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void AWorkRoutesCheckpointsAreMeasuredFromThePhoneAndTheNearestIsDone()
+        {
+            using (var app = SignedIn())
+            {
+                app.Execute("gps 59.9125 10.7495");
+                OpenMenuItem(app, "Trips and GPS", "Work routes");
+                WaitFor(app, s => s.Contains("#nameTextView \"Harbour inspection\""));
+                app.Execute("tap listView " + app.RowOf("listView", "Harbour inspection"));
+                WaitFor(app, s => s.Contains("#title_tv \"Crane 2\""));
+                var screen = app.Screen();
+                Assert.Matches("#title_tv \"Pier 1 gate\"\\s+[^\\n]*\\s+[^\\n]*#distance_tv \"1.1 km\"", screen);
+                Assert.Matches("#title_tv \"Crane 2\"\\s+[^\\n]*\\s+[^\\n]*#distance_tv \"62 m\"", screen);
+
+                // The last checkpoint on the list, the crane 62 m away, is done: the route is started with it.
+                app.Execute("tap listView/complete_layout");
+                WaitFor(app, s => Server.Stored("/Workroutes/Done/Instance") != null);
+                var run = Assert.Single(Server.Stored("/Workroutes/Done")).AsObject();
+                Assert.Equal(1, (int)run["WorkrouteId"]);
+                var done = Assert.Single(Server.Stored("/Workroutes/Done/Instance")).AsObject();
+                Assert.Equal(13, (int)done["WorkrouteInstanceId"]);
+                Assert.Equal((int)run["Id"], (int)done["WorkrouteDoneId"]);
+                Assert.True((bool)done["Done"]);
+            }
+        }
+
         /// <summary>
         /// Opens a new trip and fills it: the project Road works, the car rate, from the phone's position at
         /// Drammensveien to that at Trondheimsveien (the destination's "my position" button first).
