@@ -127,6 +127,72 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void TheSiteIsMonitoredAndTheCardChecksInOnlyInsideItAndThenOut()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Trips and GPS", "Byggekort");
+                app.Execute("tap projectSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "School extension"));
+                WaitFor(app, s => s.Contains("#field_value_tv \"School extension\""));
+
+                // The site is monitored once geofence monitoring is turned on.
+                app.Execute("tap addGeofenceSection/midatocheckbox_value");
+                app.Execute("tap button1");
+                WaitFor(app, s => s.Contains("#midatocheckbox_value [x]"));
+                var monitoring = Assert.Single(Server.Stored("/Geofence/SwitchMonitoringState"));
+                Assert.Equal(2, (int)monitoring["ParentId"]);
+                Assert.True((bool)monitoring["State"]);
+
+                // Oslo, far from the site in Bergen: the geofence check refuses.
+                app.Execute("gps 59.9100 10.7200");
+                app.Execute("tap registerButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("SmartCardError15") + "\"");
+                Assert.Null(Server.Stored("/SmartCard"));
+                WaitForToasterToClose(app);
+
+                app.Execute("gps 60.3915 5.3225");
+                app.Execute("tap registerButton");
+                WaitFor(app, s => s.Contains("#smartcard_status_textview"));
+                var registration = Assert.Single(Server.Stored("/SmartCard")).AsObject();
+                Assert.Equal(2, (int)registration["ProjectId"]);
+                Assert.Equal(60.3915, (double)registration["Location"]["Latitude"]);
+                Assert.Contains("#smartcard_project_name_textview \"School extension\"", app.Screen());
+
+                app.Execute("tap registerButton");
+                WaitFor(app, s => Server.Stored("/SmartCard").Count == 2);
+                Assert.False((bool)Server.Stored("/SmartCard")[1]["IsRegisteringIn"]);
+            }
+        }
+
+        [Fact]
+        public void AWorkRoutesCheckpointsAreMeasuredFromThePhoneAndTheNearestIsDone()
+        {
+            using (var app = SignedIn())
+            {
+                app.Execute("gps 59.9125 10.7495");
+                OpenMenuItem(app, "Trips and GPS", "Work routes");
+                WaitFor(app, s => s.Contains("#nameTextView \"Harbour inspection\""));
+                app.Execute("tap listView " + app.RowOf("listView", "Harbour inspection"));
+                WaitFor(app, s => s.Contains("#title_tv \"Crane 2\""));
+                var screen = app.Screen();
+                Assert.Matches("#title_tv \"Pier 1 gate\"\\s+[^\\n]*\\s+[^\\n]*#distance_tv \"1.1 km\"", screen);
+                Assert.Matches("#title_tv \"Crane 2\"\\s+[^\\n]*\\s+[^\\n]*#distance_tv \"62 m\"", screen);
+
+                // The last checkpoint on the list, the crane 62 m away, is done: the route is started with it.
+                app.Execute("tap listView/complete_layout");
+                WaitFor(app, s => Server.Stored("/Workroutes/Done/Instance") != null);
+                var run = Assert.Single(Server.Stored("/Workroutes/Done")).AsObject();
+                Assert.Equal(1, (int)run["WorkrouteId"]);
+                var done = Assert.Single(Server.Stored("/Workroutes/Done/Instance")).AsObject();
+                Assert.Equal(13, (int)done["WorkrouteInstanceId"]);
+                Assert.Equal((int)run["Id"], (int)done["WorkrouteDoneId"]);
+                Assert.True((bool)done["Done"]);
+            }
+        }
+
         /// <summary>
         /// Opens a new trip and fills it: the project Road works, the car rate, from the phone's position at
         /// Drammensveien to that at Trondheimsveien (the destination's "my position" button first).
