@@ -63,7 +63,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My reports"));
                 app.Execute("tap listView " + Row(app, "listView", "Slipped on the ramp"));
                 Assert.Matches("#labelTextView \"" + AppOnDevice.Text("Messages") + "\"\\s+\\S+ #valueTextView \"1\"", app.Screen());
-                Assert.Equal(1, (int)Assert.Single(Server.Stored("/rue/message"))["ReportId"]);
+                Assert.Equal((int)Assert.Single(Server.Stored("/RUE/report"))["Id"], (int)Assert.Single(Server.Stored("/rue/message"))["ReportId"]);
             }
         }
 

@@ -73,19 +73,21 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Opens the user menu (the profile sector) and taps its item with the given title.
+        /// Opens the user menu (the profile sector, once a start has reached the dashboard) and taps its item with the given title.
         /// </summary>
         protected static void OpenUserMenuItem(AppOnDevice app, string title)
         {
+            WaitFor(app, s => s.Contains("#profile_sector"));
             app.Execute("tap profile_sector");
             app.Execute("tap userMenu " + Row(app, "userMenu", title));
         }
 
         /// <summary>
-        /// Opens the main menu, unfolds a group and taps its item with the given title.
+        /// Opens the main menu (once a start has reached the dashboard), unfolds a group and taps its item with the given title.
         /// </summary>
         protected static void OpenMenuItem(AppOnDevice app, string group, string title)
         {
+            WaitFor(app, s => s.Contains("#menu_sector"));
             app.Execute("tap menu_sector");
             app.Execute("tap leftDrawer " + Row(app, "leftDrawer", group));
             app.Execute("tap leftDrawer " + Row(app, "leftDrawer", title));
