@@ -46,11 +46,14 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
-        /// A seeded route with each checkpoint's last completion (when, by whom, the activity) from those kept.
+        /// A seeded route with its last finished run and each checkpoint's last completion (when, by whom, the activity) from those kept.
         /// </summary>
         private JsonNode WorkRoute(JsonObject seeded)
         {
             var route = (JsonObject)seeded.DeepClone();
+            var run = (Stored("/Workroutes/Done") ?? new JsonArray()).OfType<JsonObject>().LastOrDefault(r => (int)r["WorkrouteId"] == IdOf(route) && r["Finished"] != null);
+            route["LastCompleted"] = run?["Finished"]?.DeepClone();
+            route["LastCompletedBy"] = run?["DoneByUser"]?.DeepClone();
             var done = (Stored("/Workroutes/Done/Instance") ?? new JsonArray()).OfType<JsonObject>().ToList();
             foreach (var instance in route["WorkrouteInstances"].AsArray().OfType<JsonObject>())
             {
@@ -77,7 +80,7 @@ namespace MidaTo.Backend
         {
             if (HttpMethods.IsPost(CurrentRequest.Value.Method))
             {
-                var run = Keep(path, new JsonObject { ["WorkrouteId"] = body["Id"]?.DeepClone(), ["Start"] = body["Date"]?.DeepClone() });
+                var run = Keep(path, new JsonObject { ["WorkrouteId"] = body["Id"]?.DeepClone(), ["Start"] = body["Date"]?.DeepClone(), ["DoneByUser"] = new JsonObject { ["Name"] = RequestUser()["Name"]?.DeepClone() } });
                 return JsonValue.Create(IdOf(run.AsObject()));
             }
 
