@@ -276,7 +276,8 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// POST /graphql (the BFF, Settings.BffUrl): the query latestDocument(documentType: X) answers the published document
-        /// of that type from data/graphql/X.json, to a caller with a valid bearer token.
+        /// of that type from data/graphql/X.json, to a caller with a valid bearer token; the document center's operations are
+        /// answered by their name (BackendServer.Documents.cs).
         /// </summary>
         [Open]
         [Route("POST", "/graphql")]
@@ -286,6 +287,11 @@ namespace MidaTo.Backend
             if (!bearer.StartsWith("Bearer ", StringComparison.Ordinal) || !tokens.ContainsKey(bearer.Substring(7)))
             {
                 throw new BadHttpRequestException("Authorization has been denied for this request.", 401);
+            }
+
+            if (Documents((string)body?["operationName"], body?["variables"] as JsonObject, bearer.Substring(7)) is JsonNode answer)
+            {
+                return answer;
             }
 
             var type = System.Text.RegularExpressions.Regex.Match((string)body?["query"] ?? string.Empty, @"latestDocument\(documentType:\s*(\w+)\)");
