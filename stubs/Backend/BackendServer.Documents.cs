@@ -201,6 +201,8 @@ namespace MidaTo.Backend
                 }
             }
 
+            // A new node follows the seeds' ids.
+            node["Id"] ??= Nodes().Select(IdOf).DefaultIfEmpty(0).Max() + 1;
             Keep("/documents", node);
         }
 
