@@ -160,10 +160,21 @@ namespace MidaTo.Backend
             if (route != null)
             {
                 CurrentRequest.Value = request;
+                context.Items["RawBody"] = body;
                 JsonNode answer;
                 try
                 {
-                    answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                    // A file's bytes (an upload's PUT) may be no JSON: the route reads them from RawBody.
+                    JsonNode json = null;
+                    try
+                    {
+                        json = string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body);
+                    }
+                    catch (JsonException) when (HttpMethods.IsPut(request.Method))
+                    {
+                    }
+
+                    answer = (JsonNode)route.Invoke(this, new object[] { path, json });
                 }
                 catch (System.Reflection.TargetInvocationException e) when (e.InnerException is BadHttpRequestException refused)
                 {

@@ -185,12 +185,16 @@ namespace MidaTo.Device
                         // The camera reads this code at the next scan (ZXing.Mobile's MobileBarcodeScanner).
                         global::ZXing.Mobile.ScannerInput.Give(parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : string.Empty);
                         return string.Empty;
+                    case "document":
+                        // The document picker's next pick hands back this file.
+                        global::Android.App.DocumentPicker.Give(Path.GetFullPath(string.Join(" ", parts.Skip(1))));
+                        return string.Empty;
                     case "picture":
                         // The camera's next picture is this JPEG file.
                         global::Android.Hardware.CameraInput.Give(File.ReadAllBytes(string.Join(" ", parts.Skip(1))));
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, document FILE, quit";
                 }
             }
             catch (Exception e)

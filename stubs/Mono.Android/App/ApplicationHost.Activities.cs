@@ -141,6 +141,13 @@ namespace Android.App
         internal static void Launch(Context from, Intent intent, int requestCode)
         {
             Type type = ResolveActivity(intent);
+            if (type == null && intent.Action == Intent.ActionOpenDocument && DocumentPicker.Take() is string picked)
+            {
+                // The document picker hands back the file the device was given ("document FILE").
+                (from as Activity)?.PerformActivityResult(requestCode, Result.Ok, new Intent(null, Android.Net.Uri.Parse("file://" + picked)));
+                return;
+            }
+
             if (type == null)
             {
                 lock (Gate)

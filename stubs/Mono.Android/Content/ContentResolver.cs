@@ -1,6 +1,6 @@
 // Stand-in for the Android platform (Xamarin.Android binding): Android.Content.ContentResolver, ContentUris,
 // ClipboardManager and ClipData. file: URIs open the file; the device has no content providers, so queries
-// give empty cursors.
+// give empty cursors, but for a file: URI's display name (the file's name).
 using System;
 using System.IO;
 
@@ -48,7 +48,8 @@ namespace Android.Content
         /// <summary>Queries a content provider; the device has none, so the cursor is empty.</summary>
         public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            return new EmptyCursor(projection ?? new string[0]);
+            var row = uri?.Scheme == SchemeFile && projection?.Length == 1 && projection[0] == "_display_name" ? Path.GetFileName(uri.Path) : null;
+            return new EmptyCursor(projection ?? new string[0]) { Row = row };
         }
 
         /// <summary>
@@ -62,6 +63,9 @@ namespace Android.Content
             {
                 this.columns = columns;
             }
+
+            /// <summary>The value of the one row of a one-column cursor, or null for no rows.</summary>
+            public string Row { get; set; }
 
             /// <inheritdoc/>
             public int Count => 0;
@@ -89,10 +93,10 @@ namespace Android.Content
             public int GetInt(int columnIndex) => throw new Java.Lang.IllegalStateException("The cursor has no rows.");
 
             /// <inheritdoc/>
-            public string GetString(int columnIndex) => throw new Java.Lang.IllegalStateException("The cursor has no rows.");
+            public string GetString(int columnIndex) => Row ?? throw new Java.Lang.IllegalStateException("The cursor has no rows.");
 
             /// <inheritdoc/>
-            public bool MoveToFirst() => false;
+            public bool MoveToFirst() => Row != null;
 
             /// <inheritdoc/>
             public bool MoveToPosition(int position) => false;

@@ -138,6 +138,7 @@ namespace AndroidX.Fragment.App
         /// </summary>
         public void StartActivityForResult(Intent intent, int requestCode)
         {
+            Host.ResultFragments[requestCode] = this;
             Host.StartActivityForResult(intent, requestCode);
         }
 
