@@ -154,7 +154,8 @@ namespace MidaTo.Backend
         private JsonNode DownloadFile(string path, JsonNode body)
         {
             var file = Node(path[(path.LastIndexOf('/') + 1)..]) ?? throw new BadHttpRequestException("The file is not found.", 404);
-            return JsonValue.Create((string)file["Content"] ?? string.Empty);
+            CurrentRequest.Value.HttpContext.Items["RawAnswer"] = (string)file["Content"] ?? string.Empty;
+            return null;
         }
 
         /// <summary>

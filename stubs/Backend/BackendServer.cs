@@ -424,6 +424,14 @@ namespace MidaTo.Backend
         private static async Task WriteAsync(HttpContext context, int status, JsonNode node)
         {
             context.Response.StatusCode = status;
+            if (status == 200 && context.Items["RawAnswer"] is string raw)
+            {
+                // A file's content (a download) goes as it is.
+                context.Response.ContentType = "application/octet-stream";
+                await context.Response.WriteAsync(raw);
+                return;
+            }
+
             context.Response.ContentType = "application/json; charset=utf-8";
             await context.Response.WriteAsync(node?.ToJsonString() ?? "null");
         }

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Xamarin.Android binding): the system services of Android.App:
 // ActivityManager (the app's process and services), AlarmManager (alarms are recorded, not fired),
-// PendingIntent, DownloadManager (downloads are recorded), and the related enums.
+// PendingIntent, DownloadManager (downloads are recorded, and each is fetched in the background into the device's
+// external storage, e.g. Download/NAME), and the related enums.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -424,6 +425,16 @@ namespace Android.App
             lock (requests)
             {
                 requests.Add(request);
+                var path = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, request.Destination ?? System.IO.Path.GetFileName(request.Uri.Path));
+                System.Threading.Tasks.Task.Run(async () =>
+                {
+                    using (var client = new System.Net.Http.HttpClient())
+                    {
+                        var bytes = await client.GetByteArrayAsync(request.Uri.ToString());
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                        System.IO.File.WriteAllBytes(path, bytes);
+                    }
+                });
                 return requests.Count;
             }
         }
