@@ -1,18 +1,20 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
     using Xunit;
 
     /// <summary>
     /// Documents (a project's page, reached from the Projects group): the documents button opens the project's folder
-    /// from the BFF's document center; a folder made there with the folder menu is kept by the server and listed.
+    /// from the BFF's document center; a folder made there with the folder menu is kept by the server and listed, a file
+    /// the document picker hands is uploaded, and a file tapped is downloaded into the phone's downloads.
     /// </summary>
     [Collection("Device")]
     public sealed class DocumentsTests : MenuJobTests
     {
         [Fact]
-        public void AProjectsFolderIsBrowsedAndANewFolderIsKept()
+        public void AProjectsFolderIsBrowsedAndFoldersAndFilesAreAddedAndDownloaded()
         {
             using (var app = SignedIn())
             {
@@ -38,6 +40,21 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Success") + "\"", app.Screen());
                 var kept = Server.Stored("/documents").OfType<JsonObject>().Single(n => n["Name"]?.ToString() == "Photos");
                 Assert.Equal("Folder", kept["Type"]?.ToString());
+
+                var picked = Path.Combine(app.DataFolder, "Meeting.txt");
+                File.WriteAllText(picked, "Minutes of the site meeting.");
+                app.Execute("document " + picked);
+                app.Execute("tap btnPathOption");
+                app.Execute("tap menuListView 2");
+                WaitFor(app, s => s.Contains("#dc_node_item_name \"Meeting.txt\""));
+                var uploaded = Server.Stored("/documents").OfType<JsonObject>().Single(n => n["Name"]?.ToString() == "Meeting.txt");
+                Assert.Equal("Minutes of the site meeting.", uploaded["Content"]?.ToString());
+
+                WaitForToasterToClose(app);
+                app.Execute("tap structureDataRecyclerView " + app.Screen().Split('\n').Where(l => l.Contains("#dc_node_item_name")).ToList().FindIndex(l => l.Contains("\"Site plan.txt\"")));
+                Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("DownloadStartedDescr") + "\"", app.Screen());
+                var downloaded = Path.Combine(app.DataFolder, "external", "Download", "Site plan.txt");
+                WaitFor(app, s => File.Exists(downloaded));
             }
         }
     }

@@ -138,7 +138,6 @@ namespace AndroidX.Fragment.App
         /// </summary>
         public void StartActivityForResult(Intent intent, int requestCode)
         {
-            Host.ResultFragments[requestCode] = this;
             Host.StartActivityForResult(intent, requestCode);
         }
 

@@ -2,7 +2,6 @@
 // The activity owns a FragmentManager and moves its fragments along with its own lifecycle.
 using System;
 using Android.App;
-using Android.Content;
 using Android.OS;
 using Android.Runtime;
 
@@ -15,21 +14,6 @@ namespace AndroidX.Fragment.App
     public partial class FragmentActivity : Activity
     {
         private FragmentManager supportFragmentManager;
-
-        /// <summary>The fragments that started an activity for a result, by request code.</summary>
-        internal readonly System.Collections.Generic.Dictionary<int, Fragment> ResultFragments = new System.Collections.Generic.Dictionary<int, Fragment>();
-
-        /// <summary>
-        /// Hands a result to the fragment that started the activity for it.
-        /// </summary>
-        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
-        {
-            base.OnActivityResult(requestCode, resultCode, data);
-            if (ResultFragments.Remove(requestCode, out var fragment))
-            {
-                fragment.OnActivityResult(requestCode, (int)resultCode, data);
-            }
-        }
 
         /// <summary>
         /// Creates the activity.
