@@ -160,10 +160,21 @@ namespace MidaTo.Backend
             if (route != null)
             {
                 CurrentRequest.Value = request;
+                context.Items["RawBody"] = body;
                 JsonNode answer;
                 try
                 {
-                    answer = (JsonNode)route.Invoke(this, new object[] { path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) });
+                    // A file's bytes (an upload's PUT) may be no JSON: the route reads them from RawBody.
+                    JsonNode json = null;
+                    try
+                    {
+                        json = string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body);
+                    }
+                    catch (JsonException) when (HttpMethods.IsPut(request.Method))
+                    {
+                    }
+
+                    answer = (JsonNode)route.Invoke(this, new object[] { path, json });
                 }
                 catch (System.Reflection.TargetInvocationException e) when (e.InnerException is BadHttpRequestException refused)
                 {
@@ -413,6 +424,14 @@ namespace MidaTo.Backend
         private static async Task WriteAsync(HttpContext context, int status, JsonNode node)
         {
             context.Response.StatusCode = status;
+            if (status == 200 && context.Items["RawAnswer"] is string raw)
+            {
+                // A file's content (a download) goes as it is.
+                context.Response.ContentType = "application/octet-stream";
+                await context.Response.WriteAsync(raw);
+                return;
+            }
+
             context.Response.ContentType = "application/json; charset=utf-8";
             await context.Response.WriteAsync(node?.ToJsonString() ?? "null");
         }
