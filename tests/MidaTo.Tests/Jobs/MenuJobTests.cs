@@ -25,6 +25,11 @@ namespace MidaTo.Tests.Jobs
         /// <summary>
         /// The app's data folder on the device.
         /// </summary>
+        /// <summary>
+        /// A small JPEG, the picture the camera takes.
+        /// </summary>
+        protected const string Jpeg = "/9j/4AAQSkZJRgABAQEAAQABAAD/2wBDAAMCAgICAgMCAgIDAwMDBAYEBAQEBAgGBgUGCQgKCgkICQkKDA8MCgsOCwkJDRENDg8QEBEQCgwSExIQEw8QEBD/2wBDAQMDAwQDBAgEBAgQCwkLEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBD/wAARCAAQABADASIAAhEBAxEB/8QAFgABAQEAAAAAAAAAAAAAAAAABwQF/8QAJBAAAQQBBAICAwAAAAAAAAAAAQIDBAYFBwgSExEiABQJMTL/xAAVAQEBAAAAAAAAAAAAAAAAAAAABv/EACMRAAECBQMFAAAAAAAAAAAAAAECEQMEBQYhABIxFRZhgeH/2gAMAwEAAhEDEQA/ABSm0mobc8HmExLUlRzzEWPkJWW+ulrsaUVAseUgslSlH9LKuPryIKuWPZdskzXmm3fX5m2nF4GlVxx/HOpx4ks51+MiU/Iaad7UcUo4tILoS4kqcWkezS0hO/HvuRp0rO6hWnWO1UisZVuFi4GFeyEpmGepa5S5SWVPuciFKRFLgSrwetnyPIB+Vb4N9mKhQMzo5po9XLdDs9d6ZVix2VEhiL9kuNPxw2gEKcDQ/rs8AuA8VAe0vdl7VOYn+27flGAUgmITjbhSmCg3BYlyeWDkMolvw4KOp1KM6iCNvngZHwetf//Z";
+
         protected string DeviceFolder => Path.Combine(folder, "device");
 
         public async Task InitializeAsync()
@@ -160,6 +165,21 @@ namespace MidaTo.Tests.Jobs
             }
 
             Assert.False(app.Shows("layoutToasterTxtHeader"));
+        }
+
+        /// <summary>
+        /// Opens the gallery of the photos field given, whose camera takes one picture, and comes back with it.
+        /// </summary>
+        protected void TakePhoto(AppOnDevice app, string field)
+        {
+            var file = Path.Combine(DeviceFolder, "..", "site.jpg");
+            File.WriteAllBytes(file, Convert.FromBase64String(Jpeg));
+            app.Execute("tap " + field);
+            WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"), 30);
+            app.Execute("picture " + file);
+            app.Execute("tap btnPicture");
+            app.Execute("tap btnSave");
+            app.Execute("tap saveButton");
         }
     }
 }

@@ -163,6 +163,10 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap PositionButton");
                 app.Execute("tap mapView");
                 app.Execute("tap saveButton");
+
+                // A photo from the camera goes with the order.
+                TakePhoto(app, "mobilePageOrder_photaos_tv/stackRowView");
+                Assert.Contains("#value \"1\"", app.Screen());
                 app.Execute("tap mobilePageOrder_complete_bt");
 
                 WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("OrderSaved") + "\""));
@@ -174,6 +178,10 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal("c1d2e3f4-a5b6-4c78-9d01-e2f3a4b5c6d7", Assert.Single(sent["Recipients"].AsArray()).ToString());
                 Assert.Equal(59.9139, sent["Position"]["Latitude"].GetValue<double>());
                 Assert.Equal(10.7522, sent["Position"]["Longitude"].GetValue<double>());
+
+                var picture = Assert.Single(Server.Stored("/Picture").OfType<JsonObject>());
+                Assert.Equal(3, picture["Type"].GetValue<int>());
+                Assert.Equal(sent["Id"].GetValue<int>(), picture["Ids"][0].GetValue<int>());
 
                 // The page is emptied for the next order, which gets the next number.
                 WaitFor(app, s => s.Contains("#ValueEditText \"1005\""));
