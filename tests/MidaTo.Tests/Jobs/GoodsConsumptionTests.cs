@@ -41,6 +41,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type nameSection/valueEditText Kari Nordmann");
                 app.Execute("type emailSection/valueEditText kari@example.com");
                 app.Execute("tap okPanel");
+                TakePhoto(app, "consumption_registration_photos_section/stackRowView");
                 app.Execute("tap consumption_registration_save_button");
 
                 WaitFor(app, s => s.Contains("\"" + AppOnDevice.Text("ConsumptionSaved") + "\""));
@@ -49,6 +50,7 @@ namespace MidaTo.Tests.Jobs
                 var signatures = Server.Stored("/Signature");
                 Assert.Equal(kept.Select(c => (int)c["Id"]).OrderBy(i => i), signatures.Select(s => (int)s["ItemId"]).OrderBy(i => i));
                 Assert.All(signatures, s => Assert.Equal("Kari Nordmann", (string)s["Name"]));
+                Assert.Equal(kept.Select(c => (int)c["Id"]).OrderBy(i => i), Server.Stored("/Picture").SelectMany(p => p["Ids"].AsArray()).Select(i => (int)i).OrderBy(i => i));
 
                 WaitForToasterToClose(app);
                 app.Execute("tap menu_sector");

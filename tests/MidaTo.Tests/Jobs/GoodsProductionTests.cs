@@ -25,11 +25,13 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type durationSection/valueEditText 6");
                 app.Execute("tap machineUsedSection/stack_row_view");
                 app.Execute("tap template_list " + Row(app, "template_list", "Wheel loader Volvo L60"));
+                TakePhoto(app, "photosSection/stackRowView");
                 app.Execute("tap SaveBtn");
 
                 WaitFor(app, s => s.Contains("\"" + AppOnDevice.Text("ManufacturingSaved") + "\""));
                 var kept = Assert.Single(Server.Stored("/GoodsProductions"));
                 Assert.Equal(new double[] { 54, 25, 14, 6, 32 }, new[] { "Product", "Amount", "FuelConsumption", "Duration", "Machine" }.Select(k => (double)kept[k]));
+                Assert.Equal((int)kept["Id"], (int)Assert.Single(Server.Stored("/Picture"))["Ids"][0]);
 
                 WaitForToasterToClose(app);
                 app.Execute("tap menu_sector");
