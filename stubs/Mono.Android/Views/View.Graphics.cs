@@ -101,26 +101,36 @@ namespace Android.Views
             }
         }
 
+        private Bitmap drawingCache;
+
         /// <summary>
-        /// The drawing cache of the view; no bitmap is drawn here, so null.
+        /// The drawing cache of the view: the bitmap BuildDrawingCache drew (built now when the cache is enabled).
         /// </summary>
         public virtual Bitmap GetDrawingCache(bool autoScale)
         {
-            return null;
+            if (DrawingCacheEnabled)
+            {
+                BuildDrawingCache(autoScale);
+            }
+
+            return drawingCache;
         }
 
         /// <summary>
-        /// Builds the drawing cache; nothing is drawn here.
+        /// Builds the drawing cache: a bitmap of the view's size that the view has drawn itself into.
         /// </summary>
         public virtual void BuildDrawingCache()
         {
+            BuildDrawingCache(false);
         }
 
         /// <summary>
-        /// Builds the drawing cache; nothing is drawn here.
+        /// Builds the drawing cache: a bitmap of the view's size that the view has drawn itself into.
         /// </summary>
         public virtual void BuildDrawingCache(bool autoScale)
         {
+            drawingCache = Bitmap.CreateBitmap(Math.Max(1, Width), Math.Max(1, Height), Bitmap.Config.Argb8888);
+            Draw(new Canvas(drawingCache));
         }
 
         /// <summary>

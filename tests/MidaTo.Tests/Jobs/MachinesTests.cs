@@ -53,6 +53,28 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void AMachinesNewPhotoIsCroppedAndUploaded()
+        {
+            // Roles 2 to 5 may photograph a machine: the foreman.
+            using (var app = SignedIn(false, "foreman", "foreman123"))
+            {
+                var file = Path.Combine(DeviceFolder, "..", "site.jpg");
+                File.WriteAllBytes(file, Convert.FromBase64String(Jpeg));
+                OpenMenuItem(app, "Machines", "Machine overview");
+                app.Execute("tap recycler_view 0");
+                Assert.Contains("#Header \"Excavator CAT 320\"", app.Screen());
+                app.Execute("tap TakePictureRow");
+                WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"), 30);
+                app.Execute("picture " + file);
+                app.Execute("tap btnPicture");
+                WaitFor(app, s => s.Contains("#rotateImageView"));
+                app.Execute("tap saveButton");
+                WaitFor(app, s => Server.Stored("/Picture") != null);
+                Assert.Equal(31, (int)Assert.Single(Server.Stored("/Picture"))["Ids"][0]);
+            }
+        }
+
+        [Fact]
         public void AFaultReportTypedInThePageLandsInTheServer()
         {
             using (var app = SignedIn())
