@@ -122,6 +122,7 @@ namespace MidaTo.Backend
                 }
             }
 
+            tools.ForEach(t => t["PictureUrl"] = ItemPictureUrls("20", IdOf(t)).LastOrDefault() ?? t["PictureUrl"]?.DeepClone());
             return tools;
         }
     }

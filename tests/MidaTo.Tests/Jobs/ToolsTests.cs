@@ -42,6 +42,35 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void AToolsNewPhotoIsCroppedAndUploaded()
+        {
+            // Roles 2 to 5 may photograph a tool: the foreman.
+            using (var app = SignedIn(false, "foreman", "foreman123"))
+            {
+                var file = System.IO.Path.Combine(DeviceFolder, "..", "site.jpg");
+                System.IO.File.WriteAllBytes(file, System.Convert.FromBase64String(Jpeg));
+                OpenMenuItem(app, "Tools", "Find tools");
+                app.Execute("tap generalListView " + app.RowOf("generalListView", "Angle grinder 125 mm"));
+                app.Execute("tap tools_details_takePicture_svgImageView");
+                WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"), 30);
+                app.Execute("picture " + file);
+                app.Execute("tap btnPicture");
+                WaitFor(app, s => s.Contains("#rotateImageView"));
+                app.Execute("tap saveButton");
+                WaitFor(app, s => Server.Stored("/Picture") != null);
+                var picture = Assert.Single(Server.Stored("/Picture"));
+                Assert.Equal(20, (int)picture["Type"]);
+                Assert.Equal(502, (int)picture["Ids"][0]);
+
+                // Opened again, the tool has its photo: a new one would replace it.
+                app.Execute("back");
+                app.Execute("tap generalListView " + app.RowOf("generalListView", "Angle grinder 125 mm"));
+                app.Execute("tap tools_details_takePicture_svgImageView");
+                WaitFor(app, s => s.Contains("\"" + AppOnDevice.Text("DoYouWantReplacePhotoTools") + "\""));
+            }
+        }
+
+        [Fact]
         public void ToolsPickedInTheSearchAreMovedAndTheNextSearchShowsThemThere()
         {
             using (var app = SignedIn())
