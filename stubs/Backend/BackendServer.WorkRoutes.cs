@@ -4,7 +4,7 @@
 // completion. A run of a route is started with POST /Workroutes/Done {Id: route, Date} (answered with the run's id)
 // and finished with PUT /Workroutes/Done {Id: run, Date}; a checkpoint completed (POST or PUT /Workroutes/Done/Instance,
 // DoneWorkrouteInstanceWriter's object) is kept and answered as ComplitedWorkRouteInstance {Id, DoneDate,
-// DoneByUser}. GET /Picture/{id}?type= lists the urls of the pictures uploaded of that type against that id.
+// DoneByUser}.
 namespace MidaTo.Backend
 {
     using System;
@@ -102,19 +102,6 @@ namespace MidaTo.Backend
             done["DoneByUser"] = new JsonObject { ["Name"] = RequestUser()["Name"]?.DeepClone() };
             var kept = Keep(path, done).AsObject();
             return new JsonObject { ["Id"] = IdOf(kept), ["DoneDate"] = kept["End"]?.DeepClone(), ["DoneByUser"] = kept["DoneByUser"]?.DeepClone() };
-        }
-
-        /// <summary>
-        /// GET /Picture/{id}?type=: the urls of the pictures of that type uploaded against that id.
-        /// </summary>
-        [Route("GET", "/Picture/*")]
-        private JsonNode GetPictures(string path, JsonNode body)
-        {
-            var id = int.Parse(path.Split('/').Last(), CultureInfo.InvariantCulture);
-            var type = int.Parse(CurrentRequest.Value.Query["type"], CultureInfo.InvariantCulture);
-            var pictures = (Stored("/Picture") ?? new JsonArray()).OfType<JsonObject>()
-                .Where(p => (int?)p["Type"] == type && p["Ids"] is JsonArray ids && ids.Any(i => (int)i == id));
-            return new JsonArray(pictures.Select(p => p["Url"]?.DeepClone()).ToArray());
         }
     }
 }
