@@ -5,8 +5,7 @@
 // An order nobody works on is available to its recipients; accepting it (PUT /V2/Orders/My/Accept/{id}) makes
 // the signed-in user its worker, and it is then one of "my" orders until it is completed. The seeded orders
 // (data/V2/Orders.json) are the server's own and stay beside those the app adds. An order's hours are the kept
-// /WorkHour registrations made for it (OrderId), its goods the kept /GoodsConsumptions whose Project is its id;
-// GET /GoodsConsumptions answers the kept consumptions in the shape GoodsConsumption reads, one for each goods line.
+// /WorkHour registrations made for it (OrderId), its goods the kept /GoodsConsumptions whose Project is its id.
 // A customer made from an order (POST /Customers, with /Customers/NextAvailableCustomerNumber) joins /Customers/Get.
 namespace MidaTo.Backend
 {
@@ -168,18 +167,6 @@ namespace MidaTo.Backend
         private JsonObject[] OrderGoods(string id)
         {
             return ConsumptionLines().Where(c => c["Project"]?["Id"]?.ToString() == id).ToArray();
-        }
-
-        /// <summary>
-        /// GET /GoodsConsumptions?offset&amp;limit: a page of the kept consumptions, newest first, as GoodsConsumption reads them.
-        /// </summary>
-        [Route("GET", "/GoodsConsumptions")]
-        private JsonNode GetConsumptions(string path, JsonNode body)
-        {
-            var query = CurrentRequest.Value.Query;
-            var offset = int.TryParse(query["offset"].ToString(), out var o) ? o : 0;
-            var limit = int.TryParse(query["limit"].ToString(), out var l) ? l : int.MaxValue;
-            return new JsonArray(ConsumptionLines().Reverse().Skip(offset).Take(limit).ToArray<JsonNode>());
         }
 
         /// <summary>
