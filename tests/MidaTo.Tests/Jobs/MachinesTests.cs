@@ -144,39 +144,6 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public async Task AMachinesCardCountsTheFaultReportsAndLogEntriesTheServerHolds()
-        {
-            await SaveElsewhereAsync("/Machines/32/FaultReports", new JsonObject
-            {
-                ["CanNotBeUsed"] = false,
-                ["ErrorCodes"] = new JsonArray(new JsonObject { ["PartId"] = 3, ["ErrorTypeId"] = 2 }),
-                ["Comments"] = "Squeaking brakes",
-                ["Kilometers"] = null,
-                ["Hours"] = null,
-                ["SmsesToResponsible"] = new JsonArray(),
-            });
-            await SaveElsewhereAsync("/Machines/Remark/32", new JsonObject
-            {
-                ["Kilometers"] = null,
-                ["Hours"] = 2300,
-                ["Subject"] = "Bucket teeth",
-                ["Description"] = "Replaced two teeth",
-                ["WorkDoneIds"] = new JsonArray(3),
-            });
-
-            using (var app = SignedIn())
-            {
-                OpenMenuItem(app, "Machines", "Machine overview");
-                app.Execute("tap recycler_view 1");
-
-                var screen = app.Screen();
-                Assert.Contains("#Header \"Wheel loader Volvo L60\"", screen);
-                Assert.Matches("#FaultReports\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"1\"", screen);
-                Assert.Contains("#value1TextView \"1\"", screen);
-            }
-        }
-
-        [Fact]
         public void AMachineStarredInTheSelectorIsKeptAsAFavouriteAndShowsStarredAgain()
         {
             using (var app = SignedIn())
@@ -442,7 +409,10 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Machine overview"));
                 app.Execute("tap recycler_view 0");
-                Assert.Matches("#Forms\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"1\"", app.Screen());
+                var card = app.Screen();
+                Assert.Matches("#Forms\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"1\"", card);
+                Assert.Matches("#FaultReports\\s+LinearLayout\\s+MidaToTextView #field_label_tv[^\\n]*\\s+MidaToTextView #field_value_tv \"1\"", card);
+                Assert.Contains("#value1TextView \"1\"", card);
 
                 app.Execute("tap FaultReports/stack_row_view");
                 Assert.Contains("#midatoedittext_value \"Boom cylinder leaks\"", app.Screen());

@@ -3,7 +3,6 @@ namespace MidaTo.Tests.Jobs
     using System;
     using System.Diagnostics;
     using System.IO;
-    using System.Text.RegularExpressions;
     using System.Threading;
     using System.Threading.Tasks;
     using MidaTo.Backend;
@@ -23,13 +22,13 @@ namespace MidaTo.Tests.Jobs
         protected BackendServer Server { get; private set; }
 
         /// <summary>
-        /// The app's data folder on the device.
-        /// </summary>
-        /// <summary>
         /// A small JPEG, the picture the camera takes.
         /// </summary>
         protected const string Jpeg = "/9j/4AAQSkZJRgABAQEAAQABAAD/2wBDAAMCAgICAgMCAgIDAwMDBAYEBAQEBAgGBgUGCQgKCgkICQkKDA8MCgsOCwkJDRENDg8QEBEQCgwSExIQEw8QEBD/2wBDAQMDAwQDBAgEBAgQCwkLEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBD/wAARCAAQABADASIAAhEBAxEB/8QAFgABAQEAAAAAAAAAAAAAAAAABwQF/8QAJBAAAQQBBAICAwAAAAAAAAAAAQIDBAYFBwgSExEiABQJMTL/xAAVAQEBAAAAAAAAAAAAAAAAAAAABv/EACMRAAECBQMFAAAAAAAAAAAAAAECEQMEBQYhABIxFRZhgeH/2gAMAwEAAhEDEQA/ABSm0mobc8HmExLUlRzzEWPkJWW+ulrsaUVAseUgslSlH9LKuPryIKuWPZdskzXmm3fX5m2nF4GlVxx/HOpx4ks51+MiU/Iaad7UcUo4tILoS4kqcWkezS0hO/HvuRp0rO6hWnWO1UisZVuFi4GFeyEpmGepa5S5SWVPuciFKRFLgSrwetnyPIB+Vb4N9mKhQMzo5po9XLdDs9d6ZVix2VEhiL9kuNPxw2gEKcDQ/rs8AuA8VAe0vdl7VOYn+27flGAUgmITjbhSmCg3BYlyeWDkMolvw4KOp1KM6iCNvngZHwetf//Z";
 
+        /// <summary>
+        /// The app's data folder on the device.
+        /// </summary>
         protected string DeviceFolder => Path.Combine(folder, "device");
 
         public async Task InitializeAsync()
@@ -103,26 +102,7 @@ namespace MidaTo.Tests.Jobs
         /// </summary>
         protected static int Row(AppOnDevice app, string list, string text)
         {
-            var lines = app.Screen().Split('\n');
-            var start = Array.FindIndex(lines, l => Regex.IsMatch(l, "#" + list + "\\s*$"));
-            Assert.True(start >= 0, list + " is not on screen");
-            var indent = lines[start].Length - lines[start].TrimStart().Length;
-            var row = -1;
-            for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
-            {
-                var number = Regex.Match(lines[i], "^\\s*\\[(\\d+)\\]");
-                if (number.Success)
-                {
-                    row = int.Parse(number.Groups[1].Value);
-                }
-
-                if (lines[i].Contains("\"" + text + "\""))
-                {
-                    return row;
-                }
-            }
-
-            throw new Xunit.Sdk.XunitException("no row \"" + text + "\" in " + list);
+            return app.RowOf(list, text);
         }
 
         /// <summary>
