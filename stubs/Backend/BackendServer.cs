@@ -282,16 +282,6 @@ namespace MidaTo.Backend
 
         private JsonNode Read(string path)
         {
-            if (path.Equals("/Updates", StringComparison.OrdinalIgnoreCase))
-            {
-                return new JsonObject
-                {
-                    ["UpdateDateTimeStamp"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"),
-                    ["ObjectsToBeUpdated"] = new JsonArray(),
-                    ["UserObjectUpdate"] = false,
-                };
-            }
-
             lock (gate)
             {
                 if (store[Key(path)] is JsonArray kept)
@@ -348,6 +338,7 @@ namespace MidaTo.Backend
 
                 list.Add(item?.DeepClone());
                 Save();
+                Changed(path);
                 return item;
             }
         }
@@ -387,6 +378,7 @@ namespace MidaTo.Backend
                     var old = parent.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id);
                     parent.Remove(old);
                     Save();
+                    Changed(path);
                 }
             }
         }

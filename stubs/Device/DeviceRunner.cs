@@ -109,9 +109,10 @@ namespace MidaTo.Device
                         TapNotification(int.Parse(words[0]), words.Length > 1 ? words[1] : null);
                         return string.Empty;
                     case "wait":
-                        // Time passes on the device: the alarms due by then fire.
+                        // Time passes on the device: the alarms and the app's timers due by then fire.
                         var minutes = parts.Length > 1 ? double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 0;
                         ApplicationHost.Invoke(() => ((AlarmManager)ApplicationHost.Application.GetSystemService(Context.AlarmService)).LetTimePass((long)(minutes * 60000)));
+                        AppTimers.LetTimePass((long)(minutes * 60000));
                         WaitUntilSettled();
                         return string.Empty;
                     case "push":
