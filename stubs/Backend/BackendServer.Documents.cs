@@ -147,13 +147,18 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
-        /// GET /documents/file/{uuid}: a file's content.
+        /// GET /documents/file/{uuid}: a file's content; a file listed whose content the server lacks is not found.
         /// </summary>
         [Open]
         [Route("GET", "/documents/file/*")]
         private JsonNode DownloadFile(string path, JsonNode body)
         {
-            var file = Node(path[(path.LastIndexOf('/') + 1)..]) ?? throw new BadHttpRequestException("The file is not found.", 404);
+            var file = Node(path[(path.LastIndexOf('/') + 1)..]);
+            if (file?["Content"] == null)
+            {
+                throw new BadHttpRequestException("The file is not found.", 404);
+            }
+
             CurrentRequest.Value.HttpContext.Items["RawAnswer"] = (string)file["Content"] ?? string.Empty;
             return null;
         }

@@ -1,7 +1,8 @@
 // Stand-in for the Android platform (Xamarin.Android binding): the system services of Android.App:
-// ActivityManager (the app's process and services), AlarmManager (alarms are recorded, not fired),
+// ActivityManager (the app's process and services), AlarmManager (alarms are kept and fire when the device lets time pass),
 // PendingIntent, DownloadManager (downloads are recorded, and each is fetched in the background into the device's
-// external storage, e.g. Download/NAME), and the related enums.
+// external storage, e.g. Download/NAME; its end is broadcast, failed with the HTTP status when the server refuses it),
+// and the related enums.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -408,6 +409,12 @@ namespace Android.App
             /// <summary>The destination folder type and file name.</summary>
             internal string Destination { get; private set; }
 
+            /// <summary>Pending until the fetch ends, then successful or failed.</summary>
+            internal DownloadStatus Status { get; set; } = DownloadStatus.Pending;
+
+            /// <summary>Why it failed: the server's HTTP status code, as Android reports it.</summary>
+            internal int Reason { get; set; }
+
             /// <summary>Sets the destination in a public folder of the external storage.</summary>
             public Request SetDestinationInExternalPublicDir(string dirType, string subPath)
             {
@@ -463,21 +470,29 @@ namespace Android.App
             lock (requests)
             {
                 requests.Add(request);
+                long id = requests.Count;
                 var path = System.IO.Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, request.Destination ?? System.IO.Path.GetFileName(request.Uri.Path));
                 System.Threading.Tasks.Task.Run(async () =>
                 {
                     using (var client = new System.Net.Http.HttpClient())
                     {
-                        var bytes = await client.GetByteArrayAsync(request.Uri.ToString());
-                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
-                        System.IO.File.WriteAllBytes(path, bytes);
+                        var response = await client.GetAsync(request.Uri.ToString());
+                        if (response.IsSuccessStatusCode)
+                        {
+                            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                            System.IO.File.WriteAllBytes(path, await response.Content.ReadAsByteArrayAsync());
+                        }
+                        request.Reason = response.IsSuccessStatusCode ? 0 : (int)response.StatusCode;
+                        request.Status = response.IsSuccessStatusCode ? DownloadStatus.Successful : DownloadStatus.Failed;
                     }
+                    // The download's end is broadcast to the app, as the system's DownloadManager does.
+                    Application.Context.SendBroadcast(new Intent(ActionDownloadComplete).PutExtra(ExtraDownloadId, id));
                 });
-                return requests.Count;
+                return id;
             }
         }
 
-        /// <summary>Queries downloads: one row per request, pending.</summary>
+        /// <summary>Queries downloads: one row per request, with its status and reason.</summary>
         public Android.Database.ICursor InvokeQuery(Query query)
         {
             var rows = new List<object[]>();
@@ -488,7 +503,7 @@ namespace Android.App
                     long id = i + 1;
                     if (query?.Ids == null || query.Ids.Contains(id))
                     {
-                        rows.Add(new object[] { id, (int)DownloadStatus.Pending, 0, 0, -1, null, requests[i].Title });
+                        rows.Add(new object[] { id, (int)requests[i].Status, requests[i].Reason, 0, -1, null, requests[i].Title });
                     }
                 }
             }

@@ -8,7 +8,8 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Documents (a project's page, reached from the Projects group): the documents button opens the project's folder
     /// from the BFF's document center; a folder made there with the folder menu is kept by the server and listed, a file
-    /// the document picker hands is uploaded, and a file tapped is downloaded into the phone's downloads.
+    /// the document picker hands is uploaded, and a file tapped is downloaded into the phone's downloads; a download the
+    /// server refuses ends with DownloadBroadcastReceiver's toast (BG20).
     /// </summary>
     [Collection("Device")]
     public sealed class DocumentsTests : MenuJobTests
@@ -55,6 +56,23 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("DownloadStartedDescr") + "\"", app.Screen());
                 var downloaded = Path.Combine(app.DataFolder, "external", "Download", "Site plan.txt");
                 WaitFor(app, s => File.Exists(downloaded));
+            }
+        }
+
+        [Fact]
+        public void AFileWhoseContentTheServerLacksFailsToDownloadWithAToast()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Projects", "Project overview");
+                app.Execute("tap listView " + app.RowOf("listView", "School extension"));
+                app.Execute("tap DocumentsSection/LinkToDocumentsGoToButton");
+                app.Execute("tap structureDataRecyclerView 0");
+                Assert.Contains("#dc_node_item_name \"Facade.pdf\"", app.Screen());
+
+                app.Execute("tap structureDataRecyclerView 0");
+                WaitFor(app, "TextView \"donwload filed: 404\"");
+                Assert.False(File.Exists(Path.Combine(app.DataFolder, "external", "Download", "Facade.pdf")));
             }
         }
     }
