@@ -208,7 +208,7 @@ namespace MidaTo.Tests.Jobs
         /// <summary>
         /// Writes a safe job analysis on Bridge repair (work at height) with one subtask of medium severity, and saves it.
         /// </summary>
-        private static void WriteAnAnalysis(AppOnDevice app)
+        internal static void WriteAnAnalysis(AppOnDevice app)
         {
             OpenMenuItem(app, "Deviations", "Safe job analysis");
             app.Execute("tap ProjectSection/stack_row_view");

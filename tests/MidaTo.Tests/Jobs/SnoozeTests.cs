@@ -4,17 +4,23 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// "Remind me in 1 hour" (BG11): the button of an SJA signature request push (SnoozeReceiver) takes the
-    /// notification away and sets an alarm; an hour later AlarmReceiver posts it again, with the button.
+    /// notification away and sets an alarm; an hour later AlarmReceiver posts it again, with the button, and a tap on it
+    /// opens the analysis (K4/K5).
     /// </summary>
     [Collection("Device")]
     public sealed class SnoozeTests : MenuJobTests
     {
         [Fact]
-        public void ASnoozedRequestComesBackAfterAnHour()
+        public void ASnoozedRequestComesBackAfterAnHourAndOpensTheAnalysis()
         {
             using (var app = SignedIn())
             {
-                app.Execute("push Type=9 Ids=[5] Title=Safe job analysis Message=Please sign the SJA");
+                HseTests.WriteAnAnalysis(app);
+                var id = (int)Assert.Single(Server.Stored("/sja/document"))["Id"];
+                WaitForToasterToClose(app);
+                app.Execute("back");
+                Assert.DoesNotContain("\"Lift the bridge beams\"", app.Screen());
+                app.Execute("push Type=9 Ids=[" + id + "] Title=Safe job analysis Message=Please sign the SJA");
                 const string Posted = "notification 0 SJA_REQUEST_SIGN_NOTIFICATION \"Safe job analysis\" \"Please sign the SJA\" [Remind me in 1 hour]\n";
                 Assert.Equal(Posted, app.Execute("notifications"));
 
@@ -25,6 +31,9 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(string.Empty, app.Execute("notifications"));
                 app.Execute("wait 1");
                 Assert.Equal(Posted, app.Execute("notifications"));
+
+                app.Execute("tap notification 0");
+                WaitFor(app, s => s.Contains("#midatoedittext_value \"Lift the bridge beams\""));
             }
         }
     }
