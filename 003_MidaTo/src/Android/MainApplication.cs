@@ -86,6 +86,7 @@ namespace MidaTo.Android
 			ViewModelBase.SynchronizationContext = global::Android.App.Application.SynchronizationContext;
 			ViewModelBase.StringService = new LocalizationManager();
 			ViewModelBase.SystemInfo = new SystemInfo();
+			ViewModelBase.WorkhoursReminder = new WorkhoursReminder();
 			ViewModelBase.LocationManager = LocationManager.Instance;
 			// The positions tracked are posted (PostLocation keeps them until a batch is due or the server answers),
 			// and an interval the server answers anew becomes the tracking interval.
