@@ -198,6 +198,14 @@ namespace MidaTo.Device
                             double.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "longpress":
+                        if (parts.Length < 2)
+                        {
+                            return "usage: longpress ID";
+                        }
+
+                        LongPress(parts[1]);
+                        return string.Empty;
                     case "draw":
                         if (parts.Length < 2)
                         {
@@ -219,7 +227,7 @@ namespace MidaTo.Device
                         global::Android.Hardware.CameraInput.Give(File.ReadAllBytes(string.Join(" ", parts.Skip(1))));
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, document FILE, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], longpress ID, action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, document FILE, quit";
                 }
             }
             catch (Exception e)
@@ -414,6 +422,43 @@ namespace MidaTo.Device
                 {
                     var action = i == 0 ? MotionEventActions.Down : i == stroke.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
                     view.DispatchTouchEvent(MotionEvent.Obtain(0, i * 20, action, stroke[i][0], stroke[i][1], 0));
+                }
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// A finger held on the view with the given id name until it is a long press, then lifted. The touch goes its way
+        /// as on a phone: each group around the view may take it (OnInterceptTouchEvent), then the view, then, back up,
+        /// the first group whose OnTouchEvent takes it; that one gets the rest of the gesture.
+        /// </summary>
+        public static void LongPress(string id)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                var around = new List<ViewGroup>();
+                for (var parent = view.Parent as ViewGroup; parent != null; parent = parent.Parent as ViewGroup)
+                {
+                    around.Insert(0, parent);
+                }
+
+                var down = MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0);
+                var stop = around.FindIndex(g => g.OnInterceptTouchEvent(down));
+                View taker = stop < 0 && view.DispatchTouchEvent(down) ? view : null;
+                for (int i = (stop < 0 ? around.Count : stop + 1) - 1; i >= 0 && taker == null; i--)
+                {
+                    taker = around[i].OnTouchEvent(down) ? around[i] : null;
+                }
+
+                var up = MotionEvent.Obtain(0, 600, MotionEventActions.Up, 0, 0, 0);
+                if (taker == view)
+                {
+                    view.DispatchTouchEvent(up);
+                }
+                else
+                {
+                    taker?.OnTouchEvent(up);
                 }
             });
             WaitUntilSettled();

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.view.GestureDetector. It turns
 // the touch events given to OnTouchEvent into down, single tap, long press and scroll calls of its
-// listener (without timing: a down followed by an up is a single tap).
+// listener (a down followed by an up is a single tap; a finger held down 500 ms, by the events' times, is a long press,
+// told at its next event).
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -14,6 +15,7 @@ namespace Android.Views
     {
         readonly IOnGestureListener listener;
         MotionEvent down;
+        bool longPressed;
 
         /// <summary>Creates a detector calling a listener.</summary>
         public GestureDetector(IOnGestureListener listener)
@@ -36,13 +38,22 @@ namespace Android.Views
             {
                 return false;
             }
+            if (down != null && !longPressed && ev.ActionMasked != MotionEventActions.Down && ev.EventTime - down.EventTime >= 500)
+            {
+                longPressed = true;
+                listener.OnLongPress(down);
+            }
             switch (ev.ActionMasked)
             {
                 case MotionEventActions.Down:
                     down = MotionEvent.Obtain(ev);
+                    longPressed = false;
                     return listener.OnDown(ev);
                 case MotionEventActions.Move:
                     return down != null && listener.OnScroll(down, ev, down.GetX() - ev.GetX(), down.GetY() - ev.GetY());
+                case MotionEventActions.Up when longPressed:
+                    down = null;
+                    return false;
                 case MotionEventActions.Up:
                     bool handled = listener.OnSingleTapUp(ev);
                     if (listener is IOnDoubleTapListener doubleTap)
