@@ -299,9 +299,11 @@ namespace MidaTo.Backend
                     return kept.DeepClone();
                 }
 
-                // "/Projects/5" is item 5 of what is kept under "/Projects".
+                // "/Projects/5" is item 5 of what is kept under "/Projects" (or, when none is, its seed file).
                 var slash = path.LastIndexOf('/');
-                if (slash > 0 && int.TryParse(path[(slash + 1)..], out var id) && store[Key(path[..slash])] is JsonArray parent)
+                var seeded = File.Exists(Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json"));
+                if (slash > 0 && int.TryParse(path[(slash + 1)..], out var id) && store[Key(path[..slash])] is JsonArray parent
+                    && (parent.OfType<JsonObject>().Any(o => IdOf(o) == id) || !seeded))
                 {
                     return parent.OfType<JsonObject>().FirstOrDefault(o => IdOf(o) == id)?.DeepClone();
                 }

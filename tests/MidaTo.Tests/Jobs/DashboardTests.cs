@@ -6,7 +6,9 @@ namespace MidaTo.Tests.Jobs
     /// The phone dashboard (MobileDashboardPage): the top-bar widget of a user whose MainWidgetId is the work hours
     /// (GET /Widget/Workhours) counts what the user registered; its taps open the registration of an empty day and the
     /// salary summary (GET /WorkhourSummary). The shortcuts (GET /Buttons): a tap opens the menu item, a delete
-    /// (PUT /Buttons/{id}?type=) takes it off for the next load.
+    /// (PUT /Buttons/{id}?type=) takes it off for the next load; a form shortcut opens its form (GET /Forms/{id}), a work
+    /// route's its route, and offline a delete is refused. On a tablet the widgets of /WidgetList show what is kept, and a
+    /// widget replaced by another (PUT /WidgetList) stays so for the next load.
     /// </summary>
     [Collection("Device")]
     public sealed class DashboardTests : MenuJobTests
@@ -96,6 +98,59 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#firstValueTextView \"8\"", dashboard);
                 Assert.Contains("#secondValueTextView \"8\"", dashboard);
                 Assert.Contains("#pieChartLegendText \"Road works\"", dashboard);
+                Assert.Matches("#firstTitleTextView \"" + AppOnDevice.Text("UnattestedHours") + "\"\\s+\\S+ #firstValueTextView \"8\"", dashboard);
+            }
+        }
+
+        [Fact]
+        public void ATabletWidgetReplacedByAnotherStaysForTheNextLoad()
+        {
+            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            {
+                app.Execute("tap loginButton");
+                app.Execute("type usernameEditText worker");
+                app.Execute("type passwordEditText worker123");
+                app.Execute("tap loginButton");
+
+                // A long press on the attestation widget shows its edit icons; its delete offers the widgets not shown.
+                app.Execute("longpress dashboard/5");
+                app.Execute("tap deleteImageView");
+                app.Execute("tap widgetsListView " + Row(app, "widgetsListView", AppOnDevice.Text("Tools")));
+                var dashboard = app.Screen();
+                Assert.Matches("#firstTitleTextView \"" + AppOnDevice.Text("Tools") + "\"\\s+\\S+ #firstValueTextView \"4\"", dashboard);
+                Assert.DoesNotContain(AppOnDevice.Text("UnattestedHours"), dashboard);
+            }
+
+            using (var again = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            {
+                var dashboard = again.Screen();
+                Assert.Contains("#secondTitleTextView \"" + AppOnDevice.Text("MovedByMe") + "\"", dashboard);
+                Assert.DoesNotContain(AppOnDevice.Text("UnattestedHours"), dashboard);
+            }
+        }
+
+        [Fact]
+        public void FormAndWorkRouteShortcutsOpenTheirTargetsAndADeleteOfflineIsRefused()
+        {
+            using (var app = SignedIn(user: "worker", password: "worker123"))
+            {
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Site inspection"));
+                Assert.Contains("#value \"Railing at the north ramp\"", app.Screen());
+                app.Execute("tap home_layout");
+
+                app.Execute("gps 59.9140 10.7250");
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Bridge inspection round"));
+                WaitFor(app, "#header_section \"Bridge inspection round\"");
+                app.Execute("tap button1");
+                app.Execute("tap home_layout");
+
+                // Without a connection the delete shows the app's message and sends nothing.
+                app.Execute("network off");
+                app.Execute("tap shortcutDashboard/deleteFrameLayout");
+                WaitFor(app, "#message \"" + AppOnDevice.Text("NoInternet") + "\"");
+                app.Execute("tap button1");
+                Assert.Contains("#titleTextView \"Find tools\"", app.Screen());
+                Assert.Null(Server.Stored("/Buttons"));
             }
         }
     }
