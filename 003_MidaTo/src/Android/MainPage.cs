@@ -1545,11 +1545,11 @@ namespace MidaTo.Android
                 new NavPageItem { Id = 1001, ActivateCallback = new Action(() => RegistrationNewTripLog()), PageType = typeof(RegistrationNewTripLogPage) },
                 new NavPageItem { Id = 1002, ActivateCallback = new Action(() => TripLogOverview()), PageType = typeof(TripLogOverviewPage) },
 
-                new NavPageItem { ItemType = ItemType.User, ActivateCallback = new Action(() => Profile()), ActivateCallbackTablet = new Action(() => Profile()), PageType = typeof(UserProfilePage) },
+                new NavPageItem { ItemType = ItemType.User, ActivateCallback = new Action(() => Profile()), ActivateCallbackTablet = new Action(() => TabletProfile()), PageType = typeof(UserProfilePage) },
                 new NavPageItem { ItemType = ItemType.Competences, ActivateCallback = new Action(() => Competences()), ActivateCallbackTablet = new Action(() => Competences())},
-                new NavPageItem { ItemType = ItemType.Suggestions, ActivateCallback = new Action(() => Suggestions()), ActivateCallbackTablet = new Action(() => Suggestions()), PageType = typeof(EditWorkhoursSuggestionsPage) },
+                new NavPageItem { ItemType = ItemType.Suggestions, ActivateCallback = new Action(() => Suggestions()), ActivateCallbackTablet = new Action(() => TabletProfile(ProfileSection.EditWorkhoursSuggestion)), PageType = typeof(EditWorkhoursSuggestionsPage) },
                 new NavPageItem { ItemType = ItemType.Notifications, ActivateCallback = new Action(() => { }), ActivateCallbackTablet = new Action(() => { }), PageType = null },
-                new NavPageItem { ItemType = ItemType.Settings, ActivateCallback = new Action(() => UserSettings()), ActivateCallbackTablet = new Action(() => UserSettings()), PageType = typeof(SettingsPage) },
+                new NavPageItem { ItemType = ItemType.Settings, ActivateCallback = new Action(() => UserSettings()), ActivateCallbackTablet = new Action(() => TabletUserSettings()), PageType = typeof(SettingsPage) },
                 new NavPageItem { ItemType = ItemType.NewsFromCompany, ActivateCallback = new Action(() => News()), ActivateCallbackTablet = new Action(() => TabletNews()), PageType = typeof(NewsPage) },
                 new NavPageItem { ItemType = ItemType.NewsFromMidaTo, ActivateCallback = new Action(() => MidaToNews()), ActivateCallbackTablet = new Action(() => TabletMidaToNews()), PageType = typeof(MidaToNewsPage) },
                 new NavPageItem { ItemType = ItemType.ChangeCompany, ActivateCallback = new Action(() => ChangeCompany()), ActivateCallbackTablet = new Action(() => TabletChangeCompany()), PageType = typeof(ChangeCompanyPage) },
@@ -3621,10 +3621,10 @@ namespace MidaTo.Android
 
         /// <summary>
         /// When the profile container is already showing, only its subsection is switched, with no
-        /// reload. Otherwise the profile is loaded and the container opens on the user profile
-        /// section.
+        /// reload. Otherwise the profile is loaded and the container opens on the given section
+        /// (the user profile unless told otherwise).
         /// </summary>
-        protected void TabletProfile()
+        protected void TabletProfile(ProfileSection section = ProfileSection.UserProfile)
         {
             if (NavigationManager.CurrentPageType == typeof(TabletProfilePage))
             {
@@ -3654,7 +3654,7 @@ namespace MidaTo.Android
                     else
                     {
                         NavigationManager.EraseBackStack();
-                        TabletProfilePage.CurrenSection = ProfileSection.UserProfile;
+                        TabletProfilePage.CurrenSection = section;
                         NavigationManager.ForwardAndSaveStartPage(typeof(TabletProfilePage), NavigationItemToShow);
                     }
                 });

@@ -53,7 +53,7 @@ namespace MidaTo.Tests.Jobs
         /// <summary>
         /// Starts the app over the test's data folder.
         /// </summary>
-        protected AppOnDevice Start()
+        protected virtual AppOnDevice Start()
         {
             return AppOnDevice.Start(DeviceFolder, Server.Url);
         }
