@@ -117,6 +117,7 @@ namespace MidaTo.Android
         protected void Initialize()
         {
             var settings = ViewModel.Settings;
+            ViewModel.CloneSettings();
 
             if (settings.Scale == FontScale.Normal)
             {
@@ -198,6 +199,7 @@ namespace MidaTo.Android
         private async void SaveChanges()
         {
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
+            await ViewModel.SaveSettings(() => System.Threading.Tasks.Task.FromResult(new BaseResult { StatusCode = System.Net.HttpStatusCode.OK }));
 
             TabletProfilePage.Current?.UpdateSettings();
 

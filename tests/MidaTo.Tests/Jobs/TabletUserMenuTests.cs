@@ -46,6 +46,25 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void TheRegistrationReminderIsKeptByTheServer()
+        {
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            {
+                OpenUserMenuItem(app, "Settings");
+                Assert.Contains("#registrationReminderSwitchButton [ ]", app.Screen());
+
+                app.Execute("tap registrationReminderSwitchButton");
+                app.Execute("tap saveButton");
+
+                WaitFor(app, "#message \"" + AppOnDevice.Text("SettingsSaved") + "\"");
+                var reminder = Server.Stored("/User/ReminderState").OfType<JsonObject>().Single();
+                Assert.Equal("foreman", reminder["User"].ToString());
+                Assert.True(reminder["IsEnabled"].GetValue<bool>());
+                Assert.Contains("#TabletProfile_SettingsReminder \"" + AppOnDevice.Text("RegistrationReminder") + " " + AppOnDevice.Text("On") + "\"", app.Screen());
+            }
+        }
+
+        [Fact]
         public void TheNewsPageShowsTheArticleBesideTheListOfCompanyOrMidaToNews()
         {
             using (var app = SignedIn())
