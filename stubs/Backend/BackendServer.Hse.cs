@@ -6,7 +6,8 @@
 // /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
 // /rue/message?reportId= and /chat/messages?chatId=. Improvement observations and suggestions (/observationssuggestions)
 // are kept with their submitter and listed by submitter on /observationssuggestions/overview. Safe job analyses
-// (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview. The BFF's GraphQL
+// (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview; participants added
+// to a signed one are appended (/sja/participants). The BFF's GraphQL
 // query for the latest published HSE handbook (POST /graphql) answers data/graphql/HSE.json.
 namespace MidaTo.Backend
 {
@@ -213,6 +214,24 @@ namespace MidaTo.Backend
         private JsonNode RequestSafeJobAnalysisSignatures(string path, JsonNode body)
         {
             return ChangeSafeJobAnalysis(path.Split('/')[3], "SignaturesRequested", true);
+        }
+
+        /// <summary>
+        /// POST /sja/participants?id=: the participants added to an analysis that is signed already.
+        /// </summary>
+        [Route("POST", "/sja/participants")]
+        private JsonNode AppendSafeJobAnalysisParticipants(string path, JsonNode body)
+        {
+            var analysis = Read("/sja/document/" + CurrentRequest.Value.Query["id"]) as JsonObject
+                ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
+            var participants = analysis["Participants"] as JsonArray ?? new JsonArray();
+            foreach (var participant in body.AsArray())
+            {
+                participants.Add(participant.DeepClone());
+            }
+
+            analysis["Participants"] = participants.DeepClone();
+            return SafeJobAnalysisSaved(analysis);
         }
 
         /// <summary>

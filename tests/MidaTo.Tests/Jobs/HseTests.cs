@@ -184,6 +184,58 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ASecondParticipantAddedToASignedAnalysisIsAskedToSignAndCompletesIt()
+        {
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            {
+                WriteAnAnalysis(app);
+                WaitForToasterToClose(app);
+                app.Execute("tap signButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap requestSignaturesButton");
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                app.Execute("tap nextButton");
+                app.Execute("tap participantsSection");
+                app.Execute("tap listView " + Row(app, "listView", "Demo User"));
+                app.Execute("tap okBtn");
+                Assert.Equal("Demo User", (string)Assert.Single(Server.Stored("/sja/document"))["Participants"][1]["Name"]);
+
+                app.Execute("tap signButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap requestSignaturesButton");
+                app.Execute("tap continueButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("RequestSignaturesSuccessMessage") + "\"");
+                Assert.True((bool)Assert.Single(Server.Stored("/sja/document"))["SignaturesRequested"]);
+                WaitForToasterToClose(app);
+                app.Execute("tap crossContainer");
+                OpenUserMenuItem(app, "Log off");
+                app.Execute("tap button1");
+                app.Execute("type usernameEditText demo");
+                app.Execute("type passwordEditText demo123");
+                app.Execute("tap loginButton");
+
+                OpenMenuItem(app, "Deviations", "Safe job analyses");
+                app.Execute("tap ListView1 " + Row(app, "ListView1", "Lift the bridge beams"));
+                app.Execute("tap signButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap listView/button_sign");
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                app.Execute("tap nextButton");
+                app.Execute("tap signButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Completed") + "\"");
+                var analysis = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal(1, (int)analysis["Status"]);
+                Assert.Equal((int)analysis["Participants"][1]["Id"], (int)Server.Stored("/Signature")[1]["ItemId"]);
+            }
+        }
+
+        [Fact]
         public void TheHandbookOpensItsChaptersAndSearchesTheirText()
         {
             using (var app = SignedIn())
