@@ -236,12 +236,13 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void TheHandbookOpensItsChaptersAndSearchesTheirText()
+        public void TheHandbookOnceLoadedOpensItsChaptersSearchesTheirTextAndShowsItsChangesOffline()
         {
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Deviations", "HSE handbook");
                 Assert.Equal("HandbookMainPage", app.Activity());
+                app.SetOnline(false);
                 var screen = app.Screen();
                 Assert.Contains("#name_main_text \"Personal protective equipment\"", screen);
                 Assert.Contains("#footerLeftArrow (disabled)", screen);
@@ -254,6 +255,13 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#name_main_text \"Crane lifts\"", screen);
                 Assert.Contains("#name_main_text \"Lifting operations\"", screen);
                 Assert.DoesNotContain("#name_main_text \"Personal protective equipment\"", screen);
+                app.Execute("tap tableOfContentRV " + Row(app, "tableOfContentRV", "Crane lifts"));
+                Assert.Contains("#footerRightArrow (disabled)", app.Screen());
+
+                app.Execute("tap footerChangeLog");
+                screen = app.Screen();
+                Assert.Contains("#titleTextView \"" + AppOnDevice.Text("Changelog") + "\"", screen);
+                Assert.Contains("#descriptionTextView \"New chapter on lifting operations\"", screen);
             }
         }
 
