@@ -26,6 +26,31 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void AQualityDeviationTypedInThePageLandsInTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Report an event");
+                app.Execute("tap secondButton");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+                app.Execute("tap dynamicSection/0/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Workmanship"));
+                app.Execute("type dynamicSection/1/valueEditText Beams delivered too short");
+                app.Execute("type dynamicSection/2/midatoedittext_value Two beams are 40 mm short");
+                app.Execute("tap dynamicSection/3/highBtn");
+                app.Execute("tap sendButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ReportSaved") + "\"");
+                var kept = Assert.Single(Server.Stored("/QD/report")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal(42, (int)kept["Values"][2]["Values"][0]);
+                Assert.Equal(3, (int)kept["Severity"]);
+                Assert.Equal("Beams delivered too short", (string)kept["Title"]);
+            }
+        }
+
+        [Fact]
         public void AnEventWithoutItsTypeIsNotSent()
         {
             using (var app = SignedIn())
