@@ -161,6 +161,24 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ASubtaskWithoutItsHazardIsNotAddedAndTheMessageCloses()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Safe job analysis");
+                app.Execute("tap subtasksWithBtnSection/fieldButton");
+                app.Execute("type sJASubtaskPage_titleSection/midatoedittext_value Rig the crane");
+                app.Execute("type sJASubtaskPage_descriptionSection/midatoedittext_value Set up outriggers on mats");
+                app.Execute("tap sJASubtaskPage_addButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("PotentialHazards")) + "\"");
+                WaitForToasterToClose(app);
+                Assert.Equal("MainPage", app.Activity());
+                Assert.True(app.Shows("sJASubtaskPage_addButton"));
+            }
+        }
+
+        [Fact]
         public void TheAnalysesListTheOneWrittenAndOpenIt()
         {
             using (var app = SignedIn())
@@ -248,6 +266,10 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap nextButton");
                 app.Execute("tap nextButton");
                 app.Execute("tap listView/button_sign");
+                app.Execute("tap okPanel");
+                Assert.Contains("#message \"" + AppOnDevice.Text("EmptyDrawSignatureProcess") + "\"", app.Screen());
+                Assert.Single(Server.Stored("/Signature"));
+                app.Execute("tap button1");
                 app.Execute("draw signatureView");
                 app.Execute("tap okPanel");
                 app.Execute("tap nextButton");
