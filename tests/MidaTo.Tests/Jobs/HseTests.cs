@@ -26,6 +26,31 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void AQualityDeviationTypedInThePageLandsInTheServer()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Report an event");
+                app.Execute("tap secondButton");
+                app.Execute("tap projectSection/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Bridge repair"));
+                app.Execute("tap dynamicSection/0/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Workmanship"));
+                app.Execute("type dynamicSection/1/valueEditText Beams delivered too short");
+                app.Execute("type dynamicSection/2/midatoedittext_value Two beams are 40 mm short");
+                app.Execute("tap dynamicSection/3/highBtn");
+                app.Execute("tap sendButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ReportSaved") + "\"");
+                var kept = Assert.Single(Server.Stored("/QD/report")).AsObject();
+                Assert.Equal(11, (int)kept["ProjectId"]);
+                Assert.Equal(42, (int)kept["Values"][2]["Values"][0]);
+                Assert.Equal(3, (int)kept["Severity"]);
+                Assert.Equal("Beams delivered too short", (string)kept["Title"]);
+            }
+        }
+
+        [Fact]
         public void AnEventWithoutItsTypeIsNotSent()
         {
             using (var app = SignedIn())
@@ -136,6 +161,24 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ASubtaskWithoutItsHazardIsNotAddedAndTheMessageCloses()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Deviations", "Safe job analysis");
+                app.Execute("tap subtasksWithBtnSection/fieldButton");
+                app.Execute("type sJASubtaskPage_titleSection/midatoedittext_value Rig the crane");
+                app.Execute("type sJASubtaskPage_descriptionSection/midatoedittext_value Set up outriggers on mats");
+                app.Execute("tap sJASubtaskPage_addButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("PotentialHazards")) + "\"");
+                WaitForToasterToClose(app);
+                Assert.Equal("MainPage", app.Activity());
+                Assert.True(app.Shows("sJASubtaskPage_addButton"));
+            }
+        }
+
+        [Fact]
         public void TheAnalysesListTheOneWrittenAndOpenIt()
         {
             using (var app = SignedIn())
@@ -184,12 +227,69 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void TheHandbookOpensItsChaptersAndSearchesTheirText()
+        public void ASecondParticipantAddedToASignedAnalysisIsAskedToSignAndCompletesIt()
+        {
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            {
+                WriteAnAnalysis(app);
+                WaitForToasterToClose(app);
+                app.Execute("tap signButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap requestSignaturesButton");
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                app.Execute("tap nextButton");
+                app.Execute("tap participantsSection");
+                app.Execute("tap listView " + Row(app, "listView", "Demo User"));
+                app.Execute("tap okBtn");
+                Assert.Equal("Demo User", (string)Assert.Single(Server.Stored("/sja/document"))["Participants"][1]["Name"]);
+
+                app.Execute("tap signButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap requestSignaturesButton");
+                app.Execute("tap continueButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("RequestSignaturesSuccessMessage") + "\"");
+                Assert.True((bool)Assert.Single(Server.Stored("/sja/document"))["SignaturesRequested"]);
+                WaitForToasterToClose(app);
+                app.Execute("tap crossContainer");
+                OpenUserMenuItem(app, "Log off");
+                app.Execute("tap button1");
+                app.Execute("type usernameEditText demo");
+                app.Execute("type passwordEditText demo123");
+                app.Execute("tap loginButton");
+
+                OpenMenuItem(app, "Deviations", "Safe job analyses");
+                app.Execute("tap ListView1 " + Row(app, "ListView1", "Lift the bridge beams"));
+                app.Execute("tap signButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap nextButton");
+                app.Execute("tap listView/button_sign");
+                app.Execute("tap okPanel");
+                Assert.Contains("#message \"" + AppOnDevice.Text("EmptyDrawSignatureProcess") + "\"", app.Screen());
+                Assert.Single(Server.Stored("/Signature"));
+                app.Execute("tap button1");
+                app.Execute("draw signatureView");
+                app.Execute("tap okPanel");
+                app.Execute("tap nextButton");
+                app.Execute("tap signButton");
+
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Completed") + "\"");
+                var analysis = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal(1, (int)analysis["Status"]);
+                Assert.Equal((int)analysis["Participants"][1]["Id"], (int)Server.Stored("/Signature")[1]["ItemId"]);
+            }
+        }
+
+        [Fact]
+        public void TheHandbookOnceLoadedOpensItsChaptersSearchesTheirTextAndShowsItsChangesOffline()
         {
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Deviations", "HSE handbook");
                 Assert.Equal("HandbookMainPage", app.Activity());
+                app.SetOnline(false);
                 var screen = app.Screen();
                 Assert.Contains("#name_main_text \"Personal protective equipment\"", screen);
                 Assert.Contains("#footerLeftArrow (disabled)", screen);
@@ -202,6 +302,13 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#name_main_text \"Crane lifts\"", screen);
                 Assert.Contains("#name_main_text \"Lifting operations\"", screen);
                 Assert.DoesNotContain("#name_main_text \"Personal protective equipment\"", screen);
+                app.Execute("tap tableOfContentRV " + Row(app, "tableOfContentRV", "Crane lifts"));
+                Assert.Contains("#footerRightArrow (disabled)", app.Screen());
+
+                app.Execute("tap footerChangeLog");
+                screen = app.Screen();
+                Assert.Contains("#titleTextView \"" + AppOnDevice.Text("Changelog") + "\"", screen);
+                Assert.Contains("#descriptionTextView \"New chapter on lifting operations\"", screen);
             }
         }
 
