@@ -207,6 +207,15 @@ namespace MidaTo.Device
 
                         LongPress(parts[1]);
                         return string.Empty;
+                    case "drag":
+                        var to = parts.Length > 2 ? parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray() : new float[0];
+                        if (to.Length != 4)
+                        {
+                            return "usage: drag ID X1 Y1 X2 Y2";
+                        }
+
+                        Drag(parts[1], to[0], to[1], to[2], to[3]);
+                        return string.Empty;
                     case "draw":
                         if (parts.Length < 2)
                         {
@@ -228,7 +237,7 @@ namespace MidaTo.Device
                         global::Android.Hardware.CameraInput.Give(File.ReadAllBytes(string.Join(" ", parts.Skip(1))));
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], longpress ID, action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, document FILE, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], longpress ID, drag ID X1 Y1 X2 Y2, action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, document FILE, quit";
                 }
             }
             catch (Exception e)
@@ -437,6 +446,7 @@ namespace MidaTo.Device
         {
             ApplicationHost.Invoke(() =>
             {
+                LayOutScreen();
                 var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
                 var around = new List<ViewGroup>();
                 for (var parent = view.Parent as ViewGroup; parent != null; parent = parent.Parent as ViewGroup)
@@ -463,6 +473,72 @@ namespace MidaTo.Device
                 }
             });
             WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// A finger put on the view with the given id name at (X1, Y1) of it, moved in a few steps to (X2, Y2) and lifted
+        /// there (a tablet dashboard's widget moved to another cell by its move icon). The touch goes its way as in
+        /// LongPress; each group gets the points in its own place (the view's and its parents' left and top edges added).
+        /// </summary>
+        public static void Drag(string id, float x1, float y1, float x2, float y2)
+        {
+            ApplicationHost.Invoke(() =>
+            {
+                LayOutScreen();
+                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
+                var around = new List<ViewGroup>();
+                for (var parent = view.Parent as ViewGroup; parent != null; parent = parent.Parent as ViewGroup)
+                {
+                    around.Insert(0, parent);
+                }
+
+                MotionEvent At(View target, int step, MotionEventActions action)
+                {
+                    float x = x1 + (x2 - x1) * step / 4, y = y1 + (y2 - y1) * step / 4;
+                    for (var v = view; v != target; v = (View)v.Parent)
+                    {
+                        x += v.Left - ((View)v.Parent).ScrollX;
+                        y += v.Top - ((View)v.Parent).ScrollY;
+                    }
+
+                    return MotionEvent.Obtain(0, step * 20, action, x, y, 0);
+                }
+
+                var stop = around.FindIndex(g => g.OnInterceptTouchEvent(At(g, 0, MotionEventActions.Down)));
+                View taker = stop < 0 && view.DispatchTouchEvent(At(view, 0, MotionEventActions.Down)) ? view : null;
+                for (int i = (stop < 0 ? around.Count : stop + 1) - 1; i >= 0 && taker == null; i--)
+                {
+                    taker = around[i].OnTouchEvent(At(around[i], 0, MotionEventActions.Down)) ? around[i] : null;
+                }
+
+                for (int step = 1; step <= 4 && taker != null; step++)
+                {
+                    var e = At(taker, step, step == 4 ? MotionEventActions.Up : MotionEventActions.Move);
+                    if (taker == view)
+                    {
+                        view.DispatchTouchEvent(e);
+                    }
+                    else
+                    {
+                        taker.OnTouchEvent(e);
+                    }
+                }
+            });
+            WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// Measures and lays out the view trees on the screen at the screen's size, as the phone does before a finger
+        /// lands on them (a group places its children at its top left corner, unless it lays them out itself).
+        /// </summary>
+        private static void LayOutScreen()
+        {
+            var metrics = Resources.System.DisplayMetrics;
+            foreach (var root in ApplicationHost.VisibleRoots)
+            {
+                root.Measure(View.MeasureSpec.MakeMeasureSpec(metrics.WidthPixels, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(metrics.HeightPixels, MeasureSpecMode.Exactly));
+                root.Layout(0, 0, root.MeasuredWidth, root.MeasuredHeight);
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Xamarin.Android binding): android.view.ViewGroup, the view
 // that holds child views: adding, removing, ordering and finding children, attach and detach of the
-// subtree, touch dispatch to children, focus within the subtree, and its layout parameters.
+// subtree, touch dispatch to children, focus within the subtree, and its layout parameters; a plain
+// measure and layout pass (each child measured by its layout parameters and placed at the top left).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -362,6 +363,36 @@ namespace Android.Views
                 return specMode == MeasureSpecMode.Unspecified ? MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified) : MeasureSpec.MakeMeasureSpec(size, specMode);
             }
             return specMode == MeasureSpecMode.Unspecified ? MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified) : MeasureSpec.MakeMeasureSpec(size, MeasureSpecMode.AtMost);
+        }
+
+        /// <summary>
+        /// Measures the group at the size its specs allow and each shown child within it by its layout parameters.
+        /// </summary>
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            foreach (var child in children)
+            {
+                if (child.Visibility != ViewStates.Gone)
+                {
+                    var p = child.LayoutParameters;
+                    child.Measure(GetChildMeasureSpec(widthMeasureSpec, 0, p?.Width ?? LayoutParams.MatchParent), GetChildMeasureSpec(heightMeasureSpec, 0, p?.Height ?? LayoutParams.MatchParent));
+                }
+            }
+            base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
+        }
+
+        /// <summary>
+        /// Places each shown child at the group's top left corner in its measured size (no gravity, weights or stacking).
+        /// </summary>
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            foreach (var child in children)
+            {
+                if (child.Visibility != ViewStates.Gone)
+                {
+                    child.Layout(0, 0, child.MeasuredWidth, child.MeasuredHeight);
+                }
+            }
         }
 
         /// <summary>

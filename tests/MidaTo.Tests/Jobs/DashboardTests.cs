@@ -1,5 +1,6 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System.Linq;
     using Xunit;
 
     /// <summary>
@@ -8,7 +9,7 @@ namespace MidaTo.Tests.Jobs
     /// salary summary (GET /WorkhourSummary). The shortcuts (GET /Buttons): a tap opens the menu item, a delete
     /// (PUT /Buttons/{id}?type=) takes it off for the next load; a form shortcut opens its form (GET /Forms/{id}), a work
     /// route's its route, and offline a delete is refused. On a tablet the widgets of /WidgetList show what is kept, and a
-    /// widget replaced by another (PUT /WidgetList) stays so for the next load.
+    /// widget replaced by another or dragged onto another's cell (PUT /WidgetList) stays so for the next load.
     /// </summary>
     [Collection("Device")]
     public sealed class DashboardTests : MenuJobTests
@@ -126,6 +127,33 @@ namespace MidaTo.Tests.Jobs
                 var dashboard = again.Screen();
                 Assert.Contains("#secondTitleTextView \"" + AppOnDevice.Text("MovedByMe") + "\"", dashboard);
                 Assert.DoesNotContain(AppOnDevice.Text("UnattestedHours"), dashboard);
+            }
+        }
+
+        [Fact]
+        public void ATabletWidgetDraggedOntoAnotherCellSwapsPlacesForTheNextLoad()
+        {
+            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            {
+                app.Execute("tap loginButton");
+                app.Execute("type usernameEditText worker");
+                app.Execute("type passwordEditText worker123");
+                app.Execute("tap loginButton");
+
+                // The registered hours (first cell of 1280 px) dropped back on its own cell sends nothing.
+                app.Execute("longpress dashboard/0");
+                app.Execute("drag moveImageView 10 10 300 10");
+                Assert.Null(Server.Stored("/WidgetList"));
+
+                // Its move icon dragged onto the next cell, the hours per project's, swaps the two.
+                app.Execute("longpress dashboard/5");
+                app.Execute("drag moveImageView 10 10 1500 10");
+                Assert.Equal(new[] { 111, 101, 115 }, Server.Stored("/WidgetList").Take(3).Select(w => (int)w["Id"]));
+            }
+
+            using (var again = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            {
+                Assert.Matches("#dashboard\\s+\\S+\\s+\\S+\\s+\\S+ #titleTextView \"" + AppOnDevice.Text("WorkhourSummaryPerProject") + "\"", again.Screen());
             }
         }
 
