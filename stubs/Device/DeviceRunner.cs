@@ -198,6 +198,23 @@ namespace MidaTo.Device
                             double.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
+                    case "location":
+                        // The user switches the phone's location on or off; the system tells the app with PROVIDERS_CHANGED.
+                        ApplicationHost.Invoke(() =>
+                        {
+                            global::Android.Locations.LocationManager.SetLocationEnabled(parts.Length > 1 && parts[1] == "on");
+                            ApplicationHost.Application.SendBroadcast(new Intent("android.location.PROVIDERS_CHANGED"));
+                        });
+                        WaitUntilSettled();
+                        return string.Empty;
+                    case "boot":
+                        // The phone restarts: the app's process ends, and the system starts it again without a screen to
+                        // send BOOT_COMPLETED to its receivers.
+                        ApplicationHost.Stop();
+                        ApplicationHost.Start(typeof(global::MidaTo.Android.MainApplication), null);
+                        ApplicationHost.Invoke(() => ApplicationHost.Application.SendBroadcast(new Intent(Intent.ActionBootCompleted)));
+                        WaitUntilSettled();
+                        return string.Empty;
                     case "draw":
                         if (parts.Length < 2)
                         {
@@ -219,7 +236,7 @@ namespace MidaTo.Device
                         global::Android.Hardware.CameraInput.Give(File.ReadAllBytes(string.Join(" ", parts.Skip(1))));
                         return string.Empty;
                     default:
-                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, draw ID, barcode TEXT, picture FILE, document FILE, quit";
+                        return "commands: screen, tap ID [ROW], type ID TEXT, swipe ID [back], action ID, back, home, crash, push KEY=VALUE…, notifications, tap notification N [BUTTON], wait MINUTES, intents, time HH:MM, network on|off, gps LAT LON, location on|off, boot, draw ID, barcode TEXT, picture FILE, document FILE, quit";
                 }
             }
             catch (Exception e)

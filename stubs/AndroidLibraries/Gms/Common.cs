@@ -1,6 +1,7 @@
 // Stand-in for Google Play Services Base (Xamarin.GooglePlayServices.Base binding): the types of
 // com.google.android.gms.common and com.google.android.gms.common.api that the app uses. The Play
-// services are taken as present: a client connects, on the UI thread, as soon as it is asked to.
+// services are taken as present: a client connects, on the UI thread, as soon as it is asked to. A status
+// that needs resolving opens Play services' location dialog for a result.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -81,10 +82,45 @@ namespace Android.Gms.Common.Apis
         }
 
         /// <summary>
-        /// Shows the dialog that resolves the status; a successful status needs none.
+        /// Shows the dialog that resolves the status (Play services' dialog that asks to turn location on); its
+        /// answer comes back to the activity's OnActivityResult with <paramref name="requestCode"/>. A successful
+        /// status needs none.
         /// </summary>
         public void StartResolutionForResult(Activity activity, int requestCode)
         {
+            if (StatusCode == CommonStatusCodes.ResolutionRequired)
+            {
+                activity.StartActivityForResult(new Intent(activity, typeof(LocationSettingsResolutionActivity)), requestCode);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Play services' dialog that asks to turn the device's location on: OK turns it on (the system then sends
+    /// PROVIDERS_CHANGED) and answers Ok, No thanks answers Canceled.
+    /// </summary>
+    internal sealed class LocationSettingsResolutionActivity : Activity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            new AlertDialog.Builder(this)
+                .SetMessage("For a better experience, turn on device location, which uses Google's location service.")
+                .SetPositiveButton("OK", (sender, e) =>
+                {
+                    Android.Locations.LocationManager.SetLocationEnabled(true);
+                    SendBroadcast(new Intent("android.location.PROVIDERS_CHANGED"));
+                    Answer(Result.Ok);
+                })
+                .SetNegativeButton("No thanks", (sender, e) => Answer(Result.Canceled))
+                .SetCancelable(false)
+                .Show();
+        }
+
+        private void Answer(Result result)
+        {
+            SetResult(result);
+            Finish();
         }
     }
 

@@ -93,7 +93,9 @@ namespace Android.App
         {
         }
 
-        /// <summary>Runs the service in the foreground with a notification.</summary>
+        private int foregroundId;
+
+        /// <summary>Runs the service in the foreground with a notification, posted while it runs there.</summary>
         public void StartForeground(int id, Notification notification)
         {
             if (id == 0)
@@ -101,6 +103,7 @@ namespace Android.App
                 throw new Java.Lang.IllegalArgumentException("The notification id must not be 0.");
             }
             ForegroundNotification = notification;
+            ((NotificationManager)GetSystemService(NotificationService)).Notify(foregroundId = id, notification);
         }
 
         /// <summary>Runs the service in the foreground with a notification.</summary>
@@ -113,12 +116,16 @@ namespace Android.App
         public void StopForeground(bool removeNotification)
         {
             ForegroundNotification = null;
+            if (removeNotification)
+            {
+                ((NotificationManager)GetSystemService(NotificationService)).Cancel(foregroundId);
+            }
         }
 
         /// <summary>Takes the service out of the foreground.</summary>
         public void StopForeground(StopForegroundFlags flags)
         {
-            ForegroundNotification = null;
+            StopForeground(flags.HasFlag(StopForegroundFlags.Remove));
         }
 
         /// <summary>Stops the service.</summary>

@@ -97,13 +97,14 @@ namespace Android.Locations
             }
         }
 
-        /// <summary>Forgets the listeners and the last position (when the device stops).</summary>
+        /// <summary>Forgets the listeners and the last position, and turns location on (when the device stops).</summary>
         internal static void Reset()
         {
             lock (Gate)
             {
                 Listeners.Clear();
                 last = null;
+                enabled = true;
             }
         }
 

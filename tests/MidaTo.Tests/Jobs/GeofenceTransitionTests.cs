@@ -1,39 +1,38 @@
 namespace MidaTo.Tests.Jobs
 {
-    using System.IO;
-    using System.Net.Http;
-    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
-    /// Geofence transitions (BG6): with a project's monitoring switched on (the smart card's switch, L1) and the
-    /// geofence reminder on in the settings (C3), walking into the project's fence makes Play Services send the
-    /// transition to GeofenceTransitionsIntentService, which asks the check-in state and posts "you have entered".
+    /// Geofence transitions (BG6): with a project's monitoring switched on (the smart card's switch, L1), walking
+    /// into the project's fence makes Play Services send the transition to GeofenceTransitionsIntentService, which
+    /// asks the check-in state and posts "you have entered"; once checked in there, walking out posts "you have left".
     /// </summary>
     [Collection("Device")]
     public sealed class GeofenceTransitionTests : MenuJobTests
     {
         [Fact]
-        public void EnteringAMonitoredProjectsFenceIsNotified()
+        public void EnteringAndLeavingAMonitoredProjectsFenceIsNotified()
         {
             using (var app = SignedIn())
             {
-                var preferences = File.ReadAllText(Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml"));
-                using (var client = new HttpClient())
-                {
-                    var switchOn = new HttpRequestMessage(HttpMethod.Put, Server.Url + "/Geofence/SwitchMonitoringState/1?context=Project&state=True");
-                    switchOn.Headers.Add("Token", System.Net.WebUtility.HtmlDecode(Regex.Match(preferences, "name=\"Token\">([^<]*)<").Groups[1].Value));
-                    Assert.True(client.Send(switchOn).IsSuccessStatusCode);
-                }
+                app.Execute("gps 59.9100 10.7200");
+                OpenMenuItem(app, "Trips and GPS", "Byggekort");
+                app.Execute("tap projectSection/stack_row_view");
+                WaitFor(app, s => s.Contains("#listView"));
+                app.Execute("tap listView " + app.RowOf("listView", "School extension"));
+                app.Execute("tap addGeofenceSection/midatocheckbox_value");
+                app.Execute("tap button1");
+                WaitFor(app, s => s.Contains("#midatocheckbox_value [x]"));
+                Assert.DoesNotContain("GEOFENCE_NOTIFICATION", app.Execute("notifications"));
 
-                app.Execute("gps 59.91 10.75");
-                OpenUserMenuItem(app, "Settings");
-                app.Execute("tap geofencingEnableSwitchButton");
-                app.Execute("tap saveButton");
-                Assert.Equal(string.Empty, app.Execute("notifications"));
+                app.Execute("gps 60.3915 5.3225");
+                var project = AppOnDevice.Text("Project").ToLower();
+                WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleIn"), project) + "\" \"Bergen tunnel\""));
 
-                app.Execute("gps 59.9127 10.7461");
-                Assert.Equal("notification 0 GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleIn"), AppOnDevice.Text("Project").ToLower()) + "\" \"Bjørvika bridge\"\n", app.Execute("notifications"));
+                app.Execute("tap registerButton");
+                WaitFor(app, s => s.Contains("#smartcard_status_textview"));
+                app.Execute("gps 59.9100 10.7200");
+                WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleOut"), project) + "\" \"Bergen tunnel\""));
             }
         }
     }
