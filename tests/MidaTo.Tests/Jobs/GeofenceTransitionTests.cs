@@ -27,12 +27,12 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("gps 60.3915 5.3225");
                 var project = AppOnDevice.Text("Project").ToLower();
-                WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleIn"), project) + "\" \"Bergen tunnel\""));
+                WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleIn"), project) + "\" \"School extension\""));
 
                 app.Execute("tap registerButton");
                 WaitFor(app, s => s.Contains("#smartcard_status_textview"));
                 app.Execute("gps 59.9100 10.7200");
-                WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleOut"), project) + "\" \"Bergen tunnel\""));
+                WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleOut"), project) + "\" \"School extension\""));
             }
         }
     }
