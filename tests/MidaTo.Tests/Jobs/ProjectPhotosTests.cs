@@ -4,12 +4,13 @@ namespace MidaTo.Tests.Jobs
     using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
     /// Project photos (left menu, Projects): photos taken with the phone's camera are submitted for a project (802),
     /// uploaded with their comment, and not before a project is chosen; my photos (1206) lists what was sent and opens
-    /// its details.
+    /// its details. Offline (Forms, 1202, for a company whose forms work offline) the photos are queued and sent in the sync.
     /// </summary>
     [Collection("Device")]
     public sealed class ProjectPhotosTests : MenuJobTests
@@ -57,14 +58,41 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void OfflinePhotosAreQueuedAndSentInTheSync()
+        {
+            using (var app = SignedIn(user: "inspector", password: "inspector123"))
+            {
+                // The network goes: the page's fetch fails and the app offers to work offline.
+                app.Execute("network off");
+                OpenMenuItem(app, "Forms", "Send photos");
+                WaitFor(app, s => s.Contains("#yesButton"), 30);
+                app.Execute("tap yesButton");
+
+                TakePhoto(app, "Forms", "Send photos");
+                Submit(app);
+                Assert.Null(Server.Stored("/Picture"));
+
+                app.Execute("network on");
+                app.Execute("tap go_online_button");
+                WaitFor(app, s => Regex.IsMatch(s, "#userMenu(\\s|$)", RegexOptions.Multiline), 60);
+                var picture = Server.Stored("/Picture").OfType<JsonObject>().Single();
+                Assert.Equal(11, (int)picture["Ids"][0]);
+                Assert.True((bool)picture["Offline"]);
+
+                OpenMenuItem(app, "Projects", "My photos");
+                WaitFor(app, "#txtCommentDescription \"Crack in the abutment\"");
+            }
+        }
+
         /// <summary>
-        /// Opens Submit photos, whose gallery opens the camera, takes one picture and comes back with it.
+        /// Opens Submit photos (or the menu item given), whose gallery opens the camera, takes one picture and comes back with it.
         /// </summary>
-        private void TakePhoto(AppOnDevice app)
+        private void TakePhoto(AppOnDevice app, string group = "Projects", string title = "Submit photos")
         {
             var file = Path.Combine(DeviceFolder, "..", "site.jpg");
             File.WriteAllBytes(file, Convert.FromBase64String(Jpeg));
-            OpenMenuItem(app, "Projects", "Submit photos");
+            OpenMenuItem(app, group, title);
             WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"));
             app.Execute("picture " + file);
             app.Execute("tap btnPicture");

@@ -904,10 +904,14 @@ namespace MidaTo.Shared.Services
         public void SetShortCutItems(IEnumerable<Shortcut> shortcutItems)
         {
             // Replaces the whole shortcut cache: the table is emptied, then each item is written.
-            Connection.DeleteAll<ShortcutDTO>();
-            foreach (var si in shortcutItems)
+            // Under the locker, as the other writers: UpdateHook takes it while the connection is held.
+            lock (locker)
             {
-                Connection.InsertOrReplace(new ShortcutDTO(si));
+                Connection.DeleteAll<ShortcutDTO>();
+                foreach (var si in shortcutItems)
+                {
+                    Connection.InsertOrReplace(new ShortcutDTO(si));
+                }
             }
         }
 
