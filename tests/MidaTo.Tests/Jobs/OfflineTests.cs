@@ -127,7 +127,7 @@ namespace MidaTo.Tests.Jobs
         /// <summary>
         /// The left menu's "Go offline" item, then yes in the popup that lists the offline modules.
         /// </summary>
-        private static void GoOffline(AppOnDevice app)
+        internal static void GoOffline(AppOnDevice app)
         {
             app.Execute("tap menu_sector");
             app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Go offline"));
@@ -137,7 +137,7 @@ namespace MidaTo.Tests.Jobs
         /// <summary>
         /// Goods, Register transportation, with the project and goods the page proposes, the vehicle Truck 12 and the given amount.
         /// </summary>
-        private static void RegisterTransportation(AppOnDevice app, string amount)
+        internal static void RegisterTransportation(AppOnDevice app, string amount)
         {
             app.Execute("tap menu_sector");
             app.Execute("tap leftDrawer " + app.RowOf("leftDrawer", "Goods"));

@@ -509,9 +509,9 @@ namespace MidaTo.Shared.ViewModels
         #region Application state
 
         /// <summary>
-        /// Switches between online, syncing and offline. Going offline records the start day
-        /// and loads the offline menu; syncing first checks that the server answers; going
-        /// online reloads the menus and badges.
+        /// Switches between online, syncing and offline. Going offline records the start day,
+        /// loads the offline menu and sets the offline reminders; syncing first checks that the
+        /// server answers; going online reloads the menus and badges and removes the reminders.
         /// </summary>
         public async Task<BaseResult> ChangeApplicationStatus(ApplicationState state)
         {
@@ -528,6 +528,8 @@ namespace MidaTo.Shared.ViewModels
                     }
                     AppState = (DateTime.Now - OfflineStartDate).Days + 1 > MaxDaysInOfline ? ApplicationState.Overdue : ApplicationState.Offline;
                     result = await GetMenuAsync();
+                    // The weekly alarms that remind of the offline mode (BG5); a new set replaces the old.
+                    WorkhoursReminder.SetOfflineReminder();
                     break;
 
                 case ApplicationState.Syncing:
@@ -542,6 +544,7 @@ namespace MidaTo.Shared.ViewModels
                 case ApplicationState.Online:
                     AppState = ApplicationState.Online;
                     result = await GetInititalizeAsync(false);
+                    WorkhoursReminder.RemoveOfflineReminders();
                     break;
             }
 
