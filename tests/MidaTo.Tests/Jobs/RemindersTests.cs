@@ -1,6 +1,10 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System;
+    using System.IO;
     using System.Text.RegularExpressions;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
@@ -33,6 +37,33 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("wait 10080");
                 Assert.Equal(string.Empty, app.Execute("notifications"));
+            }
+        }
+
+        [Fact]
+        public async Task WithoutTheServerTheReminderStaysSilentAndComesAgainAWeekLater()
+        {
+            using (var app = SignedIn())
+            {
+                OfflineTests.GoOffline(app);
+                var url = new Uri(Server.Url);
+                await Server.StopAsync();
+
+                app.Execute("wait 10080");
+                Assert.Equal(string.Empty, app.Execute("notifications"));
+
+                // The server answers again, under the same address: the alarms set again for the next week find it.
+                var again = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(DeviceFolder, "..", "backend"));
+                await again.StartAsync(url.Port);
+                try
+                {
+                    app.Execute("wait 10080");
+                    WaitFor(app, s => app.Execute("notifications").Contains("\"" + AppOnDevice.Text("MidaToIsInOfflineMode") + "\""), 30);
+                }
+                finally
+                {
+                    await again.StopAsync();
+                }
             }
         }
     }
