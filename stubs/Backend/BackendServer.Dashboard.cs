@@ -26,9 +26,9 @@ namespace MidaTo.Backend
         [Route("GET", "/Widget/Workhours")]
         private JsonNode GetWorkhoursWidget(string path, JsonNode body)
         {
-            var items = (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var items = WorkHours().ToList();
             var today = DateTime.Today;
-            var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+            var monday = ThisMonday();
             double Hours(Func<DateTime, bool> within, Func<JsonObject, TimeSpan> value) =>
                 Math.Round(items.Where(i => within(DayOf(i))).Sum(i => value(i).TotalHours), 2);
             TimeSpan Break(JsonObject i) => TimeSpan.TryParse(i["Break"]?.ToString(), CultureInfo.InvariantCulture, out var time) ? time : TimeSpan.Zero;
@@ -56,7 +56,7 @@ namespace MidaTo.Backend
             return new JsonObject
             {
                 ["TotalUploadedImages"] = forms.Where(f => FilledOut(f).Date > DateTime.Today.AddDays(-7)).Sum(Pictures),
-                ["TotalUnprocessedForms"] = forms.Count(f => f["FormTemplate"]?["ToBeProcessed"]?.GetValue<bool>() == true),
+                ["TotalUnprocessedForms"] = forms.Count(ToProcess),
                 ["DaysData"] = PerDay(day => new JsonObject { ["TotalFomsAndImagesRegistred"] = forms.Count(f => FilledOut(f).Date == day) }),
             };
         }
@@ -104,8 +104,8 @@ namespace MidaTo.Backend
         private JsonNode GetMyRegisteredHoursWidget(string path, JsonNode body)
         {
             var today = DateTime.Today;
-            var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
-            var items = (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
+            var monday = ThisMonday();
+            var items = WorkHours().ToList();
             return new JsonObject
             {
                 ["Today"] = Math.Round(items.Where(i => DayOf(i) == today).Sum(i => Total(i).TotalHours), 2),
@@ -119,10 +119,8 @@ namespace MidaTo.Backend
         [Route("GET", "/Widget/WorkHourPerProjectSummary")]
         private JsonNode GetWorkHourPerProjectWidget(string path, JsonNode body)
         {
-            var query = CurrentRequest.Value.Query;
-            var start = DateTime.Parse(query["startDate"].ToString(), CultureInfo.InvariantCulture).Date;
-            var end = DateTime.Parse(query["endDate"].ToString(), CultureInfo.InvariantCulture).Date;
-            var projects = (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+            var (start, end) = Period();
+            var projects = WorkHours()
                 .Where(i => i["Project"] is JsonObject && DayOf(i) >= start && DayOf(i) <= end)
                 .GroupBy(i => IdOf(i["Project"].AsObject()))
                 .Select(g => (JsonNode)new JsonObject
@@ -158,9 +156,7 @@ namespace MidaTo.Backend
         /// </summary>
         private static JsonArray PerDay(Func<DateTime, JsonObject> day)
         {
-            var query = CurrentRequest.Value.Query;
-            var start = DateTime.Parse(query["startDate"].ToString(), CultureInfo.InvariantCulture).Date;
-            var end = DateTime.Parse(query["endDate"].ToString(), CultureInfo.InvariantCulture).Date;
+            var (start, end) = Period();
             var days = new List<JsonNode>();
             for (var d = start; d <= end; d = d.AddDays(1))
             {

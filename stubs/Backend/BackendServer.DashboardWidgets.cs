@@ -93,7 +93,7 @@ namespace MidaTo.Backend
         [Route("GET", "/Widget/Forms")]
         private JsonNode GetProcessedFormsWidget(string path, JsonNode body)
         {
-            var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+            var monday = ThisMonday();
             var forms = SubmittedForms().ToList();
             var weeks = Enumerable.Range(0, 4).Select(w => monday.AddDays(7 * (w - 3))).Select(week =>
             {
@@ -115,7 +115,7 @@ namespace MidaTo.Backend
         [Route("GET", "/Widget/TransportedByMeThisWeek")]
         private JsonNode GetTransportedWidget(string path, JsonNode body)
         {
-            var start = path.EndsWith("Today", StringComparison.OrdinalIgnoreCase) ? DateTime.Today : DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+            var start = path.EndsWith("Today", StringComparison.OrdinalIgnoreCase) ? DateTime.Today : ThisMonday();
             var end = path.EndsWith("Today", StringComparison.OrdinalIgnoreCase) ? start.AddDays(1) : start.AddDays(7);
             var transported = (Stored("/Transportations") ?? new JsonArray()).OfType<JsonObject>()
                 .Where(t => DayOf(t) >= start && DayOf(t) < end).ToList();
@@ -190,6 +190,14 @@ namespace MidaTo.Backend
             var query = CurrentRequest.Value.Query;
             return (DateTime.Parse(query["startDate"].ToString(), CultureInfo.InvariantCulture).Date,
                 DateTime.Parse(query["endDate"].ToString(), CultureInfo.InvariantCulture).Date);
+        }
+
+        /// <summary>
+        /// The Monday that starts this week.
+        /// </summary>
+        private static DateTime ThisMonday()
+        {
+            return DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
         }
 
         private IEnumerable<JsonObject> WorkHours()

@@ -455,49 +455,41 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// A finger held on the view with the given id name until it is a long press, then lifted. The touch goes its way
-        /// as on a phone: each group around the view may take it (OnInterceptTouchEvent), then the view, then, back up,
-        /// the first group whose OnTouchEvent takes it; that one gets the rest of the gesture.
+        /// A finger held on the view with the given id name until it is a long press, then lifted.
         /// </summary>
         public static void LongPress(string id)
         {
-            ApplicationHost.Invoke(() =>
-            {
-                LayOutScreen();
-                var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
-                var around = new List<ViewGroup>();
-                for (var parent = view.Parent as ViewGroup; parent != null; parent = parent.Parent as ViewGroup)
-                {
-                    around.Insert(0, parent);
-                }
-
-                var down = MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0);
-                var stop = around.FindIndex(g => g.OnInterceptTouchEvent(down));
-                View taker = stop < 0 && view.DispatchTouchEvent(down) ? view : null;
-                for (int i = (stop < 0 ? around.Count : stop + 1) - 1; i >= 0 && taker == null; i--)
-                {
-                    taker = around[i].OnTouchEvent(down) ? around[i] : null;
-                }
-
-                var up = MotionEvent.Obtain(0, 600, MotionEventActions.Up, 0, 0, 0);
-                if (taker == view)
-                {
-                    view.DispatchTouchEvent(up);
-                }
-                else
-                {
-                    taker?.OnTouchEvent(up);
-                }
-            });
-            WaitUntilSettled();
+            Gesture(id, 2, (view, target, n) => MotionEvent.Obtain(0, n * 600, n == 0 ? MotionEventActions.Down : MotionEventActions.Up, 0, 0, 0));
         }
 
         /// <summary>
         /// A finger put on the view with the given id name at (X1, Y1) of it, moved in a few steps to (X2, Y2) and lifted
-        /// there (a tablet dashboard's widget moved to another cell by its move icon). The touch goes its way as in
-        /// LongPress; each group gets the points in its own place (the view's and its parents' left and top edges added).
+        /// there (a tablet dashboard's widget moved to another cell by its move icon). Each group gets the points in its
+        /// own place (the view's and its parents' left and top edges added).
         /// </summary>
         public static void Drag(string id, float x1, float y1, float x2, float y2)
+        {
+            Gesture(id, 5, (view, target, step) =>
+            {
+                float x = x1 + (x2 - x1) * step / 4, y = y1 + (y2 - y1) * step / 4;
+                for (var v = view; v != target; v = (View)v.Parent)
+                {
+                    x += v.Left - ((View)v.Parent).ScrollX;
+                    y += v.Top - ((View)v.Parent).ScrollY;
+                }
+
+                var action = step == 0 ? MotionEventActions.Down : step == 4 ? MotionEventActions.Up : MotionEventActions.Move;
+                return MotionEvent.Obtain(0, step * 20, action, x, y, 0);
+            });
+        }
+
+        /// <summary>
+        /// A finger's gesture of <paramref name="count"/> events on the view with the given id name, the screen laid out
+        /// first. The first event goes its way as on a phone: each group around the view may take it
+        /// (OnInterceptTouchEvent), then the view, then, back up, the first group whose OnTouchEvent takes it; that one gets
+        /// the rest. <paramref name="at"/> gives the n-th event for a target, from the view the finger is on.
+        /// </summary>
+        private static void Gesture(string id, int count, Func<View, View, int, MotionEvent> at)
         {
             ApplicationHost.Invoke(() =>
             {
@@ -509,28 +501,16 @@ namespace MidaTo.Device
                     around.Insert(0, parent);
                 }
 
-                MotionEvent At(View target, int step, MotionEventActions action)
-                {
-                    float x = x1 + (x2 - x1) * step / 4, y = y1 + (y2 - y1) * step / 4;
-                    for (var v = view; v != target; v = (View)v.Parent)
-                    {
-                        x += v.Left - ((View)v.Parent).ScrollX;
-                        y += v.Top - ((View)v.Parent).ScrollY;
-                    }
-
-                    return MotionEvent.Obtain(0, step * 20, action, x, y, 0);
-                }
-
-                var stop = around.FindIndex(g => g.OnInterceptTouchEvent(At(g, 0, MotionEventActions.Down)));
-                View taker = stop < 0 && view.DispatchTouchEvent(At(view, 0, MotionEventActions.Down)) ? view : null;
+                var stop = around.FindIndex(g => g.OnInterceptTouchEvent(at(view, g, 0)));
+                View taker = stop < 0 && view.DispatchTouchEvent(at(view, view, 0)) ? view : null;
                 for (int i = (stop < 0 ? around.Count : stop + 1) - 1; i >= 0 && taker == null; i--)
                 {
-                    taker = around[i].OnTouchEvent(At(around[i], 0, MotionEventActions.Down)) ? around[i] : null;
+                    taker = around[i].OnTouchEvent(at(view, around[i], 0)) ? around[i] : null;
                 }
 
-                for (int step = 1; step <= 4 && taker != null; step++)
+                for (int n = 1; n < count && taker != null; n++)
                 {
-                    var e = At(taker, step, step == 4 ? MotionEventActions.Up : MotionEventActions.Move);
+                    var e = at(view, taker, n);
                     if (taker == view)
                     {
                         view.DispatchTouchEvent(e);
