@@ -75,12 +75,8 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void OnATabletTheWidgetsShowTheRegisteredHours()
         {
-            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            using (var app = SignedIn(user: "worker", password: "worker123", screen: Tablet))
             {
-                app.Execute("tap loginButton");
-                app.Execute("type usernameEditText worker");
-                app.Execute("type passwordEditText worker123");
-                app.Execute("tap loginButton");
                 var dashboard = app.Screen();
                 Assert.Contains("#firstValueTextView \"0\"", dashboard);
                 Assert.Contains("#TitleTextView \"" + AppOnDevice.Text("MyShortcuts") + "\"", dashboard);
@@ -106,12 +102,8 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void ATabletWidgetReplacedByAnotherStaysForTheNextLoad()
         {
-            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            using (var app = SignedIn(user: "worker", password: "worker123", screen: Tablet))
             {
-                app.Execute("tap loginButton");
-                app.Execute("type usernameEditText worker");
-                app.Execute("type passwordEditText worker123");
-                app.Execute("tap loginButton");
 
                 // A long press on the attestation widget shows its edit icons; its delete offers the widgets not shown.
                 app.Execute("longpress dashboard/5");
@@ -122,7 +114,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.DoesNotContain(AppOnDevice.Text("UnattestedHours"), dashboard);
             }
 
-            using (var again = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            using (var again = Start(Tablet))
             {
                 var dashboard = again.Screen();
                 Assert.Contains("#secondTitleTextView \"" + AppOnDevice.Text("MovedByMe") + "\"", dashboard);
@@ -133,12 +125,8 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void ATabletWidgetDraggedOntoAnotherCellSwapsPlacesForTheNextLoad()
         {
-            using (var app = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            using (var app = SignedIn(user: "worker", password: "worker123", screen: Tablet))
             {
-                app.Execute("tap loginButton");
-                app.Execute("type usernameEditText worker");
-                app.Execute("type passwordEditText worker123");
-                app.Execute("tap loginButton");
 
                 // The registered hours (first cell of 1280 px) dropped back on its own cell sends nothing.
                 app.Execute("longpress dashboard/0");
@@ -151,7 +139,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(new[] { 111, 101, 115 }, Server.Stored("/WidgetList").Take(3).Select(w => (int)w["Id"]));
             }
 
-            using (var again = AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600"))
+            using (var again = Start(Tablet))
             {
                 Assert.Matches("#dashboard\\s+\\S+\\s+\\S+\\s+\\S+ #titleTextView \"" + AppOnDevice.Text("WorkhourSummaryPerProject") + "\"", again.Screen());
             }

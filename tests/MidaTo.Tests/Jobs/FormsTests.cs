@@ -1,9 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
-    using System;
     using System.Linq;
     using System.Text.Json.Nodes;
-    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
@@ -121,36 +119,10 @@ namespace MidaTo.Tests.Jobs
             if (!app.Screen().Contains("#txtTitle \"" + item + "\""))
             {
                 // The group opens on a tap and stays open until tapped again.
-                app.Execute("tap leftDrawer " + MenuRow(app.Screen(), "Forms"));
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Forms"));
             }
 
-            app.Execute("tap leftDrawer " + MenuRow(app.Screen(), item));
-        }
-
-        /// <summary>
-        /// The row of the left menu that shows <paramref name="name"/>.
-        /// </summary>
-        private static int MenuRow(string screen, string name)
-        {
-            var lines = screen.Split('\n');
-            var start = Array.FindIndex(lines, l => l.Contains("#leftDrawer"));
-            var indent = lines[start].Length - lines[start].TrimStart().Length;
-            var row = -1;
-            for (int i = start + 1; i < lines.Length && lines[i].Length - lines[i].TrimStart().Length > indent; i++)
-            {
-                var match = Regex.Match(lines[i], @"^\s*\[(\d+)\]");
-                if (match.Success)
-                {
-                    row = int.Parse(match.Groups[1].Value);
-                }
-
-                if (lines[i].Contains("\"" + name + "\""))
-                {
-                    return row;
-                }
-            }
-
-            throw new InvalidOperationException("no menu row " + name + ":\n" + screen);
+            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", item));
         }
     }
 }

@@ -50,19 +50,25 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Starts the app over the test's data folder.
+        /// The device's screen size for a start on a tablet.
         /// </summary>
-        protected virtual AppOnDevice Start()
+        protected const string Tablet = "2560x1600";
+
+        /// <summary>
+        /// Starts the app over the test's data folder, on a phone or on the screen given.
+        /// </summary>
+        protected AppOnDevice Start(string screen = null)
         {
-            return AppOnDevice.Start(DeviceFolder, Server.Url);
+            return AppOnDevice.Start(DeviceFolder, Server.Url, screen);
         }
 
         /// <summary>
-        /// A first start, past the promo, signed in as the demo user or the one given (the password remembered if asked).
+        /// A first start, past the promo, signed in as the demo user or the one given (the password remembered if asked),
+        /// on a phone or on the screen given.
         /// </summary>
-        protected AppOnDevice SignedIn(bool rememberPassword = false, string user = "demo", string password = "demo123")
+        protected AppOnDevice SignedIn(bool rememberPassword = false, string user = "demo", string password = "demo123", string screen = null)
         {
-            var app = Start();
+            var app = Start(screen);
             app.Execute("tap loginButton");
             app.Execute("type usernameEditText " + user);
             app.Execute("type passwordEditText " + password);

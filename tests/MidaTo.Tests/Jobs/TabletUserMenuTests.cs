@@ -12,18 +12,10 @@ namespace MidaTo.Tests.Jobs
     [Collection("Device")]
     public sealed class TabletUserMenuTests : MenuJobTests
     {
-        /// <summary>
-        /// Starts the app on a tablet's screen.
-        /// </summary>
-        protected override AppOnDevice Start()
-        {
-            return AppOnDevice.Start(DeviceFolder, Server.Url, "2560x1600");
-        }
-
         [Fact]
         public void TheProfileIsSavedAndTheSummaryBesideItShowsIt()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(screen: Tablet))
             {
                 OpenUserMenuItem(app, "My profile");
                 Assert.Contains("#TabletProfile_Username \"Demo User\"", app.Screen());
@@ -48,7 +40,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void TheRegistrationReminderIsKeptByTheServer()
         {
-            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            using (var app = SignedIn(user: "foreman", password: "foreman123", screen: Tablet))
             {
                 OpenUserMenuItem(app, "Settings");
                 Assert.Contains("#registrationReminderSwitchButton [ ]", app.Screen());
@@ -67,7 +59,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void TheNewsPageShowsTheArticleBesideTheListOfCompanyOrMidaToNews()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(screen: Tablet))
             {
                 OpenUserMenuItem(app, "Company news");
                 app.Execute("tap News_NewsListView " + Row(app, "News_NewsListView", "Christmas lunch"));
@@ -87,7 +79,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void TheDefaultWeekIsSavedAndSummedUpBesideIt()
         {
-            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            using (var app = SignedIn(user: "foreman", password: "foreman123", screen: Tablet))
             {
                 OpenUserMenuItem(app, "Default working hours");
 
@@ -110,7 +102,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void ThePopupChangesTheCompanyAndTheDashboardShowsIt()
         {
-            using (var app = SignedIn(user: "anna", password: "anna123"))
+            using (var app = SignedIn(user: "anna", password: "anna123", screen: Tablet))
             {
                 OpenUserMenuItem(app, "Change company");
                 app.Execute("tap CompaniesListView " + Row(app, "CompaniesListView", "North Company"));
