@@ -18,25 +18,11 @@ namespace MidaTo.Tests.Jobs
         {
             using (var app = SignedIn())
             {
-                OpenMenuItem(app, "Forms", "New form");
-                app.Execute("tap listView 0");
-                app.Execute("tap listView/listView 2");
-                app.Execute("type dynamicSection/value Loose railing");
-                app.Execute("tap projectSection/stack_row_view");
-                app.Execute("tap listView 1");
-                app.Execute("tap saveTemporaryButton");
-                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormTemporarilySaved") + "\"");
-                WaitForToasterToClose(app);
+                SaveADraft(app);
                 var draft = Server.Stored("/Forms").OfType<JsonObject>().Single();
                 Assert.True((bool)draft["TemporarilySaved"]);
 
-                app.Execute("tap menu_sector");
-                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Form drafts"));
-                Assert.Contains("#txt_form_name \"Bridge repair\"", app.Screen());
-                app.Execute("tap listView 0");
-                Assert.Contains("#txt_item_caption \"Site inspection\"", app.Screen());
-                app.Execute("tap forms_list_view 1");
-                Assert.Contains("#value \"Loose railing\"", app.Screen());
+                OpenTheDraft(app);
 
                 // The required answer emptied: the app's message, and the draft stays a draft.
                 app.Execute("type dynamicSection/value ");
@@ -66,22 +52,9 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => s.Contains("#yesButton"), 30);
                 app.Execute("tap yesButton");
 
-                OpenMenuItem(app, "Forms", "New form");
-                app.Execute("tap listView 0");
-                app.Execute("tap listView/listView 2");
-                app.Execute("type dynamicSection/value Loose railing");
-                app.Execute("tap projectSection/stack_row_view");
-                app.Execute("tap listView 1");
-                app.Execute("tap saveTemporaryButton");
-                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormTemporarilySaved") + "\"");
-                WaitForToasterToClose(app);
+                SaveADraft(app);
 
-                app.Execute("tap menu_sector");
-                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Form drafts"));
-                Assert.Contains("#txt_form_name \"Bridge repair\"", app.Screen());
-                app.Execute("tap listView 0");
-                app.Execute("tap forms_list_view 1");
-                Assert.Contains("#value \"Loose railing\"", app.Screen());
+                OpenTheDraft(app);
                 app.Execute("type dynamicSection/value Railing fixed");
                 app.Execute("tap saveButton");
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\"");
@@ -95,6 +68,36 @@ namespace MidaTo.Tests.Jobs
                 Assert.True((bool)sent["Offline"]);
                 Assert.Contains(sent["Elements"].AsArray(), e => e["TextBoxValue"]?.ToString() == "Railing fixed");
             }
+        }
+
+        /// <summary>
+        /// A new form (Site inspection, for Bridge repair) answered "Loose railing" and saved for later.
+        /// </summary>
+        private static void SaveADraft(AppOnDevice app)
+        {
+            OpenMenuItem(app, "Forms", "New form");
+            app.Execute("tap listView 0");
+            app.Execute("tap listView/listView 2");
+            app.Execute("type dynamicSection/value Loose railing");
+            app.Execute("tap projectSection/stack_row_view");
+            app.Execute("tap listView 1");
+            app.Execute("tap saveTemporaryButton");
+            WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormTemporarilySaved") + "\"");
+            WaitForToasterToClose(app);
+        }
+
+        /// <summary>
+        /// Form drafts, the project's list, the draft: it opens with its answer.
+        /// </summary>
+        private static void OpenTheDraft(AppOnDevice app)
+        {
+            app.Execute("tap menu_sector");
+            app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Form drafts"));
+            Assert.Contains("#txt_form_name \"Bridge repair\"", app.Screen());
+            app.Execute("tap listView 0");
+            Assert.Contains("#txt_item_caption \"Site inspection\"", app.Screen());
+            app.Execute("tap forms_list_view 1");
+            Assert.Contains("#value \"Loose railing\"", app.Screen());
         }
     }
 }
