@@ -218,11 +218,7 @@ namespace MidaTo.Device
                         return string.Empty;
                     case "location":
                         // The user switches the phone's location on or off; the system tells the app with PROVIDERS_CHANGED.
-                        ApplicationHost.Invoke(() =>
-                        {
-                            global::Android.Locations.LocationManager.SetLocationEnabled(parts.Length > 1 && parts[1] == "on");
-                            ApplicationHost.Application.SendBroadcast(new Intent("android.location.PROVIDERS_CHANGED"));
-                        });
+                        ApplicationHost.Invoke(() => global::Android.Locations.LocationManager.SetLocationEnabled(parts.Length > 1 && parts[1] == "on"));
                         WaitUntilSettled();
                         return string.Empty;
                     case "boot":

@@ -109,7 +109,6 @@ namespace Android.Gms.Common.Apis
                 .SetPositiveButton("OK", (sender, e) =>
                 {
                     Android.Locations.LocationManager.SetLocationEnabled(true);
-                    SendBroadcast(new Intent("android.location.PROVIDERS_CHANGED"));
                     Answer(Result.Ok);
                 })
                 .SetNegativeButton("No thanks", (sender, e) => Answer(Result.Canceled))

@@ -108,13 +108,15 @@ namespace Android.Locations
             }
         }
 
-        /// <summary>Turns the device's location on or off (IsProviderEnabled).</summary>
+        /// <summary>Turns the device's location on or off (IsProviderEnabled); the system tells the app with PROVIDERS_CHANGED.</summary>
         public static void SetLocationEnabled(bool on)
         {
             lock (Gate)
             {
                 enabled = on;
             }
+
+            Android.App.Application.Context.SendBroadcast(new Android.Content.Intent("android.location.PROVIDERS_CHANGED"));
         }
 
         /// <summary>The names of every provider.</summary>
