@@ -1,6 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
@@ -24,8 +25,9 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("\"Gravel 0-32 (t)\"", app.Screen());
                 app.Execute("type quantity/valueTextView 3");
 
-                // A second line from the supplier catalogue: its category, then a search.
+                // A second line from the supplier catalogue: its category, then a search. With two lines, each offers its delete.
                 app.Execute("tap add_commodity_relative_layout");
+                Assert.Equal(2, Regex.Matches(app.Screen(), "#deleteIcon").Count);
                 app.Execute("tap category/stack_row_view");
                 app.Execute("tap listView " + Row(app, "listView", "FenvarixVvs"));
                 app.Execute("tap goods/stack_row_view");

@@ -1,6 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
@@ -20,6 +21,11 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap commoditySection/stack_row_view");
                 Assert.Contains("\"Asphalt AB 11 (t)\"", app.Screen());
                 app.Execute("type amountSection/valueTextView 25");
+
+                // A second line offers each line's delete; the second is deleted again.
+                app.Execute("tap AddCommodityRelativeLayout");
+                Assert.Equal(2, Regex.Matches(app.Screen(), "#iconDelete").Count);
+                app.Execute("tap iconDelete");
                 app.Execute("tap SaveButton");
                 app.Execute("type fuelSection/valueEditText 14");
                 app.Execute("type durationSection/valueEditText 6");
