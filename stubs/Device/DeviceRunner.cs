@@ -43,6 +43,7 @@ namespace MidaTo.Device
 
             ApplicationHost.DataDirectory = dataFolder;
             Resources.ResourcesFolder = FindResourcesFolder();
+            Resources.AssetsFolder = Path.Combine(Path.GetDirectoryName(Resources.ResourcesFolder), "Assets");
             Resources.ResourceClass = typeof(global::MidaTo.Android.Resource);
             if (!string.IsNullOrEmpty(serverUrl))
             {

@@ -1,7 +1,7 @@
 // Stand-in for the Android platform (Xamarin.Android binding): Android.Webkit (WebView, WebViewClient,
 // WebSettings, IValueCallback). Nothing is rendered and no script runs: a load
-// records its URL or data and tells the client the page started and finished, as messages of the UI thread;
-// a script evaluates to "null".
+// records its URL or data (an asset URL, file:///android_asset/…, the app's asset, or the error page of a missing
+// one) and tells the client the page started and finished, as messages of the UI thread; a script evaluates to "null".
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -120,6 +120,7 @@ namespace Android.Webkit
     public partial class WebView : ViewGroup
     {
         private readonly Dictionary<string, Java.Lang.Object> interfaces = new Dictionary<string, Java.Lang.Object>();
+        private const string AssetUrl = "file:///android_asset/";
         private WebViewClient client;
 
         /// <summary>Creates a web view.</summary>
@@ -152,7 +153,7 @@ namespace Android.Webkit
         /// <summary>The URL of the page (or the base URL of the data) loaded last.</summary>
         public string Url { get; private set; }
 
-        /// <summary>The data loaded last (LoadData, LoadDataWithBaseURL), or null.</summary>
+        /// <summary>The data loaded last (LoadData, LoadDataWithBaseURL, an asset's page), or null.</summary>
         internal string Data { get; private set; }
 
         /// <summary>The title of the page.</summary>
@@ -175,6 +176,11 @@ namespace Android.Webkit
 
         private void Load(string url, string data)
         {
+            if (data == null && url != null && url.StartsWith(AssetUrl, StringComparison.Ordinal))
+            {
+                data = Asset(url);
+            }
+
             Url = url;
             Data = data;
             Progress = 0;
@@ -184,6 +190,24 @@ namespace Android.Webkit
                 Progress = 100;
                 client?.OnPageFinished(this, url);
             });
+        }
+
+        /// <summary>
+        /// The page of an asset URL: the app's asset, or, where the app has none, the error page a phone shows.
+        /// </summary>
+        private string Asset(string url)
+        {
+            try
+            {
+                using (var reader = new System.IO.StreamReader(Context.Assets.Open(Uri.UnescapeDataString(url.Substring(AssetUrl.Length).Split('?', '#')[0]))))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                return "<html><body><h2>Webpage not available</h2><p>The webpage at " + url + " could not be loaded because:</p><p>net::ERR_FILE_NOT_FOUND</p></body></html>";
+            }
         }
 
         /// <summary>Loads a URL.</summary>

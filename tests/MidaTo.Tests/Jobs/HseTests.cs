@@ -289,7 +289,9 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenMenuItem(app, "Deviations", "HSE handbook");
                 Assert.Equal("HandbookMainPage", app.Activity());
+                Assert.Contains("#webView url=\"file:///android_asset/Handbook/handbookTemplate.html\"", app.Screen());
                 app.SetOnline(false);
+                app.Execute("tap menuSector");
                 var screen = app.Screen();
                 Assert.Contains("#name_main_text \"Personal protective equipment\"", screen);
                 Assert.Contains("#footerLeftArrow (disabled)", screen);
@@ -302,8 +304,15 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#name_main_text \"Crane lifts\"", screen);
                 Assert.Contains("#name_main_text \"Lifting operations\"", screen);
                 Assert.DoesNotContain("#name_main_text \"Personal protective equipment\"", screen);
-                app.Execute("tap tableOfContentRV " + Row(app, "tableOfContentRV", "Crane lifts"));
+                app.Execute("tap tableOfContentRV 1");
                 Assert.Contains("#footerRightArrow (disabled)", app.Screen());
+                Assert.False(app.Shows("tableOfContentRV"));
+
+                // The back key closes the drawer, not the handbook.
+                app.Execute("tap menuSector");
+                app.Execute("back");
+                Assert.False(app.Shows("tableOfContentRV"));
+                Assert.Equal("HandbookMainPage", app.Activity());
 
                 app.Execute("tap footerChangeLog");
                 screen = app.Screen();
