@@ -259,6 +259,12 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("fieldProject", screen);
                 Assert.Contains("#valueTextView \"Bridge repair\"", screen);
                 Assert.Contains("#valueTextView \"Kari Nordmann\\nExcavator CAT 320\\n\"", screen);
+
+                // A planned day without resources shows none.
+                app.Execute("tap closeButton");
+                app.Execute("tap workHoursWorkPlanPage_ValuesList 1");
+                Assert.Contains("#valueTextView \"Road works\"", app.Screen());
+                Assert.DoesNotContain("Kari Nordmann", app.Screen());
             }
         }
 
