@@ -22,6 +22,7 @@ namespace MidaTo.Tests.Jobs
                 var page = app.Screen();
                 Assert.Contains("#font_size_normal_radio_button [x]", page);
                 Assert.DoesNotContain("#registrationReminderSwitchButton", page);
+                Assert.DoesNotContain("#settings_notifications_switch_button", page);
 
                 app.Execute("gps 59.91 10.75");
                 app.Execute("tap font_size_large_radio_button");
