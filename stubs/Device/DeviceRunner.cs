@@ -160,7 +160,7 @@ namespace MidaTo.Device
                         return string.Empty;
                     case "back":
                         ApplicationHost.Invoke(() => ApplicationHost.Back());
-                        ApplicationHost.WaitForIdle();
+                        WaitUntilSettled();
                         return string.Empty;
                     case "home":
                         // The user leaves the app with the home key and opens it again.
