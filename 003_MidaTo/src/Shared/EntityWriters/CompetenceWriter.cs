@@ -14,8 +14,8 @@ namespace MidaTo.Shared.EntityWriters
         }
 
         /// <summary>
-        /// The stringBuilder argument is ignored. Category and all three dates have to be set,
-        /// because a null Category or date throws here.
+        /// The stringBuilder argument is ignored. Category and the completion date have to be set
+        /// (the rules check both); an expiry or notification date not set is written as null.
         /// </summary>
         public override string Write(ref StringBuilder stringBuilder)
         {
@@ -32,19 +32,32 @@ namespace MidaTo.Shared.EntityWriters
             writer.WriteValue(ref sb, item.Comment);
 
             writer.WritePropertyName(ref sb, "CompletionDate");
-            // DateTime values go through the writer's overload, which writes them in the invariant
-            // culture without quotes, so the result is not a JSON string.
-            writer.WriteValue(ref sb, item.CompletionDate.Value);
+            WriteDate(item.CompletionDate);
 
             writer.WritePropertyName(ref sb, "ExpirationDate");
-            writer.WriteValue(ref sb, item.ExpiryDate.Value);
+            WriteDate(item.ExpiryDate);
 
             writer.WritePropertyName(ref sb, "NotificationDate");
-            writer.WriteValue(ref sb, item.NotifyDate.Value);
+            WriteDate(item.NotifyDate);
 
             writer.EndObject(ref sb);
 
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// A date as a JSON string (yyyy-MM-ddTHH:mm:ss), or null when it is not set.
+        /// </summary>
+        private void WriteDate(System.DateTime? date)
+        {
+            if (date.HasValue)
+            {
+                writer.WriteValue(ref sb, date.Value.ToString("s", System.Globalization.CultureInfo.InvariantCulture));
+            }
+            else
+            {
+                writer.WriteNull(ref sb);
+            }
         }
     }
 }

@@ -312,8 +312,14 @@ namespace MidaTo.Shared.ViewModels
 
             ValidationResult validation = null;
 
-            // The validation result is not checked here; the save goes ahead either way.
             RegistrationRules.Instance.Validate(ref validation, ref this.currentItem);
+            if (!validation.Valid)
+            {
+                saveResult.StatusCode = HttpStatusCode.NotAcceptable;
+                saveResult.Title = StringService.Warning;
+                saveResult.Error = validation.Error;
+                return saveResult;
+            }
 
             return await DataManager.SaveCompetenceAsync(this.currentItem);
         }
