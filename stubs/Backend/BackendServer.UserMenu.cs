@@ -7,7 +7,9 @@
 // working hours as kept by PUT /WorkhourSuggestion (the standard wage id the app sends becomes that wage of
 // /Wages, an unnamed one when it names none), or before the first save the seed
 // data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json. GET /Competence?offset&limit
-// answers that page of the competences (seed data/Competence.json, or what is kept there).
+// answers that page of the competences (seed data/Competence.json, or what is kept there); POST /Competence keeps
+// the competence of that Id (a new one without) with the category id, comment and dates the app sends, under the
+// names the list answers them by.
 namespace MidaTo.Backend
 {
     using System.Linq;
@@ -118,6 +120,35 @@ namespace MidaTo.Backend
 
             var all = (Read(path) as JsonArray)?.Select(c => c?.DeepClone()) ?? Enumerable.Empty<JsonNode>();
             return new JsonArray(all.Skip(offset).Take(limit).ToArray());
+        }
+
+        /// <summary>
+        /// POST /Competence: keeps the competence the app saves (CompetenceWriter's keys) in the list GET /Competence reads.
+        /// </summary>
+        [Route("POST", "/Competence")]
+        private JsonNode SaveCompetence(string path, JsonNode body)
+        {
+            lock (gate)
+            {
+                var list = Read(path) as JsonArray ?? new JsonArray();
+                var id = body["Id"]?.ToString();
+                var competence = list.OfType<JsonObject>().FirstOrDefault(c => !string.IsNullOrEmpty(id) && c["Id"]?.ToString() == id);
+                if (competence == null)
+                {
+                    competence = new JsonObject { ["Id"] = System.Guid.NewGuid().ToString(), ["Documents"] = new JsonArray() };
+                    list.Add(competence);
+                }
+
+                competence["CategoryId"] = body["CategoryId"]?.DeepClone();
+                competence["Comment"] = body["Comment"]?.DeepClone();
+                competence["Completed"] = body["CompletionDate"]?.DeepClone();
+                competence["Expire"] = body["ExpirationDate"]?.DeepClone();
+                competence["Notification"] = body["NotificationDate"]?.DeepClone();
+                store[Key(path)] = list;
+                Save();
+                Changed(path);
+                return competence.DeepClone();
+            }
         }
     }
 }
