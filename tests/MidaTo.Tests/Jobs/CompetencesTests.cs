@@ -1,16 +1,19 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System.Linq;
+    using System.Text.Json.Nodes;
     using Xunit;
 
     /// <summary>
-    /// View my competences (user menu, item 12500): the server's list (GET /Competence?offset&amp;limit) with
-    /// completion and expiry dates, and one competence opened with its category and comment.
+    /// View and maintain my competences (user menu, item 12500): the server's list (GET /Competence?offset&amp;limit) with
+    /// completion and expiry dates, and one competence opened with its category and comment, edited and saved
+    /// (POST /Competence).
     /// </summary>
     [Collection("Device")]
     public sealed class CompetencesTests : MenuJobTests
     {
         [Fact]
-        public void TheCompetencesAreListedAndOneOpensWithItsDetails()
+        public void TheCompetencesAreListedAndOneIsOpenedEditedAndSaved()
         {
             using (var app = SignedIn())
             {
@@ -25,7 +28,31 @@ namespace MidaTo.Tests.Jobs
                 var details = app.Screen();
                 Assert.Contains("#NameTextView \"First aid course\"", details);
                 Assert.Contains("#field_value_tv \"10.03.2027\"", details);
-                Assert.Contains("#field_value_tv \"Red Cross, 16 hours\"", details);
+                Assert.Contains("#midatoedittext_value \"Red Cross, 16 hours\"", details);
+
+                // A changed comment left unsaved: back asks first, and "no" stays on the page.
+                app.Execute("type CompetenceDetailsCommentSection/midatoedittext_value Red Cross, renewed");
+                app.Execute("back");
+                WaitFor(app, "#message \"" + AppOnDevice.Text("RegisterNotSaved") + "\"");
+                app.Execute("tap button2");
+
+                // Its category is only named by the list: saved without one picked, nothing is sent.
+                app.Execute("tap CompetenceDetailsSaveButton");
+                WaitFor(app, "#message \"" + string.Format(AppOnDevice.Text("CannotBeEmpty"), AppOnDevice.Text("Category")) + "\"");
+                app.Execute("tap button1");
+                Assert.Null(Server.Stored("/Competence"));
+
+                app.Execute("tap CompetenceDetailsCategoryFieldSelectView/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "Competence Category 3"));
+                app.Execute("tap CompetenceDetailsSaveButton");
+
+                WaitFor(app, "#competence_overview_list_name \"First aid course\"");
+                var kept = Server.Stored("/Competence").OfType<JsonObject>().Single(c => (string)c["Competence"] == "First aid course");
+                Assert.Equal("Red Cross, renewed", (string)kept["Comment"]);
+                Assert.Equal(3, (int)kept["CategoryId"]);
+
+                app.Execute("tap listView " + Row(app, "listView", "First aid course"));
+                Assert.Contains("#midatoedittext_value \"Red Cross, renewed\"", app.Screen());
             }
         }
     }
