@@ -131,16 +131,21 @@ namespace MidaTo.Android.Pages.Mobile.CompetenceOverview
 				return;
 			}
 
-			IList<INamed> categories = viewModel.Categories.Cast<INamed>().ToList();
+			// The picked position is one of the categories shown, which the search narrows.
+			IList<INamed> shown = viewModel.Categories.Cast<INamed>().ToList();
 
 			Action<int> handleResult = position =>
 			{
-				source.Category = viewModel.Categories[position];
+				source.Category = (CompetenceCategory)shown[position];
 			};
 
-			SearchTermCallback searchTerm = value => categories;
+			SearchTermCallback searchTerm = value =>
+			{
+				shown = viewModel.Categories.Where(c => string.IsNullOrEmpty(value) || c.Name.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0).Cast<INamed>().ToList();
+				return shown;
+			};
 
-			var adapter = new UniversalSelectAdapter(Activity, categories, Resource.Layout.universalselect_page_list_item) { SelectedId = source.Category != null ? source.Category.Id : -1 };
+			var adapter = new UniversalSelectAdapter(Activity, shown, Resource.Layout.universalselect_page_list_item) { SelectedId = source.Category != null ? source.Category.Id : -1 };
 
 			NavigationManager.ForwardToUniversalSelectPage(handleResult, adapter, searchTerm, null, null, viewModel, null, LocalizationManager.Translate("Category"), null);
 		}
