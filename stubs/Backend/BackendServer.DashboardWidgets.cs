@@ -200,11 +200,6 @@ namespace MidaTo.Backend
             return DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
         }
 
-        private IEnumerable<JsonObject> WorkHours()
-        {
-            return (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>();
-        }
-
         private IEnumerable<JsonObject> SubmittedForms()
         {
             return (Stored("/Forms") ?? new JsonArray()).OfType<JsonObject>()

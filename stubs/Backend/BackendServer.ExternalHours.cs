@@ -1,5 +1,5 @@
 // Stand-in for the app's backend (the MobileAPI server) and its SMS gateway, external approval of hours: GET
-// /forapprove answers the kept work hours of a project and period not yet approved (WHItem); POST
+// /forapprove answers the signed-in user's kept work hours of a project and period not yet approved (WHItem); POST
 // /verificationcode/sendsms makes a code for a mobile number, keeps it and "sends" it by writing it to the log,
 // answering the code's id; POST/PUT /ExternalApprover keeps an approver whose code is the one sent under its
 // id (a wrong code is refused) and answers its id; GET /ExternalApprover?projectId answers the project's
@@ -33,7 +33,7 @@ namespace MidaTo.Backend
             var subProject = query.ContainsKey("SubProjects") ? int.Parse(query["SubProjects"].ToString(), CultureInfo.InvariantCulture) : 0;
             var user = RequestUser();
             var hours = new JsonArray();
-            foreach (var item in (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            foreach (var item in WorkHours())
             {
                 DateTime.TryParse(item["Date"]?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var day);
                 if (item["Project"]?["Id"]?.GetValue<int>() != project || day.Date < from || day.Date > to

@@ -1,5 +1,5 @@
 // Stand-in for the app's backend (the MobileAPI server), the hour bank: the hours a registration puts in the
-// bank (HoursToHourBank of a kept work hour) are its deposits. GET /HourBankTransactions?from&to answers the
+// bank (HoursToHourBank of the signed-in user's kept work hour) are its deposits. GET /HourBankTransactions?from&to answers the
 // deposits of that period (Transaction: WourhourId, TransactionType, Date, TimeFrom, TimeTo, Project, SubProject,
 // Wage, Amount in hours); GET /HourBankUserStatus the balance: the user's initial balance (seed
 // HourBankUserStatus.json) plus all deposits, and what may still be deposited or withdrawn within the limits
@@ -51,11 +51,11 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
-        /// The kept work hours of a period that put hours in the bank, as transactions.
+        /// The signed-in user's kept work hours of a period that put hours in the bank, as transactions.
         /// </summary>
         private IEnumerable<JsonNode> Deposits(DateTime from, DateTime to)
         {
-            foreach (var item in (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            foreach (var item in WorkHours())
             {
                 TimeSpan.TryParse(item["HoursToHourBank"]?.ToString(), CultureInfo.InvariantCulture, out var hours);
                 DateTime.TryParse(item["Date"]?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var day);

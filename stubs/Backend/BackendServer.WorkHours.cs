@@ -2,10 +2,12 @@
 // registration the app writes (WorkhourItemWriter: ProjectId, WorkDescriptionId, Type as an id …) in the
 // shape the app reads back (WorkhourItem: Project, WorkDescription, Type as objects), taken from the
 // reference lists the server holds, and answers WorkhourItemSaveResult {Id: 1000, Message, WorkHour: [item]}.
-// GET /WorkHour and /WorkHour/{id} then return what is kept; DELETE /WorkHour/{id} removes it.
+// Each is kept with its worker (WorkerId, the signed-in user's); GET /WorkHour then returns the signed-in user's own,
+// /WorkHour/{id} the one kept; DELETE /WorkHour/{id} removes it.
 namespace MidaTo.Backend
 {
     using System;
+    using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
     using System.Text.Json.Nodes;
@@ -46,6 +48,7 @@ namespace MidaTo.Backend
             Rename(item, "WageAdditions", "WageAddition");
             Rename(item, "UnitAdditions", "UnitAddition");
             Rename(item, "HoursToTimeBank", "HoursToHourBank");
+            item["WorkerId"] ??= RequestUser()["Id"]?.DeepClone();
             item["TimeTotal"] = Total(item).ToString("c", CultureInfo.InvariantCulture);
             item["Editable"] = true;
             LogWorkHourChange(item);
@@ -58,6 +61,24 @@ namespace MidaTo.Backend
                 ["WorkHour"] = new JsonArray(kept.DeepClone()),
                 ["SubsequentOptionsCount"] = 0,
             };
+        }
+
+        /// <summary>
+        /// GET /WorkHour?dateFrom&amp;dateTo: the signed-in user's kept work hours.
+        /// </summary>
+        [Route("GET", "/WorkHour")]
+        private JsonNode GetWorkHours(string path, JsonNode body)
+        {
+            return new JsonArray(WorkHours().Select(i => i.DeepClone()).ToArray());
+        }
+
+        /// <summary>
+        /// The kept work hours of the signed-in user (their WorkerId).
+        /// </summary>
+        private IEnumerable<JsonObject> WorkHours()
+        {
+            var worker = RequestUser()["Id"]?.ToString();
+            return (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>().Where(i => i["WorkerId"]?.ToString() == worker);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the app's backend (the MobileAPI server), the salary summary: GET /WorkhourSummary?dateFrom&dateTo
-// sums the worked time of the kept work hours of that period (dates as the app sends them, invariant culture)
+// sums the worked time of the signed-in user's kept work hours of that period (dates as the app sends them, invariant culture)
 // in two summaries, by wage (the registration's wage, else its work hour type, else normal hours) and by
 // project, in the shape the app reads (Summary: Name, Collection of WageSummaryItem: Id, Name, Value in hours).
 namespace MidaTo.Backend
@@ -26,7 +26,7 @@ namespace MidaTo.Backend
             var from = DateTime.Parse(query["dateFrom"].ToString(), CultureInfo.InvariantCulture).Date;
             var to = DateTime.Parse(query["dateTo"].ToString(), CultureInfo.InvariantCulture).Date;
             var normal = (Read("/WorkHourType") as JsonArray)?.OfType<JsonObject>().FirstOrDefault(t => IdOf(t) == 1);
-            var items = (Read("/WorkHour") as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+            var items = WorkHours()
                 .Where(i => DateTime.TryParse(i["Date"]?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) && day.Date >= from && day.Date <= to)
                 .ToList();
 

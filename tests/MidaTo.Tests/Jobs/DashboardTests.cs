@@ -1,6 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
     using System.Linq;
+    using System.Threading.Tasks;
     using Xunit;
 
     /// <summary>
@@ -15,8 +16,10 @@ namespace MidaTo.Tests.Jobs
     public sealed class DashboardTests : MenuJobTests
     {
         [Fact]
-        public void TheWeeksHoursShowTheRegistrationAndOpenTheSalarySummary()
+        public async Task TheWeeksHoursShowTheRegistrationAndOpenTheSalarySummary()
         {
+            // The demo user's hours are not the worker's: neither the week nor the summary counts them.
+            await RegisterElsewhereAsync(System.DateTime.Today, "07:00:00", "12:00:00");
             using (var app = SignedIn(user: "worker", password: "worker123"))
             {
                 var h = AppOnDevice.Text("H_Short");

@@ -531,10 +531,5 @@ namespace MidaTo.Tests.Jobs
                 Assert.True(saved.IsSuccessStatusCode);
             }
         }
-
-        private static StringContent Json(JsonNode node)
-        {
-            return new StringContent(node.ToJsonString(), Encoding.UTF8, "application/json");
-        }
     }
 }

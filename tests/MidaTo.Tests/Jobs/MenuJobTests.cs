@@ -3,6 +3,9 @@ namespace MidaTo.Tests.Jobs
     using System;
     using System.Diagnostics;
     using System.IO;
+    using System.Net.Http;
+    using System.Text;
+    using System.Text.Json.Nodes;
     using System.Threading;
     using System.Threading.Tasks;
     using MidaTo.Backend;
@@ -153,6 +156,50 @@ namespace MidaTo.Tests.Jobs
             }
 
             Assert.False(app.Shows("layoutToasterTxtHeader"));
+        }
+
+        /// <summary>
+        /// Registers hours on Bridge repair for a user (the demo user unless given) the way another client does: logs in
+        /// and posts the registration, the hours given put in the hour bank.
+        /// </summary>
+        protected async Task RegisterElsewhereAsync(DateTime date, string from, string to, string user = "demo", string password = "demo123", string toBank = "00:00:00")
+        {
+            using (var http = await SignedInClientAsync(user, password))
+            {
+                var saved = await http.PostAsync("/WorkHour", Json(new JsonObject
+                {
+                    ["Id"] = 0,
+                    ["Date"] = date.ToString("yyyy-MM-ddT00:00:00"),
+                    ["ProjectId"] = 11,
+                    ["WorkDescriptionId"] = 22,
+                    ["TimeFrom"] = from,
+                    ["TimeTo"] = to,
+                    ["Break"] = "00:00:00",
+                    ["HoursToTimeBank"] = toBank,
+                    ["Type"] = 0,
+                    ["IsAbsence"] = false,
+                }));
+                Assert.Equal(1000, (int)JsonNode.Parse(await saved.Content.ReadAsStringAsync())["Id"]);
+            }
+        }
+
+        /// <summary>
+        /// A client of the server signed in as a user (the demo user unless given), as another device is.
+        /// </summary>
+        protected async Task<HttpClient> SignedInClientAsync(string user = "demo", string password = "demo123")
+        {
+            var http = new HttpClient { BaseAddress = new Uri(Server.Url) };
+            var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = user, ["Password"] = password }));
+            http.DefaultRequestHeaders.Add("Token", (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"]);
+            return http;
+        }
+
+        /// <summary>
+        /// A JSON body.
+        /// </summary>
+        protected static StringContent Json(JsonNode node)
+        {
+            return new StringContent(node.ToJsonString(), Encoding.UTF8, "application/json");
         }
 
         /// <summary>

@@ -16,8 +16,10 @@ namespace MidaTo.Tests.Jobs
     public sealed class WorkHoursTests : MenuJobTests
     {
         [Fact]
-        public void ARegistrationTypedInThePageLandsInTheServer()
+        public async Task ARegistrationTypedInThePageLandsInTheServer()
         {
+            // The foreman's hours of the day are not the demo user's: they make no overlap.
+            await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "12:00:00", "foreman", "foreman123");
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Work hours", "Register hours");
@@ -37,7 +39,7 @@ namespace MidaTo.Tests.Jobs
 
                 // Saved: the follow-up popup offers what to register next (the menu has transportations too).
                 WaitFor(app, "#buttonsSection");
-                var kept = Assert.Single(Server.Stored("/WorkHour")).AsObject();
+                var kept = Server.Stored("/WorkHour")[1].AsObject();
                 Assert.Equal(12, (int)kept["Project"]["Id"]);
                 Assert.Equal(21, (int)kept["WorkDescription"]["Id"]);
                 Assert.Equal("08:00:00", (string)kept["TimeFrom"]);
@@ -207,8 +209,9 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void HoursPutInTheHourBankShowInItsBalanceAndTransactions()
+        public async Task HoursPutInTheHourBankShowInItsBalanceAndTransactions()
         {
+            await RegisterElsewhereAsync(DateTime.Today, "06:00:00", "08:00:00", "foreman", "foreman123", "02:00:00");
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Work hours", "Register hours");
@@ -218,13 +221,14 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap transferAllSection");
                 app.Execute("tap saveButton");
                 WaitFor(app, "#buttonsSection");
-                Assert.Equal("06:30:00", (string)Assert.Single(Server.Stored("/WorkHour"))["HoursToHourBank"]);
+                Assert.Equal("06:30:00", (string)Server.Stored("/WorkHour")[1]["HoursToHourBank"]);
 
-                // The group is still open in the menu; the balance is the seeded 4 hours and the deposit.
+                // The group is still open in the menu; the balance is the seeded 4 hours and the deposit (not the foreman's).
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Hour bank"));
                 Assert.Contains("#saldoValue \"10.5\"", app.Screen());
                 Assert.Contains("#value \"+ 6" + AppOnDevice.Text("H") + " 30m\"", app.Screen());
+                Assert.DoesNotContain("#value \"+ 2", app.Screen());
 
                 // The first two days of last month hold no transactions (the calendar opens on the month the period
                 // starts in, or on the month of the date picked last).
@@ -267,6 +271,7 @@ namespace MidaTo.Tests.Jobs
         {
             await RegisterElsewhereAsync(DateTime.Today, "07:00:00", "15:00:00");
             var hourId = (int)Server.Stored("/WorkHour")[0]["Id"];
+            await RegisterElsewhereAsync(DateTime.Today, "15:00:00", "17:00:00", "foreman", "foreman123");
 
             using (var app = SignedIn())
             {
@@ -276,6 +281,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView " + app.RowOf("listView", "Bridge repair"));
                 app.Execute("tap applyFilterButton");
                 Assert.Contains("#external_item_lbl_time \"07:00 - 15:00\"", app.Screen());
+                Assert.DoesNotContain("15:00 - 17:00", app.Screen());
 
                 app.Execute("tap list_view 0");
                 app.Execute("tap get_signature_view");
@@ -309,7 +315,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal((int)approver["Id"], (int)approval["ExternalApproverId"]);
                 Assert.Equal(hourId, (int)Assert.Single(approval["WorkhourIds"].AsArray()));
                 Assert.True((long)approval["SignatureBytes"] > 0);
-                Assert.True((bool)Server.Stored("/WorkHour")[0]["IsAttestedByExternalApprover"]);
+                Assert.True((bool)Server.Stored("/WorkHour").Single(i => (int)i["Id"] == hourId)["IsAttestedByExternalApprover"]);
 
                 // Back on the overview, the approved hours are no longer offered.
                 app.Execute("tap ok_button");
@@ -351,45 +357,6 @@ namespace MidaTo.Tests.Jobs
                 Assert.DoesNotContain("Kari Fjell", app.Screen());
                 Assert.False((bool)Assert.Single(Server.Stored("/ExternalApprover"))["Active"]);
             }
-        }
-
-        /// <summary>
-        /// Registers hours for the demo user the way another client does: logs in and posts the registration.
-        /// </summary>
-        private async Task RegisterElsewhereAsync(DateTime date, string from, string to)
-        {
-            using (var http = await SignedInClientAsync())
-            {
-                var saved = await http.PostAsync("/WorkHour", Json(new JsonObject
-                {
-                    ["Id"] = 0,
-                    ["Date"] = date.ToString("yyyy-MM-ddT00:00:00"),
-                    ["ProjectId"] = 11,
-                    ["WorkDescriptionId"] = 22,
-                    ["TimeFrom"] = from,
-                    ["TimeTo"] = to,
-                    ["Break"] = "00:00:00",
-                    ["Type"] = 0,
-                    ["IsAbsence"] = false,
-                }));
-                Assert.Equal(1000, (int)JsonNode.Parse(await saved.Content.ReadAsStringAsync())["Id"]);
-            }
-        }
-
-        /// <summary>
-        /// A client of the server signed in as the demo user, as another device is.
-        /// </summary>
-        private async Task<HttpClient> SignedInClientAsync()
-        {
-            var http = new HttpClient { BaseAddress = new Uri(Server.Url) };
-            var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "demo123" }));
-            http.DefaultRequestHeaders.Add("Token", (string)JsonNode.Parse(await login.Content.ReadAsStringAsync())["Token"]);
-            return http;
-        }
-
-        private static StringContent Json(JsonNode node)
-        {
-            return new StringContent(node.ToJsonString(), Encoding.UTF8, "application/json");
         }
     }
 }
