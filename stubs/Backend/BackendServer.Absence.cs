@@ -1,7 +1,7 @@
 // Stand-in for the app's backend (the MobileAPI server), absence periods: POST /AbsencePeriod keeps the
 // period the app writes (AbsenceSeriesWriter: DateFrom, DateTo, IncludeWeekend, HoursPrDay and the absence
-// under WorkHour) and registers the absence on each day of it as POST /WorkHour does; it answers
-// WorkhourItemSaveResult {Id: 1000, Message, WorkHour: [the day items]}.
+// under WorkHour) and registers the absence on each day of it as POST /WorkHour does, each day HoursPrDay long
+// from the absence's TimeFrom; it answers WorkhourItemSaveResult {Id: 1000, Message, WorkHour: [the day items]}.
 namespace MidaTo.Backend
 {
     using System;
@@ -26,6 +26,7 @@ namespace MidaTo.Backend
 
             DateTime Day(string name) => DateTime.TryParse(period[name]?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) ? day.Date : DateTime.Today;
             var weekends = period["IncludeWeekend"]?.GetValue<bool>() ?? false;
+            var perDay = TimeSpan.TryParse(period["HoursPrDay"]?.ToString(), CultureInfo.InvariantCulture, out var hours) ? hours : (TimeSpan?)null;
             var days = new JsonArray();
             for (var day = Day("DateFrom"); day <= Day("DateTo"); day = day.AddDays(1))
             {
@@ -37,6 +38,11 @@ namespace MidaTo.Backend
                 var absence = period["WorkHour"]?.DeepClone() as JsonObject ?? new JsonObject();
                 absence["Date"] = day.ToString("yyyy-MM-ddT00:00:00", CultureInfo.InvariantCulture);
                 absence["IsAbsence"] = true;
+                if (perDay.HasValue && TimeSpan.TryParse(absence["TimeFrom"]?.ToString(), CultureInfo.InvariantCulture, out var start))
+                {
+                    absence["TimeTo"] = (start + perDay.Value).ToString("c", CultureInfo.InvariantCulture);
+                }
+
                 var saved = SaveWorkHour("/WorkHour", absence);
                 days.Add(saved["WorkHour"][0].DeepClone());
             }
