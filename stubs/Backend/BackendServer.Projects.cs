@@ -27,7 +27,7 @@ namespace MidaTo.Backend
             {
                 var item = (JsonObject)project.DeepClone();
                 item["WorkDescriptions"] = Referenced("/WorkDescriptions", project["WorkDescriptions"], "Id");
-                item["HasSubprojects"] ??= SubProjectsOf(project) > 0;
+                item["HasSubprojects"] = SubProjectsOf(project) > 0;
                 item["IsDone"] ??= project["Finished"]?.GetValue<bool>() ?? false;
                 list.Add(item);
             }
@@ -54,7 +54,7 @@ namespace MidaTo.Backend
             item["Departments"] = Referenced("/Departments", project["Departments"], "Id");
             item["WorkDescriptions"] = Referenced("/WorkDescriptions", project["WorkDescriptions"], "Id");
             item["Permissions"] = Referenced("/PermissionsUsers", project["Permissions"], "AlternativeId");
-            item["HasSubprojects"] ??= SubProjectsOf(project) > 0;
+            item["HasSubprojects"] = SubProjectsOf(project) > 0;
             item["SubProjectsAmount"] = SubProjectsOf(project);
             return item;
         }

@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Weather log (left menu, Projects, 803): a day's weather of a project, with the types the server offers, is
+    /// Weather log (left menu, Projects, 803): a day's weather of a project and its subproject, with the types the server offers, is
     /// posted and kept; without a weather type the app names what is missing and sends nothing.
     /// </summary>
     [Collection("Device")]
@@ -19,6 +19,11 @@ namespace MidaTo.Tests.Jobs
                 OpenMenuItem(app, "Projects", "Weather log");
                 app.Execute("tap project/stack_row_view");
                 app.Execute("tap listView 1");
+
+                // Bridge repair has a subproject kept, so its subprojects are offered.
+                app.Execute("tap subproject/stack_row_view");
+                WaitFor(app, "\"Bridge repair - east side\"");
+                app.Execute("tap listView " + Row(app, "listView", "Bridge repair - east side"));
                 app.Execute("type tempMin/valueTextView 4");
                 app.Execute("type tempMax/valueTextView 11");
                 app.Execute("tap saveButton");
@@ -33,6 +38,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("WeatherLogSaved") + "\"");
                 var log = Server.Stored("/WeatherLogs").OfType<JsonObject>().Single();
                 Assert.Equal(11, (int)log["ProjectId"]);
+                Assert.Equal(111, (int)log["SubProjectId"]);
                 Assert.Equal(3, (int)log["WeatherTypeId"]);
                 Assert.Equal(4, (int)log["TempMin"]);
                 Assert.Equal(11, (int)log["TempMax"]);
