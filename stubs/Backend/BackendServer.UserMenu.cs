@@ -3,9 +3,9 @@
 // GET /MidaToNews/{id} answers one article of that list. GET /User/GetPrivacyPolicy?language=… answers the
 // address of the privacy policy in that language (data/PrivacyPolicy.json, by culture name, else by its language
 // part, else English). GET and PUT /User/ReminderState read and keep the signed-in user's registration
-// reminder state (off until the user sets it). GET /WorkhourSuggestion/get answers the signed-in user's default
-// working hours as kept by PUT /WorkhourSuggestion (the standard wage id the app sends becomes that wage of
-// /Wages, an unnamed one when it names none), or before the first save the seed
+// reminder state (off until the user sets it). GET /WorkhourSuggestion/get (and the /Authorize answer, as its
+// WorkhourSuggestion) answers the signed-in user's default working hours as kept by PUT /WorkhourSuggestion (the
+// standard wage id the app sends becomes that wage of /Wages, an unnamed one when it names none), or before the first save the seed
 // data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json. GET /Competence?offset&limit
 // answers that page of the competences (seed data/Competence.json, or what is kept there).
 namespace MidaTo.Backend
@@ -67,7 +67,14 @@ namespace MidaTo.Backend
         [Route("GET", "/WorkhourSuggestion/get")]
         private JsonNode GetWorkhourSuggestion(string path, JsonNode body)
         {
-            var user = tokens[CurrentRequest.Value.Headers["Token"].ToString()];
+            return WorkhourSuggestionOf(tokens[CurrentRequest.Value.Headers["Token"].ToString()]);
+        }
+
+        /// <summary>
+        /// A user's default working hours as kept, or the seed for them (also sent with the user's log-in).
+        /// </summary>
+        private JsonNode WorkhourSuggestionOf(string user)
+        {
             var kept = (Read("/WorkhourSuggestion") as JsonArray)?.OfType<JsonObject>().LastOrDefault(o => o["User"]?.ToString() == user);
             if (kept != null)
             {
@@ -79,7 +86,7 @@ namespace MidaTo.Backend
 
             // Before the first save: the user's own seed (data/WorkhourSuggestion/{user}.json), else the general one.
             var seed = Read("/WorkhourSuggestion/" + user);
-            return seed is JsonObject ? seed : Read(path);
+            return seed is JsonObject ? seed : Read("/WorkhourSuggestion/get");
         }
 
         /// <summary>

@@ -254,6 +254,7 @@ namespace MidaTo.Backend
             result.Remove("Password");
             result.Remove("Username");
             result["Token"] = token;
+            result["WorkhourSuggestion"] = WorkhourSuggestionOf(user["Username"].ToString());
             await WriteAsync(context, 200, result);
         }
 

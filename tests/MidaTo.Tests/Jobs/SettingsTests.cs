@@ -49,8 +49,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type passwordEditText foreman123");
                 app.Execute("tap loginButton");
 
-                // The profile loads the user's default working hours, which the reminder is for.
-                OpenUserMenuItem(app, "My profile");
+                // The log-in brings the user's default working hours, which the reminder is for.
                 OpenUserMenuItem(app, "Settings");
                 Assert.Contains("#registrationReminderSwitchButton [ ]", app.Screen());
 
