@@ -165,16 +165,17 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
-        /// PUT /sja/document?id=: keeps the changed analysis; its submitter, time and status stay.
+        /// PUT /sja/document?id=: keeps the changed analysis; its submitter, time and status stay, and so does what the PUT does not send.
         /// </summary>
         [Route("PUT", "/sja/document")]
         private JsonNode UpdateSafeJobAnalysis(string path, JsonNode body)
         {
             var old = Read("/sja/document/" + CurrentRequest.Value.Query["id"]) as JsonObject
                 ?? throw new BadHttpRequestException("The safe job analysis is not found.", 404);
-            foreach (var kept in new[] { "SubmittedById", "SubmittedByName", "SubmittedDate", "Status", "Signatures", "SignaturesRequested" })
+            var owned = new[] { "SubmittedById", "SubmittedByName", "SubmittedDate", "Status", "Signatures", "SignaturesRequested" };
+            foreach (var kept in old.Where(p => owned.Contains(p.Key) || !body.AsObject().ContainsKey(p.Key)).ToList())
             {
-                body[kept] = old[kept]?.DeepClone();
+                body[kept.Key] = kept.Value?.DeepClone();
             }
 
             return SafeJobAnalysisSaved(body.AsObject());

@@ -194,6 +194,19 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap ListView1 " + Row(app, "ListView1", "Lift the bridge beams"));
 
                 Assert.Contains("#midatoedittext_value \"Crane lift of four steel beams\"", app.Screen());
+
+                // Edited and saved (PUT): the server keeps what the app did not send, and the analysis opens again.
+                app.Execute("type descriptionSection/midatoedittext_value Crane lift of six steel beams");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("SavedFormated"), AppOnDevice.Text("SafeJobAnalysis")) + "\"");
+                var kept = Assert.Single(Server.Stored("/sja/document")).AsObject();
+                Assert.Equal("Crane lift of six steel beams", (string)kept["Description"]);
+                Assert.Equal("Demo User", (string)kept["SubmittedByName"]);
+                WaitForToasterToClose(app);
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Safe job analyses"));
+                app.Execute("tap ListView1 " + Row(app, "ListView1", "Lift the bridge beams"));
+                Assert.Contains("#midatoedittext_value \"Crane lift of six steel beams\"", app.Screen());
             }
         }
 
