@@ -1,11 +1,16 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System;
+    using System.IO;
+    using System.Threading.Tasks;
+    using MidaTo.Backend;
     using Xunit;
 
     /// <summary>
     /// Super-user (A7, user menu): a super-user acts as another user of the company and switches back to itself;
     /// a user name the server refuses shows its message and changes nothing. Its server section keeps only an
-    /// address where the super-user can sign in. Only a super-user is offered it.
+    /// address where the super-user can sign in, and the session made there is the one used. Only a super-user is
+    /// offered it.
     /// </summary>
     [Collection("Device")]
     public sealed class SuperUserTests : MenuJobTests
@@ -36,28 +41,47 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void TheServerSectionKeepsOnlyAServerThatSignsIn()
+        public async Task TheServerSectionKeepsOnlyAServerThatSignsIn()
         {
-            using (var app = SignedIn(user: "boss", password: "Boss-2026x"))
+            var other = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(DeviceFolder, "..", "other-backend"));
+            await other.StartAsync(0);
+            try
             {
-                OpenUserMenuItem(app, "Super user");
-                app.Execute("tap serverSection");
-                app.Execute("type mainUrlEditText/midatoedittext_value http://127.0.0.1:9");
-                app.Execute("tap saveButton");
-                app.Execute("type usernameEditText boss");
-                app.Execute("type passwordEditText Boss-2026x");
-                app.Execute("tap okButton");
-                Assert.Contains("#title \"Error\"", app.Screen());
-                app.Execute("tap button1");
-                app.Execute("tap cancelButton");
+                using (var app = SignedIn(user: "boss", password: "Boss-2026x"))
+                {
+                    OpenUserMenuItem(app, "Super user");
+                    app.Execute("tap serverSection");
+                    app.Execute("type mainUrlEditText/midatoedittext_value http://127.0.0.1:9");
+                    app.Execute("tap saveButton");
+                    app.Execute("type usernameEditText boss");
+                    app.Execute("type passwordEditText Boss-2026x");
+                    app.Execute("tap okButton");
+                    Assert.Contains("#title \"Error\"", app.Screen());
+                    app.Execute("tap button1");
+                    app.Execute("tap cancelButton");
 
-                app.Execute("tap serversDropDown");
-                app.Execute("tap list " + Row(app, "list", "Backend replacement"));
-                app.Execute("tap saveButton");
-                app.Execute("type usernameEditText boss");
-                app.Execute("type passwordEditText Boss-2026x");
-                app.Execute("tap okButton");
-                Assert.Contains("#mobileApiTextView \"" + Server.Url + "\"", app.Screen());
+                    app.Execute("tap serversDropDown");
+                    app.Execute("tap list " + Row(app, "list", "Backend replacement"));
+                    app.Execute("tap saveButton");
+                    app.Execute("type usernameEditText boss");
+                    app.Execute("type passwordEditText Boss-2026x");
+                    app.Execute("tap okButton");
+                    Assert.Contains("#mobileApiTextView \"" + Server.Url + "\"", app.Screen());
+
+                    app.Execute("tap serverSection");
+                    app.Execute("type mainUrlEditText/midatoedittext_value " + other.Url);
+                    app.Execute("tap saveButton");
+                    app.Execute("type usernameEditText boss");
+                    app.Execute("type passwordEditText Boss-2026x");
+                    app.Execute("tap okButton");
+                    Assert.Contains("#Name_Edit \"Bo Boss\"", Profile(app));
+                    OpenUserMenuItem(app, "Super user");
+                    Assert.Contains("#mobileApiTextView \"" + other.Url + "\"", app.Screen());
+                }
+            }
+            finally
+            {
+                await other.StopAsync();
             }
         }
 

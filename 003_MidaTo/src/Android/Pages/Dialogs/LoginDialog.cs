@@ -7,9 +7,9 @@ using MidaTo.Shared.ViewModels;
 namespace MidaTo.Android.Pages.Dialogs
 {
     /// <summary>
-    /// Asks for a user name and password and logs in against the given mobile API address. The
-    /// address is used only for this login: when the server refuses, the address that was in use
-    /// before is put back, and the dialog stays open. A good login closes the dialog with OK.
+    /// Asks for a user name and password and logs in against the given mobile API address: when
+    /// the server refuses, the address that was in use before is put back, and the dialog stays
+    /// open. A good login keeps the session made there and closes the dialog with OK.
     /// </summary>
     public class LoginDialog : DialogBase
     {
@@ -59,9 +59,10 @@ namespace MidaTo.Android.Pages.Dialogs
             Settings.Instance.MainUrl = mobileApiUrl;
 
             ProgressManager.Message(LocalizationManager.Translate("LoggingIn"));
-            // passThrough: the login goes to this address only, without the lookup of the fixed
-            // servers.
-            var result = await ViewModelBase.DataManager.LoginAsync(usernameEditText.Text, passwordEditText.Text, true);
+            // The login goes to this address only, without the lookup of the fixed servers (as
+            // RerouteAuthAsync), and its session is the one kept.
+            Settings.Instance.SuppressUrlLookup = true;
+            var result = await ViewModelBase.DataManager.LoginAsync(usernameEditText.Text, passwordEditText.Text, false);
             ProgressManager.End();
 
             if (result.StatusCode != System.Net.HttpStatusCode.OK)
