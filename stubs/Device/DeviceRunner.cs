@@ -21,7 +21,8 @@ namespace MidaTo.Device
     {
         /// <summary>
         /// Starts the app: the data folder keeps files, preferences and databases across starts; a server URL,
-        /// if given, is stored where the app's hidden server picker stores it (SharedPreferences "AppConfig").
+        /// if given, is stored where the app's hidden server picker stores it (SharedPreferences "AppConfig"), where
+        /// they hold no server yet.
         /// </summary>
         public static void Start(string dataFolder, string serverUrl)
         {
@@ -46,11 +47,18 @@ namespace MidaTo.Device
             Resources.ResourceClass = typeof(global::MidaTo.Android.Resource);
             if (!string.IsNullOrEmpty(serverUrl))
             {
-                var editor = new ContextWrapper(null).GetSharedPreferences("AppConfig", FileCreationMode.Private).Edit();
-                editor.PutString("BaseUrl", serverUrl);
-                editor.PutString("WebUrl", serverUrl);
-                editor.PutString("BffUrl", serverUrl + "/graphql");
-                editor.PutBoolean("SuppressUrlLookup", true);
+                var preferences = new ContextWrapper(null).GetSharedPreferences("AppConfig", FileCreationMode.Private);
+                var editor = preferences.Edit();
+
+                // The server only where the phone's settings hold none yet: one chosen in the app (A4, A7) stays.
+                if (!preferences.Contains("BaseUrl"))
+                {
+                    editor.PutString("BaseUrl", serverUrl);
+                    editor.PutString("WebUrl", serverUrl);
+                    editor.PutString("BffUrl", serverUrl + "/graphql");
+                    editor.PutBoolean("SuppressUrlLookup", true);
+                }
+
                 editor.PutString("DevPortalEndpoints", serverUrl + "/environments.json");
                 editor.PutString("GoogleMapsUrl", serverUrl);
                 editor.PutString("RoadServiceUrl", serverUrl);

@@ -19,14 +19,14 @@ namespace MidaTo.Tests.Jobs
         {
             SignedIn().Dispose();
 
-            // A day passes: the token the phone keeps has expired.
-            var preferences = Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml");
-            File.WriteAllText(preferences, Regex.Replace(File.ReadAllText(preferences), "(name=\"TokenExpiresIn\">)\\d+", "${1}" + DateTime.Now.AddDays(-1).Ticks));
-
             var other = new BackendServer(Path.Combine(AppContext.BaseDirectory, "data"), Path.Combine(DeviceFolder, "..", "other-backend"));
             await other.StartAsync(0);
             try
             {
+                // A day passes: the token the phone keeps has expired, and its server is one that does not know it.
+                var preferences = Path.Combine(DeviceFolder, "shared_prefs", "AppConfig.xml");
+                File.WriteAllText(preferences, Regex.Replace(File.ReadAllText(preferences), "(name=\"TokenExpiresIn\">)\\d+", "${1}" + DateTime.Now.AddDays(-1).Ticks).Replace(Server.Url, other.Url));
+
                 using (var app = AppOnDevice.Start(DeviceFolder, other.Url))
                 {
                     WaitFor(app, "\"Invalid Access Token.\"");

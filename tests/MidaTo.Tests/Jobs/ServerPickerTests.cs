@@ -4,7 +4,7 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// The server picker (A4, seven taps on the login page's logo): the developer portal's environments (a setting
-    /// points it at the backend replacement) fill the addresses, which the log-in then uses; an empty address is
+    /// points it at the backend replacement) fill the addresses, which the log-in and the next starts then use; an empty address is
     /// refused with the page's message. The console output switch shows the console on the login page.
     /// </summary>
     [Collection("Device")]
@@ -43,6 +43,13 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap loginButton");
                 Assert.Equal("MainPage", app.Activity());
                 Assert.Contains("demo", Server.SignedInUsers);
+            }
+
+            // The next start keeps the server picked, whatever server the device offers.
+            using (var app = AppOnDevice.Start(DeviceFolder, "http://127.0.0.1:9"))
+            {
+                OpenUserMenuItem(app, "My profile");
+                Assert.Contains("#Name_Edit \"Demo User\"", app.Screen());
             }
         }
 
