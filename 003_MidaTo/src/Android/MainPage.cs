@@ -1037,7 +1037,10 @@ namespace MidaTo.Android
 
                 ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
-                // A null week range ends here with only the progress indicator closed.
+                // The range is read against the loaded weeks, so they are loaded first (the overview
+                // may never have been opened). A null week range ends here with only the progress
+                // indicator closed.
+                await viewModel.GetInitializeAsync();
                 Week rangeWeek = await viewModel.CalculateWeekRange(notification);
 
                 if (rangeWeek != null)
