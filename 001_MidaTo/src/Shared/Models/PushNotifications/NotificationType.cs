@@ -111,7 +111,11 @@ namespace MidaTo.Shared.Models.PushNotifications
         TaskGroupFinished = 103,
         ComissioningTask = 104,
         ComissioningWLTask = 105,
-        WorkDayDashboard = 106,
+        /// <summary>
+        /// The geofence notification's type (GeofenceTransitionsIntentService posts 999): its tap
+        /// opens the smart card, which takes the pushed notification as GeofenceInAppPulse.
+        /// </summary>
+        WorkDayDashboard = GeofenceInAppPulse,
         WorkDayMessageForCurrentMonth = 107,
         Workhours_Saved = 108,
         Workhours_Approved = 109,
