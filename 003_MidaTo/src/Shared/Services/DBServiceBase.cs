@@ -198,32 +198,31 @@ namespace MidaTo.Shared.Services
         {
             try
             {
-                lock (locker)
+                // No locker here: the hook runs while its writer holds the connection, and a writer under
+                // the locker waits for the connection, so every writer takes the locker before the connection.
+                switch (type)
                 {
-                    switch (type)
-                    {
-                        case 18: //SQLiteAction.SQLITE_INSERT:
-                        case 23: //SQLiteAction.SQLITE_UPDATE:
+                    case 18: //SQLiteAction.SQLITE_INSERT:
+                    case 23: //SQLiteAction.SQLITE_UPDATE:
+                        {
+                            if (table != null && table == "HandbookArticle")
                             {
-                                if (table != null && table == "HandbookArticle")
-                                {
-                                    string tableName = typeof(HandbookArticle).Name;
-                                    // The changed row is read back as HandbookArticleFTS so it can
-                                    // be handed straight to UpdateHandbookFTS, which only acts on
-                                    // that subtype.
-                                    string query = $"SELECT * FROM {tableName} WHERE rowid = '{rowid}'";
-                                    var item = Connection.CreateCommand(query).ExecuteQuery<HandbookArticleFTS>();
+                                string tableName = typeof(HandbookArticle).Name;
+                                // The changed row is read back as HandbookArticleFTS so it can
+                                // be handed straight to UpdateHandbookFTS, which only acts on
+                                // that subtype.
+                                string query = $"SELECT * FROM {tableName} WHERE rowid = '{rowid}'";
+                                var item = Connection.CreateCommand(query).ExecuteQuery<HandbookArticleFTS>();
 
-                                    // Nothing is mirrored if the row is already gone when the hook
-                                    // reads it.
-                                    if (item.Count > 0)
-                                    {
-                                        UpdateHandbookFTS(item[0]);
-                                    }
+                                // Nothing is mirrored if the row is already gone when the hook
+                                // reads it.
+                                if (item.Count > 0)
+                                {
+                                    UpdateHandbookFTS(item[0]);
                                 }
-                                break;
                             }
-                    }
+                            break;
+                        }
                 }
             }
             catch (SQLiteException e)
@@ -904,7 +903,7 @@ namespace MidaTo.Shared.Services
         public void SetShortCutItems(IEnumerable<Shortcut> shortcutItems)
         {
             // Replaces the whole shortcut cache: the table is emptied, then each item is written.
-            // Under the locker, as the other writers: UpdateHook takes it while the connection is held.
+            // Under the locker, as the other writers.
             lock (locker)
             {
                 Connection.DeleteAll<ShortcutDTO>();
