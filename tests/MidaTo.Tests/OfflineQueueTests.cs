@@ -2,12 +2,14 @@ namespace MidaTo.Tests
 {
     using System;
     using System.Linq;
+    using System.Reflection;
     using System.Threading.Tasks;
     using MidaTo.Shared.Internals;
     using MidaTo.Shared.Models.DTO;
     using MidaTo.Shared.Models.Goods;
     using MidaTo.Shared.Models.Goods.Consumption;
     using MidaTo.Shared.Models.Projects;
+    using MidaTo.Shared.Services;
     using MidaTo.Shared.ViewModels;
     using Xunit;
 
@@ -80,6 +82,22 @@ namespace MidaTo.Tests
             var rows = read.Items.Where(x => ids.Contains(x.Id)).OrderBy(x => x.Id).ToList();
             Assert.Equal(new[] { 2d, 3d }, rows.Select(x => x.Amount));
             Assert.Equal(new[] { "Gravel", "Sand" }, rows.Select(x => Assert.Single(x.Commodity).Name));
+        }
+
+        /// <summary>
+        /// The database's writers take its locker before the connection: a row written while another thread holds the
+        /// locker (and waits for the connection) is not held up by its row hook (the freeze after a log-in, A4/A6/A7).
+        /// </summary>
+        [Fact]
+        public void AWriteIsNotHeldUpByAThreadHoldingTheDatabasesLocker()
+        {
+            var locker = typeof(DBServiceBase).GetField("locker", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            lock (locker)
+            {
+                var write = Task.Run(() => ViewModelBase.DBService.SaveSignatureDTO(new SignatureDTO()));
+                Assert.True(write.Wait(TimeSpan.FromSeconds(5)));
+                ViewModelBase.DBService.DeleteSignatureDTOById(write.Result);
+            }
         }
     }
 }
