@@ -175,7 +175,8 @@ namespace Android.Content.Res
                         case "plurals":
                             break;
                         default:
-                            values[kind + "/" + name] = kind == "string" ? Unescape(element) : element.Value.Trim();
+                            // Kept under the name R gives it: aapt writes a '.' of a name ("Guide1.1Title") as '_'.
+                            values[kind + "/" + name.Replace('.', '_')] = kind == "string" ? Unescape(element) : element.Value.Trim();
                             break;
                     }
                 }
@@ -254,7 +255,7 @@ namespace Android.Content.Res
         public static int GetId(string kind, string name)
         {
             EnsureLoaded();
-            return ids.TryGetValue(kind + "/" + name, out int id) ? id : 0;
+            return ids.TryGetValue(kind + "/" + name.Replace('.', '_'), out int id) ? id : 0;
         }
 
         /// <summary>
@@ -272,7 +273,7 @@ namespace Android.Content.Res
         public static string GetValue(string kind, string name)
         {
             EnsureLoaded();
-            return values.TryGetValue(kind + "/" + name, out string value) ? value : null;
+            return values.TryGetValue(kind + "/" + name.Replace('.', '_'), out string value) ? value : null;
         }
 
         /// <summary>
