@@ -1,7 +1,11 @@
 namespace MidaTo.Tests
 {
+    using System;
+    using System.IO;
     using System.Linq;
     using System.Reflection;
+    using System.Text.RegularExpressions;
+    using System.Xml.Linq;
     using MidaTo.Shared.Localization;
     using Xunit;
 
@@ -21,6 +25,29 @@ namespace MidaTo.Tests
             var missing = keys.Where(k => typeof(MidaTo.Android.Resource.String).GetField(k) == null).ToList();
 
             Assert.NotEmpty(keys);
+            Assert.Empty(missing);
+        }
+
+        [Fact]
+        public void EveryKeyTheCodeTranslatesAndEveryStringALayoutNamesHasAStringResource()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "003_MidaTo", "src")))
+            {
+                dir = dir.Parent;
+            }
+            var app = Path.Combine(dir.FullName, "003_MidaTo");
+            var keys = XDocument.Load(Path.Combine(app, "Resources", "values", "strings.xml")).Root.Elements("string")
+                .Select(e => (string)e.Attribute("name"))
+                .ToHashSet();
+
+            // Translate("Key") in the code, @string/Key in the layouts (a key built at run time is not read here).
+            var named = Directory.EnumerateFiles(Path.Combine(app, "src"), "*.cs", SearchOption.AllDirectories)
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), "Translate\\(\"([^\"]+)\"\\)").Select(m => (File: Path.GetFileName(f), Key: m.Groups[1].Value)))
+                .Concat(Directory.EnumerateFiles(Path.Combine(app, "Resources", "layout"), "*.xml")
+                    .SelectMany(f => Regex.Matches(File.ReadAllText(f), "@string/([\\w.]+)").Select(m => (File: Path.GetFileName(f), Key: m.Groups[1].Value))));
+            var missing = named.Where(n => !keys.Contains(n.Key)).Distinct().ToList();
+
             Assert.Empty(missing);
         }
     }

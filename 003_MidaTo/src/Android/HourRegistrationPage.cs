@@ -1712,7 +1712,7 @@ namespace MidaTo.Android
             {
                 // when checkbox is active and it was clicked - raise popup
                 AlertManager.Show(LocalizationManager.Translate("AlertInformation"),
-                    LocalizationManager.Translate("GetPreviousComment?"),
+                    LocalizationManager.Translate("GetPreviousComment"),
                     LocalizationManager.Translate("GetComment"), LocalizationManager.Translate("Cancel"),
                     delegate ()
                     {
