@@ -20,7 +20,7 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenUserMenuItem(app, "Settings");
                 var page = app.Screen();
-                Assert.Contains("#font_size_normal_radio_button [x]", page);
+                Assert.Contains("#font_size_normal_radio_button \"" + AppOnDevice.Text("FontSizeNormal") + "\" [x]", page);
                 Assert.DoesNotContain("#registrationReminderSwitchButton", page);
 
                 app.Execute("gps 59.91 10.75");
@@ -34,7 +34,7 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenUserMenuItem(app, "Settings");
                 var page = app.Screen();
-                Assert.Contains("#font_size_large_radio_button [x]", page);
+                Assert.Contains("#font_size_large_radio_button \"" + AppOnDevice.Text("FontSizeLarge") + "\" [x]", page);
                 Assert.Contains("#geofencingEnableSwitchButton [x]", page);
             }
         }
