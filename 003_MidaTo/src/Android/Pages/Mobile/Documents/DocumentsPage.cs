@@ -212,7 +212,7 @@ namespace MidaTo.Android.Pages.Mobile.Documents
                     var createFileResult = await dCCapable.CreateFile(dCCapable.CurrentFolder.Id, DisplayName);
                     if (createFileResult.StatusCode != System.Net.HttpStatusCode.OK)
                     {
-                        ToasterManager.Show(ToasterType.Alarm, "FailedToCreateFile");
+                        ToasterManager.Show(ToasterType.Alarm, LocalizationManager.Translate("FailedToCreateFile"));
                         return;
                     }
 
