@@ -113,6 +113,7 @@ namespace MidaTo.Tests.Jobs
                 // Completed, not billable: it leaves my orders.
                 app.Execute("tap ListView " + app.RowOf("ListView", "Service lamp posts at the depot"));
                 app.Execute("tap completedSection/midatocheckbox_value");
+                Assert.Contains("#notBillableTextView \"" + AppOnDevice.Text("NotBillable") + "\"", app.Screen());
                 app.Execute("tap notBillableTextView");
                 app.Execute("tap saveButton");
                 WaitFor(app, s => s.Contains("#HeaderText"));

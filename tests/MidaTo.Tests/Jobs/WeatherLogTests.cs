@@ -17,6 +17,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Projects", "Weather log");
+                Assert.Contains("#labelTextView \"" + AppOnDevice.Text("HighestTemperature") + "\"", app.Screen());
                 app.Execute("tap project/stack_row_view");
                 app.Execute("tap listView 1");
                 app.Execute("type tempMin/valueTextView 4");
