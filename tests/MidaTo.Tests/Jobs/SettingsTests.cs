@@ -20,7 +20,7 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenUserMenuItem(app, "Settings");
                 var page = app.Screen();
-                Assert.Contains("#font_size_normal_radio_button [x]", page);
+                Assert.Contains("#font_size_normal_radio_button \"" + AppOnDevice.Text("FontSizeNormal") + "\" [x]", page);
                 Assert.DoesNotContain("#registrationReminderSwitchButton", page);
                 Assert.DoesNotContain("#settings_notifications_switch_button", page);
 
@@ -35,7 +35,7 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenUserMenuItem(app, "Settings");
                 var page = app.Screen();
-                Assert.Contains("#font_size_large_radio_button [x]", page);
+                Assert.Contains("#font_size_large_radio_button \"" + AppOnDevice.Text("FontSizeLarge") + "\" [x]", page);
                 Assert.Contains("#geofencingEnableSwitchButton [x]", page);
             }
         }
