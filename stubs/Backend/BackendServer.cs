@@ -2,7 +2,8 @@
 // It knows its users from data/users.json, hands out tokens on POST /Authorize and renews them on
 // GET /Authorize (the tokens are kept in the state folder, so a session outlives a restart), and keeps
 // what is posted or put under each path, returning it on GET. Seed data for a path (data/Menu.json for
-// /Menu, …) is returned until something is stored there. Nothing else is served.
+// /Menu, …) is returned until something is stored there; what is posted under a seeded list joins its seeded
+// items. Nothing else is served.
 namespace MidaTo.Backend
 {
     using System;
@@ -310,6 +311,7 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// Keeps an item under a path: an object gets the next id unless it has one, and replaces the item of that id.
+        /// The first item kept under a seeded list joins the seeded items, and new ids go past theirs.
         /// </summary>
         private JsonNode Keep(string path, JsonNode item)
         {
@@ -318,7 +320,9 @@ namespace MidaTo.Backend
                 var list = store[Key(path)] as JsonArray;
                 if (list == null)
                 {
-                    list = new JsonArray();
+                    var seed = Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json");
+                    list = (File.Exists(seed) ? JsonNode.Parse(File.ReadAllText(seed)) : null) as JsonArray ?? new JsonArray();
+                    nextId = list.OfType<JsonObject>().Select(IdOf).Append(nextId - 1).Max() + 1;
                     store[Key(path)] = list;
                 }
 
