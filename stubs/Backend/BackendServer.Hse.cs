@@ -2,10 +2,10 @@
 // a report picks from (data/RUE/values.json, data/QD/values.json) and the company's report definitions
 // (data/RUE/definition.json, data/QD/definition.json) are seeds. GET /RUE/report/0 (/QD/report/0) is a new report
 // of the definition; a posted report is kept as the app wrote it, with its submitter and time, and read back with
-// its definition and its chosen values as ids. The submitter's reports of both kinds are listed on
+// its definition, its chosen values as ids, its event time and its pictures. The submitter's reports of both kinds are listed on
 // /reg/myregistrations; the messages appended to a report (/rue/message, /chat/message) are listed on
 // /rue/message?reportId= and /chat/messages?chatId=. Improvement observations and suggestions (/observationssuggestions)
-// are kept with their submitter and listed by submitter on /observationssuggestions/overview. Safe job analyses
+// are kept with their submitter and listed by submitter on /observationssuggestions/overview, with their photos. Safe job analyses
 // (/sja/document) pick from seeded reasons and hazards (data/sja) and are listed on /sja/overview; participants added
 // to a signed one are appended (/sja/participants). The BFF's GraphQL
 // query for the latest published HSE handbook (POST /graphql) answers data/graphql/HSE.json.
@@ -147,7 +147,14 @@ namespace MidaTo.Backend
                 .Reverse()
                 .Skip(int.Parse(query["offset"].ToString(), CultureInfo.InvariantCulture))
                 .Take(int.Parse(query["count"].ToString(), CultureInfo.InvariantCulture))
-                .Select(o => o.DeepClone()).ToArray());
+                .Select(o =>
+                {
+                    // The photos are posted as the addresses SaveImageUrls and read back as Pictures.
+                    var item = o.DeepClone().AsObject();
+                    item["Pictures"] = new JsonArray((o["SaveImageUrls"] as JsonArray ?? new JsonArray())
+                        .Select(u => (JsonNode)new JsonObject { ["Url"] = u?.DeepClone() }).ToArray());
+                    return (JsonNode)item;
+                }).ToArray());
         }
 
         /// <summary>
@@ -347,6 +354,10 @@ namespace MidaTo.Backend
             }).ToArray());
             if (id > 0)
             {
+                // A quality deviation is posted with its DiscoveredDateTime, which the list reads as EventTime; the pictures
+                // are those put against the report's id (type 21 RUE, 23 QD).
+                report["EventTime"] = report["EventTime"]?.DeepClone() ?? report["DiscoveredDateTime"]?.DeepClone();
+                report["Pictures"] = new JsonArray(ItemPictureUrls(type == 0 ? "21" : "23", id).Select(u => (JsonNode)new JsonObject { ["Url"] = u }).ToArray());
                 report["MessageCount"] = type == 0 ? Messages("/rue/message", "ReportId", id.ToString(CultureInfo.InvariantCulture)).Count
                     : Messages("/chat/message", "ChatId", report["ChatId"]?.ToString()).Count;
             }

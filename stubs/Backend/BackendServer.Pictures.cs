@@ -1,7 +1,8 @@
 // Stand-in for the app's backend (the MobileAPI server), pictures and the submitted photos: PUT /Picture/v2 takes the
 // multipart upload the app writes (OnlineDataManager.UploadImageAsync: the JPEG and the JSON part "metadata",
 // ImageMetadataWriter's {Type, Ids, Text, Lat, Lon, …, Date}), keeps the image in the state folder and the picture
-// under /Picture (with who sent it and when), and answers the list of Picture {Url}. The project and subproject
+// under /Picture (with who sent it and when), and answers the list of Picture {Url}; PUT /Picture/v3 (one picture
+// without item ids, an improvement suggestion's) is kept alike and answers one Picture {Url}. The project and subproject
 // photos (Type 16, 17) are the submitted photos: GET /SubmittedPhotos?&fromDate=&toDate=&projectId=&subProjectId=
 // lists them as photo buckets (PhotoBucket: Id, Date, Comment, Project, SubProject, ByUser, Picture), newest first,
 // and GET /SubmittedPhotos/{id} answers one.
@@ -29,6 +30,23 @@ namespace MidaTo.Backend
         [Route("PUT", "/Picture/v2")]
         private JsonNode SavePicture(string path, JsonNode body)
         {
+            return new JsonArray(new JsonObject { ["Url"] = KeepPicture(body) });
+        }
+
+        /// <summary>
+        /// PUT /Picture/v3: keeps the uploaded image (one without item ids) as v2 does and answers {Url}.
+        /// </summary>
+        [Route("PUT", "/Picture/v3")]
+        private JsonNode SaveSinglePicture(string path, JsonNode body)
+        {
+            return new JsonObject { ["Url"] = KeepPicture(body) };
+        }
+
+        /// <summary>
+        /// Keeps the uploaded image in the state folder and the picture under /Picture, and answers its address.
+        /// </summary>
+        private string KeepPicture(JsonNode body)
+        {
             var file = CurrentRequest.Value.Form.Files.FirstOrDefault();
             string url = null;
             if (file != null)
@@ -49,7 +67,7 @@ namespace MidaTo.Backend
             picture["ByUser"] = new JsonObject { ["Id"] = RequestUser()["Id"]?.DeepClone(), ["Name"] = RequestUser()["Name"]?.DeepClone() };
             picture["Submitted"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             Keep("/Picture", picture);
-            return new JsonArray(new JsonObject { ["Url"] = url });
+            return url;
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System;
+    using System.Globalization;
     using Xunit;
 
     /// <summary>
@@ -39,6 +41,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type dynamicSection/1/valueEditText Beams delivered too short");
                 app.Execute("type dynamicSection/2/midatoedittext_value Two beams are 40 mm short");
                 app.Execute("tap dynamicSection/3/highBtn");
+                TakePhoto(app, "dynamicSection/4/stackRowView");
                 app.Execute("tap sendButton");
 
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("ReportSaved") + "\"");
@@ -47,6 +50,14 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(42, (int)kept["Values"][2]["Values"][0]);
                 Assert.Equal(3, (int)kept["Severity"]);
                 Assert.Equal("Beams delivered too short", (string)kept["Title"]);
+
+                // Read back, the deviation is listed at the time it was discovered, and opens with its photo.
+                WaitForToasterToClose(app);
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My reports"));
+                Assert.Contains("#txtReportTimeStamp \"" + DateTime.Parse((string)kept["DiscoveredDateTime"], CultureInfo.InvariantCulture).ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture) + "\"", app.Screen());
+                app.Execute("tap listView " + Row(app, "listView", "Beams delivered too short"));
+                Assert.Contains("#value \"1\"", app.Screen());
             }
         }
 
@@ -105,12 +116,15 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView " + Row(app, "listView", "Improvement suggestion"));
                 app.Execute("type titlesection/midatoedittext_value Grit box at the ramp");
                 app.Execute("type descriptionsection/midatoedittext_value Put a grit box by the east ramp");
+                TakePhoto(app, "photossection/stackRowView");
                 app.Execute("tap savebutton");
 
                 WaitFor(app, "#observationSuggestionTitleTextView \"Grit box at the ramp\"");
                 var kept = Assert.Single(Server.Stored("/observationssuggestions")).AsObject();
                 Assert.Equal(11, (int)kept["ProjectId"]);
                 Assert.Equal("Put a grit box by the east ramp", (string)kept["Description"]);
+                Assert.Equal((string)Assert.Single(Server.Stored("/Picture"))["Url"], (string)Assert.Single(kept["SaveImageUrls"].AsArray()));
+                Assert.Contains("#observationSuggestionPicturesButtonTextView \"1\"", app.Screen());
             }
         }
 
