@@ -59,9 +59,12 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#amount \"3 t\"", app.Screen());
                 Assert.Contains("#name \"Pipe PEX 16 mm\"", app.Screen());
 
-                // Opened again, the signed consumption shows its signer.
+                // Opened again, the signed consumption shows its signer, and the one of the catalogue's product that product.
                 app.Execute("tap ListView " + Row(app, "ListView", "3 t"));
                 WaitFor(app, "#field_value_tv \"Kari Nordmann\"");
+                app.Execute("back");
+                app.Execute("tap ListView " + Row(app, "ListView", "Pipe PEX 16 mm"));
+                WaitFor(app, "#field_value_tv \"Pipe PEX 16 mm (m)\"");
             }
         }
 
