@@ -59,7 +59,7 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// A trip kept as posted, read back as the app reads it: its project, rate and work description by their
-        /// ids, and its price.
+        /// ids, its price, and its additions as seeded with what was posted for each.
         /// </summary>
         private JsonNode Trip(JsonObject kept)
         {
@@ -74,6 +74,22 @@ namespace MidaTo.Backend
             trip["Rate"] = Find("/Triplog/Rates", "RateId");
             trip["WorkDescription"] = Find("/Triplog/WorkDescriptions", "WorkDescriptionId");
             trip["Price"] = Math.Round(((double?)trip["Distance"] ?? 0) * ((double?)trip["Rate"]?["PricePerKm"] ?? 0), 2);
+            if (kept["Additions"] is JsonArray additions)
+            {
+                // Each addition is posted as {Id, Comment[, Amount]} and read back with its Name, HasAmount and IsCommentRequired.
+                var seeded = (Read("/Triplog/Additions") as JsonArray).OfType<JsonObject>().ToList();
+                trip["Additions"] = new JsonArray(additions.OfType<JsonObject>().Select(a =>
+                {
+                    var addition = (JsonObject)(seeded.FirstOrDefault(o => IdOf(o) == IdOf(a))?.DeepClone() ?? new JsonObject());
+                    foreach (var posted in a)
+                    {
+                        addition[posted.Key] = posted.Value?.DeepClone();
+                    }
+
+                    return (JsonNode)addition;
+                }).ToArray());
+            }
+
             return trip;
         }
 
@@ -217,8 +233,8 @@ namespace MidaTo.Backend
 
         /// <summary>
         /// GET /nvdb/api/v3/posisjon?lat=&amp;lon=[&amp;maks_avstand=&amp;maks_antall=]: the road links nearest the position (the
-        /// nearest one unless more are asked), each with its distance, the road reference at the point on it nearest
-        /// the position, its municipality and that point in UTM zone 33.
+        /// nearest one unless more are asked, none farther than maks_avstand metres), each with its distance, the road
+        /// reference at the point on it nearest the position, its municipality and that point in UTM zone 33 (srid 5973).
         /// </summary>
         [Open]
         [Route("GET", "/nvdb/api/v3/posisjon")]
@@ -227,7 +243,8 @@ namespace MidaTo.Backend
             var query = CurrentRequest.Value.Query;
             var at = new[] { double.Parse(query["lat"], CultureInfo.InvariantCulture), double.Parse(query["lon"], CultureInfo.InvariantCulture) };
             var count = query.ContainsKey("maks_antall") ? int.Parse(query["maks_antall"]) : 1;
-            var roads = RoadLinks().Select(l => (Link: l, Near: Nearest(l, at))).OrderBy(r => r.Near.Distance).Take(count).Select(r =>
+            var within = query.ContainsKey("maks_avstand") ? double.Parse(query["maks_avstand"], CultureInfo.InvariantCulture) : double.MaxValue;
+            var roads = RoadLinks().Select(l => (Link: l, Near: Nearest(l, at))).Where(r => r.Near.Distance <= within).OrderBy(r => r.Near.Distance).Take(count).Select(r =>
             {
                 var meter = (int)Math.Round((double)r.Link["Meter"] + r.Near.Along);
                 var system = $"{r.Link["Category"]}{r.Link["Phase"]}{r.Link["Number"]}";
@@ -241,7 +258,7 @@ namespace MidaTo.Backend
                         ["strekning"] = new JsonObject { ["strekning"] = (int)r.Link["Stretch"], ["delstrekning"] = (int)r.Link["Part"], ["meter"] = meter },
                     },
                     ["veglenkesekvens"] = new JsonObject { ["id"] = (int)r.Link["Id"], ["posisjon"] = r.Near.Fraction, ["kortform"] = $"{r.Near.Fraction:0.########}@{r.Link["Id"]}" },
-                    ["geometri"] = new JsonObject { ["wkt"] = string.Format(CultureInfo.InvariantCulture, "POINT Z ({0:0.###} {1:0.###} 0)", easting, northing) },
+                    ["geometri"] = new JsonObject { ["wkt"] = string.Format(CultureInfo.InvariantCulture, "POINT Z ({0:0.###} {1:0.###} 0)", easting, northing), ["srid"] = 5973 },
                     ["avstand"] = Math.Round(r.Near.Distance, 2),
                     ["kommune"] = (int)r.Link["Municipality"],
                 };

@@ -23,6 +23,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#front_text3 \"EV18\"", screen);
                 Assert.Contains("#front_text4 \"S63D1 m1376\"", screen);
                 Assert.Contains("#back_northingTextView \"N = 6649544\"", screen);
+                Assert.Contains("#back_utmZoneTextView \"UTM 33\"", screen);
 
                 app.Execute("gps 59.9220 10.7680");
                 app.Execute("tap refreshButton");
@@ -34,6 +35,13 @@ namespace MidaTo.Tests.Jobs
                 var sms = app.Execute("intents");
                 Assert.StartsWith("intent android.intent.action.VIEW sms: sms_body=", sms);
                 Assert.Contains("Trondheimsveien", sms);
+
+                // The camera offers the roads within its position's accuracy (30 m at least), not those farther off.
+                OpenMenuItem(app, "Projects", "Submit photos");
+                WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"));
+                app.Execute("gps 59.9140 10.7250");
+                WaitFor(app, s => s.Contains("#roadListName \"EV18 S63D1 m1376\""));
+                Assert.DoesNotContain("#roadListName \"KV1234", app.Screen());
             }
         }
 
@@ -67,6 +75,10 @@ namespace MidaTo.Tests.Jobs
             {
                 FillTrip(app);
                 app.Execute("type InpPurpose/midatoedittext_value Fetch tools");
+                app.Execute("tap InpAdditionsSection/include_field_list_select_row");
+                app.Execute("tap ListView/1/SelectedCheckBox");
+                app.Execute("type ListView/1/QuantityEditText 45");
+                app.Execute("tap ListView/2/SaveButton");
                 app.Execute("tap OnSave");
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
 
@@ -77,6 +89,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap generalListView/contentLayout");
                 WaitFor(app, s => s.Contains("#field_value_tv \"Road works\"") && s.Contains("#midatoedittext_value \"Fetch tools\""));
                 Assert.Contains("#field_value_tv \"Car (4.50 per km)\"", app.Screen());
+                Assert.Matches("#NameTextView \"Toll\"\\s+\\S+ #ValueTextView \"45\"", app.Screen());
 
                 app.Execute("tap InpRoundTripSection/midatocheckbox_value");
                 app.Execute("tap OnSave");
@@ -85,6 +98,7 @@ namespace MidaTo.Tests.Jobs
                 var trip = Assert.Single(Server.Stored("/Triplog")).AsObject();
                 Assert.True((bool)trip["RoundTrip"]);
                 Assert.Equal(5.112, (double)trip["Distance"]);
+                Assert.Equal(45, (double)Assert.Single(trip["Additions"].AsArray())["Amount"]);
 
                 app.Execute("tap generalListView/deleteFrameLayout");
                 app.Execute("tap button1");
