@@ -178,6 +178,14 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap registerButton");
                 WaitFor(app, s => Server.Stored("/SmartCard").Count == 2);
                 Assert.False((bool)Server.Stored("/SmartCard")[1]["IsRegisteringIn"]);
+
+                // The ID06 card lists the projects of the company's ID06 register only.
+                app.Execute("tap menu_sector");
+                app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "ID06"));
+                app.Execute("tap projectSection/stack_row_view");
+                var projects = WaitFor(app, "#theView_text \"Harbour road\"");
+                Assert.Contains("#theView_text \"School extension\"", projects);
+                Assert.DoesNotContain("#theView_text \"Road works\"", projects);
             }
         }
 
