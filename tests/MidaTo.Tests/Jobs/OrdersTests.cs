@@ -141,8 +141,13 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap mobilePageOrder_ordertype_tv/stack_row_view");
                 app.Execute("tap listView " + app.RowOf("listView", "Installation"));
 
-                // The workshop has one worker, who becomes the recipient.
+                // A department picked shows by its name; the workshop has one worker, who becomes the recipient.
                 app.Execute("tap mobilePageOrder_OrderRecipientsDepartments_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Field service"));
+                app.Execute("tap okPanel");
+                Assert.Contains("#field_value_tv \"Field service\"", app.Screen());
+                app.Execute("tap mobilePageOrder_OrderRecipientsDepartments_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Field service"));
                 app.Execute("tap listView " + app.RowOf("listView", "Workshop"));
                 app.Execute("tap okPanel");
                 Assert.Contains("#field_value_tv \"Willa Welder\"", app.Screen());
