@@ -6,7 +6,8 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// The phone dashboard (MobileDashboardPage): the top-bar widget of a user whose MainWidgetId is the work hours
     /// (GET /Widget/Workhours) counts what the user registered; its taps open the registration of an empty day and the
-    /// salary summary (GET /WorkhourSummary). The shortcuts (GET /Buttons): a tap opens the menu item, a delete
+    /// salary summary (GET /WorkhourSummary); the forms (inspector) and tools (manager) top bars show theirs. The
+    /// shortcuts (GET /Buttons): a tap opens the menu item, a delete
     /// (PUT /Buttons/{id}?type=) takes it off for the next load; a form shortcut opens its form (GET /Forms/{id}), a work
     /// route's its route, and offline a delete is refused. On a tablet the widgets of /WidgetList show what is kept, and a
     /// widget replaced by another or dragged onto another's cell (PUT /WidgetList) stays so for the next load.
@@ -45,6 +46,22 @@ namespace MidaTo.Tests.Jobs
                 var summary = app.Screen();
                 Assert.Contains("#name \"Normal hours\"", summary);
                 Assert.Contains("#valueTextView \"8\"", summary);
+            }
+        }
+
+        [Fact]
+        public void TheFormsAndToolsTopBarsShowForTheUsersWhoseMainWidgetTheyAre()
+        {
+            using (var app = SignedIn(user: "inspector", password: "inspector123"))
+            {
+                Assert.Contains("#leftSectionTitleTextView \"" + AppOnDevice.Text("ImagesLast7Days") + "\"", app.Screen());
+
+                OpenUserMenuItem(app, "Log off");
+                app.Execute("tap button1");
+                app.Execute("type usernameEditText manager");
+                app.Execute("type passwordEditText manager123");
+                app.Execute("tap loginButton");
+                WaitFor(app, "#leftSectionTitleTextView \"" + AppOnDevice.Text("MovementsToday") + "\"");
             }
         }
 
