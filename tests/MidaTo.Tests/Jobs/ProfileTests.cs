@@ -21,6 +21,10 @@ namespace MidaTo.Tests.Jobs
                 var page = app.Screen();
                 Assert.Contains("#Name_Edit \"Demo User\"", page);
                 Assert.Contains("#Email_Edit \"demo@demo-company.example\"", page);
+                Assert.Matches("#Language_Dropdown_Spinner\\s+\\S+\\s+\\S+ #simpleTextView \"English\"", page);
+                app.Execute("tap Country_Dropdown_Spinner");
+                Assert.Contains("\"Sweden (+46)\"", app.Screen());
+                app.Execute("back");
 
                 app.Execute("type Name_Edit Dana Demo");
                 app.Execute("type Mobile_Edit 98765432");
