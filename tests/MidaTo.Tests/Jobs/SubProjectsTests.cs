@@ -44,7 +44,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type nameSection/valueEditText North ramp lower");
                 app.Execute("tap saveButton");
                 WaitFor(app, s => Server.Stored("/SubProjects").OfType<JsonObject>().Any(p => (string)p["Name"] == "North ramp lower"));
-                Assert.Equal(2, Server.Stored("/SubProjects").Count);
+                Assert.Equal(3, Server.Stored("/SubProjects").Count);
             }
         }
     }
