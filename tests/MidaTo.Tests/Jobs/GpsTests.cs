@@ -179,13 +179,16 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => Server.Stored("/SmartCard").Count == 2);
                 Assert.False((bool)Server.Stored("/SmartCard")[1]["IsRegisteringIn"]);
 
-                // The ID06 card lists the projects of the company's ID06 register only.
+                // The ID06 card lists the projects of the company's ID06 register only; Harbour road's site is fenced too.
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "ID06"));
                 app.Execute("tap projectSection/stack_row_view");
                 var projects = WaitFor(app, "#theView_text \"Harbour road\"");
                 Assert.Contains("#theView_text \"School extension\"", projects);
                 Assert.DoesNotContain("#theView_text \"Road works\"", projects);
+                app.Execute("tap listView " + app.RowOf("listView", "Harbour road"));
+                WaitFor(app, s => s.Contains("#field_value_tv \"Harbour road\""));
+                Assert.True(app.Shows("addGeofenceSection"));
             }
         }
 
