@@ -17,7 +17,7 @@ namespace MidaTo.Tests.Jobs
             using (var app = SignedIn())
             {
                 OpenMenuItem(app, "Projects", "Emergency list");
-                Assert.Contains("MidaToButton #getReportButton (disabled)", app.Screen());
+                Assert.Contains("MidaToButton #getReportButton \"" + AppOnDevice.Text("GetReport") + "\" (disabled)", app.Screen());
                 Assert.Contains("hint=\"" + AppOnDevice.Text("SelectProjectFirst") + "\"", app.Screen());
 
                 app.Execute("tap projectSection/stack_row_view");

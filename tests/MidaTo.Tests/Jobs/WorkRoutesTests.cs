@@ -33,7 +33,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, "#button1 \"" + AppOnDevice.Text("DontShowAgain") + "\"");
                 app.Execute("tap button1");
                 app.Execute("tap sort_by_gps_section");
-                WaitFor(app, s => s.Contains("#sort_by_gps_checkbox [x]"));
+                WaitFor(app, s => s.Contains("#sort_by_gps_checkbox \"" + AppOnDevice.Text("SortByGps") + "\" [x]"));
                 Assert.Equal(new[] { "Middle span 55 m", "South abutment 1.1 km", "North abutment 2.6 km" }, Checkpoints(app.Screen()));
 
                 // Left with a comment unsaved, the checkpoint asks first, and nothing is sent.
