@@ -76,6 +76,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => Server.Stored("/Workroutes/Done")[0]["Finished"] != null);
                 app.Execute("back");
                 WaitFor(app, "#lastCompletedByTextView \"" + string.Format(AppOnDevice.Text("LastCompletedBy"), "Demo User") + "\"");
+                Assert.Matches("#lastCompletedDateTextView \"" + AppOnDevice.Text("LastCompletedDate").Replace("{0}", "") + " *" + AppOnDevice.Text("TodayShort") + " +\\d\\d:\\d\\d", app.Screen());
                 Assert.Single(Server.Stored("/Workroutes/Done"));
                 Assert.Equal(new[] { 12, 13, 11 }, Server.Stored("/Workroutes/Done/Instance").Select(d => (int)d["WorkrouteInstanceId"]));
             }
