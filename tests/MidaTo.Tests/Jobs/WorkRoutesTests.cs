@@ -33,7 +33,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, "#button1 \"" + AppOnDevice.Text("DontShowAgain") + "\"");
                 app.Execute("tap button1");
                 app.Execute("tap sort_by_gps_section");
-                WaitFor(app, s => s.Contains("#sort_by_gps_checkbox [x]"));
+                WaitFor(app, s => s.Contains("#sort_by_gps_checkbox \"" + AppOnDevice.Text("SortByGps") + "\" [x]"));
                 Assert.Equal(new[] { "Middle span 55 m", "South abutment 1.1 km", "North abutment 2.6 km" }, Checkpoints(app.Screen()));
 
                 // Left with a comment unsaved, the checkpoint asks first, and nothing is sent.
@@ -76,6 +76,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => Server.Stored("/Workroutes/Done")[0]["Finished"] != null);
                 app.Execute("back");
                 WaitFor(app, "#lastCompletedByTextView \"" + string.Format(AppOnDevice.Text("LastCompletedBy"), "Demo User") + "\"");
+                Assert.Matches("#lastCompletedDateTextView \"" + AppOnDevice.Text("LastCompletedDate").Replace("{0}", "") + " *" + AppOnDevice.Text("TodayShort") + " +\\d\\d:\\d\\d", app.Screen());
                 Assert.Single(Server.Stored("/Workroutes/Done"));
                 Assert.Equal(new[] { 12, 13, 11 }, Server.Stored("/Workroutes/Done/Instance").Select(d => (int)d["WorkrouteInstanceId"]));
             }
