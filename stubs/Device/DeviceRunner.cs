@@ -83,7 +83,7 @@ namespace MidaTo.Device
         /// </summary>
         public static void SetOnline(string online)
         {
-            ApplicationHost.Invoke(() => global::Android.Net.ConnectivityManager.SetOnline(bool.Parse(online)));
+            ApplicationHost.Deliver(() => global::Android.Net.ConnectivityManager.SetOnline(bool.Parse(online)));
             ApplicationHost.WaitForIdle();
         }
 
@@ -111,7 +111,7 @@ namespace MidaTo.Device
                     case "wait":
                         // Time passes on the device: the alarms and the app's timers due by then fire.
                         var minutes = parts.Length > 1 ? double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) : 0;
-                        ApplicationHost.Invoke(() => ((AlarmManager)ApplicationHost.Application.GetSystemService(Context.AlarmService)).LetTimePass((long)(minutes * 60000)));
+                        ApplicationHost.Deliver(() => ((AlarmManager)ApplicationHost.Application.GetSystemService(Context.AlarmService)).LetTimePass((long)(minutes * 60000)));
                         AppTimers.LetTimePass((long)(minutes * 60000));
                         WaitUntilSettled();
                         return string.Empty;
@@ -154,17 +154,17 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() =>
                         {
                             var field = Find(parts[1]) as TextView ?? throw new ArgumentException("no visible text field " + parts[1]);
-                            field.OnEditorAction(field.ImeOptions);
+                            ApplicationHost.Deliver(() => field.OnEditorAction(field.ImeOptions));
                         });
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     case "back":
-                        ApplicationHost.Invoke(() => ApplicationHost.Back());
+                        ApplicationHost.Deliver(() => ApplicationHost.Back());
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
                     case "home":
                         // The user leaves the app with the home key and opens it again.
-                        ApplicationHost.HomeAndReturn();
+                        ApplicationHost.Deliver(ApplicationHost.HomeAndReturn);
                         WaitUntilSettled();
                         return string.Empty;
                     case "crash":
@@ -180,8 +180,11 @@ namespace MidaTo.Device
                         ApplicationHost.Invoke(() =>
                         {
                             var picker = ApplicationHost.VisibleRoots.Reverse().SelectMany(Walk).OfType<TimePicker>().FirstOrDefault() ?? throw new ArgumentException("no time picker on screen");
-                            picker.Hour = time.Hours;
-                            picker.Minute = time.Minutes;
+                            ApplicationHost.Deliver(() =>
+                            {
+                                picker.Hour = time.Hours;
+                                picker.Minute = time.Minutes;
+                            });
                         });
                         ApplicationHost.WaitForIdle();
                         return string.Empty;
@@ -194,7 +197,7 @@ namespace MidaTo.Device
                             return "usage: gps LATITUDE LONGITUDE";
                         }
 
-                        ApplicationHost.Invoke(() => global::Android.Locations.LocationManager.SetLocation(
+                        ApplicationHost.Deliver(() => global::Android.Locations.LocationManager.SetLocation(
                             double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture),
                             double.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture)));
                         ApplicationHost.WaitForIdle();
@@ -218,7 +221,7 @@ namespace MidaTo.Device
                         return string.Empty;
                     case "location":
                         // The user switches the phone's location on or off; the system tells the app with PROVIDERS_CHANGED.
-                        ApplicationHost.Invoke(() => global::Android.Locations.LocationManager.SetLocationEnabled(parts.Length > 1 && parts[1] == "on"));
+                        ApplicationHost.Deliver(() => global::Android.Locations.LocationManager.SetLocationEnabled(parts.Length > 1 && parts[1] == "on"));
                         WaitUntilSettled();
                         return string.Empty;
                     case "boot":
@@ -226,7 +229,7 @@ namespace MidaTo.Device
                         // send BOOT_COMPLETED to its receivers.
                         ApplicationHost.Stop();
                         ApplicationHost.Start(typeof(global::MidaTo.Android.MainApplication), null);
-                        ApplicationHost.Invoke(() => ApplicationHost.Application.SendBroadcast(new Intent(Intent.ActionBootCompleted)));
+                        ApplicationHost.Deliver(() => ApplicationHost.Application.SendBroadcast(new Intent(Intent.ActionBootCompleted)));
                         WaitUntilSettled();
                         return string.Empty;
                     case "draw":
@@ -325,7 +328,7 @@ namespace MidaTo.Device
                 }
             }
 
-            ApplicationHost.Invoke(() =>
+            ApplicationHost.Deliver(() =>
             {
                 var intent = new Intent("com.google.firebase.MESSAGING_EVENT");
                 foreach (var name in extras.KeySet())
@@ -359,7 +362,8 @@ namespace MidaTo.Device
                 var posted = ActiveNotifications()[number];
                 if (button != null)
                 {
-                    (posted.Notification.Actions.FirstOrDefault(a => a.Title == button) ?? throw new ArgumentException("no button " + button)).ActionIntent.Send();
+                    var action = posted.Notification.Actions.FirstOrDefault(a => a.Title == button) ?? throw new ArgumentException("no button " + button);
+                    ApplicationHost.Deliver(() => action.ActionIntent.Send());
                     return;
                 }
 
@@ -368,7 +372,7 @@ namespace MidaTo.Device
                     Manager().Cancel(posted.Tag, posted.Id);
                 }
 
-                posted.Notification.ContentIntent?.Send();
+                ApplicationHost.Deliver(() => posted.Notification.ContentIntent?.Send());
             });
             WaitUntilSettled();
         }
@@ -384,38 +388,100 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// Clicks the view with the given id name, or row <paramref name="row"/> of that list.
+        /// Clicks the view with the given id name, or row <paramref name="row"/> of that list, as a finger does: a disabled
+        /// view takes no click, and a popup that covers the screen (the app's notice) takes the touch in its place. What
+        /// the app throws while it handles the click takes its crash path.
         /// </summary>
         public static void Tap(string id, int row = -1)
         {
             ApplicationHost.Invoke(() =>
             {
                 var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
-                if (row < 0)
+                Action click;
+                if (Cover(view) is View cover)
                 {
-                    view.PerformClick();
+                    // The finger lands on the popup over the view: on the first view in it that handles clicks.
+                    click = Click(Walk(cover).FirstOrDefault(v => v.Clickable));
+                }
+                else if (row < 0)
+                {
+                    click = Click(view);
                 }
                 else if (view is AdapterView list && list.GetChildAt(row) is View item && TouchedOn(item) is View target)
                 {
                     // A row that handles its own clicks (or whose content does) takes the touch, as on a phone; the list sees none.
-                    target.PerformClick();
+                    click = Click(target);
                 }
                 else if (view is AdapterView list2)
                 {
-                    list2.PerformItemClick(list2.GetChildAt(row), row, list2.GetItemIdAtPosition(row));
+                    var touched = list2.GetChildAt(row);
+                    click = list2.Enabled && touched?.Enabled != false ? () => list2.PerformItemClick(touched, row, list2.GetItemIdAtPosition(row)) : null;
                 }
-                else if (view is ViewGroup group && row < group.ChildCount)
+                else if (view is ViewGroup group && Rows(group) is List<View> rows && row < rows.Count)
                 {
                     // The touch lands on the row, or on the first view in it that handles clicks (a field row's stack row).
-                    var child = group.GetChildAt(row);
-                    (Walk(child).FirstOrDefault(v => v.Clickable) ?? child).PerformClick();
+                    click = Click(Walk(rows[row]).FirstOrDefault(v => v.Clickable) ?? rows[row]);
                 }
                 else
                 {
                     throw new ArgumentException(id + " has no row " + row);
                 }
+
+                if (click != null)
+                {
+                    ApplicationHost.Deliver(click);
+                }
             });
             WaitUntilSettled();
+        }
+
+        /// <summary>
+        /// The click of a view, or null when none comes (no view, or a disabled one).
+        /// </summary>
+        private static Action Click(View view)
+        {
+            return view != null && view.Enabled ? () => view.PerformClick() : null;
+        }
+
+        /// <summary>
+        /// The root of the popup over <paramref name="view"/> that covers the whole screen (a notice of the app's,
+        /// as wide and high as the screen), or null when none lies over it.
+        /// </summary>
+        private static View Cover(View view)
+        {
+            var root = view;
+            while (root.Parent is View parent)
+            {
+                root = parent;
+            }
+
+            var roots = ApplicationHost.VisibleRoots;
+            for (int i = roots.Count - 1; i >= 0 && roots[i] != root; i--)
+            {
+                if (ApplicationHost.WindowOwner(roots[i]) is PopupWindow popup && popup.Width == ViewGroup.LayoutParams.MatchParent && popup.Height == ViewGroup.LayoutParams.MatchParent)
+                {
+                    return roots[i];
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The rows of a group: its children; a group that shows one group only (a pager's frame, a pager at its page)
+        /// has the rows of that one, and those are its children that handle a touch (the days of a strip, not the
+        /// lines between them).
+        /// </summary>
+        private static List<View> Rows(ViewGroup group, bool wrapped = false)
+        {
+            var children = Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt).ToList();
+            var shown = children.Where(OnScreen).ToList();
+            if (shown.Count == 1 && shown[0] is ViewGroup inner && !inner.Clickable)
+            {
+                return Rows(inner, true);
+            }
+
+            return wrapped ? children.Where(c => Walk(c).Any(v => v.Clickable)).ToList() : children;
         }
 
         /// <summary>
@@ -426,7 +492,7 @@ namespace MidaTo.Device
             ApplicationHost.Invoke(() =>
             {
                 var pager = Find(id) as AndroidX.ViewPager.Widget.ViewPager ?? throw new ArgumentException("no visible pager " + id);
-                pager.SetCurrentItem(pager.CurrentItem + (back ? -1 : 1), true);
+                ApplicationHost.Deliver(() => pager.SetCurrentItem(pager.CurrentItem + (back ? -1 : 1), true));
             });
             WaitUntilSettled();
         }
@@ -441,11 +507,14 @@ namespace MidaTo.Device
             {
                 var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
                 float[][] stroke = { new[] { 20f, 60f }, new[] { 60f, 20f }, new[] { 100f, 70f }, new[] { 140f, 30f }, new[] { 180f, 60f } };
-                for (int i = 0; i < stroke.Length; i++)
+                ApplicationHost.Deliver(() =>
                 {
-                    var action = i == 0 ? MotionEventActions.Down : i == stroke.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
-                    view.DispatchTouchEvent(MotionEvent.Obtain(0, i * 20, action, stroke[i][0], stroke[i][1], 0));
-                }
+                    for (int i = 0; i < stroke.Length; i++)
+                    {
+                        var action = i == 0 ? MotionEventActions.Down : i == stroke.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
+                        view.DispatchTouchEvent(MotionEvent.Obtain(0, i * 20, action, stroke[i][0], stroke[i][1], 0));
+                    }
+                });
             });
             WaitUntilSettled();
         }
@@ -489,33 +558,36 @@ namespace MidaTo.Device
         {
             ApplicationHost.Invoke(() =>
             {
-                LayOutScreen();
+                ApplicationHost.Deliver(LayOutScreen);
                 var view = Find(id) ?? throw new ArgumentException("no visible view " + id);
-                var around = new List<ViewGroup>();
-                for (var parent = view.Parent as ViewGroup; parent != null; parent = parent.Parent as ViewGroup)
+                ApplicationHost.Deliver(() =>
                 {
-                    around.Insert(0, parent);
-                }
-
-                var stop = around.FindIndex(g => g.OnInterceptTouchEvent(at(view, g, 0)));
-                View taker = stop < 0 && view.DispatchTouchEvent(at(view, view, 0)) ? view : null;
-                for (int i = (stop < 0 ? around.Count : stop + 1) - 1; i >= 0 && taker == null; i--)
-                {
-                    taker = around[i].OnTouchEvent(at(view, around[i], 0)) ? around[i] : null;
-                }
-
-                for (int n = 1; n < count && taker != null; n++)
-                {
-                    var e = at(view, taker, n);
-                    if (taker == view)
+                    var around = new List<ViewGroup>();
+                    for (var parent = view.Parent as ViewGroup; parent != null; parent = parent.Parent as ViewGroup)
                     {
-                        view.DispatchTouchEvent(e);
+                        around.Insert(0, parent);
                     }
-                    else
+
+                    var stop = around.FindIndex(g => g.OnInterceptTouchEvent(at(view, g, 0)));
+                    View taker = stop < 0 && view.DispatchTouchEvent(at(view, view, 0)) ? view : null;
+                    for (int i = (stop < 0 ? around.Count : stop + 1) - 1; i >= 0 && taker == null; i--)
                     {
-                        taker.OnTouchEvent(e);
+                        taker = around[i].OnTouchEvent(at(view, around[i], 0)) ? around[i] : null;
                     }
-                }
+
+                    for (int n = 1; n < count && taker != null; n++)
+                    {
+                        var e = at(view, taker, n);
+                        if (taker == view)
+                        {
+                            view.DispatchTouchEvent(e);
+                        }
+                        else
+                        {
+                            taker.OnTouchEvent(e);
+                        }
+                    }
+                });
             });
             WaitUntilSettled();
         }
@@ -561,10 +633,13 @@ namespace MidaTo.Device
                 var view = Find(id) as TextView ?? throw new ArgumentException("no visible text field " + id);
 
                 // The finger taps the field first, so the page sees the touch it reacts to (a focus switch, …).
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0));
-                view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
-                view.RequestFocus();
-                view.Text = text;
+                ApplicationHost.Deliver(() =>
+                {
+                    view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 0, 0, 0));
+                    view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 0, 0, 0));
+                    view.RequestFocus();
+                    view.Text = text;
+                });
             });
             ApplicationHost.WaitForIdle();
         }

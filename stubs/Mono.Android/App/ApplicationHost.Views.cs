@@ -86,6 +86,15 @@ namespace Android.App
             }
         }
 
+        /// <summary>The owner (dialog, popup, toast) of the window shown with <paramref name="root"/>, or null.</summary>
+        public static object WindowOwner(View root)
+        {
+            lock (ShownWindows)
+            {
+                return ShownWindows.FirstOrDefault(w => ReferenceEquals(w.Root, root))?.Owner;
+            }
+        }
+
         /// <summary>Whether a window of <paramref name="owner"/> is on the screen.</summary>
         public static bool IsWindowShown(object owner)
         {

@@ -342,6 +342,25 @@ namespace Android.App
             });
         }
 
+        /// <summary>
+        /// Runs <paramref name="input"/>, the app's handling of a user's input (a click, a key, a text typed), on the UI
+        /// thread and waits; what it throws is an uncaught exception of the app (its crash path), not of the caller.
+        /// </summary>
+        public static void Deliver(Action input)
+        {
+            Invoke(() =>
+            {
+                try
+                {
+                    input();
+                }
+                catch (Exception e)
+                {
+                    OnUncaughtException(e);
+                }
+            });
+        }
+
         /// <summary>Runs <paramref name="func"/> on the UI thread and returns its result; its exception is rethrown.</summary>
         public static T Invoke<T>(Func<T> func)
         {

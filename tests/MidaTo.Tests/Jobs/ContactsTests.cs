@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Look up a colleague (user menu, item 11200): the contacts of the server (GET /Contacts), narrowed to one
     /// department (GET /Departments) in the filter page; a contact's details, and the call, SMS and e-mail that go
-    /// out to the phone's apps as intents.
+    /// out to the phone's apps as intents (no e-mail for a contact without an address).
     /// </summary>
     [Collection("Device")]
     public sealed class ContactsTests : MenuJobTests
@@ -17,6 +17,12 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenUserMenuItem(app, "Contacts");
                 Assert.Contains("#textViewName \"Ola Hansen\"", app.Screen());
+
+                // A colleague without an e-mail address: the e-mail button is off, and its tap sends nothing.
+                app.Execute("tap ContactsOverviewRecyclerView 3");
+                Assert.Contains("#NameTextView \"Siv Lie\"", app.Screen());
+                app.Execute("tap ContactsDetailsEmailButton");
+                app.Execute("back");
 
                 app.Execute("tap ContactsOverviewChangeFilterFrame");
                 app.Execute("tap ContactsFilterDepartmentFieldSelectView/stack_row_view");

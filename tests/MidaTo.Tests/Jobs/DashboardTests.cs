@@ -1,6 +1,9 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System;
+    using System.Globalization;
     using System.Linq;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
@@ -30,15 +33,22 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type ToTextView 16:00");
                 app.Execute("tap SaveButton");
                 app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader");
+                WaitForToasterToClose(app);
                 app.Execute("tap home_layout");
 
                 var dashboard = app.Screen();
                 Assert.Contains("#topSectionValueTextView \"8" + h + "\"", dashboard);
                 Assert.Contains("#valueTextView \"8" + h + "\"", dashboard);
 
-                // A day of the strip without hours opens a new registration on that day.
+                // A day of the strip without hours opens a new registration on that day; the next day of the strip, on the next.
                 app.Execute("tap itemsViewPagerBounce 0");
+                var first = Regex.Match(app.Screen(), "#dateTextView \"([^\"]+)\"").Groups[1].Value;
                 Assert.Contains("#hoursSumTextView", app.Screen());
+                app.Execute("tap home_layout");
+                app.Execute("tap itemsViewPagerBounce 1");
+                var next = DateTime.ParseExact(first, "dd.MM.yyyy", CultureInfo.InvariantCulture).AddDays(1);
+                Assert.Contains("#dateTextView \"" + next.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture) + "\"", app.Screen());
                 app.Execute("tap home_layout");
 
                 app.Execute("tap statSectionFrame");

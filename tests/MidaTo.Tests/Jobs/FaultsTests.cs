@@ -1,6 +1,7 @@
 namespace MidaTo.Tests.Jobs
 {
     using System;
+    using System.Text.RegularExpressions;
     using Xunit;
 
     /// <summary>
@@ -25,7 +26,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView " + app.RowOf("listView", "Concrete work"));
                 app.Execute("tap saveButton");
                 WaitFor(app, "#buttonsSection");
-                app.Execute("tap buttonsSection " + app.RowOf("buttonsSection", AppOnDevice.Text("Close")));
+                app.Execute("tap buttonsSection " + (Regex.Matches(app.Screen(), "#navigationTextView").Count - 1));
+                WaitFor(app, s => !s.Contains("#buttonsSection"));
 
                 // 10:00-12:00 overlaps the 08:00-16:00 just saved.
                 app.Execute("tap fromSection");

@@ -59,6 +59,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap saveButton");
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\"");
                 Assert.Null(Server.Stored("/Forms"));
+                WaitForToasterToClose(app);
 
                 app.Execute("network on");
                 app.Execute("tap go_online_button");

@@ -66,6 +66,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView 1");
                 app.Execute("tap saveButton");
                 WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("FormSubmitted") + "\""));
+                WaitForToasterToClose(app);
 
                 OpenFormsMenuItem(app, "Submitted forms");
                 var list = app.Screen();

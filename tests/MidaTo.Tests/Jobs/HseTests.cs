@@ -80,6 +80,10 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#listitem_task_serialnumber \"Slipped on the ramp\"", app.Screen());
                 app.Execute("tap listView " + Row(app, "listView", "Slipped on the ramp"));
                 app.Execute("tap dynamicSection/5/fieldButton");
+
+                // Send stays off until a message is typed.
+                app.Execute("tap btn_send");
+                Assert.Null(Server.Stored("/rue/message"));
                 app.Execute("type txt_input The ramp is now covered with grit");
                 app.Execute("tap btn_send");
                 WaitFor(app, "#ruh_comment_list_ruh_overview_txtComment \"The ramp is now covered with grit\"");

@@ -72,6 +72,7 @@ namespace MidaTo.Tests.Jobs
                 TakePhoto(app, "Forms", "Send photos");
                 Submit(app);
                 Assert.Null(Server.Stored("/Picture"));
+                WaitForToasterToClose(app);
 
                 app.Execute("network on");
                 app.Execute("tap go_online_button");

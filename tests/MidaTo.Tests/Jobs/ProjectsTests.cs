@@ -67,6 +67,11 @@ namespace MidaTo.Tests.Jobs
             {
                 OpenMenuItem(app, "Projects", "New project");
 
+                // Save is off until something is filled in.
+                app.Execute("tap SaveButton");
+                Assert.DoesNotContain("#layoutToasterTxtHeader", app.Screen());
+
+                app.Execute("type ProjectNumberSection/ValueEditText P-300");
                 app.Execute("tap SaveButton");
                 Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Projecterror2") + "\"", app.Screen());
                 WaitFor(app, s => !s.Contains("#layoutToasterTxtHeader"));

@@ -61,6 +61,7 @@ namespace MidaTo.Tests.Jobs
                 var reminder = Server.Stored("/User/ReminderState").OfType<JsonObject>().Single();
                 Assert.Equal("foreman", reminder["User"].ToString());
                 Assert.True(reminder["IsEnabled"].GetValue<bool>());
+                WaitForToasterToClose(app);
 
                 OpenUserMenuItem(app, "Company news");
                 OpenUserMenuItem(app, "Settings");

@@ -5,6 +5,7 @@ namespace MidaTo.Tests.Jobs
     using System.Net.Http;
     using System.Text;
     using System.Text.Json.Nodes;
+    using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using Xunit;
 
@@ -219,6 +220,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap saveButton");
                 WaitFor(app, "#buttonsSection");
                 Assert.Equal("06:30:00", (string)Assert.Single(Server.Stored("/WorkHour"))["HoursToHourBank"]);
+                app.Execute("tap buttonsSection " + (Regex.Matches(app.Screen(), "#navigationTextView").Count - 1));
+                WaitFor(app, s => !s.Contains("#buttonsSection"));
 
                 // The group is still open in the menu; the balance is the seeded 4 hours and the deposit.
                 app.Execute("tap menu_sector");
@@ -288,6 +291,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView " + app.RowOf("listView", "Norway"));
                 app.Execute("type MobileSection/valueEditText 91234567");
                 app.Execute("tap MobileSection/actionButton");
+                WaitForToasterToClose(app);
 
                 // The code the SMS brought (the backend's log; its store here).
                 var code = (string)Assert.Single(Server.Stored("/verificationcode"))["Code"];
