@@ -304,13 +304,20 @@ namespace Android.App
             }
         }
 
-        /// <summary>Cancels every notification.</summary>
+        /// <summary>Cancels every notification but those of the services running in the foreground.</summary>
         public void CancelAll()
         {
+            var foreground = Foreground();
             lock (active)
             {
-                active.Clear();
+                active.RemoveAll(n => !foreground.Contains(n.Notification));
             }
+        }
+
+        /// <summary>The notifications of the services running in the foreground, which only their service removes.</summary>
+        private static List<Notification> Foreground()
+        {
+            return ApplicationHost.Services.Select(s => s.ForegroundNotification).Where(n => n != null).ToList();
         }
 
         /// <summary>The notifications posted and not cancelled.</summary>
@@ -331,12 +338,18 @@ namespace Android.App
             }
         }
 
-        /// <summary>Deletes a channel.</summary>
+        /// <summary>Deletes a channel and cancels its notifications (not a foreground service's).</summary>
         public void DeleteNotificationChannel(string channelId)
         {
             lock (channels)
             {
                 channels.Remove(channelId);
+            }
+
+            var foreground = Foreground();
+            lock (active)
+            {
+                active.RemoveAll(n => n.Notification.ChannelId == channelId && !foreground.Contains(n.Notification));
             }
         }
 

@@ -5,7 +5,8 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Geofence transitions (BG6): with a project's monitoring switched on (the smart card's switch, L1), walking
     /// into the project's fence makes Play Services send the transition to GeofenceTransitionsIntentService, which
-    /// asks the check-in state and posts "you have entered"; once checked in there, walking out posts "you have left".
+    /// asks the check-in state and posts "you have entered"; once checked in there, walking out posts "you have left",
+    /// and the monitoring stopped in the settings takes it away.
     /// </summary>
     [Collection("Device")]
     public sealed class GeofenceTransitionTests : MenuJobTests
@@ -33,6 +34,13 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, s => s.Contains("#smartcard_status_textview"));
                 app.Execute("gps 59.9100 10.7200");
                 WaitFor(app, s => app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION \"" + string.Format(AppOnDevice.Text("GeoToastTitleOut"), project) + "\" \"School extension\""));
+
+                // The geofence reminder switched off in the settings stops the monitoring and takes its notification away.
+                WaitForToasterToClose(app);
+                OpenUserMenuItem(app, "Settings");
+                app.Execute("tap geofencingEnableSwitchButton");
+                app.Execute("tap saveButton");
+                WaitFor(app, s => !app.Execute("notifications").Contains("GEOFENCE_NOTIFICATION"));
             }
         }
     }
