@@ -550,6 +550,7 @@ namespace Android.Widget
                     var parameters = view.LayoutParameters ?? GenerateDefaultLayoutParams();
                     AddViewInLayout(view, index++, parameters);
                 }
+                LayOutRows();
                 foreach (var discarded in old)
                 {
                     if (discarded.Parent == null && discarded.IsAttachedToWindow)
@@ -562,6 +563,23 @@ namespace Android.Widget
             finally
             {
                 populating = false;
+            }
+        }
+
+        /// <summary>
+        /// Measures each row at the list's width (the screen's while the list has none yet) and lays it out below the
+        /// one before, as a list does before its rows are drawn (a row's view may set its text once measured).
+        /// </summary>
+        private void LayOutRows()
+        {
+            int width = Width > 0 ? Width : Android.Content.Res.Resources.System.DisplayMetrics.WidthPixels;
+            int top = 0;
+            for (int i = 0; i < base.ChildCount; i++)
+            {
+                var row = base.GetChildAt(i);
+                row.Measure(MeasureSpec.MakeMeasureSpec(width, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
+                row.Layout(0, top, width, top + row.MeasuredHeight);
+                top += row.MeasuredHeight;
             }
         }
 

@@ -69,11 +69,14 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type InpPurpose/midatoedittext_value Fetch tools");
                 app.Execute("tap OnSave");
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("TripSaved") + "\"");
+                WaitForToasterToClose(app);
 
                 // The group that the new trip was opened from is still unfolded.
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "My trips"));
                 WaitFor(app, s => s.Contains("#mileageTextView \"2.556 " + AppOnDevice.Text("KmShort") + " / 11.5 " + AppOnDevice.Text("CurrencyShort") + "\""));
+                Assert.Contains("#fromToTextView \"Drammensveien - Trondheimsveien\"", app.Screen());
+                Assert.Contains("#projectSubProjectTextView \"Road works\"", app.Screen());
                 app.Execute("tap generalListView/contentLayout");
                 WaitFor(app, s => s.Contains("#field_value_tv \"Road works\"") && s.Contains("#midatoedittext_value \"Fetch tools\""));
                 Assert.Contains("#field_value_tv \"Car (4.50 per km)\"", app.Screen());
@@ -160,6 +163,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Equal(2, (int)registration["ProjectId"]);
                 Assert.Equal(60.3915, (double)registration["Location"]["Latitude"]);
                 Assert.Contains("#smartcard_project_name_textview \"School extension\"", app.Screen());
+                WaitForToasterToClose(app);
 
                 app.Execute("tap registerButton");
                 WaitFor(app, s => Server.Stored("/SmartCard").Count == 2);
