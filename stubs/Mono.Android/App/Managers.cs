@@ -476,14 +476,23 @@ namespace Android.App
                 {
                     using (var client = new System.Net.Http.HttpClient())
                     {
-                        var response = await client.GetAsync(request.Uri.ToString());
-                        if (response.IsSuccessStatusCode)
+                        try
                         {
-                            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
-                            System.IO.File.WriteAllBytes(path, await response.Content.ReadAsByteArrayAsync());
+                            var response = await client.GetAsync(request.Uri.ToString());
+                            if (response.IsSuccessStatusCode)
+                            {
+                                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+                                System.IO.File.WriteAllBytes(path, await response.Content.ReadAsByteArrayAsync());
+                            }
+                            request.Reason = response.IsSuccessStatusCode ? 0 : (int)response.StatusCode;
+                            request.Status = response.IsSuccessStatusCode ? DownloadStatus.Successful : DownloadStatus.Failed;
                         }
-                        request.Reason = response.IsSuccessStatusCode ? 0 : (int)response.StatusCode;
-                        request.Status = response.IsSuccessStatusCode ? DownloadStatus.Successful : DownloadStatus.Failed;
+                        catch (System.Net.Http.HttpRequestException)
+                        {
+                            // No connection to the server: ERROR_HTTP_DATA_ERROR, as the system's DownloadManager reports it.
+                            request.Reason = 1004;
+                            request.Status = DownloadStatus.Failed;
+                        }
                     }
                     // The download's end is broadcast to the app, as the system's DownloadManager does.
                     Application.Context.SendBroadcast(new Intent(ActionDownloadComplete).PutExtra(ExtraDownloadId, id));

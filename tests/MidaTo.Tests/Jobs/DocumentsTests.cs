@@ -3,13 +3,14 @@ namespace MidaTo.Tests.Jobs
     using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
     using Xunit;
 
     /// <summary>
     /// Documents (a project's page, reached from the Projects group): the documents button opens the project's folder
     /// from the BFF's document center; a folder made there with the folder menu is kept by the server and listed, a file
     /// the document picker hands is uploaded, and a file tapped is downloaded into the phone's downloads; a download the
-    /// server refuses ends with DownloadBroadcastReceiver's toast (BG20).
+    /// server refuses, or cannot be reached for, ends with DownloadBroadcastReceiver's toast (BG20).
     /// </summary>
     [Collection("Device")]
     public sealed class DocumentsTests : MenuJobTests
@@ -41,6 +42,7 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Success") + "\"", app.Screen());
                 var kept = Server.Stored("/documents").OfType<JsonObject>().Single(n => n["Name"]?.ToString() == "Photos");
                 Assert.Equal("Folder", kept["Type"]?.ToString());
+                WaitForToasterToClose(app);
 
                 var picked = Path.Combine(app.DataFolder, "Meeting.txt");
                 File.WriteAllText(picked, "Minutes of the site meeting.");
@@ -60,7 +62,7 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
-        public void AFileWhoseContentTheServerLacksFailsToDownloadWithAToast()
+        public async Task AFileWhoseContentTheServerLacksFailsToDownloadWithAToast()
         {
             using (var app = SignedIn())
             {
@@ -73,6 +75,12 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap structureDataRecyclerView 0");
                 WaitFor(app, "TextView \"donwload filed: 404\"");
                 Assert.False(File.Exists(Path.Combine(app.DataFolder, "external", "Download", "Facade.pdf")));
+
+                // Without the server the download fails too (the system's ERROR_HTTP_DATA_ERROR).
+                WaitForToasterToClose(app);
+                await Server.StopAsync();
+                app.Execute("tap structureDataRecyclerView 0");
+                WaitFor(app, "TextView \"donwload filed: 1004\"");
             }
         }
     }
