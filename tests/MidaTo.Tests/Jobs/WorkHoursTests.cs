@@ -5,6 +5,7 @@ namespace MidaTo.Tests.Jobs
     using System.Net.Http;
     using System.Text;
     using System.Text.Json.Nodes;
+    using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using Xunit;
 
@@ -222,6 +223,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap saveButton");
                 WaitFor(app, "#buttonsSection");
                 Assert.Equal("06:30:00", (string)Server.Stored("/WorkHour")[1]["HoursToHourBank"]);
+                app.Execute("tap buttonsSection " + (Regex.Matches(app.Screen(), "#navigationTextView").Count - 1));
+                WaitFor(app, s => !s.Contains("#buttonsSection"));
 
                 // The group is still open in the menu; the balance is the seeded 4 hours and the deposit (not the foreman's).
                 app.Execute("tap menu_sector");
@@ -300,6 +303,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap listView " + app.RowOf("listView", "Norway"));
                 app.Execute("type MobileSection/valueEditText 91234567");
                 app.Execute("tap MobileSection/actionButton");
+                WaitForToasterToClose(app);
 
                 // The code the SMS brought (the backend's log; its store here).
                 var code = (string)Assert.Single(Server.Stored("/verificationcode"))["Code"];
