@@ -119,6 +119,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("type ToTextView 16:00");
                 app.Execute("tap SaveButton");
                 app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader");
+                WaitForToasterToClose(app);
                 app.Execute("tap home_layout");
 
                 dashboard = app.Screen();

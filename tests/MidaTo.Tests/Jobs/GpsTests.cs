@@ -182,6 +182,7 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap registerButton");
                 WaitFor(app, s => Server.Stored("/SmartCard").Count == 2);
                 Assert.False((bool)Server.Stored("/SmartCard")[1]["IsRegisteringIn"]);
+                WaitForToasterToClose(app);
 
                 // The ID06 card lists the projects of the company's ID06 register only; Harbour road's site is fenced too.
                 app.Execute("tap menu_sector");
