@@ -9,7 +9,8 @@
 // data/WorkhourSuggestion/{user name}.json, else data/WorkhourSuggestion/get.json. GET /Competence?offset&limit
 // answers that page of the competences (seed data/Competence.json, or what is kept there); POST /Competence keeps
 // the competence of that Id (a new one without) with the category id, comment and dates the app sends, under the
-// names the list answers them by.
+// names the list answers them by. POST /Competence/{id}/document/ adds the document the app attaches (its link, an
+// uploaded picture's Url) to that competence's Documents, as the list answers them, and answers 201 with its Link.
 namespace MidaTo.Backend
 {
     using System.Linq;
@@ -156,6 +157,28 @@ namespace MidaTo.Backend
                 Changed(path);
                 return competence.DeepClone();
             }
+        }
+
+        /// <summary>
+        /// POST /Competence/{id}/document/: keeps the document attached (CompetenceDocumentWriter's link) in the competence's
+        /// Documents (Url, Type 0: an image) and answers 201 Created with the document (CompetenceDocumentResult's Link).
+        /// </summary>
+        [Route("POST", "/Competence/*/document")]
+        private JsonNode AddCompetenceDocument(string path, JsonNode body)
+        {
+            var id = path.Split('/')[2];
+            var document = new JsonObject { ["Id"] = System.Guid.NewGuid().ToString(), ["Url"] = body["link"]?.DeepClone(), ["Type"] = 0 };
+            lock (gate)
+            {
+                var list = (JsonArray)Read("/Competence");
+                ((JsonArray)list.OfType<JsonObject>().First(c => c["Id"]?.ToString() == id)["Documents"]).Add(document);
+                store[Key("/Competence")] = list;
+                Save();
+                Changed("/Competence");
+            }
+
+            CurrentRequest.Value.HttpContext.Items["Status"] = 201;
+            return new JsonObject { ["Id"] = document["Id"]?.DeepClone(), ["Link"] = document["Url"]?.DeepClone(), ["RegistrationId"] = id };
         }
     }
 }

@@ -184,7 +184,8 @@ namespace MidaTo.Backend
                     return;
                 }
 
-                await WriteAsync(context, 200, answer);
+                // A route answers 200 unless it sets another status (a creation's 201) in the context's Items["Status"].
+                await WriteAsync(context, context.Items["Status"] as int? ?? 200, answer);
             }
             else if (HttpMethods.IsGet(request.Method))
             {
