@@ -7,7 +7,7 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// View and maintain my competences (user menu, item 12500): the server's list (GET /Competence?offset&amp;limit) with
     /// completion and expiry dates, and one competence opened with its category and comment, edited and saved
-    /// (POST /Competence).
+    /// (POST /Competence) with a photo (PUT /Picture/v3, POST /Competence/{id}/document/).
     /// </summary>
     [Collection("Device")]
     public sealed class CompetencesTests : MenuJobTests
@@ -44,15 +44,22 @@ namespace MidaTo.Tests.Jobs
 
                 app.Execute("tap CompetenceDetailsCategoryFieldSelectView/stack_row_view");
                 app.Execute("tap listView " + Row(app, "listView", "Competence Category 3"));
+                TakePhoto(app, "CompetenceDetailsDocumentsSection/stackRowView");
                 app.Execute("tap CompetenceDetailsSaveButton");
 
-                WaitFor(app, "#competence_overview_list_name \"First aid course\"");
+                // Saved with its photo: uploaded (PUT /Picture/v3), then attached (POST /Competence/{id}/document/), no alert.
+                var failed = string.Format(AppOnDevice.Text("ImagesFailedToUploadRetry"), 1, AppOnDevice.Text("Image").ToLower());
+                WaitFor(app, s => s.Contains(failed) || s.Contains("#competence_overview_list_name \"First aid course\""));
+                Assert.DoesNotContain(failed, app.Screen());
                 var kept = Server.Stored("/Competence").OfType<JsonObject>().Single(c => (string)c["Competence"] == "First aid course");
                 Assert.Equal("Red Cross, renewed", (string)kept["Comment"]);
                 Assert.Equal(3, (int)kept["CategoryId"]);
+                Assert.Equal((string)Assert.Single(Server.Stored("/Picture"))["Url"], (string)Assert.Single(kept["Documents"].AsArray())["Url"]);
 
                 app.Execute("tap listView " + Row(app, "listView", "First aid course"));
-                Assert.Contains("#midatoedittext_value \"Red Cross, renewed\"", app.Screen());
+                var reopened = app.Screen();
+                Assert.Contains("#midatoedittext_value \"Red Cross, renewed\"", reopened);
+                Assert.Contains("#value \"1\"", reopened);
             }
         }
     }

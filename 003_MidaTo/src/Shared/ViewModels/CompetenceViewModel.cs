@@ -478,10 +478,10 @@ namespace MidaTo.Shared.ViewModels
                             // After a successful upload the image is Unassigned and its Url
                             // becomes the returned upload location, so the attach step that
                             // follows in this same pass sends that location and not the local
-                            // path.
+                            // path. The Url goes first: an http address marks the image Web.
+                            imd.Url = imageResult.Url;
                             imd.Status = ImageStatus.Unassigned;
                             imd.MetaStatus = MetaDataStatus.Unassigned;
-                            imd.Url = imageResult.Url;
                         }
                     }
 
