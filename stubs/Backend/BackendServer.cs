@@ -294,7 +294,7 @@ namespace MidaTo.Backend
 
                 // "/Projects/5" is item 5 of what is kept under "/Projects" (or, when none is, its seed file).
                 var slash = path.LastIndexOf('/');
-                var seeded = File.Exists(Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json"));
+                var seeded = File.Exists(SeedFile(path));
                 if (slash > 0 && int.TryParse(path[(slash + 1)..], out var id) && store[Key(path[..slash])] is JsonArray parent
                     && (parent.OfType<JsonObject>().Any(o => IdOf(o) == id) || !seeded))
                 {
@@ -302,13 +302,21 @@ namespace MidaTo.Backend
                 }
             }
 
-            var seed = Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json");
+            var seed = SeedFile(path);
             return File.Exists(seed) ? JsonNode.Parse(File.ReadAllText(seed)) : new JsonArray();
         }
 
         private JsonNode Keep(string path, string body)
         {
             return Keep(path, string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body));
+        }
+
+        /// <summary>
+        /// The seed file of a path: "/V2/Orders" is data/V2/Orders.json.
+        /// </summary>
+        private string SeedFile(string path)
+        {
+            return Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json");
         }
 
         /// <summary>
@@ -322,7 +330,7 @@ namespace MidaTo.Backend
                 var list = store[Key(path)] as JsonArray;
                 if (list == null)
                 {
-                    var seed = Path.Combine(dataFolder, path.Trim('/').Replace('/', Path.DirectorySeparatorChar) + ".json");
+                    var seed = SeedFile(path);
                     list = (File.Exists(seed) ? JsonNode.Parse(File.ReadAllText(seed)) : null) as JsonArray ?? new JsonArray();
                     nextId = list.OfType<JsonObject>().Select(IdOf).Append(nextId - 1).Max() + 1;
                     store[Key(path)] = list;
