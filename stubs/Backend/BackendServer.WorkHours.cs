@@ -33,11 +33,17 @@ namespace MidaTo.Backend
                 item[property.Key] = property.Value?.DeepClone();
             }
 
-            // Hours on an order carry the order's id as ProjectId; the order lists them (GET /V2/Orders/hours/{id}).
-            item["OrderId"] = Order("/" + item["ProjectId"]) != null ? item["ProjectId"].DeepClone() : null;
+            // Hours on an order carry the order's id as ProjectId; the order lists them (GET /V2/Orders/hours/{id}) and is their Project.
+            var order = Order("/" + item["ProjectId"]);
+            item["OrderId"] = order?["Id"].DeepClone();
 
             // The ids the writer sends become the objects the reader expects, from the lists the server holds.
             Replace(item, "ProjectId", "Project", "/Projects");
+            if (order != null)
+            {
+                item["Project"] = new JsonObject { ["Id"] = order["Id"].DeepClone(), ["Name"] = order["Name"]?.DeepClone() };
+            }
+
             Replace(item, "SubProjectId", "SubProject", "/SubProjects");
             Replace(item, "WorkDescriptionId", "WorkDescription", "/WorkDescriptions");
             Replace(item, "WageId", "Wage", "/Wages");
