@@ -57,7 +57,8 @@ namespace MidaTo.Tests.Jobs
 
                 Assert.Equal("MainPage", app.Activity());
                 Assert.True(app.Shows("overviewListView"));
-                Assert.Contains("#overviewDayTitleTextView \"" + DateTime.Today.ToString("dddd dd.MM.yyyy", CultureInfo.InvariantCulture) + "\"", app.Screen());
+                // The overview opens the week of the earliest edited hours (ids[1], yesterday's: on a Monday the week before today's).
+                Assert.Contains("#overviewDayTitleTextView \"" + DateTime.Today.AddDays(-1).ToString("dddd dd.MM.yyyy", CultureInfo.InvariantCulture) + "\"", app.Screen());
             }
         }
 
