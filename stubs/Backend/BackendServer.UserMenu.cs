@@ -11,10 +11,14 @@
 // the competence of that Id (a new one without) with the category id, comment and dates the app sends, under the
 // names the list answers them by. POST /Competence/{id}/document/ adds the document the app attaches (its link, an
 // uploaded picture's Url) to that competence's Documents, as the list answers them, and answers 201 with its Link.
+// A seeded document's Url is a path, a file of data/files that GET /files/{name} answers: the list answers it as its
+// address on this server.
 namespace MidaTo.Backend
 {
+    using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using Microsoft.AspNetCore.Http;
 
     /// <summary>
     /// The user menu's requests: MidaTo news, privacy policy, reminder state, default working hours, competences.
@@ -127,7 +131,33 @@ namespace MidaTo.Backend
             }
 
             var all = (Read(path) as JsonArray)?.Select(c => c?.DeepClone()) ?? Enumerable.Empty<JsonNode>();
-            return new JsonArray(all.Skip(offset).Take(limit).ToArray());
+            var page = new JsonArray(all.Skip(offset).Take(limit).ToArray());
+            foreach (var document in page.SelectMany(c => c?["Documents"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+            {
+                if (document["Url"]?.ToString().StartsWith('/') == true)
+                {
+                    document["Url"] = Url + document["Url"];
+                }
+            }
+
+            return page;
+        }
+
+        /// <summary>
+        /// GET /files/{name}: a file of data/files (a seeded competence's documents), as its bytes.
+        /// </summary>
+        [Open]
+        [Route("GET", "/files/*")]
+        private JsonNode GetFile(string path, JsonNode body)
+        {
+            var file = Path.Combine(dataFolder, "files", Path.GetFileName(path));
+            if (!File.Exists(file))
+            {
+                throw new BadHttpRequestException("The file is not found.", 404);
+            }
+
+            CurrentRequest.Value.HttpContext.Items["RawAnswer"] = File.ReadAllBytes(file);
+            return null;
         }
 
         /// <summary>

@@ -440,6 +440,14 @@ namespace MidaTo.Backend
                 return;
             }
 
+            if (status == 200 && context.Items["RawAnswer"] is byte[] bytes)
+            {
+                // A file of data/files goes as its bytes.
+                context.Response.ContentType = "application/octet-stream";
+                await context.Response.Body.WriteAsync(bytes);
+                return;
+            }
+
             context.Response.ContentType = "application/json; charset=utf-8";
             await context.Response.WriteAsync(node?.ToJsonString() ?? "null");
         }

@@ -755,6 +755,12 @@ namespace MidaTo.Device
 
             if (view is global::Android.Webkit.WebView web && PageText(web) is string page && page.Length > 0)
             {
+                if (web.Url != null && web.Url.StartsWith("file:///android_asset/", StringComparison.Ordinal))
+                {
+                    // An asset's page shows its address before its text (a viewer's ?file=…).
+                    line.Append(" url=\"").Append(web.Url).Append('"');
+                }
+
                 line.Append(" \"").Append(page).Append('"');
             }
             else if (view is global::Android.Webkit.WebView shown && !string.IsNullOrEmpty(shown.Url))

@@ -7,7 +7,8 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// View and maintain my competences (user menu, item 12500): the server's list (GET /Competence?offset&amp;limit) with
     /// completion and expiry dates, and one competence opened with its category and comment, edited and saved
-    /// (POST /Competence) with a photo (PUT /Picture/v3, POST /Competence/{id}/document/).
+    /// (POST /Competence) with a photo (PUT /Picture/v3, POST /Competence/{id}/document/); another's PDF document opened in
+    /// the pdf.js viewer of the app's assets.
     /// </summary>
     [Collection("Device")]
     public sealed class CompetencesTests : MenuJobTests
@@ -60,6 +61,15 @@ namespace MidaTo.Tests.Jobs
                 var reopened = app.Screen();
                 Assert.Contains("#midatoedittext_value \"Red Cross, renewed\"", reopened);
                 Assert.Contains("#value \"1\"", reopened);
+
+                // The seeded PDF document of another competence (after its image) opens in the pdf.js viewer, given its address.
+                app.Execute("back");
+                app.Execute("tap listView " + Row(app, "listView", "Truck licence C"));
+                app.Execute("tap CompetenceDetailsDocumentsSection/stackRowView");
+                app.Execute("tap photoGridView 1");
+                var viewer = app.Screen();
+                Assert.Contains("WebView url=\"file:///android_asset/pdfjs/web/viewer.html?file=" + System.Uri.EscapeDataString(Server.Url + "/files/truck-licence-c.pdf") + "\" \"PDF.js viewer ", viewer);
+                Assert.DoesNotContain("net::ERR_FILE_NOT_FOUND", viewer);
             }
         }
     }
