@@ -11,6 +11,7 @@ namespace MidaTo.Backend
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using System.Text;
     using System.Text.Json;
     using System.Text.Json.Nodes;
     using System.Threading.Tasks;
@@ -432,19 +433,11 @@ namespace MidaTo.Backend
         private static async Task WriteAsync(HttpContext context, int status, JsonNode node)
         {
             context.Response.StatusCode = status;
-            if (status == 200 && context.Items["RawAnswer"] is string raw)
+            if (status == 200 && context.Items["RawAnswer"] is { } raw)
             {
-                // A file's content (a download) goes as it is.
+                // A file's content (a download, a file of data/files) goes as it is.
                 context.Response.ContentType = "application/octet-stream";
-                await context.Response.WriteAsync(raw);
-                return;
-            }
-
-            if (status == 200 && context.Items["RawAnswer"] is byte[] bytes)
-            {
-                // A file of data/files goes as its bytes.
-                context.Response.ContentType = "application/octet-stream";
-                await context.Response.Body.WriteAsync(bytes);
+                await context.Response.Body.WriteAsync(raw as byte[] ?? Encoding.UTF8.GetBytes((string)raw));
                 return;
             }
 
