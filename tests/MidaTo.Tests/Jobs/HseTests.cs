@@ -150,7 +150,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void ASafeJobAnalysisWithASubtaskLandsInTheServer()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
             {
                 WriteAnAnalysis(app);
 
@@ -167,9 +167,11 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void AnAnalysisWithoutAProjectIsNotSent()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
             {
                 OpenMenuItem(app, "Deviations", "Safe job analysis");
+                Assert.True(app.Shows("clearButton"));
+                Assert.False(app.Shows("reviewButton") || app.Shows("optionsButton"));
                 app.Execute("type titleSection/midatoedittext_value Lift the bridge beams");
                 app.Execute("tap saveButton");
 
@@ -199,7 +201,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void TheAnalysesListTheOneWrittenAndOpenIt()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
             {
                 WriteAnAnalysis(app);
                 WaitForToasterToClose(app);
@@ -219,7 +221,7 @@ namespace MidaTo.Tests.Jobs
                 WaitFor(app, "#layoutToasterTxtHeader \"" + string.Format(AppOnDevice.Text("SavedFormated"), AppOnDevice.Text("SafeJobAnalysis")) + "\"");
                 var kept = Assert.Single(Server.Stored("/sja/document")).AsObject();
                 Assert.Equal("Crane lift of six steel beams", (string)kept["Description"]);
-                Assert.Equal("Demo User", (string)kept["SubmittedByName"]);
+                Assert.Equal("Frida Foreman", (string)kept["SubmittedByName"]);
                 WaitForToasterToClose(app);
                 app.Execute("tap menu_sector");
                 app.Execute("tap leftDrawer " + Row(app, "leftDrawer", "Safe job analyses"));
@@ -231,7 +233,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void AnAnalysisIsReviewedSignedAndCompleted()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
             {
                 WriteAnAnalysis(app);
                 WaitForToasterToClose(app);
@@ -249,6 +251,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap signButton");
 
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("Completed") + "\"");
+                Assert.True(app.Shows("reviewButton") && app.Shows("optionsButton"));
+                Assert.False(app.Shows("saveButton") || app.Shows("useAsTemplateButton") || app.Shows("clearButton"));
                 var analysis = Assert.Single(Server.Stored("/sja/document")).AsObject();
                 Assert.Equal(1, (int)analysis["Status"]);
                 var signature = Assert.Single(Server.Stored("/Signature")).AsObject();
@@ -353,7 +357,8 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Writes a safe job analysis on Bridge repair (work at height) with one subtask of medium severity, and saves it.
+        /// Writes a safe job analysis on Bridge repair (work at height) with one subtask of medium severity, and saves it: as a user
+        /// who may (not a restricted one, as demo is, whose company does not allow user analyses: such a user has no Save).
         /// </summary>
         internal static void WriteAnAnalysis(AppOnDevice app)
         {

@@ -13,7 +13,7 @@ namespace MidaTo.Tests.Jobs
         [Fact]
         public void ASnoozedRequestComesBackAfterAnHourAndOpensTheAnalysis()
         {
-            using (var app = SignedIn())
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
             {
                 HseTests.WriteAnAnalysis(app);
                 var id = (int)Assert.Single(Server.Stored("/sja/document"))["Id"];
