@@ -97,7 +97,7 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// Runs one typed command and returns what it prints.
+        /// Runs one typed command, lays out the screen, and returns what it prints.
         /// </summary>
         public static string Execute(string line)
         {
@@ -268,6 +268,12 @@ namespace MidaTo.Device
             catch (Exception e)
             {
                 return "error: " + e.Message;
+            }
+            finally
+            {
+                // The phone measures and lays out the screen before it draws it again, and runs what that posts (a crash's screen).
+                ApplicationHost.Deliver(LayOutScreen);
+                ApplicationHost.WaitForIdle(0, 30000, false);
             }
         }
 
@@ -602,8 +608,9 @@ namespace MidaTo.Device
         }
 
         /// <summary>
-        /// Measures and lays out the view trees on the screen at the screen's size, as the phone does before a finger
-        /// lands on them (a group places its children at its top left corner, unless it lays them out itself).
+        /// Measures and lays out the view trees on the screen at the screen's size, as the phone does before it draws
+        /// them and before a finger lands on them (a group places its children at its top left corner, unless it lays
+        /// them out itself).
         /// </summary>
         private static void LayOutScreen()
         {
