@@ -138,11 +138,10 @@ namespace MidaTo.Geopositioning.Managers
             if (GeopositioningSettings.Instance.IsUpdatedGeofences)
             {
                 var geofencesStr = GeopositioningSettings.Instance.TemporaryStoredGeofences;
-                if (geofencesStr != null)
+                if (!string.IsNullOrEmpty(geofencesStr))
                 {
                     // The getter returns an empty string rather than null when nothing is stored,
-                    // so the null check above does not stop an empty value from reaching this
-                    // call.
+                    // so the check above treats an empty value as nothing stored.
                     fences = JsonConvert.DeserializeObject<List<Geofence>>(geofencesStr);
                     // The table is cleared whenever a stored list is present, even if that list is
                     // empty.
@@ -318,9 +317,9 @@ namespace MidaTo.Geopositioning.Managers
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // The deserialized object replaces the one whose StatusCode was set above, so the
-                // returned StatusCode is whatever the body contained, or the default when the body
-                // has none.
-                tokenResult = await GetResponseValue<TokenObject>(response);
+                // response status is set on it again.
+                tokenResult = await GetResponseValue<TokenObject>(response) ?? new TokenObject();
+                tokenResult.StatusCode = response.StatusCode;
                 if (tokenResult?.Token != null)
                 {
                     GeopositioningSettings.Instance.Token = tokenResult.Token;
