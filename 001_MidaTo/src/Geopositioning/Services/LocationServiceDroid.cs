@@ -239,6 +239,11 @@ namespace MidaTo.Geopositioning.Services
 
             waitTimeout = waitTimeout <= 0 ? LOCATION_TIMEOUT : waitTimeout;
 
+            if (!googleApiClient.IsConnected)
+            {
+                await googleApiConnectedTaskCompletionSource.Task;
+            }
+
             var last = LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
             if (last != null)
             {
@@ -254,15 +259,20 @@ namespace MidaTo.Geopositioning.Services
                 }
             }
 
-            // The boolean result is ignored. If the request fails, the call still waits out the
-            // full timeout.
-            await RequestLocationUpdates();
+            // If the request fails, the call still waits out the full timeout. Updates requested
+            // here are removed once the wait ends, unless tracking is started.
+            var requested = await RequestLocationUpdates();
 
             var timeoutTask = Task.Delay(waitTimeout);
 
             // The first update to arrive wins. Otherwise the timeout finishes first and the
             // fallback below runs.
-            if (await Task.WhenAny(new Task[] { taskCompletionSource.Task, timeoutTask }) == taskCompletionSource.Task)
+            var firstTask = await Task.WhenAny(new Task[] { taskCompletionSource.Task, timeoutTask });
+            if (requested && !isLocationTrackingStarted)
+            {
+                await LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this);
+            }
+            if (firstTask == taskCompletionSource.Task)
             {
                 return await taskCompletionSource.Task;
             }
