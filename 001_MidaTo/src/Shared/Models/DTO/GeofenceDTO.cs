@@ -11,7 +11,7 @@ namespace MidaTo.Shared.Models.DTO
 
         /// <summary>
         /// GeofenceId is derived from Lat, Lon and ParentId, so the server's LocationId is dropped.
-        /// HashCode.Combine is seeded per process, so the ids differ from one app run to the next.
+        /// The id is computed deterministically, so it stays the same from one app run to the next.
         /// </summary>
         public GeofenceDTO(Geofence geofence)
         {
@@ -23,7 +23,16 @@ namespace MidaTo.Shared.Models.DTO
             this.ParentId = geofence.ParentId;
             this.PositionDate = geofence.PositionDate;
             // GenerateId
-            this.GeofenceId = HashCode.Combine(Lat, Lon, ParentId);
+            unchecked
+            {
+                long latBits = BitConverter.DoubleToInt64Bits(Lat);
+                long lonBits = BitConverter.DoubleToInt64Bits(Lon);
+                int hash = 17;
+                hash = hash * 31 + (int)(latBits ^ (latBits >> 32));
+                hash = hash * 31 + (int)(lonBits ^ (lonBits >> 32));
+                hash = hash * 31 + ParentId;
+                this.GeofenceId = hash;
+            }
         }
 
         [PrimaryKey, AutoIncrement]
