@@ -21,7 +21,7 @@ namespace MidaTo.Android.Adapters.ExternalHours
 		private bool elevatedUser = false;
 
 		/// <summary>
-		/// Two types are declared, yet convertView is reused for normal rows without a type check;
+		/// Two types are declared; convertView is reused for normal rows only when it has the normal row layout;
 		/// generic rows are always inflated fresh.
 		/// </summary>
 		public override int ViewTypeCount => 2;
@@ -32,11 +32,11 @@ namespace MidaTo.Android.Adapters.ExternalHours
 
 			source = objects[position];
 
-			// A normal row may receive a convertView first inflated for a generic row, and then
-			// the view lookups below would not find their ids.
+			// A normal row may receive a convertView first inflated for a generic row; such a
+			// view lacks the normal row ids and is inflated anew.
 			if (source.NormalItem)
 			{
-				if (result == null)
+				if (result == null || result.FindViewById<MidaToTextView>(Resource.Id.txt_swh_sum_user_name) == null)
 				{
 					result = inflater.Inflate(Resource.Layout.adapter_item_external_sum, null);
 				}
