@@ -26,6 +26,8 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap AddCommodityRelativeLayout");
                 Assert.Equal(2, Regex.Matches(app.Screen(), "#iconDelete").Count);
                 app.Execute("tap iconDelete");
+                // Back to one line, that line offers no delete.
+                Assert.DoesNotContain("#iconDelete", app.Screen());
                 app.Execute("tap SaveButton");
                 app.Execute("type fuelSection/valueEditText 14");
                 app.Execute("type durationSection/valueEditText 6");

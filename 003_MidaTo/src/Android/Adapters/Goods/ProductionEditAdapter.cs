@@ -84,8 +84,8 @@ namespace MidaTo.Android.Adapters.Goods
                 viewHolder.ScanRow.Visibility = ViewStates.Gone;
                 view.FindViewById<Button>(Resource.Id.btAdd).Visibility = ViewStates.Gone;
 
-                // The delete icon is hidden only when the view is first inflated with fewer than
-                // two items. Recycled views keep whatever visibility they had.
+                // The delete icon is hidden when the view is first inflated with fewer than
+                // two items. Its visibility is set again below each time the row is bound.
                 if (list.Count < 2)
                     viewHolder.DeleteIcon.Visibility = ViewStates.Gone;
 
@@ -112,6 +112,7 @@ namespace MidaTo.Android.Adapters.Goods
             // back.
             viewHolder.DeleteIcon.Tag = position;
             viewHolder.Position = position;
+            viewHolder.DeleteIcon.Visibility = list.Count < 2 ? ViewStates.Gone : ViewStates.Visible;
 
             return view;
         }
