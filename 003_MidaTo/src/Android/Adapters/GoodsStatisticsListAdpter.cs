@@ -75,7 +75,7 @@ namespace MidaTo.Android.Adapters
             if (row.Commodity != null)
                 holder.Name.Text = row.Commodity.Name;
             // Shows amount then unit, for example "12 t".
-            holder.Amount.Text = string.Format("{0} {1}", row.Amount.ToString(), row.Commodity.Unit.Name);
+            holder.Amount.Text = string.Format("{0} {1}", row.Amount.ToString(), row.Commodity != null ? row.Commodity.Unit.Name : string.Empty);
 
             return convertView;
         }
