@@ -87,14 +87,18 @@ namespace MidaTo.Android.Adapters.Projects
                     PersonViewHolder viewHolder = new PersonViewHolder(itemView);
                     viewHolder.IconClicked += (viewHolder, args) =>
                     {
-                        // AdapterPosition is read at click time. On the header position
-                        // GetStaffData returns null, and that null is what handlers would receive.
+                        // AdapterPosition is read at click time. A row without a position (-1)
+                        // has no person, and the click is ignored.
                         var obj = GetStaffData(viewHolder.AdapterPosition);
+                        if (obj == null)
+                            return;
                         PersonStateChanged?.Invoke(obj, viewHolder.AdapterPosition);
                     };
                     viewHolder.ItemClicked += (viewHolder, args) =>
                     {
                         var obj = GetStaffData(viewHolder.AdapterPosition);
+                        if (obj == null)
+                            return;
                         PersonItemClicked?.Invoke(obj);
                     };
                     viewHolder.SelectedFrameLayout.Tag = viewHolder;
@@ -154,6 +158,10 @@ namespace MidaTo.Android.Adapters.Projects
 
         private Shared.Models.EmergencyStaffList.Staff GetStaffData(int position)
         {
+            if (position < 0)
+            {
+                return null;
+            }
             if(notAccountedStaffList.Count - 1 >= position) 
             {
                 return notAccountedStaffList[position];
