@@ -89,8 +89,7 @@ namespace MidaTo.Android.Adapters
             holder.nameTextView.Text = item.Name;
 
             // This test differs from the layout test: with only one of date and person set, the
-            // completed layout is used but its texts are never filled, so a recycled row can keep
-            // old text.
+            // completed layout is used and its texts are cleared below.
             if (item.LastCompleted.HasValue && item.LastCompletedBy != null)
             {
                 string mainStringFormat = LocalizationManager.Translate("LastCompletedDate");
@@ -120,6 +119,11 @@ namespace MidaTo.Android.Adapters
                 spannableText.SetSpan(new ForegroundColorSpan(textColor), span_start, (span_start + todayShortString.Length + 1), SpanTypes.ExclusiveExclusive);
                 holder.lastCompletedDateTextView.TextFormatted = spannableText;
                 holder.lastCompletedByTextView.Text = string.Format(LocalizationManager.Translate("LastCompletedBy"), item.LastCompletedBy.Name);
+            }
+            else if (item.LastCompleted.HasValue || item.LastCompletedBy != null)
+            {
+                holder.lastCompletedDateTextView.Text = string.Empty;
+                holder.lastCompletedByTextView.Text = string.Empty;
             }
 
             return convertView;
