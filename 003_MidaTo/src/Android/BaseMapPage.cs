@@ -300,7 +300,7 @@ namespace MidaTo.Android
 
             global::Android.Locations.Location lastLocation = LocationManager.Instance.GetLastLocation();
             // Without a cached fix the camera does not move.
-            if (lastLocation != null)
+            if (lastLocation != null && googleMap != null)
             {
                 CameraUpdate camera = CameraUpdateFactory.NewLatLngZoom(new LatLng(lastLocation.Latitude, lastLocation.Longitude), MAP_ZOOM);
                 googleMap.AnimateCamera(camera);
@@ -310,6 +310,11 @@ namespace MidaTo.Android
         private void MapLayerButton_Click(object sender, System.EventArgs e)
         {
             // Toggles between normal and satellite; any other map type goes back to normal.
+            if (googleMap == null)
+            {
+                return;
+            }
+
             if (googleMap.MapType == GoogleMap.MapTypeNormal)
             {
                 googleMap.MapType = GoogleMap.MapTypeSatellite;
@@ -411,6 +416,12 @@ namespace MidaTo.Android
         protected abstract void ProcessLocationContent(bool useZoom);
         protected abstract void SaveButton_Click(object sender, System.EventArgs e);
         
+        public override void OnPause()
+        {
+            mapView?.OnPause();
+            base.OnPause();
+        }
+
         public override async void OnDestroy()
         {
             base.OnDestroy();
@@ -422,6 +433,7 @@ namespace MidaTo.Android
                 googleMap.SetLocationSource(null);
                 googleMap.MyLocationEnabled = false;
             }
+            mapView?.OnDestroy();
         }
 
         public override Task<bool> TryCancel(bool showDialog = true)

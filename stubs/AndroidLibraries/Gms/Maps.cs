@@ -110,6 +110,13 @@ namespace Android.Gms.Maps
         public void OnPause()
         {
         }
+
+        /// <summary>
+        /// Forwards the owner's OnDestroy.
+        /// </summary>
+        public void OnDestroy()
+        {
+        }
     }
 
     /// <summary>
