@@ -160,7 +160,7 @@ namespace MidaTo.Android
         bool CheckBottomReached()
         {
             if (MainScrollView != null)
-                return MainScrollView.GetChildAt(0).Bottom - ((MainScrollView).Height + (MainScrollView).ScrollY) == 0;
+                return MainScrollView.GetChildAt(0).Bottom + MainScrollView.PaddingBottom - ((MainScrollView).Height + (MainScrollView).ScrollY) <= 0;
             else if (ListView != null)
                 return ListView.LastVisiblePosition == ListView.Count - 1;
             else
