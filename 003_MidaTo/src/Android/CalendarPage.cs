@@ -320,7 +320,8 @@ namespace MidaTo.Android
 			{
 				// In range mode, a tap after a complete range starts a new range.
 				if (SelectedStartDate != DateTime.MinValue && SelectedEndDate != DateTime.MinValue) {
-					ClearSelectedDates ();
+					SelectedStartDate = DateTime.MinValue;
+					SelectedEndDate = DateTime.MinValue;
 				}
 				if (SelectedStartDate == DateTime.MinValue) {
 					date = monthStart;
@@ -356,14 +357,14 @@ namespace MidaTo.Android
 			{
 				date = monthStart;
 				date = date.AddDays (e.Position - firstDayOfWeek);
-				SelectedStartDate = date.Date;
-
 				// Dates after MaxDate raise no event and skip the pager refresh.
 				if (MaxDate.HasValue)
 				{
-					if (SelectedStartDate > MaxDate.GetValueOrDefault())
+					if (date.Date > MaxDate.GetValueOrDefault())
 						return;
                 }
+
+				SelectedStartDate = date.Date;
 
                 if (DateSelected != null) {
                     DateSelected(this, SelectedStartDate);
