@@ -93,7 +93,14 @@ namespace MidaTo.Android
 
         protected async void NewsSwipeRefreshLayout_Refresh(object sender, System.EventArgs e)
         {
-            ((CompaniesAdapter)companiesListView.Adapter).UpdateAll(ViewModel.Companies);
+            if (companiesListView.Adapter is CompaniesAdapter adapter)
+            {
+                adapter.UpdateAll(ViewModel.Companies);
+            }
+            else
+            {
+                Initialize();
+            }
             companiesSwipeRefreshLayout.Refreshing = false;
         }
 
