@@ -40,9 +40,9 @@ namespace MidaTo.Android
             tvLoggText.Enabled = !_isFieldsLocked;
 
             MidaToTextView tvChanger = convertView.FindViewById<MidaToTextView>(Resource.Id.changerTextView);
-            // Format: "name - 05.03.2021 02:07:09". "hh" is a 12-hour clock with no AM/PM marker,
-            // so morning and afternoon times read the same.
-            tvChanger.Text = string.Format("{0} - {1:dd'.'MM'.'yyyy' 'hh':'mm':'ss}", item.ChangedBy, item.TimeStamp);
+            // Format: "name - 05.03.2021 02:07:09". "HH" is a 24-hour clock,
+            // so morning and afternoon times read differently.
+            tvChanger.Text = string.Format("{0} - {1:dd'.'MM'.'yyyy' 'HH':'mm':'ss}", item.ChangedBy, item.TimeStamp);
             tvChanger.Enabled = !_isFieldsLocked;
 
             return convertView;
