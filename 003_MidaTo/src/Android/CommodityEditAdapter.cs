@@ -110,8 +110,8 @@ namespace MidaTo.Android
                 holder.ChangeSignButton.Tag = holder;
                 holder.ChangeSignButton.Click += ChangeSignButton_Click;
 
-                // Checked only when a row is first inflated, so a reused row keeps its earlier
-                // visibility. Remove hides the icon again once fewer than two items are left.
+                // Checked again on every bind below, so a reused row follows the current count.
+                // Remove hides the icon again once fewer than two items are left.
                 if (list.Count < 2)
                 {
                     holder.DeleteIcon.Visibility = ViewStates.Gone;
@@ -138,6 +138,7 @@ namespace MidaTo.Android
             // The delete icon and scan row carry the plain position as their Tag, unlike the other
             // sections, which carry the holder.
             holder.DeleteIcon.Tag = position;
+            holder.DeleteIcon.Visibility = list.Count < 2 ? ViewStates.Gone : ViewStates.Visible;
             holder.ScanRow.Tag = position;
 
             holder.Position = position;
