@@ -42,6 +42,8 @@ namespace MidaTo.Android
         private CommodityEditAdapter listViewAdapter;
         private MobileBarcodeScanner scanner;
         private PendingAction pendingAction;
+        private object pendingScanSender;
+        private int pendingScanIndex = -1;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, global::Android.OS.Bundle savedInstanceState)
         {
@@ -107,14 +109,20 @@ namespace MidaTo.Android
 
         /// <summary>
         /// Any permission result resumes the camera flow while a camera request is pending,
-        /// regardless of request code. PerformCameraSelected checks the permission again, so a
-        /// denial asks again instead of opening the scanner.
+        /// regardless of request code. A denial clears the pending request instead of asking again.
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
             if (pendingAction == PendingAction.Camera)
             {
-                PerformCameraSelected();
+                if (grantResults != null && grantResults.Length > 0 && grantResults[0] == Permission.Granted)
+                {
+                    PerformCameraSelected(pendingScanSender, pendingScanIndex);
+                }
+                else
+                {
+                    pendingAction = PendingAction.None;
+                }
             }
             
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
@@ -173,8 +181,10 @@ namespace MidaTo.Android
                 if (requestList.Count > 0)
                 {
                     // The scan is deferred: pendingAction is set and the flow resumes in
-                    // OnRequestPermissionsResult. The sender and row index are not kept, so the
-                    // resumed scan runs with the defaults (null, -1).
+                    // OnRequestPermissionsResult. The sender and row index are kept for the
+                    // resumed scan.
+                    pendingScanSender = sender;
+                    pendingScanIndex = e;
                     PermissionManager.Instance.RequestPermissions(Activity, requestList.ToArray(), 2);
                     pendingAction = PendingAction.Camera;
                     return;
