@@ -68,6 +68,7 @@ namespace MidaTo.Android
 			// The adapter is refilled and events reattached even on failure, so the list stays
 			// usable before the error is shown.
 			adapter.UpdateAll(ViewModel.Competencies);
+			listView.BottomReached = ViewModel.CompteneciesOverwiewBottomReached;
 
 			swipeRefreshLayout.Refreshing = false;
 			listView.Enabled = true;
