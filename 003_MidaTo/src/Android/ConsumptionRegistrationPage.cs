@@ -575,7 +575,7 @@ namespace MidaTo.Android
             // A current category with Id int.MinValue opens a searchable product page that loads
             // its list through the view model; every other category uses the general select page
             // with the product adapter.
-            if (ViewModel.CurrentGoodsCategory.Id == int.MinValue)
+            if (ViewModel.CurrentGoodsCategory?.Id == int.MinValue)
             {
                 ViewModel.CollectionContext = Shared.Models.Transportation.GoodsRegistrationCollectionContext.Product;
 
