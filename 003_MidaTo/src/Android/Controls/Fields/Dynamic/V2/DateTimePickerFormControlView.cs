@@ -66,6 +66,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
             NavigationManager.ForwardToUniversalSingleChoiceCalendarPage(currentItem.DateValue?.Date ?? DateTime.Now.Date, async result =>
             {
                 this.currentItem.Set(result.Date);
+                dateSection.Value = TimeHelper.DisplayDateFormat(result.Date);
             });
         }
 
