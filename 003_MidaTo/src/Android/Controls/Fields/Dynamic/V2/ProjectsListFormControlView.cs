@@ -46,12 +46,13 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
         }
 
         /// <summary>
-        /// Clearing the project leaves any chosen subproject in place. BindModel only changes hints
+        /// Clearing the project also clears any chosen subproject. BindModel only changes hints
         /// and enablement.
         /// </summary>
         private void ProjectSectionOnEraseClicked(object sender, EventArgs eventArgs)
         {
             this.data.Project = null;
+            this.data.SubProject = null;
             this.BindModel();
         }
 
