@@ -210,6 +210,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
             tableContent.AddItemDecoration(itemDecoration);
 
             var colWidth = ResizeColumns(data);
+            dataItemActualWidth = colWidth;
 
             SetAdapter(colWidth);
         }
