@@ -25,7 +25,7 @@ namespace MidaTo.Android.Controls.Filters
 		/// </summary>
 		public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
 		{
-			var temp = dest.ToString().Insert(dstart, source.ToString());
+			var temp = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
 			if (regex.Match(temp).Success)
 				return null;
 			else return new Java.Lang.String("");

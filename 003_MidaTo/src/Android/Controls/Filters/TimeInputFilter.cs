@@ -23,8 +23,8 @@ namespace MidaTo.Android.Controls.Filters
 		/// </summary>
 		public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
 		{
-			// The would-be text is built by inserting the typed characters at the cursor.
-			var temp = dest.ToString().Insert(dstart, source.ToString());
+			// The would-be text is built by replacing the edited range with the typed characters.
+			var temp = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
 			if (regex.Match(temp).Success || temp.Length < 4)
 				return null;
 			else return new Java.Lang.String("");
