@@ -25,7 +25,7 @@ namespace MidaTo.Android.Controls.Filters
         {
             // A comma is treated as a decimal point, so "2,5" parses as 2.5 under the invariant
             // culture.
-            var input = dest.ToString().Insert(dstart, source.ToString()).Replace(",", ".");
+            var input = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString()).Replace(",", ".");
 
             var success = double.TryParse(input, NumberStyles.Float, CultureInfo.InvariantCulture, out var result);
 

@@ -20,9 +20,9 @@ namespace MidaTo.Android.Controls.Filters
 
         public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
         {
-            // Builds the text as it would read after the edit by inserting the new characters at
-            // the cursor. The replaced range dest[dstart,dend) is not removed first.
-            var input = dest.ToString().Insert(dstart, source.ToString());
+            // Builds the text as it would read after the edit: the replaced range dest[dstart,dend)
+            // is removed and the new characters are inserted in its place.
+            var input = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
 
             var m = this.regex.Match(input);
 
