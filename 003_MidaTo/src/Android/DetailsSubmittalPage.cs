@@ -521,7 +521,12 @@ namespace MidaTo.Android
                 await ViewModel.SortWorkroutAsync(ViewModel.SortByGps);
 
                 // Delayed 200 ms before ending progress and going back. View may already be null,
-                // in which case nothing runs and the progress is not ended.
+                // in which case only the progress is ended.
+                if (View == null)
+                {
+                    ProgressManager.End();
+                }
+
                 View?.PostDelayed(() =>
                 {
                     ProgressManager.End();
