@@ -88,9 +88,9 @@ namespace MidaTo.Android
             ScaledDensity = metrics.ScaledDensity;
             Density = metrics.Density;
 
-            // Density in dpi as derived from ScaledDensity, which already includes the user's font
+            // Density in dpi as derived from Density, which does not depend on the user's font
             // scale. Example: 2.0 gives 320.
-            SugestedDpi = ScaledDensity * 160f;
+            SugestedDpi = Density * 160f;
 
             float fixedXdpi = metrics.Xdpi;
             float fixedYdpi = metrics.Ydpi;
