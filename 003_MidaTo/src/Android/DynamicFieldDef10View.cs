@@ -102,11 +102,12 @@ namespace MidaTo.Android
 			this.Value = source.Name;
 
 			// The drawing page reports back through this callback, which writes the new name and
-			// url into the source model but does not update Value.
+			// url into the source model and updates Value.
 			Action<Shared.Models.Signature> saveCallback = (signature) =>
 			{
 				source.Name = signature.Name;
 				source.Url = signature.Url;
+				this.Value = signature.Name;
 			};
 
 			// Clearing empties both the shown name and the source model, so the form no longer
