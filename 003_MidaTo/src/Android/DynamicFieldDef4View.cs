@@ -108,11 +108,11 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// The frame is always highlighted, whatever the value of show.
+        /// The frame is highlighted when show is true and cleared when it is false.
         /// </summary>
         public void Alarm(bool show = true)
         {
-            mainFrameLayout.Alarm(true);
+            mainFrameLayout.Alarm(show);
         }
     }
 }
