@@ -103,7 +103,7 @@ namespace MidaTo.Android
                 {
                     // Fallback when no volume was found: scans mount output for vold block devices
                     // and takes the third field of each line as a mount point.
-                    var pro = new global::Java.Lang.ProcessBuilder(new string[] { }).Command(new string[] { "mount | grep /dev/block/vold" }).RedirectErrorStream(true).Start();
+                    var pro = new global::Java.Lang.ProcessBuilder(new string[] { }).Command(new string[] { "sh", "-c", "mount | grep /dev/block/vold" }).RedirectErrorStream(true).Start();
                     pro.WaitFor();
                     var inStream = pro.InputStream;
 
