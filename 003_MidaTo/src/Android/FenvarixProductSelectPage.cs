@@ -76,24 +76,27 @@ namespace MidaTo.Android
 
         void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            sec--;
-
-            // The countdown is never reset to 2 after it reaches 0, so later search-text changes
-            // restart the timer but do not start a fresh countdown.
-            if (sec == 0)
+            Activity.RunOnUiThread(() =>
             {
-                timer.Stop();
+                sec--;
 
-                var callback = this.SearchTermCallback;
-                if (callback != null)
+                // The countdown is never reset to 2 after it reaches 0, so later search-text changes
+                // restart the timer but do not start a fresh countdown.
+                if (sec == 0)
                 {
-                    this.list = callback(this.listView.SearchEditText);
-                    InputMethodManager imm = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
-                    imm.HideSoftInputFromInputMethod(this.listView.WindowToken, 0);
-                }
+                    timer.Stop();
 
-                listView.ResetScroll();
-            }
+                    var callback = this.SearchTermCallback;
+                    if (callback != null)
+                    {
+                        this.list = callback(this.listView.SearchEditText);
+                        InputMethodManager imm = (InputMethodManager)Activity.GetSystemService(Context.InputMethodService);
+                        imm.HideSoftInputFromInputMethod(this.listView.WindowToken, 0);
+                    }
+
+                    listView.ResetScroll();
+                }
+            });
         }
 
         protected async void ListView_LoadMore(object sender, EventArgs e)
