@@ -259,7 +259,10 @@ namespace MidaTo.Android
 
                 if (!myDirectory.Exists())
                 {
-                    myDirectory.Mkdirs();
+                    if (!myDirectory.Mkdirs() && !myDirectory.Exists())
+                    {
+                        throw new IOException("Unable to create folder " + myDirectory.AbsolutePath);
+                    }
                 }
             }
             catch (Exception e)
@@ -301,9 +304,8 @@ namespace MidaTo.Android
                string latitudeRef = exif.GetAttribute(ExifInterface.TagGpsLatitudeRef);
                string longitudeRef = exif.GetAttribute(ExifInterface.TagGpsLongitudeRef);
 
-               // OpenOrCreate does not truncate, so a larger existing file keeps its trailing
-               // bytes after the new data.
-               using (var stream = new FileStream(fileName, FileMode.OpenOrCreate))
+               // Create truncates an existing file, so no old bytes remain after the new data.
+               using (var stream = new FileStream(fileName, FileMode.Create))
                {
                    try
                    {
