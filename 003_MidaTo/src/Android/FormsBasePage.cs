@@ -861,7 +861,7 @@ namespace MidaTo.Android
 			MachineSelectPageParameters.GetGategory machineCategory = () =>
 				new MachineCategoryData()
 				{
-					CategoryId = ViewModel.CurrentMachineCategory.Id,
+					CategoryId = ViewModel.CurrentMachineCategory?.Id ?? -1,
 					CategoryName = ViewModel.CurrentMachineCategory?.Name,
 				};
 

@@ -146,9 +146,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
 
 			MachineSelectPageParameters.GetGategory getGategory = (() =>
 			{
-				// CurrentMachineCategory.Id is read without a null check; only the name access is
-				// guarded.
-				return new MachineCategoryData { CategoryId = ViewModel.CurrentMachineCategory.Id, CategoryName = ViewModel.CurrentMachineCategory?.Name};
+				return new MachineCategoryData { CategoryId = ViewModel.CurrentMachineCategory?.Id ?? -1, CategoryName = ViewModel.CurrentMachineCategory?.Name};
 			});
 
 			Action<int> onCategoryCallCack = (position) =>
