@@ -245,9 +245,8 @@ namespace MidaTo.Android
             }
             else
             {
-                // The subcategory adapter gets ChildCollection here, while creation and paging use
-                // SubProjects.
-                this.subcategoriesAdapter.UpdateAll(this.ViewModel.CurrentCategory.ChildCollection);
+                // The subcategory adapter gets SubProjects here, as in creation and paging.
+                this.subcategoriesAdapter.UpdateAll(this.ViewModel.CurrentCategory.SubProjects);
                 this.formsAdapter.UpdateAll(this.ViewModel.CurrentCategory.TemporaryForms);
                 this.adapter.NotifyDataSetChanged();
             }
