@@ -90,15 +90,23 @@ namespace MidaTo.Android
 		}
 
 		/// <summary>
-		/// The pending action is retried whatever the result was, and each Perform method checks
-		/// its own permissions again. A location request is retried only when the runtime
-		/// permission has not yet been asked for.
+		/// The camera is opened only once camera and storage access are granted, so a refusal does
+		/// not ask again. The gallery is retried and checks its own permissions again. A location
+		/// request is retried only when the runtime permission has not yet been asked for.
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
 		{
 			switch (pendingAction)
 			{
-				case PendingAction.Camera: PerformCameraSelected(); break;
+				case PendingAction.Camera:
+				{
+					pendingAction = PendingAction.None;
+					if (PermissionManager.Instance.CameraAllowed && PermissionManager.Instance.ExternalStorageAllowed)
+					{
+						PerformCameraSelected();
+					}
+					break;
+				}
 				case PendingAction.Gallery: PerformGallerySelected(); break;
 				case PendingAction.Location:
 				{
@@ -350,8 +358,9 @@ namespace MidaTo.Android
 				
 				// Location is asked for here too, so that a photo taken can still be tagged from
 				// the device position.
-				if (!PermissionManager.Instance.LocationAllowed)
+				if (!PermissionManager.Instance.LocationAllowed && !locationPermissionAsked)
 				{
+					locationPermissionAsked = true;
 					list.Add(global::Android.Manifest.Permission.AccessFineLocation);
 				}
 				
@@ -508,6 +517,8 @@ namespace MidaTo.Android
 							{
 								imagePath = imagesPath[i];
 								var path = imagePath;
+								try
+								{
 								// Only gallery picks (request code 1) are copied into the app's
 								// pictures folder; camera results (code 2) are used at their
 								// returned path. Entries of length 1 or less are also used as they
@@ -529,6 +540,11 @@ namespace MidaTo.Android
 										Longitude = longitude, Altitude = altitude, Accuracy = accuracy,
 										RoadReference = roadRef, DateTimeStr = dateTime
 									});
+								}
+								}
+								catch (Exception)
+								{
+									// An unreadable or missing file is skipped so the remaining images still load.
 								}
 							}
 							Application.SynchronizationContext.Post(NotifyDataSetHelper, null);
@@ -593,7 +609,7 @@ namespace MidaTo.Android
 		/// <summary>
 		/// Fills latitude, longitude, altitude, accuracy, roadRef and dateTime for one image. EXIF
 		/// GPS comes first, then the device's last known location, then zeros. When EXIF has no
-		/// GPS, dateTime is left untouched and may still hold the previous image's value.
+		/// GPS, roadRef and dateTime are left empty.
 		/// </summary>
 		private void SetLatLonAltAcc(string path)
 		{
@@ -602,6 +618,8 @@ namespace MidaTo.Android
 				return;
 			}
 
+			roadRef = string.Empty;
+			dateTime = string.Empty;
 			bool isLocationFound = false;
 			var metaDataFromFile = new ExifInterface(path);
 			if (metaDataFromFile != null)
@@ -639,7 +657,7 @@ namespace MidaTo.Android
 			}
 
 			// With no position from either source, everything is reset to 0 so that values from an
-			// earlier image are not reused. roadRef is cleared as well, but dateTime is not.
+			// earlier image are not reused. roadRef and dateTime are cleared at the start of each call.
 			if (!isLocationFound && !lastLocationLoaded)
 			{
 				latitude = 0;
