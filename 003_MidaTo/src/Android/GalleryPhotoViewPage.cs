@@ -63,6 +63,8 @@ namespace MidaTo.Android
 							connection.Connect();
 							var bmp = BitmapFactory.DecodeStream(connection.InputStream);
 
+							if (bmp != null)
+							{
 							float width = bmp.Width;
 							float height = bmp.Height;
 
@@ -80,6 +82,7 @@ namespace MidaTo.Android
 							bitmap = Bitmap.CreateScaledBitmap(bmp, nWidth, nHeight, false);
 							bmp.Recycle();
 							bmp.Dispose();
+							}
 						}
 					}
 					else
