@@ -36,7 +36,12 @@ namespace MidaTo.Android
         {
         }
 
-        protected override async void OnHandleIntent(Intent intent)
+        protected override void OnHandleIntent(Intent intent)
+        {
+            HandleIntentAsync(intent).GetAwaiter().GetResult();
+        }
+
+        private async System.Threading.Tasks.Task HandleIntentAsync(Intent intent)
         {
             var geofencingEvent = GeofencingEvent.FromIntent(intent);
             // The error flag is read but never checked, so a failed event still goes down the
@@ -70,9 +75,8 @@ namespace MidaTo.Android
                     // rest of the event is lost.
                     int geofenceId = Convert.ToInt32(geofenceModel.RequestId);
                     Shared.Models.Geofence geofence = GeoDataManager.Instance.GetGeofenceByGeofenceId(geofenceId);
-                    // A null lookup passes this check, because null?.GeofenceId is null and so
-                    // differs from -1; the null is then added to the list.
-                    if (geofence?.GeofenceId != -1)
+                    // A null lookup or a fence with id -1 is not added to the list.
+                    if (geofence != null && geofence.GeofenceId != -1)
                     {
                         geofenceList.Add(geofence);
                     }
