@@ -1339,6 +1339,10 @@ namespace MidaTo.Android
                         {
                             await this.SwitchToAbsence();
                         }
+                        else
+                        {
+                            ProgressManager.End();
+                        }
                     });
             }
             else
@@ -1346,6 +1350,10 @@ namespace MidaTo.Android
                 if (ViewModel.SwitchRegistrationType(HoursRegistrationType.Absence))
                 {
                     await this.SwitchToAbsence();
+                }
+                else
+                {
+                    ProgressManager.End();
                 }
             }
         }
