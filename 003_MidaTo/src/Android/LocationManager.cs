@@ -77,11 +77,12 @@ namespace MidaTo.Android
 
 		public async Task<bool> StartTracking()
 		{
-            // This branch only marks tracking off and does not return, so the code below still
-            // runs and the returned value comes from that later code.
+            // This branch marks tracking off and returns at once, so the code below does not run
+            // without location permission.
             if (PermissionManager.Instance.MMOrHigher && !PermissionManager.Instance.LocationAllowed)
 			{
 				this.IsTracking = false;
+				return false;
 			}
 
 			if (!this.IsEnabled)
