@@ -150,6 +150,7 @@ namespace MidaTo.Android
                 ProgressManager.End();
                 AlertManager.Show(LocalizationManager.Translate("Error"), LocalizationManager.Translate("NoInternet"), LocalizationManager.Translate("TryAgain"), () => TryConnectAgain(), false);
 
+                NetMon.ConnectionStateChanged -= Connection_StateChanged;
                 NetMon.ConnectionStateChanged += Connection_StateChanged;
 
                 InitializeInProcess = false;
@@ -305,7 +306,10 @@ namespace MidaTo.Android
         void Connection_StateChanged(Shared.Internals.ConnectionStatus status)
         {
             if (status == ConnectionStatus.Active)
+            {
+                NetMon.ConnectionStateChanged -= Connection_StateChanged;
                 Task.Run(() => DashboardInitialize());
+            }
         }
 
         /// <summary>
@@ -721,6 +725,8 @@ namespace MidaTo.Android
             newPasswordEditText = null;
             confirmPasswordEditText = null;
             saveButton = null;
+
+            NetMon.ConnectionStateChanged -= Connection_StateChanged;
 
             base.OnDestroy();
         }
