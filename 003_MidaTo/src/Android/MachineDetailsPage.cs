@@ -140,12 +140,16 @@ namespace MidaTo.Android
 		}
 
 		/// <summary>
-		/// Any permission result, granted or denied, re-runs the pending action. Each run re-checks
-		/// the permissions itself, so a denial just asks again instead of opening the camera or
-		/// gallery without them.
+		/// A fully granted permission result re-runs the pending action, which re-checks the
+		/// permissions itself. A denial clears the pending action instead of asking again.
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
 		{
+			if (grantResults.Length == 0 || Array.Exists(grantResults, r => r != Permission.Granted))
+			{
+				pendingAction = PendingAction.None;
+			}
+
 			switch (pendingAction)
 			{
 				case PendingAction.Camera:
@@ -610,7 +614,7 @@ namespace MidaTo.Android
 			}
 
 			// When SetFilterMachineId returns false, nothing navigates and the progress message is
-			// never ended here.
+			// ended.
 			if (FormsViewModel.Instance.SetFilterMachineId(CurrentItem.Id))
 			{
 				var submittedResult = await FormsViewModel.Instance.GetSubmittedFormsAsync(true);
@@ -622,6 +626,10 @@ namespace MidaTo.Android
 				}
 
 				NavigationManager.Forward(typeof(FormsSubmittedPage));
+			}
+			else
+			{
+				ProgressManager.End();
 			}
 		}
 		
