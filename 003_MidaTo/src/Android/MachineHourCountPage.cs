@@ -226,11 +226,11 @@ namespace MidaTo.Android
                 };
             };
 
-            // SelectedId dereferences CurrentMachineReport.Machine, so a machine must already be
-            // set on the report when this row is clicked.
+            // SelectedId takes the id of CurrentMachineReport.Machine, or the default id when no
+            // machine is set on the report yet.
             NavigationManager.ForwardToUniversalMachineSelectPage(new MachineSelectPageParameters()
             {
-                SelectedId = ViewModel.CurrentMachineReport.Machine.Id,
+                SelectedId = ViewModel.CurrentMachineReport.Machine != null ? ViewModel.CurrentMachineReport.Machine.Id : default,
                 PushListener = ViewModel,
                 GetMachinesCallback = categoryClickedCallback,
                 ResultCallback = resultCallBack,
