@@ -77,6 +77,10 @@ namespace MidaTo.Android
 			{
 				holder.machineName.Value = machine.Name;
 			}
+			else
+			{
+				holder.machineName.Value = string.Empty;
+			}
 			holder.hoursName.Value = machine.DisplayDrivingTime;
 
 			// Position is stored on every bind because recycled views move between positions.
