@@ -335,7 +335,7 @@ namespace MidaTo.Android
             };
             NavigationManager.ForwardToUniversalMachineSelectPage(new MachineSelectPageParameters
             {
-                SelectedId = ViewModel.CurrentFaultReport.Machine.Id,
+                SelectedId = ViewModel.CurrentFaultReport.Machine?.Id ?? -1,
                 GetSelectedGategory = getSelectedGategory,
                 PushListener = ViewModel,
                 CategoryResultCallback = categoryResultCallback,
@@ -521,6 +521,7 @@ namespace MidaTo.Android
                     ToasterManager.Show(ToasterType.Successful, LocalizationManager.Translate("ReportSaved"), delegate
                     {
                         Reload();
+                        saveButton.Enabled = true;
                     });
                 }, 200L);
             }

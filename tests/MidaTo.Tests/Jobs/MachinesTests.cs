@@ -111,6 +111,7 @@ namespace MidaTo.Tests.Jobs
                 var screen = app.Screen();
                 Assert.Contains("#value_textview hint=\"Hydraulics\"", screen);
                 Assert.DoesNotContain("Oil on the boom cylinder", screen);
+                Assert.DoesNotMatch("#reports_machines_fault_new_page_save[^\\n]*\\(disabled\\)", screen);
             }
         }
 
