@@ -113,6 +113,9 @@ namespace MidaTo.Android
         {
             if (CurrentItem.Id > 0)
             {
+                submitterName.Visibility = ViewStates.Visible;
+                submittedDate.Visibility = ViewStates.Visible;
+
                 submitterName.Value = CurrentItem.SubmitterName;
                 submitterName.Enabled = false;
 
