@@ -258,10 +258,10 @@ namespace MidaTo.Android
                 };
             };
 
-            // Requires CurrentMachineReport.Machine to be non-null, as its Id is read here.
+            // With no machine chosen yet, the default Id is passed as the selection.
             NavigationManager.ForwardToUniversalMachineSelectPage(new MachineSelectPageParameters()
             {
-                SelectedId = ViewModel.CurrentMachineReport.Machine.Id,
+                SelectedId = ViewModel.CurrentMachineReport.Machine?.Id ?? default,
                 PushListener = ViewModel,
                 GetMachinesCallback = categoryClickedCallback,
                 ResultCallback = resultCallBack,
