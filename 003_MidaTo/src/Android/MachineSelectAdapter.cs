@@ -86,8 +86,8 @@ namespace MidaTo.Android
                 holder.machineNumberTextView = view.FindViewById<MidaToArticleTextView>(Resource.Id.machineNumber);
                 holder.ContentLinearLayout = view.FindViewById<global::Android.Widget.LinearLayout>(Resource.Id.mainView);
                 holder.TriangleImageView = view.FindViewById<SvgImageView>(Resource.Id.triangleRowImage);
-                holder.StarImageViewChecked = view.FindViewById<SvgImageView>(Resource.Id.starInactive);
-                holder.StarImageViewUnchecked = view.FindViewById<SvgImageView>(Resource.Id.starActive);
+                holder.StarImageViewChecked = view.FindViewById<SvgImageView>(Resource.Id.starActive);
+                holder.StarImageViewUnchecked = view.FindViewById<SvgImageView>(Resource.Id.starInactive);
 
                 var rowLayout = view.FindViewById<global::Android.Widget.LinearLayout>(Resource.Id.mainView);
                 // Removing the handler before adding it keeps a single subscription on this

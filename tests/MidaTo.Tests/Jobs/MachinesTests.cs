@@ -152,7 +152,7 @@ namespace MidaTo.Tests.Jobs
                 OpenMenuItem(app, "Machines", "Machine log");
                 app.Execute("tap machine_select_section/stack_row_view");
                 Assert.Contains("#machineName \"Truck 12\"", app.Screen());
-                Assert.DoesNotContain("#starInactive", app.Screen());
+                Assert.DoesNotContain("#starActive", app.Screen());
 
                 // Truck 12 is the last row: its star is the last one on the screen.
                 app.Execute("tap favoriteLayout");
@@ -162,8 +162,8 @@ namespace MidaTo.Tests.Jobs
                 var favorite = Assert.Single(Server.Stored("/FavoriteMachine"));
                 Assert.Equal(21, (int)favorite["MachineId"]);
                 Assert.True((bool)favorite["IsFavorite"]);
-                Assert.Matches("#machineName \"Truck 12\"[^\\[]*#starInactive", app.Screen());
-                Assert.Single(Regex.Matches(app.Screen(), "#starInactive"));
+                Assert.Matches("#machineName \"Truck 12\"[^\\[]*#starActive", app.Screen());
+                Assert.Single(Regex.Matches(app.Screen(), "#starActive"));
             }
         }
 
