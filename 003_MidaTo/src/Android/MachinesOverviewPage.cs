@@ -320,6 +320,7 @@ namespace MidaTo.Android
             }
 
             this.adapter.UpdateAll(this.ViewModel.Machines);
+            this.adapter.IsBottomReached = this.ViewModel.MachinesForOverviewBottomReached;
 
             this.AssignEvents();
         }
@@ -380,6 +381,7 @@ namespace MidaTo.Android
         {
             this.searchProgressPanel.Visibility = ViewStates.Gone;
 
+            this.adapter.IsBottomReached = this.ViewModel.MachinesForOverviewBottomReached;
             if (this.ViewModel.MachinesForOverviewBottomReached)
             {
                 this.adapter.IsBottomReached = true;
