@@ -4389,10 +4389,11 @@ namespace MidaTo.Android
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            // grantResults[0] is read without checking the length. It relies on the road reference
-            // request always asking for exactly one permission.
+            // grantResults[0] is read only when the result array is not empty, as it is when the
+            // request is interrupted.
             if (pendingAction == PendingAction.RoadReference
                     && requestCode == 1
+                    && grantResults.Length > 0
                     && grantResults[0] == global::Android.Content.PM.Permission.Granted)
             {
                 pendingAction = PendingAction.None;
@@ -4410,6 +4411,7 @@ namespace MidaTo.Android
 
             if (  pendingAction == PendingAction.ToggleLocationSettings
                   && requestCode == 1
+                  && grantResults.Length > 0
                   && grantResults[0] == global::Android.Content.PM.Permission.Granted
                   && askBackgroundLocationPermissionAfter)
             {

@@ -250,7 +250,7 @@ namespace MidaTo.Android
             // Only the first permission's result decides whether the pending save is retried. The
             // pending action is cleared before retrying so the save does not loop back into
             // itself.
-            if (pendingAction == PendingAction.Signature && requestCode == 3 && grantResults[0] == Permission.Granted)
+            if (pendingAction == PendingAction.Signature && requestCode == 3 && grantResults.Length > 0 && grantResults[0] == Permission.Granted)
             {
                 pendingAction = PendingAction.None;
                 await PerformSaveClickAsync();
