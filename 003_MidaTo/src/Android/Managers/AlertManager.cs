@@ -20,6 +20,7 @@ namespace MidaTo.Android.Managers
 
         static MidaToAlertDialog alertSimpleView;
         static MidaToAlertDialog alertWithCancelView;
+        static object alertWithCancelOwner;
 
         public static bool IsAccessTokenFailed { get; set; } = false;
 
@@ -239,11 +240,14 @@ namespace MidaTo.Android.Managers
                     cancelCallback?.Invoke();
                 });
 
-                // This adds handlers to a reused dialog without removing the old ones, so earlier
-                // callbacks can also fire on later back presses and dismissals.
+                // This adds handlers to a reused dialog without removing the old ones, so each back
+                // handler only runs while its alert is still the current one.
+                var owner = new object();
+                alertWithCancelOwner = owner;
                 alertWithCancelView.BackPressed += (sender, e) =>
                 {
-                    cancelCallback?.Invoke();
+                    if (owner == alertWithCancelOwner)
+                        cancelCallback?.Invoke();
                 };
 
                 // Dismissing this dialog is the only shown place where the token-failure block is
@@ -274,6 +278,8 @@ namespace MidaTo.Android.Managers
                     alertWithCancelView.SetCanceledOnTouchOutside(false);
                 }
 
+                var owner = new object();
+                alertWithCancelOwner = owner;
                 View signInMessage = LayoutInflater.From(global::Android.App.Application.Context).Inflate(Resource.Layout.sing_in_message, null);
                 alertWithCancelView.SetView(signInMessage);
 
@@ -292,7 +298,8 @@ namespace MidaTo.Android.Managers
 
                 alertWithCancelView.BackPressed += (sender, e) =>
                 {
-                    cancelCallback?.Invoke();
+                    if (owner == alertWithCancelOwner)
+                        cancelCallback?.Invoke();
                 };
 
                 alertWithCancelView.DismissEvent += (sender, e) =>
@@ -319,6 +326,8 @@ namespace MidaTo.Android.Managers
                     alertWithCancelView.SetCanceledOnTouchOutside(false);
                 }
 
+                var owner = new object();
+                alertWithCancelOwner = owner;
                 var dialogView = new MidaToAlertViewWithContent(global::Android.App.Application.Context);
                 dialogView.Title = title;
                 dialogView.Question = message;
@@ -338,7 +347,8 @@ namespace MidaTo.Android.Managers
 
                     alertWithCancelView.BackPressed += (sender, e) =>
                     {
-                        fstAction?.Invoke();
+                        if (owner == alertWithCancelOwner)
+                            fstAction?.Invoke();
                     };
 
                     if (actions.Length == 2)
