@@ -407,8 +407,8 @@ namespace MidaTo.Android.Managers
             if (pendingPermissionsActions != null && pendingPermissionsActions.ContainsKey(requestCode))
             {
                 // True only if every result is granted. An empty grantResults array counts as
-                // true, because All() holds on no elements.
-                pendingPermissionsActions[requestCode]?.Invoke(grantResults.All(t => t == Permission.Granted));
+                // false, because the request was interrupted and nothing was granted.
+                pendingPermissionsActions[requestCode]?.Invoke(grantResults != null && grantResults.Length > 0 && grantResults.All(t => t == Permission.Granted));
                 // Removed after running, so each stored callback fires at most once per request.
                 pendingPermissionsActions.Remove(requestCode);
             }
