@@ -89,9 +89,9 @@ namespace MidaTo.Android.Managers
 
                 if (next is T t)
                 {
-                    // The is-test has already matched, so the conversion only hands back the same
+                    // The is-test has already matched, so the pattern variable is the same
                     // object typed as T.
-                    theType.Add((T)Convert.ChangeType(next, typeof(T)));
+                    theType.Add(t);
                 }
                 if (next is ViewGroup)
                 {
