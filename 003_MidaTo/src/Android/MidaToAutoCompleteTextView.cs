@@ -189,6 +189,8 @@ namespace MidaTo.Android
         {
             base.OnEditorAction(actionCode);
 
+            KeyboardAction?.Invoke(this, actionCode);
+
             // Only Done and Search end editing here. Other actions such as Next keep focus and the
             // keyboard open.
             if (actionCode == ImeAction.Done || actionCode == ImeAction.Search)
@@ -219,6 +221,11 @@ namespace MidaTo.Android
             // If the custom 'TextSize' is different from '20px'
             if (TextSize != ValueConverterManager.SpToPx(20))
             {
+                if (originalTextSize == 0)
+                {
+                    originalTextSize = TextSize;
+                }
+
                 FontScaleManager.FontScaleChanged += FontScaleManager_FontScaleChanged;
             }
         }
