@@ -88,11 +88,13 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// This constructor and the handle constructor skip Initialize. listView and title stay
+        /// The handle constructor skips Initialize. listView and title stay
         /// null, so Adapter, Hint and clicks would throw.
         /// </summary>
         public MidaToDropDown(Context context) : base(context)
         {
+            Initialize(null);
+            ParseAttributes(null);
         }
 
         public MidaToDropDown(Context context, IAttributeSet attrs) : base(context, attrs)
