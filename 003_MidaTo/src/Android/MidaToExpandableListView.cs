@@ -15,8 +15,8 @@ namespace MidaTo.Android
         public delegate void OverScrollHandler(object sender, int scrollX, int scrollY, bool clampedX, bool clampedY);
         public event OverScrollHandler OverScrolled;
 
-        private int widthPercent;
-        private int heightPercent;
+        private int widthPercent = -1;
+        private int heightPercent = -1;
 
         public int WidthPercent
         {
@@ -61,7 +61,7 @@ namespace MidaTo.Android
 
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            // -1 means "not set"; views built in code start at 0 and measure to zero size until
+            // -1 means "not set"; views built in code start at -1 and measure normally until
             // the percent is set.
             if (widthPercent > -1)
             {
