@@ -100,9 +100,8 @@ namespace MidaTo.Android
                     }
                     else
                     {
-                        // This restores the colour captured at the end of ParseAttributes;
-                        // enabledFieldValueStyleInfo is only set there, so enabling a field built
-                        // without attributes finds it null.
+                        // This restores the colour captured in Initialize, or at the end of
+                        // ParseAttributes when the field was built with attributes.
                         valueEditText.SetTextColor(enabledFieldValueStyleInfo.TextColor);
                         valueEditText.Ellipsize = null;
 
@@ -168,6 +167,9 @@ namespace MidaTo.Android
             actionButton.Click += ActionButton_Click;
             // The button starts hidden; only a text change can make it visible.
             actionButton.Visibility = ViewStates.Gone;
+
+            enabledFieldValueStyleInfo = new FieldValueStyleInfo();
+            enabledFieldValueStyleInfo.TextColor = new Color(valueEditText.CurrentTextColor);
         }
 
         void ActionButton_Click(object sender, EventArgs e)
@@ -203,8 +205,14 @@ namespace MidaTo.Android
                 if (inputType != -1)
                 {
                     // The XML input type is ORed into the current one, so flags from the inflated
-                    // layout are kept rather than replaced.
-                    valueEditText.InputType = valueEditText.InputType | (InputTypes)inputType;
+                    // layout are kept; a class in the XML replaces the current class and variation.
+                    var xmlInputType = (InputTypes)inputType;
+                    var currentInputType = valueEditText.InputType;
+                    if ((xmlInputType & InputTypes.MaskClass) != 0)
+                    {
+                        currentInputType &= ~(InputTypes.MaskClass | InputTypes.MaskVariation);
+                    }
+                    valueEditText.InputType = currentInputType | xmlInputType;
                 }
 
                 // A digits attribute swaps the key listener, so only the listed characters can be
