@@ -357,7 +357,7 @@ namespace MidaTo.Android
         /// </summary>
         public void Alarm(bool show = true)
         {
-            if (!IsExpanded)
+            if (show && !IsExpanded)
             {
                 IsExpanded = true;
             }
@@ -365,13 +365,13 @@ namespace MidaTo.Android
             switch (AlarmField)
             {
                 case Input.Name:
-                    nameEditText.Alarm(true);
+                    nameEditText.Alarm(show);
                     break;
                 case Input.Email:
-                    emailEditText.Alarm(true);
+                    emailEditText.Alarm(show);
                     break;
                 case Input.Phone:
-                    phoneEditText.Alarm(true);
+                    phoneEditText.Alarm(show);
                     break;
             }
         }
