@@ -174,6 +174,9 @@ namespace MidaTo.Android
                     content.AddView(adapter.GetView(i, null, content));
                 }
             }
+            if (childCount > count)
+                content.RemoveViews(count, childCount - count);
+            content.Visibility = ViewStates.Visible;
         }
 
     }

@@ -211,6 +211,17 @@ namespace Android.Views
         }
 
         /// <summary>
+        /// Removes count children from position start on.
+        /// </summary>
+        public virtual void RemoveViews(int start, int count)
+        {
+            for (int i = start + count - 1; i >= start; i--)
+            {
+                RemoveViewAt(i);
+            }
+        }
+
+        /// <summary>
         /// Removes every child.
         /// </summary>
         public virtual void RemoveAllViews()
