@@ -538,11 +538,11 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// The show argument is ignored; the row alarm is always raised.
+        /// The show argument raises or clears the row alarm.
         /// </summary>
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm(true);
+            stackRowView.Alarm(show);
         }
     }
 }
