@@ -221,7 +221,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm(true);
+            stackRowView.Alarm(show);
         }
 
         #endregion Validation
