@@ -125,12 +125,9 @@ namespace MidaTo.Android
 			};
 		}
 
-		/// <summary>
-		/// The show argument is ignored; every call flashes the warning.
-		/// </summary>
 		public void Alarm(bool show = true)
 		{
-			mainFrameLayout.Alarm();
+			mainFrameLayout.Alarm(show);
 		}
 	}
 }

@@ -219,11 +219,11 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// Validation highlight goes only to the comment box, whatever the value of show.
+        /// Validation highlight goes only to the comment box.
         /// </summary>
         public void Alarm(bool show = true)
         {
-            commentValueEditText.Alarm();
+            commentValueEditText.Alarm(show);
         }
     }
 }

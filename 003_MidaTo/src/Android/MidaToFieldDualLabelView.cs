@@ -225,12 +225,9 @@ namespace MidaTo.Android
         }
 
         #endregion
-        /// <summary>
-        /// The show argument is ignored; every call flashes the row.
-        /// </summary>
         public void Alarm(bool show = true)
         {
-            this.stackRowView.Alarm();
+            this.stackRowView.Alarm(show);
         }
     }
 }

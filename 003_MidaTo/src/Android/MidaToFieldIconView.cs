@@ -126,12 +126,9 @@ namespace MidaTo.Android
 			OnRowClicked();
 		}
 
-		/// <summary>
-		/// The show argument is ignored; the row always raises its alarm.
-		/// </summary>
 		public void Alarm(bool show = true)
 		{
-			stackRowView.Alarm();
+			stackRowView.Alarm(show);
 		}
 	}
 }

@@ -155,7 +155,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm();
+            stackRowView.Alarm(show);
         }
     }
 }

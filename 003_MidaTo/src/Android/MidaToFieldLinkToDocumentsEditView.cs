@@ -289,12 +289,9 @@ namespace MidaTo.Android
 
         #region Validation
 
-        /// <summary>
-        /// The show argument is ignored; the row is always put into alarm state.
-        /// </summary>
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm(true);
+            stackRowView.Alarm(show);
         }
 
         #endregion Validation

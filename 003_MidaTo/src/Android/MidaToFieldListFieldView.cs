@@ -121,7 +121,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            StackRowView.Alarm();
+            StackRowView.Alarm(show);
         }
 
         protected void AdapterUpdate()

@@ -162,8 +162,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            // The show argument is ignored, so calling this always turns the alarm on.
-            stackRowView.Alarm(true);
+            stackRowView.Alarm(show);
         }
 
         protected void AdapterUpdate()

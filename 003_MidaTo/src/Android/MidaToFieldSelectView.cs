@@ -423,12 +423,9 @@ namespace MidaTo.Android
             this.OnEraseClicked();
         }
 
-        /// <summary>
-        /// Ignores show and always runs the forward flash on the stack row.
-        /// </summary>
         public void Alarm(bool show = true)
         {
-            this.stackRowView.Alarm(true);
+            this.stackRowView.Alarm(show);
         }
 
         public Color ValueColor { set { this.valueTextView.SetTextColor(value); } }

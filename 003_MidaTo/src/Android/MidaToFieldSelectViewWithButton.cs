@@ -195,12 +195,9 @@ namespace MidaTo.Android
             OnButtonClicked();
         }
 
-        /// <summary>
-        /// The show argument is ignored; the row's Alarm is called every time.
-        /// </summary>
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm();
+            stackRowView.Alarm(show);
         }
     }
 }

@@ -111,12 +111,9 @@ namespace MidaTo.Android
             OnRowClicked();
         }
 
-        /// <summary>
-        /// The show argument is not read; every call forwards to the row's Alarm.
-        /// </summary>
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm();
+            stackRowView.Alarm(show);
         }
     }
 
