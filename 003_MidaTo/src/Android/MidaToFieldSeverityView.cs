@@ -77,7 +77,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm(true);
+            stackRowView.Alarm(show);
         }
 
         protected MidaToFieldSeverityView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
@@ -235,6 +235,7 @@ namespace MidaTo.Android
 
         private void RaiseEvent(int value)
         {
+            intValue = value;
             ValueChanged?.Invoke(value);
         }
 
