@@ -117,6 +117,11 @@ namespace MidaTo.Android
                     {
                         // While disabled the value takes the label's text colour and is truncated
                         // with an ellipsis at the end.
+                        if (enabledFieldValueStyleInfo == null)
+                        {
+                            enabledFieldValueStyleInfo = new FieldValueStyleInfo();
+                            enabledFieldValueStyleInfo.TextColor = new global::Android.Graphics.Color(valueEditText.CurrentTextColor);
+                        }
                         valueEditText.SetTextColor(new global::Android.Graphics.Color(labelTextView.CurrentTextColor));
                         valueEditText.Ellipsize = TextUtils.TruncateAt.End;
                         if (valueEditText.KeyListener != null)
@@ -428,11 +433,11 @@ namespace MidaTo.Android
         #endregion
 
         /// <summary>
-        /// Always shows the alarm; the show argument is not passed on.
+        /// Shows or hides the alarm; the show argument is passed on to the inner stack row.
         /// </summary>
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm(true);
+            stackRowView.Alarm(show);
         }
     }
 
