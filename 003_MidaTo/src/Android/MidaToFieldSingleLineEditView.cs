@@ -307,11 +307,11 @@ namespace MidaTo.Android
                 filtersList.Add(new InputFilterLengthFilter(_maxLength));
             }
 
-            // -1 marks a missing inputType attribute; any given type is ORed onto the layout's
-            // existing type, not put in its place.
+            // -1 marks a missing inputType attribute; any given type replaces the layout's
+            // existing type.
             if (_inputType != (InputTypes)(-1))
             {
-                valueEditText.InputType |= _inputType;
+                valueEditText.InputType = _inputType;
             }
 
             if (!string.IsNullOrEmpty(_digits))

@@ -54,6 +54,9 @@ namespace MidaTo.Android
             // can move focus into the edit text.
             detector = new GestureDetector(this);
             horizontalScrollView.SetOnTouchListener(this);
+
+            enabledFieldValueStyleInfo = new FieldValueStyleInfo();
+            enabledFieldValueStyleInfo.TextColor = new Color(valueEditText.CurrentTextColor);
         }
 
         /// <summary>
@@ -85,12 +88,19 @@ namespace MidaTo.Android
                     valueEditText.KeyListener = new DecimalKeyListener(listenerType);
                 }
 
-                // An attribute value of -1 means "not set"; otherwise the flags are ORed onto the
-                // current input type rather than replacing it.
+                // An attribute value of -1 means "not set"; otherwise the value replaces the
+                // current input type, keeping any custom key listener set above.
                 var inputType = (InputTypes)a.GetInteger(Resource.Styleable.MidaToStackFieldSingleLineEditViewAttributes_inputType, -1);
                 if (inputType != (InputTypes)(-1))
                 {
-                    valueEditText.InputType |= inputType;
+                    if (!string.IsNullOrEmpty(listenerType))
+                    {
+                        valueEditText.SetRawInputType(inputType);
+                    }
+                    else
+                    {
+                        valueEditText.InputType = inputType;
+                    }
                 }
 
                 bool isPassword = a.GetBoolean(Resource.Styleable.MidaToStackFieldSingleLineEditViewAttributes_isPassword, false);
@@ -265,7 +275,7 @@ namespace MidaTo.Android
         #region Screen Methods
         public void Alarm(bool show = true)
         {
-            stackRowView.Alarm();
+            stackRowView.Alarm(show);
         }
         #endregion
 

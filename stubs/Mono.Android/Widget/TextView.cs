@@ -337,6 +337,14 @@ namespace Android.Widget
         public virtual InputTypes InputType { get; set; }
 
         /// <summary>
+        /// Sets the kind of text the field takes, keeping its key listener.
+        /// </summary>
+        public virtual void SetRawInputType(InputTypes type)
+        {
+            InputType = type;
+        }
+
+        /// <summary>
         /// The action of the input method's enter key and its option flags.
         /// </summary>
         public virtual ImeAction ImeOptions { get; set; }
