@@ -145,6 +145,9 @@ namespace MidaTo.Android
             // The tag holds this view's screen bounds, refreshed on every layout; OnLayout casts
             // it to RectF, so it must not be replaced with another type.
             valueEditText.Tag = new RectF();
+
+            enabledFieldValueStyleInfo = new FieldValueStyleInfo();
+            enabledFieldValueStyleInfo.TextColor = new Color(valueEditText.CurrentTextColor);
         }
 
         protected void ParseAttributes(IAttributeSet attrs)
@@ -162,7 +165,8 @@ namespace MidaTo.Android
             }
 
             // The enabled text colour is captured here, before any disable recolours the edit
-            // text, so enabling can restore it; views built without attributes never set this.
+            // text, so enabling can restore it; views built without attributes keep the colour
+            // captured in Initialize.
             enabledFieldValueStyleInfo = new FieldValueStyleInfo();
             enabledFieldValueStyleInfo.TextColor = new Color(valueEditText.CurrentTextColor);
         }
