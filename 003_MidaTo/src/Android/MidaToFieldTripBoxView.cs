@@ -896,13 +896,20 @@ namespace MidaTo.Android
         {
             InFilteringState(true);
 
-            var adapter = valueEditText.Adapter as LocationAutoCompleteAdapter;
-            if (adapter != null)
+            try
             {
-                // This searches using whatever text is in the field at the moment the countdown
-                // finishes, not the text that started it.
-                var addressList = await GoogleApiAddressManager.GetFromLocationNameListAsync(valueEditText.Text);
-                adapter.SetSource(addressList);
+                var adapter = valueEditText.Adapter as LocationAutoCompleteAdapter;
+                if (adapter != null)
+                {
+                    // This searches using whatever text is in the field at the moment the countdown
+                    // finishes, not the text that started it.
+                    var addressList = await GoogleApiAddressManager.GetFromLocationNameListAsync(valueEditText.Text);
+                    adapter.SetSource(addressList);
+                }
+            }
+            catch
+            {
+                // Suggestions are optional; a failed lookup leaves the list as it was.
             }
 
             InFilteringState(false);
@@ -926,47 +933,55 @@ namespace MidaTo.Android
 
         private async void GetMyLocationAsync()
         {
-            // Location is turned off: ask the user to turn it on and try again.
-            if (!LocationManager.Instance.IsEnabled)
+            try
             {
-                OnInProgressStateChanged(false);
-                // Once the user turns location on, the method calls itself again to fetch the
-                // position. If the user declines, nothing further happens.
-                await LocationManager.Instance.RequestLocationDialog(601, turnedOn =>
+                // Location is turned off: ask the user to turn it on and try again.
+                if (!LocationManager.Instance.IsEnabled)
                 {
-                    if (turnedOn)
+                    OnInProgressStateChanged(false);
+                    // Once the user turns location on, the method calls itself again to fetch the
+                    // position. If the user declines, nothing further happens.
+                    await LocationManager.Instance.RequestLocationDialog(601, turnedOn =>
                     {
-                        GetMyLocationAsync();
-                    }
-                });
-                return;
-            }
+                        if (turnedOn)
+                        {
+                            GetMyLocationAsync();
+                        }
+                    });
+                    return;
+                }
 
-            var myLocation = await LocationManager.Instance.GetLocationAsync();
-            if (myLocation is not null)
-            {
-                var addressInfo = await GoogleApiAddressManager.GetFromLocationAsync(myLocation.Latitude, myLocation.Longitude);
-                if (IsShown)
+                var myLocation = await LocationManager.Instance.GetLocationAsync();
+                if (myLocation is not null)
                 {
-                    if (addressInfo is not null)
+                    var addressInfo = await GoogleApiAddressManager.GetFromLocationAsync(myLocation.Latitude, myLocation.Longitude);
+                    if (IsShown)
                     {
-                        Value = addressInfo.Address;
-                        OnLocationChanged(addressInfo.Address, addressInfo.Latitude, addressInfo.Longitude);
-                    }
-                    else
-                    {
-                        Value = null;
-                        OnLocationChanged(null, null, null);
-                        AlertManager.Show(LocalizationManager.Translate("Warning"), LocalizationManager.Translate("CouldNotFindAddress"), LocalizationManager.Translate("Ok"));
-                    }
+                        if (addressInfo is not null)
+                        {
+                            Value = addressInfo.Address;
+                            OnLocationChanged(addressInfo.Address, addressInfo.Latitude, addressInfo.Longitude);
+                        }
+                        else
+                        {
+                            Value = null;
+                            OnLocationChanged(null, null, null);
+                            AlertManager.Show(LocalizationManager.Translate("Warning"), LocalizationManager.Translate("CouldNotFindAddress"), LocalizationManager.Translate("Ok"));
+                        }
 
+                        OnInProgressStateChanged(false);
+                    }
+                }
+                else
+                {
+                    // No position was obtained. The spinner is cleared, but the field is left as it
+                    // was and no alert is shown.
                     OnInProgressStateChanged(false);
                 }
             }
-            else
+            catch
             {
-                // No position was obtained. The spinner is cleared, but the field is left as it
-                // was and no alert is shown.
+                // A failed lookup clears the spinner and leaves the field as it was.
                 OnInProgressStateChanged(false);
             }
         }
