@@ -22,7 +22,7 @@ namespace MidaTo.Android
 	/// Registered for both the messaging and instance-id actions, so the one service receives
 	/// pushes and token refreshes.
 	/// </summary>
-	[Service(Exported = true), IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT", "com.google.firebase.INSTANCE_ID_EVENT" })]
+	[Service(Exported = false), IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT", "com.google.firebase.INSTANCE_ID_EVENT" })]
 	public class MidaToFirebaseMessagingService : FirebaseMessagingService
 	{
 		// Each notification kind has its own id so they do not replace one another; types that
@@ -351,9 +351,9 @@ namespace MidaTo.Android
 					actionBundle.PutString("title", notification.Title);
 					actionBundle.PutString("message", notification.Message);
 					buttonIntent.PutExtra("bundle", actionBundle);
-					// Request code 10 is shared by all snooze actions, and OneShot makes each one
-					// usable only once.
-					var buttonPendingIntent = PendingIntent.GetBroadcast(this, 10, buttonIntent, PendingIntentFlags.OneShot);
+					// The notification id is the request code, so each snooze action keeps its own
+					// extras, and OneShot makes each one usable only once.
+					var buttonPendingIntent = PendingIntent.GetBroadcast(this, id, buttonIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 					builder.AddAction(Resource.Drawable.Clock, "Remind me in 1 hour", buttonPendingIntent);
 				}
 
