@@ -37,11 +37,12 @@ namespace MidaTo.Android
 		}
 
 		/// <summary>
-		/// This constructor skips Initialize, so the paint, the animator and the gesture detector
-		/// stay null.
+		/// This constructor also runs Initialize, so the paint, the animator and the gesture detector
+		/// are created.
 		/// </summary>
 		public MidaToFrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
 		{
+			Initialize();
 		}
 
 		public MidaToFrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
