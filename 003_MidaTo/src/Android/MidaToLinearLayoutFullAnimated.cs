@@ -80,9 +80,9 @@ namespace MidaTo.Android
             layoutTransition.SetStartDelay(LayoutTransitionType.Changing, 0);
             layoutTransition.SetStartDelay(LayoutTransitionType.Disappearing, 0);
 
-            // Animation is on after Initialize, but the backing flag is still false. So the first
-            // EnableLayoutAnimation = true is treated as a change, and the first false is ignored.
+            // Animation is on after Initialize, and the backing flag matches that state.
             LayoutTransition = layoutTransition;
+            enableLayoutAnimation = true;
 
             // Being clickable lets the layout take touches, and so focus, away from child editors.
             Clickable = true;
