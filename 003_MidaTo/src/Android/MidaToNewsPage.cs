@@ -142,6 +142,7 @@ namespace MidaTo.Android
             {
                 ProgressManager.End();
                 AlertManager.Show(articleResult.Title, articleResult.Error, LocalizationManager.Translate("Ok"), null);
+                this.newsListView.ItemClick += CompanyNewsListView_ItemClick;
                 return;
             }
 

@@ -30,5 +30,24 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#news_listitem_title_textview \"Hours by voice\"", app.Screen());
             }
         }
+
+        [Fact]
+        public void AnArticleThatCouldNotLoadOpensOnTheNextTap()
+        {
+            using (var app = SignedIn())
+            {
+                OpenUserMenuItem(app, "News from MidaTo");
+
+                // Without a connection the article does not load; the list stays and takes the next tap.
+                app.Execute("network off");
+                app.Execute("tap newsListView " + Row(app, "newsListView", "New help videos"));
+                WaitFor(app, "#message \"" + AppOnDevice.Text("NoInternet") + "\"");
+                app.Execute("tap button1");
+                app.Execute("network on");
+
+                app.Execute("tap newsListView " + Row(app, "newsListView", "New help videos"));
+                WaitFor(app, s => s.Contains("WebView \"New help videos Short videos for each part of the app."));
+            }
+        }
     }
 }
