@@ -302,7 +302,10 @@ namespace MidaTo.Android
                 canvas.DrawPath(freeHoursSegment.path, circlePaint);
             }
 
-            canvas.DrawText(valueTitle, textPositionX, textPositionY, textPaint);
+            if (!string.IsNullOrEmpty(valueTitle))
+            {
+                canvas.DrawText(valueTitle, textPositionX, textPositionY, textPaint);
+            }
         }
 
         /// <summary>
@@ -371,6 +374,8 @@ namespace MidaTo.Android
             UpdateSegments();
 
             SetMeasuredDimension(width, height);
+
+            UpdateTextRect();
         }
 
         /// <summary>
