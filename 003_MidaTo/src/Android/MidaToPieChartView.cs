@@ -58,8 +58,8 @@ namespace MidaTo.Android
 
         public void SetSource(IList<MidaToPieChartSerie> source)
         {
-            // The legend adapter is only replaced when there is data, so an empty source leaves
-            // the previous legend in place.
+            // The legend adapter is replaced on every call, so an empty source leaves an empty
+            // legend.
             if (source.Count > 0)
             {
                 pieChart.SetSource(source);
@@ -69,6 +69,7 @@ namespace MidaTo.Android
             else
             {
                 LabelNone.Visibility = ViewStates.Visible;
+                pieChartLegends.Adapter = new MidaToPieChartViewAdapter(Context, source);
 
                 var serie = new List<MidaToPieChartSerie>();
                 // Any Value above zero works here: a single series is always scaled to a full 360
