@@ -312,6 +312,7 @@ namespace MidaTo.Android
 			var preScale = (float)Math.Max(xScale, yScale);
 
 			m_Scale = preScale;
+			m_MinScale = m_Scale;
 
 			m_Matrix.PostScale(m_Scale, m_Scale);
 			ImageMatrix = m_Matrix;
