@@ -122,8 +122,8 @@ namespace MidaTo.Android
                         // The text field's Tag, when it is a RectF, marks an extra screen area
                         // that still counts as inside. Raw coordinates are used because both that
                         // area and the view bounds are in screen space.
-                        if (focusable is MidaToEditText && focusable.Tag is RectF &&
-                            !((RectF)focusable.Tag).Contains(ev.RawX, ev.RawY) &&
+                        if (focusable is MidaToEditText &&
+                            !(focusable.Tag is RectF && ((RectF)focusable.Tag).Contains(ev.RawX, ev.RawY)) &&
                             !IsPointInsideView(ev.RawX, ev.RawY, focusable))
                         {
                             focusable.ClearFocus();
