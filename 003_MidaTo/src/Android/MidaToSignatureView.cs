@@ -335,8 +335,8 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// Uses the drawing cache, and the cached bitmap is kept in saveBitmap, so a later
-        /// SaveToBytes draws into that same bitmap.
+        /// Uses the drawing cache; the cached bitmap is not kept in saveBitmap afterwards, so a
+        /// later SaveToBytes creates its own bitmap.
         /// </summary>
         public async Task<string> Save()
         {
@@ -346,6 +346,7 @@ namespace MidaTo.Android
             var url = await FileManager.SavePictureAsync(this.saveBitmap, FileManager.PictureType.Signature);
 
             this.DrawingCacheEnabled = false;
+            this.saveBitmap = null;
 
             return url;
         }
