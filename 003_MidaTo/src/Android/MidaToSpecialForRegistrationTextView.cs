@@ -98,7 +98,8 @@ namespace MidaTo.Android
 			// than added on top of the last one.
 			SetTextSize(ComplexUnitType.Px, originalTextSize + FontScaleManager.Scale);
 
-			// Text is measured with this paint, which copies the typeface and size at creation.
+			// Text is measured with this paint; UpdateText copies the current typeface and size
+			// into it.
 			paint = new Paint();
 			paint.SetTypeface(Typeface);
 			paint.TextSize = TextSize;
@@ -132,6 +133,9 @@ namespace MidaTo.Android
 				Text = activity;
 				return;
 			}
+
+			paint.SetTypeface(Typeface);
+			paint.TextSize = TextSize;
 
 			var text = string.Format("{0}, {1}", project, activity);
 			var textWidth = paint.MeasureText(text);
@@ -178,7 +182,7 @@ namespace MidaTo.Android
 
 				Text = text;
             }
-			else if (projectWidth <= projectMax && activityWidth > activityMax)
+			else if (projectWidth <= projectMax)
 			{
 				var activityTruncated = activity;
 
@@ -195,7 +199,7 @@ namespace MidaTo.Android
 						activityTruncated = activityTruncated.Remove(activityTruncated.Length - 1, 1);
 					}
 				}
-				while (project.Length != 0 || activityTruncated.Length != 0);
+				while (activityTruncated.Length != 0);
 
 				Text = text;
             }
@@ -216,7 +220,7 @@ namespace MidaTo.Android
 						projectTruncated = projectTruncated.Remove(projectTruncated.Length - 1, 1);
 					}
 				}
-				while (projectTruncated.Length != 0 || activity.Length != 0);
+				while (projectTruncated.Length != 0);
 
 				Text = text;
 			}

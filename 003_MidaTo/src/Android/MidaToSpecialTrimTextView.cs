@@ -62,8 +62,8 @@ namespace MidaTo.Android
         protected void Initialize()
         {
             paint = new Paint();
-            // The paint copies the typeface and size once, at construction; later changes to the
-            // view's text size are not picked up when measuring.
+            // UpdateText copies the view's current typeface and size into the paint before it
+            // measures.
             paint.SetTypeface(this.Typeface);
             paint.TextSize = this.TextSize;
         }
@@ -95,6 +95,9 @@ namespace MidaTo.Android
                 base.Text = secondValue;
                 return;
             }
+
+            paint.SetTypeface(this.Typeface);
+            paint.TextSize = this.TextSize;
 
             var result = $"{firstValue}{separator}{secondValue}";
             var width = paint.MeasureText(result);
@@ -151,7 +154,7 @@ namespace MidaTo.Android
                 base.Text = result;
             }
             // Eli ekan pituus on hyväksyttävää, mutta tokan ei. Lyhennetään tokaa.
-            else if (calculatedFirstWidth <= maxWidthForFirst && calculatedSecondWidth > maxWidthForSecond)
+            else if (calculatedFirstWidth <= maxWidthForFirst)
             {
                 var determinedFirstValue = firstValue;
                 var determinedSecondValue = secondValue;
