@@ -173,7 +173,7 @@ namespace MidaTo.Android
                     {
                         determinedSecondValue = determinedSecondValue.Remove(lastIndex, 1);
                     }
-                } while (determinedFirstValue.Length != 0 || determinedSecondValue.Length != 0);
+                } while (determinedSecondValue.Length != 0);
 
                 base.Text = result;
             }
@@ -197,7 +197,7 @@ namespace MidaTo.Android
                     {
                         determinedFirstValue = determinedFirstValue.Remove(lastIndex, 1);
                     }
-                } while (determinedFirstValue.Length != 0 || determinedSecondValue.Length != 0);
+                } while (determinedFirstValue.Length != 0);
 
                 base.Text = result;
             }
