@@ -534,7 +534,7 @@ namespace MidaTo.Android
                         }
                         // This step runs even for hidden series, so mStacked is consumed
                         // completely by the time drawing ends.
-                        mStacked.UpdatePoint((int)jj, point.y - serie.GetPoint((int)jj).y);
+                        mStacked.UpdatePoint((int)jj, point.y - (jj < serie.GetSize() ? serie.GetPoint((int)jj).y : 0));
                     }
                 }
             }
