@@ -136,6 +136,8 @@ namespace MidaTo.Android
             if (e.Action == MotionEventActions.Down)
             {
                 isPressed = true;
+                // A tap without dragging toggles; a Move replaces this with the finger position.
+                percent = isChecked ? 0 : 100;
             }
 
             if (e.Action == MotionEventActions.Up)
