@@ -125,8 +125,8 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// The animators are built only here, so a view made without attributes has no slide or
-        /// colour animators, and tapping it throws.
+        /// The animators are built here, or on first animated change when the view was made
+        /// without attributes.
         /// </summary>
         protected void ParseAttributes(IAttributeSet attrs)
         {
@@ -193,6 +193,18 @@ namespace MidaTo.Android
 
         protected void AnimatedChangeState()
         {
+            if (slideAnimation == null)
+            {
+                slideAnimation = ValueAnimator.OfInt(0, 100);
+                slideAnimation.Update += Animation_Update;
+
+                colorAnimation = ValueAnimator.OfInt(Color.Rgb(207, 207, 207), checkedBackgroundColor);
+                colorAnimation.SetEvaluator(new ArgbEvaluator());
+                colorAnimation.Update += (sender, e) => { backgroundPaint.Color = new Color((int) e.Animation.AnimatedValue); };
+
+                animation.PlayTogether(slideAnimation, colorAnimation);
+            }
+
             if (isChecked)
             {
                 slideAnimation.SetIntValues(0, 100);
