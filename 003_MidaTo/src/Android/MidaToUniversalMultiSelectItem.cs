@@ -66,6 +66,8 @@ namespace MidaTo.Android
 
                         this.Invalidate();
                     }
+
+                    this.OnSelectChanged(this.isSelected);
                 }
             }
         }
