@@ -46,6 +46,7 @@ namespace MidaTo.Android
             validationBorderPaint.Color = Color.White;
             validationBorderPaint.StrokeWidth = ValueConverterManager.DpToPx(2);
             validationBorderPaint.SetStyle(Paint.Style.Stroke);
+            SetWillNotDraw(false);
 
             animator = new ValueAnimator();
             animator.SetDuration(500);
