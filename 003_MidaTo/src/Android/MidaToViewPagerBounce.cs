@@ -128,6 +128,11 @@ namespace MidaTo.Android
             // While the bounce runs, every touch is taken so the pager cannot move mid-animation.
             if (smoothScrollRunnable != null && smoothScrollRunnable.InAnimation)
             {
+                if (ev.Action == MotionEventActions.Down)
+                {
+                    mMotionBeginX = ev.GetX();
+                    mMotionBeginY = ev.GetY();
+                }
                 return true;
             }
             var action = ev.Action;
@@ -215,6 +220,7 @@ namespace MidaTo.Android
                         break;
                     }
                 case MotionEventActions.Up:
+                case MotionEventActions.Cancel:
                     {
                         // The release animates from the current offset back to 0.
                         ResetOverscrollViewWithAnimation(deta, ev.GetY());
