@@ -38,10 +38,10 @@ namespace MidaTo.Android
         public event EventHandler<MidaToWidgetBase> WidgetPositionChanged;
 
         /// <summary>
-        /// Always reports a pending layout request, so every layout pass reaches this view's
-        /// OnMeasure and OnLayout.
+        /// Reports this view's own pending layout request, so requests from child widgets reach
+        /// the parent.
         /// </summary>
-        public override bool IsLayoutRequested => true;
+        public override bool IsLayoutRequested => base.IsLayoutRequested;
         
         public List<MidaToWidgetBase> Widgets => widgets;
         /// <summary>
@@ -173,7 +173,7 @@ namespace MidaTo.Android
                 MidaToWidgetBase widget = widgets[i];
                 if (widget != null && widget.Visibility != ViewStates.Gone && widget != SelectedWidget)
                 {
-                    OnLayoutWidget(widget, l, t);
+                    OnLayoutWidget(widget, 0, 0);
                 }
             }
         }        
