@@ -144,8 +144,10 @@ namespace MidaTo.Android
 
                 
 
-                // Paths are appended on every measure pass without being reset, so repeated passes
-                // add duplicate lines.
+                // Paths are reset and rebuilt on every measure pass.
+                sectionGridPath.Reset();
+                separatorPath.Reset();
+
                 for (var i = 1; i < hoursCount; i++)
                 {
                     var x = sectionWidth * i;
