@@ -64,7 +64,7 @@ namespace MidaTo.Android
         {
             set
             {
-                this.captionMessageTxt.TextFormatted = global::Android.Text.Html.FromHtml(value);
+                this.captionMessageTxt.TextFormatted = global::Android.Text.Html.FromHtml(value ?? string.Empty);
                 this.captionMessageTxt.Visibility = (string.IsNullOrEmpty(value)) ? ViewStates.Gone : ViewStates.Visible;
             }
         }
@@ -73,7 +73,7 @@ namespace MidaTo.Android
         {
             set
             {
-                this.messageTxt.TextFormatted = global::Android.Text.Html.FromHtml(value);
+                this.messageTxt.TextFormatted = global::Android.Text.Html.FromHtml(value ?? string.Empty);
                 this.messageTxt.Visibility = (string.IsNullOrEmpty(value)) ? ViewStates.Gone : ViewStates.Visible;
               
             }
