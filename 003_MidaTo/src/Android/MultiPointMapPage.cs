@@ -171,7 +171,7 @@ namespace MidaTo.Android
                     CameraUpdate camera = CameraUpdateFactory.NewLatLngZoom(new LatLng(ListOfCoordinates[0].Lat, ListOfCoordinates[0].Lon), MAP_ZOOM);
                     googleMap.MoveCamera(camera);
                 }
-                else
+                else if (ListOfCoordinates.Count > 1)
                 {
                     LatLngBounds bounds = new LatLngBounds(southwestLatLng, northeastLatLng);
                     // The 50 is padding in pixels kept between the markers and the map edge.
