@@ -490,7 +490,7 @@ namespace MidaTo.Android
                 page.NavigationCallback = navigationCallback;
 
                 transaction.Replace(Resource.Id.content_frame, page);
-                transaction.Commit();
+                transaction.CommitAllowingStateLoss();
 
                 SetCurrentPage(page);
             }
