@@ -79,6 +79,8 @@ namespace MidaTo.Android
 
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null);
 
+                newsListView.ItemClick += CompanyNewsListView_ItemClick;
+
                 return;
             }
 

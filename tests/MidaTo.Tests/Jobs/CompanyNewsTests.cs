@@ -46,5 +46,25 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#news_listitem_title_textview \"Christmas lunch\"", app.Screen());
             }
         }
+
+        [Fact]
+        public void AnArticleThatFailedToLoadOpensOnTheNextTap()
+        {
+            using (var app = SignedIn())
+            {
+                OpenUserMenuItem(app, "Company news");
+
+                // Without a connection the article does not load; the app says so.
+                app.Execute("network off");
+                app.Execute("tap newsListView " + Row(app, "newsListView", "Christmas lunch"));
+                WaitFor(app, "#button1");
+                app.Execute("tap button1");
+                Assert.Contains("#newsListView", app.Screen());
+
+                app.Execute("network on");
+                app.Execute("tap newsListView " + Row(app, "newsListView", "Christmas lunch"));
+                WaitFor(app, s => s.Contains("WebView \"Christmas lunch All crews meet at the depot."));
+            }
+        }
     }
 }
