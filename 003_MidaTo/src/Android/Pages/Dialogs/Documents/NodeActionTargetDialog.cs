@@ -34,8 +34,8 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
         public NodeActionTargetDialog(Context context)
             : base(context)
         {
-            // Initialize runs in this constructor, before items and title are set, so a title
-            // passed in here is not yet known when it is read.
+            // Initialize runs in this constructor, before items and title are set; the title
+            // constructor shows its title itself.
             Initialize();
         }
 
@@ -47,6 +47,11 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
         public NodeActionTargetDialog(Context context, IList<DCNode> items, string title) : this(context, items)
         {
             this.title = title;
+
+            if (!string.IsNullOrWhiteSpace(title))
+            {
+                this.Title = title;
+            }
         }
 
         private ListView listView;
