@@ -87,10 +87,16 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
             // with OK.
             Action doUpload = async () =>
             {
-                if((int)(await mgr.UploadAsync(byteStream, url, HttpMethod.Put, byteStream.Length)) == 200) // OK
+                try
                 {
-                    if(CompleteUploadAction != null)
-                        await CompleteUploadAction();
+                    if((int)(await mgr.UploadAsync(byteStream, url, HttpMethod.Put, byteStream.Length)) == 200) // OK
+                    {
+                        if(CompleteUploadAction != null)
+                            await CompleteUploadAction();
+                    }
+                }
+                catch (Exception)
+                {
                 }
 
                 Close(DialogResult.OK);
