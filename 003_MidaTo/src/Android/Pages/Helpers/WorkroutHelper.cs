@@ -51,6 +51,8 @@ namespace MidaTo.Android.Pages.Helpers
                             permissionsList.ToArray(),
                             1);
 
+                        ProgressManager.End();
+
                         // Stops after the request without continuing; the user has to open the
                         // route again once permission is granted.
                         return;
