@@ -171,9 +171,8 @@ namespace MidaTo.Android.Pages
 
                 if (!loading)
                 {
-                    // This fills the adapter from FaultReportsPerMachine, not MyFaultReports,
-                    // which the rest of this page uses.
-                    this.adapter.UpdateAll(this.ViewModel.FaultReportsPerMachine); 
+                    // This fills the adapter from MyFaultReports, as the rest of this page does.
+                    this.adapter.UpdateAll(this.ViewModel.MyFaultReports); 
                 }
             });
         }
