@@ -45,10 +45,16 @@ namespace MidaTo.Android
             // if keypad is shown, the r.bottom is smaller than that before.
             int keypadHeight = screenHeight - r.Top;
             // The visible frame's height, subtracted from the root height minus frame top, leaves
-            // the height hidden below the frame; zero means the keyboard is closed.
+            // the height hidden below the frame; no more than the bottom system bar height means
+            // the keyboard is closed.
             var statusBarHeight = r.Bottom - r.Top;
             statusBarHeight = keypadHeight - statusBarHeight;
-            if (statusBarHeight == 0)
+            var bottomBarHeight = 0;
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.M && _view.RootView.RootWindowInsets != null)
+            {
+                bottomBarHeight = _view.RootView.RootWindowInsets.StableInsetBottom;
+            }
+            if (statusBarHeight <= bottomBarHeight)
             {
                 // Resetting the scroll first makes the screen positions read below independent of
                 // any earlier scroll.

@@ -387,6 +387,11 @@ namespace Android.Views
         public IViewParent Parent { get; internal set; }
 
         /// <summary>
+        /// The insets the window gives its views; the phone has no system bars drawn over the window, so none.
+        /// </summary>
+        public virtual WindowInsets RootWindowInsets => null;
+
+        /// <summary>
         /// The top-most view of the tree the view is in.
         /// </summary>
         public virtual View RootView
@@ -1316,5 +1321,14 @@ namespace Android.Views
                 return (size & ~ModeMask) | ((int)mode & ModeMask);
             }
         }
+    }
+
+    /// <summary>
+    /// The parts of a window that system bars cover.
+    /// </summary>
+    public partial class WindowInsets : Java.Lang.Object
+    {
+        /// <summary>The height the system bars always cover at the bottom.</summary>
+        public virtual int StableInsetBottom { get; }
     }
 }

@@ -91,10 +91,16 @@ namespace MidaTo.Android.Pages
 
         var radiolsitHeight = r.Bottom - r.Top;
             // Height not covered by the visible frame, e.g. 1860 - (1100 - 60) = 820; any value
-            // above zero counts as visible.
+            // above the bottom system bar height counts as visible.
             radiolsitHeight = heightDiff - radiolsitHeight;
 
-            var isVisible = radiolsitHeight > 0;
+            var bottomBarHeight = 0;
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M && _rooView.RootView.RootWindowInsets != null)
+            {
+                bottomBarHeight = _rooView.RootView.RootWindowInsets.StableInsetBottom;
+            }
+
+            var isVisible = radiolsitHeight > bottomBarHeight;
 
             // Only changes are reported, not every layout pass.
             if (isVisible != _isVisible)
