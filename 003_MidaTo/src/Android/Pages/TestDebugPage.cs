@@ -435,10 +435,10 @@ namespace MidaTo.Android.Pages
                     // If the query finds no name, filename is null here.
                     string filename = System.IO.Path.GetFileName(GetFilename(contentResolver, uri));
 
-                    // Names of "." or ".." would refer to the storage folder itself or its parent
-                    // instead of a file inside it, so the copy is abandoned and the already opened
-                    // input stream is closed first.
-                    if (filename == "." || filename == "..")
+                    // Without a name there is no file to copy to, and names of "." or ".." would
+                    // refer to the storage folder itself or its parent instead of a file inside it,
+                    // so the copy is abandoned and the already opened input stream is closed first.
+                    if (string.IsNullOrEmpty(filename) || filename == "." || filename == "..")
                     {
                         inputStream.Close();
 

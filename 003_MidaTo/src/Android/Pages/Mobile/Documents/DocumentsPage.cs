@@ -205,7 +205,7 @@ namespace MidaTo.Android.Pages.Mobile.Documents
                     // as the new file's name.
                     string DisplayName = GetFilename(resolver, uri);
                     Java.IO.File file = new Java.IO.File(ExternalStorageManager.AvailableStoragePath);
-                    Java.IO.File newFile = new Java.IO.File(file, DisplayName);
+                    Java.IO.File newFile = new Java.IO.File(file, DisplayName ?? string.Empty);
 
                     // The file entry is created on the server first, and the server returns the
                     // URL the bytes go to. On failure nothing is uploaded.
