@@ -128,6 +128,7 @@ namespace MidaTo.Android.Pages
             UnassignEvents();
             listView.Enabled = false;
             BaseResult result = await ViewModel.GetConsumptionsAsync(true);
+            listView.BottomReached = ViewModel.ConsumptionOverwiewBottomReached;
             adapter.UpdateAll(ViewModel.Consumptions);
             swipeRefreshLayout.Refreshing = false;
 

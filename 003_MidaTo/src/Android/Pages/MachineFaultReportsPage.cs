@@ -151,6 +151,7 @@ namespace MidaTo.Android.Pages
             this.listView.Enabled = false;
 
             var result = await this.ViewModel.ApplyFilterAsync(true);
+            this.listView.BottomReached = this.ViewModel.FaultReportsPerMachineBottomReached;
             this.adapter.UpdateAll(this.ViewModel.FaultReportsPerMachine);
 
             this.swipeRefreshLayout.Refreshing = false;

@@ -145,6 +145,7 @@ namespace MidaTo.Android.Pages
             this.listView.Enabled = false;
 
             var result = await this.ViewModel.ApplyFilterAsync(true);
+            this.listView.BottomReached = this.ViewModel.MyFaultReportsBottomReached;
             this.adapter.UpdateAll(this.ViewModel.MyFaultReports);
 
             this.swipeRefreshLayout.Refreshing = false;

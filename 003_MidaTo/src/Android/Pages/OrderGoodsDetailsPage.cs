@@ -72,6 +72,7 @@ namespace MidaTo.Android.Pages
             // refreshAction true reloads from the start. The footer total is recomputed afterwards
             // because the sum may have changed.
             var result = await ViewModel.GetOrderGoodsAsync(force: true);
+            listView.BottomReached = ViewModel.OrderGoodsOverwiewBottomReached;
             adapter.UpdateAll(ViewModel.OrderGoodsCollection);
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;

@@ -141,6 +141,7 @@ namespace MidaTo.Android.Pages
             var result = await this.ViewModel.GetProductionsAsync(true, 0, 0);
             // The adapter is refreshed even on failure so it always mirrors whatever the view
             // model now holds.
+            this.listView.BottomReached = this.ViewModel.ProductionsOverwiewBottomReached;
             this.adapter.UpdateAll(this.ViewModel.Productions);
 
             // Handlers are restored before the error alert, so a failed refresh still leaves the

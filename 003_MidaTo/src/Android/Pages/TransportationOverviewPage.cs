@@ -124,6 +124,7 @@ namespace MidaTo.Android.Pages
             UnassignEvents();
             listView.Enabled = false;
             BaseResult result = await ViewModel.GetTransportationsAsync(true);
+            listView.BottomReached = ViewModel.TransportationOverwiewBottomReached;
             adapter.UpdateAll(ViewModel.Transportations);
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;

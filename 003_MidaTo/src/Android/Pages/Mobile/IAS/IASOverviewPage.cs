@@ -91,6 +91,7 @@ namespace MidaTo.Android.Pages.Mobile.IAS
 
             // The adapter is updated even on failure, so the list shows whatever the view model
             // holds afterwards.
+            listView.BottomReached = this.ViewModel.OverwiewBottomReached;
             this.adapter.UpdateAll(this.ViewModel.OverviewList);
 
             swipeRefreshLayout.Refreshing = false;
