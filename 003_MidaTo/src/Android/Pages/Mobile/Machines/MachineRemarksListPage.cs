@@ -76,6 +76,7 @@ namespace MidaTo.Android.Pages.Mobile.Machines {
         AssignEvents();
         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
       } else {
+        adapter.IsBottomReached = ViewModel.CurrentItem.RemarksBottomReached;
         adapter.UpdateAll(ViewModel.CurrentItem.Remarks);
         AssignEvents();
       }
