@@ -86,6 +86,7 @@ namespace MidaTo.Android.Pages.Mobile.Machines {
         AssignEvents();
         AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
       } else {
+        adapter.IsBottomReached = ViewModel.RemarksBottomReached;
         adapter.UpdateAll(ViewModel.Remarks);
         AssignEvents();
       }
