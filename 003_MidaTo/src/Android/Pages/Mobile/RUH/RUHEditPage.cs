@@ -220,7 +220,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
                 int scrollViewY = View.FindViewById<MidaToStackTableView>(Resource.Id.stackTableView).Top;
                 // Tag 1 marks a view created by GenerateSections and nested in dynamicSection,
                 // whose top must also be added.
-                if ((int)view.Tag == 1)
+                if (view.Tag != null && (int)view.Tag == 1)
                 {
                     scrollViewY += dynamicSection.Top;
                 }
