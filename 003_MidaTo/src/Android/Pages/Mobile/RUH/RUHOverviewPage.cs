@@ -206,6 +206,7 @@ namespace MidaTo.Android.Pages.Mobile.RUH
 
             // The adapter is updated even on failure, so it always matches the view model's list.
             adapter.UpdateAll(ViewModel.RUHOverviewItems);
+            listView.BottomReached = ViewModel.RUHOverwiewBottomReached;
 
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;
