@@ -702,10 +702,10 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 ToasterManager.Show(ToasterType.Successful, string.Format(ViewModelBase.StringService.SavedFormated, ViewModelBase.StringService.SafeJobAnalysis));
-                // Initialize runs while handlers are still attached. Re-assigning after
-                // unassigning keeps exactly one subscription per event.
-                Initialize();
+                // Handlers are detached while the fields are refilled and attached again
+                // afterwards, keeping exactly one subscription per event.
                 UnassignEvents();
+                Initialize();
                 AssignEvents();
                 return;
             }
