@@ -144,6 +144,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
             // The adapter is refreshed and the spinner stopped even on failure, before any error
             // alert is shown.
+            listView.BottomReached = ViewModel.OverwiewBottomReached;
             adapter.UpdateAll(ViewModel.Overview);
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;
