@@ -26,11 +26,11 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
         /// <summary>
         /// Read-only mode follows the item's review state and is re-read every time, never cached.
         /// </summary>
-        public bool RestrictedMode => viewModel.CurrentItem.ReviewViewOnly;
+        public bool RestrictedMode => viewModel.CurrentItem?.ReviewViewOnly ?? false;
 
         private SJAViewModel viewModel => SJAViewModel.Instance;
 
-        private SJARequestSignaturesState RequestSignaturesState => viewModel.CurrentItem.RequestSignaturesState;
+        private SJARequestSignaturesState RequestSignaturesState => viewModel.CurrentItem?.RequestSignaturesState ?? SJARequestSignaturesState.HideAll;
 
         private RelativeLayout headerView;
         private SwipeRefreshLayout swipeRefreshLayout;
@@ -158,6 +158,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
                 case SJARequestSignaturesState.ShowAddSignature:
                     pullToRefreshHintView.Visibility = ViewStates.Gone;
                     requestSignaturesContainer.Visibility = ViewStates.Visible;
+                    requestSignaturesButton.Visibility = ViewStates.Visible;
                     requestSignsDescriptionTextView.Visibility = ViewStates.Gone;
                     requestSignaturesButton.Text = LocalizationManager.Translate("AddYourSignature");
                     break;
