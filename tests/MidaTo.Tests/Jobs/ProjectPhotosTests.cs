@@ -35,6 +35,29 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void TwoPhotosTakenOneAfterTheOtherAreBothSubmitted()
+        {
+            using (var app = SignedIn())
+            {
+                var file = Path.Combine(DeviceFolder, "..", "site.jpg");
+                File.WriteAllBytes(file, Convert.FromBase64String(Jpeg));
+                OpenMenuItem(app, "Projects", "Submit photos");
+                WaitFor(app, s => s.StartsWith("activity PhotoCaptureActivity"));
+                app.Execute("picture " + file);
+                app.Execute("tap btnPicture");
+                app.Execute("picture " + file);
+                app.Execute("tap btnPicture");
+                app.Execute("tap btnSave");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#value \"2\"");
+
+                // Taken within the same second, each picture still has a file of its own, so both are sent.
+                Submit(app);
+                Assert.Equal(2, Server.Stored("/Picture").Count);
+            }
+        }
+
+        [Fact]
         public void MyPhotosListWhatWasSentAndOpenIt()
         {
             using (var app = SignedIn())

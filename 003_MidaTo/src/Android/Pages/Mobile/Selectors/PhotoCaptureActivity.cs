@@ -815,10 +815,9 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
 					navBarHeight = resources.GetDimensionPixelSize(navigationBarHeightResourceId);
 				}
 
-				// The navigation bar height is converted from px to dp and added to a margin that
-				// SetMargins treats as pixels, so the controls and gallery are lifted by the dp
-				// value.
-				bottomMargin = paramsCtrl.BottomMargin + ValueConverterManager.PxToDp(navBarHeight);
+				// The navigation bar height in pixels is added to the bottom margin, which
+				// SetMargins treats as pixels, so the controls and gallery are lifted above the bar.
+				bottomMargin = paramsCtrl.BottomMargin + navBarHeight;
 
 				paramsCtrl.SetMargins(
 					paramsCtrl.LeftMargin,
@@ -1128,15 +1127,15 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
 			{
                 
                 DateTime localDate = DateTime.Now;
-                // The name has one-second resolution and no zero padding, so two shots within the
-                // same second map to the same file name.
-                string date = string.Format("{0}_{1}_{2}_{3}_{4}_{5}", localDate.Year, localDate.Month, localDate.Day, localDate.Hour, localDate.Minute, localDate.Second);
+                // The name has millisecond resolution and no zero padding, so two shots within the
+                // same second map to different file names.
+                string date = string.Format("{0}_{1}_{2}_{3}_{4}_{5}_{6}", localDate.Year, localDate.Month, localDate.Day, localDate.Hour, localDate.Minute, localDate.Second, localDate.Millisecond);
                 
                 var fileName = folder + "/" + string.Format(PICTURE_FILENAME, date);
 
-				// OpenOrCreate does not truncate. If an existing file with this name is larger
-				// than the new data, its trailing bytes remain after the new JPEG.
-				using (var fileOutputStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+				// Create truncates an existing file with this name, so no trailing bytes remain
+				// after the new JPEG.
+				using (var fileOutputStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
 				{
 					const int bufferSize = 1024 * 8;
 					var bufferedOutputStream = new Java.IO.BufferedOutputStream(fileOutputStream, bufferSize);
@@ -1160,6 +1159,10 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
 				Console.Out.WriteLine(e.Message);
 			}
 			catch (IOException e)
+			{
+				Console.Out.WriteLine(e.Message);
+			}
+			catch (System.IO.IOException e)
 			{
 				Console.Out.WriteLine(e.Message);
 			}
