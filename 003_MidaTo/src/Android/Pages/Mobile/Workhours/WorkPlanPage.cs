@@ -238,19 +238,20 @@ namespace MidaTo.Android.Pages.Mobile.Workhours
             entriesListView.Enabled = false;
             var result = await ViewModel.GetWorkPlanAsync(true);
 
-            // The refresh spinner stops even on failure; events stay detached then until a later
-            // successful reload.
+            // The refresh spinner stops even on failure; events are then reattached to the
+            // existing adapter.
             swipeRefreshLayout.Refreshing = false;
             entriesListView.Enabled = true;
 
             if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
+                AssignEvents();
                 return;
             }
 
-            // Only after success is the adapter rebuilt and handlers reattached, keeping exactly
-            // one subscription.
+            // Only after success is the adapter rebuilt, with handlers reattached to it, keeping
+            // exactly one subscription.
             Initialize();
             AssignEvents();
             entriesListView.ScrollToPosition(0);
