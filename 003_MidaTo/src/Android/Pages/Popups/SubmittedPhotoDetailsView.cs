@@ -45,6 +45,7 @@ namespace MidaTo.Android.Pages.Popups
 
 		private Marker currentMarker;
 		private Activity activity;
+		private bool mapStarted;
 		
 
 		public SubmittedPhotoDetailsView(Activity context, PhotoBucket submittedPhoto) : base(context, Resource.Style.MyDialog)
@@ -79,6 +80,7 @@ namespace MidaTo.Android.Pages.Popups
 				mapView.OnCreate(OnSaveInstanceState());
 				mapView.OnResume();
 				mapView.GetMapAsync(this);
+				mapStarted = true;
 			}
 			else
 			{
@@ -164,6 +166,30 @@ namespace MidaTo.Android.Pages.Popups
 		protected virtual void OnClose(object sender, EventArgs e)
 		{
 			base.Dismiss();
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+			if (!mapStarted && mapView.Visibility != ViewStates.Gone)
+			{
+				mapView.OnCreate(null);
+				mapView.OnResume();
+				mapView.GetMapAsync(this);
+				mapStarted = true;
+			}
+		}
+
+		protected override void OnStop()
+		{
+			base.OnStop();
+			if (mapStarted)
+			{
+				mapView.OnPause();
+				mapView.OnDestroy();
+				mapStarted = false;
+				currentMarker = null;
+			}
 		}
 
 		/// <summary>
