@@ -146,12 +146,15 @@ namespace MidaTo.Android.Pages.Popups
         }
 
         /// <summary>
-        /// Unhooks the handlers even when Dismiss is blocked, which leaves a non-outside-touchable
-        /// popup open with dead buttons.
+        /// Unhooks the handlers only when Dismiss will close the popup, so a non-outside-touchable
+        /// popup keeps working buttons.
         /// </summary>
         private void OutsideHostOnClick(object sender, EventArgs e)
         {
-            this.UnassignEvents();
+            if (outsideTouchable)
+            {
+                this.UnassignEvents();
+            }
             this.Dismiss();
         }
 
