@@ -46,7 +46,7 @@ namespace MidaTo.Android.Pages
 			// Blank content leaves the web view empty rather than loading an empty document.
 			if (!string.IsNullOrWhiteSpace(ViewModel.RegistrationRulesContent))
 			{
-				articleWebView.LoadData(ViewModel.RegistrationRulesContent, "text/html", "UTF-8");
+				articleWebView.LoadDataWithBaseURL(null, ViewModel.RegistrationRulesContent, "text/html", "UTF-8", null);
 			}
 		}
 
