@@ -73,8 +73,8 @@ namespace MidaTo.Android.Pages
         }
 
         /// <summary>
-        /// Resumes the flow that triggered the permission request. The granted results are not
-        /// inspected here, so the resumed flow runs whether or not the user granted.
+        /// Resumes the flow that triggered the permission request. The location flow runs whether
+        /// or not the user granted; the geofence flow runs only when the permissions are granted.
         /// </summary>
         public override async void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
@@ -87,7 +87,11 @@ namespace MidaTo.Android.Pages
             {
                 // Geofencing also needs location services switched on; if they are off, the
                 // dialog's callback registers the fence later and _pendingAction stays Geofencing.
-                if (!LocationManager.Instance.IsEnabled)
+                if (!PermissionManager.Instance.LocationAllowed || !PermissionManager.Instance.BackgroundLocationAllowed)
+                {
+                    _pendingAction = PendingAction.None;
+                }
+                else if (!LocationManager.Instance.IsEnabled)
                 {
                     await LocationManager.Instance.RequestLocationDialog(201, RegisterGeofence);
                 }
@@ -460,6 +464,7 @@ namespace MidaTo.Android.Pages
         {
             if (!isAllowed)
             {
+                _projectSection.RowClicked += ProjectSection_RowClicked;
                 return;
             }
 
@@ -503,7 +508,7 @@ namespace MidaTo.Android.Pages
                     }
                     else
                     {
-                        AlertManager.Show(ViewModelBase.StringService.Error, LocalizationManager.Translate(result1.Error), LocalizationManager.Translate("Ok"), null, false);
+                        AlertManager.Show(ViewModelBase.StringService.Error, result1 != null ? LocalizationManager.Translate(result1.Error) : string.Empty, LocalizationManager.Translate("Ok"), null, false);
                     }
                 }, null);
                 return;
