@@ -280,10 +280,7 @@ namespace MidaTo.Android.Pages
                 {
                     var createResult = await SJAViewModel.Instance.CreateNewAsync();
 
-                    // CreateNewSubtask is called here without regard to createResult and again on
-                    // success, so a successful create runs it twice.
-                    SJAViewModel.Instance.CreateNewSubtask();
-
+                    // CreateNewSubtask is called only once the create has succeeded.
                     if (createResult.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         SJAViewModel.Instance.CreateNewSubtask();
@@ -447,14 +444,12 @@ namespace MidaTo.Android.Pages
 
                     var file = new Java.IO.File(new Java.IO.File(ExternalStorageManager.AvailableStoragePath), filename);
 
-                    // FileMode.OpenOrCreate does not truncate. If the target exists and is longer
-                    // than the picked document, its trailing bytes survive after the copy; for
-                    // example, a 10-byte document written over a 25-byte file leaves a 25-byte
-                    // file.
-                    FileStream outputStream = new FileStream(file.Path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                    // FileMode.Create truncates an existing target, so the copy holds only the
+                    // bytes of the picked document.
+                    FileStream outputStream = new FileStream(file.Path, FileMode.Create, FileAccess.ReadWrite);
 
-                    // Length is read before and after the copy, which shows whether an existing
-                    // file was overwritten in place or grew.
+                    // Length is read before and after the copy; the first read is 0 because the
+                    // file was truncated on open.
                     long size = file.Length();
 
                     // The copy starts at offset 0 of the output, because the stream was just
