@@ -401,6 +401,7 @@ namespace MidaTo.Android.Pages
 									LocalizationManager.Translate("Yes"), LocalizationManager.Translate("No"),
 									() =>
 									{
+										ViewModel.CancelMoveTools();
 										ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 										TryCancelInProgress = false;
 										tcs.SetResult(true);
