@@ -135,6 +135,7 @@ namespace MidaTo.Android.Pages
             UnassignEvents();
             listView.Enabled = false;
             var result = await ViewModel.GetTriplogItemsAsync(true, 0, 0);
+            listView.BottomReached = ViewModel.TriplogsOverwiewBottomReached;
             adapter.UpdateAll(ViewModel.Triplogs);
             swipeRefreshLayout.Refreshing = false;
             listView.Enabled = true;
