@@ -203,15 +203,16 @@ namespace MidaTo.Android
 			}
 
 			//Check orientation of the photo, and transform it if needed!
-			ExifInterface exif = new ExifInterface(path);
-			var attribute = exif.GetAttributeInt(ExifInterface.TagOrientation, 1);
-			//portrait
-			if (attribute == 6)
+			ExifInterface exif = (path.StartsWith("https://") || path.StartsWith("http://")) ? null : new ExifInterface(path);
+			var attribute = exif == null ? 1 : exif.GetAttributeInt(ExifInterface.TagOrientation, 1);
+			var degrees = attribute == 6 ? 90 : attribute == 3 ? 180 : attribute == 8 ? 270 : 0;
+			//rotated
+			if (degrees != 0)
 			{
 				var old = bitmap;
 				//Rotate the bitmap before comppressing!!
 				var matrix = new Matrix();
-				matrix.PostRotate(90);
+				matrix.PostRotate(degrees);
 				bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
 
 				old.Recycle();
