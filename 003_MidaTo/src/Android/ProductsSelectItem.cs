@@ -15,6 +15,9 @@ namespace MidaTo.Android {
         /// </summary>
         private static Regex unitsRegex = new Regex(@"\([^\(\)]+\)", RegexOptions.RightToLeft);
 
+        private string fullText;
+        private string shortText;
+
         public ProductsSelectItem(Context context, ISelectableViewAdapter adapter) : base(context, adapter) { }
         public ProductsSelectItem(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public ProductsSelectItem(Context context, global::Android.Util.IAttributeSet attrs) : base(context, attrs) { }
@@ -30,6 +33,13 @@ namespace MidaTo.Android {
             var nameView = FindViewById<MidaToTextView>(Resource.Id.name_main_text);
             var unitsView = FindViewById<MidaToTextView>(Resource.Id.name_units);
 
+            if (shortText != null && nameView.Text == shortText) {
+                nameView.Text = fullText;
+            }
+            shortText = null;
+            nameView.SetMaxLines(int.MaxValue);
+            base.OnMeasure(widthMeasureSpec, heightMeasureSpec);
+
             var lineCount = nameView.LineCount;
             var originalText = nameView.Text;
             if (lineCount > 4) {
@@ -38,7 +48,9 @@ namespace MidaTo.Android {
                 if (match.Success) {
                     unit = match.Groups[0].Value;
                     // Replace removes every occurrence of the unit text, not only the last one.
-                    nameView.Text = originalText.Replace(unit, "");
+                    fullText = originalText;
+                    shortText = originalText.Replace(unit, "");
+                    nameView.Text = shortText;
                     unitsView.Text = unit;
                     unitsView.Visibility = ViewStates.Visible;
                 } else {
