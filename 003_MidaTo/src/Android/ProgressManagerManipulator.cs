@@ -103,6 +103,8 @@ namespace MidaTo.Android
         {
             lock (lockObject)
             {
+                lastMessage = null;
+
                 if (dialog != null && dialog.Handle != IntPtr.Zero)
                 {
                     if (dialog.IsShowing)
