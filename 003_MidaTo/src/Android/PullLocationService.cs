@@ -44,17 +44,15 @@ namespace MidaTo.Android
 
             if (allow)
             {
-                // Updates are removed only while connected; otherwise it disconnects, so a
-                // connected client is never disconnected here.
+                // Updates are removed only while connected; the client is disconnected afterwards
+                // in every case.
                 if (googleApiClient.IsConnected)
                 {
                     LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this);
                 }
-                else
-                {
-                    googleApiClient.Disconnect();
-                }
             }
+
+            googleApiClient.Disconnect();
 
             StopForeground(true);
 
@@ -192,9 +190,9 @@ namespace MidaTo.Android
 
             CheckPermission(ref allow);
 
-            if (allow)
+            if (allow && googleApiClient.IsConnected)
             {
-                // Runs even though the client never connected, with only the foreground state
+                // Runs only if the client is connected, with only the foreground state
                 // dropped and the service left running.
                 LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this);
             }
