@@ -29,6 +29,7 @@ namespace MidaTo.Android
 				navigationTextView.Click += OnItemClicked;
             }
 
+			navigationTextView = navigationTextView ?? convertView.FindViewById<MidaToTextView>(Resource.Id.navigationTextView);
 			navigationTextView.Text = navigation.Name;
 			
 			// The last row hides its divider line.
