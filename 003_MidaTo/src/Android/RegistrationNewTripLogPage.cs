@@ -140,8 +140,8 @@ namespace MidaTo.Android
             this.commentSection = view.FindViewById<MidaToFieldMultiLineEditView>(Resource.Id.InpComment);
             this.purposeSection = view.FindViewById<MidaToFieldMultiLineEditView>(Resource.Id.InpPurpose);
             this.additionsSection = view.FindViewById<MidaToFieldListView>(Resource.Id.InpAdditionsSection);
-            this.footerPanelLockSection = view.FindViewById<FrameLayout>(Resource.Id.PanelFooter);
-            this.footerPanelSection = view.FindViewById<FrameLayout>(Resource.Id.PanelFooterLock);
+            this.footerPanelLockSection = view.FindViewById<FrameLayout>(Resource.Id.PanelFooterLock);
+            this.footerPanelSection = view.FindViewById<FrameLayout>(Resource.Id.PanelFooter);
             this.saveButton = view.FindViewById<MidaToButton>(Resource.Id.OnSave);
             this.Initialize();
             return view;
@@ -165,12 +165,12 @@ namespace MidaTo.Android
         public override async void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             // Location permission is requested from HandleLocationAvailability, which records this
-            // pending action. The map is updated only for that request, whatever the grant result.
-            // The pending flag is then reset.
+            // pending action. The map is updated only for that request, according to the grant
+            // result. The pending flag is then reset.
             bool isMapUpdatePending = this.pendingAction == PendingAction.UpdateMapWithCurrentPosition;
             if (isMapUpdatePending)
             {
-                await this.HandleMyLocationOnMap(true);
+                await this.HandleMyLocationOnMap(PermissionManager.Instance.LocationAllowed);
                 this.pendingAction = PendingAction.None;
             }
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
