@@ -102,9 +102,9 @@ namespace MidaTo.Android
 
 		public bool OnTouch(View v, MotionEvent e)
 		{
-			// Any touch on the scroll view hides the keyboard. Returning true consumes the event.
+			// Any touch on the scroll view hides the keyboard. Returning false lets the scroll view handle the event.
 			KeyboardManager.HideSoftKeyboard(v.WindowToken);
-			return true;
+			return false;
 		}
 	}
 }
