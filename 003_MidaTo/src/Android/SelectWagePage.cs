@@ -54,7 +54,7 @@ namespace MidaTo.Android
 
         protected void WageListView_Scroll(object sender, ScrollEventArgs e)
         {
-            var h = wageListView.GetChildAt(e.FirstVisibleItem);
+            var h = wageListView.GetChildAt(0);
             if (h != null)
             {
                 var y = h.Top;

@@ -146,10 +146,8 @@ namespace MidaTo.Android
                 return;
             }
 
-            // GetChildAt takes an index among the visible children while FirstVisibleItem is an
-            // adapter position, so past the first screen v is often null and that scroll step is
-            // skipped.
-            View v = listView.GetChildAt(e.FirstVisibleItem);
+            // GetChildAt takes an index among the visible children, so 0 is the first visible row.
+            View v = listView.GetChildAt(0);
             if (v != null)
             {
                 var currentY = v.Top;
