@@ -59,11 +59,11 @@ namespace MidaTo.Android.Services
         {
         }
 
-        protected override async void OnHandleIntent(Intent intent)
+        protected override void OnHandleIntent(Intent intent)
         {
             // Rescheduling runs on both branches, so the weekly chain continues whatever the
             // outcome.
-            var resultCheck = await CheckIfHasConnection(intent);
+            var resultCheck = CheckIfHasConnection(intent).GetAwaiter().GetResult();
             if (resultCheck == true)
             {
                 UpdateCurrentReminder(intent);
