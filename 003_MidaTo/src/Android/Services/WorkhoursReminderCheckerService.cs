@@ -46,9 +46,9 @@ namespace MidaTo.Android.Services
         {
         }
 
-        protected override async void OnHandleIntent(Intent intent)
+        protected override void OnHandleIntent(Intent intent)
         {
-            var resultCheck = await CheckIfWorkhoursNotRegistered(intent);
+            var resultCheck = Task.Run(() => CheckIfWorkhoursNotRegistered(intent)).GetAwaiter().GetResult();
             if (resultCheck)
             {
                 UpdateCurrentReminder(intent);
