@@ -208,9 +208,9 @@ namespace MidaTo.Android
 
             ProgressManager.End();
 
-            // A null result also takes the alarm branch, where reading result.Error throws.
+            // A null result also takes the alarm branch.
             if (result?.StatusCode != System.Net.HttpStatusCode.OK)
-                ToasterManager.Show(ToasterType.Alarm, result.Error);
+                ToasterManager.Show(ToasterType.Alarm, result?.Error);
             else
                 ToasterManager.Show(ToasterType.Successful, LocalizationManager.Translate("SettingsSaved"));
 
