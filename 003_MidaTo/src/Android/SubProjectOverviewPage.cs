@@ -171,9 +171,9 @@ namespace MidaTo.Android
             if (resultTask != null)
             {
                 await resultTask;
-                // Reloads from Subprojects, not ContextAwareCollection, so a search filter in
-                // force is dropped after a refresh.
-                Adapter.UpdateAll(viewModel.Subprojects);
+                // Reloads from ContextAwareCollection, so a search filter in force is kept
+                // after a refresh.
+                Adapter.UpdateAll(viewModel.ContextAwareCollection);
                 Initialize();
             }
 
