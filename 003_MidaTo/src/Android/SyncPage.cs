@@ -104,9 +104,24 @@ namespace MidaTo.Android
 
             var pm = (PowerManager)Activity.GetSystemService(Context.PowerService);
             // A dim-screen lock is taken on every start so the screen stays on while syncing; it
-            // is released only when the sync status reports completion.
+            // is released when the sync status reports completion or when the page stops.
+            ReleaseWakeLock();
             wakeLock = pm.NewWakeLock(WakeLockFlags.ScreenDim | WakeLockFlags.OnAfterRelease, "tag");
             wakeLock.Acquire();
+        }
+
+        public override void OnStop()
+        {
+            ReleaseWakeLock();
+            base.OnStop();
+        }
+
+        private void ReleaseWakeLock()
+        {
+            if (wakeLock != null && wakeLock.Handle != System.IntPtr.Zero && wakeLock.IsHeld)
+            {
+                wakeLock.Release();
+            }
         }
 
         protected override void AssignEvents()
