@@ -67,6 +67,7 @@ public class TabletDashboardPage : BasePage
         this.palette.Add(Color.Rgb(62, 176, (int)byte.MaxValue));
         this.palette.Add(Color.Rgb(121, 120, 121));
         this.widgetColor = this.Resources.GetColor(Resource.Color.dashboard_widget_background);
+        this.ViewModel.WidgetLoaded -= new EventHandler<WidgetLoadedEventArgs>(this.ViewModel_WidgetLoaded);
         this.ViewModel.WidgetLoaded += new EventHandler<WidgetLoadedEventArgs>(this.ViewModel_WidgetLoaded);
         this.Initialize();
         return view;
@@ -934,6 +935,7 @@ public class TabletDashboardPage : BasePage
 
     public override void OnDestroy()
     {
+        this.ViewModel.WidgetLoaded -= new EventHandler<WidgetLoadedEventArgs>(this.ViewModel_WidgetLoaded);
         if (this.bluredBitmapCache != null)
         {
             if (!this.bluredBitmapCache.IsRecycled)
