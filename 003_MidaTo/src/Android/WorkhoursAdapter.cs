@@ -65,6 +65,7 @@ namespace MidaTo.Android
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object objectValue)
         {
             fragments.Remove((AFragment)objectValue);
+            base.DestroyItem(container, position, objectValue);
         }
 
         public void Update()
