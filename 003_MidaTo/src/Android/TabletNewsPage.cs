@@ -135,6 +135,7 @@ namespace MidaTo.Android
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
+                newsListView.ItemClick += CompanyNewsListView_ItemClick;
             }
             else
             {
@@ -154,7 +155,11 @@ namespace MidaTo.Android
 
             var result = await ViewModel.RefreshAsync();
 
-            (newsListView.Adapter as TabletNewsAdapter).UpdateAll(ViewModel.NewsSource);
+            var adapter = newsListView.Adapter as TabletNewsAdapter;
+            if (adapter == null)
+                newsListView.Adapter = new TabletNewsAdapter(Activity, ViewModel.NewsSource);
+            else
+                adapter.UpdateAll(ViewModel.NewsSource);
 
             newsSwipeRefreshLayout.Refreshing = false;
             newsListView.Enabled = true;

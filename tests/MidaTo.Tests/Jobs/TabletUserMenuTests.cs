@@ -77,6 +77,23 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void AnArticleThatFailedToLoadCanBeOpenedAgainFromTheNewsList()
+        {
+            using (var app = SignedIn(screen: Tablet))
+            {
+                OpenUserMenuItem(app, "Company news");
+                app.Execute("network off");
+                app.Execute("tap News_NewsListView " + Row(app, "News_NewsListView", "Christmas lunch"));
+                WaitFor(app, "#message \"" + AppOnDevice.Text("NoInternet") + "\"");
+                app.Execute("tap button1");
+                app.Execute("network on");
+
+                app.Execute("tap News_NewsListView " + Row(app, "News_NewsListView", "Christmas lunch"));
+                Assert.Contains("WebView #News_Article \"Christmas lunch All crews meet at the depot.", app.Screen());
+            }
+        }
+
+        [Fact]
         public void TheDefaultWeekIsSavedAndSummedUpBesideIt()
         {
             using (var app = SignedIn(user: "foreman", password: "foreman123", screen: Tablet))
