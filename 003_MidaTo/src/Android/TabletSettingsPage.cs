@@ -98,15 +98,18 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// Every permission result is treated as a reason to turn geofencing back on while a
-        /// geofence request is pending, regardless of request code or whether the grant succeeded.
+        /// Every permission result in which all permissions were granted is treated as a reason to
+        /// turn geofencing back on while a geofence request is pending, regardless of request code.
         /// The pending flag is cleared so a later unrelated result does not re-enable it.
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] global::Android.Content.PM.Permission[] grantResults)
         {
             if (this.pendingAction == PendingAction.Geofencing)
             {
-                this.HandleGeofenceToggleButton(true);
+                if (grantResults.Length > 0 && grantResults.All(r => r == global::Android.Content.PM.Permission.Granted))
+                {
+                    this.HandleGeofenceToggleButton(true);
+                }
 
                 this.pendingAction = PendingAction.None;
             }
