@@ -93,13 +93,13 @@ namespace MidaTo.Android
 
         /// <summary>
         /// Width divided by minimum item width, rounded down. A width below one minimum item gives
-        /// 0.
+        /// 1.
         /// </summary>
         public int OptimalItemCountPerPage()
         {
             int minWidth = ValueConverterManager.DpToPx(MidaToWorkhourItem.MinWidth);
 
-            return allWidth / minWidth;
+            return Math.Max(1, allWidth / minWidth);
         }
 
         public override int GetItemPosition(Java.Lang.Object objectValue)
