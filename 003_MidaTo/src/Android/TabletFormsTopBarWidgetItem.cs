@@ -31,6 +31,10 @@ namespace MidaTo.Android
 
         public int Position { get; set; }
 
+        public TabletFormsTopBarWidgetItem() : base()
+        {
+        }
+
         public TabletFormsTopBarWidgetItem(IList<DayFormImage> source, int startIndex, int itemsPerPage, IClickableAdapter adapter) : base()
         {
             this.source = source;

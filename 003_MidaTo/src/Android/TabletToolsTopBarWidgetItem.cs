@@ -26,6 +26,10 @@ namespace MidaTo.Android
 
         public int Position { get; set; }
 
+        public TabletToolsTopBarWidgetItem() : base()
+        {
+        }
+
         public TabletToolsTopBarWidgetItem(IList<DayTool> source, int startIndex, int itemsPerPage, IClickableAdapter adapter) : base()
         {
             this.source = source;

@@ -123,6 +123,10 @@ namespace MidaTo.Android
             set;
         }
 
+        public TopWidgetPage()
+        {
+        }
+
         public TopWidgetPage(IList<Shared.Models.Widgets.IDay> source, int startIndex, int itemsPerPage, TopWidgetAdapter adapter)
         {
             this.source = source;
