@@ -163,13 +163,12 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// The pending action is re-run whether or not the permissions were granted. The re-run
-        /// checks the permissions again, so a denial leads to another request rather than to the
-        /// camera or gallery.
+        /// The pending action is re-run only when every permission was granted. A denial ends the
+        /// flow instead of leading to another request.
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
-            switch (pendingAction)
+            switch (grantResults.Length > 0 && grantResults.All(r => r == Permission.Granted) ? pendingAction : PendingAction.None)
             {
                 case PendingAction.Camera:
                     PerformCameraSelected(null, EventArgs.Empty);
@@ -185,12 +184,11 @@ namespace MidaTo.Android
 
         protected void Initialize()
         {
-            // Tracking is switched on before the null check that follows, so a null UserProfile
-            // throws here rather than being skipped.
-            ViewModel.UserProfile.Tracking = true;
             passwordField.Title = LocalizationManager.Translate("NewPassword");
             if (ViewModel.UserProfile != null)
             {
+                // Tracking is switched on only when a profile is loaded.
+                ViewModel.UserProfile.Tracking = true;
                 // The header text begins with a space and a parenthesis, which suggests it is
                 // appended after a title set in the layout.
                 pageHeader.Text = $" ({LocalizationManager.Translate("Username")} {Settings.Instance.Username})";
@@ -651,6 +649,8 @@ namespace MidaTo.Android
                 // Any other request code is treated as a camera capture, so the path of the file
                 // the camera wrote is used.
                 default:
+                    if (resultCode != Result.Ok)
+                        return;
                     CropperPage.PicturePath = PhotoManager.CurrentPhotoPath;
                     break;
             }
