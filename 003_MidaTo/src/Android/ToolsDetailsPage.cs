@@ -80,11 +80,14 @@ namespace MidaTo.Android
 		}
 
 		/// <summary>
-		/// The pending action is repeated whatever the grant result; the Perform methods check the
+		/// The pending action is repeated only when every permission was granted; the Perform methods check the
 		/// permissions again and ask once more if any is still missing.
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] global::Android.Content.PM.Permission[] grantResults)
 		{
+			if (grantResults == null || grantResults.Length == 0 || !System.Array.TrueForAll(grantResults, g => g == global::Android.Content.PM.Permission.Granted))
+				this.pendingAction = PendingAction.None;
+
 			switch (this.pendingAction)
 			{
 				case PendingAction.Camera:
@@ -282,11 +285,11 @@ namespace MidaTo.Android
 		protected void LinkToDocumentsSection_GoToButtonClick(object sender, EventArgs e)
 		{
 			var url = CurrentItem.LinkToDocuments;
-			if (!string.IsNullOrEmpty(url)) url = url.ToLower();
+			var lowerUrl = string.IsNullOrEmpty(url) ? url : url.ToLower();
 
-			if (global::Android.Util.Patterns.WebUrl.Matcher(url).Matches())
+			if (global::Android.Util.Patterns.WebUrl.Matcher(lowerUrl).Matches())
 			{
-				if (!url.StartsWith("http://") && !url.StartsWith("https://"))
+				if (!lowerUrl.StartsWith("http://") && !lowerUrl.StartsWith("https://"))
 					url = string.Format("http://{0}", url);
 
 				var intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(url));

@@ -57,12 +57,13 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// This runs after any permission answer, granted or not. PerformSortByGps checks the
-        /// permission again, so a denial asks again rather than sorting.
+        /// The sort is retried only when the permission was granted; a denial ends it instead of
+        /// asking again.
         /// </summary>
         public override async void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults)
         {
-            await this.PerformSortByGps();
+            if (grantResults.Length > 0 && grantResults[0] == global::Android.Content.PM.Permission.Granted)
+                await this.PerformSortByGps();
 
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
