@@ -66,6 +66,7 @@ namespace MidaTo.Android
             // Removing destroyed pages keeps Update from rebuilding fragments that no longer have
             // a view.
             pages.Remove(((TopWidgetPage)objectValue));
+            base.DestroyItem(container, position, objectValue);
         }
 
         public void Update()
