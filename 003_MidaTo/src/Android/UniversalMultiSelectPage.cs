@@ -182,7 +182,7 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// Search results are pushed only through the multi-select adapter cast.
+        /// Search results are pushed through whichever supported adapter is in use.
         /// </summary>
         protected void SearchEditText_AfterTextChanged(string text)
         {
@@ -190,7 +190,10 @@ namespace MidaTo.Android
             if (callback != null)
             {
              
+                if (Adapter is UniversalMultiSelectAdapter)
                     (Adapter as UniversalMultiSelectAdapter).UpdateAll(callback(text));
+                else if (Adapter is SJAReasonsAdapter)
+                    (Adapter as SJAReasonsAdapter).UpdateAll(callback(text));
             }
         }
 
@@ -220,7 +223,7 @@ namespace MidaTo.Android
             }
 
             listView.Refreshing = false;
-            listView.Enabled = false;
+            listView.Enabled = true;
 
             this.AssignEvents();
         }
