@@ -140,7 +140,7 @@ namespace MidaTo.Android
 
             // This snapshot is taken after the init steps, so it holds any suggested times.
             // Backward and Cancel return these values instead of the edited ones.
-            fromTime = FromTimeSpan.Value;
+            fromTime = FromTimeSpan != null ? FromTimeSpan.Value : TimeSpan.FromSeconds(-1);
             // If there is no end time, one second below zero is sent in its place, because the
             // callback takes a plain TimeSpan here.
             toTime = ToTimeSpan != null ? ToTimeSpan.Value : TimeSpan.FromSeconds(-1);
@@ -213,7 +213,7 @@ namespace MidaTo.Android
             {
                 this.FromTimeSpan = fromTimeSpan;
             }
-            hoursFromEditText.Text = MidaTo.Shared.Helpers.TimeHelper.DisplayTimeFormat(this.FromTimeSpan.Value);
+            hoursFromEditText.Text = this.FromTimeSpan != null ? MidaTo.Shared.Helpers.TimeHelper.DisplayTimeFormat(this.FromTimeSpan.Value) : string.Empty;
 
             if (this.ToTimeSpan == TimeSpan.Zero)
             {
