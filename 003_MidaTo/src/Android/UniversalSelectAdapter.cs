@@ -176,9 +176,9 @@ namespace MidaTo.Android
                 theString.SetSingleLine(!(named is ProjectBase || named is SubProject || named is Area || named is GoodsItem || named is Allowance || named is FormCategory || named is APIEndPoint));
                 if (!(named is FormCategory))
                 {
-                    // FormCategory keeps the layout's own line limit. Goods items get 0, and the
+                    // FormCategory keeps the layout's own line limit. Goods items have no line limit, and the
                     // other wrapping types get at most 2 lines.
-                    theString.SetMaxLines((named is ProjectBase || named is SubProject || named is Area || named is Allowance || named is APIEndPoint) ? 2 : ((named is GoodsItem) ? 0 : 1));
+                    theString.SetMaxLines((named is ProjectBase || named is SubProject || named is Area || named is Allowance || named is APIEndPoint) ? 2 : ((named is GoodsItem) ? int.MaxValue : 1));
                 }
                 item.LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
@@ -325,9 +325,10 @@ namespace MidaTo.Android
 
         public virtual void UpdateAll(IList<INamed> collection)
         {
-            // The selection is restored in the new collection by Id first, then by AlternativeId.
+            // The selection is restored in the new collection by Id first, then by AlternativeId
+            // (in AltId mode with an AlternativeId set, only by AlternativeId).
             // When neither matches, the old index is kept.
-            selectedItem = collection.FirstOrDefault(named => named.Id == selectedId);
+            selectedItem = (preselType == PreselectType.AltId && !String.IsNullOrEmpty(_alternativeId)) ? null : collection.FirstOrDefault(named => named.Id == selectedId);
             if (selectedItem == null)
             {
                 if (!String.IsNullOrEmpty(_alternativeId))
