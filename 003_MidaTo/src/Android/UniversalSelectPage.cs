@@ -86,16 +86,25 @@ namespace MidaTo.Android
         #region General
         
         /// <summary>
-        /// async void handler: exceptions from the cache call are not observed by the adapter, and
-        /// ProgressManager.End is skipped if the call throws.
+        /// async void handler: exceptions from the cache call are not observed by the adapter, so
+        /// they are caught here and ProgressManager.End always runs.
         /// </summary>
         private async void ItemFeatured(int id, bool isFavorite, CollectionType collectionType)
         {
             ProgressManager.Message(LocalizationManager.Translate("Loading"));
 
-            await ViewModelBase.Cache.SetProjSubProjAsFavotiteAsync(id, isFavorite, collectionType);
-
-            ProgressManager.End();
+            try
+            {
+                await ViewModelBase.Cache.SetProjSubProjAsFavotiteAsync(id, isFavorite, collectionType);
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                ProgressManager.End();
+            }
         }
 
         /// <summary>
@@ -207,18 +216,28 @@ namespace MidaTo.Android
             ((ISelectableViewAdapter)Adapter).SelectionEnabled = false;
 
             UnassignEvents();
-            if (RefreshCallback != null)
+            try
             {
-                // Without a RefreshCallback, only the spinner is stopped and the items stay as
-                // they were.
-                Adapter.UpdateAll(await RefreshCallback.Invoke());
-                Initialize();
+                if (RefreshCallback != null)
+                {
+                    // Without a RefreshCallback, only the spinner is stopped and the items stay as
+                    // they were.
+                    Adapter.UpdateAll(await RefreshCallback.Invoke());
+                    Initialize();
+                }
             }
-            listView.Refreshing = false;
-            listView.Enabled = true;
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                listView.Refreshing = false;
+                listView.Enabled = true;
 
-            AssignEvents();
-            ((ISelectableViewAdapter)Adapter).SelectionEnabled = true;
+                AssignEvents();
+                ((ISelectableViewAdapter)Adapter).SelectionEnabled = true;
+            }
         }
 
         protected void  ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
