@@ -62,6 +62,11 @@ namespace MidaTo.Android
         private ListViewWithSearchField listView;
         private AView loadMoreFooter;
         /// <summary>
+        /// Incremented on each pull to refresh so a pending load-more can tell its results are
+        /// outdated.
+        /// </summary>
+        private int loadMoreVersion = 0;
+        /// <summary>
         /// Set after the first pull to refresh so Initialize stops jumping back to the saved
         /// selection.
         /// </summary>
@@ -114,8 +119,14 @@ namespace MidaTo.Android
             var loadMore = LoadMoreCallback;
             if (loadMore != null)
             {
+                var version = loadMoreVersion;
                 var result = await loadMore();
                 RemoveFooter();
+                // A refresh started meanwhile has replaced the items and attached the handler.
+                if (version != loadMoreVersion)
+                {
+                    return;
+                }
                 // The Scroll handler was detached before loading started; it is attached again
                 // only after the results arrive, so one scroll burst cannot start overlapping
                 // loads.
@@ -183,6 +194,7 @@ namespace MidaTo.Android
             // Events are detached during refresh so clicks, scrolls and searches cannot hit the
             // adapter while it is being replaced.
             UnassignEvents();
+            loadMoreVersion++;
             var refreshCallback = RefreshCallback;
             if (refreshCallback != null)
             {
@@ -201,6 +213,10 @@ namespace MidaTo.Android
         /// </summary>
         protected void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
+            if (e.View == loadMoreFooter)
+            {
+                return;
+            }
             KeyboardManager.HideSoftKeyboard(Activity.Window.DecorView.WindowToken);
             var resultCallback = ResultCallback;
             if (resultCallback != null)
