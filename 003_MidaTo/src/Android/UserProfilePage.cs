@@ -222,20 +222,40 @@ namespace MidaTo.Android
         #region Initialize
        
         /// <summary>
-        /// Re-runs whichever photo action was waiting on this permission prompt. The Perform
+        /// Re-runs whichever photo action was waiting on this permission prompt, once every
+        /// requested permission was granted. The Perform
         /// methods check the permissions again, so they either start the camera or gallery intent,
         /// or ask again.
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults)
         {
-            switch (pendingAction)
+            var action = pendingAction;
+            pendingAction = PendingAction.None;
+
+            var allGranted = grantResults != null && grantResults.Length > 0;
+
+            if (allGranted)
             {
-                case PendingAction.Camera:
-                    PerformCameraSelected(null, EventArgs.Empty);
-                    break;
-                case PendingAction.Gallery:
-                    PerformGallerySelected(null, EventArgs.Empty);
-                    break;
+                foreach (var grantResult in grantResults)
+                {
+                    if (grantResult != global::Android.Content.PM.Permission.Granted)
+                    {
+                        allGranted = false;
+                    }
+                }
+            }
+
+            if (allGranted)
+            {
+                switch (action)
+                {
+                    case PendingAction.Camera:
+                        PerformCameraSelected(null, EventArgs.Empty);
+                        break;
+                    case PendingAction.Gallery:
+                        PerformGallerySelected(null, EventArgs.Empty);
+                        break;
+                }
             }
 
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
@@ -245,13 +265,13 @@ namespace MidaTo.Android
         {
             // Tracking is switched on when the page is filled, and switched off again on cancel
             // and on back navigation.
-            ViewModel.UserProfile.Tracking = true;
             passwordField.Title = LocalizationManager.Translate("NewPassword");
 
             var userProfile = ViewModel.UserProfile;
 
             if (userProfile != null)
             {
+                userProfile.Tracking = true;
                 pageHeader.Text = $" ({LocalizationManager.Translate("Username")} {Settings.Instance.Username})";
                 nameEditText.Text = userProfile.Name;
                 emailEditText.Text = userProfile.Email;
