@@ -113,6 +113,7 @@ namespace MidaTo.Android.Widgets
             }
 
             viewModel.CurrentArticle = null;
+            ProgressManager.End();
             var navItem = MainPage.Instance.NavigationItems.Find(item => item.ItemType == ItemType.NewsFromCompany);
             NavigationManager.ForwardAndSaveStartPage(typeof(TabletNewsPage), navItem);
         }
@@ -134,6 +135,7 @@ namespace MidaTo.Android.Widgets
             int itemHeight = (newsListView.MeasuredHeight - ValueConverterManager.DpToPx(decorHeight)) / 4;
             newsItems = source.Items.Take(4).ToList();
             newsListView.Adapter = new NewsWidgetAdapter(Context, newsItems, itemHeight);
+            newsListView.ItemClick -= Item_Click;
             newsListView.ItemClick += Item_Click;
         }
 
