@@ -121,7 +121,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            StackRowView.Alarm();
+            StackRowView.Alarm(show);
         }
 
         protected void AdapterUpdate()
@@ -174,6 +174,9 @@ namespace MidaTo.Android
                     content.AddView(adapter.GetView(i, null, content));
                 }
             }
+            if (childCount > count)
+                content.RemoveViews(count, childCount - count);
+            content.Visibility = ViewStates.Visible;
         }
 
     }

@@ -66,6 +66,7 @@ namespace MidaTo.Android
             // Removing destroyed pages keeps Update from rebuilding fragments that no longer have
             // a view.
             pages.Remove(((TopWidgetPage)objectValue));
+            base.DestroyItem(container, position, objectValue);
         }
 
         public void Update()
@@ -121,6 +122,10 @@ namespace MidaTo.Android
         {
             get;
             set;
+        }
+
+        public TopWidgetPage()
+        {
         }
 
         public TopWidgetPage(IList<Shared.Models.Widgets.IDay> source, int startIndex, int itemsPerPage, TopWidgetAdapter adapter)

@@ -145,6 +145,7 @@ namespace MidaTo.Android.Pages
             this.listView.Enabled = false;
 
             var result = await this.ViewModel.ApplyFilterAsync(true);
+            this.listView.BottomReached = this.ViewModel.MyFaultReportsBottomReached;
             this.adapter.UpdateAll(this.ViewModel.MyFaultReports);
 
             this.swipeRefreshLayout.Refreshing = false;
@@ -171,9 +172,8 @@ namespace MidaTo.Android.Pages
 
                 if (!loading)
                 {
-                    // This fills the adapter from FaultReportsPerMachine, not MyFaultReports,
-                    // which the rest of this page uses.
-                    this.adapter.UpdateAll(this.ViewModel.FaultReportsPerMachine); 
+                    // This fills the adapter from MyFaultReports, as the rest of this page does.
+                    this.adapter.UpdateAll(this.ViewModel.MyFaultReports); 
                 }
             });
         }
