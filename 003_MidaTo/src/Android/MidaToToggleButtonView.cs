@@ -140,6 +140,11 @@ namespace MidaTo.Android
 
             backgroundPaint.Color = isChecked ? checkedBackgroundColor : Color.Rgb(207, 207, 207);
 
+            BuildAnimations();
+        }
+
+        private void BuildAnimations()
+        {
             slideAnimation = ValueAnimator.OfInt(0, 100);
             slideAnimation.Update += Animation_Update;
 
@@ -195,14 +200,7 @@ namespace MidaTo.Android
         {
             if (slideAnimation == null)
             {
-                slideAnimation = ValueAnimator.OfInt(0, 100);
-                slideAnimation.Update += Animation_Update;
-
-                colorAnimation = ValueAnimator.OfInt(Color.Rgb(207, 207, 207), checkedBackgroundColor);
-                colorAnimation.SetEvaluator(new ArgbEvaluator());
-                colorAnimation.Update += (sender, e) => { backgroundPaint.Color = new Color((int) e.Animation.AnimatedValue); };
-
-                animation.PlayTogether(slideAnimation, colorAnimation);
+                BuildAnimations();
             }
 
             if (isChecked)
