@@ -4,6 +4,7 @@ using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using global::Android.Widget;
 using global::Android.OS;
 using MidaTo.Android.Managers;
@@ -232,18 +233,7 @@ namespace MidaTo.Android
             var action = pendingAction;
             pendingAction = PendingAction.None;
 
-            var allGranted = grantResults != null && grantResults.Length > 0;
-
-            if (allGranted)
-            {
-                foreach (var grantResult in grantResults)
-                {
-                    if (grantResult != global::Android.Content.PM.Permission.Granted)
-                    {
-                        allGranted = false;
-                    }
-                }
-            }
+            var allGranted = grantResults != null && grantResults.Length > 0 && grantResults.All(r => r == global::Android.Content.PM.Permission.Granted);
 
             if (allGranted)
             {
