@@ -275,14 +275,14 @@ namespace MidaTo.Android
 
             var result = await ViewModel.SaveOrderWorkersAsync();
 
-            // On failure the progress ends and an alert is shown, yet the page still navigates
-            // back.
+            // On failure the progress ends and an alert is shown, and the page stays open.
             if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
 
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"), null, false);
 
+                return;
             }
 
             NavigationManager.Backward();
