@@ -163,6 +163,7 @@ namespace MidaTo.Android
                         }
                         else
                         {
+                            ProgressManager.End();
                             week = ViewModel.Weeks.Where(p => p.FirstDay.Date <= selectedDateTime.Value.Date && p.LastDay.Date >= selectedDateTime.Value.Date).FirstOrDefault();
                         }
                     }
@@ -188,8 +189,7 @@ namespace MidaTo.Android
                             if (item != null)
                             {
                                 // dayIndex stays -1 when the date has no entry in the week; the
-                                // later scroll then lands on the group row itself, since weekIndex
-                                // + 0.
+                                // later scroll then lands on the group row itself.
                                 dayIndex = week.IndexOf(item);
                                 this.overviewListView.SetSelectedChild(weekIndex, dayIndex, true);
                             }
@@ -204,10 +204,10 @@ namespace MidaTo.Android
 
                                 overviewListView.Post(() =>
                                 {
-                                    // The flat position is the group row plus the day offset. For
-                                    // example, week 2 and day 3 give 2 + 4 = 6. Earlier expanded
-                                    // groups are not counted.
-                                    overviewListView.SetSelection(weekIndex + (dayIndex + 1));
+                                    // The flat position is derived from the packed group and
+                                    // child position, so rows of earlier expanded groups are
+                                    // counted.
+                                    overviewListView.SetSelection(overviewListView.GetFlatListPosition(dayIndex >= 0 ? ExpandableListView.GetPackedPositionForChild(weekIndex, dayIndex) : ExpandableListView.GetPackedPositionForGroup(weekIndex)));
                                     SelectedDateTime = null;
                                 });
                             }

@@ -277,6 +277,31 @@ namespace Android.Widget
             return true;
         }
 
+        /// <summary>
+        /// The packed position of a child: the child flag in the top bit, the group above bit 32, the child below it.
+        /// </summary>
+        public static long GetPackedPositionForChild(int groupPosition, int childPosition)
+        {
+            return long.MinValue | ((long)(groupPosition & 0x7FFFFFFF) << 32) | (childPosition & 0xFFFFFFFFL);
+        }
+
+        /// <summary>
+        /// The packed position of a group row.
+        /// </summary>
+        public static long GetPackedPositionForGroup(int groupPosition)
+        {
+            return (long)(groupPosition & 0x7FFFFFFF) << 32;
+        }
+
+        /// <summary>
+        /// The row of a packed position, or InvalidPosition when it is not shown.
+        /// </summary>
+        public int GetFlatListPosition(long packedPosition)
+        {
+            int group = (int)((packedPosition >> 32) & 0x7FFFFFFF);
+            return FlatPosition(group, packedPosition < 0 ? (int)(packedPosition & 0xFFFFFFFFL) : -1);
+        }
+
         int FlatPosition(int group, int child)
         {
             BuildFlat();
