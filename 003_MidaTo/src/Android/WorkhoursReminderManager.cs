@@ -72,7 +72,7 @@ namespace MidaTo.Android
             PendingIntent alarmIntent;
             if (!offline)
             {
-                intent.PutExtra("REQUEST_COE", requestCode);
+                intent.PutExtra("API_URL", url);
                 intent.PutExtra("REQUEST_COE", requestCode);
                 intent.PutExtra("TIME", timeInMillis);
                 // CancelCurrent invalidates the previous PendingIntent before making a new one.
