@@ -29,7 +29,7 @@ namespace MidaTo.Shared
         public const string IntegrationToken = "YOUR_INTEGRATION_TOKEN";
         public const string ResetKey = "YOUR_RESET_KEY";
         public const string IntegrationUrl = "https://sp.norway.example/mob/serverpart2.aspx?operasjon=logginn&b={0}&p={1}&beta={2}";
-        public const string IntegrationResetPasswordUrl = "http://sp.norway.example/mob/serverpart2.aspx?operasjon=resetpass&b={0}&key={1}&beta={2}";
+        public const string IntegrationResetPasswordUrl = "https://sp.norway.example/mob/serverpart2.aspx?operasjon=resetpass&b={0}&key={1}&beta={2}";
 
         public const string TokenRefresh = "/Authorize?integrationToken={0}&token={1}";
 
