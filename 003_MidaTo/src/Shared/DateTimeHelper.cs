@@ -43,7 +43,7 @@ namespace MidaTo.Shared
         public static void GetFirstAndLastDayOfMonth(int year, int month, out DateTime start, out DateTime end)
         {
             start = new DateTime(year, month, 1);
-            end = start.AddDays(DateTime.DaysInMonth(year, month));
+            end = start.AddDays(DateTime.DaysInMonth(year, month) - 1);
         }
 
         public static void GetFirstAndLastDayOfWeek(DateTime givenDate, out DateTime start, out DateTime end)
