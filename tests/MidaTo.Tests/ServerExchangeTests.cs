@@ -6,6 +6,7 @@ namespace MidaTo.Tests
     using System.Threading.Tasks;
     using MidaTo.Shared;
     using MidaTo.Shared.Internals;
+    using MidaTo.Shared.Models.Projects;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Xunit;
@@ -65,6 +66,18 @@ namespace MidaTo.Tests
 
             Assert.Equal(expected, result.StatusCode);
             Assert.Equal(error, result.Error);
+        }
+
+        [Fact]
+        public async Task AnApostropheIsSentAsValidJson()
+        {
+            using var server = new TestServer((method, path) => (200, "{\"Id\":1000}"));
+            Settings.Instance.MainUrl = server.Url;
+
+            await online.SaveWeatherLogAsync(new WeatherLog { Comment = "Rain, couldn't pour" });
+
+            var request = Assert.Single(server.Requests, r => r.Path == "/WeatherLogs");
+            Assert.Equal("Rain, couldn't pour", (string)System.Text.Json.Nodes.JsonNode.Parse(request.Body)["Comment"]);
         }
 
         [Fact]

@@ -17,8 +17,8 @@ namespace MidaTo.Shared.EntityWriters
         private bool expectingValue;
 
         /// <summary>
-        /// Only these characters are escaped, and a single quote becomes \', which is not a
-        /// standard JSON escape. Other control characters are copied through as they are.
+        /// Only these characters are escaped, and a single quote is kept as it is. Other control
+        /// characters are copied through as they are.
         /// </summary>
         private Dictionary<char, string> escapes = new Dictionary<char, string>();
         /// <summary>
@@ -44,7 +44,7 @@ namespace MidaTo.Shared.EntityWriters
             escapes.Add('\u0085', "\\u0085");   // Next Line
             escapes.Add('\u2028', "\\u2028");   // Line Separator
             escapes.Add('\u2029', "\\u2029");   // Paragraph Separator
-            escapes.Add('\'', "\\'");
+            escapes.Add('\'', "'");
             escapes.Add('\"', "\\\"");
         }
 
@@ -321,9 +321,9 @@ namespace MidaTo.Shared.EntityWriters
 
             this.expectingValue = false;
             this.lastToken = TokenType.Value;
-            // A char is written without quotes and without escaping, so it is not valid JSON on
-            // its own.
-            sb.Append(value);
+            // A char is written as a quoted, escaped string.
+            string text = value.ToString();
+            sb.Append("\"" + TransformString(ref text) + "\"");
         }
 
         public void WriteValue(ref StringBuilder sb, bool value)
@@ -365,9 +365,9 @@ namespace MidaTo.Shared.EntityWriters
 
             this.expectingValue = false;
             this.lastToken = TokenType.Value;
-            // Written without quotes in the invariant general format, for example 01/31/2024
-            // 13:05:00.
-            sb.Append(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            // Written in quotes in the invariant general format, for example "01/31/2024
+            // 13:05:00".
+            sb.Append("\"" + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\"");
         }
 
         public void WriteValue(ref StringBuilder sb, TimeSpan value)
@@ -387,7 +387,7 @@ namespace MidaTo.Shared.EntityWriters
 
             this.expectingValue = false;
             this.lastToken = TokenType.Value;
-            sb.Append(value.ToString("c"));
+            sb.Append("\"" + value.ToString("c") + "\"");
         }
 
         /// <summary>
