@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using MidaTo.Shared.Models;
 using Newtonsoft.Json;
@@ -267,14 +268,14 @@ namespace MidaTo.Shared.EntityWriters
 
 			writer.WritePropertyName(ref sb, "Kilometers");
 			// double.MinValue marks an unset reading and is sent as null. Values are sent as
-			// strings in the current culture's format, e.g. 12.5 may become "12,5".
+			// strings in the invariant culture's format, e.g. 12.5 becomes "12.5".
 			if (machineControl.ValueDistance == double.MinValue)
 			{
 				writer.WriteNull(ref sb);
 			}
 			else
 			{
-				writer.WriteValue(ref sb, machineControl.ValueDistance.ToString());
+				writer.WriteValue(ref sb, machineControl.ValueDistance.ToString(CultureInfo.InvariantCulture));
 			}
 
 			writer.WritePropertyName(ref sb, "Hours");
@@ -284,7 +285,7 @@ namespace MidaTo.Shared.EntityWriters
 			}
 			else
 			{
-				writer.WriteValue(ref sb, machineControl.ValueTime.ToString());
+				writer.WriteValue(ref sb, machineControl.ValueTime.ToString(CultureInfo.InvariantCulture));
 			}
 			writer.EndObject(ref sb);
 		}
