@@ -45,7 +45,7 @@ namespace MidaTo.Shared
 
         public int GetHashCode(IMetaData obj)
         {
-            return obj.Url.GetHashCode() + obj.MetaStatus.GetHashCode();
+            return (obj.Url == null ? 0 : obj.Url.GetHashCode()) + obj.MetaStatus.GetHashCode();
         }
     }
 
@@ -63,7 +63,7 @@ namespace MidaTo.Shared
 
         public int GetHashCode(INamed obj)
         {
-            return obj.Id + obj.Name.GetHashCode();
+            return obj.Id.GetHashCode();
         }
     }
 }
