@@ -172,6 +172,15 @@ namespace MidaTo.Shared
             if (!duration.Equals(other.duration))
                 return false;
 
+            if (!price.Equals(other.price))
+                return false;
+
+            if (string.Compare(number, other.number, StringComparison.Ordinal) != 0)
+                return false;
+
+            if (unit == null && other.unit != null || unit != null && other.unit == null || unit != null && other.unit != null && !object.Equals(unit.Id, other.unit.Id))
+                return false;
+
             // Null-aware ordinal comparison: null matches only null, and case matters.
             if (comment == null && other.comment != null || comment != null && other.comment == null || comment != null && other.comment != null && string.Compare(comment, other.comment, StringComparison.Ordinal) != 0)
                 return false;
@@ -313,6 +322,12 @@ namespace MidaTo.Shared
                 fuelConsumption = fuelConsumption,
                 machine = machine,
                 number = number,
+                price = price,
+                unit = unit == null ? null : new GoodsUnit
+                {
+                    Id = unit.Id,
+                    Name = unit.Name
+                },
                 Offline = Offline,
                 OfflineRegisteredDate = OfflineRegisteredDate
 
