@@ -154,8 +154,8 @@ namespace MidaTo.Shared.Helpers
                             };
                         }
 
-                        // The placeholder prevWeek has WeekNumber 0, so skip equals the full week
-                        // number and the dates are moved that many weeks forward.
+                        // The placeholder prevWeek takes its week number from its FirstDay, the
+                        // expected one, so skip is 0 for it and the dates stay where they are.
                         var skip = newWeekNumber - prevWeek.WeekNumber;
 
 
@@ -177,8 +177,9 @@ namespace MidaTo.Shared.Helpers
                         }
 
                         prevWeek = newWeek;
-                        // Steps back so that the same existing week is checked again against the
-                        // next expected number.
+                        // Steps back so that the inserted week, numbered from its FirstDay, is matched
+                        // and counted, and the existing week is then checked against the next
+                        // expected number.
                         i--;
                     }
                 }
