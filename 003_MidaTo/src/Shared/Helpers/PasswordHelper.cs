@@ -21,7 +21,7 @@ namespace MidaTo.Shared.Helpers
             string regularPolicy = @"^(?=.*[a-zøæåöäØÆÅÖÄA-Z\u00D8\u00C6\u00C5\u00D6\u00C4])(?=.*\d)[a-zøæåöäA-ZØÆÅÖÄ!@#$%^?&*()-_=+\d]{6,}$";
             // Super policy: lower case, upper case, digit and one non-alphanumeric character, with
             // no whitespace after the first character.
-            string superPolicy = @"^(?=.*[a-zøæåöä])(?=.*[A-ZØÆÅÖÄ])(?=.*\d)(?=.*[^\da-zøæåöäA-ZØÆÅÖÄ]).\S{9,}$";
+            string superPolicy = @"^(?=.*[a-zøæåöä])(?=.*[A-ZØÆÅÖÄ])(?=.*\d)(?=.*[^\da-zøæåöäA-ZØÆÅÖÄ]).\S{8,}$";
 
             // This number is only put into the error text; the lengths actually enforced are the
             // ones inside the two patterns, so change both together.
