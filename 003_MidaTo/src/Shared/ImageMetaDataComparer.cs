@@ -53,7 +53,7 @@ namespace MidaTo.Shared
         /// </summary>
         public int GetHashCode(ImageMetaData obj)
         {
-            return obj.Url.GetHashCode() + obj.Status.GetHashCode();
+            return (obj.Url == null ? 0 : obj.Url.GetHashCode()) + obj.Status.GetHashCode();
         }
 
     }
