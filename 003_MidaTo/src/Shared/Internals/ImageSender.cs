@@ -18,11 +18,17 @@ namespace MidaTo.Shared.Internals
         /// </summary>
         public static void Enqueue(ImageMetaData imd)
         {
+            bool start = false;
             lock (syncRoot)
             {
                 que.Enqueue(imd);
+                if (!processing)
+                {
+                    processing = true;
+                    start = true;
+                }
             }
-            if (!processing)
+            if (start)
             {
                 Process();
             }
@@ -34,11 +40,16 @@ namespace MidaTo.Shared.Internals
 
             // Drains until empty; each image gets its own background upload, so uploads can
             // overlap and finish in any order.
-            while (que.Count > 0)
+            while (true)
             {
                 ImageMetaData img = null;
                 lock (syncRoot)
                 {
+                    if (que.Count == 0)
+                    {
+                        processing = false;
+                        break;
+                    }
                     img = que.Dequeue();
                 }
 
@@ -51,7 +62,6 @@ namespace MidaTo.Shared.Internals
                 }
             }
 
-            processing = false;
         }
     }
 
