@@ -935,10 +935,9 @@ namespace MidaTo.Shared.Internals
             currentItem.IsSigned = currentItem.Signature != null && currentItem.Signature.IsReady;
 
             SaveGoodsRegistrationResult saveResult = new SaveGoodsRegistrationResult() { Items = new List<GoodsProxy>(), StatusCode = HttpStatusCode.OK };
-            // The array is sized by Commodity but filled by CommodityBackup, so the two counts
-            // must match for consumption and production, or the save loop meets null slots or the
-            // fill runs past the end.
-            RegistrationItemDTOBase[] dtos = new RegistrationItemDTOBase[currentItem.Commodity.Count()];
+            // The array holds one slot per backed-up commodity for consumption and production,
+            // and a single slot for a transportation.
+            RegistrationItemDTOBase[] dtos = new RegistrationItemDTOBase[currentItem is GoodsTransportation ? 1 : currentItem.CommodityBackup.Count];
             int[] ids;
 
             // Each backed-up commodity becomes its own stored row: a registration with three
@@ -961,8 +960,7 @@ namespace MidaTo.Shared.Internals
             }
             else
             {
-                // A transportation is stored as one row in slot 0, whatever the commodity count,
-                // and the other slots of the array stay null.
+                // A transportation is stored as one row in slot 0, whatever the commodity count.
                 if (currentItem is GoodsTransportation)
                 {
                     var transportation = currentItem as GoodsTransportation;
