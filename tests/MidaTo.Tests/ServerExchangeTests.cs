@@ -81,6 +81,17 @@ namespace MidaTo.Tests
         }
 
         [Fact]
+        public async Task AWeatherLogTheServerRefusesIsNotReportedSaved()
+        {
+            using var server = new TestServer((method, path) => (200, "{\"Id\":1001,\"Message\":\"Closed project\"}"));
+            Settings.Instance.MainUrl = server.Url;
+
+            var result = await online.SaveWeatherLogAsync(new WeatherLog());
+
+            Assert.Equal((HttpStatusCode.NotAcceptable, "Closed project"), (result.StatusCode, result.Error));
+        }
+
+        [Fact]
         public async Task WithoutANetworkNothingIsSentAndTheResultIs504()
         {
             using var server = new TestServer((method, path) => (200, "{\"Id\":1000}"));

@@ -694,6 +694,7 @@ namespace MidaTo.Shared.Internals
                     result.Title = ViewModelBase.StringService.Error;
                     result.Error = value.Message;
                     result.Message = value.Message;
+                    error = true;
                 }
             }
             else
@@ -709,9 +710,8 @@ namespace MidaTo.Shared.Internals
                 }
             }
             
-            // error is never set in this method, so the server status always replaces
-            // NotAcceptable from above, and a rejected weather log comes back with 200 while its
-            // Error and Message still carry the server text.
+            // error is set for a rejected weather log, so NotAcceptable from above is kept and
+            // the server status is only copied when the log was accepted or the request failed.
             if (!error)
             {
                 result.StatusCode = response.StatusCode;
