@@ -275,8 +275,8 @@ namespace MidaTo.Shared.Internals
                 }
             }
 
-            // The status code is left at the OK set in the initializer, so callers read OK here
-            // even when the request failed; check Error and Title rather than StatusCode.
+            // The status code carries the server's response status.
+            typedResult.StatusCode = serverResponse.StatusCode;
             return typedResult;
         }
 
@@ -579,7 +579,7 @@ namespace MidaTo.Shared.Internals
         public async Task<VerificationCodeResult> RequestSMSCodeForNumberAsync(string mobileNumebrWithCode)
         {
             var typedResult = new VerificationCodeResult();
-            var serverResponse = await RequestSender.SendPostPutRequest($"/verificationcode/sendsms?mobileNumber={mobileNumebrWithCode}", System.Net.Http.HttpMethod.Post, false, null, true);
+            var serverResponse = await RequestSender.SendPostPutRequest($"/verificationcode/sendsms?mobileNumber={Uri.EscapeDataString(mobileNumebrWithCode ?? string.Empty)}", System.Net.Http.HttpMethod.Post, false, null, true);
 
             if (serverResponse.StatusCode == System.Net.HttpStatusCode.OK)
             {
@@ -826,9 +826,8 @@ namespace MidaTo.Shared.Internals
                 }
             }
 
-            // StatusCode is set to OK regardless of the server response, unlike the other methods,
-            // so a failed overview still reports OK; callers must check Error to detect failure.
-            typedResult.StatusCode = System.Net.HttpStatusCode.OK;
+            // StatusCode carries the server's response status, as in the other methods.
+            typedResult.StatusCode = serverResponse.StatusCode;
             return typedResult;
         }
         #endregion
