@@ -349,7 +349,7 @@ namespace MidaTo.Shared.Internals
         {
             var result = new TabletWorkHourPerProjectSummaryAdminResult();
 
-            var serverResult = await RequestSender.SendGetRequest(String.Format($"/Widget/WorkHourPerProjectSummaryForAdmin?startDate={start}&endDate={end}"), showSpinner: false, useCache: true, addUserInfo: false);
+            var serverResult = await RequestSender.SendGetRequest(String.Format($"/Widget/WorkHourPerProjectSummaryForAdmin?startDate={Uri.EscapeDataString(start.ToString(CultureInfo.InvariantCulture))}&endDate={Uri.EscapeDataString(end.ToString(CultureInfo.InvariantCulture))}"), showSpinner: false, useCache: true, addUserInfo: false);
 
             if (serverResult.StatusCode == System.Net.HttpStatusCode.OK)
             {
@@ -451,7 +451,7 @@ namespace MidaTo.Shared.Internals
                 return result;
             }
 
-            var serverResult = await RequestSender.SendGetRequest(String.Format($"/Widget/Forms", Uri.EscapeDataString(start.ToString(CultureInfo.InvariantCulture)), Uri.EscapeDataString(end.ToString(CultureInfo.InvariantCulture))), showSpinner: false, useCache: true, addUserInfo: false);
+            var serverResult = await RequestSender.SendGetRequest(String.Format("/Widget/Forms?startDate={0}&endDate={1}", Uri.EscapeDataString(start.ToString(CultureInfo.InvariantCulture)), Uri.EscapeDataString(end.ToString(CultureInfo.InvariantCulture))), showSpinner: false, useCache: true, addUserInfo: false);
 
             if (serverResult.StatusCode == System.Net.HttpStatusCode.OK)
             {
