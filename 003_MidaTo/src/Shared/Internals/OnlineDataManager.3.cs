@@ -79,9 +79,9 @@ namespace MidaTo.Shared.Internals
                     Settings.Instance.SetApplicationCulture(profile.LanguageCode);
                     ViewModelBase.StringService.Init();
                     BaseResult res2 = await MainViewModel.Instance.GetMenuAsync();
-                    // This assumes GetMenuAsync returns a MenuResult with a menu. A failed menu
-                    // load gives null here, and accessing its Menu then throws.
-                    Instance gpsMenu = (res2 as MenuResult).Menu.Instances.FirstOrDefault(x => x.ItemType == ItemType.GPS || x.ItemType == ItemType.Dashboard);
+                    // GetMenuAsync may not return a MenuResult with a menu. A failed menu
+                    // load gives null here, and then no item is re-selected.
+                    Instance gpsMenu = (res2 as MenuResult)?.Menu?.Instances?.FirstOrDefault(x => x.ItemType == ItemType.GPS || x.ItemType == ItemType.Dashboard);
                     res2 = await MainViewModel.Instance.GetUserMenuAsync();
                     if (gpsMenu != null) {
                         // The suppression flag is saved and SuppressEvent is forced off just for
@@ -199,7 +199,7 @@ namespace MidaTo.Shared.Internals
                 typedResult.Title = ViewModelBase.StringService.Error;
                 // Here the body is parsed without an empty-content check, unlike the other
                 // branches.
-                typedResult.Error = GetResponceValue<ResponseMessage>(response).Message;
+                typedResult.Error = GetResponceValue<ResponseMessage>(response)?.Message ?? ViewModelBase.StringService.UnexpectedError;
             }
             typedResult.StatusCode = response.StatusCode;
             return typedResult;
@@ -240,7 +240,7 @@ namespace MidaTo.Shared.Internals
                 typedResult.Title = ViewModelBase.StringService.Error;
                 // The error body is parsed without checking for empty content. A successful upload
                 // fills only the status code.
-                typedResult.Error = GetResponceValue<ResponseMessage>(response).Message;
+                typedResult.Error = GetResponceValue<ResponseMessage>(response)?.Message ?? ViewModelBase.StringService.UnexpectedError;
             }
 
             typedResult.StatusCode = response.StatusCode;
