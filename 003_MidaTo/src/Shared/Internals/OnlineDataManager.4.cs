@@ -67,14 +67,17 @@ namespace MidaTo.Shared.Internals
                     week.LastDay = lastDay;
                     // A freshly created Week has not had WeekNumber assigned yet, so this check
                     // compares its default value with the computed number. When it fires, both
-                    // this week and the previous one are flagged; if it fires on the very first
-                    // day, prevWeek is still null and the assignment below throws.
+                    // this week and the previous one are flagged; on the very first day there is
+                    // no previous week, so only this week is flagged.
                     if (week.WeekNumber != weekNumber)
                     {
                         // Marks weeks that border each other so Process keeps their day counts as
                         // they are rather than recomputing them.
                         week.PreserveDaysCountOnProcess = true;
-                        prevWeek.PreserveDaysCountOnProcess = true;
+                        if (prevWeek != null)
+                        {
+                            prevWeek.PreserveDaysCountOnProcess = true;
+                        }
                     }
 
                     // WeekNumber must be set after the comparison above, because that comparison
