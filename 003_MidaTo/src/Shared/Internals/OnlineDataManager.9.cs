@@ -325,7 +325,7 @@ namespace MidaTo.Shared.Internals
                 {
                     itemResults.MoveLogStr = itemResults.MoveLogJson.ToString();
                 }
-                else
+                else if (itemResults.MoveLogJson != null)
                 {
                     // The value is turned back into JSON text and parsed with the shared
                     // serializer settings.
