@@ -183,10 +183,10 @@ namespace MidaTo.Shared.Internals
 
             if (!userObjectSuccess)
             {
-                // A BadRequest already set on typedResult can only come from HandleLogin's role
-                // check. Skipping this block keeps that message from being replaced by whatever
+                // An OK server response here means HandleLogin's role check refused the user.
+                // Skipping this block keeps that message from being replaced by whatever
                 // the server returned.
-                if (typedResult.StatusCode != HttpStatusCode.BadRequest)
+                if (integrationResult.StatusCode != HttpStatusCode.OK)
                 {
                     // A BadRequest with no body is shown as a credentials mismatch. A BadRequest
                     // with a body shows the server's message, read with error-suppressing settings
@@ -243,8 +243,8 @@ namespace MidaTo.Shared.Internals
             var userObject = this.GetResponceValue<UserObject>(result);
 
             // Only roles 1 through 5 and role 7 may sign in. Role 0, role 6 and anything above 7
-            // are refused with BadRequest, and that status keeps the generic error mapping after
-            // the loop from overwriting the access message.
+            // are refused with BadRequest, and the generic error mapping after the loop leaves
+            // the access message in place.
             if (userObject.User.Role < 1 || (userObject.User.Role > 5 && userObject.User.Role != 7))
             {
                 returnValue = false;
