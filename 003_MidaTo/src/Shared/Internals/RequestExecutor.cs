@@ -23,7 +23,7 @@ namespace MidaTo.Shared.Internals
     /// <summary>
     /// Queues HTTP requests and sends them one task each, holding new work back while a token
     /// refresh is in flight. Every queued container's CompletionSource is completed by the sending
-    /// task, or cancelled by Clear.
+    /// task or a failed refresh, or cancelled by Clear.
     /// </summary>
     public static class RequestExecutor
     {
@@ -229,6 +229,10 @@ namespace MidaTo.Shared.Internals
                                     if (response.StatusCode == HttpStatusCode.OK)
                                     {
                                         UserObject userObj = JsonConvert.DeserializeObject<UserObject>(response.Content);
+                                        if (userObj?.User == null)
+                                        {
+                                            throw new JsonSerializationException("Refresh response has no user object.");
+                                        }
                                         // Settings are updated and the secondary queue is replayed
                                         // on the UI context, so the token is stored before any
                                         // held request adds its Token header.
@@ -283,10 +287,9 @@ namespace MidaTo.Shared.Internals
                                     }
                                     else
                                     {
-                                        // A failed refresh drops every queued and held request.
-                                        // Their CompletionSources are never completed, so callers
-                                        // awaiting them stay pending.
-                                        Flush();
+                                        // A failed refresh drops every queued and held request
+                                        // and answers their callers with Unauthorized.
+                                        FlushAndFailPending();
                                         Settings.Instance.RaiseTokenRefreshFailed();
                                     }
                                 }
@@ -301,7 +304,13 @@ namespace MidaTo.Shared.Internals
                             }
                             catch (Exception e)
                             {
-                                container.CompletionSource.SetException(e);
+                                container.CompletionSource.TrySetException(e);
+
+                                if (container.Priority == RequestPriority.RefreshToken)
+                                {
+                                    FlushAndFailPending();
+                                    Settings.Instance.RaiseTokenRefreshFailed();
+                                }
                             }
                         });
                     }
@@ -382,6 +391,27 @@ namespace MidaTo.Shared.Internals
             Interlocked.Exchange(ref _secondaryQueue, newMembershipQueue);
             processAllowed = true;
             refreshRequired = refreshing = false;
+        }
+
+        /// <summary>
+        /// Flushes both queues and answers every dropped caller with Unauthorized, as for a
+        /// refused session, rather than cancelling, which their awaits do not catch.
+        /// </summary>
+        private static void FlushAndFailPending()
+        {
+            ConcurrentQueue<RequestContainer> pending = _requestQueue;
+            ConcurrentQueue<RequestContainer> held = _secondaryQueue;
+            Flush();
+
+            RequestContainer container;
+            while (pending.TryDequeue(out container) || held.TryDequeue(out container))
+            {
+                container?.CompletionSource.TrySetResult(new ServerResponse()
+                {
+                    StatusCode = HttpStatusCode.Unauthorized,
+                    Content = $"{{\"message\":\"{ViewModelBase.StringService.UnexpectedError}\"}}"
+                });
+            }
         }
 
         /// <summary>
