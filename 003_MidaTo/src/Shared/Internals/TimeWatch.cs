@@ -30,6 +30,7 @@ namespace MidaTo.Shared.Internals {
 
         private int elapsedMinutes;
         private Dictionary<TimeWatchInterval, List<ActionEx<bool>>> callbacks;
+        private readonly object callbacksLock = new object();
         private Timer timer;
 
         /// <summary>
@@ -49,18 +50,20 @@ namespace MidaTo.Shared.Internals {
         /// instead of being added again. Every append also starts the timer.
         /// </summary>
         public void Append(TimeWatchInterval interval, ActionEx<bool> callback) {
-            callbacks.TryGetValue(interval, out List<ActionEx<bool>> list);
-            if (list == null) {
-                list = new List<ActionEx<bool>>();
-                callbacks.Add(interval, list);
+            lock (callbacksLock) {
+                callbacks.TryGetValue(interval, out List<ActionEx<bool>> list);
+                if (list == null) {
+                    list = new List<ActionEx<bool>>();
+                    callbacks.Add(interval, list);
+                }
+                var cb = list.FirstOrDefault(x => x.Id == callback.Id);
+                if (cb == null) {
+                    list.Add(callback);
+                } else {
+                    cb.Callback = callback.Callback;
+                }
+                Start();
             }
-            var cb = list.FirstOrDefault(x => x.Id == callback.Id);
-            if (cb == null) {
-                list.Add(callback);
-            } else {
-                cb.Callback = callback.Callback;
-            }
-            Start();
         }
 
         public void Start() {
@@ -103,7 +106,12 @@ namespace MidaTo.Shared.Internals {
         }
 
         private void Fire(TimeWatchInterval interval) {
-            callbacks.TryGetValue(interval, out List<ActionEx<bool>> list);
+            List<ActionEx<bool>> list = null;
+            lock (callbacksLock) {
+                if (callbacks.TryGetValue(interval, out List<ActionEx<bool>> current)) {
+                    list = current.ToList();
+                }
+            }
             if (list != null && list.Count > 0) {
                 // Callbacks run on the timer's thread pool thread in registration order. Each gets
                 // false as its argument.
@@ -118,17 +126,19 @@ namespace MidaTo.Shared.Internals {
         /// id changes nothing.
         /// </summary>
         public void Remove(TimeWatchInterval interval, Guid id) {
-            List<ActionEx<bool>> list = null;
-            callbacks.TryGetValue(interval, out list);
-            if (list != null) {
-                var cb = list.FirstOrDefault(x => x.Id == id);
-                if (cb != null) {
-                    list.Remove(cb);
-                    if (list.Count == 0) {
-                        callbacks.Remove(interval);
-                    }
-                    if (callbacks.Keys.Count == 0) {
-                        Stop();
+            lock (callbacksLock) {
+                List<ActionEx<bool>> list = null;
+                callbacks.TryGetValue(interval, out list);
+                if (list != null) {
+                    var cb = list.FirstOrDefault(x => x.Id == id);
+                    if (cb != null) {
+                        list.Remove(cb);
+                        if (list.Count == 0) {
+                            callbacks.Remove(interval);
+                        }
+                        if (callbacks.Keys.Count == 0) {
+                            Stop();
+                        }
                     }
                 }
             }
