@@ -985,13 +985,18 @@ namespace MidaTo.Shared.LocalCache
 
             // All loaders run concurrently, so loaders for different collections may finish in any
             // order. Those that lock use a lock per collection.
-            await Task.WhenAll(tasks);
-            System.Diagnostics.Debug.WriteLine("Prefill all done");
-
-            // The flag is cleared only after this write, so loaders that finish during the write
-            // do not also write their own table.
-            ViewModelBase.DBService.PrefillOfflineTables(collections);
-            prefillInProgress = false;
+            try
+            {
+                await Task.WhenAll(tasks);
+                System.Diagnostics.Debug.WriteLine("Prefill all done");
+            }
+            finally
+            {
+                // The flag is cleared only after this write, so loaders that finish during the write
+                // do not also write their own table.
+                ViewModelBase.DBService.PrefillOfflineTables(collections);
+                prefillInProgress = false;
+            }
         }
 
 
@@ -1110,7 +1115,7 @@ namespace MidaTo.Shared.LocalCache
                     else
                         SubProjects.Clear();
                     // Items are added as they arrive, so the server's order is kept.
-                    for (int i = 0; i < result.SubProjects.Count; i++)
+                    for (int i = 0; result.SubProjects != null && i < result.SubProjects.Count; i++)
                     {
                         var s = result.SubProjects[i];
                         SubProjects.Add(s);
@@ -1262,12 +1267,14 @@ namespace MidaTo.Shared.LocalCache
         }
 
         /// <summary>
-        /// Unlike the other loaders, this one does not check the status code before registering and
+        /// Like the other loaders, this one checks the status code before registering and
         /// rebuilding the collection.
         /// </summary>
         public async Task<GoodsUnitsResult> GetGoodsUnitsAsync(bool pulse = false)
         {
             GoodsUnitsResult result = await ViewModelBase.DataManager.GetGoodsUnitsAsync();
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
+                return result;
             CollectionDetails item = null;
             dictionary.TryGetValue(CollectionType.GoodsUnits, out item);
             if (item == null)
