@@ -1369,8 +1369,8 @@ namespace MidaTo.Shared.Localization
 		public string AddCommodity => this.addCommodity;
 
 		public string SignedInfo => this.signedInfo;
-		public string EditProduction => this.registerProduction;
-		public string ReisterProduction => this.editProduction;
+		public string EditProduction => this.editProduction;
+		public string ReisterProduction => this.registerProduction;
 		public string Fuel => this.fuel;
 		public string MachineUsed => this.machineUsed;
 		public string Duration => this.duration;
