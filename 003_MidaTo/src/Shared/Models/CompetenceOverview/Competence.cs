@@ -343,9 +343,10 @@ namespace MidaTo.Shared.Models.CompetenceOverview
             if (!string.Equals(this.Comment, other.Comment, StringComparison.Ordinal))
                 return false;
 
-            // Image comparison runs last and reads backup.images. That is safe here only because
-            // other was checked for null above, and in practice other is the backup.
-            if (!EqualsImages())
+            // Image comparison runs last and compares against other's images as sets.
+            if (this.images.Count != other.images.Count ||
+                this.images.Except(other.images, new MetaDataComparer()).Any() ||
+                other.images.Except(this.images, new MetaDataComparer()).Any())
                 return false;
             return true;
         }
