@@ -116,7 +116,7 @@ namespace MidaTo.Shared.Models.ControlDataModels
         {
             message = ViewModelBase.StringService.DoesNotSeemToBeValid;
 
-            if (DateTime.CompareTo(MinValue) < 0 || DateTime.CompareTo(MaxValue) > 0)
+            if ((IsRequired && DateTime == DateTime.MinValue) || DateTime.CompareTo(MinValue) < 0 || DateTime.CompareTo(MaxValue) > 0)
             {
                 return false;
             }
