@@ -93,7 +93,7 @@ namespace MidaTo.Shared.Models.ControlDataModels
             get => _searchTerm;
             set
             {
-                if (!_searchTerm.Equals(value, StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(_searchTerm, value, StringComparison.OrdinalIgnoreCase))
                 {
                     _searchTerm = value;
                     NotifyItemsChanged();
@@ -115,6 +115,7 @@ namespace MidaTo.Shared.Models.ControlDataModels
             if (position == -1)
             {
                 selectedIds.Clear();
+                _items?.ForEach(x => x.LogicAttributeIsSelected = false);
                 selectedIds.Add(position);
                 CollectionDirty = true;
                 return;
