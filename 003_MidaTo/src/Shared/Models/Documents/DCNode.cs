@@ -78,7 +78,7 @@ namespace MidaTo.Shared.Models.Documents
 
 		public bool Equals(DCNode other)
 		{
-			return true;
+			return ReferenceEquals(this, other);
 		}
 		#endregion
 	}
