@@ -242,8 +242,8 @@ namespace MidaTo.Shared.Models.Forms.Controls
         }
 
         /// <summary>
-        /// The clone copies only each cell's Value, so Label and Index are reset to defaults;
-        /// FillValue on the clone then writes every value to Text1.
+        /// The clone copies each cell's Label, Index and Value, so FillValue on the clone writes
+        /// values back to their own Text columns.
         /// </summary>
         public SDRow Clone()
         {
@@ -271,6 +271,8 @@ namespace MidaTo.Shared.Models.Forms.Controls
                 {
                     clone.cells.Add(new SDCell()
                     {
+                        Label = cells[i].Label,
+                        Index = cells[i].Index,
                         Value = cells[i].Value
                     });
                 }
