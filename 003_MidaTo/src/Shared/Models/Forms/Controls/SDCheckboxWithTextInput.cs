@@ -136,12 +136,11 @@ namespace MidaTo.Shared.Models.Forms.Controls
         }
 
         /// <summary>
-        /// Checks only the comment text and ignores the checkbox state, so an unchecked box with no
-        /// comment is invalid.
+        /// A comment is needed only when the checkbox is checked and a comment is required.
         /// </summary>
         public bool Valid()
         {
-            if (string.IsNullOrEmpty(text))
+            if (Required && checkBoxValue && string.IsNullOrEmpty(text))
             {
                 return false;
             }
