@@ -31,6 +31,10 @@ namespace MidaTo.Shared.Models.Forms.Controls
             get => selectedOptionId;
             set
             {
+                if (selectedOptionId != value)
+                {
+                    sdSelectedOption = null;
+                }
                 selectedOptionId = value;
             }
         }
