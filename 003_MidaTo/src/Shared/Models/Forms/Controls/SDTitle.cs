@@ -15,7 +15,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
                 return false;
             }
             else {
-                return Equals((SDTitle)other);
+                return Equals(other as SDTitle);
             }
         }
 
