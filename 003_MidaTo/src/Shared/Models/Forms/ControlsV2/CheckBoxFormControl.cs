@@ -139,7 +139,7 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2 {
 		/// comment.
 		/// </summary>
 		public override void InitData (FormControlBase data, bool lockForEdit = false) {
-			base.InitData(data, false);
+			base.InitData(data, lockForEdit);
 			if (data.MetaData == null) {
 				return;
 			}
@@ -219,6 +219,7 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2 {
 			}
 
 			result.ShowComment = this.showComment;
+			result.ShowDescription = this.showDescription;
 			result.comment = this.comment;
 			result.isParentSubmitted = this.isParentSubmitted;
 			result.checkboxType = this.checkboxType;
