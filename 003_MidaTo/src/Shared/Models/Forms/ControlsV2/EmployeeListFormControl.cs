@@ -129,6 +129,10 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2
                 clone.selectedIds = new List<string>(this.selectedIds);  
             }
 
+            if (this.SelectedIds != null) {
+                clone.SelectedIds = new List<string>(this.SelectedIds);
+            }
+
             return clone;
         }
     }
