@@ -31,8 +31,8 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2 {
 			if (elem != null) {
 				Id = elem.Id;
 				FormControlId = elem.FormControlId;
-				// This takes the source's FormControlId, not its FormControlDataId.
-				FormControlDataId = elem.FormControlId;
+				// This takes the source's FormControlDataId.
+				FormControlDataId = elem.FormControlDataId;
 				FormDataId = elem.FormDataId;
 				FormId = elem.FormId;
 				Label = elem.Label;
