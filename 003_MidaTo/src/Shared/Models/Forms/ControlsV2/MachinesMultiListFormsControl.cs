@@ -164,6 +164,7 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2
 
             clone.Machine = this.Machine;
             clone.machineId = this.machineId;
+            clone.selectedIds = this.selectedIds == null ? null : new List<int>(this.selectedIds);
 
             clone.isParentSubmitted = this.isParentSubmitted;
             return clone;
