@@ -946,7 +946,7 @@ namespace MidaTo.Shared.Models.Forms
                 return false;
             if (!followUpLater.Equals(other.followUpLater))
                 return false;
-            if (EqualsImages() == false)
+            if (EqualsImages(other) == false)
                 return false;
             if ((signature == null) && (other.signature != null) ||
                 (signature != null) && (other.signature == null) ||
@@ -979,20 +979,25 @@ namespace MidaTo.Shared.Models.Forms
 
         public bool EqualsImages()
         {
+            return EqualsImages(this.backup);
+        }
+
+        private bool EqualsImages(Form other)
+        {
             bool equal = true;
             // Both lists are sorted in place before comparing, which reorders the live images and
-            // the backup's images as a side effect. Status and URL must match at every position,
+            // the other form's images as a side effect. Status and URL must match at every position,
             // and URLs compare case-insensitively.
-            if (this.images.Count != this.backup.images.Count)
+            if (this.images.Count != other.images.Count)
                 equal = false;
             else
             {
                 this.images.Sort(new ImageMetaDataComparer());
-                this.backup.images.Sort(new ImageMetaDataComparer());
+                other.images.Sort(new ImageMetaDataComparer());
 
                 for (int i = 0; i < this.images.Count; i++)
                 {
-                    if (this.images[i].Status != this.backup.images[i].Status)
+                    if (this.images[i].Status != other.images[i].Status)
                     {
                         equal = false;
                         break;
@@ -1001,7 +1006,7 @@ namespace MidaTo.Shared.Models.Forms
 
                 for (int i = 0; i < this.images.Count; i++)
                 {
-                    if (string.Compare(images[i].Url, this.backup.images[i].Url, true) != 0)
+                    if (string.Compare(images[i].Url, other.images[i].Url, true) != 0)
                         equal = false;
                 }
             }
