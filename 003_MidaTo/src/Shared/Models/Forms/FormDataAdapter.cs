@@ -85,9 +85,8 @@ namespace MidaTo.Shared.Models.Forms
                 tableDef.BuildTable();
                 tableDef.FillRowsData();
                 // The grid is sized by the first row's item count. Rows with more items would
-                // overflow the array index, and an empty Rows list makes FirstOrDefault null and
-                // throws.
-                meta.Rows = new string[tableDef.Rows.Count, tableDef.Rows.FirstOrDefault().Items.Count];
+                // overflow the array index, and an empty Rows list gives an empty grid.
+                meta.Rows = new string[tableDef.Rows.Count, tableDef.Rows.Count > 0 ? tableDef.Rows[0].Items.Count : 0];
                 for (var i = 0; i < tableDef.Rows.Count; i++)
                 {
                     for (var z = 0; z < tableDef.Rows[i].Items.Count; z++)
