@@ -167,7 +167,7 @@ namespace MidaTo.Shared.Models.Forms
             Archived = definition.Archived;
             Revision = definition.Revision;
             FormDefinitionCategoryId = definition.FormDefinitionCategoryId;
-            ShowToAll = definition.ShowToAll;
+            ShowToAllProxy = definition.ShowToAll;
             AllowGPStracking = definition.AllowGPStracking;
             ShowSubjectField = definition.ShowSubjectField;
             Emails = JsonConvert.DeserializeObject<List<string>>(definition.Emails);
@@ -229,9 +229,11 @@ namespace MidaTo.Shared.Models.Forms
                 {
                     var x = definitions[i];
                     var elem = adapter.Transform(x);
-                    // Unlike the branch above, a null result is added as is, so an unmapped
-                    // old-style element leaves a null entry in Elements.
-                    Elements.Add(InitElement(ref elem));
+                    // As in the branch above, an unmapped old-style element is dropped.
+                    if (elem != null)
+                    {
+                        Elements.Add(InitElement(ref elem));
+                    }
                 }
 
                 if (Elements != null && Elements.Count > 0)
