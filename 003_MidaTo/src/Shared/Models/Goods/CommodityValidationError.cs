@@ -24,7 +24,7 @@ namespace MidaTo.Shared.Models.Goods
         public static CommodityValidationError Error3 => new CommodityValidationError() { Code = 3, Error = ViewModelBase.StringService.CommodityError3 };
         public static CommodityValidationError Error4 => new CommodityValidationError() { Code = 4, Error = ViewModelBase.StringService.CommodityError4 };
         public static CommodityValidationError Error5 => new CommodityValidationError() { Code = 5, Error = ViewModelBase.StringService.CommodityError5 };
-        public static CommodityValidationError Error6 => new CommodityValidationError() { Code = 5, Error = ViewModelBase.StringService.CommodityError6 };
+        public static CommodityValidationError Error6 => new CommodityValidationError() { Code = 6, Error = ViewModelBase.StringService.CommodityError6 };
 
         /// <summary>
         /// Starts empty and is filled only by InitErrors.
