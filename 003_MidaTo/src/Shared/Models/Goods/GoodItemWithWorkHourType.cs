@@ -158,8 +158,8 @@ namespace MidaTo.Shared.Models.Goods
         }
 
         /// <summary>
-        /// This returns false only when both the DCC number (compared case-insensitively) and the
-        /// type id differ. A change to just one of them counts as equal. A null other throws when
+        /// This returns false when either the DCC number (compared case-insensitively) or the
+        /// type id differs. A null other throws when
         /// its fields are read.
         /// </summary>
         public bool Equals(GoodItemWithWorkHourType other)
@@ -167,11 +167,12 @@ namespace MidaTo.Shared.Models.Goods
             if(dccNumber != null && other.dccNumber == null || dccNumber == null && other.dccNumber != null ||
                 dccNumber != null && other.dccNumber != null && string.Compare(dccNumber, other.dccNumber, StringComparison.OrdinalIgnoreCase) != 0)
             {
-                if(type == null && other.type != null || type != null && other.type == null ||
-                    type != null && other.type != null && type.Id != other.type.Id)
-                {
-                    return false;
-                }
+                return false;
+            }
+            if(type == null && other.type != null || type != null && other.type == null ||
+                type != null && other.type != null && type.Id != other.type.Id)
+            {
+                return false;
             }
             return true;
         }
