@@ -150,11 +150,11 @@ namespace MidaTo.Shared.Models.Goods
             {
                 string n = value;
                 // The setter strips the " (unit)" suffix added by the getter, so "Sand (t)" is
-                // stored as "Sand " with a trailing space before the unit. UntetheredName keeps
+                // stored as "Sand". UntetheredName keeps
                 // the raw value.
                 if (Unit != null && value != null && value.Contains(string.Format("({0})", Unit.Name)))
                 {
-                    n = value.Substring(0, value.IndexOf(string.Format("({0})", Unit.Name)));
+                    n = value.Substring(0, value.IndexOf(string.Format("({0})", Unit.Name))).TrimEnd();
                 }
                 untetheredname = value;
 
@@ -266,7 +266,7 @@ namespace MidaTo.Shared.Models.Goods
             // The unit arrives as a JSON string inside the DTO and is deserialized here. The
             // assignment happens last, so the setters above compare and track before any unit
             // exists.
-            Unit = Newtonsoft.Json.JsonConvert.DeserializeObject<GoodsUnit>(dto.Unit);
+            Unit = dto.Unit != null ? Newtonsoft.Json.JsonConvert.DeserializeObject<GoodsUnit>(dto.Unit) : null;
         }
 
         public bool Equals(INamed other)
