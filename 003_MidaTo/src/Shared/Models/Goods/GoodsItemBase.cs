@@ -510,10 +510,9 @@ namespace MidaTo.Shared.Models.Goods
 		{
 			bool equal = true;
 
-			// Counts are compared against imagesBackup, but the element checks read
-			// _backup.images, so _backup must be set and hold the same images for the loops to
-			// index safely.
-			if (images.Count != imagesBackup.Count)
+			// Counts are compared against imagesBackup and _backup.images, and the element checks
+			// read _backup.images, so _backup must be set.
+			if (images.Count != imagesBackup.Count || images.Count != _backup.images.Count)
 			{
 				equal = false;
 			}
