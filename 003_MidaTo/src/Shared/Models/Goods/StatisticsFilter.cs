@@ -53,13 +53,16 @@ namespace MidaTo.Shared.Models.Goods
 			get { return project; }
 			set
 			{
-				// Plain field assignment raises no property change, so bindings on Project and
-				// ProjectDisplay do not update on their own.
-				project = value;
+				// ProjectDisplay is derived from the project, so it is refreshed on each change.
+				SetProperty(ref project, value, "Project");
+				OnPropertyChanged("ProjectDisplay");
 				if (project == null)
 				{
 					SubProjectVisible = false;
 					SubProject = null;
+					OnPropertyChanged("SubProjectVisible");
+					OnPropertyChanged("SubProject");
+					OnPropertyChanged("SubProjectDisplay");
 				}
 			}
 		}
