@@ -360,9 +360,10 @@ namespace MidaTo.Shared.Models.IAS
                 && other.IASType.Id != this.IASType.Id)
                 return false;
 
-            // Reads backup.images even when other is a different object, and throws if no backup
-            // is set.
-            if (!EqualsImages())
+            // Images are compared with other's images as sets after a count check.
+            if (this.images.Count != other.images.Count
+                || this.images.Except(other.images, new MetaDataComparer()).Any()
+                || other.images.Except(this.images, new MetaDataComparer()).Any())
                 return false;
             return true;
         }
