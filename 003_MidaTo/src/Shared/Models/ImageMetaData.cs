@@ -93,19 +93,19 @@ namespace MidaTo.Shared.Models
                 return false;
             }
 
-            // Exactly one side null means not equal; if both are null, the Length check that
-            // follows throws.
+            // Exactly one side null means not equal; if both are null, the byte checks that
+            // follow are skipped.
             if ((content == null && other.content != null) || (content != null && other.content == null))
             {
                 return false;
             }
 
-            if (content.Length != other.content.Length)
+            if (content != null && content.Length != other.content.Length)
             {
                 return false;
             }
 
-            if (!ContentEquals(ref other.content))
+            if (content != null && !ContentEquals(ref other.content))
             {
                 return false;
             }
