@@ -397,7 +397,7 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
                     return false;
 
             // 6. Compare Images
-            if (!EqualsImages())
+            if (!EqualsImages(other))
                 return false;
 
             // 7. Status
@@ -485,19 +485,24 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
         /// </summary>
         public bool EqualsImages()
         {
+            return EqualsImages(backup);
+        }
+
+        private bool EqualsImages(FaultReport other)
+        {
             var isEqual = true;
-            if (images.Count != backup.images.Count)
+            if (images.Count != other.images.Count)
             {
                 isEqual = false;
             }
             else
             {
                 images.Sort(new ImageMetaDataComparer());
-                backup.images.Sort(new ImageMetaDataComparer());
+                other.images.Sort(new ImageMetaDataComparer());
 
                 for (int i = 0; i < images.Count; i++)
                 {
-                    if (images[i].Status != backup.images[i].Status)
+                    if (images[i].Status != other.images[i].Status)
                     {
                         isEqual = false;
                         break;
@@ -506,7 +511,7 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
 
                 for (int i = 0; i < images.Count; i++)
                 {
-                    if (string.Compare(images[i].Url, backup.images[i].Url, true) != 0)
+                    if (string.Compare(images[i].Url, other.images[i].Url, true) != 0)
                     {
                         isEqual = false;
                         break;
