@@ -218,6 +218,8 @@ namespace MidaTo.Shared.Models.Machines.FaultReports
                 newFilter.SubmittedBy = new Projects.UserPermission { 
                     Id = submittedBy.Id, Name = submittedBy.Name, AlternativeId = submittedBy.AlternativeId
                 };
+            else
+                newFilter.SubmittedBy = null;
             
             if (repairedBy != null)
                 newFilter.RepairedBy = new Projects.UserPermission { 
