@@ -368,6 +368,7 @@ namespace MidaTo.Shared.Models.Machines
             Machine machine = new Machine ();
             machine.Id = this.Id;
             machine.Name = this.Name;
+            machine.DrivingTime = this.DrivingTime;
             machine.InternalNumber = this.InternalNumber;
             machine.CategoryId = this.CategoryId;
             if (category != null)
