@@ -21,6 +21,7 @@ namespace MidaTo.Shared.Models.Machines
         /// with fault "Leak" gives "Pump (Leak)". Reading Name then writing it back would store the
         /// suffix in the name.
         /// </summary>
+        [JsonIgnore]
         public string Name 
         { 
             get 
@@ -33,6 +34,7 @@ namespace MidaTo.Shared.Models.Machines
 
         [JsonIgnore]
         private MachinePartErrorType errorCode;
+        [JsonProperty("Name")]
         private string name;
 
         /// <summary>
