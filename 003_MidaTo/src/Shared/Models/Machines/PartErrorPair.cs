@@ -19,7 +19,7 @@ namespace MidaTo.Shared.Models.Machines
         {
             if (other == null)
                 return false;
-            return true;
+            return Equals(Part?.Id, other.Part?.Id) && Equals(Error?.Id, other.Error?.Id);
         }
     }
 }
