@@ -81,6 +81,8 @@ namespace MidaTo.Shared.Models.Menu
             {
                 // Drops the extension and lowercases the name. For example "Road.PNG" becomes
                 // "road", and "a.b.png" becomes "a.b".
+                if (value == null)
+                    value = string.Empty;
                 int ext = value.LastIndexOf('.');
                 if (ext > -1)
                     iconName = value.Substring(0, ext).ToLower();
