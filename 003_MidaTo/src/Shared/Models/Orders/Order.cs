@@ -586,21 +586,20 @@ namespace MidaTo.Shared.Models.Orders
                 return false;
             }
 
-            // The list helpers below read backup's lists directly and throw when backup is null.
-            // The null check at the top stops that when called as Equals() with no backup.
-            if (!EqualsPermissions())
+            // The list checks below compare against the other order's lists.
+            if (!SameItems(permissions, other.permissions))
             {
                 return false;
             }
 
-            if (!EqualsRecipients())
+            if (!SameItems(recipients, other.recipients))
             {
                 return false;
             }
 
             // Each image check sorts this order's images and the other order's images in place, so
             // list order changes just by comparing.
-            if (!EqualsImages())
+            if (!SameImages(images, other.images))
             {
                 return false;
             }
@@ -1096,6 +1095,29 @@ namespace MidaTo.Shared.Models.Orders
         }
 
         #endregion Images
+
+        private static bool SameItems<T>(ObservableList<T> a, ObservableList<T> b)
+        {
+            return !(a.Except(b).Any() || b.Except(a).Any());
+        }
+
+        private static bool SameImages(ObservableList<ImageMetaData> a, ObservableList<ImageMetaData> b)
+        {
+            if (a.Count != b.Count)
+            {
+                return false;
+            }
+            a.Sort(new ImageMetaDataComparer());
+            b.Sort(new ImageMetaDataComparer());
+            for (int i = 0; i < a.Count; i++)
+            {
+                if (a[i].Status != b[i].Status || String.Compare(a[i].Url, b[i].Url, true) != 0)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
 
         /// <summary>
         /// The backup is kept by reference and not copied. Later changes to that object move the
