@@ -618,9 +618,7 @@ namespace MidaTo.Shared.Models.Projects
                 return false;
             }
 
-            // Reaches into this report's backup, not into other. This is only correct when other
-            // is the backup, which is how Equals() calls it.
-            if (!this.EqualsImages())
+            if (!this.EqualsImages(other))
             {
                 return false;
             }
@@ -634,8 +632,13 @@ namespace MidaTo.Shared.Models.Projects
         /// </summary>
         public bool EqualsImages()
         {
+            return EqualsImages(backup);
+        }
+
+        private bool EqualsImages(DeviationReport other)
+        {
             bool equals = true;
-            if (images.Count != backup.images.Count)
+            if (images.Count != other.images.Count)
             {
                 equals = false;
             }
@@ -644,11 +647,11 @@ namespace MidaTo.Shared.Models.Projects
                 // Sorting first lets two lists with the same images in different insertion order
                 // compare as equal. For example, [b, a] against [a, b] gives equal results.
                 images.Sort(new ImageMetaDataComparer());
-                backup.images.Sort(new ImageMetaDataComparer());
+                other.images.Sort(new ImageMetaDataComparer());
 
                 for (int i = 0; i < images.Count; i++)
                 {
-                    if (images[i].Status != backup.images[i].Status)
+                    if (images[i].Status != other.images[i].Status)
                     {
                         equals = false;
                         break;
@@ -658,7 +661,7 @@ namespace MidaTo.Shared.Models.Projects
                 // exactly.
                 for (int i = 0; i < images.Count; i++)
                 {
-                    if (string.Compare(images[i].Url, backup.images[i].Url, true) != 0)
+                    if (string.Compare(images[i].Url, other.images[i].Url, true) != 0)
                     {
                         equals = false;
                     }
