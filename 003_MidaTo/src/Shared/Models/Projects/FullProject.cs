@@ -501,6 +501,7 @@ namespace MidaTo.Shared.Models.Projects
                 InvoiceCalculationNote = invoiceCalculationNote,
                 MapPosition = mapPosition != null ? new LocationPoint() { Lat = mapPosition.Lat, Lon = mapPosition.Lon } : null,
                 ProjectPlace = ProjectPlace,
+                UEcode = ueCode,
                 Customer = customer != null ? new Customer() { Id = customer.Id, Name = customer.Name } : null,
                 ProjectManagerName = projectManagerName,
                 ProjectManagerEmail = projectManagerEmail,
@@ -660,6 +661,18 @@ namespace MidaTo.Shared.Models.Projects
                 return false;
             }
             if (projectPlace != null && other.projectPlace != null && string.Compare(projectPlace, other.projectPlace, System.StringComparison.OrdinalIgnoreCase) != 0)
+            {
+                return false;
+            }
+            if (ueCode != null && other.ueCode == null)
+            {
+                return false;
+            }
+            if (ueCode == null && other.ueCode != null)
+            {
+                return false;
+            }
+            if (ueCode != null && other.ueCode != null && string.Compare(ueCode, other.ueCode, System.StringComparison.OrdinalIgnoreCase) != 0)
             {
                 return false;
             }
