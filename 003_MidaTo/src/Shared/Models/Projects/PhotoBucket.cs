@@ -423,7 +423,7 @@ namespace MidaTo.Shared.Models.Projects
         {
             bool result = true;
 
-            if(images.Count != imagesBackup.Count)
+            if(backup == null || images.Count != backup.images.Count)
             {
                 result = false;
             }
