@@ -11,8 +11,8 @@ using Newtonsoft.Json;
 namespace MidaTo.Shared.Models.Projects
 {
     /// <summary>
-    /// Acts as its own list of sub-projects; every change raises CollectionChanged with an action
-    /// only, without the affected items or index.
+    /// Acts as its own list of sub-projects; every change raises CollectionChanged as a Reset,
+    /// without the affected items or index.
     /// </summary>
     public class Project : ProjectBase, IList<SubProject>, INotifyCollectionChanged, IEquatable<Project>, IComparable<Project>
     {
@@ -160,7 +160,7 @@ namespace MidaTo.Shared.Models.Projects
             return GetEnumerator();
         }
         /// <summary>
-        /// Raises Remove even when nothing was removed and ret is false.
+        /// Raises the change notification even when nothing was removed and ret is false.
         /// </summary>
         bool ICollection<SubProject>.Remove(SubProject item)
         {
@@ -178,7 +178,7 @@ namespace MidaTo.Shared.Models.Projects
         {
             var tmp = this.CollectionChanged;
             if (tmp != null)
-                tmp(this, new NotifyCollectionChangedEventArgs(action));
+                tmp(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         #endregion
