@@ -533,7 +533,7 @@ namespace MidaTo.Shared.Models.RUH
 
             if (eventInvolved != null && other.eventInvolved != null)
             {
-                if (eventInvolved.Except(other.eventInvolved, comparer).Count() > 0)
+                if (eventInvolved.Except(other.eventInvolved, comparer).Count() > 0 || other.eventInvolved.Except(eventInvolved, comparer).Count() > 0)
                 {
                     value = false;
                 }
@@ -551,7 +551,7 @@ namespace MidaTo.Shared.Models.RUH
 
             if (eventCauses != null && other.eventCauses != null)
             {
-                if (eventCauses.Except(other.eventCauses, comparer).Count() > 0)
+                if (eventCauses.Except(other.eventCauses, comparer).Count() > 0 || other.eventCauses.Except(eventCauses, comparer).Count() > 0)
                 {
                     value = false;
                 }
@@ -569,7 +569,7 @@ namespace MidaTo.Shared.Models.RUH
 
             if (relatesTo != null && other.relatesTo != null)
             {
-                if (relatesTo.Except(other.relatesTo, comparer).Count() > 0)
+                if (relatesTo.Except(other.relatesTo, comparer).Count() > 0 || other.relatesTo.Except(relatesTo, comparer).Count() > 0)
                 {
                     value = false;
                 }
@@ -588,7 +588,7 @@ namespace MidaTo.Shared.Models.RUH
 
             if (cause != null && other.cause != null)
             {
-                if (cause.Except(other.cause, comparer).Count() > 0)
+                if (cause.Except(other.cause, comparer).Count() > 0 || other.cause.Except(cause, comparer).Count() > 0)
                 {
                     value = false;
                 }
@@ -621,7 +621,7 @@ namespace MidaTo.Shared.Models.RUH
 
             if (value)
             {
-                value = EqualsImages();
+                value = EqualsImages(other);
             }
 
             return value;
@@ -679,9 +679,14 @@ namespace MidaTo.Shared.Models.RUH
 
         public bool EqualsImages()
         {
+            return EqualsImages(backup);
+        }
+
+        private bool EqualsImages(RUHReport other)
+        {
             bool value = true;
 
-            if (images.Count != backup.images.Count)
+            if (images.Count != other.images.Count)
             {
                 value = false;
             }
@@ -689,10 +694,10 @@ namespace MidaTo.Shared.Models.RUH
             {
                 //Ordering by status and url so that we get the same items on top.
                 images.Sort(new ImageMetaDataComparer());
-                backup.images.Sort(new ImageMetaDataComparer());
+                other.images.Sort(new ImageMetaDataComparer());
                 for (int index = 0; index < images.Count; index++)
                 {
-                    if (images[index].Status != backup.images[index].Status)
+                    if (images[index].Status != other.images[index].Status)
                     {
                         value = false;
                         break;
@@ -700,7 +705,7 @@ namespace MidaTo.Shared.Models.RUH
                 }
                 for (int index = 0; index < images.Count; index++)
                 {
-                    if (string.Compare(images[index].Url, backup.images[index].Url, true) != 0)
+                    if (string.Compare(images[index].Url, other.images[index].Url, true) != 0)
                     {
                         value = false;
                     }
