@@ -24,10 +24,10 @@ namespace MidaTo.Shared.Models.Results.Projects
         {
             get
             {
-                // Checks the code against ProjectValidationErrorCode, then casts to
-                // SubProjectValidationErrorCode; a code defined only in the subproject enum
+                // Checks the code against SubProjectValidationErrorCode, then casts to
+                // SubProjectValidationErrorCode; a code not defined in the subproject enum
                 // becomes None.
-                return Enum.IsDefined(typeof(ProjectValidationErrorCode), Id) ? ((SubProjectValidationErrorCode)Id) : SubProjectValidationErrorCode.None;
+                return Enum.IsDefined(typeof(SubProjectValidationErrorCode), Id) ? ((SubProjectValidationErrorCode)Id) : SubProjectValidationErrorCode.None;
             }
         }
 
