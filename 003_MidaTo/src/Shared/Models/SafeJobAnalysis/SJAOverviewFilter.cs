@@ -21,6 +21,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             SubProject = null;
             Submitter = null;
             Phaze = null;
+            ParticipationType = null;
             // Whether sub-projects can be filtered follows the registration rules at the moment of
             // reset.
             ShowSubProject = RegistrationRules.Instance.SubProject;
