@@ -44,7 +44,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             {
                 return new SJAParticipantError
                 {
-                    Code = 1,
+                    Code = 3,
                     Error = ViewModelBase.StringService.ExternParticipantkError3
                 };
             }
@@ -56,7 +56,7 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             {
                 return new SJAParticipantError
                 {
-                    Code = 2,
+                    Code = 4,
                     Error = ViewModelBase.StringService.ExternParticipantkError4
                 };
             }
