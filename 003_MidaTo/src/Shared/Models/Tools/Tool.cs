@@ -37,9 +37,9 @@ namespace MidaTo.Shared.Models.Tools
 		public string InternalNumber
 		{
 			get { return internalNumber; }
-			// Raises the change notice with the lowercase field name rather than the property
-			// name, so bindings to InternalNumber may not be updated.
-			set { SetProperty(ref internalNumber, value, "internalNumber"); }
+			// Raises the change notice with the property name, so bindings to InternalNumber
+			// are updated.
+			set { SetProperty(ref internalNumber, value, nameof(InternalNumber)); }
 		}
 
 		Location location;
