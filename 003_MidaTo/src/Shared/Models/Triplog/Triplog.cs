@@ -590,6 +590,9 @@ namespace MidaTo.Shared.Models.Triplog
 			if (!IsRoundTrip.Equals(other.IsRoundTrip))
 				return false;
 
+			if (!price.Equals(other.price))
+				return false;
+
 			// A distance is compared only when both sides have one, so null against a value counts
 			// as equal.
 			if (distance.HasValue && other.distance.HasValue)
@@ -733,6 +736,7 @@ namespace MidaTo.Shared.Models.Triplog
 				Distance = distance,
 				Comment = comment,
 				Purpose = purpose,
+				Price = price,
 			};
 			// Empty or null lists leave the clone's own empty lists from the constructor.
 			if (additions != null && additions.Count > 0)
