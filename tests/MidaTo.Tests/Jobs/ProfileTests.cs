@@ -80,6 +80,23 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void ARepetitionDifferingOnlyInLetterCaseIsNoMatch()
+        {
+            using (var app = SignedIn())
+            {
+                OpenProfile(app);
+
+                app.Execute("type OldPassword_Edit demo123");
+                app.Execute("type NewPassword_Edit Summer2026x");
+                app.Execute("type ConfirmNewPassword_Edit summer2026x");
+                app.Execute("tap SaveButton");
+
+                Assert.Contains("\"" + AppOnDevice.Text("PasswordsDoNotMatch") + "\"", app.Screen());
+                Assert.Null(Server.Stored("/UserPassword/UpdatePassword"));
+            }
+        }
+
         /// <summary>
         /// Opens the user menu and its first item, My profile.
         /// </summary>

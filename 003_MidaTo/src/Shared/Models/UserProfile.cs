@@ -216,10 +216,11 @@ namespace MidaTo.Shared.Models
             set
             {
                 phonePrefixStr = value;
-                // Convert.ToInt32 throws on text that is not numeric. An empty or null string
-                // clears the prefix.
-                if (!string.IsNullOrEmpty(phonePrefixStr))
-                    PhonePrefix = Convert.ToInt32(phonePrefixStr);
+                // Text that is not a whole number clears the prefix, as does an empty or null
+                // string.
+                int parsedPrefix;
+                if (!string.IsNullOrEmpty(phonePrefixStr) && int.TryParse(phonePrefixStr, out parsedPrefix))
+                    PhonePrefix = parsedPrefix;
                 else
                     PhonePrefix = null;
             }
@@ -610,7 +611,7 @@ namespace MidaTo.Shared.Models
         }
         /// <summary>
         /// The rules run in order: all three fields present, new differs from old ignoring case,
-        /// confirm matches new ignoring case, new differs from the username case-sensitively, then
+        /// confirm matches new case-sensitively, new differs from the username case-sensitively, then
         /// PasswordHelper's rules.
         /// </summary>
         public void ValidatePassword(ref ValidationResult result)
@@ -647,7 +648,7 @@ namespace MidaTo.Shared.Models
                 return;
             }
 
-            if (string.Compare(confirmPassword, newPassword, true) != 0)
+            if (string.Compare(confirmPassword, newPassword, false) != 0)
             {
                 result.Valid = false;
                 result.Error = ViewModelBase.StringService.PasswordsDoNotMatch;
