@@ -98,13 +98,13 @@ namespace MidaTo.Shared.Models.Widgets
             int shiftValue = daysToShiftBack == 0 ? DaysShiftCount : daysToShiftBack;
 
             DateTime end = this.end.AddDays(shiftValue * (int)direction);
-            DateTime utc = DateTime.UtcNow;
+            DateTime today = DateTime.Today;
 
-            // A target at least one full day past the current UTC time is clamped to now, so the
+            // A target at least one full day past today is clamped to today, so the
             // window never runs into the future.
-            bool areAhead = (end.Subtract(utc).TotalDays >= 1);
+            bool areAhead = (end.Subtract(today).TotalDays >= 1);
 
-            End = areAhead ? utc : end;
+            End = areAhead ? today : end;
         }
 
         /// <summary>
