@@ -206,7 +206,7 @@ namespace MidaTo.Shared.Models
             CheckEmpty(out empty);
             // Raises FilledUp on every change once start and end are both set. It is skipped when
             // the per-call or global static suppress flag is on.
-            if (FilledUp != null && !empty && !suppressEvent && !forceSuppressEvent)
+            if (FilledUp != null && !empty && !suppressEvent && !SuppressEvent && !forceSuppressEvent)
                 FilledUp(new FilledUpEventArgs() { Full = !IsEmpty, Day = this });
         }
 
