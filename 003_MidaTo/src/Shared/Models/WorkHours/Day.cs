@@ -27,7 +27,7 @@ namespace MidaTo.Shared.Models.WorkHours
 		{
 			if (CollectionChanged != null)
 			{
-				CollectionChanged(this, new NotifyCollectionChangedEventArgs(action));
+				CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 			}
 		}
 
@@ -139,7 +139,7 @@ namespace MidaTo.Shared.Models.WorkHours
 		}
 
 		/// <summary>
-		/// Raises Add and then Move, so listeners see two notifications for one insert.
+		/// Raises two change notifications for one insert.
 		/// </summary>
 		public new void Insert(int index, ItemBase item)
 		{
