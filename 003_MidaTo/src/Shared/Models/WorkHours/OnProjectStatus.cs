@@ -73,14 +73,14 @@ namespace MidaTo.Shared.Models.WorkHours
 		#region IEquatable implementation
 
 		/// <summary>
-		/// Any non-null status counts as equal here, regardless of id or name.
+		/// Two statuses are equal when their ids are equal.
 		/// </summary>
 		public bool Equals(OnProjectStatus other)
 		{
 			if (other == null)
 				return false;
 
-			return true;
+			return this.id.Equals(other.Id);
 		}
 
 		public bool Equals(INamed other)
