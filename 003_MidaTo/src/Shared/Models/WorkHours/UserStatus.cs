@@ -245,11 +245,11 @@ namespace MidaTo.Shared.Models.WorkHours
                 clone.newStatus.Name = newStatus.Name;
             }
 
-            // ValidUntilNew must be set before NumberOfDays, because that setter adds its days
-            // onto ValidUntilNew. The expiry therefore ends up with the days counted twice.
+            // ValidUntilNew already contains the days, so the days are copied into the field
+            // directly and the NumberOfDays setter does not add them again.
             clone.ValidUntilNew = ValidUntilNew;
             clone.ValidUntilOld = ValidUntilOld;
-            clone.NumberOfDays = NumberOfDays;
+            clone.numberOfDays = numberOfDays;
             clone.Comment = comment;
 
             return clone;
