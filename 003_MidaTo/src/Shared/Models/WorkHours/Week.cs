@@ -19,14 +19,14 @@ namespace MidaTo.Shared.Models.WorkHours
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         /// <summary>
-        /// Events are raised without items or index, which is enough for Add, Remove, Move and
-        /// Reset notifications that only trigger a full reload.
+        /// Events are raised without items or index, so every change is reported as Reset,
+        /// which only triggers a full reload.
         /// </summary>
         public void OnCollectionChanged(NotifyCollectionChangedAction action = NotifyCollectionChangedAction.Add)
         {
             var eh = CollectionChanged;
             if (eh != null)
-                eh(this, new NotifyCollectionChangedEventArgs(action));
+                eh(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
         #endregion
 
@@ -93,7 +93,7 @@ namespace MidaTo.Shared.Models.WorkHours
         {
             _list.Insert(index, item);
             OnCollectionChanged(NotifyCollectionChangedAction.Add);
-            // Add and Move are both raised, so listeners that react to either one reload.
+            // Both calls are reported as Reset, so listeners reload.
             OnCollectionChanged(NotifyCollectionChangedAction.Move);
         }
 
