@@ -326,17 +326,18 @@ namespace MidaTo.Shared.Models.WorkHours
             {
                 return project;
             }
-            // SetProperty has already stored the value, so project is the same object as value.
-            // Because of this the sub-project reset below never runs.
+            // The old project is kept before SetProperty, so the sub-project reset below runs
+            // only when the project really changes.
             set
             {
+                var oldProject = project;
                 SetProperty(ref project, value);
                 bool equals = this.Equals(backup);
                 Track(ref equals);
                 // Cascade resets run with the edit-state event muted, so that the listener gets
                 // only the single notification raised above.
                 suppressTrackEvent = true;
-                if ((object)project != value)
+                if ((object)oldProject != value)
                 {
                     SubProject = null;
                 }
@@ -477,13 +478,14 @@ namespace MidaTo.Shared.Models.WorkHours
             }
             set
             {
+                var oldSubProject = subProject;
                 SetProperty(ref subProject, value);
                 var equals = this.Equals(backup);
                 Track(ref equals);
                 suppressTrackEvent = true;
-                // This compares the stored value with itself after SetProperty, so the area reset
-                // below does not run.
-                if ((object)subProject != value)
+                // This compares the old value with the new one, so the area reset below runs only
+                // when the sub-project really changes.
+                if ((object)oldSubProject != value)
                 {
                     Area = null;
                 }
@@ -1776,9 +1778,9 @@ namespace MidaTo.Shared.Models.WorkHours
             }
 
             //Machines
+            machines = new ObservableList<Machine>();
             if (item.machines != null && item.machines.Count > 0)
             {
-                machines = new ObservableList<Machine>();
                 for (int i = 0; i < item.machines.Count; i++)
                 {
                     machines.Add(new Machine()
@@ -1793,9 +1795,9 @@ namespace MidaTo.Shared.Models.WorkHours
             }
 
             //WageAdditions
+            this.wageAdditions = new List<Addition>();
             if (item.wageAdditions != null && item.wageAdditions.Count > 0)
             {
-                this.wageAdditions = new List<Addition>();
                 for (int i = 0; i < item.wageAdditions.Count; i++)
                 {
                     this.wageAdditions.Add(new Addition()
@@ -1809,9 +1811,9 @@ namespace MidaTo.Shared.Models.WorkHours
             }
 
             //UnitAdditions
+            this.unitAdditions = new List<UnitAddition>();
             if (item.unitAdditions != null && item.unitAdditions.Count > 0)
             {
-                this.unitAdditions = new List<UnitAddition>();
                 for (int i = 0; i < item.unitAdditions.Count; i++)
                 {
                     this.unitAdditions.Add(new UnitAddition()
