@@ -297,8 +297,8 @@ namespace MidaTo.Shared.Models.WorkHours
                 subtractResult = subtractResult + TimeSpan.FromHours(24);
             }
             this.TimeTotal = subtractResult;
-            // Listeners of Name are told to refresh after each recalculation.
-            this.OnPropertyChanged("Name");
+            // Listeners of TimeTotal are told to refresh after each recalculation.
+            this.OnPropertyChanged("TimeTotal");
         }
         #endregion
 
