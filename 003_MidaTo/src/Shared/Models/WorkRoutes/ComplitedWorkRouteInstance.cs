@@ -14,6 +14,6 @@ namespace MidaTo.Shared.Models.WorkRoutes
 
         public UserPermission DoneByUser { get; set; }
 
-        public string DoneActivity { get; }
+        public string DoneActivity { get; set; }
     }
 }
