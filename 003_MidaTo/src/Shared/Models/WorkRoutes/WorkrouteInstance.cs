@@ -484,7 +484,10 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			Specify = backup.specify;
 			Factor = backup.factor;
 			start = backup.start;
+			linkToDocuments = backup.linkToDocuments;
 			activity = backup.activity != null ? new WorkrouteActivity { Id = backup.activity.Id, Name = backup.activity.Name } : null;
+			if (backup.activity != null)
+				done = !backup.activity.NotDone;
 
 			images = new ObservableList<ImageMetaData>();
 
