@@ -112,11 +112,14 @@ namespace MidaTo.Shared
 
         public new void InsertRange(int index, IEnumerable<T> collection)
         {
+            var oldCount = base.Count;
             base.InsertRange(index, collection);
+            var added = base.Count - oldCount;
             OnPropertyChanged(CountString);
             OnPropertyChanged(IndexerName);
-            // The event carries only the first inserted item, at the insert index.
-            OnCollectionChanged(NotifyCollectionChangedAction.Add, this[index], index);
+            // The event carries all inserted items, starting at the insert index.
+            if (added > 0)
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, base.GetRange(index, added), index));
         }
 
         public new void AddRange(IEnumerable<T> collection)
@@ -128,14 +131,17 @@ namespace MidaTo.Shared
             base.AddRange(collection);
             OnPropertyChanged(CountString);
             OnPropertyChanged(IndexerName);
-            if (base.Count > 0)
-                OnCollectionChanged(NotifyCollectionChangedAction.Add, this[base.Count - 1], index);
+            if (base.Count > index)
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, base.GetRange(index, base.Count - index), index));
 
         }
 
         public new void Clear()
         {
             base.Clear();
+            OnPropertyChanged(CountString);
+            OnPropertyChanged(IndexerName);
+            OnCollectionReset();
         }
 
         #endregion
