@@ -129,6 +129,17 @@ namespace MidaTo.Tests
         }
 
         [Fact]
+        public void AnAbsenceWithoutAProjectIsValidatedWhenSubprojectsAreOn()
+        {
+            SignIn(general: new General { SubProject = true });
+            var absence = Hours(0, DateTime.Today, 8, 12);
+            absence.Project = null;
+            absence.RegType = HoursRegistrationType.Absence;
+
+            Validate(absence, new Day());
+        }
+
+        [Fact]
         public void ABreakIsRejectedWhenTheCompanyHasNoBreaks()
         {
             SignIn(hours: new Modules.Workhours { Break = false });

@@ -1877,9 +1877,9 @@ namespace MidaTo.Shared
 					return;
 				}
 			}
-			// Reads item.Project without a null check. A project is required only when
+			// Skipped when there is no project. A project is required only when
 			// anAbsenceProject is set.
-			if (subProject)
+			if (subProject && item.Project != null)
 			{
 				if (item.Project.HasSubprojects.HasValue)
 				{
@@ -2125,6 +2125,14 @@ namespace MidaTo.Shared
 			useFormsModule = false;
 			vehicleCategory = false;
 			useDocumentCenter = false;
+			useTriplogModule = false;
+			hasTriplogWorkDescription = false;
+			allowUserSja = false;
+			formProjectView = false;
+			showStandardDeviationForm = false;
+			workDescriptionCategory = false;
+			element = false;
+			daytime = false;
 		}
 
 		private void ValidateHours(ref ValidationResult validation, ref WorkhourItem item, ref Day day, Day previousDay, Day nextDay)
