@@ -89,15 +89,25 @@ namespace MidaTo.Shared.Services
                         // raises a change event.
                         ViewModelBase.SynchronizationContext.Post((o) =>
                         {
-                            UserAvatarIcon = UserAvatarIconOptimizer(bytes);
+                            try
+                            {
+                                UserAvatarIcon = UserAvatarIconOptimizer(bytes);
+                            }
+                            catch
+                            {
+                                UserAvatarIcon = null;
+                            }
                         }, null);
 
                     }
                     catch (Exception ex)
                     {
-                        // On a failed download this assignment runs on the calling thread, not the
-                        // UI context.
-                        UserAvatarIcon = null;
+                        // On a failed download the icon is cleared on the UI synchronization
+                        // context.
+                        ViewModelBase.SynchronizationContext.Post((o) =>
+                        {
+                            UserAvatarIcon = null;
+                        }, null);
                     }
                 }
             }
