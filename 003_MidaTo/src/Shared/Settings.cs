@@ -1304,7 +1304,7 @@ namespace MidaTo.Shared
             set
             {
                 lastUsedFormsProjectId = value;
-                SetValue("LastUsedFormsProjectId", LastUsedFormsProjectId);
+                SetValue("LastUsedFormsProjectId", lastUsedFormsProjectId);
             }
         }
 
@@ -1323,7 +1323,7 @@ namespace MidaTo.Shared
             set
             {
                 lastUsedFormsMachineId = value;
-                SetValue("LastUsedFormsMachineId", LastUsedFormsMachineId);
+                SetValue("LastUsedFormsMachineId", lastUsedFormsMachineId);
             }
         }
 
@@ -1900,13 +1900,11 @@ namespace MidaTo.Shared
                 LastTransportationComment = string.Empty;
                 LastProductId = 0;
                 WorkrouteLastSortbyGPS = false;
-                // These lines set the fields directly, so only memory changes and the stored keys
-                // keep their values.
-                lastWorkHourType = 0;
-                lastDccNumber = string.Empty;
+                LastWorkHourType = 0;
+                LastDccNumber = string.Empty;
                 LastUsedTriplogProjectId = 0;
                 LastWeatherLogProject = 0;
-                lastWeatherLogSubProject = 0;
+                LastWeatherLogSubProject = 0;
                 RUHLastProjectId = 0;
                 RUHLastSubProjectId = 0;
                 ExternalHoursFilterProjectId = 0;
