@@ -41,13 +41,12 @@ namespace MidaTo.Shared
         }
 
         /// <summary>
-        /// Hashes by Id, although Equals compares AlternativeId and selection. Items counted equal
-        /// are only guaranteed the same bucket when their Ids also match.
+        /// Hashes by AlternativeId and selection, matching what Equals compares.
         /// </summary>
         public int GetHashCode(UserPermission obj)
         {
             if (obj != null)
-                return obj.Id;
+                return obj.AlternativeId.GetHashCode() * 31 + obj.LogicAttributeIsSelected.GetHashCode();
             return 0;
         }
     }
