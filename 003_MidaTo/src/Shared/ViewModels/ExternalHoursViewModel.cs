@@ -1007,11 +1007,11 @@ namespace MidaTo.Shared.ViewModels
                     ExternalApprover approver = result.Items[i];
 
                     // Approvers without a country are matched to the first country whose mobile
-                    // prefix equals the numeric prefix as text, ignoring case; no match leaves
-                    // Country null.
+                    // prefix, without leading "+", equals the numeric prefix as text, ignoring
+                    // case; no match leaves Country null.
                     if (approver.Country == null)
                     {
-                        approver.Country = countries.FirstOrDefault(x => string.Compare(x.MobilePrefix, approver.PrefixProxy.ToString(), StringComparison.OrdinalIgnoreCase) == 0);
+                        approver.Country = countries.FirstOrDefault(x => string.Compare(x.MobilePrefix?.TrimStart('+'), approver.PrefixProxy.ToString(), StringComparison.OrdinalIgnoreCase) == 0);
                     }
 
                     this.approvers.Add(approver);
