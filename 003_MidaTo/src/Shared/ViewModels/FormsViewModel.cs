@@ -2713,9 +2713,8 @@ namespace MidaTo.Shared.ViewModels
 
                                 if (machine == null && this.currentItem.IsSubmitted)
                                 {
-                                    // This fetch uses the form's ModuleInstanceId rather than the
-                                    // control's MachineId.
-                                    var ss = await ViewModelBase.dManager.GetMachineByIdAsync(currentItem.ModuleInstanceId);
+                                    // This fetch uses the control's MachineId.
+                                    var ss = await ViewModelBase.dManager.GetMachineByIdAsync(machinesList.MachineId);
                                     if (ss.StatusCode == HttpStatusCode.OK
                                         && ss.Items != null
                                         && ss.Items.Any())
@@ -3242,14 +3241,17 @@ namespace MidaTo.Shared.ViewModels
                         // The shared cache list is cleared first, then the local list, which is
                         // filled with the new machines.
                         CollectionCache.Instance.Machines.Clear();
-                        this.Machines.Clear();
                     }
+
+                    this.machines.Clear();
 
                     for (int i = 0; i < result.Items.Count; i++)
                     {
-                        this.Machines.Add(result.Items[i]);
+                        CollectionCache.Instance.Machines.Add(result.Items[i]);
+                        this.machines.Add(result.Items[i]);
                     }
 
+                    this.FilterMachines();
                     OnPropertyChanged("Machines");
                 }
 
@@ -3625,9 +3627,9 @@ namespace MidaTo.Shared.ViewModels
                         var signature = this.currentItem.Elements[i] as Models.Forms.ControlsV2.SignatureFormControl;
                         var element = modelResult.Result[0].ElementsData.FirstOrDefault(x => x.FormControlId == signature.Id);
 
-                        // A signature element is uploaded when the server has data for it or it
+                        // A signature element is uploaded when the server has data for it and it
                         // was filled in.
-                        if (element != null || signature.IsFilled)
+                        if (element != null && signature.IsFilled)
                         {
                             var bytes = await ViewModelBase.MediaService.GetBytesAsync(signature.Url);
 
