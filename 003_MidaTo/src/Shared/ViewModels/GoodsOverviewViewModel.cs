@@ -41,6 +41,7 @@ namespace MidaTo.Shared.ViewModels
         private GoodsItem backup;
 
         private DateTime syncTimeGoodsCategories = DateTime.MinValue;
+        private DateTime syncTimeProductCategories = DateTime.MinValue;
         private DateTime syncTimeGoods = DateTime.MinValue;
         private DateTime syncTimeUnits = DateTime.MinValue;
 
@@ -110,14 +111,13 @@ namespace MidaTo.Shared.ViewModels
         {
             get
             {
-                // This getter shares syncTimeGoodsCategories with GoodsCategories. Whichever
-                // getter runs first after a cache sync updates the stamp, so the other one
-                // rebuilds only if it is empty.
-                if (productCategories == null || productCategories.Count == 0 || syncTimeGoodsCategories != cache.SyncTimeGoodsCategories)
+                // This getter keeps its own sync stamp, so it rebuilds after a cache sync
+                // independently of GoodsCategories.
+                if (productCategories == null || productCategories.Count == 0 || syncTimeProductCategories != cache.SyncTimeGoodsCategories)
                 {
                     var isProduction = false;
                     productCategories = new ObservableCollection<GoodsCategory>(cache.GoodsCategories.Where(gc => gc.Production == isProduction));
-                    syncTimeGoodsCategories = cache.SyncTimeGoodsCategories;
+                    syncTimeProductCategories = cache.SyncTimeGoodsCategories;
                 }
 
                 // A synthetic "All" entry with Id -1 is kept at position 0. The check on the first
@@ -330,6 +330,7 @@ namespace MidaTo.Shared.ViewModels
             currentItem.SetBackup(ref backup);
 
             OnPropertyChanged("SaveText");
+            OnPropertyChanged(nameof(CurrentItem));
 
             return result;
         }
@@ -425,7 +426,9 @@ namespace MidaTo.Shared.ViewModels
 
                     if (saved != null)
                     {
+                        cache.Goods.Remove(saved);
                         saved = currentItem.Clone() as GoodsItem;
+                        cache.Goods.Add(saved);
                     }
                     else if (saved == null || savedId > 0)
                     {
@@ -647,6 +650,7 @@ namespace MidaTo.Shared.ViewModels
             }
 
             BaseResult[] results = await Task.WhenAll(tasks);
+            Loading = false;
 
             int i;
             for (i = 0; i < results.Length; i++)
@@ -683,6 +687,7 @@ namespace MidaTo.Shared.ViewModels
             if (Products != null && Products.Count > 0 && !force)
             {
                 result.StatusCode = HttpStatusCode.OK;
+                Loading = false;
             }
             else
             {
