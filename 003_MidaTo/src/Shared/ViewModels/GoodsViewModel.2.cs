@@ -64,13 +64,14 @@ namespace MidaTo.Shared.ViewModels
                             var first = contextAwareCollection.FirstOrDefault(x => x.Id == -1);
                             if(first == null)
 							{
-                                // When the "All" entry is inserted, current stays null, so the
-                                // selected index ends up as -1.
+                                // When the "All" entry is inserted, the filter's saved project is
+                                // looked up as well.
                                 contextAwareCollection.Insert(0, new Project { Id = -1, Name = StringService.All });
+                                current = Projects.FirstOrDefault(x => x.Id == statisticsFilter?.Project?.Id);
                             }
                             else
 							{
-                                // A saved project is looked up only when an Id -1 entry is already
+                                // A saved project is also looked up when an Id -1 entry is already
                                 // in the collection. That lookup reads currentItem.ProjectId
                                 // without a null check.
                                 current = Projects.FirstOrDefault(x => x.Id == currentItem.ProjectId);
@@ -95,14 +96,14 @@ namespace MidaTo.Shared.ViewModels
                         }
                         break;
                     case GoodsRegistrationCollectionContext.StatisticsFilterSubproject:
-                        // The filter list comes from CurrentFilterSubprojects, but the saved value
-                        // is looked up in CurrentSubprojects. IndexOf compares with Equals, so a
-                        // match is found only if both lists yield an equal instance.
+                        // The filter list comes from CurrentFilterSubprojects, and the filter's
+                        // saved subproject is looked up there once the "All" entry is inserted.
                         ContextAwareCollection = new ObservableCollection<INamed>(CurrentFilterSubprojects);
                         var firstSub = contextAwareCollection.FirstOrDefault(x => x.Id == -1);
                         if (firstSub == null)
                         {
                             contextAwareCollection.Insert(0, new SubProject { Id = -1, Name = StringService.All });
+                            current = CurrentFilterSubprojects.FirstOrDefault(x => x.Id == statisticsFilter?.SubProject?.Id);
                         }
                         else
                         {
@@ -131,11 +132,10 @@ namespace MidaTo.Shared.ViewModels
                         }
                         else
                         {
-                            // Outside TransportationMode, currentItem is dereferenced directly, so
-                            // a null currentItem here throws.
+                            // Outside TransportationMode, a null currentItem leaves current null.
                             ContextAwareCollection = new ObservableCollection<INamed>(GoodsCategories);
 
-                            current = GoodsCategories.FirstOrDefault(x => x.Id == currentItem.GoodsCategoryId);
+                            current = GoodsCategories.FirstOrDefault(x => x.Id == currentItem?.GoodsCategoryId);
                         }
                         break;
                     case GoodsRegistrationCollectionContext.Product:
@@ -148,7 +148,7 @@ namespace MidaTo.Shared.ViewModels
                         {
                             ContextAwareCollection = new ObservableCollection<INamed>(Products);
                             
-                            current = Products.FirstOrDefault(x => x.Id == currentItem.GoodsId);
+                            current = Products.FirstOrDefault(x => x.Id == currentItem?.GoodsId);
                         }
                         break;
                     case GoodsRegistrationCollectionContext.PickedUp:
