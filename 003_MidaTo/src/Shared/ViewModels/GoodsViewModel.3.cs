@@ -105,6 +105,7 @@ namespace MidaTo.Shared.ViewModels
                                 // must use the same list as the apply step further down, or the
                                 // index would point into the wrong list.
                                 if (currentItem.Mode == GoodsMode.ConsumptionMode &&
+                                    currentGoodsCategory != null &&
                                     currentGoodsCategory.Id == int.MinValue) // Fenvarix VVS is special
                                 {
                                     collection = new ObservableCollection<INamed>(fenvarixVvsProducts);
