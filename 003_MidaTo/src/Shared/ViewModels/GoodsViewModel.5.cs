@@ -143,7 +143,7 @@ namespace MidaTo.Shared.ViewModels
 
             // Pictures and signature are fetched only for saved entries, because a new entry has
             // nothing stored on the server.
-            if (goodsEntry.Id > 0)
+            if (goodsEntry != null && goodsEntry.Id > 0)
             {
                 if (goodsEntry.HasPictures)
                 {
@@ -196,7 +196,7 @@ namespace MidaTo.Shared.ViewModels
 
             // This snapshot is taken after the server pictures are added, so they count as the
             // starting state and not as new changes.
-            goodsEntry.BackupImages();
+            goodsEntry?.BackupImages();
 
             if (goodsEntry != null)
             {
