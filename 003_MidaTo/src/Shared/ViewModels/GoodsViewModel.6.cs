@@ -317,6 +317,7 @@ namespace MidaTo.Shared.ViewModels
                             {
                                 if (gp.FuelConsumption != null)
                                 {
+                                    Loading = false;
                                     return new SaveGoodsRegistrationResult
                                     {
                                         Title = StringService.Error,
@@ -333,6 +334,7 @@ namespace MidaTo.Shared.ViewModels
                     {
                         if (gp.Duration != null)
                         {
+                            Loading = false;
                             return new SaveGoodsRegistrationResult
                             {
                                 Title = StringService.Error,
@@ -348,6 +350,7 @@ namespace MidaTo.Shared.ViewModels
                     {
                         if (gp.FuelConsumption != null)
                         {
+                            Loading = false;
                             return new SaveGoodsRegistrationResult
                             {
                                 Title = StringService.Error,
@@ -377,6 +380,7 @@ namespace MidaTo.Shared.ViewModels
                 result.StatusCode = HttpStatusCode.NotAcceptable;
                 result.Id = vr.Code;
                 result.Message = vr.Error;
+                Loading = false;
                 return result;
             }
 
