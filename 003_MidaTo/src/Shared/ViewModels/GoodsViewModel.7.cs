@@ -75,7 +75,7 @@ namespace MidaTo.Shared.ViewModels
 
             for (var i = 0; i < Machines.Count; i++)
             {
-                if (Machines[i].CategoryId == machCatId)
+                if (machCatId == -1 || Machines[i].CategoryId == machCatId)
                 {
                     filteredMachines.Add(machines[i]);
                 }
@@ -151,6 +151,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // Trailers are excluded here and listed separately in Trailers.
                     machines = new ObservableCollection<Machine>(cache.Machines.Where(x => !x.IsTrailer));
+                    trailers = null;
                     syncTimeMachines = cache.SyncTimeMachines;
                 }
 
@@ -163,8 +164,9 @@ namespace MidaTo.Shared.ViewModels
         {
             get
             {
-                // Machines and Trailers share syncTimeMachines. If one getter refreshes first, it
-                // updates the stamp, so the other rebuilds only when its own list is empty.
+                // Machines and Trailers share syncTimeMachines. Machines is read first, so it
+                // refreshes the stamp and drops a stale trailer list, which is rebuilt here.
+                _ = Machines;
                 if (trailers == null || trailers.Count == 0
                                      || syncTimeMachines != cache.SyncTimeMachines)
                 {
@@ -836,6 +838,7 @@ namespace MidaTo.Shared.ViewModels
             if (Products != null && Products.Count > 0 && !force)
             {
                 result.StatusCode = System.Net.HttpStatusCode.OK;
+                Loading = false;
             }
             else
             {
