@@ -315,9 +315,9 @@ namespace MidaTo.Shared.ViewModels
 
 			set
 			{
-				// The change notification here uses the name "TransportationStatistics", not
-				// nameof(GoodsStatistics), so bindings to GoodsStatistics get no notification.
-				SetProperty(ref goodsStatistics, value, "TransportationStatistics"); 
+				// The change notification uses nameof(GoodsStatistics), so bindings to
+				// GoodsStatistics are notified.
+				SetProperty(ref goodsStatistics, value, nameof(GoodsStatistics)); 
 			}
 		}
 
@@ -406,7 +406,7 @@ namespace MidaTo.Shared.ViewModels
 			{
 				if (collectedLocations == null 
 				    || collectedLocations.Count == 0 
-				    || syncTimeTransportationLocations != cache.SyncTimeTransportationLocations
+				    || syncTimeCollectedLocations != cache.SyncTimeTransportationLocations
 					)
 				{
 					var tmp = new List<Location>();
@@ -434,11 +434,10 @@ namespace MidaTo.Shared.ViewModels
 							tmp.Add(loc);
 						}
 					}
-					// Both location lists share syncTimeTransportationLocations. Once one list is
-					// rebuilt, the other is rebuilt only if it is empty, so it may keep entries
-					// from an older sync.
+					// Each location list records its own sync time, so rebuilding one does not
+					// keep the other from being rebuilt after a new sync.
 					collectedLocations = new ObservableCollection<Location>(tmp);
-                    syncTimeTransportationLocations = cache.SyncTimeTransportationLocations;
+                    syncTimeCollectedLocations = cache.SyncTimeTransportationLocations;
 				}
 				return collectedLocations;
 			}
@@ -516,6 +515,7 @@ namespace MidaTo.Shared.ViewModels
     private DateTime syncTimeGoods = DateTime.MinValue;
     private DateTime syncTimeConsumptionTypes = DateTime.MinValue;
     private DateTime syncTimeTransportationLocations = DateTime.MinValue;
+    private DateTime syncTimeCollectedLocations = DateTime.MinValue;
     private DateTime syncTimeProjects = DateTime.MinValue;
     private DateTime syncTimeSubProjects = DateTime.MinValue;
     private DateTime syncTimeOrders = DateTime.MinValue;
