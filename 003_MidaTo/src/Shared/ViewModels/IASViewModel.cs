@@ -1003,6 +1003,7 @@ namespace MidaTo.Shared.ViewModels
             };
 
             currentItem = item.Clone() as ObservationSuggestion;
+            projects.Clear();
 
             if (currentItem.Id == 0)
             {
