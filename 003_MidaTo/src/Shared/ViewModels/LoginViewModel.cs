@@ -310,9 +310,8 @@ namespace MidaTo.Shared.ViewModels
                 r.Error = string.Format(StringService.CannotBeSameAs, StringService.NewPassword, StringService.OldPassword);
             }
 
-            // Also case-insensitive, so two entries differing only in case count as matching, and
-            // the first entry is what gets sent.
-            if (string.Compare(newPassword1, newPassword2, true) != 0)
+            // Case-sensitive, so two entries differing only in case do not count as matching.
+            if (string.Compare(newPassword1, newPassword2, StringComparison.Ordinal) != 0)
             {
                 r.Valid = false;
                 r.Error = StringService.PasswordsDoNotMatch;
@@ -351,8 +350,8 @@ namespace MidaTo.Shared.ViewModels
                 Settings.Instance.IsLoggedIn = true;
                 if (rememberPassword)
                 {
-                    // This stores the old password held in the Password field, not newPassword1.
-                    Settings.Instance.Password = password;
+                    // This stores the new password, so the next remembered login uses it.
+                    Settings.Instance.Password = newPassword1;
                 }
                 SubsequentNavTarget target = SubsequentNavTarget.Dashboard;
                 target = await SolveTarget(Settings.Instance.UserObject);
