@@ -352,7 +352,10 @@ namespace MidaTo.Shared.ViewModels
 				if(machinesResult.StatusCode == HttpStatusCode.OK)
 				{
 					FullMachine curMachine = machinesResult.Items.FirstOrDefault();
-					this.currentItem.NumberOfForms = curMachine.NumberOfForms;
+					if (curMachine != null)
+					{
+						this.currentItem.NumberOfForms = curMachine.NumberOfForms;
+					}
 				}
 
 				// The filter gets only the machine Id, which the remarks query needs.
