@@ -721,9 +721,9 @@ namespace MidaTo.Shared.ViewModels
                     case CollectionContext.FaultParts:
                         contextAwareCollection = new ObservableCollection<INamed>(Parts.Where(x =>
                         {
-                            // Parts match only on exact, case-sensitive name equality. Every other
-                            // context uses a case-insensitive substring match.
-                            return x.Name == contextAwareSearchTerm;
+                            // Parts match on a case-insensitive substring of the name, like every
+                            // other context.
+                            return x != null && dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0;
                         }));
 
                         break;
