@@ -898,6 +898,8 @@ namespace MidaTo.Shared.ViewModels
         public void CancelUserProfileAsync() {
             // Tracking depends on the current context, not the saved state, so it is carried
             // across the restore.
+            if (profile == null)
+                return;
             var tracking = profile.Tracking;
             UserProfile = profileCache;
             UserProfile.Tracking = tracking;
