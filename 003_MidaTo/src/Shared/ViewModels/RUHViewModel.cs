@@ -1267,7 +1267,7 @@ namespace MidaTo.Shared.ViewModels
                     else
                     {
                         attachmentId = currentItem.ReportType == ReportType.QD ? saveResult.AttachmentId : saveResult.SavedId;
-                        currentItem.Id = (int)currentId;
+                        currentItem.Id = (int)saveResult.SavedId;
                         // The last project and subproject are stored per report type, and only for
                         // new reports by a user who is not impersonating.
                         if (origId == 0 && !Settings.Instance.IsImpersonated)
