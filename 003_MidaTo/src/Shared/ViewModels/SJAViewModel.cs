@@ -143,11 +143,11 @@ namespace MidaTo.Shared.ViewModels
 						break;
 					case SJACollectionContext.Subprojects:
 						ContextAwareCollection = new ObservableCollection<INamed>(CurrentSubprojects);
-						current = Projects.FirstOrDefault(x => x.Id == (currentItem == null || currentItem.SubProject == null ? -1 : currentItem.SubProject.Id));
+						current = CurrentSubprojects.FirstOrDefault(x => x.Id == (currentItem == null || currentItem.SubProject == null ? -1 : currentItem.SubProject.Id));
 						break;
 					case SJACollectionContext.FilterSubprojects:
 						ContextAwareCollection = new ObservableCollection<INamed>(CurrentFilterSubprojects);
-						current = Projects.FirstOrDefault(x => x.Id == (filter == null || filter.SubProject == null ? -1 : filter.SubProject.Id));
+						current = CurrentFilterSubprojects.FirstOrDefault(x => x.Id == (filter == null || filter.SubProject == null ? -1 : filter.SubProject.Id));
 						break;
 					case SJACollectionContext.Reasons:
 						ContextAwareCollection = new ObservableCollection<INamed>(this.reasons);
@@ -1107,7 +1107,7 @@ namespace MidaTo.Shared.ViewModels
 
 			if (filter.SubProject != null)
 			{
-				spId = -1;
+				spId = filter.SubProject.Id;
 			}
 
 			if (filter.Submitter != null)
@@ -1513,7 +1513,7 @@ namespace MidaTo.Shared.ViewModels
 
 				// If no participant matches the stored participant Id, the stored index is used as
 				// a fallback. It must be in range for currentItem.Participants.
-				if (responsibleParticipant == null)
+				if (responsibleParticipant == null && subtask.ResponsibleParticipantIndex >= 0 && subtask.ResponsibleParticipantIndex < currentItem.Participants.Count)
 				{
 					responsibleParticipant = currentItem.Participants[subtask.ResponsibleParticipantIndex] as SJAParticipant;
 				}
@@ -1898,15 +1898,15 @@ namespace MidaTo.Shared.ViewModels
 
 				if (i.Id == 0)
 				{
-					// A new subtask gets an Id at least one above the count, raised to the highest
-					// existing Id. With Ids 1, 2 and 5 that gives 5, which equals an existing Id.
+					// A new subtask gets an Id at least one above the count, raised to one above the
+					// highest existing Id. With Ids 1, 2 and 5 that gives 6.
 					int searchId = currentItem.Subtasks.Count + 1;
 
 					if (currentItem.Subtasks.Count > 0)
 					{
 						for (int j = 0; j < currentItem.Subtasks.Count; j++)
 						{
-							searchId = Math.Max(searchId, (currentItem.Subtasks[j] as Subtask).Id);
+							searchId = Math.Max(searchId, (currentItem.Subtasks[j] as Subtask).Id + 1);
 						}
 					}
 
