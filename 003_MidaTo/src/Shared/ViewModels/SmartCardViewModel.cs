@@ -812,6 +812,7 @@ namespace MidaTo.Shared.ViewModels
                 }
             }
 
+            Loading = false;
             return result;
         }
 
@@ -933,6 +934,7 @@ namespace MidaTo.Shared.ViewModels
 
             if (currentProject == null)
             {
+                Loading = false;
                 return new SmartCardRegistrationResult()
                 {
                     StatusCode = HttpStatusCode.NotAcceptable,
@@ -948,6 +950,7 @@ namespace MidaTo.Shared.ViewModels
                 RegistrationRules.Instance.MandatorySubProjectSelection
                 && CurrentSubProject == null && mode != SmartCardMode.ID06)
             {
+                Loading = false;
                 return new SmartCardRegistrationResult()
                 {
                     StatusCode = HttpStatusCode.NotAcceptable,
