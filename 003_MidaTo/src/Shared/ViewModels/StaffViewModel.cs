@@ -466,6 +466,7 @@ namespace MidaTo.Shared.ViewModels
                 }
             }
 
+            Loading = false;
             return result;
         }
 
