@@ -493,7 +493,10 @@ namespace MidaTo.Shared.ViewModels
 				}
 			}
 
-			return await GetSubmittedPhotosAsync(true);
+			var photosResult = await GetSubmittedPhotosAsync(true);
+			this.Loading = false;
+
+			return photosResult;
 		}
 
 		public async Task<BaseResult> GetProjectsAsync(bool force = false)
