@@ -121,6 +121,8 @@ namespace MidaTo.Shared.ViewModels
                 InProgress = true
             });
             isSyncing = true;
+            try
+            {
             // Pending file uploads from earlier runs are retried before any registration is sent.
             // Its AggregateResult always carries an OK ModelResult, so only its file results can
             // mark the run as left over.
@@ -232,6 +234,11 @@ namespace MidaTo.Shared.ViewModels
                 result = result
             });
             return result;
+            }
+            finally
+            {
+                isSyncing = false;
+            }
         }
 
         /// <summary>
@@ -455,12 +462,12 @@ namespace MidaTo.Shared.ViewModels
                     await dManager.FormSendMailAsync(artEml.Id, artEml.EmailToProjectManager, artEml.EmailToEmployer);
                 }
 
-                // When there are no file results, All returns true and the marker is removed. The
-                // delete is keyed by the registration Id, while the markers above were saved with
-                // it as ParentId.
+                // When there are no file results, All returns true and the markers are removed. The
+                // markers above are found by their ParentId, which is the registration Id.
                 if (aggregateResult.Results.All(x => x.StatusCode == HttpStatusCode.OK))
                 {
-                    DBService.DeleteStatusDTOById(item.Id);
+                    foreach (StatusDTO marker in DBService.GetFails().Where(x => x.ParentId == item.Id).ToList())
+                        DBService.DeleteStatusDTOById(marker.Id);
                 }
 
                 // Progress advances only for items the server accepted. Failed items leave the
