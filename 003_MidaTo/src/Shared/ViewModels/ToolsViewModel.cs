@@ -575,6 +575,8 @@ namespace MidaTo.Shared.ViewModels
 
             canAddPicture = role > 1 && role < 6;
 
+            this.Loading = false;
+
             return result;
         }
 
@@ -775,7 +777,7 @@ namespace MidaTo.Shared.ViewModels
                         {
                             this.toolsCollection[i].LogicAttributeIsSelected = false;
 
-                            if (result.ToolsWithLocationDateLaterThanMovingDate.Contains(toolsCollection[i]))
+                            if (result.ToolsWithLocationDateLaterThanMovingDate != null && result.ToolsWithLocationDateLaterThanMovingDate.Contains(toolsCollection[i]))
                             {
                                 this.toolsCollection[i].LogicAttributeIsSelected = true;
                                 this.SelectedToolsCollection.Add(toolsCollection[i]);
