@@ -273,12 +273,12 @@ namespace MidaTo.Shared.ViewModels
         public async Task<BaseResult> GetBreaks(bool force = false)
         {
             BreaksResult result = new BreaksResult();
-            // Cached breaks replace the backing field directly, without a change notification. If
-            // the cache holds items, the method returns OK without a server call unless force is
-            // set.
+            // Cached breaks replace the collection through the property, which raises a change
+            // notification. If the cache holds items, the method returns OK without a server call
+            // unless force is set.
             if (SuggestionCache.Instance.Breaks.Count > 0)
             {
-                breaksCollection = new ObservableCollection<WorkhourDayBreak>(SuggestionCache.Instance.Breaks);
+                Breaks = new ObservableCollection<WorkhourDayBreak>(SuggestionCache.Instance.Breaks);
             }
             if (breaksCollection.Count > 0 && !force)
             {
@@ -331,32 +331,38 @@ namespace MidaTo.Shared.ViewModels
 
                 Loading = true;
 
-                if (Settings.Instance.UserObject == null)
+                try
                 {
-                    throw new NullReferenceException("Settings.Instance.UserObject == null");
-                }
-                if (dManager == null)
-                {
-                    throw new NullReferenceException("dManager == null");
-                }
-                // The suggestion is loaded first so its StandardWage can be carried over. A failed
-                // load throws and leaves Loading set to true.
-                if (Settings.Instance.UserObject.WorkhourSuggestion == null)
-                {
-                    WorkhoursSuggestionResult wsr = await dManager.GetUserWorkhoursSuggestionAsync();
+                    if (Settings.Instance.UserObject == null)
+                    {
+                        throw new NullReferenceException("Settings.Instance.UserObject == null");
+                    }
+                    if (dManager == null)
+                    {
+                        throw new NullReferenceException("dManager == null");
+                    }
+                    // The suggestion is loaded first so its StandardWage can be carried over. A failed
+                    // load throws.
                     if (Settings.Instance.UserObject.WorkhourSuggestion == null)
                     {
-                        throw new Exception("Settings.Instance.UserObject.WorkhourSuggestion  not loaded: \n" + wsr.Title +
-                                            " \n" + wsr.Error);
+                        WorkhoursSuggestionResult wsr = await dManager.GetUserWorkhoursSuggestionAsync();
+                        if (Settings.Instance.UserObject.WorkhourSuggestion == null)
+                        {
+                            throw new Exception("Settings.Instance.UserObject.WorkhourSuggestion  not loaded: \n" + wsr.Title +
+                                                " \n" + wsr.Error);
+                        }
                     }
+                    suggestion.StandardWage = Settings.Instance.UserObject.WorkhourSuggestion.StandardWage;
+                    // Per-day events are muted while the save runs. SuppressEvent and Loading are
+                    // reset whether or not the save throws.
+                    WorkhourDay.SuppressEvent = true;
+                    result = await dManager.SaveWorkhoursSuggestionAsync(suggestion);
                 }
-                suggestion.StandardWage = Settings.Instance.UserObject.WorkhourSuggestion.StandardWage;
-                // Per-day events are muted while the save runs. If the save throws, SuppressEvent
-                // and Loading stay set.
-                WorkhourDay.SuppressEvent = true;
-                result = await dManager.SaveWorkhoursSuggestionAsync(suggestion);
-                Loading = false;
-                WorkhourDay.SuppressEvent = false;
+                finally
+                {
+                    Loading = false;
+                    WorkhourDay.SuppressEvent = false;
+                }
             }
 
             var userId = Settings.Instance.UserId;
