@@ -210,8 +210,8 @@ namespace MidaTo.Shared.ViewModels {
         }
 
         /// <summary>
-        /// weeks is treated as newest first. weeks[0] supplies the bound for moving back, and the
-        /// last week supplies the bound for moving forward.
+        /// weeks is treated as newest first. weeks[0] supplies the bound for moving forward, and the
+        /// last week supplies the bound for moving back.
         /// </summary>
         public async Task<BaseResult> GetForDayAsync(DateTime date) {
             var result = new BaseResult();
@@ -220,12 +220,12 @@ namespace MidaTo.Shared.ViewModels {
             if (weeks.Count > 0) {
                 var lastDate = weeks[0].LastDay;
                 var firstDate = weeks[weeks.Count - 1].FirstDay;
-                if (lastDate > date || firstDate < date) {
+                if (lastDate < date || firstDate > date) {
                     //Ny vecka behöver inläsas
                     forceRefresh = true;
-                    if (lastDate > date) {
+                    if (firstDate > date) {
                         loadType = LoadType.Backward;
-                    } else if (firstDate < date) {
+                    } else if (lastDate < date) {
                         loadType = LoadType.Forward;
                     }
                 } else {
@@ -280,9 +280,9 @@ namespace MidaTo.Shared.ViewModels {
                         loadType = LoadType.Forward;
                     }
 
-                    // The gap is rounded to whole weeks. For example, 17 days gives 2.43, which
-                    // rounds to 2.
-                    weeksBetweenNow = (int)Math.Round(days / 7);
+                    // The gap is rounded up to whole weeks. For example, 17 days gives 2.43, which
+                    // rounds up to 3.
+                    weeksBetweenNow = (int)Math.Ceiling(days / 7);
                     if (weeksBetweenNow > 0) {
                         // Going back, the window stretches by the week gap plus its remainder
                         // modulo 8. For example, a gap of 10 weeks gives a rest of 2, and firstDay
@@ -303,7 +303,7 @@ namespace MidaTo.Shared.ViewModels {
                     result = await GetInitializeAsync(true, firstDay, lastDay);
                 } else {
                     int weeksBetweenNow = 0;
-                    bool descending = false;
+                    bool descending = loadType == LoadType.Accurate;
                     if (loadType == LoadType.Backward) {
                         // The backward fetch ends the day before the oldest loaded week, so the
                         // new range joins the loaded weeks without overlap.
@@ -319,17 +319,18 @@ namespace MidaTo.Shared.ViewModels {
                     } else if (loadType == LoadType.Forward) {
                         // The forward fetch starts the day after the newest loaded week.
                         var firstWeekInView = weeks[0].LastDay.AddDays(1);
-                        weeksBetweenNow = (int)Math.Round(date.Subtract(firstWeekInView).TotalDays / 7);
+                        weeksBetweenNow = (int)Math.Ceiling((date.Subtract(firstWeekInView).TotalDays + 1) / 7);
                         // For example, 2 weeks covers 14 days, from firstWeekInView to 13 days
-                        // after it. A gap that rounds to 0 gives an end that falls before the
+                        // after it. The count is at least 1, so the end never falls before the
                         // start.
                         var ld = firstWeekInView.AddDays(weeksBetweenNow * 7 - 1);
                         firstDay = firstWeekInView;
                         lastDay = ld;
                         descending = true;
                     }
-                    // The first argument here is descending, not force. It is true only for
-                    // forward loads.
+                    // The first argument here is descending, not force. It is true for forward
+                    // loads and for an accurate load, which reloads the default window in place of
+                    // the loaded weeks rather than adding them again.
                     result = await GetWorkHoursAsync(descending, firstDay, lastDay);
                 }
             }
