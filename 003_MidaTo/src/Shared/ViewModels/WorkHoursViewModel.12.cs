@@ -447,7 +447,7 @@ namespace MidaTo.Shared.ViewModels
 		/// <summary>
 		/// Returns true when the edited item's times overlap another non-empty entry that day.
 		/// Intervals that only touch, such as 08–12 and 12–16, do not count. Pairs with one
-		/// matching end, such as 08–12 against 08–10, fall through every case and are not reported.
+		/// matching end, such as 08–12 against 08–10, are reported.
 		/// </summary>
 		private bool CheckTimeIntersections(ref Day day)
         {
@@ -471,7 +471,7 @@ namespace MidaTo.Shared.ViewModels
                             return true;
                         else if (time1 > stime1 && time2 > stime2 && time1 < stime2)
                             return true;
-                        else if (time1 == stime1 && time2 == stime2)
+                        else if (time1 == stime1 || time2 == stime2)
                             return true;
                     }
                 }
