@@ -166,11 +166,11 @@ namespace MidaTo.Shared.ViewModels
                                         {
                                             currentItem.DayTime = DaytimeItems[0] as DayTimeItem;
                                         }
-                                        // These flags are read from the category's own wage list,
-                                        // so this step needs that list to be non-empty even when
-                                        // categoryWages came from all Wages.
-                                        currentItem.ShowWageComment = currentItem.WorkDescriptionCategory.Wages[0].IsCommentRequired;
-                                        currentItem.ShowDayTime = currentItem.WorkDescriptionCategory.Wages[0].IsDaytime;
+                                        // These flags are read from the single wage in
+                                        // categoryWages, whichever list it came from.
+                                        MidaTo.Shared.Models.Wage.Output onlyWage = categoryWages[0] as MidaTo.Shared.Models.Wage.Output;
+                                        currentItem.ShowWageComment = onlyWage.IsCommentRequired;
+                                        currentItem.ShowDayTime = onlyWage.IsDaytime;
                                     }
                                     else
                                     {
