@@ -240,7 +240,7 @@ namespace MidaTo.Shared.ViewModels
                         {
                             Id = Int32.MinValue,
                             Name = NoMachineDriven,
-                            Category = MachineCategories == null
+                            Category = MachineCategories == null || MachineCategories.Count == 0
                             ? new MachineCategory() { Id = -1, Name = ViewModelBase.StringService.All }
                             : MachineCategories[0] as MachineCategory
                         });
@@ -752,9 +752,9 @@ namespace MidaTo.Shared.ViewModels
             {
                 wItem = actualItem;
 
-                // wItem.Parent is null on this path, so taking its Date would throw
-                // NullReferenceException.
-                if (wItem.Date == DateTime.MinValue)
+                // wItem.Parent is usually null on this path, so its Date is only taken when a
+                // parent is present.
+                if (wItem.Date == DateTime.MinValue && wItem.Parent != null)
                 {
                     wItem.Date = wItem.Parent.Date;
                 }
