@@ -621,7 +621,8 @@ namespace MidaTo.Shared.ViewModels
                             result.Title = StringService.AlertInformation;
                             result.Message = StringService.ExternalSignatureRemovalNoticeOnChange;
 
-                            // This early return leaves Loading set to true.
+                            // Loading is cleared before this early return.
+                            Loading = false;
                             return result;
                         }
                     }
