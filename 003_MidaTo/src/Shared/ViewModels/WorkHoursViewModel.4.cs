@@ -442,9 +442,7 @@ namespace MidaTo.Shared.ViewModels
                     case CollectionContext.Areas:
                         ContextAwareCollection = new ObservableCollection<INamed>(CurrentAreas);
 
-                        // Areas are matched against the SubProject id of the current item, not
-                        // against an area field.
-                        item = currentAreas.FirstOrDefault(x => x.Id == (currentItem == null || currentItem.SubProject == null ? -1 : currentItem.SubProject.Id));
+                        item = currentAreas.FirstOrDefault(x => x.Id == (currentItem == null || currentItem.Area == null ? -1 : currentItem.Area.Id));
 
                         break;
                     case CollectionContext.Statuses:

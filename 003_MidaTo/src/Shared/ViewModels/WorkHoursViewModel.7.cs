@@ -557,11 +557,11 @@ namespace MidaTo.Shared.ViewModels
 
                             if (currentItem.Area != null && RegistrationRules.Instance.Area)
                             {
-                                // This looks up an area whose Id equals the item's area
-                                // SubProjectId. When none is found, a temporary area is added
+                                // This looks up an area whose Id equals the item's area Id.
+                                // When none is found, a temporary area is added
                                 // under the current subproject, or under 0 when there is no
                                 // subproject.
-                                if (Areas.FirstOrDefault(x => x.Id == currentItem.Area.SubProjectId) == null)
+                                if (Areas.FirstOrDefault(x => x.Id == currentItem.Area.Id) == null)
                                 {
                                     Areas.Add(new Area() { Id = currentItem.Area.Id, SubProjectId = currentItem.SubProject == null ? 0 : currentItem.SubProject.Id, IsTemporary = true, Name = currentItem.Area.Name });
                                 }
