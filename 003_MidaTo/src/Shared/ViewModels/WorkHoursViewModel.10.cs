@@ -55,6 +55,7 @@ namespace MidaTo.Shared.ViewModels {
                     // Areas are replaced by those of the chosen sub-project, and the area field is
                     // shown only when both the sub-project and the rules allow areas.
                     currentAreas = new ObservableCollection<INamed>(Areas.Where(x => x.SubProjectId == currentItem.SubProject.Id));
+                    OnPropertyChanged("CurrentAreas");
                     currentItem.ShowArea = true;
                 }
             }

@@ -453,6 +453,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     currentAreas.Clear();
                     currentAreas = new ObservableCollection<INamed>(Areas.Where(x => x.SubProjectId == currentItem.SubProject.Id));
+                    OnPropertyChanged("CurrentAreas");
                     currentItem.ShowArea = true;
                 }
             }
