@@ -712,7 +712,7 @@ namespace MidaTo.Shared.ViewModels
                     {
                         SetCurrentSubProjects(newIndex);
                     }
-                    else
+                    else if (currentItem != null)
                     {
                         currentItem.SubProject = null;
 
