@@ -36,12 +36,13 @@ namespace MidaTo.Shared.ViewModels
 
             // Editing a saved item that an external approver has attested returns 300 so the
             // caller can warn that the signature will be removed; calling again with skipSignature
-            // set goes past this check. Loading is left true on this early return.
+            // set goes past this check. Loading is cleared on this early return.
             if (currentItem.Id > 0 && currentItem.IsAttestedByExternalApprover && !skipSignature && !currentItem.IsExternalSignatureStaying())
             {
                 result.StatusCode = HttpStatusCode.MultipleChoices;
                 result.Title = StringService.AlertInformation;
                 result.Message = StringService.ExternalSignatureRemovalNoticeOnChange;
+                Loading = false;
                 return result;
             }
 
@@ -97,7 +98,7 @@ namespace MidaTo.Shared.ViewModels
             }
 
             // A 428 return here is a prompt, not a failure: the caller may retry with
-            // skipHoursCheck set to save anyway. Loading stays true on this path, unlike the
+            // skipHoursCheck set to save anyway. Loading is cleared on this path, as on the
             // validation failure.
             if ((currentItem?.Id > 0 && currentItem.RegType == HoursRegistrationType.Hours) && !skipHoursCheck)
             {
@@ -108,6 +109,7 @@ namespace MidaTo.Shared.ViewModels
                     result.Title = StringService.AlertInformation;
                     result.StatusCode = (HttpStatusCode)428;
                     result.Message = StringService.ChangeMachineHours;
+                    Loading = false;
                     return result;
                 }
             }
