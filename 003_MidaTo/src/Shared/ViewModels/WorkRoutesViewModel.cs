@@ -169,9 +169,10 @@ namespace MidaTo.Shared.ViewModels
                     // done is always appended last.
                     currentItem.Activities.Add(new WorkrouteActivity() { Name = StringService.Done, Id = -2, NotDone = false });
                 }
-                // Each call appends another Not done entry, so calling this twice on the same
-                // Workroute object leaves duplicates.
-                currentItem.Activities.Add(new WorkrouteActivity() { Name = StringService.NotDone, Id = -1, NotDone = true });
+                // Not done is appended only once, so calling this twice on the same
+                // Workroute object leaves no duplicates.
+                if (!currentItem.Activities.Any(x => x.Id == -1))
+                    currentItem.Activities.Add(new WorkrouteActivity() { Name = StringService.NotDone, Id = -1, NotDone = true });
                 bool lastSortByGps = false;
                 if (!Settings.Instance.IsImpersonated)
                 {
