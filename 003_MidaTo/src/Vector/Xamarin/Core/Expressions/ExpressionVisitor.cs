@@ -175,7 +175,7 @@ namespace Vector.Xamarin.Core.Expressions
 
         protected virtual Expression VisitMemberAccess(MemberExpression member)
         {
-            var expression = this.Visit(member.Expression);
+            var expression = member.Expression == null ? null : this.Visit(member.Expression);
             if (expression != member.Expression)
             {
                 return Expression.MakeMemberAccess(expression, member.Member);
@@ -276,7 +276,10 @@ namespace Vector.Xamarin.Core.Expressions
         {
             if (this.VisitExpressionList(newArray.Expressions, out Expression[] newExpressions))
             {
-                return Expression.NewArrayInit(newArray.Type, newExpressions);
+                var elementType = newArray.Type.GetElementType();
+                return newArray.NodeType == ExpressionType.NewArrayInit
+                    ? Expression.NewArrayInit(elementType, newExpressions)
+                    : Expression.NewArrayBounds(elementType, newExpressions);
             }
 
             return newArray;
