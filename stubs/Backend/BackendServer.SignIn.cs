@@ -2,6 +2,8 @@
 // POST /PasswordRecovery makes a code for a known user, keeps it and "sends" it by writing it to the log;
 // PUT /PasswordRecovery with the right code makes a new password, keeps it (it outranks the one in
 // data/users.json on the next log-in) and sends that the same way; a wrong code is refused.
+// PUT /UserPassword/UpdatePassword with the signed-in user's password as the old one keeps the new one the same way
+// and answers the user object, as a log-in does; a wrong old password is refused.
 // GET /Authorize?userName=… (with the signed-in user's token) hands out a session as another user: one of
 // the user's LinkedUsers (change of company), or, for a user marked "SuperUser" in data/users.json, any user
 // of the same company (impersonation). GET /UserMenu offers "Change company" only to a user with linked
@@ -62,7 +64,26 @@ namespace MidaTo.Backend
         }
 
         /// <summary>
-        /// The user's password: the one last made by password recovery, else the one in data/users.json.
+        /// PUT /UserPassword/UpdatePassword {"OldPassword", "NewPassword"}: with the signed-in user's password as the old
+        /// one, keeps the new one and answers the user object with the same token; any other old password is refused.
+        /// </summary>
+        [Route("PUT", "/UserPassword/UpdatePassword")]
+        private JsonNode UpdatePassword(string path, JsonNode body)
+        {
+            var token = CurrentRequest.Value.Headers["Token"].ToString();
+            var user = UserEntry(tokens[token]);
+            var name = user["Username"].ToString();
+            if (PasswordOf(user) != body?["OldPassword"]?.ToString())
+            {
+                throw new BadHttpRequestException("The old password is wrong.");
+            }
+
+            KeepRecovery(name, new JsonObject { ["UserName"] = name, ["Password"] = body["NewPassword"]?.ToString() });
+            return SessionOf(user, token);
+        }
+
+        /// <summary>
+        /// The user's password: the one last made by password recovery or a change, else the one in data/users.json.
         /// </summary>
         private string PasswordOf(JsonObject user)
         {

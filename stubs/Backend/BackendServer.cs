@@ -253,12 +253,20 @@ namespace MidaTo.Backend
             var token = user["Token"]?.ToString() ?? Convert.ToBase64String(Guid.NewGuid().ToByteArray());
             tokens[token] = user["Username"].ToString();
             SaveTokens();
+            await WriteAsync(context, 200, SessionOf(user, token));
+        }
+
+        /// <summary>
+        /// The user object that a log-in answers: the user's entry with the token, without its name and password.
+        /// </summary>
+        private JsonObject SessionOf(JsonObject user, string token)
+        {
             var result = (JsonObject)user.DeepClone();
             result.Remove("Password");
             result.Remove("Username");
             result["Token"] = token;
             result["WorkhourSuggestion"] = WorkhourSuggestionOf(user["Username"].ToString());
-            await WriteAsync(context, 200, result);
+            return result;
         }
 
         /// <summary>

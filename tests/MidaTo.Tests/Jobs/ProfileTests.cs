@@ -1,7 +1,10 @@
 namespace MidaTo.Tests.Jobs
 {
+    using System;
     using System.Linq;
+    using System.Net.Http;
     using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
     using Xunit;
 
     /// <summary>
@@ -77,6 +80,27 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("\"" + AppOnDevice.Text("PasswordsDoNotMatch") + "\"", app.Screen());
                 Assert.Null(Server.Stored("/UserPassword/UpdatePassword"));
                 Assert.Null(Server.Stored("/User"));
+            }
+        }
+
+        [Fact]
+        public async Task ANewPasswordIsKeptByTheServerForTheNextLogIn()
+        {
+            using (var app = SignedIn())
+            {
+                OpenProfile(app);
+
+                app.Execute("type OldPassword_Edit demo123");
+                app.Execute("type NewPassword_Edit Summer2026x");
+                app.Execute("type ConfirmNewPassword_Edit Summer2026x");
+                app.Execute("tap SaveButton");
+
+                Assert.DoesNotContain("ExceptionHandlerActivity", app.Activity());
+                using (var http = new HttpClient { BaseAddress = new Uri(Server.Url) })
+                {
+                    var login = await http.PostAsync("/Authorize", Json(new JsonObject { ["Username"] = "demo", ["Password"] = "Summer2026x" }));
+                    Assert.True(login.IsSuccessStatusCode);
+                }
             }
         }
 
