@@ -78,25 +78,15 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
 
                 Assert.Contains("\"" + AppOnDevice.Text("PasswordsDoNotMatch") + "\"", app.Screen());
-                Assert.Null(Server.Stored("/UserPassword/UpdatePassword"));
-                Assert.Null(Server.Stored("/User"));
-            }
-        }
+                app.Execute("tap button1");
 
-        [Fact]
-        public void ARepetitionDifferingOnlyInLetterCaseIsNoMatch()
-        {
-            using (var app = SignedIn())
-            {
-                OpenProfile(app);
-
-                app.Execute("type OldPassword_Edit demo123");
-                app.Execute("type NewPassword_Edit Summer2026x");
+                // A repetition that differs only in letter case is no match either.
                 app.Execute("type ConfirmNewPassword_Edit summer2026x");
                 app.Execute("tap SaveButton");
 
                 Assert.Contains("\"" + AppOnDevice.Text("PasswordsDoNotMatch") + "\"", app.Screen());
                 Assert.Null(Server.Stored("/UserPassword/UpdatePassword"));
+                Assert.Null(Server.Stored("/User"));
             }
         }
 
