@@ -587,19 +587,19 @@ namespace MidaTo.Shared.Models.Orders
             }
 
             // The list checks below compare against the other order's lists.
-            if (!SameItems(permissions, other.permissions))
+            if (!EqualsPermissions(other))
             {
                 return false;
             }
 
-            if (!SameItems(recipients, other.recipients))
+            if (!EqualsRecipients(other))
             {
                 return false;
             }
 
             // Each image check sorts this order's images and the other order's images in place, so
             // list order changes just by comparing.
-            if (!SameImages(images, other.images))
+            if (!EqualsImages(other))
             {
                 return false;
             }
@@ -972,8 +972,13 @@ namespace MidaTo.Shared.Models.Orders
 
         public bool EqualsPermissions()
         {
-            var left = permissions.Except(backup.permissions).Count() > 0;
-            var right = backup.permissions.Except(permissions).Count() > 0;
+            return EqualsPermissions(backup);
+        }
+
+        private bool EqualsPermissions(Order other)
+        {
+            var left = permissions.Except(other.permissions).Count() > 0;
+            var right = other.permissions.Except(permissions).Count() > 0;
 
             return !(left || right);
         }
@@ -992,8 +997,13 @@ namespace MidaTo.Shared.Models.Orders
 
         public bool EqualsRecipients()
         {
-            var left = recipients.Except(backup.recipients).Count() > 0;
-            var right = backup.recipients.Except(recipients).Count() > 0;
+            return EqualsRecipients(backup);
+        }
+
+        private bool EqualsRecipients(Order other)
+        {
+            var left = recipients.Except(other.recipients).Count() > 0;
+            var right = other.recipients.Except(recipients).Count() > 0;
 
             return !(left || right);
         }
@@ -1063,19 +1073,24 @@ namespace MidaTo.Shared.Models.Orders
         /// </summary>
         public bool EqualsImages()
         {
+            return EqualsImages(backup);
+        }
+
+        private bool EqualsImages(Order other)
+        {
             bool sameUrls = true;
-            if (images.Count != backup.images.Count)
+            if (images.Count != other.images.Count)
             {
                 sameUrls = false;
             }
             else
             {
                 images.Sort(new ImageMetaDataComparer());
-                backup.images.Sort(new ImageMetaDataComparer());
+                other.images.Sort(new ImageMetaDataComparer());
 
                 for (int i = 0; i < images.Count; i++)
                 {
-                    if (images[i].Status != backup.images[i].Status)
+                    if (images[i].Status != other.images[i].Status)
                     {
                         sameUrls = false;
                         break;
@@ -1084,7 +1099,7 @@ namespace MidaTo.Shared.Models.Orders
 
                 for (int i = 0; i < images.Count; i++)
                 {
-                    if (String.Compare(images[i].Url, backup.images[i].Url, true) != 0)
+                    if (String.Compare(images[i].Url, other.images[i].Url, true) != 0)
                     {
                         sameUrls = false;
                     }
@@ -1096,28 +1111,6 @@ namespace MidaTo.Shared.Models.Orders
 
         #endregion Images
 
-        private static bool SameItems<T>(ObservableList<T> a, ObservableList<T> b)
-        {
-            return !(a.Except(b).Any() || b.Except(a).Any());
-        }
-
-        private static bool SameImages(ObservableList<ImageMetaData> a, ObservableList<ImageMetaData> b)
-        {
-            if (a.Count != b.Count)
-            {
-                return false;
-            }
-            a.Sort(new ImageMetaDataComparer());
-            b.Sort(new ImageMetaDataComparer());
-            for (int i = 0; i < a.Count; i++)
-            {
-                if (a[i].Status != b[i].Status || String.Compare(a[i].Url, b[i].Url, true) != 0)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
 
         /// <summary>
         /// The backup is kept by reference and not copied. Later changes to that object move the
