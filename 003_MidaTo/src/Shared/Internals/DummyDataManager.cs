@@ -259,7 +259,7 @@ namespace MidaTo.Shared.Internals
 				for (int i = (int)DayOfWeek.Monday; i <= 7; i++)
 				{
 					var day = new WorkhourDay();
-					day.Day = (int)i % 7;
+					day.Day = i % 7;
 					day.StartTime = new TimeSpan();
 					day.EndTime = new TimeSpan();
 					day.BreakLength = new TimeSpan();
