@@ -635,18 +635,18 @@ namespace MidaTo.Shared.Internals
 
         public async Task<HasBarcodeResult> GetCompanyHasBarcode()
         {
-            var response = new HasBarcodeResult();
-            var responseS = await RequestSender.SendGetRequest($"/Goods/HasBarcode");
+            var typedResult = new HasBarcodeResult();
+            var response = await RequestSender.SendGetRequest($"/Goods/HasBarcode");
 
-            if (responseS.StatusCode == System.Net.HttpStatusCode.OK)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // The body must be "true" or "false" (any case); other text makes bool.Parse
                 // throw. On a non-OK status HasBarcode keeps its default.
-                response.HasBarcode = bool.Parse(responseS.Content);
+                typedResult.HasBarcode = bool.Parse(response.Content);
             }
             // No error text is set on failure; callers must check StatusCode.
-            response.StatusCode = responseS.StatusCode;
-            return response;
+            typedResult.StatusCode = response.StatusCode;
+            return typedResult;
         }
 
         public async Task<CustomerNumberResult> GetNextCustomerNumber()

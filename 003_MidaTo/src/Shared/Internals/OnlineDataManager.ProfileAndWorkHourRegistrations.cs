@@ -60,11 +60,11 @@ namespace MidaTo.Shared.Internals
             ServerResponse response = await RequestSender.SendPostPutRequest("/User/UpdateUser", HttpMethod.Put, false, json, true, "application/json", null, RequestPriority.Normal);
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                UserProfile updatedProfileName = GetResponceValue<UserProfile>(response);
-                if (updatedProfileName != null)
+                UserProfile updatedProfile = GetResponceValue<UserProfile>(response);
+                if (updatedProfile != null)
                 {
-                    Settings.Instance.UserObject.User.Name = updatedProfileName.Name;
-                    Settings.Instance.UserObject.User.Email = updatedProfileName.Email;
+                    Settings.Instance.UserObject.User.Name = updatedProfile.Name;
+                    Settings.Instance.UserObject.User.Email = updatedProfile.Email;
                 }
                 if (languageChanged)
                 {
@@ -78,19 +78,19 @@ namespace MidaTo.Shared.Internals
                     // again, so the menus come back in the new language.
                     Settings.Instance.SetApplicationCulture(profile.LanguageCode);
                     ViewModelBase.StringService.Init();
-                    BaseResult res2 = await MainViewModel.Instance.GetMenuAsync();
+                    BaseResult menuResult = await MainViewModel.Instance.GetMenuAsync();
                     // GetMenuAsync may not return a MenuResult with a menu. A failed menu
                     // load gives null here, and then no item is re-selected.
-                    Instance gpsMenu = (res2 as MenuResult)?.Menu?.Instances?.FirstOrDefault(x => x.ItemType == ItemType.GPS || x.ItemType == ItemType.Dashboard);
-                    res2 = await MainViewModel.Instance.GetUserMenuAsync();
+                    Instance gpsMenu = (menuResult as MenuResult)?.Menu?.Instances?.FirstOrDefault(x => x.ItemType == ItemType.GPS || x.ItemType == ItemType.Dashboard);
+                    menuResult = await MainViewModel.Instance.GetUserMenuAsync();
                     if (gpsMenu != null) {
                         // The suppression flag is saved and SuppressEvent is forced off just for
                         // this one RaiseEvent, so the GPS or dashboard item is re-selected. The
                         // previous value is put back afterwards.
-                        bool rememberList = Instance.SuppressEvent;
+                        bool previousSuppressEvent = Instance.SuppressEvent;
                         Instance.SuppressEvent = false;
                         Instance.RaiseEvent(gpsMenu);
-                        Instance.SuppressEvent = rememberList;
+                        Instance.SuppressEvent = previousSuppressEvent;
                     }
                 }
                
@@ -441,7 +441,7 @@ namespace MidaTo.Shared.Internals
                     // event is suppressed meanwhile. If the menu is refused, impersonation is
                     // reported as banned with NotAcceptable. The original token and event state
                     // are put back afterwards, but a throw would skip restoring them.
-                    string temp = Settings.Instance.Token;
+                    string originalToken = Settings.Instance.Token;
                     Settings.Instance.Token = userObj.Token;
                     RequestExecutor.SuppressEvent = true;
                     ServerResponse menuResponse = await RequestSender.SendGetRequest("/Menu", false, true, false, "application/json", null, false);
@@ -452,7 +452,7 @@ namespace MidaTo.Shared.Internals
                         typedResult.Title = ViewModelBase.StringService.Error;
                         typedResult.Error = ViewModelBase.StringService.ImpersonationBanned;
                     }
-                    Settings.Instance.Token = temp;
+                    Settings.Instance.Token = originalToken;
                     RequestExecutor.SuppressEvent = false;
                 }
                 if (!error)

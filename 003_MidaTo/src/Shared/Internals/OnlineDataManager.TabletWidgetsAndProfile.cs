@@ -55,17 +55,17 @@ namespace MidaTo.Shared.Internals
                 // Name, Id and Amount are copied into the display Item.
                 var items = GetResponceValue<List<HoursPerProject>>(serverResult);
 
-                var result2 = new List<Item>();
+                var displayItems = new List<Item>();
 
                 // Order is kept as the server sent it. An empty list gives an empty Items list,
                 // not a missing one.
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
-                    result2.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
+                    displayItems.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
                 }
 
-                result.Items = result2;
+                result.Items = displayItems;
             }
             else
             {
@@ -112,15 +112,15 @@ namespace MidaTo.Shared.Internals
             {
                 var items = GetResponceValue<List<HoursPerProject>>(serverResult);
 
-                var result2 = new List<Item>();
+                var displayItems = new List<Item>();
 
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
-                    result2.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
+                    displayItems.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
                 }
 
-                result.Items = result2;
+                result.Items = displayItems;
             }
             else
             {
@@ -162,17 +162,17 @@ namespace MidaTo.Shared.Internals
             {
                 var items = GetResponceValue<List<AmountPerCategory>>(serverResult);
 
-                var result2 = new List<Item>();
+                var displayItems = new List<Item>();
 
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
                     // Submitted-form categories have no Id, so the Items built here all keep
                     // Item's default Id.
-                    result2.Add(new Item() { Name = item.Name, Amount = item.Amount });
+                    displayItems.Add(new Item() { Name = item.Name, Amount = item.Amount });
                 }
 
-                result.Items = result2;
+                result.Items = displayItems;
             }
             else
             {
@@ -324,15 +324,15 @@ namespace MidaTo.Shared.Internals
             {
                 var items = GetResponceValue<List<HoursPerProject>>(serverResult);
 
-                var result2 = new List<Item>();
+                var displayItems = new List<Item>();
 
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
-                    result2.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
+                    displayItems.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
                 }
 
-                result.Items = result2;
+                result.Items = displayItems;
             }
             else
             {
@@ -355,15 +355,15 @@ namespace MidaTo.Shared.Internals
             {
                 var items = GetResponceValue<List<HoursPerProject>>(serverResult);
 
-                var result2 = new List<Item>();
+                var displayItems = new List<Item>();
 
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
-                    result2.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
+                    displayItems.Add(new Item() { Name = item.Name, Id = item.Id, Amount = item.Amount });
                 }
 
-                result.Items = result2;
+                result.Items = displayItems;
             }
             else
             {
@@ -457,17 +457,17 @@ namespace MidaTo.Shared.Internals
             {
                 var items = GetResponceValue<List<ProcessedUnprocessedPerWeek>>(serverResult);
 
-                var result2 = new List<DualValueItem>();
+                var displayItems = new List<DualValueItem>();
 
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
                     // WeekNumber is copied as sent, and no sorting is done here, so the chart
                     // shows weeks in server order.
-                    result2.Add(new DualValueItem() { WeekNumber = item.WeekNumber, Amount = item.Amount, SecondaryAmount = item.SecondaryAmount });
+                    displayItems.Add(new DualValueItem() { WeekNumber = item.WeekNumber, Amount = item.Amount, SecondaryAmount = item.SecondaryAmount });
                 }
 
-                result.Items = result2;
+                result.Items = displayItems;
             }
             else
             {
