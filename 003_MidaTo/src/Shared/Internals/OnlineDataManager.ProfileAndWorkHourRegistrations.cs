@@ -428,7 +428,7 @@ namespace MidaTo.Shared.Internals
                 // Only roles 1 to 5 and role 7 are accepted. Any other role is turned into a
                 // BadRequest result with the guest no-access message, and no user object is
                 // returned.
-                if (userObj.User.Role < 1 || (userObj.User.Role > 5 && userObj.User.Role != 7))
+                if (userObj.User.Role < Role.User || (userObj.User.Role > Role.Super && userObj.User.Role != Role.Subcontractor))
                 {
                     error = true;
                     typedResult.StatusCode = HttpStatusCode.BadRequest;

@@ -245,7 +245,7 @@ namespace MidaTo.Shared.Internals
             // Only roles 1 through 5 and role 7 may sign in. Role 0, role 6 and anything above 7
             // are refused with BadRequest, and the generic error mapping after the loop leaves
             // the access message in place.
-            if (userObject.User.Role < 1 || (userObject.User.Role > 5 && userObject.User.Role != 7))
+            if (userObject.User.Role < Role.User || (userObject.User.Role > Role.Super && userObject.User.Role != Role.Subcontractor))
             {
                 returnValue = false;
                 typedResult.StatusCode = HttpStatusCode.BadRequest;
