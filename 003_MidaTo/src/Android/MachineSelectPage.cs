@@ -1,444 +1,272 @@
+using global::Android.App;
 using global::Android.Content;
-using global::Android.Content.PM;
-using global::Android.Graphics;
-using global::Android.Graphics.Drawables;
 using global::Android.OS;
+using global::Android.Runtime;
+using global::Android.Text;
 using global::Android.Views;
-using global::Android.Views.InputMethods;
 using global::Android.Widget;
-using MidaTo.Android.Interfaces;
-using MidaTo.Android.Pages;
-using MidaTo.Shared;
+using AndroidX.SwipeRefreshLayout.Widget;
+using MidaTo.Android.Adapters;
 using MidaTo.Shared.Models;
 using MidaTo.Shared.Models.Machines;
-using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
+using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.ViewModels;
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
-using AndroidX.Fragment.App;
-using AndroidX.SwipeRefreshLayout.Widget;
-using Button = global::Android.Widget.Button;
-using View = global::Android.Views.View;
+using MidaTo.Shared;
 using MidaTo.Android.Managers;
 
 namespace MidaTo.Android
 {
     /// <summary>
-    /// Bundle of the values and callbacks that configure UniversalMachineSelectPage; its members
-    /// match the page's public properties one for one.
+    /// Page for picking one machine from the view model's context-aware collection, with search,
+    /// pull-to-refresh and an optional category filter.
     /// </summary>
-    public class MachineSelectPageParameters
+    public class MachineSelectPage : BasePage
     {
-        public int SelectedId { get; set; }
-
-        public Action<int> ResultCallback { get; set; }
-
-        public Action<List<int>> MultiResultCallback { get; set; }
-
-        public Action<int> SelectCallback { get; set; }
-
-        public SelectionMode SelectionMode { get; set; }
-
-        public Action<bool> CancelCallback { get; set; }
-
-        public Action NavigationCallback { get; set; }
-
-        public FetchCollectionCallback GetMachinesCallback { get; set; }
-
-        public SearchTermCallback SearchTermCallback { get; set; }
-
-        public SearchTermCallback CategorySearchTermCallback { get; set; }
-
-        public RefreshCallback RefreshCallback { get; set; }
-
-        public RefreshCallback CategoryRefreshCallback { get; set; }
-
-        public FetchCollectionCallback CategoryCickedCallback { get; set; }
-
-        public UpdateCollectionByCategoryCallback CategorySelected { get; set; }
-
-        public Action<int> CategoryResultCallback { get; set; }
-
-        public GetGategory GetSelectedGategory { get; set; }
-
-        public bool ForceHideCategory { get; set; }
-
-        public IPushListener PushListener;
-
-        public delegate MachineCategoryData GetGategory();
-
-        public delegate IList<INamed> FetchCollectionCallback();
-
-        public delegate IList<INamed> UpdateCollectionByCategoryCallback(int categoryIndex);
-    }
-
-    public class MachineCategoryData
-    {
-        public int CategoryId { get; set; }
-
-        public string CategoryName { get; set; }
-    }
-
-    /// <summary>
-    /// Reusable machine picker that gets its data and reports its results only through the supplied
-    /// callbacks, in single or multiple selection mode.
-    /// </summary>
-    public class UniversalMachineSelectPage : BaseCancalablePage, ICallbackSavingPage
-    {
-        public System.Action<int> RowSelected = null;
-        public IList<INamed> TableSourceList = null;
-        public INamed CurrentCategory = null;
-        public PushListenerViewModel CurrentViewModel;
-        public IPushListener PushListener = null;
-
-        private MachineSelectAdapter adapter;
-        private MidaToButton applyButton;
-
-        private LinearLayout searchSection;
-        private MidaToEditText searchEditText;
-
-        private SwipeRefreshLayout swipeRefreshLayout;
-
-        private global::Android.Widget.ListView listView;
-        private FrameLayout crossFrameLayout;
-        private MidaToFieldSelectView categorySection;
-
+        #region ui
+        LinearLayout searchSection;
+        MidaToEditText searchEditText;
+        SwipeRefreshLayout swipeRefreshLayout;
+        ListView listView;
+        FrameLayout crossFrameLayout;
+        MidaToFieldSelectView categorySection;
+        #endregion
+        #region members
+        /// <summary>
+        /// Set once the list has been refreshed; after that, Initialize no longer jumps the list to
+        /// the selected machine.
+        /// </summary>
         private bool wasRefreshed;
-
+        #endregion
+        #region constructors
+        #endregion
+        #region properties
+        public MachinesViewModel ViewModel { get { return MachinesViewModel.Instance; } }
+        protected MachineReport CurrentItem { get { return ViewModel.CurrentMachineReport; } }
+        #endregion
+        #region delegates
+        #endregion
+        #region events
+        #endregion
+        #region event handlers
         /// <summary>
-        /// -1 means no category is selected until GetSelectedGategory supplies one.
+        /// Shows the clear-search cross only while the search box holds text, so an empty search
+        /// never offers a clear button.
         /// </summary>
-        private int selectedCategoryId = -1;
-
-        public int SelectedId { get; set; }
-
-        public System.Action<int> ResultCallback { get; set; }
-
-        public System.Action<List<int>> MultiResultCallback { get; set; }
-
-        public System.Action<int> SelectCallback { get; set; }
-
-        public System.Action<bool> CancelCallback { get; set; }
-
-        public SelectionMode SelectionMode { get; set; }
-
-        public System.Action NavigationCallback { get; set; }
-
-        public MachineSelectPageParameters.FetchCollectionCallback GetMachinesCallback { get; set; }
-
-        public SearchTermCallback SearchTermCallback { get; set; }
-
-        public SearchTermCallback CategorySearchTermCallback { get; set; }
-
-        public RefreshCallback RefreshCallback { get; set; }
-
-        public RefreshCallback CategoryRefreshCallback { get; set; }
-
-        public MachineSelectPageParameters.FetchCollectionCallback CategoryCickedCallback { get; set; }
-
-        public System.Action<int> CategoryResultCallback { get; set; }
-
-        public MachineSelectPageParameters.GetGategory GetSelectedGategory { get; set; }
-
-        public bool ForceHideCategory { get; set; }
-
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
-        {
-            var view = inflater.Inflate(Resource.Layout.Generic_UniversalMachineSelectPage, null);
-
-            this.searchSection = view.FindViewById<LinearLayout>(Resource.Id.search_section_linear_layout);
-            this.searchEditText = view.FindViewById<MidaToEditText>(Resource.Id.search_edit_text);
-
-            this.swipeRefreshLayout = view.FindViewById<SwipeRefreshLayout>(Resource.Id.swipe_refresh_layout);
-            this.listView = view.FindViewById<global::Android.Widget.ListView>(Resource.Id.template_list);
-            this.crossFrameLayout = view.FindViewById<FrameLayout>(Resource.Id.cross_frame_layout);
-            this.categorySection = view.FindViewById<MidaToFieldSelectView>(Resource.Id.org_section);
-
-            this.applyButton = view.FindViewById<MidaToButton>(Resource.Id.button_main_action);
-
-            Initialize();
-
-            return view;
-        }
-
-        /// <summary>
-        /// Cancelling always succeeds; the search term is reset to empty through the callback so
-        /// the shared filter does not keep this page's search.
-        /// </summary>
-        public override Task<bool> TryCancel(bool showDialog = true)
-        {
-            this.CancelCallback?.Invoke(true);
-            this.SearchTermCallback?.Invoke(string.Empty);
-
-            return Task.FromResult(true);
-        }
-
-        protected void Initialize()
-        {
-            if (this.GetMachinesCallback != null)
-            {
-                var machines = this.GetMachinesCallback.Invoke();
-
-                this.adapter = new MachineSelectAdapter(this.Context, machines) { SelectedId = this.SelectedId };
-
-                this.listView.Adapter = this.adapter;
-                this.adapter.NotifyDataSetChanged();
-
-                // Scrolls to the selected machine only on first build, 200 dp from the top, and
-                // blocks the base page's saved scroll position from overriding it; after a
-                // pull-to-refresh the list stays where it is.
-                if (this.adapter.SelectedListIndex > -1 && !this.wasRefreshed)
-                {
-                    this.listView.SetSelectionFromTop(this.adapter.SelectedListIndex, ValueConverterManager.DpToPx(200));
-
-                    this.BlockScrollToSavedPosition = true;
-                }
-            }
-
-            this.CategorySection();
-            this.UpdateCrossSection();
-            this.ButtonSection();
-        }
-
-        private void ButtonSection()
-        {
-            this.applyButton.Visibility = this.SelectionMode == SelectionMode.Multiple ? ViewStates.Visible : ViewStates.Gone;
-        }
-
-        private void CategorySection()
-        {
-            // Categories are shown only when the caller allows them and the registration rule
-            // enables vehicle categories.
-            if (this.ForceHideCategory || !RegistrationRules.Instance.VehicleCategory)
-            {
-                this.categorySection.Visibility = ViewStates.Gone;
-                return;
-            }
-
-            this.categorySection.Visibility = ViewStates.Visible;
-
-            if (this.GetSelectedGategory != null)
-            {
-                MachineCategoryData machineCategory = this.GetSelectedGategory();
-
-                if (machineCategory != null)
-                {
-                    this.categorySection.Value = machineCategory.CategoryName;
-                    this.selectedCategoryId = machineCategory.CategoryId;
-                }
-            }
-        }
-
         private void UpdateCrossSection()
         {
             if (string.IsNullOrEmpty(this.searchEditText.Text))
+            { this.crossFrameLayout.Visibility = ViewStates.Gone; }
+            else { this.crossFrameLayout.Visibility = ViewStates.Visible; }
+        }
+        #endregion
+        #region methods
+        protected void Initialize()
+        {
+            // Must be set before the adapter is built, because ContextAwareCollection and
+            // ContextAwareSearchTerm depend on this context.
+            ViewModel.CollectionContext = CollectionContext.Machines;
+
+            var adapter = new MachineSelectAdapter(base.Activity, ViewModel.ContextAwareCollection) { };
+            // With no navigation parameter the page preselects the machine of the current machine
+            // report.
+            var machineSource = Parameter == null ? MachineSource.CurrentMachineReport : (MachineSource)Parameter;
+
+            // -1 means no machine is preselected; every branch falls back to it when the source
+            // report or its machine is null.
+            int selectedId = -1;
+            switch (machineSource)
             {
-                this.crossFrameLayout.Visibility = ViewStates.Gone;
+                case MachineSource.Default:
+                    selectedId = -1;
+                    break;
+                case MachineSource.CurrentFaultReport:
+                    selectedId = ViewModel.CurrentFaultReport != null && ViewModel.CurrentFaultReport.Machine != null ? ViewModel.CurrentFaultReport.Machine.Id : -1;
+                    break;
+                case MachineSource.CurrentFaultyMachine:
+                    // This branch also writes the id straight into adapter.SelectedId; the
+                    // assignment below sets the same value again.
+                    selectedId = ViewModel.CurrentFaultyMachine == null ? -1 : adapter.SelectedId = ViewModel.CurrentFaultyMachine.Id;
+                    break;
+                case MachineSource.CurrentMachineReport:
+                    selectedId = ViewModel.CurrentMachineReport != null && ViewModel.CurrentMachineReport.Machine != null ? ViewModel.CurrentMachineReport.Machine.Id : -1;
+                    break;
+            }
+
+            adapter.SelectedId = selectedId;
+            this.listView.Adapter = adapter;
+
+            // Scrolls the selected machine into view 100 dp below the top, and blocks the base
+            // page from restoring its saved scroll position over it.
+            if (adapter.SelectedListIndex > -1 && !wasRefreshed)
+            {
+                this.listView.SetSelectionFromTop(adapter.SelectedListIndex, ValueConverterManager.DpToPx(100));
+                BlockScrollToSavedPosition = true;
+            }
+
+            // The category field appears only when the registration rules enable vehicle
+            // categories.
+            if (RegistrationRules.Instance.VehicleCategory)
+            {
+                categorySection.Visibility = ViewStates.Visible;
+
+                INamed item = null;
+                // Other mode reads the machine category index; every other mode reads the
+                // faulty-machine category index.
+                if (ViewModel.ViewModelMode == MachinesViewModelMode.Other)
+                    item = ViewModel.MachineCategories[ViewModel.CurrentMachineCategoryIndex];
+                else
+                    item = ViewModel.MachineCategories[ViewModel.CurrentFaultyMachineCategoryIndex];
+
+                if (item != null)
+                {
+                    categorySection.Value = item.Name;
+                }
             }
             else
             {
-                this.crossFrameLayout.Visibility = ViewStates.Visible;
+                categorySection.Visibility = ViewStates.Gone;
             }
+
+            // Setting the text can raise AfterTextChanged if handlers are already attached, which
+            // would also refilter the list.
+            this.searchEditText.Text = ViewModel.ContextAwareSearchTerm;
+            UpdateCrossSection();
         }
 
         protected override void AssignEvents()
         {
-            if (this.PushListener != null)
-            {
-                this.PushListener.PulseUpdate += PushListenerOnPulseUpdate;
-            }
-
-            this.crossFrameLayout.Click += this.CrossFrameLayout_Click;
-
-            this.adapter.ItemClicked += Adapter_ItemClick;
-            this.adapter.ItemFeatured += ItemFeatured;
-
-            this.searchEditText.AfterTextChanged += this.SearchEditText_AfterTextChanged;
-
-            this.swipeRefreshLayout.Refresh += this.SwipeRefreshLayout_Refresh;
-
-            this.categorySection.RowClicked += this.CategorySection_RowClicked;
-
-            this.applyButton.Click += ApplyButton_Click;
+            this.crossFrameLayout.Click += CrossFrameLayout_Click;
+            this.listView.ItemClick += ListView_ItemClick;
+            this.searchEditText.AfterTextChanged += SearchEditText_AfterTextChanged;
+            this.swipeRefreshLayout.Refresh += SwipeRefreshLayout_Refresh;
+            this.categorySection.RowClicked += CategorySection_RowClicked;
         }
 
         protected override void UnassignEvents()
         {
-            if (this.PushListener != null)
-            {
-                this.PushListener.PulseUpdate -= PushListenerOnPulseUpdate;
-            }
-
-            this.crossFrameLayout.Click -= this.CrossFrameLayout_Click;
-
-            this.adapter.ItemClicked -= Adapter_ItemClick;
-            this.adapter.ItemFeatured -= ItemFeatured;
-
-            this.searchEditText.AfterTextChanged -= this.SearchEditText_AfterTextChanged;
-
-            this.swipeRefreshLayout.Refresh -= this.SwipeRefreshLayout_Refresh;
-
-            this.categorySection.RowClicked -= this.CategorySection_RowClicked;
-
-            this.applyButton.Click -= ApplyButton_Click;
+            this.crossFrameLayout.Click -= CrossFrameLayout_Click;
+            this.listView.ItemClick -= ListView_ItemClick;
+            this.searchEditText.AfterTextChanged -= SearchEditText_AfterTextChanged;
+            this.swipeRefreshLayout.Refresh -= SwipeRefreshLayout_Refresh;
+            this.categorySection.RowClicked -= CategorySection_RowClicked;
         }
 
         /// <summary>
-        /// Each text change refilters at once through SearchTermCallback, with no debounce.
+        /// Stores the term in the view model before rebuilding the adapter, because
+        /// ContextAwareCollection is read after the term changes.
         /// </summary>
-        protected void SearchEditText_AfterTextChanged(object sender, global::Android.Text.AfterTextChangedEventArgs e)
+        protected void SearchEditText_AfterTextChanged(object sender, AfterTextChangedEventArgs e)
         {
             UpdateCrossSection();
-
-            if (this.SearchTermCallback != null)
-            {
-                var fetchCollectionCallback = this.SearchTermCallback.Invoke(this.searchEditText.Text);
-
-                this.adapter.UpdateAll(fetchCollectionCallback);
-            }
+            ViewModel.ContextAwareSearchTerm = this.searchEditText.Text;
+            (this.listView.Adapter as MachineSelectAdapter).UpdateAll(ViewModel.ContextAwareCollection);
         }
 
-        private void ApplyButton_Click(object sender, EventArgs e)
-        {
-            // An empty list is passed; the selected ids are expected to be held by whoever handles
-            // SelectCallback.
-            this.MultiResultCallback?.Invoke(new List<int>());
-
-            if (this.NavigationCallback != null)
-            {
-                this.NavigationCallback.Invoke();
-            }
-            else
-            {
-                NavigationManager.Backward();
-            }
-        }
-
+        /// <summary>
+        /// Handlers stay detached and row selection stays off during the refresh, so taps and
+        /// typing cannot touch the list while it is replaced.
+        /// </summary>
         protected async void SwipeRefreshLayout_Refresh(object sender, EventArgs e)
         {
-            KeyboardManager.HideSoftKeyboard(this.Activity.Window.DecorView.WindowToken);
-
+            this.UnassignEvents();
             this.wasRefreshed = true;
 
-            // List clicks, adapter selection and events are all switched off during the refresh so
-            // no selection is made against a collection being replaced.
-            this.listView.Enabled = false;
-            ((ISelectableViewAdapter)this.adapter).SelectionEnabled = false;
+            (this.listView.Adapter as ISelectableViewAdapter).SelectionEnabled = false;
+            BaseResult result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-            this.UnassignEvents();
+            // A failed refresh still rebuilds the list from whatever the collection holds and ends
+            // the refresh spinner.
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
+            { AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok")); }
 
-            if (this.RefreshCallback != null)
-            {
-                var collection = await this.RefreshCallback();
-
-                // A non-empty search term takes precedence, so the refreshed data is shown still
-                // filtered.
-                if (!string.IsNullOrEmpty(this.searchEditText.Text) && this.SearchTermCallback != null)
-                {
-                    collection = this.SearchTermCallback.Invoke(this.searchEditText.Text);
-                }
-
-                this.adapter.UpdateAll(collection);
-            }
-
+            (this.listView.Adapter as MachineSelectAdapter).UpdateAll(ViewModel.ContextAwareCollection);
             this.swipeRefreshLayout.Refreshing = false;
-            this.listView.Enabled = true;
-
+            (this.listView.Adapter as ISelectableViewAdapter).SelectionEnabled = true;
             this.AssignEvents();
-
-            ((ISelectableViewAdapter)this.adapter).SelectionEnabled = true;
         }
 
-        protected void Adapter_ItemClick(int position)
+        /// <summary>
+        /// Handlers are detached first so a second tap cannot select again while the page navigates
+        /// back.
+        /// </summary>
+        protected void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // Events are detached first so a second tap during navigation cannot fire the result
-            // twice; single mode returns without reattaching because the page is leaving.
             this.UnassignEvents();
 
             KeyboardManager.HideSoftKeyboard(this.Activity.Window.DecorView.WindowToken);
+            // The selected index is the row position in the filtered list, not a machine id.
+            ViewModel.ContextAwareSelectedIndex = e.Position;
 
-            if (this.SelectionMode == SelectionMode.Single)
-            {
-                this.ResultCallback?.Invoke(position);
-
-                if (this.NavigationCallback != null)
-                {
-                    this.NavigationCallback.Invoke();
-                }
-                else
-                {
-                    NavigationManager.Backward();
-                }
-
-                return;
-            }
-
-            if (this.SelectCallback != null)
-            {
-                this.SelectCallback.Invoke(position);
-
-                // Redrawn so the row reflects the selection toggled by SelectCallback.
-                this.adapter.NotifyDataSetChanged();
-            }
-
-            this.AssignEvents();
-        }
-
-        private async void ItemFeatured(int id, bool isFavorite)
-        {
-            ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
-
-            await ViewModelBase.Cache.SetMachineAsFavotiteAsync(id, isFavorite);
-
-            // Invoked with an empty list so the caller reloads and picks up the new favourite
-            // state.
-            this.MultiResultCallback?.Invoke(new List<int>());
-
-            ProgressManager.End();
+            // Goes back one page; the caller reads the pick from ContextAwareSelectedIndex.
+            NavigationManager.Backward(false, 1);
         }
 
         protected void CategorySection_RowClicked(object sender, EventArgs e)
         {
-            if (this.CategoryCickedCallback != null)
+            // The picked category is always written to CurrentMachineCategoryIndex, even in modes
+            // where the field shows the faulty-machine category.
+            Action<int> action = (position) =>
             {
-                var machineCategories = this.CategoryCickedCallback();
+                ViewModel.CurrentMachineCategoryIndex = position;
+            };
 
-                UniversalSelectAdapter universalSelectAdapter = new UniversalSelectAdapter(this.Context, machineCategories, 2131427808)
-                {
-                    SelectedId = this.selectedCategoryId,
-                };
+            SearchTermCallback callback = (searchTerm) =>
+            {
+                ViewModel.MachineCategoriesSearchTerm = searchTerm;
+                return ViewModel.MachineCategories;
+            };
 
-                NavigationManager.ForwardToUniversalSelectPage(this.CategoryResultCallback, universalSelectAdapter, this.CategorySearchTermCallback, this.CategoryRefreshCallback, null, null, null, "", null);
-            }
+            // Forces a reload of categories from the server; on failure the alert is shown and the
+            // current list is still returned.
+            RefreshCallback refreshCallback = async () =>
+            {
+                BaseResult result = await ViewModel.GetMachineCategoriesAsync(true);
+
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
+                { AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok")); }
+
+                return ViewModel.MachineCategories;
+            };
+
+            var levelSelectAdapter = new UniversalSelectAdapter(Activity, ViewModel.MachineCategories, Resource.Layout.row_left_aligned_short);
+
+            INamed item = null;
+            if (ViewModel.ViewModelMode == MachinesViewModelMode.Other)
+                item = ViewModel.MachineCategories[ViewModel.CurrentMachineCategoryIndex];
+            else
+                item = ViewModel.MachineCategories[ViewModel.CurrentFaultyMachineCategoryIndex];
+
+            if (item != null)
+            { levelSelectAdapter.SelectedId = item.Id; }
+
+            NavigationManager.ForwardToUniversalSelectPage(action, levelSelectAdapter, callback, refreshCallback, null, ViewModel, null, "", null);
         }
 
         protected void CrossFrameLayout_Click(object sender, EventArgs e)
         {
             this.searchEditText.Text = string.Empty;
         }
+        #endregion
+        #region enums
+        #endregion
 
         /// <summary>
-        /// Only pushes of the listener's current notification type rebuild the list; while a search
-        /// is active the filtered result is used instead of the full rebuild.
+        /// Views are found before Initialize runs, since Initialize reads and writes them all.
         /// </summary>
-        private void PushListenerOnPulseUpdate(NotificationType messageType)
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            if (messageType == this.PushListener.CurrentNotificationType)
-            {
-                if (!string.IsNullOrEmpty(this.searchEditText.Text) && this.SearchTermCallback != null)
-                {
-                    this.adapter.UpdateAll(this.SearchTermCallback.Invoke(this.searchEditText.Text));
-                }
-                else
-                {
-                    var collection = this.PushListener.Rebuild();
+            View view = inflater.Inflate(Resource.Layout.page_machine_select, null);
+            this.searchSection = view.FindViewById<LinearLayout>(Resource.Id.searchSection);
+            this.searchEditText = view.FindViewById<MidaToEditText>(Resource.Id.searchEditText);
+            this.swipeRefreshLayout = view.FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayout);
+            this.listView = view.FindViewById<ListView>(Resource.Id.listView);
+            this.crossFrameLayout = view.FindViewById<FrameLayout>(Resource.Id.crossFrameLayout);
+            categorySection = view.FindViewById<MidaToFieldSelectView>(Resource.Id.categorySection);
 
-                    this.adapter?.UpdateAll(collection);
-                }
-            }
+            Initialize();
+            return view;
         }
     }
 }
