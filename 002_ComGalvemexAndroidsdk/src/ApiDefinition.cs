@@ -10,37 +10,37 @@ using Java.Interop;
 using Java.Lang;
 using Java.Util;
 
-namespace Com.Galvemex.Androidsdk {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/BuildConfig", DoNotGenerateAcw=true)]
+namespace Com.Wootric.Androidsdk {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/BuildConfig", DoNotGenerateAcw=true)]
 	public sealed class BuildConfig : global::Java.Lang.Object {
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='APPLICATION_ID']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='APPLICATION_ID']"
 		[global::Android.Runtime.Register ("APPLICATION_ID")]
 		[global::System.Obsolete ("deprecated")]
-		public const string ApplicationId = (string) "com.galvemex.androidsdk";
+		public const string ApplicationId = (string) "com.wootric.androidsdk";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='BUILD_TYPE']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='BUILD_TYPE']"
 		[global::Android.Runtime.Register ("BUILD_TYPE")]
 		public const string BuildType = (string) "release";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='DEBUG']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='DEBUG']"
 		[global::Android.Runtime.Register ("DEBUG")]
 		public const bool Debug = (bool) false;
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='FLAVOR']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='FLAVOR']"
 		[global::Android.Runtime.Register ("FLAVOR")]
 		public const string Flavor = (string) "";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='LIBRARY_PACKAGE_NAME']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='LIBRARY_PACKAGE_NAME']"
 		[global::Android.Runtime.Register ("LIBRARY_PACKAGE_NAME")]
-		public const string LibraryPackageName = (string) "com.galvemex.androidsdk";
+		public const string LibraryPackageName = (string) "com.wootric.androidsdk";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='VERSION_CODE']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='VERSION_CODE']"
 		[global::Android.Runtime.Register ("VERSION_CODE")]
 		public const int VersionCode = (int) 2142;
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/field[@name='VERSION_NAME']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/field[@name='VERSION_NAME']"
 		[global::Android.Runtime.Register ("VERSION_NAME")]
 		public const string VersionName = (string) "2.14.2";
 		/// <summary>
@@ -81,7 +81,7 @@ namespace Com.Galvemex.Androidsdk {
 		{
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='BuildConfig']/constructor[@name='BuildConfig' and count(parameter)=0]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='BuildConfig']/constructor[@name='BuildConfig' and count(parameter)=0]"
 		[global::Android.Runtime.Register (".ctor", "()V", "")]
 		public unsafe BuildConfig () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
@@ -106,38 +106,38 @@ namespace Com.Galvemex.Androidsdk {
 		/// The Java class name here must match the Register attribute on the class. Every member
 		/// lookup goes through this table.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/BuildConfig", typeof (BuildConfig));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/BuildConfig", typeof (BuildConfig));
 	}
 
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/Constants", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/Constants", DoNotGenerateAcw=true)]
 	public class Constants : global::Java.Lang.Object {
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='CES']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='CES']"
 		[global::Android.Runtime.Register ("CES")]
 		public const string Ces = (string) "CES";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='CSAT']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='CSAT']"
 		[global::Android.Runtime.Register ("CSAT")]
 		public const string Csat = (string) "CSAT";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='DAY_IN_MILLIS']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='DAY_IN_MILLIS']"
 		[global::Android.Runtime.Register ("DAY_IN_MILLIS")]
 		public const long DayInMillis = (long) 86400000;
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='DEFAULT_DECLINE_RESURVEY_DAYS']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='DEFAULT_DECLINE_RESURVEY_DAYS']"
 		[global::Android.Runtime.Register ("DEFAULT_DECLINE_RESURVEY_DAYS")]
 		public const long DefaultDeclineResurveyDays = (long) 30;
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='DEFAULT_RESURVEY_DAYS']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='DEFAULT_RESURVEY_DAYS']"
 		[global::Android.Runtime.Register ("DEFAULT_RESURVEY_DAYS")]
 		public const long DefaultResurveyDays = (long) 90;
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='NOT_SET']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='NOT_SET']"
 		[global::Android.Runtime.Register ("NOT_SET")]
 		public const int NotSet = (int) -1;
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/field[@name='TAG']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/field[@name='TAG']"
 		[global::Android.Runtime.Register ("TAG")]
 		public const string Tag = (string) "ZENRIRIO";
 		internal static IntPtr class_ref {
@@ -166,7 +166,7 @@ namespace Com.Galvemex.Androidsdk {
 		{
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Constants']/constructor[@name='Constants' and count(parameter)=0]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Constants']/constructor[@name='Constants' and count(parameter)=0]"
 		[global::Android.Runtime.Register (".ctor", "()V", "")]
 		public unsafe Constants () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
@@ -180,12 +180,12 @@ namespace Com.Galvemex.Androidsdk {
 			_members.InstanceMethods.FinishCreateInstance ("()V", this, null);
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/Constants", typeof (Constants));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/Constants", typeof (Constants));
 	}
 
-	// Metadata.xml XPath interface reference: path="/api/package[@name='com.galvemex.androidsdk']/interface[@name='GalvemexSurveyCallback']"
-	[Register ("com/galvemex/androidsdk/GalvemexSurveyCallback", DoNotGenerateAcw=true)]
-	internal class IGalvemexSurveyCallbackInvoker : global::Java.Lang.Object, IGalvemexSurveyCallback {
+	// Metadata.xml XPath interface reference: path="/api/package[@name='com.wootric.androidsdk']/interface[@name='WootricSurveyCallback']"
+	[Register ("com/wootric/androidsdk/WootricSurveyCallback", DoNotGenerateAcw=true)]
+	internal class IWootricSurveyCallbackInvoker : global::Java.Lang.Object, IWootricSurveyCallback {
 
 		/// <summary>
 		/// This holds a global reference to the runtime class of the wrapped object, not to the
@@ -194,11 +194,11 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		IntPtr class_ref;
 
-		public static IGalvemexSurveyCallback GetObject (IntPtr handle, JniHandleOwnership transfer)
+		public static IWootricSurveyCallback GetObject (IntPtr handle, JniHandleOwnership transfer)
 		{
 			// Reuses an existing managed wrapper for the handle if one is registered, or creates
 			// one. The transfer value decides ownership of the handle.
-			return global::Java.Lang.Object.GetObject<IGalvemexSurveyCallback> (handle, transfer);
+			return global::Java.Lang.Object.GetObject<IWootricSurveyCallback> (handle, transfer);
 		}
 
 		static IntPtr Validate (IntPtr handle)
@@ -208,7 +208,7 @@ namespace Com.Galvemex.Androidsdk {
 			// becomes a live wrapper.
 			if (!JNIEnv.IsInstanceOf (handle, java_class_ref))
 				throw new InvalidCastException (string.Format ("Unable to convert instance of type '{0}' to type '{1}'.",
-						JNIEnv.GetClassNameFromInstance (handle), "com.galvemex.androidsdk.GalvemexSurveyCallback"));
+						JNIEnv.GetClassNameFromInstance (handle), "com.wootric.androidsdk.WootricSurveyCallback"));
 			return handle;
 		}
 
@@ -222,7 +222,7 @@ namespace Com.Galvemex.Androidsdk {
 			base.Dispose (disposing);
 		}
 
-		public IGalvemexSurveyCallbackInvoker (IntPtr handle, JniHandleOwnership transfer) : base (Validate (handle), transfer)
+		public IWootricSurveyCallbackInvoker (IntPtr handle, JniHandleOwnership transfer) : base (Validate (handle), transfer)
 		{
 			// GetObjectClass returns a local reference, which is only valid during the current
 			// native call. It is promoted to a global reference and the local one is freed
@@ -232,7 +232,7 @@ namespace Com.Galvemex.Androidsdk {
 			JNIEnv.DeleteLocalRef (local_ref);
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/GalvemexSurveyCallback", typeof (IGalvemexSurveyCallbackInvoker));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/WootricSurveyCallback", typeof (IWootricSurveyCallbackInvoker));
 
 		static IntPtr java_class_ref {
 			get { return _members.JniPeerType.PeerReference.Handle; }
@@ -267,7 +267,7 @@ namespace Com.Galvemex.Androidsdk {
 		{
 			// JNI owns the references passed into a native callback. DoNotTransfer keeps the
 			// wrapper from deleting them.
-			IGalvemexSurveyCallback __this = global::Java.Lang.Object.GetObject<IGalvemexSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			IWootricSurveyCallback __this = global::Java.Lang.Object.GetObject<IWootricSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The Java HashMap is exposed as an IDictionary over the same Java object, not as a
 			// managed copy. A null handle gives null.
 			global::System.Collections.IDictionary p0 = global::Android.Runtime.JavaDictionary.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
@@ -308,7 +308,7 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_OnSurveyDidShow (IntPtr jnienv, IntPtr native__this)
 		{
-			IGalvemexSurveyCallback __this = global::Java.Lang.Object.GetObject<IGalvemexSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			IWootricSurveyCallback __this = global::Java.Lang.Object.GetObject<IWootricSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnSurveyDidShow ();
 		}
 #pragma warning restore 0169
@@ -335,7 +335,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_OnSurveyWillHide (IntPtr jnienv, IntPtr native__this)
 		{
-			IGalvemexSurveyCallback __this = global::Java.Lang.Object.GetObject<IGalvemexSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			IWootricSurveyCallback __this = global::Java.Lang.Object.GetObject<IWootricSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnSurveyWillHide ();
 		}
 #pragma warning restore 0169
@@ -359,7 +359,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_OnSurveyWillShow (IntPtr jnienv, IntPtr native__this)
 		{
-			IGalvemexSurveyCallback __this = global::Java.Lang.Object.GetObject<IGalvemexSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			IWootricSurveyCallback __this = global::Java.Lang.Object.GetObject<IWootricSurveyCallback> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnSurveyWillShow ();
 		}
 #pragma warning restore 0169
@@ -373,8 +373,8 @@ namespace Com.Galvemex.Androidsdk {
 		}
 
 	}
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='OfflineDataHandler']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/OfflineDataHandler", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='OfflineDataHandler']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/OfflineDataHandler", DoNotGenerateAcw=true)]
 	public class OfflineDataHandler : global::Java.Lang.Object {
 		/// <summary>
 		/// The class handle is shared by all instances through the static member table, unlike the
@@ -406,11 +406,11 @@ namespace Com.Galvemex.Androidsdk {
 		{
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/OfflineDataHandler", typeof (OfflineDataHandler));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/OfflineDataHandler", typeof (OfflineDataHandler));
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='OfflineDataHandler']/constructor[@name='OfflineDataHandler' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.utils.PreferencesUtils']]"
-		[global::Android.Runtime.Register (".ctor", "(Lcom/galvemex/androidsdk/utils/PreferencesUtils;)V", "")]
-		public unsafe OfflineDataHandler (global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils preferencesUtils) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='OfflineDataHandler']/constructor[@name='OfflineDataHandler' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.utils.PreferencesUtils']]"
+		[global::Android.Runtime.Register (".ctor", "(Lcom/wootric/androidsdk/utils/PreferencesUtils;)V", "")]
+		public unsafe OfflineDataHandler (global::Com.Wootric.Androidsdk.Utils.PreferencesUtils preferencesUtils) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// Skip creating a Java object when construction started from Java and the peer is
 			// already bound.
@@ -421,51 +421,51 @@ namespace Com.Galvemex.Androidsdk {
 			// A null PreferencesUtils is passed to Java as a null reference. No check is made
 			// here.
 			__args [0] = new JniArgumentValue ((preferencesUtils == null) ? IntPtr.Zero : ((global::Java.Lang.Object) preferencesUtils).Handle);
-			var __r = _members.InstanceMethods.StartCreateInstance ("(Lcom/galvemex/androidsdk/utils/PreferencesUtils;)V", GetType (), __args);
+			var __r = _members.InstanceMethods.StartCreateInstance ("(Lcom/wootric/androidsdk/utils/PreferencesUtils;)V", GetType (), __args);
 			SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
 			// The same argument array is passed again so the Java constructor receives the same
 			// PreferencesUtils.
-			_members.InstanceMethods.FinishCreateInstance ("(Lcom/galvemex/androidsdk/utils/PreferencesUtils;)V", this, __args);
+			_members.InstanceMethods.FinishCreateInstance ("(Lcom/wootric/androidsdk/utils/PreferencesUtils;)V", this, __args);
 		}
 
 		/// <summary>
 		/// Cached delegate for the Java-to-managed direction. Java overrides of processOfflineData
 		/// reach managed overrides through it.
 		/// </summary>
-		static Delegate cb_processOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_;
+		static Delegate cb_processOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_;
 #pragma warning disable 0169
-		static Delegate GetProcessOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_Handler ()
+		static Delegate GetProcessOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_Handler ()
 		{
-			if (cb_processOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_ == null)
-				cb_processOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_ProcessOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_);
-			return cb_processOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_;
+			if (cb_processOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_ == null)
+				cb_processOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_ProcessOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_);
+			return cb_processOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_;
 		}
 
-		static void n_ProcessOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_galvemexRemoteClient, IntPtr native_accessToken)
+		static void n_ProcessOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_wootricRemoteClient, IntPtr native_accessToken)
 		{
 			OfflineDataHandler __this = global::Java.Lang.Object.GetObject<OfflineDataHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::Com.Galvemex.Androidsdk.Network.GalvemexRemoteClient galvemexRemoteClient = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.GalvemexRemoteClient> (native_galvemexRemoteClient, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.WootricRemoteClient wootricRemoteClient = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.WootricRemoteClient> (native_wootricRemoteClient, JniHandleOwnership.DoNotTransfer);
 			// The Java string is copied into a managed string. A null Java string becomes null.
 			string accessToken = JNIEnv.GetString (native_accessToken, JniHandleOwnership.DoNotTransfer);
-			__this.ProcessOfflineData (galvemexRemoteClient, accessToken);
+			__this.ProcessOfflineData (wootricRemoteClient, accessToken);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='OfflineDataHandler']/method[@name='processOfflineData' and count(parameter)=2 and parameter[1][@type='com.galvemex.androidsdk.network.GalvemexRemoteClient'] and parameter[2][@type='java.lang.String']]"
-		[global::Android.Runtime.Register ("processOfflineData", "(Lcom/galvemex/androidsdk/network/GalvemexRemoteClient;Ljava/lang/String;)V", "GetProcessOfflineData_Lcom_galvemex_androidsdk_network_GalvemexRemoteClient_Ljava_lang_String_Handler")]
-		public virtual unsafe void ProcessOfflineData (global::Com.Galvemex.Androidsdk.Network.GalvemexRemoteClient galvemexRemoteClient, string accessToken)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='OfflineDataHandler']/method[@name='processOfflineData' and count(parameter)=2 and parameter[1][@type='com.wootric.androidsdk.network.WootricRemoteClient'] and parameter[2][@type='java.lang.String']]"
+		[global::Android.Runtime.Register ("processOfflineData", "(Lcom/wootric/androidsdk/network/WootricRemoteClient;Ljava/lang/String;)V", "GetProcessOfflineData_Lcom_wootric_androidsdk_network_WootricRemoteClient_Ljava_lang_String_Handler")]
+		public virtual unsafe void ProcessOfflineData (global::Com.Wootric.Androidsdk.Network.WootricRemoteClient wootricRemoteClient, string accessToken)
 		{
 			// JNIEnv.NewString returns a zero handle for a null string, so Java receives null.
 			// Deleting a zero local reference in the finally block is harmless.
 			IntPtr native_accessToken = JNIEnv.NewString (accessToken);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [2];
-				__args [0] = new JniArgumentValue ((galvemexRemoteClient == null) ? IntPtr.Zero : ((global::Java.Lang.Object) galvemexRemoteClient).Handle);
+				__args [0] = new JniArgumentValue ((wootricRemoteClient == null) ? IntPtr.Zero : ((global::Java.Lang.Object) wootricRemoteClient).Handle);
 				__args [1] = new JniArgumentValue (native_accessToken);
 				// InvokeVirtualVoidMethod uses the threshold members to choose virtual or
 				// non-virtual dispatch. A managed subclass calling its base therefore does not
 				// recurse back into its own override.
-				_members.InstanceMethods.InvokeVirtualVoidMethod ("processOfflineData.(Lcom/galvemex/androidsdk/network/GalvemexRemoteClient;Ljava/lang/String;)V", this, __args);
+				_members.InstanceMethods.InvokeVirtualVoidMethod ("processOfflineData.(Lcom/wootric/androidsdk/network/WootricRemoteClient;Ljava/lang/String;)V", this, __args);
 			} finally {
 				// The local reference is freed whether or not the Java call throws. Without this,
 				// repeated calls on a long-lived thread could fill the JNI local reference table.
@@ -495,7 +495,7 @@ namespace Com.Galvemex.Androidsdk {
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='OfflineDataHandler']/method[@name='saveOfflineDecline' and count(parameter)=6 and parameter[1][@type='long'] and parameter[2][@type='long'] and parameter[3][@type='long'] and parameter[4][@type='int'] and parameter[5][@type='java.lang.String'] and parameter[6][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='OfflineDataHandler']/method[@name='saveOfflineDecline' and count(parameter)=6 and parameter[1][@type='long'] and parameter[2][@type='long'] and parameter[3][@type='long'] and parameter[4][@type='int'] and parameter[5][@type='java.lang.String'] and parameter[6][@type='java.lang.String']]"
 		[global::Android.Runtime.Register ("saveOfflineDecline", "(JJJILjava/lang/String;Ljava/lang/String;)V", "GetSaveOfflineDecline_JJJILjava_lang_String_Ljava_lang_String_Handler")]
 		public virtual unsafe void SaveOfflineDecline (long endUserId, long userId, long accountId, int priority, string originUrl, string uniqueLink)
 		{
@@ -544,7 +544,7 @@ namespace Com.Galvemex.Androidsdk {
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='OfflineDataHandler']/method[@name='saveOfflineResponse' and count(parameter)=8 and parameter[1][@type='long'] and parameter[2][@type='long'] and parameter[3][@type='long'] and parameter[4][@type='java.lang.String'] and parameter[5][@type='int'] and parameter[6][@type='int'] and parameter[7][@type='java.lang.String'] and parameter[8][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='OfflineDataHandler']/method[@name='saveOfflineResponse' and count(parameter)=8 and parameter[1][@type='long'] and parameter[2][@type='long'] and parameter[3][@type='long'] and parameter[4][@type='java.lang.String'] and parameter[5][@type='int'] and parameter[6][@type='int'] and parameter[7][@type='java.lang.String'] and parameter[8][@type='java.lang.String']]"
 		[global::Android.Runtime.Register ("saveOfflineResponse", "(JJJLjava/lang/String;IILjava/lang/String;Ljava/lang/String;)V", "GetSaveOfflineResponse_JJJLjava_lang_String_IILjava_lang_String_Ljava_lang_String_Handler")]
 		public virtual unsafe void SaveOfflineResponse (long endUserId, long userId, long accountId, string originUrl, int score, int priority, string text, string uniqueLink)
 		{

@@ -2,16 +2,16 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='SurveyManager']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/SurveyManager", DoNotGenerateAcw=true)]
-	public class SurveyManager : global::Java.Lang.Object, global::Com.Galvemex.Androidsdk.Network.IGalvemexApiCallback {
+namespace Com.Wootric.Androidsdk {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='SurveyManager']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/SurveyManager", DoNotGenerateAcw=true)]
+	public class SurveyManager : global::Java.Lang.Object, global::Com.Wootric.Androidsdk.Network.IWootricApiCallback {
 		/// <summary>
-		/// Binds this wrapper to the Java class "com/galvemex/androidsdk/SurveyManager"; every call
+		/// Binds this wrapper to the Java class "com/wootric/androidsdk/SurveyManager"; every call
 		/// below resolves its Java method through these members, so the string must match the Java
 		/// class name exactly.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/SurveyManager", typeof (SurveyManager));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/SurveyManager", typeof (SurveyManager));
 
 		internal static new IntPtr class_ref {
 			get {
@@ -60,7 +60,7 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_OnApiError_Ljava_lang_Exception_ (IntPtr jnienv, IntPtr native__this, IntPtr native_error)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The null-forgiving operator only silences the compiler; if Java passes null, error
 			// is null and OnApiError receives it.
 			var error = global::Java.Lang.Object.GetObject<global::Java.Lang.Exception> (native_error, JniHandleOwnership.DoNotTransfer)!;
@@ -89,7 +89,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_OnAuthenticateSuccess_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_accessToken)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The Java string is copied into a managed string; a null Java string yields null
 			// despite the "!".
 			var accessToken = global::Android.Runtime.JNIEnv.GetString (native_accessToken, JniHandleOwnership.DoNotTransfer)!;
@@ -128,7 +128,7 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_OnCreateEndUserSuccess_J (IntPtr jnienv, IntPtr native__this, long endUserId)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnCreateEndUserSuccess (endUserId);
 		}
 
@@ -151,7 +151,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_OnEndUserNotFound (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnEndUserNotFound ();
 		}
 
@@ -173,7 +173,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_OnGetEndUserIdSuccess_J (IntPtr jnienv, IntPtr native__this, long endUserId)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnGetEndUserIdSuccess (endUserId);
 		}
 
@@ -196,7 +196,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_OnSurveyNotNeeded (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnSurveyNotNeeded ();
 		}
 
@@ -207,27 +207,27 @@ namespace Com.Galvemex.Androidsdk {
 			_members.InstanceMethods.InvokeVirtualVoidMethod (__id, this, null);
 		}
 
-		static Delegate? cb_onSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_;
-		static Delegate GetOnSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_Handler ()
+		static Delegate? cb_onSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_;
+		static Delegate GetOnSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_Handler ()
 		{
-			if (cb_onSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_ is null)
-				cb_onSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_OnSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_);
-			return cb_onSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_;
+			if (cb_onSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_ is null)
+				cb_onSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_OnSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_);
+			return cb_onSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_;
 		}
 
-		static void n_OnSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyServerSettings)
+		static void n_OnSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyServerSettings)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// Unlike the other callbacks there is no "!", so a null settings object is passed
 			// through as null by design of the signature.
-			var surveyServerSettings = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.Settings> (native_surveyServerSettings, JniHandleOwnership.DoNotTransfer);
+			var surveyServerSettings = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.Settings> (native_surveyServerSettings, JniHandleOwnership.DoNotTransfer);
 			__this.OnSurveyValidated (surveyServerSettings);
 		}
 
-		[global::Android.Runtime.Register ("onSurveyValidated", "(Lcom/galvemex/androidsdk/objects/Settings;)V", "GetOnSurveyValidated_Lcom_galvemex_androidsdk_objects_Settings_Handler")]
-		public virtual unsafe void OnSurveyValidated (global::Com.Galvemex.Androidsdk.Objects.Settings? surveyServerSettings)
+		[global::Android.Runtime.Register ("onSurveyValidated", "(Lcom/wootric/androidsdk/objects/Settings;)V", "GetOnSurveyValidated_Lcom_wootric_androidsdk_objects_Settings_Handler")]
+		public virtual unsafe void OnSurveyValidated (global::Com.Wootric.Androidsdk.Objects.Settings? surveyServerSettings)
 		{
-			const string __id = "onSurveyValidated.(Lcom/galvemex/androidsdk/objects/Settings;)V";
+			const string __id = "onSurveyValidated.(Lcom/wootric/androidsdk/objects/Settings;)V";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// Only the handle is passed; the managed wrapper keeps owning its Java reference.
 			__args [0] = new JniArgumentValue ((surveyServerSettings == null) ? IntPtr.Zero : surveyServerSettings.Handle);

@@ -2,15 +2,15 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='SurveyValidator']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/SurveyValidator", DoNotGenerateAcw=true)]
-	public class SurveyValidator : global::Java.Lang.Object, global::Com.Galvemex.Androidsdk.Network.Tasks.CheckEligibilityTask.ICallback {
+namespace Com.Wootric.Androidsdk {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='SurveyValidator']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/SurveyValidator", DoNotGenerateAcw=true)]
+	public class SurveyValidator : global::Java.Lang.Object, global::Com.Wootric.Androidsdk.Network.Tasks.CheckEligibilityTask.ICallback {
 		/// <summary>
-		/// Binds this wrapper to "com/galvemex/androidsdk/SurveyValidator"; the name must match the
+		/// Binds this wrapper to "com/wootric/androidsdk/SurveyValidator"; the name must match the
 		/// Java class or method lookups fail.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/SurveyValidator", typeof (SurveyValidator));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/SurveyValidator", typeof (SurveyValidator));
 
 		internal static new IntPtr class_ref {
 			get {
@@ -36,16 +36,16 @@ namespace Com.Galvemex.Androidsdk {
 
 		protected SurveyValidator (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='SurveyValidator']/constructor[@name='SurveyValidator' and count(parameter)=5 and parameter[1][@type='com.galvemex.androidsdk.objects.User'] and parameter[2][@type='com.galvemex.androidsdk.objects.EndUser'] and parameter[3][@type='com.galvemex.androidsdk.objects.Settings'] and parameter[4][@type='com.galvemex.androidsdk.network.GalvemexRemoteClient'] and parameter[5][@type='com.galvemex.androidsdk.utils.PreferencesUtils']]"
-		[global::Android.Runtime.Register (".ctor", "(Lcom/galvemex/androidsdk/objects/User;Lcom/galvemex/androidsdk/objects/EndUser;Lcom/galvemex/androidsdk/objects/Settings;Lcom/galvemex/androidsdk/network/GalvemexRemoteClient;Lcom/galvemex/androidsdk/utils/PreferencesUtils;)V", "")]
-		public unsafe SurveyValidator (global::Com.Galvemex.Androidsdk.Objects.User? user, global::Com.Galvemex.Androidsdk.Objects.EndUser? endUser, global::Com.Galvemex.Androidsdk.Objects.Settings? settings, global::Com.Galvemex.Androidsdk.Network.GalvemexRemoteClient? galvemexRemoteClient, global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils? preferencesUtils) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='SurveyValidator']/constructor[@name='SurveyValidator' and count(parameter)=5 and parameter[1][@type='com.wootric.androidsdk.objects.User'] and parameter[2][@type='com.wootric.androidsdk.objects.EndUser'] and parameter[3][@type='com.wootric.androidsdk.objects.Settings'] and parameter[4][@type='com.wootric.androidsdk.network.WootricRemoteClient'] and parameter[5][@type='com.wootric.androidsdk.utils.PreferencesUtils']]"
+		[global::Android.Runtime.Register (".ctor", "(Lcom/wootric/androidsdk/objects/User;Lcom/wootric/androidsdk/objects/EndUser;Lcom/wootric/androidsdk/objects/Settings;Lcom/wootric/androidsdk/network/WootricRemoteClient;Lcom/wootric/androidsdk/utils/PreferencesUtils;)V", "")]
+		public unsafe SurveyValidator (global::Com.Wootric.Androidsdk.Objects.User? user, global::Com.Wootric.Androidsdk.Objects.EndUser? endUser, global::Com.Wootric.Androidsdk.Objects.Settings? settings, global::Com.Wootric.Androidsdk.Network.WootricRemoteClient? wootricRemoteClient, global::Com.Wootric.Androidsdk.Utils.PreferencesUtils? preferencesUtils) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// A handle already set means a derived type or the runtime created the Java peer
 			// first, so creating another would leak a second Java object.
 			if (Handle != IntPtr.Zero)
 				return;
 
-			const string __id = "(Lcom/galvemex/androidsdk/objects/User;Lcom/galvemex/androidsdk/objects/EndUser;Lcom/galvemex/androidsdk/objects/Settings;Lcom/galvemex/androidsdk/network/GalvemexRemoteClient;Lcom/galvemex/androidsdk/utils/PreferencesUtils;)V";
+			const string __id = "(Lcom/wootric/androidsdk/objects/User;Lcom/wootric/androidsdk/objects/EndUser;Lcom/wootric/androidsdk/objects/Settings;Lcom/wootric/androidsdk/network/WootricRemoteClient;Lcom/wootric/androidsdk/utils/PreferencesUtils;)V";
 			// Five slots, one per constructor parameter, in the order of the JNI signature;
 			// reordering here silently passes the wrong objects.
 			JniArgumentValue* __args = stackalloc JniArgumentValue [5];
@@ -54,7 +54,7 @@ namespace Com.Galvemex.Androidsdk {
 			__args [0] = new JniArgumentValue ((user == null) ? IntPtr.Zero : user.Handle);
 			__args [1] = new JniArgumentValue ((endUser == null) ? IntPtr.Zero : endUser.Handle);
 			__args [2] = new JniArgumentValue ((settings == null) ? IntPtr.Zero : settings.Handle);
-			__args [3] = new JniArgumentValue ((galvemexRemoteClient == null) ? IntPtr.Zero : galvemexRemoteClient.Handle);
+			__args [3] = new JniArgumentValue ((wootricRemoteClient == null) ? IntPtr.Zero : wootricRemoteClient.Handle);
 			__args [4] = new JniArgumentValue ((preferencesUtils == null) ? IntPtr.Zero : preferencesUtils.Handle);
 			// Passing the runtime type lets a managed subclass get its own Java peer class instead
 			// of the base one.
@@ -66,27 +66,27 @@ namespace Com.Galvemex.Androidsdk {
 			_members.InstanceMethods.FinishCreateInstance (__id, this, __args);
 		}
 
-		static Delegate? cb_onEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_;
-		static Delegate GetOnEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_Handler ()
+		static Delegate? cb_onEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_;
+		static Delegate GetOnEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_Handler ()
 		{
-			if (cb_onEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_ is null)
-				cb_onEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_OnEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_);
-			return cb_onEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_;
+			if (cb_onEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_ is null)
+				cb_onEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_OnEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_);
+			return cb_onEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_;
 		}
 
-		static void n_OnEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_ (IntPtr jnienv, IntPtr native__this, IntPtr native_eligibilityResponse)
+		static void n_OnEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_ (IntPtr jnienv, IntPtr native__this, IntPtr native_eligibilityResponse)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyValidator> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyValidator> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The "!" only silences the compiler; a null response from Java still reaches
 			// OnEligibilityChecked as null.
-			var eligibilityResponse = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Responses.EligibilityResponse> (native_eligibilityResponse, JniHandleOwnership.DoNotTransfer)!;
+			var eligibilityResponse = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Responses.EligibilityResponse> (native_eligibilityResponse, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnEligibilityChecked (eligibilityResponse);
 		}
 
-		[global::Android.Runtime.Register ("onEligibilityChecked", "(Lcom/galvemex/androidsdk/network/responses/EligibilityResponse;)V", "GetOnEligibilityChecked_Lcom_galvemex_androidsdk_network_responses_EligibilityResponse_Handler")]
-		public virtual unsafe void OnEligibilityChecked (global::Com.Galvemex.Androidsdk.Network.Responses.EligibilityResponse? eligibilityResponse)
+		[global::Android.Runtime.Register ("onEligibilityChecked", "(Lcom/wootric/androidsdk/network/responses/EligibilityResponse;)V", "GetOnEligibilityChecked_Lcom_wootric_androidsdk_network_responses_EligibilityResponse_Handler")]
+		public virtual unsafe void OnEligibilityChecked (global::Com.Wootric.Androidsdk.Network.Responses.EligibilityResponse? eligibilityResponse)
 		{
-			const string __id = "onEligibilityChecked.(Lcom/galvemex/androidsdk/network/responses/EligibilityResponse;)V";
+			const string __id = "onEligibilityChecked.(Lcom/wootric/androidsdk/network/responses/EligibilityResponse;)V";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// Sends null to Java when no response is given, instead of throwing.
 			__args [0] = new JniArgumentValue ((eligibilityResponse == null) ? IntPtr.Zero : eligibilityResponse.Handle);
@@ -103,7 +103,7 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_Validate (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.SurveyValidator> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.SurveyValidator> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.Validate ();
 		}
 

@@ -4,22 +4,22 @@ using Android.Runtime;
 
 using Java.Interop;
 
-using Com.Galvemex.Androidsdk.Objects;
+using Com.Wootric.Androidsdk.Objects;
 
-namespace Com.Galvemex.Androidsdk.Objects
+namespace Com.Wootric.Androidsdk.Objects
 {
-    // Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomThankYou']"
-    [Register("com/galvemex/androidsdk/objects/GalvemexCustomThankYou", DoNotGenerateAcw = true)]
-    public partial class GalvemexCustomThankYou : global::Java.Lang.Object, global::Android.OS.IParcelable
+    // Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomThankYou']"
+    [Register("com/wootric/androidsdk/objects/WootricCustomThankYou", DoNotGenerateAcw = true)]
+    public partial class WootricCustomThankYou : global::Java.Lang.Object, global::Android.OS.IParcelable
     {
         /// <summary>
         /// Every call in this class is resolved through this member table, keyed on the Java class
         /// name. That name must match the Register attribute on the class, or method and field
         /// lookups fail.
         /// </summary>
-        static readonly JniPeerMembers _members = new XAPeerMembers("com/galvemex/androidsdk/objects/GalvemexCustomThankYou", typeof(GalvemexCustomThankYou));
+        static readonly JniPeerMembers _members = new XAPeerMembers("com/wootric/androidsdk/objects/WootricCustomThankYou", typeof(WootricCustomThankYou));
 
-        // Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomThankYou']/field[@name='CREATOR']"
+        // Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomThankYou']/field[@name='CREATOR']"
         [Register("CREATOR")]
         public static Android.OS.IParcelableCreator Creator
         {
@@ -69,7 +69,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// FromJson or the Creator. The transfer value decides whether this wrapper releases the
         /// incoming reference.
         /// </summary>
-        protected GalvemexCustomThankYou(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        protected WootricCustomThankYou(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 
@@ -78,7 +78,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// construction back to a managed override.
         /// </summary>
         [Register(".ctor", "()V", "")]
-        public unsafe GalvemexCustomThankYou() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+        public unsafe WootricCustomThankYou() : base(IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             const string __id = "()V";
 
@@ -118,11 +118,11 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static bool n_GetUniqueByScore(IntPtr jnienv, IntPtr native__this)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return __this.UniqueByScore;
         }
 
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomThankYou']/method[@name='getUniqueByScore' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomThankYou']/method[@name='getUniqueByScore' and count(parameter)=0]"
         public virtual unsafe bool UniqueByScore
         {
             // The Register attribute sits on the getter, not the property, because the Java member
@@ -140,8 +140,8 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// Static factory with no connector, because static Java methods cannot be overridden from
         /// managed code.
         /// </summary>
-        [Register("fromJson", "(Lorg/json/JSONObject;)Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;", "")]
-        public static unsafe GalvemexCustomThankYou FromJson(Org.Json.JSONObject customThankYouJson)
+        [Register("fromJson", "(Lorg/json/JSONObject;)Lcom/wootric/androidsdk/objects/WootricCustomThankYou;", "")]
+        public static unsafe WootricCustomThankYou FromJson(Org.Json.JSONObject customThankYouJson)
         {
             // Stack storage for one JNI argument. It lives only for this call, so nothing needs to
             // be freed.
@@ -151,10 +151,10 @@ namespace Com.Galvemex.Androidsdk.Objects
             __args[0] = new JniArgumentValue(customThankYouJson == null ? IntPtr.Zero : customThankYouJson.Handle);
             // The parsing happens entirely in Java. Any Java exception it throws surfaces as a
             // managed exception from this call.
-            var __rm = _members.StaticMethods.InvokeObjectMethod("fromJson.(Lorg/json/JSONObject;)Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;", __args);
+            var __rm = _members.StaticMethods.InvokeObjectMethod("fromJson.(Lorg/json/JSONObject;)Lcom/wootric/androidsdk/objects/WootricCustomThankYou;", __args);
             // When Java returns null, GetObject returns null, so callers must be ready for a
             // missing result.
-            return global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+            return global::Java.Lang.Object.GetObject<WootricCustomThankYou>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetCommentInUri_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int score, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             // ToLocalJniHandle makes a new local reference for Java to receive as the return
             // value. A null Boolean from the override becomes a Java null.
@@ -231,7 +231,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetEmailInUri_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int score, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.ToLocalJniHandle(__this.GetEmailInUri(score, surveyType, surveyTypeScale));
         }
@@ -276,7 +276,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetFinalThankYouForScore_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int scoreValue, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.NewString(__this.GetFinalThankYouForScore(scoreValue, surveyType, surveyTypeScale));
         }
@@ -322,7 +322,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetLinkTextForScore_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int scoreValue, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.NewString(__this.GetLinkTextForScore(scoreValue, surveyType, surveyTypeScale));
         }
@@ -367,7 +367,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetLinkUri_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int score, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.ToLocalJniHandle(__this.GetLinkUri(score, surveyType, surveyTypeScale));
         }
@@ -412,7 +412,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetScoreInUri_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int score, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.ToLocalJniHandle(__this.GetScoreInUri(score, surveyType, surveyTypeScale));
         }
@@ -455,7 +455,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static IntPtr n_GetTextForScore_ILjava_lang_String_I(IntPtr jnienv, IntPtr native__this, int scoreValue, IntPtr native_surveyType, int surveyTypeScale)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var surveyType = JNIEnv.GetString(native_surveyType, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.NewString(__this.GetTextForScore(scoreValue, surveyType, surveyTypeScale));
         }
@@ -500,7 +500,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static void n_SetCommentInUrl_Z(IntPtr jnienv, IntPtr native__this, bool commentInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetCommentInUrl(commentInUrl);
         }
 
@@ -532,7 +532,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static void n_SetDetractorCommentInUrl_Z(IntPtr jnienv, IntPtr native__this, bool detractorCommentInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorCommentInUrl(detractorCommentInUrl);
         }
 
@@ -559,7 +559,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetDetractorEmailInUrl_Z(IntPtr jnienv, IntPtr native__this, bool detractorEmailInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorEmailInUrl(detractorEmailInUrl);
         }
 
@@ -586,7 +586,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static void n_SetDetractorFinalThankYou_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_detractorFinalThankYou)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var detractorFinalThankYou = JNIEnv.GetString(native_detractorFinalThankYou, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorFinalThankYou(detractorFinalThankYou);
         }
@@ -623,7 +623,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetDetractorLinkText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_detractorLinkText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var detractorLinkText = JNIEnv.GetString(native_detractorLinkText, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorLinkText(detractorLinkText);
         }
@@ -659,7 +659,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static void n_SetDetractorLinkUri_Landroid_net_Uri_(IntPtr jnienv, IntPtr native__this, IntPtr native_detractorLinkUri)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var detractorLinkUri = global::Java.Lang.Object.GetObject<Android.Net.Uri>(native_detractorLinkUri, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorLinkUri(detractorLinkUri);
         }
@@ -688,7 +688,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetDetractorScoreInUrl_Z(IntPtr jnienv, IntPtr native__this, bool detractorScoreInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorScoreInUrl(detractorScoreInUrl);
         }
 
@@ -711,7 +711,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetDetractorText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_detractorText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var detractorText = JNIEnv.GetString(native_detractorText, JniHandleOwnership.DoNotTransfer);
             __this.SetDetractorText(detractorText);
         }
@@ -744,7 +744,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetEmailInUrl_Z(IntPtr jnienv, IntPtr native__this, bool emailInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetEmailInUrl(emailInUrl);
         }
 
@@ -767,7 +767,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetFinalThankYou_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_finalThankYou)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var finalThankYou = JNIEnv.GetString(native_finalThankYou, JniHandleOwnership.DoNotTransfer);
             __this.SetFinalThankYou(finalThankYou);
         }
@@ -800,7 +800,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetLinkText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_linkText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var linkText = JNIEnv.GetString(native_linkText, JniHandleOwnership.DoNotTransfer);
             __this.SetLinkText(linkText);
         }
@@ -832,7 +832,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetLinkUri_Landroid_net_Uri_(IntPtr jnienv, IntPtr native__this, IntPtr native_linkUri)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var linkUri = global::Java.Lang.Object.GetObject<Android.Net.Uri>(native_linkUri, JniHandleOwnership.DoNotTransfer);
             __this.SetLinkUri(linkUri);
         }
@@ -857,7 +857,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPassiveCommentInUrl_Z(IntPtr jnienv, IntPtr native__this, bool passiveCommentInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveCommentInUrl(passiveCommentInUrl);
         }
 
@@ -880,7 +880,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPassiveEmailInUrl_Z(IntPtr jnienv, IntPtr native__this, bool passiveEmailInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveEmailInUrl(passiveEmailInUrl);
         }
 
@@ -903,7 +903,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPassiveFinalThankYou_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_passiveFinalThankYou)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var passiveFinalThankYou = JNIEnv.GetString(native_passiveFinalThankYou, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveFinalThankYou(passiveFinalThankYou);
         }
@@ -935,7 +935,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPassiveLinkText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_passiveLinkText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var passiveLinkText = JNIEnv.GetString(native_passiveLinkText, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveLinkText(passiveLinkText);
         }
@@ -971,7 +971,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static void n_SetPassiveLinkUri_Landroid_net_Uri_(IntPtr jnienv, IntPtr native__this, IntPtr native_passiveLinkUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var passiveLinkUrl = global::Java.Lang.Object.GetObject<Android.Net.Uri>(native_passiveLinkUrl, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveLinkUri(passiveLinkUrl);
         }
@@ -996,7 +996,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPassiveScoreInUrl_Z(IntPtr jnienv, IntPtr native__this, bool passiveScoreInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveScoreInUrl(passiveScoreInUrl);
         }
 
@@ -1019,7 +1019,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPassiveText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_passiveText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var passiveText = JNIEnv.GetString(native_passiveText, JniHandleOwnership.DoNotTransfer);
             __this.SetPassiveText(passiveText);
         }
@@ -1051,7 +1051,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterCommentInUrl_Z(IntPtr jnienv, IntPtr native__this, bool promoterCommentInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterCommentInUrl(promoterCommentInUrl);
         }
 
@@ -1074,7 +1074,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterEmailInUrl_Z(IntPtr jnienv, IntPtr native__this, bool promoterEmailInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterEmailInUrl(promoterEmailInUrl);
         }
 
@@ -1097,7 +1097,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterFinalThankYou_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_promoterFinalThankYou)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var promoterFinalThankYou = JNIEnv.GetString(native_promoterFinalThankYou, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterFinalThankYou(promoterFinalThankYou);
         }
@@ -1129,7 +1129,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterLinkText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_promoterLinkText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var promoterLinkText = JNIEnv.GetString(native_promoterLinkText, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterLinkText(promoterLinkText);
         }
@@ -1161,7 +1161,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterLinkUri_Landroid_net_Uri_(IntPtr jnienv, IntPtr native__this, IntPtr native_promoterLinkUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var promoterLinkUrl = global::Java.Lang.Object.GetObject<Android.Net.Uri>(native_promoterLinkUrl, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterLinkUri(promoterLinkUrl);
         }
@@ -1186,7 +1186,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterScoreInUrl_Z(IntPtr jnienv, IntPtr native__this, bool promoterScoreInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterScoreInUrl(promoterScoreInUrl);
         }
 
@@ -1209,7 +1209,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetPromoterText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_promoterText)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var promoterText = JNIEnv.GetString(native_promoterText, JniHandleOwnership.DoNotTransfer);
             __this.SetPromoterText(promoterText);
         }
@@ -1241,7 +1241,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetScoreInUrl_Z(IntPtr jnienv, IntPtr native__this, bool scoreInUrl)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetScoreInUrl(scoreInUrl);
         }
 
@@ -1264,7 +1264,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 
         static void n_SetText_Ljava_lang_String_(IntPtr jnienv, IntPtr native__this, IntPtr native_text)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var text = JNIEnv.GetString(native_text, JniHandleOwnership.DoNotTransfer);
             __this.SetText(text);
         }
@@ -1305,7 +1305,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         static void n_WriteToParcel_Landroid_os_Parcel_I(IntPtr jnienv, IntPtr native__this, IntPtr native_dest, int native_flags)
         {
-            var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             var dest = global::Java.Lang.Object.GetObject<Android.OS.Parcel>(native_dest, JniHandleOwnership.DoNotTransfer);
             var flags = (Android.OS.ParcelableWriteFlags)native_flags;
             __this.WriteToParcel(dest, flags);

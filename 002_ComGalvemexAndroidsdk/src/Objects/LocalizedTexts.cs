@@ -2,17 +2,17 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Objects
+namespace Com.Wootric.Androidsdk.Objects
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='LocalizedTexts']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/objects/LocalizedTexts", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='LocalizedTexts']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/objects/LocalizedTexts", DoNotGenerateAcw=true)]
 	public partial class LocalizedTexts : global::Java.Lang.Object
 	{
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/objects/LocalizedTexts", typeof (LocalizedTexts));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/objects/LocalizedTexts", typeof (LocalizedTexts));
 
 		protected override IntPtr ThresholdClass {
 			get { return _members.JniPeerType.PeerReference.Handle; }

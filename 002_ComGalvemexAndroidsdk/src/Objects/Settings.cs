@@ -5,14 +5,14 @@ using Android.OS;
 using Java.Interop;
 using Org.Json;
 
-namespace Com.Galvemex.Androidsdk.Objects
+namespace Com.Wootric.Androidsdk.Objects
 {
     /// <summary>
     /// Binds the existing Java class from the native survey library. DoNotGenerateAcw stops the
     /// build from generating a Java wrapper class for this type, so the Java side used at run time
     /// is the library's own class, and this name must match it exactly.
     /// </summary>
-    [Register("com/galvemex/androidsdk/objects/Settings", DoNotGenerateAcw = true)]
+    [Register("com/wootric/androidsdk/objects/Settings", DoNotGenerateAcw = true)]
     public class Settings : Java.Lang.Object, IParcelable
     {
         /// <summary>
@@ -20,7 +20,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// the string and the Register attribute disagree, lookups fail at run time, not at build
         /// time.
         /// </summary>
-        static readonly JniPeerMembers _members = new XAPeerMembers("com/galvemex/androidsdk/objects/Settings", typeof(Settings));
+        static readonly JniPeerMembers _members = new XAPeerMembers("com/wootric/androidsdk/objects/Settings", typeof(Settings));
 
         /// <summary>
         /// Android reads CREATOR from the Java class when it rebuilds a Settings from a Parcel.
@@ -184,24 +184,24 @@ namespace Com.Galvemex.Androidsdk.Objects
             return JNIEnv.ToLocalJniHandle(Self(jnienv, native__this).AdminPanelCustomMessage);
         }
 
-        static Delegate cb_setAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_;
-        static Delegate GetSetAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_Handler()
+        static Delegate cb_setAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_;
+        static Delegate GetSetAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_Handler()
         {
-            if (cb_setAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ == null)
-                cb_setAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_));
-            return cb_setAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_;
+            if (cb_setAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ == null)
+                cb_setAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_));
+            return cb_setAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_;
         }
 
         /// <summary>
         /// Entry point for a Java call to the setter of a managed override. The argument reference
         /// stays with the JNI frame, hence DoNotTransfer.
         /// </summary>
-        static void n_SetAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_(IntPtr jnienv, IntPtr native__this, IntPtr native_adminPanelCustomMessage)
+        static void n_SetAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_(IntPtr jnienv, IntPtr native__this, IntPtr native_adminPanelCustomMessage)
         {
             var __this = Self(jnienv, native__this);
             // A Java null argument gives null here. The property setter then passes it on
             // unchanged.
-            var adminPanelCustomMessage = Java.Lang.Object.GetObject<GalvemexCustomMessage>(native_adminPanelCustomMessage, JniHandleOwnership.DoNotTransfer);
+            var adminPanelCustomMessage = Java.Lang.Object.GetObject<WootricCustomMessage>(native_adminPanelCustomMessage, JniHandleOwnership.DoNotTransfer);
             __this.AdminPanelCustomMessage = adminPanelCustomMessage;
         }
 
@@ -209,15 +209,15 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// Stands alongside LocalCustomMessage and reaches a different Java field pair. Nothing in
         /// this binding merges the two.
         /// </summary>
-        public virtual unsafe GalvemexCustomMessage AdminPanelCustomMessage
+        public virtual unsafe WootricCustomMessage AdminPanelCustomMessage
         {
-            [Register("getAdminPanelCustomMessage", "()Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;", "GetGetAdminPanelCustomMessageHandler")]
+            [Register("getAdminPanelCustomMessage", "()Lcom/wootric/androidsdk/objects/WootricCustomMessage;", "GetGetAdminPanelCustomMessageHandler")]
             get
             {
-                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getAdminPanelCustomMessage.()Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;", this, null);
-                return Java.Lang.Object.GetObject<GalvemexCustomMessage>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getAdminPanelCustomMessage.()Lcom/wootric/androidsdk/objects/WootricCustomMessage;", this, null);
+                return Java.Lang.Object.GetObject<WootricCustomMessage>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
-            [Register("setAdminPanelCustomMessage", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;)V", "GetSetAdminPanelCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_Handler")]
+            [Register("setAdminPanelCustomMessage", "(Lcom/wootric/androidsdk/objects/WootricCustomMessage;)V", "GetSetAdminPanelCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_Handler")]
             set
             {
                 // A single-element argument block on the stack. It must not outlive the call, so
@@ -226,7 +226,7 @@ namespace Com.Galvemex.Androidsdk.Objects
                 // A managed null is sent as a Java null reference, so passing null clears the
                 // value on the Java side instead of throwing here.
                 __args[0] = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle);
-                _members.InstanceMethods.InvokeVirtualVoidMethod("setAdminPanelCustomMessage.(Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;)V", this, __args);
+                _members.InstanceMethods.InvokeVirtualVoidMethod("setAdminPanelCustomMessage.(Lcom/wootric/androidsdk/objects/WootricCustomMessage;)V", this, __args);
             }
         }
 
@@ -247,21 +247,21 @@ namespace Com.Galvemex.Androidsdk.Objects
             return JNIEnv.ToLocalJniHandle(Self(jnienv, native__this).AdminPanelCustomThankYou);
         }
 
-        static Delegate cb_setAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
-        static Delegate GetSetAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler()
+        static Delegate cb_setAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
+        static Delegate GetSetAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler()
         {
-            if (cb_setAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ == null)
-                cb_setAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_));
-            return cb_setAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
+            if (cb_setAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ == null)
+                cb_setAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_));
+            return cb_setAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
         }
 
         /// <summary>
         /// Entry point for a Java call to the setter of a managed override.
         /// </summary>
-        static void n_SetAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_(IntPtr jnienv, IntPtr native__this, IntPtr native_adminPanelCustomThankYou)
+        static void n_SetAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_(IntPtr jnienv, IntPtr native__this, IntPtr native_adminPanelCustomThankYou)
         {
             var __this = Self(jnienv, native__this);
-            var adminPanelCustomThankYou = Java.Lang.Object.GetObject<GalvemexCustomThankYou>(native_adminPanelCustomThankYou, JniHandleOwnership.DoNotTransfer);
+            var adminPanelCustomThankYou = Java.Lang.Object.GetObject<WootricCustomThankYou>(native_adminPanelCustomThankYou, JniHandleOwnership.DoNotTransfer);
             __this.AdminPanelCustomThankYou = adminPanelCustomThankYou;
         }
 
@@ -269,21 +269,21 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// Holds the thank-you configuration behind the admin-panel getter and setter. Its Java
         /// class is reached only through its own binding.
         /// </summary>
-        public virtual unsafe GalvemexCustomThankYou AdminPanelCustomThankYou
+        public virtual unsafe WootricCustomThankYou AdminPanelCustomThankYou
         {
-            [Register("getAdminPanelCustomThankYou", "()Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;", "GetGetAdminPanelCustomThankYouHandler")]
+            [Register("getAdminPanelCustomThankYou", "()Lcom/wootric/androidsdk/objects/WootricCustomThankYou;", "GetGetAdminPanelCustomThankYouHandler")]
             get
             {
-                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getAdminPanelCustomThankYou.()Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;", this, null);
-                return Java.Lang.Object.GetObject<GalvemexCustomThankYou>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getAdminPanelCustomThankYou.()Lcom/wootric/androidsdk/objects/WootricCustomThankYou;", this, null);
+                return Java.Lang.Object.GetObject<WootricCustomThankYou>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
-            [Register("setAdminPanelCustomThankYou", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", "GetSetAdminPanelCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler")]
+            [Register("setAdminPanelCustomThankYou", "(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", "GetSetAdminPanelCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler")]
             set
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
                 // A managed null is sent as a Java null.
                 __args[0] = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle);
-                _members.InstanceMethods.InvokeVirtualVoidMethod("setAdminPanelCustomThankYou.(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", this, __args);
+                _members.InstanceMethods.InvokeVirtualVoidMethod("setAdminPanelCustomThankYou.(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", this, __args);
             }
         }
 
@@ -794,43 +794,43 @@ namespace Com.Galvemex.Androidsdk.Objects
             return JNIEnv.ToLocalJniHandle(Self(jnienv, native__this).LocalCustomMessage);
         }
 
-        static Delegate cb_setLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_;
-        static Delegate GetSetLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_Handler()
+        static Delegate cb_setLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_;
+        static Delegate GetSetLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_Handler()
         {
-            if (cb_setLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ == null)
-                cb_setLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_));
-            return cb_setLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_;
+            if (cb_setLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ == null)
+                cb_setLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_));
+            return cb_setLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_;
         }
 
         /// <summary>
         /// The parameter name differs from the property name, but the value passes straight to
         /// LocalCustomMessage.
         /// </summary>
-        static void n_SetLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_(IntPtr jnienv, IntPtr native__this, IntPtr native_customMessage)
+        static void n_SetLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_(IntPtr jnienv, IntPtr native__this, IntPtr native_customMessage)
         {
             var __this = Self(jnienv, native__this);
-            var customMessage = Java.Lang.Object.GetObject<GalvemexCustomMessage>(native_customMessage, JniHandleOwnership.DoNotTransfer);
+            var customMessage = Java.Lang.Object.GetObject<WootricCustomMessage>(native_customMessage, JniHandleOwnership.DoNotTransfer);
             __this.LocalCustomMessage = customMessage;
         }
 
         /// <summary>
         /// Separate from AdminPanelCustomMessage. Each maps to its own Java getter and setter.
         /// </summary>
-        public virtual unsafe GalvemexCustomMessage LocalCustomMessage
+        public virtual unsafe WootricCustomMessage LocalCustomMessage
         {
-            [Register("getLocalCustomMessage", "()Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;", "GetGetLocalCustomMessageHandler")]
+            [Register("getLocalCustomMessage", "()Lcom/wootric/androidsdk/objects/WootricCustomMessage;", "GetGetLocalCustomMessageHandler")]
             get
             {
-                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getLocalCustomMessage.()Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;", this, null);
-                return Java.Lang.Object.GetObject<GalvemexCustomMessage>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getLocalCustomMessage.()Lcom/wootric/androidsdk/objects/WootricCustomMessage;", this, null);
+                return Java.Lang.Object.GetObject<WootricCustomMessage>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
-            [Register("setLocalCustomMessage", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;)V", "GetSetLocalCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_Handler")]
+            [Register("setLocalCustomMessage", "(Lcom/wootric/androidsdk/objects/WootricCustomMessage;)V", "GetSetLocalCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_Handler")]
             set
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
                 // Null clears the value by sending Java null.
                 __args[0] = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle);
-                _members.InstanceMethods.InvokeVirtualVoidMethod("setLocalCustomMessage.(Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;)V", this, __args);
+                _members.InstanceMethods.InvokeVirtualVoidMethod("setLocalCustomMessage.(Lcom/wootric/androidsdk/objects/WootricCustomMessage;)V", this, __args);
             }
         }
 
@@ -848,21 +848,21 @@ namespace Com.Galvemex.Androidsdk.Objects
             return JNIEnv.ToLocalJniHandle(Self(jnienv, native__this).LocalCustomThankYou);
         }
 
-        static Delegate cb_setLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
-        static Delegate GetSetLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler()
+        static Delegate cb_setLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
+        static Delegate GetSetLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler()
         {
-            if (cb_setLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ == null)
-                cb_setLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_));
-            return cb_setLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
+            if (cb_setLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ == null)
+                cb_setLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_));
+            return cb_setLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
         }
 
         /// <summary>
         /// Entry point for a Java call to the setter of a managed override.
         /// </summary>
-        static void n_SetLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_(IntPtr jnienv, IntPtr native__this, IntPtr native_localCustomThankYou)
+        static void n_SetLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_(IntPtr jnienv, IntPtr native__this, IntPtr native_localCustomThankYou)
         {
             var __this = Self(jnienv, native__this);
-            var localCustomThankYou = Java.Lang.Object.GetObject<GalvemexCustomThankYou>(native_localCustomThankYou, JniHandleOwnership.DoNotTransfer);
+            var localCustomThankYou = Java.Lang.Object.GetObject<WootricCustomThankYou>(native_localCustomThankYou, JniHandleOwnership.DoNotTransfer);
             __this.LocalCustomThankYou = localCustomThankYou;
         }
 
@@ -870,20 +870,20 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// Separate from AdminPanelCustomThankYou and from SetCustomThankYou. The three reach
         /// different Java methods.
         /// </summary>
-        public virtual unsafe GalvemexCustomThankYou LocalCustomThankYou
+        public virtual unsafe WootricCustomThankYou LocalCustomThankYou
         {
-            [Register("getLocalCustomThankYou", "()Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;", "GetGetLocalCustomThankYouHandler")]
+            [Register("getLocalCustomThankYou", "()Lcom/wootric/androidsdk/objects/WootricCustomThankYou;", "GetGetLocalCustomThankYouHandler")]
             get
             {
-                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getLocalCustomThankYou.()Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;", this, null);
-                return Java.Lang.Object.GetObject<GalvemexCustomThankYou>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getLocalCustomThankYou.()Lcom/wootric/androidsdk/objects/WootricCustomThankYou;", this, null);
+                return Java.Lang.Object.GetObject<WootricCustomThankYou>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
-            [Register("setLocalCustomThankYou", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", "GetSetLocalCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler")]
+            [Register("setLocalCustomThankYou", "(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", "GetSetLocalCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler")]
             set
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
                 __args[0] = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle);
-                _members.InstanceMethods.InvokeVirtualVoidMethod("setLocalCustomThankYou.(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", this, __args);
+                _members.InstanceMethods.InvokeVirtualVoidMethod("setLocalCustomThankYou.(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", this, __args);
             }
         }
 
@@ -901,18 +901,18 @@ namespace Com.Galvemex.Androidsdk.Objects
             return JNIEnv.ToLocalJniHandle(Self(jnienv, native__this).LocalizedTexts);
         }
 
-        static Delegate cb_setLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_;
-        static Delegate GetSetLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_Handler()
+        static Delegate cb_setLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_;
+        static Delegate GetSetLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_Handler()
         {
-            if (cb_setLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_ == null)
-                cb_setLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_));
-            return cb_setLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_;
+            if (cb_setLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_ == null)
+                cb_setLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_));
+            return cb_setLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_;
         }
 
         /// <summary>
         /// The argument reference is borrowed from the call frame.
         /// </summary>
-        static void n_SetLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_(IntPtr jnienv, IntPtr native__this, IntPtr native_localizedTexts)
+        static void n_SetLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_(IntPtr jnienv, IntPtr native__this, IntPtr native_localizedTexts)
         {
             var __this = Self(jnienv, native__this);
             var localizedTexts = Java.Lang.Object.GetObject<LocalizedTexts>(native_localizedTexts, JniHandleOwnership.DoNotTransfer);
@@ -925,19 +925,19 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// </summary>
         public virtual unsafe LocalizedTexts LocalizedTexts
         {
-            [Register("getLocalizedTexts", "()Lcom/galvemex/androidsdk/objects/LocalizedTexts;", "GetGetLocalizedTextsHandler")]
+            [Register("getLocalizedTexts", "()Lcom/wootric/androidsdk/objects/LocalizedTexts;", "GetGetLocalizedTextsHandler")]
             get
             {
-                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getLocalizedTexts.()Lcom/galvemex/androidsdk/objects/LocalizedTexts;", this, null);
+                var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("getLocalizedTexts.()Lcom/wootric/androidsdk/objects/LocalizedTexts;", this, null);
                 return Java.Lang.Object.GetObject<LocalizedTexts>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
-            [Register("setLocalizedTexts", "(Lcom/galvemex/androidsdk/objects/LocalizedTexts;)V", "GetSetLocalizedTexts_Lcom_galvemex_androidsdk_objects_LocalizedTexts_Handler")]
+            [Register("setLocalizedTexts", "(Lcom/wootric/androidsdk/objects/LocalizedTexts;)V", "GetSetLocalizedTexts_Lcom_wootric_androidsdk_objects_LocalizedTexts_Handler")]
             set
             {
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
                 // Null is passed through as Java null.
                 __args[0] = new JniArgumentValue(value == null ? IntPtr.Zero : value.Handle);
-                _members.InstanceMethods.InvokeVirtualVoidMethod("setLocalizedTexts.(Lcom/galvemex/androidsdk/objects/LocalizedTexts;)V", this, __args);
+                _members.InstanceMethods.InvokeVirtualVoidMethod("setLocalizedTexts.(Lcom/wootric/androidsdk/objects/LocalizedTexts;)V", this, __args);
             }
         }
 
@@ -1834,7 +1834,7 @@ namespace Com.Galvemex.Androidsdk.Objects
         }
 
         // FromJson
-        [Register("fromJson", "(Lorg/json/JSONObject;)Lcom/galvemex/androidsdk/objects/Settings;", "")]
+        [Register("fromJson", "(Lorg/json/JSONObject;)Lcom/wootric/androidsdk/objects/Settings;", "")]
         public static unsafe Settings FromJson(JSONObject settingsObject)
         {
             JniArgumentValue* __args = stackalloc JniArgumentValue[1];
@@ -1842,7 +1842,7 @@ namespace Com.Galvemex.Androidsdk.Objects
             // method.
             __args[0] = new JniArgumentValue(settingsObject == null ? IntPtr.Zero : settingsObject.Handle);
             // Static call on the class itself, not through an instance.
-            var __rm = _members.StaticMethods.InvokeObjectMethod("fromJson.(Lorg/json/JSONObject;)Lcom/galvemex/androidsdk/objects/Settings;", __args);
+            var __rm = _members.StaticMethods.InvokeObjectMethod("fromJson.(Lorg/json/JSONObject;)Lcom/wootric/androidsdk/objects/Settings;", __args);
             // A Java null result gives null, so callers must check for it.
             return Java.Lang.Object.GetObject<Settings>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
         }
@@ -2082,18 +2082,18 @@ namespace Com.Galvemex.Androidsdk.Objects
         }
 
         // MergeWithSurveyServerSettings
-        static Delegate cb_mergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_;
-        static Delegate GetMergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_Handler()
+        static Delegate cb_mergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_;
+        static Delegate GetMergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_Handler()
         {
-            if (cb_mergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_ == null)
-                cb_mergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_MergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_));
-            return cb_mergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_;
+            if (cb_mergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_ == null)
+                cb_mergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_MergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_));
+            return cb_mergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_;
         }
 
         /// <summary>
         /// The other Settings is borrowed from the call frame and wrapped without taking ownership.
         /// </summary>
-        static void n_MergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_(IntPtr jnienv, IntPtr native__this, IntPtr native_settings)
+        static void n_MergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_(IntPtr jnienv, IntPtr native__this, IntPtr native_settings)
         {
             var __this = Self(jnienv, native__this);
             var settings = Java.Lang.Object.GetObject<Settings>(native_settings, JniHandleOwnership.DoNotTransfer);
@@ -2104,13 +2104,13 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// Changes this instance in place; the return type is void. The argument may be null, in
         /// which case Java null is passed.
         /// </summary>
-        [Register("mergeWithSurveyServerSettings", "(Lcom/galvemex/androidsdk/objects/Settings;)V", "GetMergeWithSurveyServerSettings_Lcom_galvemex_androidsdk_objects_Settings_Handler")]
+        [Register("mergeWithSurveyServerSettings", "(Lcom/wootric/androidsdk/objects/Settings;)V", "GetMergeWithSurveyServerSettings_Lcom_wootric_androidsdk_objects_Settings_Handler")]
         public virtual unsafe void MergeWithSurveyServerSettings(Settings settings)
         {
             JniArgumentValue* __args = stackalloc JniArgumentValue[1];
             // A managed null becomes Java null.
             __args[0] = new JniArgumentValue(settings == null ? IntPtr.Zero : settings.Handle);
-            _members.InstanceMethods.InvokeVirtualVoidMethod("mergeWithSurveyServerSettings.(Lcom/galvemex/androidsdk/objects/Settings;)V", this, __args);
+            _members.InstanceMethods.InvokeVirtualVoidMethod("mergeWithSurveyServerSettings.(Lcom/wootric/androidsdk/objects/Settings;)V", this, __args);
         }
 
         // SetAccountID
@@ -2167,18 +2167,18 @@ namespace Com.Galvemex.Androidsdk.Objects
         }
 
         // SetCustomThankYou
-        static Delegate cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
-        static Delegate GetSetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler()
+        static Delegate cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
+        static Delegate GetSetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler()
         {
-            if (cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ == null)
-                cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_));
-            return cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
+            if (cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ == null)
+                cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ = JNINativeWrapper.CreateDelegate(new _JniMarshal_PPL_V(n_SetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_));
+            return cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
         }
 
-        static void n_SetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_(IntPtr jnienv, IntPtr native__this, IntPtr native_customThankYou)
+        static void n_SetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_(IntPtr jnienv, IntPtr native__this, IntPtr native_customThankYou)
         {
             var __this = Self(jnienv, native__this);
-            var customThankYou = Java.Lang.Object.GetObject<GalvemexCustomThankYou>(native_customThankYou, JniHandleOwnership.DoNotTransfer);
+            var customThankYou = Java.Lang.Object.GetObject<WootricCustomThankYou>(native_customThankYou, JniHandleOwnership.DoNotTransfer);
             __this.SetCustomThankYou(customThankYou);
         }
 
@@ -2186,12 +2186,12 @@ namespace Com.Galvemex.Androidsdk.Objects
         /// A separate Java method from the two CustomThankYou property setters. Null is passed as
         /// Java null.
         /// </summary>
-        [Register("setCustomThankYou", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", "GetSetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler")]
-        public virtual unsafe void SetCustomThankYou(GalvemexCustomThankYou customThankYou)
+        [Register("setCustomThankYou", "(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", "GetSetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler")]
+        public virtual unsafe void SetCustomThankYou(WootricCustomThankYou customThankYou)
         {
             JniArgumentValue* __args = stackalloc JniArgumentValue[1];
             __args[0] = new JniArgumentValue(customThankYou == null ? IntPtr.Zero : customThankYou.Handle);
-            _members.InstanceMethods.InvokeVirtualVoidMethod("setCustomThankYou.(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", this, __args);
+            _members.InstanceMethods.InvokeVirtualVoidMethod("setCustomThankYou.(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", this, __args);
         }
 
         // SetDailyResponseCap

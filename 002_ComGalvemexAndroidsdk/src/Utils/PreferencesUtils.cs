@@ -1,23 +1,23 @@
 using System;
 
 using Android.Runtime;
-using Com.Galvemex.Androidsdk.Utils;
+using Com.Wootric.Androidsdk.Utils;
 using Java.IO;
 using Java.Lang;
 using Java.Net;
 using Java.Nio.Charset;
 
-namespace Com.Galvemex.Androidsdk.Utils
+namespace Com.Wootric.Androidsdk.Utils
 {
-	// Metadata.xml XPath class reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/utils/PreferencesUtils", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/utils/PreferencesUtils", DoNotGenerateAcw=true)]
 	public partial class PreferencesUtils : global::Java.Lang.Object {
 		/// <summary>
 		/// One peer-member table per Java class; every call below looks up methods on
-		/// "com/galvemex/androidsdk/utils/PreferencesUtils" by name and JNI signature, so a renamed
+		/// "com/wootric/androidsdk/utils/PreferencesUtils" by name and JNI signature, so a renamed
 		/// Java member breaks only at run time.
 		/// </summary>
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/galvemex/androidsdk/utils/PreferencesUtils", typeof (global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/wootric/androidsdk/utils/PreferencesUtils", typeof (global::Com.Wootric.Androidsdk.Utils.PreferencesUtils));
 
 		internal new static global::System.IntPtr class_ref {
 			get {
@@ -61,7 +61,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 		static Delegate cb_touchLastSurveyed_ZLjava_lang_Integer_;
 		static Delegate cb_wasRecentlySurveyed;
 
-// Metadata.xml XPath constructor reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/constructor[@name='PreferencesUtils' and count(parameter)=1 and parameter[1][@type='java.lang.ref.WeakReference&lt;android.content.Context&gt;']]"
+// Metadata.xml XPath constructor reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/constructor[@name='PreferencesUtils' and count(parameter)=1 and parameter[1][@type='java.lang.ref.WeakReference&lt;android.content.Context&gt;']]"
 		[Register (".ctor", "(Ljava/lang/ref/WeakReference;)V", "")]
 		public unsafe PreferencesUtils (global::Java.Lang.Ref.WeakReference weakContext)
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -96,11 +96,11 @@ namespace Com.Galvemex.Androidsdk.Utils
 		/// </summary>
 		static IntPtr n_GetDecline (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.Decline);
 		}
 
-		// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='getDecline' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='getDecline' and count(parameter)=0]"
 		public virtual unsafe string Decline {
 			[Register ("getDecline", "()Ljava/lang/String;", "GetGetDeclineHandler")]
 			get {
@@ -119,11 +119,11 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static bool n_IsLastSeenSet (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.IsLastSeenSet;
 		}
 
-		// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='isLastSeenSet' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='isLastSeenSet' and count(parameter)=0]"
 		public virtual unsafe bool IsLastSeenSet {
 			[Register ("isLastSeenSet", "()Z", "GetIsLastSeenSetHandler")]
 			get {
@@ -141,11 +141,11 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static long n_GetLastSeen (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.LastSeen;
 		}
 
-		// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='getLastSeen' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='getLastSeen' and count(parameter)=0]"
 		public virtual unsafe long LastSeen {
 			[Register ("getLastSeen", "()J", "GetGetLastSeenHandler")]
 			get {
@@ -164,11 +164,11 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static IntPtr n_GetResponse (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.Response);
 		}
 
-		// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='getResponse' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='getResponse' and count(parameter)=0]"
 		public virtual unsafe string Response {
 			[Register ("getResponse", "()Ljava/lang/String;", "GetGetResponseHandler")]
 			get {
@@ -189,12 +189,12 @@ namespace Com.Galvemex.Androidsdk.Utils
 		/// </summary>
 		static void n_PutDecline_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_decline)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string decline = JNIEnv.GetString (native_decline, JniHandleOwnership.DoNotTransfer);
 			__this.PutDecline (decline);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='putDecline' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='putDecline' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("putDecline", "(Ljava/lang/String;)V", "GetPutDecline_Ljava_lang_String_Handler")]
 		public virtual unsafe void PutDecline (string decline)
 		{
@@ -219,12 +219,12 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static void n_PutResponse_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_response)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string response = JNIEnv.GetString (native_response, JniHandleOwnership.DoNotTransfer);
 			__this.PutResponse (response);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='putResponse' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='putResponse' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("putResponse", "(Ljava/lang/String;)V", "GetPutResponse_Ljava_lang_String_Handler")]
 		public virtual unsafe void PutResponse (string response)
 		{
@@ -247,11 +247,11 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static void n_TouchLastSeen (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.TouchLastSeen ();
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='touchLastSeen' and count(parameter)=0]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='touchLastSeen' and count(parameter)=0]"
 		[Register ("touchLastSeen", "()V", "GetTouchLastSeenHandler")]
 		public virtual unsafe void TouchLastSeen ()
 		{
@@ -267,14 +267,14 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static void n_TouchLastSurveyed_ZLjava_lang_Integer_ (IntPtr jnienv, IntPtr native__this, bool responseSent, IntPtr native_resurvey_days)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// A null Java Integer arrives as a null managed wrapper, so resurvey_days may be null
 			// in overrides.
 			global::Java.Lang.Integer resurvey_days = global::Java.Lang.Object.GetObject<global::Java.Lang.Integer> (native_resurvey_days, JniHandleOwnership.DoNotTransfer);
 			__this.TouchLastSurveyed (responseSent, resurvey_days);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='touchLastSurveyed' and count(parameter)=2 and parameter[1][@type='boolean'] and parameter[2][@type='java.lang.Integer']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='touchLastSurveyed' and count(parameter)=2 and parameter[1][@type='boolean'] and parameter[2][@type='java.lang.Integer']]"
 		[Register ("touchLastSurveyed", "(ZLjava/lang/Integer;)V", "GetTouchLastSurveyed_ZLjava_lang_Integer_Handler")]
 		public virtual unsafe void TouchLastSurveyed (bool responseSent, global::Java.Lang.Integer resurvey_days)
 		{
@@ -298,11 +298,11 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static bool n_WasRecentlySurveyed (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.PreferencesUtils __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.PreferencesUtils> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.WasRecentlySurveyed ();
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='wasRecentlySurveyed' and count(parameter)=0]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='PreferencesUtils']/method[@name='wasRecentlySurveyed' and count(parameter)=0]"
 		[Register ("wasRecentlySurveyed", "()Z", "GetWasRecentlySurveyedHandler")]
 		public virtual unsafe bool WasRecentlySurveyed ()
 		{

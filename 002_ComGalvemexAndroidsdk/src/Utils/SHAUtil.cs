@@ -1,7 +1,7 @@
 using System;
 
 using Android.Runtime;
-using Com.Galvemex.Androidsdk.Utils;
+using Com.Wootric.Androidsdk.Utils;
 using Java.IO;
 using Java.Lang;
 using Java.Net;
@@ -10,16 +10,16 @@ using Java.Util;
 using Javax.Crypto;
 using Javax.Crypto.Spec;
 
-namespace Com.Galvemex.Androidsdk.Utils
+namespace Com.Wootric.Androidsdk.Utils
 {
-	// Metadata.xml XPath class reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SHAUtil']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/utils/SHAUtil", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SHAUtil']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/utils/SHAUtil", DoNotGenerateAcw=true)]
 	public sealed partial class SHAUtil : global::Java.Lang.Object {
 		/// <summary>
 		/// Sealed with an internal wrapping constructor: only the static methods below are usable
 		/// from managed code.
 		/// </summary>
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/galvemex/androidsdk/utils/SHAUtil", typeof (global::Com.Galvemex.Androidsdk.Utils.SHAUtil));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/wootric/androidsdk/utils/SHAUtil", typeof (global::Com.Wootric.Androidsdk.Utils.SHAUtil));
 
 		internal new static global::System.IntPtr class_ref {
 			get {
@@ -41,7 +41,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		internal SHAUtil (global::System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SHAUtil']/method[@name='buildUniqueLink' and count(parameter)=4 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='long'] and parameter[4][@type='java.lang.String']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SHAUtil']/method[@name='buildUniqueLink' and count(parameter)=4 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='long'] and parameter[4][@type='java.lang.String']]"
 		[Register ("buildUniqueLink", "(Ljava/lang/String;Ljava/lang/String;JLjava/lang/String;)Ljava/lang/String;", "")]
 		public static unsafe string BuildUniqueLink (string accountToken, string endUserEmail, long date, string randomString)
 		{
@@ -68,7 +68,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			}
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SHAUtil']/method[@name='randomString' and count(parameter)=0]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SHAUtil']/method[@name='randomString' and count(parameter)=0]"
 		[Register ("randomString", "()Ljava/lang/String;", "")]
 		public static unsafe string RandomString ()
 		{

@@ -7,19 +7,19 @@ using Android.Text;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Com.Galvemex.Androidsdk.Utils;
+using Com.Wootric.Androidsdk.Utils;
 using Java.Lang;
 
-namespace Com.Galvemex.Androidsdk.Utils
+namespace Com.Wootric.Androidsdk.Utils
 {
-	// Metadata.xml XPath class reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/utils/ScreenUtils", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/utils/ScreenUtils", DoNotGenerateAcw=true)]
 	public partial class ScreenUtils : global::Java.Lang.Object {
 		/// <summary>
 		/// Peer-member table for the Java ScreenUtils class; all static helpers here resolve
 		/// through it.
 		/// </summary>
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/galvemex/androidsdk/utils/ScreenUtils", typeof (global::Com.Galvemex.Androidsdk.Utils.ScreenUtils));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/wootric/androidsdk/utils/ScreenUtils", typeof (global::Com.Wootric.Androidsdk.Utils.ScreenUtils));
 
 		internal new static global::System.IntPtr class_ref {
 			get {
@@ -41,7 +41,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		protected ScreenUtils (global::System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-// Metadata.xml XPath constructor reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/constructor[@name='ScreenUtils' and count(parameter)=0]"
+// Metadata.xml XPath constructor reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/constructor[@name='ScreenUtils' and count(parameter)=0]"
 		[Register (".ctor", "()V", "")]
 		public unsafe ScreenUtils ()
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -55,7 +55,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			_members.InstanceMethods.FinishCreateInstance ("()V", this, null);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='dpToPx' and count(parameter)=1 and parameter[1][@type='int']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='dpToPx' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("dpToPx", "(I)F", "")]
 		public static unsafe float DpToPx (int dp)
 		{
@@ -66,7 +66,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			return _members.StaticMethods.InvokeSingleMethod ("dpToPx.(I)F", __args);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='fadeInView' and count(parameter)=1 and parameter[1][@type='android.view.View']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='fadeInView' and count(parameter)=1 and parameter[1][@type='android.view.View']]"
 		[Register ("fadeInView", "(Landroid/view/View;)V", "")]
 		public static unsafe void FadeInView (global::Android.Views.View view)
 		{
@@ -77,7 +77,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			_members.StaticMethods.InvokeVoidMethod ("fadeInView.(Landroid/view/View;)V", __args);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='getScreenHeight' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='getScreenHeight' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
 		[Register ("getScreenHeight", "(Landroid/content/Context;)I", "")]
 		public static unsafe int GetScreenHeight (global::Android.Content.Context c)
 		{
@@ -88,7 +88,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			return _members.StaticMethods.InvokeInt32Method ("getScreenHeight.(Landroid/content/Context;)I", __args);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='getScreenWidth' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='getScreenWidth' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
 		[Register ("getScreenWidth", "(Landroid/content/Context;)I", "")]
 		public static unsafe int GetScreenWidth (global::Android.Content.Context c)
 		{
@@ -97,7 +97,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			return _members.StaticMethods.InvokeInt32Method ("getScreenWidth.(Landroid/content/Context;)I", __args);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='pxToDp' and count(parameter)=1 and parameter[1][@type='float']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='pxToDp' and count(parameter)=1 and parameter[1][@type='float']]"
 		[Register ("pxToDp", "(F)F", "")]
 		public static unsafe float PxToDp (float px)
 		{
@@ -106,7 +106,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 			return _members.StaticMethods.InvokeSingleMethod ("pxToDp.(F)F", __args);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='setViewsVisibility' and count(parameter)=2 and parameter[1][@type='android.view.View[]'] and parameter[2][@type='boolean']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='ScreenUtils']/method[@name='setViewsVisibility' and count(parameter)=2 and parameter[1][@type='android.view.View[]'] and parameter[2][@type='boolean']]"
 		[Register ("setViewsVisibility", "([Landroid/view/View;Z)V", "")]
 		public static unsafe void SetViewsVisibility (global::Android.Views.View[] views, bool visible)
 		{

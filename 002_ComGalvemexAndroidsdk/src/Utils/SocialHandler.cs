@@ -2,19 +2,19 @@ using System;
 
 using Android.Content;
 using Android.Runtime;
-using Com.Galvemex.Androidsdk.Utils;
+using Com.Wootric.Androidsdk.Utils;
 using Java.Lang;
 
-namespace Com.Galvemex.Androidsdk.Utils
+namespace Com.Wootric.Androidsdk.Utils
 {
-	// Metadata.xml XPath class reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SocialHandler']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/utils/SocialHandler", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SocialHandler']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/utils/SocialHandler", DoNotGenerateAcw=true)]
 	public partial class SocialHandler : global::Java.Lang.Object {
 		/// <summary>
 		/// Peer-member table for the Java SocialHandler class; instance calls below are resolved by
 		/// name and signature.
 		/// </summary>
-		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/galvemex/androidsdk/utils/SocialHandler", typeof (global::Com.Galvemex.Androidsdk.Utils.SocialHandler));
+		static readonly global::Java.Interop.JniPeerMembers _members = new global::Android.Runtime.XAPeerMembers ("com/wootric/androidsdk/utils/SocialHandler", typeof (global::Com.Wootric.Androidsdk.Utils.SocialHandler));
 
 		internal new static global::System.IntPtr class_ref {
 			get {
@@ -40,7 +40,7 @@ namespace Com.Galvemex.Androidsdk.Utils
 		/// </summary>
 		protected SocialHandler (global::System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-// Metadata.xml XPath constructor reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SocialHandler']/constructor[@name='SocialHandler' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+// Metadata.xml XPath constructor reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SocialHandler']/constructor[@name='SocialHandler' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
 		[Register (".ctor", "(Landroid/content/Context;)V", "")]
 		public unsafe SocialHandler (global::Android.Content.Context mContext)
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -79,12 +79,12 @@ namespace Com.Galvemex.Androidsdk.Utils
 		/// </summary>
 		static void n_GoToFacebook_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_facebookUrl)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.SocialHandler __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.SocialHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.SocialHandler __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.SocialHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string facebookUrl = JNIEnv.GetString (native_facebookUrl, JniHandleOwnership.DoNotTransfer);
 			__this.GoToFacebook (facebookUrl);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SocialHandler']/method[@name='goToFacebook' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SocialHandler']/method[@name='goToFacebook' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("goToFacebook", "(Ljava/lang/String;)V", "GetGoToFacebook_Ljava_lang_String_Handler")]
 		public virtual unsafe void GoToFacebook (string facebookUrl)
 		{
@@ -111,13 +111,13 @@ namespace Com.Galvemex.Androidsdk.Utils
 		/// </summary>
 		static void n_GoToTwitter_Ljava_lang_String_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_twitterPage, IntPtr native_text)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.SocialHandler __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.SocialHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.SocialHandler __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.SocialHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string twitterPage = JNIEnv.GetString (native_twitterPage, JniHandleOwnership.DoNotTransfer);
 			string text = JNIEnv.GetString (native_text, JniHandleOwnership.DoNotTransfer);
 			__this.GoToTwitter (twitterPage, text);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SocialHandler']/method[@name='goToTwitter' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SocialHandler']/method[@name='goToTwitter' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String']]"
 		[Register ("goToTwitter", "(Ljava/lang/String;Ljava/lang/String;)V", "GetGoToTwitter_Ljava_lang_String_Ljava_lang_String_Handler")]
 		public virtual unsafe void GoToTwitter (string twitterPage, string text)
 		{
@@ -146,12 +146,12 @@ namespace Com.Galvemex.Androidsdk.Utils
 
 		static void n_ShareOnFacebook_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_facebookUrl)
 		{
-			global::Com.Galvemex.Androidsdk.Utils.SocialHandler __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Utils.SocialHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Utils.SocialHandler __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Utils.SocialHandler> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string facebookUrl = JNIEnv.GetString (native_facebookUrl, JniHandleOwnership.DoNotTransfer);
 			__this.ShareOnFacebook (facebookUrl);
 		}
 
-// Metadata.xml XPath method reference: path="//package[@name='com.galvemex.androidsdk.utils']/class[@name='SocialHandler']/method[@name='shareOnFacebook' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+// Metadata.xml XPath method reference: path="//package[@name='com.wootric.androidsdk.utils']/class[@name='SocialHandler']/method[@name='shareOnFacebook' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("shareOnFacebook", "(Ljava/lang/String;)V", "GetShareOnFacebook_Ljava_lang_String_Handler")]
 		public virtual unsafe void ShareOnFacebook (string facebookUrl)
 		{

@@ -6,7 +6,7 @@ using global::Android.Views;
 using global::Android.Widget;
 using global::Android.Util;
 using XamSvg;
-using Com.Galvemex.Androidsdk.Objects;
+using Com.Wootric.Androidsdk.Objects;
 using Org.Json;
 using AndroidX.Core.View;
 using AndroidX.DrawerLayout.Widget;

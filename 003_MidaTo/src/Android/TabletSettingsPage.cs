@@ -19,7 +19,7 @@ using System.Linq;
 using MidaTo.Android.Enums;
 using global::Android.Gms.Maps;
 using global::Android.Gms.Maps.Model;
-using Com.Galvemex.Androidsdk;
+using Com.Wootric.Androidsdk;
 
 namespace MidaTo.Android
 {

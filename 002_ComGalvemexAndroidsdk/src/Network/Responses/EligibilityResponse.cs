@@ -2,17 +2,17 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Network.Responses
+namespace Com.Wootric.Androidsdk.Network.Responses
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.network.responses']/class[@name='EligibilityResponse']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/network/responses/EligibilityResponse", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.network.responses']/class[@name='EligibilityResponse']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/network/responses/EligibilityResponse", DoNotGenerateAcw=true)]
 	public partial class EligibilityResponse : global::Java.Lang.Object
 	{
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/network/responses/EligibilityResponse", typeof (EligibilityResponse));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/network/responses/EligibilityResponse", typeof (EligibilityResponse));
 
 		protected override IntPtr ThresholdClass {
 			get { return _members.JniPeerType.PeerReference.Handle; }
@@ -35,11 +35,11 @@ namespace Com.Galvemex.Androidsdk.Network.Responses
 		{
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.network.responses']/class[@name='EligibilityResponse']/constructor[@name='EligibilityResponse' and count(parameter)=2 and parameter[1][@type='boolean'] and parameter[2][@type='com.galvemex.androidsdk.objects.Settings']]"
-		[Register (".ctor", "(ZLcom/galvemex/androidsdk/objects/Settings;)V", "")]
-		public unsafe EligibilityResponse (bool eligible, global::Com.Galvemex.Androidsdk.Objects.Settings settings) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.network.responses']/class[@name='EligibilityResponse']/constructor[@name='EligibilityResponse' and count(parameter)=2 and parameter[1][@type='boolean'] and parameter[2][@type='com.wootric.androidsdk.objects.Settings']]"
+		[Register (".ctor", "(ZLcom/wootric/androidsdk/objects/Settings;)V", "")]
+		public unsafe EligibilityResponse (bool eligible, global::Com.Wootric.Androidsdk.Objects.Settings settings) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
-			const string __id = "(ZLcom/galvemex/androidsdk/objects/Settings;)V";
+			const string __id = "(ZLcom/wootric/androidsdk/objects/Settings;)V";
 
 			// Skips Java allocation when the peer was already created from the Java side.
 			if (((global::Java.Lang.Object) this).Handle != IntPtr.Zero)
@@ -66,14 +66,14 @@ namespace Com.Galvemex.Androidsdk.Network.Responses
 
 		static bool n_IsEligible (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Responses.EligibilityResponse __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Responses.EligibilityResponse> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Responses.EligibilityResponse __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Responses.EligibilityResponse> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Lets Java calling isEligible reach a managed override of IsEligible.
 			return __this.IsEligible;
 		}
 #pragma warning restore 0169
 
 		public virtual unsafe bool IsEligible {
-			// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.responses']/class[@name='EligibilityResponse']/method[@name='isEligible' and count(parameter)=0]"
+			// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.responses']/class[@name='EligibilityResponse']/method[@name='isEligible' and count(parameter)=0]"
 			[Register ("isEligible", "()Z", "GetIsEligibleHandler")]
 			get {
 				return _members.InstanceMethods.InvokeVirtualBooleanMethod ("isEligible.()Z", this, null);
@@ -91,21 +91,21 @@ namespace Com.Galvemex.Androidsdk.Network.Responses
 
 		static IntPtr n_GetSettings (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Responses.EligibilityResponse __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Responses.EligibilityResponse> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Responses.EligibilityResponse __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Responses.EligibilityResponse> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The Settings peer becomes a new local reference for Java; a null value becomes a
 			// null reference.
 			return JNIEnv.ToLocalJniHandle (__this.Settings);
 		}
 #pragma warning restore 0169
 
-		public virtual unsafe global::Com.Galvemex.Androidsdk.Objects.Settings Settings {
-			// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.responses']/class[@name='EligibilityResponse']/method[@name='getSettings' and count(parameter)=0]"
-			[Register ("getSettings", "()Lcom/galvemex/androidsdk/objects/Settings;", "GetGetSettingsHandler")]
+		public virtual unsafe global::Com.Wootric.Androidsdk.Objects.Settings Settings {
+			// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.responses']/class[@name='EligibilityResponse']/method[@name='getSettings' and count(parameter)=0]"
+			[Register ("getSettings", "()Lcom/wootric/androidsdk/objects/Settings;", "GetGetSettingsHandler")]
 			get {
-				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("getSettings.()Lcom/galvemex/androidsdk/objects/Settings;", this, null);
+				var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod ("getSettings.()Lcom/wootric/androidsdk/objects/Settings;", this, null);
 				// Each read makes a Java call and a wrapper lookup, so keep the value if it is
 				// used again.
-				return global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.Settings> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.Settings> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			}
 		}
 	}

@@ -2,17 +2,17 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Network.Tasks
+namespace Com.Wootric.Androidsdk.Network.Tasks
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='CheckEligibilityTask']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/network/tasks/CheckEligibilityTask", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='CheckEligibilityTask']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/network/tasks/CheckEligibilityTask", DoNotGenerateAcw=true)]
 	public partial class CheckEligibilityTask : global::Java.Lang.Object
 	{
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/network/tasks/CheckEligibilityTask", typeof (CheckEligibilityTask));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/network/tasks/CheckEligibilityTask", typeof (CheckEligibilityTask));
 
 		protected override IntPtr ThresholdClass {
 			get { return _members.JniPeerType.PeerReference.Handle; }
@@ -35,8 +35,8 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		{
 		}
 
-		// Metadata.xml XPath interface reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/interface[@name='CheckEligibilityTask.Callback']"
-		[global::Android.Runtime.Register ("com/galvemex/androidsdk/network/tasks/CheckEligibilityTask$Callback", "", "")]
+		// Metadata.xml XPath interface reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/interface[@name='CheckEligibilityTask.Callback']"
+		[global::Android.Runtime.Register ("com/wootric/androidsdk/network/tasks/CheckEligibilityTask$Callback", "", "")]
 		public partial interface ICallback : global::Android.Runtime.IJavaObject, global::System.IDisposable, global::Java.Interop.IJavaPeerable {
 		}
 	}

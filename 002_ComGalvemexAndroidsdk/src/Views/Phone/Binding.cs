@@ -4,13 +4,13 @@ using Android.Runtime;
 using Java.Interop;
 using Java.Lang;
 
-namespace Com.Galvemex.Androidsdk.Views.Phone
+namespace Com.Wootric.Androidsdk.Views.Phone
 {
-    // Metadata.xml XPath interface reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/interface[@name='OnScoreChangedListener']"
-    [global::Android.Runtime.Register ("com/galvemex/androidsdk/views/phone/OnScoreChangedListener", DoNotGenerateAcw=true)]
+    // Metadata.xml XPath interface reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/interface[@name='OnScoreChangedListener']"
+    [global::Android.Runtime.Register ("com/wootric/androidsdk/views/phone/OnScoreChangedListener", DoNotGenerateAcw=true)]
     internal class IOnScoreChangedListenerInvoker : global::Java.Lang.Object, IOnScoreChangedListener {
         
-        static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/phone/OnScoreChangedListener", typeof (IOnScoreChangedListenerInvoker));
+        static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/phone/OnScoreChangedListener", typeof (IOnScoreChangedListenerInvoker));
         
         IntPtr class_ref;
         
@@ -47,7 +47,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
             // OnScoreChangedListener passes.
             if (!JNIEnv.IsInstanceOf (handle, java_class_ref))
                 throw new InvalidCastException (string.Format ("Unable to convert instance of type '{0}' to type '{1}'.",
-                        JNIEnv.GetClassNameFromInstance (handle), "com.galvemex.androidsdk.views.phone.OnScoreChangedListener"));
+                        JNIEnv.GetClassNameFromInstance (handle), "com.wootric.androidsdk.views.phone.OnScoreChangedListener"));
             return handle;
         }
         
@@ -99,7 +99,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         {
             // The JNI reference belongs to the Java caller, so DoNotTransfer leaves its lifetime
             // to the caller and only looks up or creates the managed peer.
-            global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnScoreChanged (p0, p1);
         }
         #pragma warning restore 0169
@@ -143,11 +143,11 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         }
     }
     
-    [global::Android.Runtime.Register ("mono/com/galvemex/androidsdk/views/phone/OnScoreChangedListenerImplementor")]
+    [global::Android.Runtime.Register ("mono/com/wootric/androidsdk/views/phone/OnScoreChangedListenerImplementor")]
     sealed class IOnScoreChangedListenerImplementor : global::Java.Lang.Object, IOnScoreChangedListener {
         object sender;
         
-        public EventHandler<global::Com.Galvemex.Androidsdk.Views.Phone.ScoreChangedEventArgs> Handler;
+        public EventHandler<global::Com.Wootric.Androidsdk.Views.Phone.ScoreChangedEventArgs> Handler;
         
         /// <summary>
         /// The sender is kept and given to every handler as the event source, so handlers see the
@@ -155,7 +155,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         /// </summary>
         public IOnScoreChangedListenerImplementor (object sender)
             : base (
-                global::Android.Runtime.JNIEnv.StartCreateInstance ("mono/com/galvemex/androidsdk/views/phone/OnScoreChangedListenerImplementor", "()V"),
+                global::Android.Runtime.JNIEnv.StartCreateInstance ("mono/com/wootric/androidsdk/views/phone/OnScoreChangedListenerImplementor", "()V"),
                 JniHandleOwnership.TransferLocalRef)
         {
             // The Java constructor runs only after the managed peer is attached to the handle, so
@@ -171,7 +171,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
             var __h = Handler;
             // With no handler attached, score changes are dropped silently.
             if (__h != null)
-                __h (sender, new global::Com.Galvemex.Androidsdk.Views.Phone.ScoreChangedEventArgs (p0, p1));
+                __h (sender, new global::Com.Wootric.Androidsdk.Views.Phone.ScoreChangedEventArgs (p0, p1));
         }
 
         /// <summary>
@@ -184,12 +184,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         }
     }
 }
-namespace Com.Galvemex.Androidsdk.Views.Tablet
+namespace Com.Wootric.Androidsdk.Views.Tablet
 {
-    // Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']"
-    [global::Android.Runtime.Register ("com/galvemex/androidsdk/views/tablet/SurveyLayoutTablet", DoNotGenerateAcw=true)]
-    public class SurveyLayoutTablet : global::Android.Widget.LinearLayout, global::Com.Galvemex.Androidsdk.Views.ISurveyLayout, IThankYouLayoutListener, ScoreView.IOnScoreClickListener {
-        static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/tablet/SurveyLayoutTablet", typeof (SurveyLayoutTablet));
+    // Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']"
+    [global::Android.Runtime.Register ("com/wootric/androidsdk/views/tablet/SurveyLayoutTablet", DoNotGenerateAcw=true)]
+    public class SurveyLayoutTablet : global::Android.Widget.LinearLayout, global::Com.Wootric.Androidsdk.Views.ISurveyLayout, IThankYouLayoutListener, ScoreView.IOnScoreClickListener {
+        static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/tablet/SurveyLayoutTablet", typeof (SurveyLayoutTablet));
         
         internal static new IntPtr class_ref {
             get {
@@ -219,7 +219,7 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         /// </summary>
         protected SurveyLayoutTablet (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
         
-        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/constructor[@name='SurveyLayoutTablet' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/constructor[@name='SurveyLayoutTablet' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
         [global::Android.Runtime.Register (".ctor", "(Landroid/content/Context;)V", "")]
         public unsafe SurveyLayoutTablet (global::Android.Content.Context context) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
@@ -244,7 +244,7 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
             _members.InstanceMethods.FinishCreateInstance (__id, this, __args);
         }
         
-        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/constructor[@name='SurveyLayoutTablet' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet']]"
+        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/constructor[@name='SurveyLayoutTablet' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet']]"
         [global::Android.Runtime.Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;)V", "")]
         public unsafe SurveyLayoutTablet (global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
@@ -263,7 +263,7 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
             _members.InstanceMethods.FinishCreateInstance (__id, this, __args);
         }
         
-        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/constructor[@name='SurveyLayoutTablet' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
+        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/constructor[@name='SurveyLayoutTablet' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
         [global::Android.Runtime.Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;I)V", "")]
         public unsafe SurveyLayoutTablet (global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs, int defStyleAttr) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
@@ -297,14 +297,14 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static IntPtr n_GetEmail (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // The returned string is a new local reference owned by the JVM caller after return; a
             // null Email becomes a null Java string.
             return JNIEnv.NewString (__this.Email);
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='getEmail' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='getEmail' and count(parameter)=0]"
         public virtual unsafe string Email {
             // The third argument names the connector method that lets a .NET override of Email be
             // called from Java.
@@ -333,12 +333,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static IntPtr n_GetFeedback (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.NewString (__this.Feedback);
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='getFeedback' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='getFeedback' and count(parameter)=0]"
         public virtual unsafe string Feedback {
             [global::Android.Runtime.Register ("getFeedback", "()Ljava/lang/String;", "GetGetFeedbackHandler")]
             get {
@@ -364,13 +364,13 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static int n_GetSelectedScore (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // The int goes back to Java as is, with no range check.
             return __this.SelectedScore;
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='getSelectedScore' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='getSelectedScore' and count(parameter)=0]"
         public virtual unsafe int SelectedScore {
             [global::Android.Runtime.Register ("getSelectedScore", "()I", "GetGetSelectedScoreHandler")]
             get {
@@ -385,32 +385,32 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
             }
         }
         
-        static Delegate cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
+        static Delegate cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
         #pragma warning disable 0169
-        static Delegate GetInitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_Handler ()
+        static Delegate GetInitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_Handler ()
         {
-            if (cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ == null)
-                cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_InitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_);
-            return cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
+            if (cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ == null)
+                cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_InitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_);
+            return cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
         }
         
-        static void n_InitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_settings, IntPtr native_email)
+        static void n_InitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_settings, IntPtr native_email)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // Both arguments belong to the Java caller, so neither is taken over; a null settings
             // reference gives null.
-            global::Com.Galvemex.Androidsdk.Objects.Settings settings = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.Settings> (native_settings, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Objects.Settings settings = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.Settings> (native_settings, JniHandleOwnership.DoNotTransfer);
             // A null Java email becomes a null .NET string.
             string email = JNIEnv.GetString (native_email, JniHandleOwnership.DoNotTransfer);
             __this.InitWithSettings (settings, email);
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='initWithSettings' and count(parameter)=2 and parameter[1][@type='com.galvemex.androidsdk.objects.Settings'] and parameter[2][@type='java.lang.String']]"
-        [global::Android.Runtime.Register ("initWithSettings", "(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;)V", "GetInitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_Handler")]
-        public virtual unsafe void InitWithSettings (global::Com.Galvemex.Androidsdk.Objects.Settings settings, string email)
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='initWithSettings' and count(parameter)=2 and parameter[1][@type='com.wootric.androidsdk.objects.Settings'] and parameter[2][@type='java.lang.String']]"
+        [global::Android.Runtime.Register ("initWithSettings", "(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;)V", "GetInitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_Handler")]
+        public virtual unsafe void InitWithSettings (global::Com.Wootric.Androidsdk.Objects.Settings settings, string email)
         {
-            const string __id = "initWithSettings.(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;)V";
+            const string __id = "initWithSettings.(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;)V";
             // The email is turned into a Java string before the try, so the finally block always
             // has the reference it must free.
             IntPtr native_email = JNIEnv.NewString (email);
@@ -441,12 +441,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         {
             // Every n_ callback below follows this shape: find the managed peer without taking the
             // reference, then call the virtual member so a .NET override runs.
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnDismissClick ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onDismissClick' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onDismissClick' and count(parameter)=0]"
         [global::Android.Runtime.Register ("onDismissClick", "()V", "GetOnDismissClickHandler")]
         public virtual unsafe void OnDismissClick ()
         {
@@ -470,12 +470,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static void n_OnFacebookBtnClick (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnFacebookBtnClick ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onFacebookBtnClick' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onFacebookBtnClick' and count(parameter)=0]"
         [global::Android.Runtime.Register ("onFacebookBtnClick", "()V", "GetOnFacebookBtnClickHandler")]
         public virtual unsafe void OnFacebookBtnClick ()
         {
@@ -497,12 +497,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static void n_OnFacebookLikeBtnClick (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnFacebookLikeBtnClick ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onFacebookLikeBtnClick' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onFacebookLikeBtnClick' and count(parameter)=0]"
         [global::Android.Runtime.Register ("onFacebookLikeBtnClick", "()V", "GetOnFacebookLikeBtnClickHandler")]
         public virtual unsafe void OnFacebookLikeBtnClick ()
         {
@@ -527,12 +527,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         /// </summary>
         static void n_OnScoreClick_I (IntPtr jnienv, IntPtr native__this, int scoreValue)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnScoreClick (scoreValue);
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onScoreClick' and count(parameter)=1 and parameter[1][@type='int']]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onScoreClick' and count(parameter)=1 and parameter[1][@type='int']]"
         [global::Android.Runtime.Register ("onScoreClick", "(I)V", "GetOnScoreClick_IHandler")]
         public virtual unsafe void OnScoreClick (int scoreValue)
         {
@@ -557,12 +557,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static void n_OnShouldShowSimpleDialog (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnShouldShowSimpleDialog ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onShouldShowSimpleDialog' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onShouldShowSimpleDialog' and count(parameter)=0]"
         [global::Android.Runtime.Register ("onShouldShowSimpleDialog", "()V", "GetOnShouldShowSimpleDialogHandler")]
         public virtual unsafe void OnShouldShowSimpleDialog ()
         {
@@ -584,12 +584,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static void n_OnThankYouActionClick (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnThankYouActionClick ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onThankYouActionClick' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onThankYouActionClick' and count(parameter)=0]"
         [global::Android.Runtime.Register ("onThankYouActionClick", "()V", "GetOnThankYouActionClickHandler")]
         public virtual unsafe void OnThankYouActionClick ()
         {
@@ -611,12 +611,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static void n_OnTwitterBtnClick (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.OnTwitterBtnClick ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onTwitterBtnClick' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='onTwitterBtnClick' and count(parameter)=0]"
         [global::Android.Runtime.Register ("onTwitterBtnClick", "()V", "GetOnTwitterBtnClickHandler")]
         public virtual unsafe void OnTwitterBtnClick ()
         {
@@ -627,30 +627,30 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
             }
         }
         
-        static Delegate cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
+        static Delegate cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
         #pragma warning disable 0169
-        static Delegate GetSetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_Handler ()
+        static Delegate GetSetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_Handler ()
         {
-            if (cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ == null)
-                cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_);
-            return cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
+            if (cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ == null)
+                cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_);
+            return cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
         }
         
-        static void n_SetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyLayoutListener)
+        static void n_SetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyLayoutListener)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             // The listener belongs to the Java caller; a null reference gives null, which is
             // passed through.
-            global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener surveyLayoutListener = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (native_surveyLayoutListener, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener surveyLayoutListener = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (native_surveyLayoutListener, JniHandleOwnership.DoNotTransfer);
             __this.SetSurveyLayoutListener (surveyLayoutListener);
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='setSurveyLayoutListener' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.views.SurveyLayoutListener']]"
-        [global::Android.Runtime.Register ("setSurveyLayoutListener", "(Lcom/galvemex/androidsdk/views/SurveyLayoutListener;)V", "GetSetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_Handler")]
-        public virtual unsafe void SetSurveyLayoutListener (global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener surveyLayoutListener)
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='setSurveyLayoutListener' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.views.SurveyLayoutListener']]"
+        [global::Android.Runtime.Register ("setSurveyLayoutListener", "(Lcom/wootric/androidsdk/views/SurveyLayoutListener;)V", "GetSetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_Handler")]
+        public virtual unsafe void SetSurveyLayoutListener (global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener surveyLayoutListener)
         {
-            const string __id = "setSurveyLayoutListener.(Lcom/galvemex/androidsdk/views/SurveyLayoutListener;)V";
+            const string __id = "setSurveyLayoutListener.(Lcom/wootric/androidsdk/views/SurveyLayoutListener;)V";
             try {
                 JniArgumentValue* __args = stackalloc JniArgumentValue [1];
                 // A null listener is sent to Java as a null reference rather than rejected here;
@@ -673,12 +673,12 @@ namespace Com.Galvemex.Androidsdk.Views.Tablet
         
         static void n_ShowThankYouLayout (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Tablet.SurveyLayoutTablet> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.ShowThankYouLayout ();
         }
 #pragma warning restore 0169
         
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='showThankYouLayout' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.tablet']/class[@name='SurveyLayoutTablet']/method[@name='showThankYouLayout' and count(parameter)=0]"
         [global::Android.Runtime.Register ("showThankYouLayout", "()V", "GetShowThankYouLayoutHandler")]
         public virtual unsafe void ShowThankYouLayout ()
         {

@@ -3,10 +3,10 @@ using System.Text;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Views.Phone
+namespace Com.Wootric.Androidsdk.Views.Phone
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouLayout']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/views/phone/ThankYouLayout", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouLayout']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/views/phone/ThankYouLayout", DoNotGenerateAcw=true)]
 	public partial class ThankYouLayout : global::Android.Widget.RelativeLayout {
 
 
@@ -14,19 +14,19 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// One peer-members table per Java class, shared by all instances; every JNI call in this
 		/// class resolves its method IDs through it.
 		/// </summary>
-		static readonly JniPeerMembers _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout = new XAPeerMembers ("com/galvemex/androidsdk/views/phone/ThankYouLayout", typeof (ThankYouLayout));
+		static readonly JniPeerMembers _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout = new XAPeerMembers ("com/wootric/androidsdk/views/phone/ThankYouLayout", typeof (ThankYouLayout));
 		/// <summary>
 		/// Hides the base class_ref so lookups made against this type resolve the ThankYouLayout
 		/// Java class rather than RelativeLayout.
 		/// </summary>
 		internal static new IntPtr class_ref {
 			get {
-				return _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.JniPeerType.PeerReference.Handle;
+				return _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.JniPeerType.PeerReference.Handle;
 			}
 		}
 
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
-			get { return _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout; }
+			get { return _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout; }
 		}
 
 		/// <summary>
@@ -35,11 +35,11 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// dispatch.
 		/// </summary>
 		protected override IntPtr ThresholdClass {
-			get { return _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.JniPeerType.PeerReference.Handle; }
+			get { return _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.JniPeerType.PeerReference.Handle; }
 		}
 
 		protected override global::System.Type ThresholdType {
-			get { return _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.ManagedPeerType; }
+			get { return _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.ManagedPeerType; }
 		}
 
 		/// <summary>
@@ -48,7 +48,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// </summary>
 		protected ThankYouLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouLayout']/constructor[@name='ThankYouLayout' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouLayout']/constructor[@name='ThankYouLayout' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
 		[global::Android.Runtime.Register (".ctor", "(Landroid/content/Context;)V", "")]
 		public unsafe ThankYouLayout (global::Android.Content.Context context) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
@@ -63,17 +63,17 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
 				// StartCreateInstance receives GetType() so a C# subclass gets its own generated
 				// Java type rather than a plain ThankYouLayout.
-				var __r = _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;)V", GetType (), __args);
+				var __r = _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;)V", GetType (), __args);
 				// The handle must be set before FinishCreateInstance runs the Java constructor,
 				// because that constructor may call back into overridden managed methods that need
 				// this peer.
 				SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
-				_members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;)V", this, __args);
+				_members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;)V", this, __args);
 			} finally {
 			}
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouLayout']/constructor[@name='ThankYouLayout' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and (parameter[2][@type='android.util.AttributeSet'] or parameter[2][@type='com.android.internal.view.menu.MenuItemImpl'])]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouLayout']/constructor[@name='ThankYouLayout' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and (parameter[2][@type='android.util.AttributeSet'] or parameter[2][@type='com.android.internal.view.menu.MenuItemImpl'])]"
 		[global::Android.Runtime.Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;)V", "")]
 		public unsafe ThankYouLayout (global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
@@ -87,14 +87,14 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((global::Java.Lang.Object) context).Handle);
 				// A null attribute set is passed as a null Java reference.
 				__args [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((global::Java.Lang.Object) attrs).Handle);
-				var __r = _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", GetType (), __args);
+				var __r = _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", GetType (), __args);
 				SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
-				_members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", this, __args);
+				_members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", this, __args);
 			} finally {
 			}
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouLayout']/constructor[@name='ThankYouLayout' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouLayout']/constructor[@name='ThankYouLayout' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
 		[global::Android.Runtime.Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;I)V", "")]
 		public unsafe ThankYouLayout (global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs, int defStyleAttr) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
@@ -108,9 +108,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 				__args [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((global::Java.Lang.Object) attrs).Handle);
 				// defStyleAttr is passed through unchanged as a Java int.
 				__args [2] = new JniArgumentValue (defStyleAttr);
-				var __r = _members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", GetType (), __args);
+				var __r = _members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", GetType (), __args);
 				SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
-				_members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", this, __args);
+				_members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", this, __args);
 			} finally {
 			}
 		}
@@ -119,36 +119,36 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// The marshalling delegate is cached so it is created once and never collected while Java
 		/// still holds it.
 		/// </summary>
-		static Delegate cb_initValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_;
+		static Delegate cb_initValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_;
 #pragma warning disable 0169
 		/// <summary>
 		/// Named in the Register attribute of InitValues; the runtime calls it when a C# subclass
 		/// overrides InitValues and registers the native method.
 		/// </summary>
-		static Delegate GetInitValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_Handler ()
+		static Delegate GetInitValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_Handler ()
 		{
-			if (cb_initValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_ == null)
-				cb_initValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLLIL_V) n_InitValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_);
-			return cb_initValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_;
+			if (cb_initValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_ == null)
+				cb_initValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLLIL_V) n_InitValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_);
+			return cb_initValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_;
 		}
 
 		/// <summary>
 		/// Entry point for Java calling initValues on a managed subclass. Every reference is
 		/// borrowed (DoNotTransfer), so none is deleted here.
 		/// </summary>
-		static void n_InitValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_settings, IntPtr native_email, int score, IntPtr native_feedback)
+		static void n_InitValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_settings, IntPtr native_email, int score, IntPtr native_feedback)
 		{
-			global::Com.Galvemex.Androidsdk.Views.Phone.ThankYouLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.ThankYouLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::Com.Galvemex.Androidsdk.Objects.Settings settings = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.Settings> (native_settings, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.Phone.ThankYouLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.ThankYouLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Objects.Settings settings = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.Settings> (native_settings, JniHandleOwnership.DoNotTransfer);
 			string email = JNIEnv.GetString (native_email, JniHandleOwnership.DoNotTransfer);
 			string feedback = JNIEnv.GetString (native_feedback, JniHandleOwnership.DoNotTransfer);
 			__this.InitValues (settings, email, score, feedback);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouLayout']/method[@name='initValues' and count(parameter)=4 and parameter[1][@type='com.galvemex.androidsdk.objects.Settings'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='int'] and parameter[4][@type='java.lang.String']]"
-		[Register ("initValues", "(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;ILjava/lang/String;)V", "GetInitValues_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_Handler")]
-		public virtual unsafe void InitValues (global::Com.Galvemex.Androidsdk.Objects.Settings settings, string email, int score, string feedback)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouLayout']/method[@name='initValues' and count(parameter)=4 and parameter[1][@type='com.wootric.androidsdk.objects.Settings'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='int'] and parameter[4][@type='java.lang.String']]"
+		[Register ("initValues", "(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;ILjava/lang/String;)V", "GetInitValues_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ILjava_lang_String_Handler")]
+		public virtual unsafe void InitValues (global::Com.Wootric.Androidsdk.Objects.Settings settings, string email, int score, string feedback)
 		{
 			// Both strings become new local refs that must be released in the finally block; a
 			// null string gives a null reference.
@@ -161,7 +161,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 				// score crosses as a plain Java int with no range check on this side.
 				__args [2] = new JniArgumentValue (score);
 				__args [3] = new JniArgumentValue (native_feedback);
-				_members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.InvokeVirtualVoidMethod ("initValues.(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;ILjava/lang/String;)V", this, __args);
+				_members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.InvokeVirtualVoidMethod ("initValues.(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;ILjava/lang/String;)V", this, __args);
 			} finally {
 				// Release the local refs even if the Java call throws, so repeated calls cannot
 				// exhaust the local reference table.
@@ -170,22 +170,22 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 			}
 		}
 
-		static Delegate cb_setThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_;
+		static Delegate cb_setThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_;
 #pragma warning disable 0169
-		static Delegate GetSetThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_Handler ()
+		static Delegate GetSetThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_Handler ()
 		{
-			if (cb_setThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_ == null)
-				cb_setThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_);
-			return cb_setThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_;
+			if (cb_setThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_ == null)
+				cb_setThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_);
+			return cb_setThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_;
 		}
 
 		/// <summary>
 		/// Java-to-managed path for setThankYouLayoutListener, used when a subclass overrides it.
 		/// </summary>
-		static void n_SetThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_thankYouLayoutListener)
+		static void n_SetThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_thankYouLayoutListener)
 		{
-			global::Com.Galvemex.Androidsdk.Views.Phone.ThankYouLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.ThankYouLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener thankYouLayoutListener = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (native_thankYouLayoutListener, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.Phone.ThankYouLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.ThankYouLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener thankYouLayoutListener = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (native_thankYouLayoutListener, JniHandleOwnership.DoNotTransfer);
 			__this.SetThankYouLayoutListener (thankYouLayoutListener);
 		}
 #pragma warning restore 0169
@@ -196,9 +196,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// </summary>
 		WeakReference weak_implementor_SetThankYouLayoutListener;
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouLayout']/method[@name='setThankYouLayoutListener' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.views.ThankYouLayoutListener']]"
-		[Register ("setThankYouLayoutListener", "(Lcom/galvemex/androidsdk/views/ThankYouLayoutListener;)V", "GetSetThankYouLayoutListener_Lcom_galvemex_androidsdk_views_ThankYouLayoutListener_Handler")]
-		public virtual unsafe void SetThankYouLayoutListener (global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener thankYouLayoutListener)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouLayout']/method[@name='setThankYouLayoutListener' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.views.ThankYouLayoutListener']]"
+		[Register ("setThankYouLayoutListener", "(Lcom/wootric/androidsdk/views/ThankYouLayoutListener;)V", "GetSetThankYouLayoutListener_Lcom_wootric_androidsdk_views_ThankYouLayoutListener_Handler")]
+		public virtual unsafe void SetThankYouLayoutListener (global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener thankYouLayoutListener)
 		{
 			// There is no string to free, so the finally block is empty.
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
@@ -206,7 +206,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 			// no handlers are left.
 			__args [0] = new JniArgumentValue ((thankYouLayoutListener == null) ? IntPtr.Zero : ((global::Java.Lang.Object) thankYouLayoutListener).Handle);
 			try {
-				_members_Lcom_galvemex_androidsdk_views_phone_ThankYouLayout.InstanceMethods.InvokeVirtualVoidMethod ("setThankYouLayoutListener.(Lcom/galvemex/androidsdk/views/ThankYouLayoutListener;)V", this, __args);
+				_members_Lcom_wootric_androidsdk_views_phone_ThankYouLayout.InstanceMethods.InvokeVirtualVoidMethod ("setThankYouLayoutListener.(Lcom/wootric/androidsdk/views/ThankYouLayoutListener;)V", this, __args);
 			} finally {
 			}
 		}
@@ -214,9 +214,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// <summary>
 		/// Factory used by EventHelper when the first handler is added to any of the events.
 		/// </summary>
-		global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor __CreateIThankYouLayoutListenerImplementor ()
+		global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor __CreateIThankYouLayoutListenerImplementor ()
 		{
-			return new global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor (this);
+			return new global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor (this);
 		}
 
 		/// <summary>
@@ -225,7 +225,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// </summary>
 		public event EventHandler DismissClick {
 			add {
-				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
 						__CreateIThankYouLayoutListenerImplementor,
 						SetThankYouLayoutListener, 
@@ -234,9 +234,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 			// When __IsEmpty reports that no handler remains on any event, the Java listener is
 			// cleared with null.
 			remove {
-				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
-						global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
+						global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
 						(v) => SetThankYouLayoutListener (null),
 						(__h) => __h.OnDismissClickHandler -= value);
 			}
@@ -248,16 +248,16 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// </summary>
 		public event EventHandler FacebookBtnClick {
 			add {
-				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
 						__CreateIThankYouLayoutListenerImplementor,
 						SetThankYouLayoutListener, 
 						(__h) => __h.OnFacebookBtnClickHandler += value);
 			}
 			remove {
-				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
-						global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
+						global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
 						(v) => SetThankYouLayoutListener (null),
 						(__h) => __h.OnFacebookBtnClickHandler -= value);
 			}
@@ -265,16 +265,16 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
 		public event EventHandler FacebookLikeBtnClick {
 			add {
-				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
 						__CreateIThankYouLayoutListenerImplementor,
 						SetThankYouLayoutListener, 
 						(__h) => __h.OnFacebookLikeBtnClickHandler += value);
 			}
 			remove {
-				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
-						global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
+						global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
 						(v) => SetThankYouLayoutListener (null),
 						(__h) => __h.OnFacebookLikeBtnClickHandler -= value);
 			}
@@ -285,16 +285,16 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 		/// </summary>
 		public event EventHandler ShouldShowSimpleDialog {
 			add {
-				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
 						__CreateIThankYouLayoutListenerImplementor,
 						SetThankYouLayoutListener, 
 						(__h) => __h.OnShouldShowSimpleDialogHandler += value);
 			}
 			remove {
-				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
-						global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
+						global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
 						(v) => SetThankYouLayoutListener (null),
 						(__h) => __h.OnShouldShowSimpleDialogHandler -= value);
 			}
@@ -302,16 +302,16 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
 		public event EventHandler ThankYouActionClick {
 			add {
-				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
 						__CreateIThankYouLayoutListenerImplementor,
 						SetThankYouLayoutListener, 
 						(__h) => __h.OnThankYouActionClickHandler += value);
 			}
 			remove {
-				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
-						global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
+						global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
 						(v) => SetThankYouLayoutListener (null),
 						(__h) => __h.OnThankYouActionClickHandler -= value);
 			}
@@ -319,16 +319,16 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
 		public event EventHandler TwitterBtnClick {
 			add {
-				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
 						__CreateIThankYouLayoutListenerImplementor,
 						SetThankYouLayoutListener, 
 						(__h) => __h.OnTwitterBtnClickHandler += value);
 			}
 			remove {
-				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
+				global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor>(
 						ref weak_implementor_SetThankYouLayoutListener, 
-						global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
+						global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListenerImplementor.__IsEmpty,
 						(v) => SetThankYouLayoutListener (null),
 						(__h) => __h.OnTwitterBtnClickHandler -= value);
 			}

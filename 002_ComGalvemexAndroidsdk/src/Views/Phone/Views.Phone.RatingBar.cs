@@ -3,16 +3,16 @@ using System.Text;
 using Android.Runtime;
 using Android.Views;
 using Java.Interop;
-using Com.Galvemex.Androidsdk.Views.Phone;
+using Com.Wootric.Androidsdk.Views.Phone;
 
-namespace Com.Galvemex.Androidsdk.Views.Phone
+namespace Com.Wootric.Androidsdk.Views.Phone
 {
-    // Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']"
-    [global::Android.Runtime.Register("com/galvemex/androidsdk/views/phone/RatingBar", DoNotGenerateAcw=true)]
+    // Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']"
+    [global::Android.Runtime.Register("com/wootric/androidsdk/views/phone/RatingBar", DoNotGenerateAcw=true)]
     public class RatingBar : global::Android.Views.View, global::Android.Views.View.IOnTouchListener
     {
 
-        // Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/field[@name='SCORE_NOT_SET']"
+        // Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/field[@name='SCORE_NOT_SET']"
         [Register("SCORE_NOT_SET")]
         public const int ScoreNotSet = -1;
 
@@ -38,9 +38,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         {
         }
 
-        static readonly JniPeerMembers _members =  new XAPeerMembers ("com/galvemex/androidsdk/views/phone/RatingBar", typeof (RatingBar));
+        static readonly JniPeerMembers _members =  new XAPeerMembers ("com/wootric/androidsdk/views/phone/RatingBar", typeof (RatingBar));
 
-        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/constructor[@name='RatingBar' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/constructor[@name='RatingBar' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
         [Register (".ctor", "(Landroid/content/Context;)V", "")]
         public unsafe RatingBar (global::Android.Content.Context context)
             : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -56,7 +56,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         }
 
 
-        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/constructor[@name='RatingBar' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet']]"
+        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/constructor[@name='RatingBar' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet']]"
         [Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;)V", "")]
         public unsafe RatingBar (global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs)
             : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -73,7 +73,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         }
 
 
-        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/constructor[@name='RatingBar' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
+        // Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/constructor[@name='RatingBar' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
         [Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;I)V", "")]
         public unsafe RatingBar (global::Android.Content.Context context, global::Android.Util.IAttributeSet attrs, int defStyleAttr)
             : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -101,12 +101,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
         static bool n_IsScoreSelected (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return __this.IsScoreSelected;
         }
 #pragma warning restore 0169
 
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='isScoreSelected' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='isScoreSelected' and count(parameter)=0]"
         public virtual unsafe bool IsScoreSelected {
             [Register ("isScoreSelected", "()Z", "GetIsScoreSelectedHandler")]
             get {
@@ -125,7 +125,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
         static int n_GetSelectedScore (IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return __this.SelectedScore;
         }
 #pragma warning restore 0169
@@ -141,19 +141,19 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
         private static void n_SetSelectedScore_I (IntPtr jnienv, IntPtr native__this, int selectedScore)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SelectedScore = selectedScore;
         }
 #pragma warning restore 0169
 
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='getSelectedScore' and count(parameter)=0]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='getSelectedScore' and count(parameter)=0]"
         public virtual unsafe int SelectedScore {
             [Register ("getSelectedScore", "()I", "GetGetSelectedScoreHandler")]
             get {
                 return _members.InstanceMethods.InvokeVirtualInt32Method ("getSelectedScore.()I", this, null);
             }
 
-            // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='setSelectedScore' and count(parameter)=1 and parameter[1][@type='int']]"
+            // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='setSelectedScore' and count(parameter)=1 and parameter[1][@type='int']]"
             [Register ("setSelectedScore", "(I)V", "GetSetSelectedScore_IHandler")]
             set {
                 var __args = stackalloc JniArgumentValue [1];
@@ -173,7 +173,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
         static bool n_OnTouch_Landroid_view_View_Landroid_view_MotionEvent_ (IntPtr jnienv, IntPtr native__this, IntPtr native_v, IntPtr native_e)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             global::Android.Views.View v = global::Java.Lang.Object.GetObject<global::Android.Views.View> (native_v, JniHandleOwnership.DoNotTransfer);
             global::Android.Views.MotionEvent e = global::Java.Lang.Object.GetObject<global::Android.Views.MotionEvent> (native_e, JniHandleOwnership.DoNotTransfer);
             bool __ret = __this.OnTouch (v, e);
@@ -181,7 +181,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         }
 #pragma warning restore 0169
 
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='onTouch' and count(parameter)=2 and parameter[1][@type='android.view.View'] and parameter[2][@type='android.view.MotionEvent']]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='onTouch' and count(parameter)=2 and parameter[1][@type='android.view.View'] and parameter[2][@type='android.view.MotionEvent']]"
         [Register ("onTouch", "(Landroid/view/View;Landroid/view/MotionEvent;)Z", "GetOnTouch_Landroid_view_View_Landroid_view_MotionEvent_Handler")]
         public virtual unsafe bool OnTouch (global::Android.Views.View v, global::Android.Views.MotionEvent e)
         {
@@ -194,31 +194,31 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
         }
         WeakReference weak_implementor_SetOnScoreChangedListener;
 
-        global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor __CreateIOnScoreChangedListenerImplementor ()
+        global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor __CreateIOnScoreChangedListenerImplementor ()
         {
-            return new global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor (this);
+            return new global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor (this);
         }
 
-        static Delegate cb_setOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_;
+        static Delegate cb_setOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_;
 
-        private static Delegate GetSetOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_Handler()
+        private static Delegate GetSetOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_Handler()
         {
-            if (cb_setOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_ == null)
-                cb_setOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_ = JNINativeWrapper.CreateDelegate((_JniMarshal_PPL_V)n_SetOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_);
-            return cb_setOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_;
+            if (cb_setOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_ == null)
+                cb_setOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_ = JNINativeWrapper.CreateDelegate((_JniMarshal_PPL_V)n_SetOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_);
+            return cb_setOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_;
         }
 
-        private static void n_SetOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_(IntPtr jnienv, IntPtr native__this, IntPtr native_onScoreChangedListener)
+        private static void n_SetOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_(IntPtr jnienv, IntPtr native__this, IntPtr native_onScoreChangedListener)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-            global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener onScoreChangedListener = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener>(native_onScoreChangedListener, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener onScoreChangedListener = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener>(native_onScoreChangedListener, JniHandleOwnership.DoNotTransfer);
             __this.SetOnScoreChangedListener(onScoreChangedListener);
         }
 
-        [global::Android.Runtime.Register("setOnScoreChangedListener", "(Lcom/galvemex/androidsdk/views/phone/OnScoreChangedListener;)V", "GetSetOnScoreChangedListener_Lcom_galvemex_androidsdk_views_phone_OnScoreChangedListener_Handler")]
-        public virtual unsafe void SetOnScoreChangedListener(global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener onScoreChangedListener)
+        [global::Android.Runtime.Register("setOnScoreChangedListener", "(Lcom/wootric/androidsdk/views/phone/OnScoreChangedListener;)V", "GetSetOnScoreChangedListener_Lcom_wootric_androidsdk_views_phone_OnScoreChangedListener_Handler")]
+        public virtual unsafe void SetOnScoreChangedListener(global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener onScoreChangedListener)
         {
-            const string __id = "setOnScoreChangedListener.(Lcom/galvemex/androidsdk/views/phone/OnScoreChangedListener;)V";
+            const string __id = "setOnScoreChangedListener.(Lcom/wootric/androidsdk/views/phone/OnScoreChangedListener;)V";
             var __args = stackalloc JniArgumentValue[1];
             __args[0] = new JniArgumentValue((onScoreChangedListener == null) ? IntPtr.Zero : ((global::Java.Lang.Object)onScoreChangedListener).Handle);
             _members.InstanceMethods.InvokeVirtualVoidMethod(__id, this, __args);
@@ -234,12 +234,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
         private static void n_SetScale_Ljava_lang_String_I (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyType, int surveyTypeScale)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             string surveyType = JNIEnv.GetString (native_surveyType, JniHandleOwnership.DoNotTransfer);
             __this.SetScale (surveyType, surveyTypeScale);
         }
 
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='setScale' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='int']]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='setScale' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='int']]"
         [Register ("setScale", "(Ljava/lang/String;I)V", "GetSetScale_Ljava_lang_String_IHandler")]
         public virtual unsafe void SetScale (string surveyType, int surveyTypeScale)
         {
@@ -266,12 +266,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
 
         static void n_SetSelectedColor_I (IntPtr jnienv, IntPtr native__this, int selectedColor)
         {
-            global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Wootric.Androidsdk.Views.Phone.RatingBar __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.Phone.RatingBar> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             __this.SetSelectedColor (selectedColor);
         }
 #pragma warning restore 0169
 
-        // Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='setSelectedColor' and count(parameter)=1 and parameter[1][@type='int']]"
+        // Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='RatingBar']/method[@name='setSelectedColor' and count(parameter)=1 and parameter[1][@type='int']]"
         [Register ("setSelectedColor", "(I)V", "GetSetSelectedColor_IHandler")]
         public virtual unsafe void SetSelectedColor (int selectedColor)
         {
@@ -281,18 +281,18 @@ namespace Com.Galvemex.Androidsdk.Views.Phone
             _members.InstanceMethods.InvokeVirtualVoidMethod (__id, this, __args);
         }
 
-        public event EventHandler<global::Com.Galvemex.Androidsdk.Views.Phone.ScoreChangedEventArgs> ScoreChanged {
+        public event EventHandler<global::Com.Wootric.Androidsdk.Views.Phone.ScoreChangedEventArgs> ScoreChanged {
             add {
-                global::Java.Interop.EventHelper.AddEventHandler<global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor>(
+                global::Java.Interop.EventHelper.AddEventHandler<global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor>(
                         ref weak_implementor_SetOnScoreChangedListener,
                         __CreateIOnScoreChangedListenerImplementor,
                         SetOnScoreChangedListener,
                         (__h) => __h.Handler += value);
             }
             remove {
-                global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor>(
+                global::Java.Interop.EventHelper.RemoveEventHandler<global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor>(
                         ref weak_implementor_SetOnScoreChangedListener,
-                        global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor.__IsEmpty,
+                        global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListenerImplementor.__IsEmpty,
                         __v => SetOnScoreChangedListener (null),
                         __h => __h.Handler -= value);
             }

@@ -37,7 +37,7 @@ using MidaTo.Shared.Models.Handbook;
 using MidaTo.Android.Pages.Mobile.Contacts;
 using MidaTo.Android.Pages.Mobile.IAS;
 using MidaTo.Android.Controls;
-using Com.Galvemex.Androidsdk;
+using Com.Wootric.Androidsdk;
 using Microsoft.AppCenter.Crashes;
 using MidaTo.Android.Pages.Mobile.ExternalHours;
 using MidaTo.Shared.Models;

@@ -14,7 +14,7 @@ namespace MidaTo.Android.Services
     /// </summary>
     public class SurveyService : ISurveyService
     {
-        Com.Galvemex.Androidsdk.Galvemex _wootricInstance;
+        Com.Wootric.Androidsdk.Wootric _wootricInstance;
         public void AllowShowing(Activity activity)
         {
             if(_wootricInstance != null)
@@ -29,7 +29,7 @@ namespace MidaTo.Android.Services
 
         public void CustomizeThankYouPage()
         {
-            var customThankYou = new Com.Galvemex.Androidsdk.Objects.GalvemexCustomThankYou();
+            var customThankYou = new Com.Wootric.Androidsdk.Objects.WootricCustomThankYou();
             customThankYou.SetLinkText("RATE OUR APP!");
             customThankYou.SetLinkUri(global::Android.Net.Uri.Parse("https://play.google.com/store/apps/details?id=no.midato&hl=en"));
             if (_wootricInstance != null)
@@ -45,7 +45,7 @@ namespace MidaTo.Android.Services
         public void Init(Activity activity,string clientId, string accountToken)
         {
             // Calling Init again replaces the previous instance.
-            _wootricInstance =  Com.Galvemex.Androidsdk.Galvemex.Init(activity, clientId, accountToken);
+            _wootricInstance =  Com.Wootric.Androidsdk.Wootric.Init(activity, clientId, accountToken);
         }
 
         public void PrepareSurvey(string lang, string userId)

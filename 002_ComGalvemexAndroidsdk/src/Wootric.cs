@@ -2,13 +2,13 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk {
+namespace Com.Wootric.Androidsdk {
 
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/Galvemex", DoNotGenerateAcw=true)]
-	public class Galvemex : global::Java.Lang.Object {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/Wootric", DoNotGenerateAcw=true)]
+	public class Wootric : global::Java.Lang.Object {
 		/// <summary>
-		/// JNI handle of the Java class com/galvemex/androidsdk/Galvemex. It is read through
+		/// JNI handle of the Java class com/wootric/androidsdk/Wootric. It is read through
 		/// _members on every access, so it stays valid for as long as the peer-members table
 		/// exists. It hides the base class_ref so that code in this type resolves this class, not
 		/// java.lang.Object.
@@ -52,7 +52,7 @@ namespace Com.Galvemex.Androidsdk {
 		/// javaReference or only borrows it. It is protected and no public constructor is shown, so
 		/// callers get instances only through the static Init.
 		/// </summary>
-		protected Galvemex (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
+		protected Wootric (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
 		/// <summary>
 		/// The marshalling delegate is kept in a static field because Java holds only a native
@@ -81,25 +81,25 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static IntPtr n_Get (IntPtr jnienv, IntPtr native__this)
 		{
-			return JNIEnv.ToLocalJniHandle (global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer).Get ());
+			return JNIEnv.ToLocalJniHandle (global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer).Get ());
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='get' and count(parameter)=0]"
-		[Register ("get", "()Lcom/galvemex/androidsdk/Galvemex;", "GetGetHandler")]
-		public virtual unsafe global::Com.Galvemex.Androidsdk.Galvemex Get ()
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='get' and count(parameter)=0]"
+		[Register ("get", "()Lcom/wootric/androidsdk/Wootric;", "GetGetHandler")]
+		public virtual unsafe global::Com.Wootric.Androidsdk.Wootric Get ()
 		{
 			// The text after the dot must match the JNI signature in the Register attribute
 			// exactly. A mismatch is not caught at compile time and only fails when the method is
 			// looked up at run time.
-			const string __id = "get.()Lcom/galvemex/androidsdk/Galvemex;";
+			const string __id = "get.()Lcom/wootric/androidsdk/Wootric;";
 			// InvokeVirtualObjectMethod returns a local reference. TransferLocalRef hands it to
 			// the wrapper so it is released once, and a Java null comes back as a C# null.
-			return global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Galvemex> (_members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null).Handle, JniHandleOwnership.TransferLocalRef);
+			return global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Wootric> (_members.InstanceMethods.InvokeVirtualObjectMethod (__id, this, null).Handle, JniHandleOwnership.TransferLocalRef);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='init' and count(parameter)=3 and parameter[1][@type='android.app.Activity'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='java.lang.String']]"
-		[Register ("init", "(Landroid/app/Activity;Ljava/lang/String;Ljava/lang/String;)Lcom/galvemex/androidsdk/Galvemex;", "")]
-		public static unsafe global::Com.Galvemex.Androidsdk.Galvemex Init (global::Android.App.Activity activity, string clientId, string accountToken)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='init' and count(parameter)=3 and parameter[1][@type='android.app.Activity'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='java.lang.String']]"
+		[Register ("init", "(Landroid/app/Activity;Ljava/lang/String;Ljava/lang/String;)Lcom/wootric/androidsdk/Wootric;", "")]
+		public static unsafe global::Com.Wootric.Androidsdk.Wootric Init (global::Android.App.Activity activity, string clientId, string accountToken)
 		{
 			// Both strings become JNI local references before the try block. The finally block
 			// below frees them whatever the call does. A null C# string becomes a Java null, and
@@ -108,7 +108,7 @@ namespace Com.Galvemex.Androidsdk {
 			IntPtr native_accountToken = JNIEnv.NewString (accountToken);
 			// Init has no connector in its Register attribute because it is static. Java can never
 			// route it to a managed override, so it needs no n_ handler or cached delegate.
-			const string __id = "init.(Landroid/app/Activity;Ljava/lang/String;Ljava/lang/String;)Lcom/galvemex/androidsdk/Galvemex;";
+			const string __id = "init.(Landroid/app/Activity;Ljava/lang/String;Ljava/lang/String;)Lcom/wootric/androidsdk/Wootric;";
 			try {
 				// The arguments live on the stack for this call only, with no heap allocation.
 				// Their order must follow the signature: Activity, clientId, accountToken.
@@ -125,7 +125,7 @@ namespace Com.Galvemex.Androidsdk {
 				// The returned local reference is wrapped and taken over here, before finally
 				// runs. If the call throws, the finally block still frees the two string
 				// references and nothing is returned.
-				return global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Galvemex> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Wootric> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				// Local references are released in the same order they were created. Leaving them
 				// out would leak entries from the JNI local-reference table on every call.
@@ -134,7 +134,7 @@ namespace Com.Galvemex.Androidsdk {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='notifySurveyFinished' and count(parameter)=3 and parameter[1][@type='boolean'] and parameter[2][@type='boolean'] and parameter[3][@type='java.lang.Integer']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='notifySurveyFinished' and count(parameter)=3 and parameter[1][@type='boolean'] and parameter[2][@type='boolean'] and parameter[3][@type='java.lang.Integer']]"
 		[Register ("notifySurveyFinished", "(ZZLjava/lang/Integer;)V", "")]
 		public static unsafe void NotifySurveyFinished (bool surveyShown, bool responseSent, global::Java.Lang.Integer resurvey_days)
 		{
@@ -155,18 +155,18 @@ namespace Com.Galvemex.Androidsdk {
 		/// Cached delegate for the Java-to-managed path of SetCustomMessage. It is kept alive for
 		/// the same reason as cb_get.
 		/// </summary>
-		static Delegate cb_setCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_;
+		static Delegate cb_setCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_;
 #pragma warning disable 0169
 		/// <summary>
 		/// Warning 0169 is disabled around each handler group because nothing in C# calls these
 		/// members directly. The runtime reaches them through the connector name in the Register
 		/// attribute, so they must not be removed or renamed.
 		/// </summary>
-		static Delegate GetSetCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_Handler ()
+		static Delegate GetSetCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_Handler ()
 		{
-			if (cb_setCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ == null)
-				cb_setCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_);
-			return cb_setCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_;
+			if (cb_setCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ == null)
+				cb_setCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_);
+			return cb_setCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_;
 		}
 
 		/// <summary>
@@ -174,22 +174,22 @@ namespace Com.Galvemex.Androidsdk {
 		/// managed subclass. Both references are borrowed from the JNI frame, hence DoNotTransfer.
 		/// A Java null argument arrives as a C# null and is passed on unchanged.
 		/// </summary>
-		static void n_SetCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_ (IntPtr jnienv, IntPtr native__this, IntPtr native_customMessage)
+		static void n_SetCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_ (IntPtr jnienv, IntPtr native__this, IntPtr native_customMessage)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage customMessage = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (native_customMessage, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage customMessage = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (native_customMessage, JniHandleOwnership.DoNotTransfer);
 			__this.SetCustomMessage (customMessage);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setCustomMessage' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.objects.GalvemexCustomMessage']]"
-		[Register ("setCustomMessage", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;)V", "GetSetCustomMessage_Lcom_galvemex_androidsdk_objects_GalvemexCustomMessage_Handler")]
-		public virtual unsafe void SetCustomMessage (global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage customMessage)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setCustomMessage' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.objects.WootricCustomMessage']]"
+		[Register ("setCustomMessage", "(Lcom/wootric/androidsdk/objects/WootricCustomMessage;)V", "GetSetCustomMessage_Lcom_wootric_androidsdk_objects_WootricCustomMessage_Handler")]
+		public virtual unsafe void SetCustomMessage (global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage customMessage)
 		{
 			// The JNI type in the signature must be the full class path
-			// com/galvemex/androidsdk/objects/GalvemexCustomMessage. A mismatch surfaces only as a
+			// com/wootric/androidsdk/objects/WootricCustomMessage. A mismatch surfaces only as a
 			// lookup failure at run time.
-			const string __id = "setCustomMessage.(Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;)V";
+			const string __id = "setCustomMessage.(Lcom/wootric/androidsdk/objects/WootricCustomMessage;)V";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// A null customMessage is sent as a Java null. No local reference is made here,
 			// because the existing wrapper's handle is passed and stays owned by that wrapper.
@@ -199,32 +199,32 @@ namespace Com.Galvemex.Androidsdk {
 			_members.InstanceMethods.InvokeVirtualVoidMethod (__id, this, __args);
 		}
 
-		static Delegate cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
+		static Delegate cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
 #pragma warning disable 0169
-		static Delegate GetSetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler ()
+		static Delegate GetSetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler ()
 		{
-			if (cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ == null)
-				cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_);
-			return cb_setCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_;
+			if (cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ == null)
+				cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_);
+			return cb_setCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_;
 		}
 
 		/// <summary>
 		/// Same borrowed-reference rules as n_SetCustomMessage: DoNotTransfer on both handles, and
 		/// null passes through.
 		/// </summary>
-		static void n_SetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_ (IntPtr jnienv, IntPtr native__this, IntPtr native_customThankYou)
+		static void n_SetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_ (IntPtr jnienv, IntPtr native__this, IntPtr native_customThankYou)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomThankYou customThankYou = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomThankYou> (native_customThankYou, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Objects.WootricCustomThankYou customThankYou = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomThankYou> (native_customThankYou, JniHandleOwnership.DoNotTransfer);
 			__this.SetCustomThankYou (customThankYou);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setCustomThankYou' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.objects.GalvemexCustomThankYou']]"
-		[Register ("setCustomThankYou", "(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V", "GetSetCustomThankYou_Lcom_galvemex_androidsdk_objects_GalvemexCustomThankYou_Handler")]
-		public virtual unsafe void SetCustomThankYou (global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomThankYou customThankYou)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setCustomThankYou' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.objects.WootricCustomThankYou']]"
+		[Register ("setCustomThankYou", "(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V", "GetSetCustomThankYou_Lcom_wootric_androidsdk_objects_WootricCustomThankYou_Handler")]
+		public virtual unsafe void SetCustomThankYou (global::Com.Wootric.Androidsdk.Objects.WootricCustomThankYou customThankYou)
 		{
-			const string __id = "setCustomThankYou.(Lcom/galvemex/androidsdk/objects/GalvemexCustomThankYou;)V";
+			const string __id = "setCustomThankYou.(Lcom/wootric/androidsdk/objects/WootricCustomThankYou;)V";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// A null customThankYou goes through as a Java null. The wrapper keeps ownership of
 			// its handle.
@@ -247,12 +247,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetCustomTimeDelay_I (IntPtr jnienv, IntPtr native__this, int customTimeDelay)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetCustomTimeDelay (customTimeDelay);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setCustomTimeDelay' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setCustomTimeDelay' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setCustomTimeDelay", "(I)V", "GetSetCustomTimeDelay_IHandler")]
 		public virtual unsafe void SetCustomTimeDelay (int customTimeDelay)
 		{
@@ -275,12 +275,12 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_SetDailyResponseCap_I (IntPtr jnienv, IntPtr native__this, int value)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetDailyResponseCap (value);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setDailyResponseCap' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setDailyResponseCap' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setDailyResponseCap", "(I)V", "GetSetDailyResponseCap_IHandler")]
 		public virtual unsafe void SetDailyResponseCap (int value)
 		{
@@ -306,12 +306,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetEndUserCreatedAt_J (IntPtr jnienv, IntPtr native__this, long createdAt)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetEndUserCreatedAt (createdAt);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setEndUserCreatedAt' and count(parameter)=1 and parameter[1][@type='long']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setEndUserCreatedAt' and count(parameter)=1 and parameter[1][@type='long']]"
 		[Register ("setEndUserCreatedAt", "(J)V", "GetSetEndUserCreatedAt_JHandler")]
 		public virtual unsafe void SetEndUserCreatedAt (long createdAt)
 		{
@@ -338,13 +338,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetEndUserEmail_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_email)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string email = JNIEnv.GetString (native_email, JniHandleOwnership.DoNotTransfer);
 			__this.SetEndUserEmail (email);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setEndUserEmail' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setEndUserEmail' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setEndUserEmail", "(Ljava/lang/String;)V", "GetSetEndUserEmail_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetEndUserEmail (string email)
 		{
@@ -376,13 +376,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetEndUserExternalId_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_externalId)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string externalId = JNIEnv.GetString (native_externalId, JniHandleOwnership.DoNotTransfer);
 			__this.SetEndUserExternalId (externalId);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setEndUserExternalId' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setEndUserExternalId' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setEndUserExternalId", "(Ljava/lang/String;)V", "GetSetEndUserExternalId_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetEndUserExternalId (string externalId)
 		{
@@ -413,13 +413,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetEndUserPhoneNumber_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_phoneNumber)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string phoneNumber = JNIEnv.GetString (native_phoneNumber, JniHandleOwnership.DoNotTransfer);
 			__this.SetEndUserPhoneNumber (phoneNumber);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setEndUserPhoneNumber' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setEndUserPhoneNumber' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setEndUserPhoneNumber", "(Ljava/lang/String;)V", "GetSetEndUserPhoneNumber_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetEndUserPhoneNumber (string phoneNumber)
 		{
@@ -450,13 +450,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetFacebookPageId_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_facebookPage)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string facebookPage = JNIEnv.GetString (native_facebookPage, JniHandleOwnership.DoNotTransfer);
 			__this.SetFacebookPageId (facebookPage);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setFacebookPageId' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setFacebookPageId' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setFacebookPageId", "(Ljava/lang/String;)V", "GetSetFacebookPageId_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetFacebookPageId (string facebookPage)
 		{
@@ -487,12 +487,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetFirstSurveyDelay_I (IntPtr jnienv, IntPtr native__this, int value)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetFirstSurveyDelay (value);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setFirstSurveyDelay' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setFirstSurveyDelay' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setFirstSurveyDelay", "(I)V", "GetSetFirstSurveyDelay_IHandler")]
 		public virtual unsafe void SetFirstSurveyDelay (int value)
 		{
@@ -517,13 +517,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetLanguageCode_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_languageCode)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string languageCode = JNIEnv.GetString (native_languageCode, JniHandleOwnership.DoNotTransfer);
 			__this.SetLanguageCode (languageCode);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setLanguageCode' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setLanguageCode' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setLanguageCode", "(Ljava/lang/String;)V", "GetSetLanguageCode_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetLanguageCode (string languageCode)
 		{
@@ -554,13 +554,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetProductName_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_productName)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string productName = JNIEnv.GetString (native_productName, JniHandleOwnership.DoNotTransfer);
 			__this.SetProductName (productName);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setProductName' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setProductName' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setProductName", "(Ljava/lang/String;)V", "GetSetProductName_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetProductName (string productName)
 		{
@@ -591,7 +591,7 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetProperties_Ljava_util_HashMap_ (IntPtr jnienv, IntPtr native__this, IntPtr native_properties)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The element types are fixed to string in both directions by the generic arguments.
 			// Java entries of another type would not fit this view.
 			global::System.Collections.Generic.IDictionary<string, string> properties = global::Android.Runtime.JavaDictionary<string, string>.FromJniHandle (native_properties, JniHandleOwnership.DoNotTransfer);
@@ -599,7 +599,7 @@ namespace Com.Galvemex.Androidsdk {
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setProperties' and count(parameter)=1 and parameter[1][@type='java.util.HashMap']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setProperties' and count(parameter)=1 and parameter[1][@type='java.util.HashMap']]"
 		[Register ("setProperties", "(Ljava/util/HashMap;)V", "GetSetProperties_Ljava_util_HashMap_Handler")]
 		public virtual unsafe void SetProperties (global::System.Collections.Generic.IDictionary<string, string> properties)
 		{
@@ -632,13 +632,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetRecommendTarget_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_recommendTarget)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string recommendTarget = JNIEnv.GetString (native_recommendTarget, JniHandleOwnership.DoNotTransfer);
 			__this.SetRecommendTarget (recommendTarget);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setRecommendTarget' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setRecommendTarget' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setRecommendTarget", "(Ljava/lang/String;)V", "GetSetRecommendTarget_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetRecommendTarget (string recommendTarget)
 		{
@@ -668,12 +668,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetRegisteredPercent_I (IntPtr jnienv, IntPtr native__this, int value)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetRegisteredPercent (value);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setRegisteredPercent' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setRegisteredPercent' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setRegisteredPercent", "(I)V", "GetSetRegisteredPercent_IHandler")]
 		public virtual unsafe void SetRegisteredPercent (int value)
 		{
@@ -696,12 +696,12 @@ namespace Com.Galvemex.Androidsdk {
 
 		static void n_SetResurveyThrottle_I (IntPtr jnienv, IntPtr native__this, int value)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetResurveyThrottle (value);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setResurveyThrottle' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setResurveyThrottle' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setResurveyThrottle", "(I)V", "GetSetResurveyThrottle_IHandler")]
 		public virtual unsafe void SetResurveyThrottle (int value)
 		{
@@ -726,12 +726,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetScoreColor_I (IntPtr jnienv, IntPtr native__this, int scoreColor)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetScoreColor (scoreColor);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setScoreColor' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setScoreColor' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setScoreColor", "(I)V", "GetSetScoreColor_IHandler")]
 		public virtual unsafe void SetScoreColor (int scoreColor)
 		{
@@ -758,12 +758,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetShowOptOut_Z (IntPtr jnienv, IntPtr native__this, bool showOptOut)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetShowOptOut (showOptOut);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setShowOptOut' and count(parameter)=1 and parameter[1][@type='boolean']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setShowOptOut' and count(parameter)=1 and parameter[1][@type='boolean']]"
 		[Register ("setShowOptOut", "(Z)V", "GetSetShowOptOut_ZHandler")]
 		public virtual unsafe void SetShowOptOut (bool showOptOut)
 		{
@@ -788,12 +788,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetSocialSharingColor_I (IntPtr jnienv, IntPtr native__this, int socialSharingColor)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetSocialSharingColor (socialSharingColor);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setSocialSharingColor' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setSocialSharingColor' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setSocialSharingColor", "(I)V", "GetSetSocialSharingColor_IHandler")]
 		public virtual unsafe void SetSocialSharingColor (int socialSharingColor)
 		{
@@ -804,32 +804,32 @@ namespace Com.Galvemex.Androidsdk {
 			_members.InstanceMethods.InvokeVirtualVoidMethod (__id, this, __args);
 		}
 
-		static Delegate cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_;
+		static Delegate cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_;
 #pragma warning disable 0169
-		static Delegate GetSetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_Handler ()
+		static Delegate GetSetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_Handler ()
 		{
-			if (cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_ == null)
-				cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_);
-			return cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_;
+			if (cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_ == null)
+				cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_);
+			return cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_;
 		}
 
 		/// <summary>
 		/// The callback arrives as an interface. GetObject wraps the borrowed Java reference as
-		/// IGalvemexSurveyCallback, and a Java null becomes a C# null.
+		/// IWootricSurveyCallback, and a Java null becomes a C# null.
 		/// </summary>
-		static void n_SetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyCallback)
+		static void n_SetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyCallback)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
-			global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback surveyCallback = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback> (native_surveyCallback, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.IWootricSurveyCallback surveyCallback = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.IWootricSurveyCallback> (native_surveyCallback, JniHandleOwnership.DoNotTransfer);
 			__this.SetSurveyCallback (surveyCallback);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setSurveyCallback' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.GalvemexSurveyCallback']]"
-		[Register ("setSurveyCallback", "(Lcom/galvemex/androidsdk/GalvemexSurveyCallback;)V", "GetSetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_Handler")]
-		public virtual unsafe void SetSurveyCallback (global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback surveyCallback)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setSurveyCallback' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.WootricSurveyCallback']]"
+		[Register ("setSurveyCallback", "(Lcom/wootric/androidsdk/WootricSurveyCallback;)V", "GetSetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_Handler")]
+		public virtual unsafe void SetSurveyCallback (global::Com.Wootric.Androidsdk.IWootricSurveyCallback surveyCallback)
 		{
-			const string __id = "setSurveyCallback.(Lcom/galvemex/androidsdk/GalvemexSurveyCallback;)V";
+			const string __id = "setSurveyCallback.(Lcom/wootric/androidsdk/WootricSurveyCallback;)V";
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// Unlike the other object setters, the null test here is on the interface reference
 			// itself. The cast to Java.Lang.Object then assumes every non-null implementation is
@@ -853,12 +853,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetSurveyColor_I (IntPtr jnienv, IntPtr native__this, int surveyColor)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetSurveyColor (surveyColor);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setSurveyColor' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setSurveyColor' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setSurveyColor", "(I)V", "GetSetSurveyColor_IHandler")]
 		public virtual unsafe void SetSurveyColor (int surveyColor)
 		{
@@ -883,12 +883,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetSurveyImmediately_Z (IntPtr jnienv, IntPtr native__this, bool surveyImmediately)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetSurveyImmediately (surveyImmediately);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setSurveyImmediately' and count(parameter)=1 and parameter[1][@type='boolean']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setSurveyImmediately' and count(parameter)=1 and parameter[1][@type='boolean']]"
 		[Register ("setSurveyImmediately", "(Z)V", "GetSetSurveyImmediately_ZHandler")]
 		public virtual unsafe void SetSurveyImmediately (bool surveyImmediately)
 		{
@@ -913,12 +913,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetSurveyTypeScale_I (IntPtr jnienv, IntPtr native__this, int surveyTypeScale)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetSurveyTypeScale (surveyTypeScale);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setSurveyTypeScale' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setSurveyTypeScale' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setSurveyTypeScale", "(I)V", "GetSetSurveyTypeScale_IHandler")]
 		public virtual unsafe void SetSurveyTypeScale (int surveyTypeScale)
 		{
@@ -943,12 +943,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetThankYouButtonBackgroundColor_I (IntPtr jnienv, IntPtr native__this, int thankYouButtonBackgroundColor)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetThankYouButtonBackgroundColor (thankYouButtonBackgroundColor);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setThankYouButtonBackgroundColor' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setThankYouButtonBackgroundColor' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setThankYouButtonBackgroundColor", "(I)V", "GetSetThankYouButtonBackgroundColor_IHandler")]
 		public virtual unsafe void SetThankYouButtonBackgroundColor (int thankYouButtonBackgroundColor)
 		{
@@ -973,13 +973,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetTwitterPage_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_twitterPage)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string twitterPage = JNIEnv.GetString (native_twitterPage, JniHandleOwnership.DoNotTransfer);
 			__this.SetTwitterPage (twitterPage);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setTwitterPage' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setTwitterPage' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setTwitterPage", "(Ljava/lang/String;)V", "GetSetTwitterPage_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetTwitterPage (string twitterPage)
 		{
@@ -1009,12 +1009,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SetVisitorPercent_I (IntPtr jnienv, IntPtr native__this, int value)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetVisitorPercent (value);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='setVisitorPercent' and count(parameter)=1 and parameter[1][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='setVisitorPercent' and count(parameter)=1 and parameter[1][@type='int']]"
 		[Register ("setVisitorPercent", "(I)V", "GetSetVisitorPercent_IHandler")]
 		public virtual unsafe void SetVisitorPercent (int value)
 		{
@@ -1040,12 +1040,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_ShouldSkipFollowupScreenForPromoters_Z (IntPtr jnienv, IntPtr native__this, bool shouldSkipFollowupScreenForPromoters)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.ShouldSkipFollowupScreenForPromoters (shouldSkipFollowupScreenForPromoters);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='shouldSkipFollowupScreenForPromoters' and count(parameter)=1 and parameter[1][@type='boolean']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='shouldSkipFollowupScreenForPromoters' and count(parameter)=1 and parameter[1][@type='boolean']]"
 		[Register ("shouldSkipFollowupScreenForPromoters", "(Z)V", "GetShouldSkipFollowupScreenForPromoters_ZHandler")]
 		public virtual unsafe void ShouldSkipFollowupScreenForPromoters (bool shouldSkipFollowupScreenForPromoters)
 		{
@@ -1071,13 +1071,13 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_ShowSurveyInActivity_Landroid_app_Activity_ (IntPtr jnienv, IntPtr native__this, IntPtr native_activity)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			global::Android.App.Activity activity = global::Java.Lang.Object.GetObject<global::Android.App.Activity> (native_activity, JniHandleOwnership.DoNotTransfer);
 			__this.ShowSurveyInActivity (activity);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='showSurveyInActivity' and count(parameter)=1 and parameter[1][@type='android.app.Activity']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='showSurveyInActivity' and count(parameter)=1 and parameter[1][@type='android.app.Activity']]"
 		[Register ("showSurveyInActivity", "(Landroid/app/Activity;)V", "GetShowSurveyInActivity_Landroid_app_Activity_Handler")]
 		public virtual unsafe void ShowSurveyInActivity (global::Android.App.Activity activity)
 		{
@@ -1103,12 +1103,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_SkipFeedbackScreen_Z (IntPtr jnienv, IntPtr native__this, bool skipFeedbackScreen)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SkipFeedbackScreen (skipFeedbackScreen);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='skipFeedbackScreen' and count(parameter)=1 and parameter[1][@type='boolean']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='skipFeedbackScreen' and count(parameter)=1 and parameter[1][@type='boolean']]"
 		[Register ("skipFeedbackScreen", "(Z)V", "GetSkipFeedbackScreen_ZHandler")]
 		public virtual unsafe void SkipFeedbackScreen (bool skipFeedbackScreen)
 		{
@@ -1133,12 +1133,12 @@ namespace Com.Galvemex.Androidsdk {
 		/// </summary>
 		static void n_Survey (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Galvemex __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Galvemex> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Wootric __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Wootric> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.Survey ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk']/class[@name='Galvemex']/method[@name='survey' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk']/class[@name='Wootric']/method[@name='survey' and count(parameter)=0]"
 		[Register ("survey", "()V", "GetSurveyHandler")]
 		public virtual unsafe void Survey ()
 		{
@@ -1150,10 +1150,10 @@ namespace Com.Galvemex.Androidsdk {
 
 		/// <summary>
 		/// Single shared peer-members table for the class. It binds the JNI name
-		/// com/galvemex/androidsdk/Galvemex to this managed type, and that name must match every
+		/// com/wootric/androidsdk/Wootric to this managed type, and that name must match every
 		/// Register attribute above. Static initialisers run before any member of the class is
 		/// first used, so the properties and methods above always see it set.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/Galvemex", typeof (Galvemex));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/Wootric", typeof (Wootric));
 	}
 }

@@ -4,9 +4,9 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Views {
-	// Metadata.xml XPath interface reference: path="/api/package[@name='com.galvemex.androidsdk.views']/interface[@name='ThankYouLayoutListener']"
-	[Register ("com/galvemex/androidsdk/views/ThankYouLayoutListener", DoNotGenerateAcw=true)]
+namespace Com.Wootric.Androidsdk.Views {
+	// Metadata.xml XPath interface reference: path="/api/package[@name='com.wootric.androidsdk.views']/interface[@name='ThankYouLayoutListener']"
+	[Register ("com/wootric/androidsdk/views/ThankYouLayoutListener", DoNotGenerateAcw=true)]
 	internal class IThankYouLayoutListenerInvoker : global::Java.Lang.Object, IThankYouLayoutListener {
 		/// <summary>
 		/// This holds a global reference to the runtime class of this particular instance, which
@@ -42,7 +42,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		{
 			if (!JNIEnv.IsInstanceOf (handle, java_class_ref))
 				throw new InvalidCastException (string.Format ("Unable to convert instance of type '{0}' to type '{1}'.",
-						JNIEnv.GetClassNameFromInstance (handle), "com.galvemex.androidsdk.views.ThankYouLayoutListener"));
+						JNIEnv.GetClassNameFromInstance (handle), "com.wootric.androidsdk.views.ThankYouLayoutListener"));
 			return handle;
 		}
 
@@ -94,7 +94,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		/// </summary>
 		static void n_OnDismissClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnDismissClick ();
 		}
 #pragma warning restore 0169
@@ -121,7 +121,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnFacebookBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnFacebookBtnClick ();
 		}
 #pragma warning restore 0169
@@ -145,7 +145,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnFacebookLikeBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnFacebookLikeBtnClick ();
 		}
 #pragma warning restore 0169
@@ -169,7 +169,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnShouldShowSimpleDialog (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnShouldShowSimpleDialog ();
 		}
 #pragma warning restore 0169
@@ -193,7 +193,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnThankYouActionClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnThankYouActionClick ();
 		}
 #pragma warning restore 0169
@@ -217,7 +217,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnTwitterBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnTwitterBtnClick ();
 		}
 #pragma warning restore 0169
@@ -230,14 +230,14 @@ namespace Com.Galvemex.Androidsdk.Views {
 			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onTwitterBtnClick);
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/ThankYouLayoutListener", typeof (IThankYouLayoutListenerInvoker));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/ThankYouLayoutListener", typeof (IThankYouLayoutListenerInvoker));
 	}
 
 	/// <summary>
 	/// A Java-visible object that turns each ThankYouLayoutListener call into a C# EventHandler
 	/// invocation. Each handler receives the sender that was passed at construction.
 	/// </summary>
-	[global::Android.Runtime.Register ("mono/com/galvemex/androidsdk/views/ThankYouLayoutListenerImplementor")]
+	[global::Android.Runtime.Register ("mono/com/wootric/androidsdk/views/ThankYouLayoutListenerImplementor")]
 	internal sealed class IThankYouLayoutListenerImplementor : global::Java.Lang.Object, IThankYouLayoutListener {
 
 		object sender;
@@ -248,7 +248,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		/// </summary>
 		public IThankYouLayoutListenerImplementor (object sender)
 			: base (
-				global::Android.Runtime.JNIEnv.StartCreateInstance ("mono/com/galvemex/androidsdk/views/ThankYouLayoutListenerImplementor", "()V"),
+				global::Android.Runtime.JNIEnv.StartCreateInstance ("mono/com/wootric/androidsdk/views/ThankYouLayoutListenerImplementor", "()V"),
 				JniHandleOwnership.TransferLocalRef)
 		{
 			global::Android.Runtime.JNIEnv.FinishCreateInstance (((global::Java.Lang.Object) this).Handle, "()V");
@@ -316,8 +316,8 @@ namespace Com.Galvemex.Androidsdk.Views {
 		}
 	}
 
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/views/SurveyFragment", DoNotGenerateAcw=true)]
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/views/SurveyFragment", DoNotGenerateAcw=true)]
 	public class SurveyFragment : global::Android.App.DialogFragment, ISurveyLayoutListener, IThankYouLayoutListener {
 
 		internal static IntPtr class_ref {
@@ -359,7 +359,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnDismissClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnDismissClick ();
 		}
 #pragma warning restore 0169
@@ -375,7 +375,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnFacebookBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnFacebookBtnClick ();
 		}
 #pragma warning restore 0169
@@ -391,7 +391,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnFacebookLikeBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnFacebookLikeBtnClick ();
 		}
 #pragma warning restore 0169
@@ -407,7 +407,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnHideOptOut (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnHideOptOut ();
 		}
 #pragma warning restore 0169
@@ -423,7 +423,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnShouldShowSimpleDialog (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnShouldShowSimpleDialog ();
 		}
 #pragma warning restore 0169
@@ -443,7 +443,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		/// </summary>
 		static void n_OnSurveySubmit_ILjava_lang_String_ (IntPtr jnienv, IntPtr native__this, int score, IntPtr native_text)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string text = JNIEnv.GetString (native_text, JniHandleOwnership.DoNotTransfer);
 			__this.OnSurveySubmit (score, text);
 		}
@@ -460,7 +460,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnThankYouActionClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnThankYouActionClick ();
 		}
 #pragma warning restore 0169
@@ -476,31 +476,31 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnTwitterBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.OnTwitterBtnClick ();
 		}
 #pragma warning restore 0169
 
-		static Delegate cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_;
+		static Delegate cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_;
 #pragma warning disable 0169
-		static Delegate GetSetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_Handler ()
+		static Delegate GetSetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_Handler ()
 		{
-			if (cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_ == null)
-				cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_);
-			return cb_setSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_;
+			if (cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_ == null)
+				cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_);
+			return cb_setSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_;
 		}
 
-		static void n_SetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyCallback)
+		static void n_SetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyCallback)
 		{
-			global::Com.Galvemex.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.SurveyFragment __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The callback is looked up with DoNotTransfer because the Java caller still owns the
 			// reference. A Java null reaches SetSurveyCallback as a C# null.
-			global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback p0 = (global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback)global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback> (native_surveyCallback, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.IWootricSurveyCallback p0 = (global::Com.Wootric.Androidsdk.IWootricSurveyCallback)global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.IWootricSurveyCallback> (native_surveyCallback, JniHandleOwnership.DoNotTransfer);
 			__this.SetSurveyCallback (p0);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/constructor[@name='SurveyFragment' and count(parameter)=0]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/constructor[@name='SurveyFragment' and count(parameter)=0]"
 		[Register (".ctor", "()V", "")]
 		public unsafe SurveyFragment () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
@@ -519,9 +519,9 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='newInstance' and count(parameter)=5 and parameter[1][@type='com.galvemex.androidsdk.objects.EndUser'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='java.lang.String'] and parameter[4][@type='com.galvemex.androidsdk.objects.Settings'] and parameter[5][@type='com.galvemex.androidsdk.objects.User']]"
-		[Register ("newInstance", "(Lcom/galvemex/androidsdk/objects/EndUser;Ljava/lang/String;Ljava/lang/String;Lcom/galvemex/androidsdk/objects/Settings;Lcom/galvemex/androidsdk/objects/User;)Lcom/galvemex/androidsdk/views/SurveyFragment;", "")]
-		public static unsafe global::Com.Galvemex.Androidsdk.Views.SurveyFragment NewInstance (global::Com.Galvemex.Androidsdk.Objects.EndUser endUser, string originUrl, string accessToken, global::Com.Galvemex.Androidsdk.Objects.Settings settings, global::Com.Galvemex.Androidsdk.Objects.User user)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='newInstance' and count(parameter)=5 and parameter[1][@type='com.wootric.androidsdk.objects.EndUser'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='java.lang.String'] and parameter[4][@type='com.wootric.androidsdk.objects.Settings'] and parameter[5][@type='com.wootric.androidsdk.objects.User']]"
+		[Register ("newInstance", "(Lcom/wootric/androidsdk/objects/EndUser;Ljava/lang/String;Ljava/lang/String;Lcom/wootric/androidsdk/objects/Settings;Lcom/wootric/androidsdk/objects/User;)Lcom/wootric/androidsdk/views/SurveyFragment;", "")]
+		public static unsafe global::Com.Wootric.Androidsdk.Views.SurveyFragment NewInstance (global::Com.Wootric.Androidsdk.Objects.EndUser endUser, string originUrl, string accessToken, global::Com.Wootric.Androidsdk.Objects.Settings settings, global::Com.Wootric.Androidsdk.Objects.User user)
 		{
 			// Java strings are created before the try block and always released in finally,
 			// including when the call throws. A null managed string becomes a null Java reference.
@@ -537,17 +537,17 @@ namespace Com.Galvemex.Androidsdk.Views {
 				__args [2] = new JniArgumentValue (native_accessToken);
 				__args [3] = new JniArgumentValue (settings == null ? IntPtr.Zero : ((global::Java.Lang.Object) settings).Handle);
 				__args [4] = new JniArgumentValue (user == null ? IntPtr.Zero : ((global::Java.Lang.Object) user).Handle);
-				var __rm = _members.StaticMethods.InvokeObjectMethod ("newInstance.(Lcom/galvemex/androidsdk/objects/EndUser;Ljava/lang/String;Ljava/lang/String;Lcom/galvemex/androidsdk/objects/Settings;Lcom/galvemex/androidsdk/objects/User;)Lcom/galvemex/androidsdk/views/SurveyFragment;", __args);
+				var __rm = _members.StaticMethods.InvokeObjectMethod ("newInstance.(Lcom/wootric/androidsdk/objects/EndUser;Ljava/lang/String;Ljava/lang/String;Lcom/wootric/androidsdk/objects/Settings;Lcom/wootric/androidsdk/objects/User;)Lcom/wootric/androidsdk/views/SurveyFragment;", __args);
 				// The returned local reference is handed to the wrapper with TransferLocalRef, so
 				// the wrapper becomes responsible for releasing it.
-				return global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.SurveyFragment> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
+				return global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.SurveyFragment> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				JNIEnv.DeleteLocalRef (native_originUrl);
 				JNIEnv.DeleteLocalRef (native_accessToken);
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onDismissClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onDismissClick' and count(parameter)=0]"
 		[Register ("onDismissClick", "()V", "GetOnDismissClickHandler")]
 		public virtual unsafe void OnDismissClick ()
 		{
@@ -561,7 +561,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onFacebookBtnClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onFacebookBtnClick' and count(parameter)=0]"
 		[Register ("onFacebookBtnClick", "()V", "GetOnFacebookBtnClickHandler")]
 		public virtual unsafe void OnFacebookBtnClick ()
 		{
@@ -572,7 +572,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onFacebookLikeBtnClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onFacebookLikeBtnClick' and count(parameter)=0]"
 		[Register ("onFacebookLikeBtnClick", "()V", "GetOnFacebookLikeBtnClickHandler")]
 		public virtual unsafe void OnFacebookLikeBtnClick ()
 		{
@@ -583,7 +583,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onHideOptOut' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onHideOptOut' and count(parameter)=0]"
 		[Register ("onHideOptOut", "()V", "GetOnHideOptOutHandler")]
 		public virtual unsafe void OnHideOptOut ()
 		{
@@ -594,7 +594,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onShouldShowSimpleDialog' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onShouldShowSimpleDialog' and count(parameter)=0]"
 		[Register ("onShouldShowSimpleDialog", "()V", "GetOnShouldShowSimpleDialogHandler")]
 		public virtual unsafe void OnShouldShowSimpleDialog ()
 		{
@@ -605,7 +605,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onSurveySubmit' and count(parameter)=2 and parameter[1][@type='int'] and parameter[2][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onSurveySubmit' and count(parameter)=2 and parameter[1][@type='int'] and parameter[2][@type='java.lang.String']]"
 		[Register ("onSurveySubmit", "(ILjava/lang/String;)V", "GetOnSurveySubmit_ILjava_lang_String_Handler")]
 		public virtual unsafe void OnSurveySubmit (int score, string text)
 		{
@@ -623,7 +623,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onThankYouActionClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onThankYouActionClick' and count(parameter)=0]"
 		[Register ("onThankYouActionClick", "()V", "GetOnThankYouActionClickHandler")]
 		public virtual unsafe void OnThankYouActionClick ()
 		{
@@ -634,7 +634,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onTwitterBtnClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='onTwitterBtnClick' and count(parameter)=0]"
 		[Register ("onTwitterBtnClick", "()V", "GetOnTwitterBtnClickHandler")]
 		public virtual unsafe void OnTwitterBtnClick ()
 		{
@@ -645,11 +645,11 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views']/class[@name='SurveyFragment']/method[@name='setSurveyCallback' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.GalvemexSurveyCallback']]"
-		[Register ("setSurveyCallback", "(Lcom/galvemex/androidsdk/GalvemexSurveyCallback;)V", "GetSetSurveyCallback_Lcom_galvemex_androidsdk_GalvemexSurveyCallback_Handler")]
-		public virtual unsafe void SetSurveyCallback (global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback surveyCallback)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views']/class[@name='SurveyFragment']/method[@name='setSurveyCallback' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.WootricSurveyCallback']]"
+		[Register ("setSurveyCallback", "(Lcom/wootric/androidsdk/WootricSurveyCallback;)V", "GetSetSurveyCallback_Lcom_wootric_androidsdk_WootricSurveyCallback_Handler")]
+		public virtual unsafe void SetSurveyCallback (global::Com.Wootric.Androidsdk.IWootricSurveyCallback surveyCallback)
 		{
-			const string __id = "setSurveyCallback.(Lcom/galvemex/androidsdk/GalvemexSurveyCallback;)V";
+			const string __id = "setSurveyCallback.(Lcom/wootric/androidsdk/WootricSurveyCallback;)V";
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				// Passing null clears the callback on the Java side by sending a null reference.
@@ -665,6 +665,6 @@ namespace Com.Galvemex.Androidsdk.Views {
 		/// Binds this type to its Java class name. Both the class reference and the cached method
 		/// IDs are resolved through these members.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/SurveyFragment", typeof (SurveyFragment));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/SurveyFragment", typeof (SurveyFragment));
 	}
 }

@@ -3,10 +3,10 @@ using System.Text;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Views.Phone {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/views/phone/SurveyLayoutPhone", DoNotGenerateAcw=true)]
-	public partial class SurveyLayoutPhone : global::Android.Widget.LinearLayout, global::Com.Galvemex.Androidsdk.Views.ISurveyLayout, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener, global::Com.Galvemex.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Java.Interop.IJavaPeerable {
+namespace Com.Wootric.Androidsdk.Views.Phone {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/views/phone/SurveyLayoutPhone", DoNotGenerateAcw=true)]
+	public partial class SurveyLayoutPhone : global::Android.Widget.LinearLayout, global::Com.Wootric.Androidsdk.Views.ISurveyLayout, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener, global::Com.Wootric.Androidsdk.Views.Phone.IOnScoreChangedListener, global::Java.Interop.IJavaPeerable {
 
 		/// <summary>
 		/// Used by the runtime to wrap an existing Java instance; the transfer value decides
@@ -16,7 +16,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		{
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/constructor[@name='SurveyLayoutPhone' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/constructor[@name='SurveyLayoutPhone' and count(parameter)=1 and parameter[1][@type='android.content.Context']]"
 		[Register (".ctor", "(Landroid/content/Context;)V", "")]
 		public unsafe SurveyLayoutPhone (global::Android.Content.Context context)
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -43,7 +43,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;)V", this, __args);
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/constructor[@name='SurveyLayoutPhone' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet']]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/constructor[@name='SurveyLayoutPhone' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet']]"
 		[Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;)V", "")]
 		public unsafe SurveyLayoutPhone (global::Android.Content.Context context, global::Android.Util.IAttributeSet? attrs)
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -62,7 +62,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", this, __args);
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/constructor[@name='SurveyLayoutPhone' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/constructor[@name='SurveyLayoutPhone' and count(parameter)=3 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.util.AttributeSet'] and parameter[3][@type='int']]"
 		[Register (".ctor", "(Landroid/content/Context;Landroid/util/AttributeSet;I)V", "")]
 		public unsafe SurveyLayoutPhone (global::Android.Content.Context context, global::Android.Util.IAttributeSet? attrs, int defStyleAttr)
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -110,7 +110,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		/// </summary>
 		static IntPtr n_GetEmail (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The new Java string is returned to Java as a local reference, so it is not deleted
 			// here.
 			return JNIEnv.NewString (__this.Email);
@@ -138,7 +138,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		/// </summary>
 		static IntPtr n_GetFeedback (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return JNIEnv.NewString (__this.Feedback);
 		}
 #pragma warning restore 0169
@@ -164,28 +164,28 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		/// </summary>
 		static int n_GetSelectedScore (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return __this.SelectedScore;
 		}
 #pragma warning restore 0169
 
-		static Delegate? cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
+		static Delegate? cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
 #pragma warning disable 0169
-		static Delegate GetInitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_Handler ()
+		static Delegate GetInitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_Handler ()
 		{
-			if (cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ == null)
-				cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_InitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_);
-			return cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
+			if (cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ == null)
+				cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_InitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_);
+			return cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
 		}
 
 		/// <summary>
 		/// Java keeps ownership of the incoming references, so they are wrapped with DoNotTransfer
 		/// and never released here.
 		/// </summary>
-		static void n_InitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_settings, IntPtr native_email)
+		static void n_InitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_settings, IntPtr native_email)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
-			var settings = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Objects.Settings> (native_settings, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var settings = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Objects.Settings> (native_settings, JniHandleOwnership.DoNotTransfer)!;
 			string? email = JNIEnv.GetString (native_email, JniHandleOwnership.DoNotTransfer);
 			// The null-forgiving operators only silence warnings; a null settings or email from
 			// Java still reaches the managed method as null.
@@ -193,9 +193,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='initWithSettings' and count(parameter)=2 and parameter[1][@type='com.galvemex.androidsdk.objects.Settings'] and parameter[2][@type='java.lang.String']]"
-		[Register ("initWithSettings", "(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;)V", "GetInitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_Handler")]
-		public virtual unsafe void InitWithSettings (global::Com.Galvemex.Androidsdk.Objects.Settings? settings, string email)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='initWithSettings' and count(parameter)=2 and parameter[1][@type='com.wootric.androidsdk.objects.Settings'] and parameter[2][@type='java.lang.String']]"
+		[Register ("initWithSettings", "(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;)V", "GetInitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_Handler")]
+		public virtual unsafe void InitWithSettings (global::Com.Wootric.Androidsdk.Objects.Settings? settings, string email)
 		{
 			// The Java copy of the email is created before the try so the finally block always has
 			// a valid reference to free.
@@ -204,7 +204,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [2];
 				__args [0] = new JniArgumentValue ((settings == null) ? IntPtr.Zero : ((global::Java.Lang.Object) settings).Handle);
 				__args [1] = new JniArgumentValue (native_email);
-				_members.InstanceMethods.InvokeVirtualVoidMethod ("initWithSettings.(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;)V", this, __args);
+				_members.InstanceMethods.InvokeVirtualVoidMethod ("initWithSettings.(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;)V", this, __args);
 			} finally {
 				// Deleted even if the Java call throws, so repeated calls do not fill the local
 				// reference table.
@@ -223,12 +223,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_OnDismissClick (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnDismissClick ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onDismissClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onDismissClick' and count(parameter)=0]"
 		[Register ("onDismissClick", "()V", "GetOnDismissClickHandler")]
 		public virtual unsafe void OnDismissClick ()
 		{
@@ -246,12 +246,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_OnFacebookBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnFacebookBtnClick ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onFacebookBtnClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onFacebookBtnClick' and count(parameter)=0]"
 		[Register ("onFacebookBtnClick", "()V", "GetOnFacebookBtnClickHandler")]
 		public virtual unsafe void OnFacebookBtnClick ()
 		{
@@ -269,12 +269,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_OnFacebookLikeBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnFacebookLikeBtnClick ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onFacebookLikeBtnClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onFacebookLikeBtnClick' and count(parameter)=0]"
 		[Register ("onFacebookLikeBtnClick", "()V", "GetOnFacebookLikeBtnClickHandler")]
 		public virtual unsafe void OnFacebookLikeBtnClick ()
 		{
@@ -295,12 +295,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		/// </summary>
 		static void n_OnScoreChanged_II (IntPtr jnienv, IntPtr native__this, int oldScore, int newScore)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnScoreChanged (oldScore, newScore);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onScoreChanged' and count(parameter)=2 and parameter[1][@type='int'] and parameter[2][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onScoreChanged' and count(parameter)=2 and parameter[1][@type='int'] and parameter[2][@type='int']]"
 		[Register ("onScoreChanged", "(II)V", "GetOnScoreChanged_IIHandler")]
 		public virtual unsafe void OnScoreChanged (int oldScore, int newScore)
 		{
@@ -322,12 +322,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_OnShouldShowSimpleDialog (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnShouldShowSimpleDialog ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onShouldShowSimpleDialog' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onShouldShowSimpleDialog' and count(parameter)=0]"
 		[Register ("onShouldShowSimpleDialog", "()V", "GetOnShouldShowSimpleDialogHandler")]
 		public virtual unsafe void OnShouldShowSimpleDialog ()
 		{
@@ -345,12 +345,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_OnThankYouActionClick (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnThankYouActionClick ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onThankYouActionClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onThankYouActionClick' and count(parameter)=0]"
 		[Register ("onThankYouActionClick", "()V", "GetOnThankYouActionClickHandler")]
 		public virtual unsafe void OnThankYouActionClick ()
 		{
@@ -368,46 +368,46 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_OnTwitterBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnTwitterBtnClick ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onTwitterBtnClick' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='onTwitterBtnClick' and count(parameter)=0]"
 		[Register ("onTwitterBtnClick", "()V", "GetOnTwitterBtnClickHandler")]
 		public virtual unsafe void OnTwitterBtnClick ()
 		{
 			_members.InstanceMethods.InvokeVirtualVoidMethod ("onTwitterBtnClick.()V", this, null);
 		}
 
-		static Delegate? cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
+		static Delegate? cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
 #pragma warning disable 0169
-		static Delegate GetSetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_Handler ()
+		static Delegate GetSetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_Handler ()
 		{
-			if (cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ == null)
-				cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_);
-			return cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
+			if (cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ == null)
+				cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_);
+			return cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
 		}
 
-		static void n_SetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyLayoutListener)
+		static void n_SetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_surveyLayoutListener)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// The listener is resolved as the managed interface so a managed implementation can be
 			// passed back to managed code.
-			var surveyLayoutListener = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (native_surveyLayoutListener, JniHandleOwnership.DoNotTransfer)!;
+			var surveyLayoutListener = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (native_surveyLayoutListener, JniHandleOwnership.DoNotTransfer)!;
 			__this.SetSurveyLayoutListener (surveyLayoutListener!);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='setSurveyLayoutListener' and count(parameter)=1 and parameter[1][@type='com.galvemex.androidsdk.views.SurveyLayoutListener']]"
-		[Register ("setSurveyLayoutListener", "(Lcom/galvemex/androidsdk/views/SurveyLayoutListener;)V", "GetSetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_Handler")]
-		public virtual unsafe void SetSurveyLayoutListener (global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener surveyLayoutListener)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='setSurveyLayoutListener' and count(parameter)=1 and parameter[1][@type='com.wootric.androidsdk.views.SurveyLayoutListener']]"
+		[Register ("setSurveyLayoutListener", "(Lcom/wootric/androidsdk/views/SurveyLayoutListener;)V", "GetSetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_Handler")]
+		public virtual unsafe void SetSurveyLayoutListener (global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener surveyLayoutListener)
 		{
 			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 			// A null listener is sent to Java as null; whether that clears the listener is decided
 			// on the Java side.
 			__args [0] = new JniArgumentValue ((surveyLayoutListener == null) ? IntPtr.Zero : ((global::Java.Lang.Object) surveyLayoutListener).Handle);
-			_members.InstanceMethods.InvokeVirtualVoidMethod ("setSurveyLayoutListener.(Lcom/galvemex/androidsdk/views/SurveyLayoutListener;)V", this, __args);
+			_members.InstanceMethods.InvokeVirtualVoidMethod ("setSurveyLayoutListener.(Lcom/wootric/androidsdk/views/SurveyLayoutListener;)V", this, __args);
 		}
 
 		static Delegate? cb_showThankYouLayout;
@@ -421,12 +421,12 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 
 		static void n_ShowThankYouLayout (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Com.Galvemex.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<Com.Wootric.Androidsdk.Views.Phone.SurveyLayoutPhone> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.ShowThankYouLayout ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='showThankYouLayout' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='SurveyLayoutPhone']/method[@name='showThankYouLayout' and count(parameter)=0]"
 		[Register ("showThankYouLayout", "()V", "GetShowThankYouLayoutHandler")]
 		public virtual unsafe void ShowThankYouLayout ()
 		{
@@ -447,7 +447,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		/// Member lookups are cached per Java class name; the string must match the Register
 		/// attribute on the class exactly.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/phone/SurveyLayoutPhone", typeof (SurveyLayoutPhone));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/phone/SurveyLayoutPhone", typeof (SurveyLayoutPhone));
 
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }

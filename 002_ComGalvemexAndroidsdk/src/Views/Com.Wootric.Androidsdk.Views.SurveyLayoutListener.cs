@@ -2,11 +2,11 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Views {
+namespace Com.Wootric.Androidsdk.Views {
 
-	// Metadata.xml XPath interface reference: path="/api/package[@name='com.galvemex.androidsdk.views']/interface[@name='SurveyLayoutListener']"
-	[global::Android.Runtime.RegisterAttribute ("com/galvemex/androidsdk/views/SurveyLayoutListener", DoNotGenerateAcw=true)]
-	internal partial class ISurveyLayoutListenerInvoker : global::Java.Lang.Object, global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener, global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener {
+	// Metadata.xml XPath interface reference: path="/api/package[@name='com.wootric.androidsdk.views']/interface[@name='SurveyLayoutListener']"
+	[global::Android.Runtime.RegisterAttribute ("com/wootric/androidsdk/views/SurveyLayoutListener", DoNotGenerateAcw=true)]
+	internal partial class ISurveyLayoutListenerInvoker : global::Java.Lang.Object, global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener, global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener {
 		/// <summary>
 		/// Runtime class of the wrapped listener, used for every GetMethodID lookup in this
 		/// invoker.
@@ -23,7 +23,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		{
 			if (!global::Android.Runtime.JNIEnv.IsInstanceOf (handle, java_class_ref))
 				throw new InvalidCastException (string.Format ("Unable to convert instance of type '{0}' to type '{1}'.",
-						global::Android.Runtime.JNIEnv.GetClassNameFromInstance (handle), "com.galvemex.androidsdk.views.SurveyLayoutListener"));
+						global::Android.Runtime.JNIEnv.GetClassNameFromInstance (handle), "com.wootric.androidsdk.views.SurveyLayoutListener"));
 			return handle;
 		}
 
@@ -66,7 +66,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		static void n_OnDismissClick (IntPtr jnienv, IntPtr native__this)
 		{
 			// DoNotTransfer leaves the reference owned by the calling Java frame.
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnDismissClick ();
 		}
 #pragma warning restore 0169
@@ -92,7 +92,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnHideOptOut (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnHideOptOut ();
 		}
 #pragma warning restore 0169
@@ -116,7 +116,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnSurveySubmit_ILjava_lang_String_ (IntPtr jnienv, IntPtr native__this, int p0, IntPtr native_p1)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// A null comment from Java passes through as null despite the null-forgiving operator.
 			string? p1 = JNIEnv.GetString (native_p1, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnSurveySubmit (p0, p1!);
@@ -152,7 +152,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		{
 			// The object is fetched as ISurveyLayoutListener and then cast, so a peer that does
 			// not also implement IThankYouLayoutListener throws InvalidCastException here.
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnFacebookBtnClick ();
 		}
 #pragma warning restore 0169
@@ -176,7 +176,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnFacebookLikeBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnFacebookLikeBtnClick ();
 		}
 #pragma warning restore 0169
@@ -200,7 +200,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnShouldShowSimpleDialog (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnShouldShowSimpleDialog ();
 		}
 #pragma warning restore 0169
@@ -224,7 +224,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnThankYouActionClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnThankYouActionClick ();
 		}
 #pragma warning restore 0169
@@ -248,7 +248,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_OnTwitterBtnClick (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Galvemex.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener __this = (global::Com.Wootric.Androidsdk.Views.IThankYouLayoutListener) global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.OnTwitterBtnClick ();
 		}
 #pragma warning restore 0169
@@ -261,7 +261,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			JNIEnv.CallVoidMethod (Handle, id_onTwitterBtnClick);
 		}
 
-		private static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/SurveyLayoutListener", typeof (ISurveyLayoutListenerInvoker));
+		private static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/SurveyLayoutListener", typeof (ISurveyLayoutListenerInvoker));
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}

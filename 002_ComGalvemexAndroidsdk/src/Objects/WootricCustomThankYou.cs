@@ -4,13 +4,13 @@ using Android.Runtime;
 
 using Java.Interop;
 
-using Com.Galvemex.Androidsdk.Objects;
+using Com.Wootric.Androidsdk.Objects;
 
 
 
-namespace Com.Galvemex.Androidsdk.Objects
+namespace Com.Wootric.Androidsdk.Objects
 {
-	public partial class GalvemexCustomThankYou
+	public partial class WootricCustomThankYou
 	{
 		/// <summary>
 		/// Cached once per process so the JNI marshaling delegate is built only once and is never
@@ -36,7 +36,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static int n_DescribeContents (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<GalvemexCustomThankYou> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<WootricCustomThankYou> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return __this.DescribeContents ();
 		}
 

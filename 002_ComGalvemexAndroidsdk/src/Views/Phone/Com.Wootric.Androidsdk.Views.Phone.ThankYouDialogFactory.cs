@@ -2,9 +2,9 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Views.Phone {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouDialogFactory']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/views/phone/ThankYouDialogFactory", DoNotGenerateAcw=true)]
+namespace Com.Wootric.Androidsdk.Views.Phone {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouDialogFactory']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/views/phone/ThankYouDialogFactory", DoNotGenerateAcw=true)]
 	public partial class ThankYouDialogFactory : global::Java.Lang.Object {
 
 		/// <summary>
@@ -17,7 +17,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 			}
 		}
 
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/phone/ThankYouDialogFactory", typeof (ThankYouDialogFactory));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/phone/ThankYouDialogFactory", typeof (ThankYouDialogFactory));
 
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
@@ -35,7 +35,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 		{
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouDialogFactory']/constructor[@name='ThankYouDialogFactory' and count(parameter)=0]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouDialogFactory']/constructor[@name='ThankYouDialogFactory' and count(parameter)=0]"
 		[Register (".ctor", "()V", "")]
 		public unsafe ThankYouDialogFactory ()
 			: base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
@@ -50,9 +50,9 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 			_members.InstanceMethods.FinishCreateInstance ("()V", this, null);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.views.phone']/class[@name='ThankYouDialogFactory']/method[@name='create' and count(parameter)=5 and parameter[1][@type='android.content.Context'] and parameter[2][@type='com.galvemex.androidsdk.objects.Settings'] and parameter[3][@type='int'] and parameter[4][@type='java.lang.String'] and parameter[5][@type='com.galvemex.androidsdk.GalvemexSurveyCallback']]"
-		[Register ("create", "(Landroid/content/Context;Lcom/galvemex/androidsdk/objects/Settings;ILjava/lang/String;Lcom/galvemex/androidsdk/GalvemexSurveyCallback;)Landroid/app/Dialog;", "")]
-		public static unsafe global::Android.App.Dialog? Create (global::Android.Content.Context context, global::Com.Galvemex.Androidsdk.Objects.Settings? settings, int score, string? text, global::Com.Galvemex.Androidsdk.IGalvemexSurveyCallback? surveyCallback)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.views.phone']/class[@name='ThankYouDialogFactory']/method[@name='create' and count(parameter)=5 and parameter[1][@type='android.content.Context'] and parameter[2][@type='com.wootric.androidsdk.objects.Settings'] and parameter[3][@type='int'] and parameter[4][@type='java.lang.String'] and parameter[5][@type='com.wootric.androidsdk.WootricSurveyCallback']]"
+		[Register ("create", "(Landroid/content/Context;Lcom/wootric/androidsdk/objects/Settings;ILjava/lang/String;Lcom/wootric/androidsdk/WootricSurveyCallback;)Landroid/app/Dialog;", "")]
+		public static unsafe global::Android.App.Dialog? Create (global::Android.Content.Context context, global::Com.Wootric.Androidsdk.Objects.Settings? settings, int score, string? text, global::Com.Wootric.Androidsdk.IWootricSurveyCallback? surveyCallback)
 		{
 			// A null text is passed to Java as a null string; the reference is created before the
 			// try so finally can free it.
@@ -65,7 +65,7 @@ namespace Com.Galvemex.Androidsdk.Views.Phone {
 				__args [3] = new JniArgumentValue (native_text);
 				__args [4] = new JniArgumentValue ((surveyCallback == null) ? IntPtr.Zero : ((global::Java.Lang.Object) surveyCallback).Handle);
 				// Called statically: no instance of the factory is needed to build a dialog.
-				var __rm = _members.StaticMethods.InvokeObjectMethod ("create.(Landroid/content/Context;Lcom/galvemex/androidsdk/objects/Settings;ILjava/lang/String;Lcom/galvemex/androidsdk/GalvemexSurveyCallback;)Landroid/app/Dialog;", __args);
+				var __rm = _members.StaticMethods.InvokeObjectMethod ("create.(Landroid/content/Context;Lcom/wootric/androidsdk/objects/Settings;ILjava/lang/String;Lcom/wootric/androidsdk/WootricSurveyCallback;)Landroid/app/Dialog;", __args);
 				// The result is wrapped with ownership of the local reference; a null result from
 				// Java yields a null dialog.
 				return global::Java.Lang.Object.GetObject<global::Android.App.Dialog> (__rm.Handle, JniHandleOwnership.TransferLocalRef);

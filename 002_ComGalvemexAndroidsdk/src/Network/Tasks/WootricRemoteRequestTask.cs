@@ -4,17 +4,17 @@ using System.Text;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Network.Tasks
+namespace Com.Wootric.Androidsdk.Network.Tasks
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/network/tasks/GalvemexRemoteRequestTask", DoNotGenerateAcw=true)]
-	public abstract partial class GalvemexRemoteRequestTask : global::Android.OS.AsyncTask
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/network/tasks/WootricRemoteRequestTask", DoNotGenerateAcw=true)]
+	public abstract partial class WootricRemoteRequestTask : global::Android.OS.AsyncTask
 	{
 		/// <summary>
 		/// Each bound type keeps its own member cache keyed by the Java class name, so every field
 		/// and method lookup below resolves against this class and not against the AsyncTask base.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/network/tasks/GalvemexRemoteRequestTask", typeof (GalvemexRemoteRequestTask));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/network/tasks/WootricRemoteRequestTask", typeof (WootricRemoteRequestTask));
 
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
@@ -42,17 +42,17 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		/// Used by the runtime to wrap a Java object that already exists; the transfer value says
 		/// whether this wrapper now owns the passed reference.
 		/// </summary>
-		protected GalvemexRemoteRequestTask (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
+		protected WootricRemoteRequestTask (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/constructor[@name='GalvemexRemoteRequestTask' and count(parameter)=3 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='com.galvemex.androidsdk.network.GalvemexApiCallback']]"
-		[Register (".ctor", "(Ljava/lang/String;Ljava/lang/String;Lcom/galvemex/androidsdk/network/GalvemexApiCallback;)V", "")]
-		public unsafe GalvemexRemoteRequestTask (string requestType, string accessToken, global::Com.Galvemex.Androidsdk.Network.IGalvemexApiCallback galvemexApiCallback) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/constructor[@name='WootricRemoteRequestTask' and count(parameter)=3 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='com.wootric.androidsdk.network.WootricApiCallback']]"
+		[Register (".ctor", "(Ljava/lang/String;Ljava/lang/String;Lcom/wootric/androidsdk/network/WootricApiCallback;)V", "")]
+		public unsafe WootricRemoteRequestTask (string requestType, string accessToken, global::Com.Wootric.Androidsdk.Network.IWootricApiCallback wootricApiCallback) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// The signature must match the Java constructor exactly, including the callback
 			// interface type, or the lookup fails at run time.
-			const string __id = "(Ljava/lang/String;Ljava/lang/String;Lcom/galvemex/androidsdk/network/GalvemexApiCallback;)V";
+			const string __id = "(Ljava/lang/String;Ljava/lang/String;Lcom/wootric/androidsdk/network/WootricApiCallback;)V";
 
 			// A managed subclass built from Java already has a handle here, so a second Java
 			// instance must not be created.
@@ -68,7 +68,7 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 				__args [0] = new JniArgumentValue (native_requestType);
 				__args [1] = new JniArgumentValue (native_accessToken);
 				// A null callback passes a null reference instead of failing on the cast.
-				__args [2] = new JniArgumentValue ((galvemexApiCallback == null) ? IntPtr.Zero : ((global::Java.Lang.Object) galvemexApiCallback).Handle);
+				__args [2] = new JniArgumentValue ((wootricApiCallback == null) ? IntPtr.Zero : ((global::Java.Lang.Object) wootricApiCallback).Handle);
 				// Passing the runtime type lets the Java side build the subclass's generated
 				// wrapper class when the caller is a managed subclass.
 				var __r = _members.InstanceMethods.StartCreateInstance (__id, ((object) this).GetType (), __args);
@@ -82,23 +82,23 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 			}
 		}
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='API_ENDPOINT']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='API_ENDPOINT']"
 		[Register ("API_ENDPOINT")]
-		protected const string ApiEndpoint = (string) "https://api.galvemex.com";
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='ELIGIBLE_URL']"
+		protected const string ApiEndpoint = (string) "https://api.wootric.com";
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='ELIGIBLE_URL']"
 		[Register ("ELIGIBLE_URL")]
-		protected const string EligibleUrl = (string) "https://survey.galvemex.com/eligible.json";
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='END_USERS_URL']"
+		protected const string EligibleUrl = (string) "https://survey.wootric.com/eligible.json";
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='END_USERS_URL']"
 		[Register ("END_USERS_URL")]
-		protected const string EndUsersUrl = (string) "https://api.galvemex.com/v1/end_users";
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='OAUTH_URL']"
+		protected const string EndUsersUrl = (string) "https://api.wootric.com/v1/end_users";
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='OAUTH_URL']"
 		[Register ("OAUTH_URL")]
-		protected const string OauthUrl = (string) "https://api.galvemex.com/oauth/token";
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='SURVEY_ENDPOINT']"
+		protected const string OauthUrl = (string) "https://api.wootric.com/oauth/token";
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='SURVEY_ENDPOINT']"
 		[Register ("SURVEY_ENDPOINT")]
-		protected const string SurveyEndpoint = (string) "https://survey.galvemex.com";
+		protected const string SurveyEndpoint = (string) "https://survey.wootric.com";
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='paramsMap']"
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='paramsMap']"
 		[Register ("paramsMap")]
 		protected global::System.Collections.IDictionary ParamsMap {
 			// The Java field is a HashMap; the returned dictionary wraps the local reference it
@@ -123,20 +123,20 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 			}
 		}
 
-		// Metadata.xml XPath field reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/field[@name='galvemexApiCallback']"
-		[Register ("galvemexApiCallback")]
-		protected global::Com.Galvemex.Androidsdk.Network.IGalvemexApiCallback GalvemexApiCallback {
+		// Metadata.xml XPath field reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/field[@name='wootricApiCallback']"
+		[Register ("wootricApiCallback")]
+		protected global::Com.Wootric.Androidsdk.Network.IWootricApiCallback WootricApiCallback {
 			get {
-				const string __id = "galvemexApiCallback.Lcom/galvemex/androidsdk/network/GalvemexApiCallback;";
+				const string __id = "wootricApiCallback.Lcom/wootric/androidsdk/network/WootricApiCallback;";
 				try {
 					var __v = _members.InstanceFields.GetObjectValue (__id, this);
 					// The callback comes back as the bound interface; a null field yields null.
-					return global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.IGalvemexApiCallback> (__v.Handle, JniHandleOwnership.TransferLocalRef);
+					return global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.IWootricApiCallback> (__v.Handle, JniHandleOwnership.TransferLocalRef);
 				} finally {
 				}
 			}
 			set {
-				const string __id = "galvemexApiCallback.Lcom/galvemex/androidsdk/network/GalvemexApiCallback;";
+				const string __id = "wootricApiCallback.Lcom/wootric/androidsdk/network/WootricApiCallback;";
 				// Setting the field does not keep the local reference; Java holds its own once the
 				// field is set.
 				IntPtr native_value = JNIEnv.ToLocalJniHandle (value);		try {
@@ -171,13 +171,13 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		/// </summary>
 		static void n_AddOptionalParam_Ljava_lang_String_Ljava_lang_Object_ (IntPtr jnienv, IntPtr native__this, IntPtr native_key, IntPtr native_param)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string key = JNIEnv.GetString (native_key, JniHandleOwnership.DoNotTransfer);
 			global::Java.Lang.Object param = global::Java.Lang.Object.GetObject<global::Java.Lang.Object> (native_param, JniHandleOwnership.DoNotTransfer);
 			__this.AddOptionalParam (key, param);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='addOptionalParam' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.Object']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='addOptionalParam' and count(parameter)=2 and parameter[1][@type='java.lang.String'] and parameter[2][@type='java.lang.Object']]"
 		[Register ("addOptionalParam", "(Ljava/lang/String;Ljava/lang/Object;)V", "GetAddOptionalParam_Ljava_lang_String_Ljava_lang_Object_Handler")]
 		public virtual unsafe void AddOptionalParam (string key, global::Java.Lang.Object param)
 		{
@@ -207,11 +207,11 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		/// </summary>
 		static void n_BuildParams (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.BuildParams ();
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='buildParams' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='buildParams' and count(parameter)=0]"
 		[Register ("buildParams", "()V", "GetBuildParamsHandler")]
 		protected abstract void BuildParams ();
 
@@ -230,7 +230,7 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		/// </summary>
 		static IntPtr n_DoInBackground_arrayLjava_lang_Void_ (IntPtr jnienv, IntPtr native__this, IntPtr native__params)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			global::Java.Lang.Void[] p0 = (global::Java.Lang.Void[]) JNIEnv.GetArray (native__params, JniHandleOwnership.DoNotTransfer, typeof (global::Java.Lang.Void));
 			string __ret = __this.DoInBackground (p0);
 			if (p0 != null)
@@ -239,7 +239,7 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 			return JNIEnv.NewString (__ret);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='doInBackground' and count(parameter)=1 and parameter[1][@type='java.lang.Void...']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='doInBackground' and count(parameter)=1 and parameter[1][@type='java.lang.Void...']]"
 		[Register ("doInBackground", "([Ljava/lang/Void;)Ljava/lang/String;", "GetDoInBackground_arrayLjava_lang_Void_Handler")]
 		protected virtual unsafe string DoInBackground (params global::Java.Lang.Void[] @params)
 		{
@@ -271,12 +271,12 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 
 		static void n_OnError_Ljava_lang_Exception_ (IntPtr jnienv, IntPtr native__this, IntPtr native_e)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			global::Java.Lang.Exception e = global::Java.Lang.Object.GetObject<global::Java.Lang.Exception> (native_e, JniHandleOwnership.DoNotTransfer);
 			__this.OnError (e);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='onError' and count(parameter)=1 and parameter[1][@type='java.lang.Exception']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='onError' and count(parameter)=1 and parameter[1][@type='java.lang.Exception']]"
 		[Register ("onError", "(Ljava/lang/Exception;)V", "GetOnError_Ljava_lang_Exception_Handler")]
 		protected virtual unsafe void OnError (global::Java.Lang.Exception e)
 		{
@@ -297,12 +297,12 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 
 		static void n_OnInvalidResponse_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_message)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string message = JNIEnv.GetString (native_message, JniHandleOwnership.DoNotTransfer);
 			__this.OnInvalidResponse (message);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='onInvalidResponse' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='onInvalidResponse' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("onInvalidResponse", "(Ljava/lang/String;)V", "GetOnInvalidResponse_Ljava_lang_String_Handler")]
 		protected virtual unsafe void OnInvalidResponse (string message)
 		{
@@ -331,12 +331,12 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		/// </summary>
 		static void n_OnPostExecute_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_response)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string response = JNIEnv.GetString (native_response, JniHandleOwnership.DoNotTransfer);
 			__this.OnPostExecute (response);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='onPostExecute' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='onPostExecute' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("onPostExecute", "(Ljava/lang/String;)V", "GetOnPostExecute_Ljava_lang_String_Handler")]
 		protected virtual unsafe void OnPostExecute (string response)
 		{
@@ -361,12 +361,12 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 
 		static void n_OnSuccess_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_response)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string response = JNIEnv.GetString (native_response, JniHandleOwnership.DoNotTransfer);
 			__this.OnSuccess (response);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='onSuccess' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='onSuccess' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("onSuccess", "(Ljava/lang/String;)V", "GetOnSuccess_Ljava_lang_String_Handler")]
 		protected virtual unsafe void OnSuccess (string response)
 		{
@@ -391,14 +391,14 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 
 		static IntPtr n_ReadInput_Ljava_io_InputStream_ (IntPtr jnienv, IntPtr native__this, IntPtr native_stream)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// The Java InputStream is wrapped as a .NET Stream without taking over the caller's
 			// reference.
 			global::System.IO.Stream stream = global::Android.Runtime.InputStreamInvoker.FromJniHandle (native_stream, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.ReadInput (stream));
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='readInput' and count(parameter)=1 and parameter[1][@type='java.io.InputStream']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='readInput' and count(parameter)=1 and parameter[1][@type='java.io.InputStream']]"
 		[Register ("readInput", "(Ljava/io/InputStream;)Ljava/lang/String;", "GetReadInput_Ljava_io_InputStream_Handler")]
 		public virtual unsafe string ReadInput (global::System.IO.Stream stream)
 		{
@@ -429,32 +429,32 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 		/// </summary>
 		static IntPtr n_RequestUrl (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Network.Tasks.GalvemexRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Network.Tasks.WootricRemoteRequestTask> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.RequestUrl ());
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='requestUrl' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='requestUrl' and count(parameter)=0]"
 		[Register ("requestUrl", "()Ljava/lang/String;", "GetRequestUrlHandler")]
 		protected abstract string RequestUrl ();
 
 
 	}
 
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/network/tasks/GalvemexRemoteRequestTask", DoNotGenerateAcw=true)]
-	internal partial class GalvemexRemoteRequestTaskInvoker : GalvemexRemoteRequestTask {
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/network/tasks/WootricRemoteRequestTask", DoNotGenerateAcw=true)]
+	internal partial class WootricRemoteRequestTaskInvoker : WootricRemoteRequestTask {
 
 		/// <summary>
 		/// Wraps Java instances of concrete subclasses that have no managed type, so the abstract
 		/// methods can still be called.
 		/// </summary>
-		public GalvemexRemoteRequestTaskInvoker (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer)
+		public WootricRemoteRequestTaskInvoker (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer)
 		{
 		}
 
 		/// <summary>
 		/// A separate member cache is needed because lookups go through the invoker type.
 		/// </summary>
-		static readonly JniPeerMembers _members =  new XAPeerMembers ("com/galvemex/androidsdk/network/tasks/GalvemexRemoteRequestTask", typeof (GalvemexRemoteRequestTaskInvoker));
+		static readonly JniPeerMembers _members =  new XAPeerMembers ("com/wootric/androidsdk/network/tasks/WootricRemoteRequestTask", typeof (WootricRemoteRequestTaskInvoker));
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}
@@ -463,7 +463,7 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 			get { return _members.ManagedPeerType; }
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='buildParams' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='buildParams' and count(parameter)=0]"
 		[Register ("buildParams", "()V", "GetBuildParamsHandler")]
 		protected override unsafe void BuildParams ()
 		{
@@ -472,14 +472,14 @@ namespace Com.Galvemex.Androidsdk.Network.Tasks
 			_members.InstanceMethods.InvokeAbstractVoidMethod ("buildParams.()V", this, null);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='requestUrl' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='requestUrl' and count(parameter)=0]"
 		[Register ("requestUrl", "()Ljava/lang/String;", "GetRequestUrlHandler")]
 		protected override unsafe string RequestUrl ()
 		{
 			return JNIEnv.GetString (_members.InstanceMethods.InvokeAbstractObjectMethod ("requestUrl.()Ljava/lang/String;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.network.tasks']/class[@name='GalvemexRemoteRequestTask']/method[@name='doInBackground' and count(parameter)=1 and parameter[1][@type='java.lang.Object...']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.network.tasks']/class[@name='WootricRemoteRequestTask']/method[@name='doInBackground' and count(parameter)=1 and parameter[1][@type='java.lang.Object...']]"
 		[Register ("doInBackground", "([Ljava/lang/Object;)Ljava/lang/Object;", "GetDoInBackground_arrayLjava_lang_Object_Handler")]
 	protected override unsafe global::Java.Lang.Object DoInBackground (params global::Java.Lang.Object[] @params)
 		{

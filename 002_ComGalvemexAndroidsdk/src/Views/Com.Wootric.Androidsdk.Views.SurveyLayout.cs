@@ -2,11 +2,11 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Views {
+namespace Com.Wootric.Androidsdk.Views {
 
-	// Metadata.xml XPath interface reference: path="/api/package[@name='com.galvemex.androidsdk.views']/interface[@name='SurveyLayout']"
-	[global::Android.Runtime.RegisterAttribute ("com/galvemex/androidsdk/views/SurveyLayout", DoNotGenerateAcw=true)]
-	internal partial class ISurveyLayoutInvoker : global::Java.Lang.Object, global::Com.Galvemex.Androidsdk.Views.ISurveyLayout {
+	// Metadata.xml XPath interface reference: path="/api/package[@name='com.wootric.androidsdk.views']/interface[@name='SurveyLayout']"
+	[global::Android.Runtime.RegisterAttribute ("com/wootric/androidsdk/views/SurveyLayout", DoNotGenerateAcw=true)]
+	internal partial class ISurveyLayoutInvoker : global::Java.Lang.Object, global::Com.Wootric.Androidsdk.Views.ISurveyLayout {
 		/// <summary>
 		/// The runtime class of this instance, not the interface type, so GetMethodID resolves
 		/// against the actual implementation.
@@ -26,7 +26,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		{
 			if (!global::Android.Runtime.JNIEnv.IsInstanceOf (handle, java_class_ref))
 				throw new InvalidCastException (string.Format ("Unable to convert instance of type '{0}' to type '{1}'.",
-						global::Android.Runtime.JNIEnv.GetClassNameFromInstance (handle), "com.galvemex.androidsdk.views.SurveyLayout"));
+						global::Android.Runtime.JNIEnv.GetClassNameFromInstance (handle), "com.wootric.androidsdk.views.SurveyLayout"));
 			return handle;
 		}
 
@@ -72,7 +72,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 		{
 			// DoNotTransfer because the JNI reference to this object belongs to the calling Java
 			// frame.
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return JNIEnv.NewString (__this.Email);
 		}
 #pragma warning restore 0169
@@ -101,7 +101,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static IntPtr n_GetFeedback (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return JNIEnv.NewString (__this.Feedback);
 		}
 #pragma warning restore 0169
@@ -126,7 +126,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static int n_GetSelectedScore (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return __this.SelectedScore;
 		}
 #pragma warning restore 0169
@@ -141,19 +141,19 @@ namespace Com.Galvemex.Androidsdk.Views {
 			}
 		}
 
-		static Delegate? cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
+		static Delegate? cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
 #pragma warning disable 0169
-		static Delegate GetInitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_Handler ()
+		static Delegate GetInitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_Handler ()
 		{
-			if (cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ == null)
-				cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_InitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_);
-			return cb_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
+			if (cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ == null)
+				cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPLL_V) n_InitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_);
+			return cb_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
 		}
 
-		static void n_InitWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
+		static void n_InitWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
-			global::Com.Galvemex.Androidsdk.Objects.Settings? p0 = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.Settings> (native_p0, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Objects.Settings? p0 = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.Settings> (native_p0, JniHandleOwnership.DoNotTransfer);
 			// The null-forgiving operators only silence warnings; a null string from Java still
 			// reaches InitWithSettings as null.
 			string? p1 = JNIEnv.GetString (native_p1, JniHandleOwnership.DoNotTransfer)!;
@@ -161,11 +161,11 @@ namespace Com.Galvemex.Androidsdk.Views {
 		}
 #pragma warning restore 0169
 
-		IntPtr id_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_;
-		public unsafe void InitWithSettings (global::Com.Galvemex.Androidsdk.Objects.Settings p0, string p1)
+		IntPtr id_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_;
+		public unsafe void InitWithSettings (global::Com.Wootric.Androidsdk.Objects.Settings p0, string p1)
 		{
-			if (id_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ == IntPtr.Zero)
-				id_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "initWithSettings", "(Lcom/galvemex/androidsdk/objects/Settings;Ljava/lang/String;)V");
+			if (id_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ == IntPtr.Zero)
+				id_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "initWithSettings", "(Lcom/wootric/androidsdk/objects/Settings;Ljava/lang/String;)V");
 			// The Java string is a local reference made for this call only and is deleted right
 			// after, so repeated calls do not fill the local reference table.
 			IntPtr native_p1 = JNIEnv.NewString (p1);
@@ -174,36 +174,36 @@ namespace Com.Galvemex.Androidsdk.Views {
 			// here.
 			__args [0] = new JValue (p0 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
 			__args [1] = new JValue (native_p1);
-			JNIEnv.CallVoidMethod (Handle, id_initWithSettings_Lcom_galvemex_androidsdk_objects_Settings_Ljava_lang_String_, __args);
+			JNIEnv.CallVoidMethod (Handle, id_initWithSettings_Lcom_wootric_androidsdk_objects_Settings_Ljava_lang_String_, __args);
 			JNIEnv.DeleteLocalRef (native_p1);
 		}
 
-		static Delegate? cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
+		static Delegate? cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
 #pragma warning disable 0169
-		static Delegate GetSetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_Handler ()
+		static Delegate GetSetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_Handler ()
 		{
-			if (cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ == null)
-				cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_);
-			return cb_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
+			if (cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ == null)
+				cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPL_V) n_SetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_);
+			return cb_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
 		}
 
-		static void n_SetSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
+		static void n_SetSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener? p0 = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener> (native_p0, JniHandleOwnership.DoNotTransfer);
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener? p0 = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener> (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.SetSurveyLayoutListener (p0!);
 		}
 #pragma warning restore 0169
 
-		IntPtr id_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_;
-		public unsafe void SetSurveyLayoutListener (global::Com.Galvemex.Androidsdk.Views.ISurveyLayoutListener p0)
+		IntPtr id_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_;
+		public unsafe void SetSurveyLayoutListener (global::Com.Wootric.Androidsdk.Views.ISurveyLayoutListener p0)
 		{
-			if (id_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ == IntPtr.Zero)
-				id_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_ = JNIEnv.GetMethodID (class_ref, "setSurveyLayoutListener", "(Lcom/galvemex/androidsdk/views/SurveyLayoutListener;)V");
+			if (id_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ == IntPtr.Zero)
+				id_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_ = JNIEnv.GetMethodID (class_ref, "setSurveyLayoutListener", "(Lcom/wootric/androidsdk/views/SurveyLayoutListener;)V");
 			JValue* __args = stackalloc JValue [1];
 			// A null listener is passed through as a Java null reference.
 			__args [0] = new JValue (p0 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
-			JNIEnv.CallVoidMethod (Handle, id_setSurveyLayoutListener_Lcom_galvemex_androidsdk_views_SurveyLayoutListener_, __args);
+			JNIEnv.CallVoidMethod (Handle, id_setSurveyLayoutListener_Lcom_wootric_androidsdk_views_SurveyLayoutListener_, __args);
 		}
 
 		static Delegate? cb_showThankYouLayout;
@@ -217,7 +217,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 
 		static void n_ShowThankYouLayout (IntPtr jnienv, IntPtr native__this)
 		{
-			global::Com.Galvemex.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			global::Com.Wootric.Androidsdk.Views.ISurveyLayout __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Views.ISurveyLayout> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			__this.ShowThankYouLayout ();
 		}
 #pragma warning restore 0169
@@ -230,7 +230,7 @@ namespace Com.Galvemex.Androidsdk.Views {
 			JNIEnv.CallVoidMethod (Handle, id_showThankYouLayout);
 		}
 
-		private static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/views/SurveyLayout", typeof (ISurveyLayoutInvoker));
+		private static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/views/SurveyLayout", typeof (ISurveyLayoutInvoker));
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
 			get { return _members; }
 		}

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Galvemex.Androidsdk.Objects
+namespace Com.Wootric.Androidsdk.Objects
 {
-	// Metadata.xml XPath class reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']"
-	[global::Android.Runtime.Register ("com/galvemex/androidsdk/objects/GalvemexCustomMessage", DoNotGenerateAcw=true)]
-	public partial class GalvemexCustomMessage : global::Java.Lang.Object, global::Android.OS.IParcelable {
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']"
+	[global::Android.Runtime.Register ("com/wootric/androidsdk/objects/WootricCustomMessage", DoNotGenerateAcw=true)]
+	public partial class WootricCustomMessage : global::Java.Lang.Object, global::Android.OS.IParcelable {
 		[global::Android.Runtime.Register ("CREATOR")]
 		public static global::Android.OS.IParcelableCreator Creator {
 			// The CREATOR field is read from Java on every access, and the returned local
@@ -38,11 +38,11 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// Activation constructor, used when Java passes an existing object to managed code. The
 		/// wrapper adopts the given handle according to transfer and creates no new Java instance.
 		/// </summary>
-		protected GalvemexCustomMessage (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
+		protected WootricCustomMessage (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
-		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/constructor[@name='GalvemexCustomMessage' and count(parameter)=0]"
+		// Metadata.xml XPath constructor reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/constructor[@name='WootricCustomMessage' and count(parameter)=0]"
 		[Register (".ctor", "()V", "")]
-		public unsafe GalvemexCustomMessage () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		public unsafe WootricCustomMessage () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			const string __id = "()V";
 
@@ -91,7 +91,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static IntPtr n_GetFollowupQuestion (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return JNIEnv.NewString (__this.FollowupQuestion);
 		}
 #pragma warning restore 0169
@@ -111,13 +111,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetFollowupQuestion_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_followupQuestion)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? followupQuestion = JNIEnv.GetString (native_followupQuestion, JniHandleOwnership.DoNotTransfer);
 			__this.FollowupQuestion = followupQuestion;
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='getFollowupQuestion' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='getFollowupQuestion' and count(parameter)=0]"
 		public virtual unsafe string? FollowupQuestion {
 			// The JNI signature here must match the Java method exactly, because lookup fails at
 			// run time rather than at compile time.
@@ -166,7 +166,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static IntPtr n_GetPlaceholderText (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return JNIEnv.NewString (__this.PlaceholderText);
 		}
 #pragma warning restore 0169
@@ -182,13 +182,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 
 		static void n_SetPlaceholderText_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_placeholderText)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? placeholderText = JNIEnv.GetString (native_placeholderText, JniHandleOwnership.DoNotTransfer);
 			__this.PlaceholderText = placeholderText;
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='getPlaceholderText' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='getPlaceholderText' and count(parameter)=0]"
 		public virtual unsafe string? PlaceholderText {
 			[Register ("getPlaceholderText", "()Ljava/lang/String;", "GetGetPlaceholderTextHandler")]
 			get {
@@ -230,12 +230,12 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static int n_DescribeContents (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			return __this.DescribeContents ();
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='describeContents' and count(parameter)=0]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='describeContents' and count(parameter)=0]"
 		[Register ("describeContents", "()I", "GetDescribeContentsHandler")]
 		public virtual unsafe int DescribeContents ()
 		{
@@ -248,11 +248,11 @@ namespace Com.Galvemex.Androidsdk.Objects
 			}
 		}
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='fromJson' and count(parameter)=1 and parameter[1][@type='org.json.JSONObject']]"
-		[Register ("fromJson", "(Lorg/json/JSONObject;)Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;", "")]
-		public static unsafe global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage FromJson (global::Org.Json.JSONObject customMessagesJson)
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='fromJson' and count(parameter)=1 and parameter[1][@type='org.json.JSONObject']]"
+		[Register ("fromJson", "(Lorg/json/JSONObject;)Lcom/wootric/androidsdk/objects/WootricCustomMessage;", "")]
+		public static unsafe global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage FromJson (global::Org.Json.JSONObject customMessagesJson)
 		{
-			const string __id = "fromJson.(Lorg/json/JSONObject;)Lcom/galvemex/androidsdk/objects/GalvemexCustomMessage;";
+			const string __id = "fromJson.(Lorg/json/JSONObject;)Lcom/wootric/androidsdk/objects/WootricCustomMessage;";
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				// A null JSON object is passed to Java as a null reference, not as an error on the
@@ -262,7 +262,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				// The Java result is wrapped once and its local reference is released. An existing
 				// managed peer for that handle is reused by GetObject.
-				return global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
+				return global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (__rm.Handle, JniHandleOwnership.TransferLocalRef)!;
 			} finally {
 			}
 		}
@@ -282,13 +282,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static IntPtr n_GetFollowupQuestionForScore_ILjava_lang_String_I (IntPtr jnienv, IntPtr native__this, int scoreValue, IntPtr native_surveyType, int surveyTypeScale)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? surveyType = JNIEnv.GetString (native_surveyType, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.GetFollowupQuestionForScore (scoreValue, surveyType, surveyTypeScale));
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='getFollowupQuestionForScore' and count(parameter)=3 and parameter[1][@type='int'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='getFollowupQuestionForScore' and count(parameter)=3 and parameter[1][@type='int'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='int']]"
 		[Register ("getFollowupQuestionForScore", "(ILjava/lang/String;I)Ljava/lang/String;", "GetGetFollowupQuestionForScore_ILjava_lang_String_IHandler")]
 		public virtual unsafe string? GetFollowupQuestionForScore (int scoreValue, string? surveyType, int surveyTypeScale)
 		{
@@ -326,13 +326,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static IntPtr n_GetPlaceholderForScore_ILjava_lang_String_I (IntPtr jnienv, IntPtr native__this, int scoreValue, IntPtr native_surveyType, int surveyTypeScale)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? surveyType = JNIEnv.GetString (native_surveyType, JniHandleOwnership.DoNotTransfer);
 			return JNIEnv.NewString (__this.GetPlaceholderForScore (scoreValue, surveyType, surveyTypeScale));
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='getPlaceholderForScore' and count(parameter)=3 and parameter[1][@type='int'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='getPlaceholderForScore' and count(parameter)=3 and parameter[1][@type='int'] and parameter[2][@type='java.lang.String'] and parameter[3][@type='int']]"
 		[Register ("getPlaceholderForScore", "(ILjava/lang/String;I)Ljava/lang/String;", "GetGetPlaceholderForScore_ILjava_lang_String_IHandler")]
 		public virtual unsafe string? GetPlaceholderForScore (int scoreValue, string? surveyType, int surveyTypeScale)
 		{
@@ -367,13 +367,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetDetractorFollowupQuestion_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_detractorFollowupQuestion)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? detractorFollowupQuestion = JNIEnv.GetString (native_detractorFollowupQuestion, JniHandleOwnership.DoNotTransfer);
 			__this.SetDetractorFollowupQuestion (detractorFollowupQuestion);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setDetractorFollowupQuestion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setDetractorFollowupQuestion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setDetractorFollowupQuestion", "(Ljava/lang/String;)V", "GetSetDetractorFollowupQuestion_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetDetractorFollowupQuestion (string? detractorFollowupQuestion)
 		{
@@ -400,13 +400,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 
 		static void n_SetDetractorPlaceholderText_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_detractorPlaceholderText)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? detractorPlaceholderText = JNIEnv.GetString (native_detractorPlaceholderText, JniHandleOwnership.DoNotTransfer);
 			__this.SetDetractorPlaceholderText (detractorPlaceholderText);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setDetractorPlaceholderText' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setDetractorPlaceholderText' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setDetractorPlaceholderText", "(Ljava/lang/String;)V", "GetSetDetractorPlaceholderText_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetDetractorPlaceholderText (string? detractorPlaceholderText)
 		{
@@ -436,7 +436,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetFollowupQuestionsList_Ljava_util_HashMap_ (IntPtr jnienv, IntPtr native__this, IntPtr native_followupQuestionsList)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			// FromJniHandle yields a managed IDictionary view of the Java map for the override to
 			// read.
 			IDictionary<string, string>? followupQuestionsList = Android.Runtime.JavaDictionary<string, string>.FromJniHandle (native_followupQuestionsList, JniHandleOwnership.DoNotTransfer);
@@ -444,7 +444,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setFollowupQuestionsList' and count(parameter)=1 and parameter[1][@type='java.util.HashMap&lt;java.lang.String, java.lang.String&gt;']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setFollowupQuestionsList' and count(parameter)=1 and parameter[1][@type='java.util.HashMap&lt;java.lang.String, java.lang.String&gt;']]"
 		[Register ("setFollowupQuestionsList", "(Ljava/util/HashMap;)V", "GetSetFollowupQuestionsList_Ljava_util_HashMap_Handler")]
 		public virtual unsafe void SetFollowupQuestionsList (IDictionary<string, string>? followupQuestionsList)
 		{
@@ -477,13 +477,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetPassiveFollowupQuestion_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_passiveFollowupQuestion)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? passiveFollowupQuestion = JNIEnv.GetString (native_passiveFollowupQuestion, JniHandleOwnership.DoNotTransfer);
 			__this.SetPassiveFollowupQuestion (passiveFollowupQuestion);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setPassiveFollowupQuestion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setPassiveFollowupQuestion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setPassiveFollowupQuestion", "(Ljava/lang/String;)V", "GetSetPassiveFollowupQuestion_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetPassiveFollowupQuestion (string? passiveFollowupQuestion)
 		{
@@ -510,13 +510,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 
 		static void n_SetPassivePlaceholderText_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_passivePlaceholderText)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? passivePlaceholderText = JNIEnv.GetString (native_passivePlaceholderText, JniHandleOwnership.DoNotTransfer);
 			__this.SetPassivePlaceholderText (passivePlaceholderText);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setPassivePlaceholderText' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setPassivePlaceholderText' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setPassivePlaceholderText", "(Ljava/lang/String;)V", "GetSetPassivePlaceholderText_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetPassivePlaceholderText (string? passivePlaceholderText)
 		{
@@ -545,13 +545,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetPlaceholderTextsList_Ljava_util_HashMap_ (IntPtr jnienv, IntPtr native__this, IntPtr native_placeholderTextsList)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			IDictionary<string, string>? placeholderTextsList = Android.Runtime.JavaDictionary<string, string>.FromJniHandle (native_placeholderTextsList, JniHandleOwnership.DoNotTransfer);
 			__this.SetPlaceholderTextsList (placeholderTextsList);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setPlaceholderTextsList' and count(parameter)=1 and parameter[1][@type='java.util.HashMap&lt;java.lang.String, java.lang.String&gt;']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setPlaceholderTextsList' and count(parameter)=1 and parameter[1][@type='java.util.HashMap&lt;java.lang.String, java.lang.String&gt;']]"
 		[Register ("setPlaceholderTextsList", "(Ljava/util/HashMap;)V", "GetSetPlaceholderTextsList_Ljava_util_HashMap_Handler")]
 		public virtual unsafe void SetPlaceholderTextsList (IDictionary<string, string>? placeholderTextsList)
 		{
@@ -582,13 +582,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetPromoterFollowupQuestion_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_promoterFollowupQuestion)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? promoterFollowupQuestion = JNIEnv.GetString (native_promoterFollowupQuestion, JniHandleOwnership.DoNotTransfer);
 			__this.SetPromoterFollowupQuestion (promoterFollowupQuestion);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setPromoterFollowupQuestion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setPromoterFollowupQuestion' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setPromoterFollowupQuestion", "(Ljava/lang/String;)V", "GetSetPromoterFollowupQuestion_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetPromoterFollowupQuestion (string? promoterFollowupQuestion)
 		{
@@ -617,13 +617,13 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_SetPromoterPlaceholderText_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_promoterPlaceholderText)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? promoterPlaceholderText = JNIEnv.GetString (native_promoterPlaceholderText, JniHandleOwnership.DoNotTransfer);
 			__this.SetPromoterPlaceholderText (promoterPlaceholderText);
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='setPromoterPlaceholderText' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='setPromoterPlaceholderText' and count(parameter)=1 and parameter[1][@type='java.lang.String']]"
 		[Register ("setPromoterPlaceholderText", "(Ljava/lang/String;)V", "GetSetPromoterPlaceholderText_Ljava_lang_String_Handler")]
 		public virtual unsafe void SetPromoterPlaceholderText (string? promoterPlaceholderText)
 		{
@@ -653,7 +653,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// </summary>
 		static void n_WriteToParcel_Landroid_os_Parcel_I (IntPtr jnienv, IntPtr native__this, IntPtr native_dest, int native_flags)
 		{
-			var __this = global::Java.Lang.Object.GetObject<global::Com.Galvemex.Androidsdk.Objects.GalvemexCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Wootric.Androidsdk.Objects.WootricCustomMessage> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			var dest = global::Java.Lang.Object.GetObject<global::Android.OS.Parcel> (native_dest, JniHandleOwnership.DoNotTransfer)!;
 			// The raw int flags are cast to the managed enum unchanged, so unknown bits pass
 			// through.
@@ -662,7 +662,7 @@ namespace Com.Galvemex.Androidsdk.Objects
 		}
 #pragma warning restore 0169
 
-		// Metadata.xml XPath method reference: path="/api/package[@name='com.galvemex.androidsdk.objects']/class[@name='GalvemexCustomMessage']/method[@name='writeToParcel' and count(parameter)=2 and parameter[1][@type='android.os.Parcel'] and parameter[2][@type='int']]"
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.wootric.androidsdk.objects']/class[@name='WootricCustomMessage']/method[@name='writeToParcel' and count(parameter)=2 and parameter[1][@type='android.os.Parcel'] and parameter[2][@type='int']]"
 		[Register ("writeToParcel", "(Landroid/os/Parcel;I)V", "GetWriteToParcel_Landroid_os_Parcel_IHandler")]
 		public virtual unsafe void WriteToParcel (global::Android.OS.Parcel? dest, [global::Android.Runtime.GeneratedEnum] global::Android.OS.ParcelableWriteFlags flags)
 		{
@@ -683,6 +683,6 @@ namespace Com.Galvemex.Androidsdk.Objects
 		/// This single member table serves every call in the class. It is bound to the Java class
 		/// name that also appears in the Register attribute, so the two must stay identical.
 		/// </summary>
-		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvemex/androidsdk/objects/GalvemexCustomMessage", typeof (GalvemexCustomMessage));
+		static readonly JniPeerMembers _members = new XAPeerMembers ("com/wootric/androidsdk/objects/WootricCustomMessage", typeof (WootricCustomMessage));
 	}
 }
