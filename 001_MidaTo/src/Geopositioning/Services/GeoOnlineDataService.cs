@@ -40,7 +40,7 @@ namespace MidaTo.Geopositioning.Services
                     // Any exception, whether network, DNS or timeout, is turned into a 504
                     // response. Callers therefore always get a response, never an exception, and
                     // cannot tell a real gateway timeout from a local failure.
-                    response = new HttpResponseMessage((HttpStatusCode)504);
+                    response = new HttpResponseMessage(HttpStatusCode.GatewayTimeout);
 
                 }
             }
@@ -74,7 +74,7 @@ namespace MidaTo.Geopositioning.Services
                 catch (Exception exc)
                 {
                     Console.WriteLine("GeoOnlinedataService error: " + exc.Message);
-                    response = new HttpResponseMessage((HttpStatusCode)504);
+                    response = new HttpResponseMessage(HttpStatusCode.GatewayTimeout);
 
                 }
             }
@@ -102,7 +102,7 @@ namespace MidaTo.Geopositioning.Services
                 catch (Exception exc)
                 {
                     Console.WriteLine("GeoOnlinedataService error: " + exc.Message);
-                    response = new HttpResponseMessage((HttpStatusCode)504);
+                    response = new HttpResponseMessage(HttpStatusCode.GatewayTimeout);
 
                 }
             }
@@ -133,7 +133,7 @@ namespace MidaTo.Geopositioning.Services
                 catch (Exception exc)
                 {
                     Console.WriteLine("GeoOnlinedataService error: " + exc.Message);
-                    response = new HttpResponseMessage((HttpStatusCode)504);
+                    response = new HttpResponseMessage(HttpStatusCode.GatewayTimeout);
 
                 }
             }
