@@ -250,7 +250,7 @@ namespace MidaTo.Geopositioning.Services
                 // Location.Time is UTC milliseconds since the Unix epoch. It is converted to local
                 // time here so it can be compared with DateTime.Now.
                 DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0);
-                dtDateTime = dtDateTime.AddMilliseconds((long)last.Time);
+                dtDateTime = dtDateTime.AddMilliseconds(last.Time);
                 var location_time = dtDateTime.ToLocalTime();
 
                 if (DateTime.Now.Subtract(location_time).TotalSeconds < LOCATION_SEC_INTERVAL)
