@@ -36,7 +36,7 @@ namespace Vector.Xamarin
         /// </summary>
         public IDependencyContainer Register<T>(T instance) where T : class
         {
-            container.Register(typeof(T), (object)instance);
+            container.Register(typeof(T), instance);
             return this;
         }
 
@@ -80,7 +80,7 @@ namespace Vector.Xamarin
         /// </summary>
         public IDependencyContainer Register<T>(Func<IResolver, T> func) where T : class
         {
-            container.Register(typeof(T), c => (object)func(this));
+            container.Register(typeof(T), c => func(this));
             return this;
         }
 
