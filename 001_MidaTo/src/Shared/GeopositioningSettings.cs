@@ -40,8 +40,7 @@ namespace MidaTo.Shared
         /// </summary>
         private GeopositioningSettings()
         {
-            ContextWrapper cw = new ContextWrapper(Application.Context);
-            this.preferences = cw.GetSharedPreferences("AppConfig", FileCreationMode.Private);
+            this.preferences = new ContextWrapper(Application.Context).GetSharedPreferences("AppConfig", FileCreationMode.Private);
             this.editor = preferences.Edit();
             this.editor.Commit();
         }
@@ -146,8 +145,7 @@ namespace MidaTo.Shared
 
             set
             {
-                int intValue = Convert.ToInt32(value);
-                SetValue("locationManagerMode", intValue);
+                SetValue("locationManagerMode", Convert.ToInt32(value));
             }
         }
 

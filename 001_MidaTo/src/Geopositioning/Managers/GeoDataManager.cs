@@ -117,8 +117,7 @@ namespace MidaTo.Geopositioning.Managers
             {
                 return null;
             }
-            Geofence geofences = new Geofence(geofencesDto);
-            return geofences;
+            return new Geofence(geofencesDto);
         }
 
         public IEnumerable<GeofenceDTO> GetGeofencesByParent(int parentId)

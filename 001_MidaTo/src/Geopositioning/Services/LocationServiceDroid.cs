@@ -83,10 +83,9 @@ namespace MidaTo.Geopositioning.Services
                 await googleApiConnectedTaskCompletionSource.Task;
             }
 
-            var result = await RequestLocationUpdates();
             // The flag follows the request result, so a refused settings check leaves tracking
             // marked as stopped.
-            isLocationTrackingStarted = result;
+            isLocationTrackingStarted = await RequestLocationUpdates();
         }
 
         public async Task StopUpdatingLocation()
@@ -318,8 +317,7 @@ namespace MidaTo.Geopositioning.Services
 
         public Location GetLastLocation()
         {
-            var last = LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
-            return last;
+            return LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
         }
 
 
