@@ -24,7 +24,7 @@ namespace MidaTo.Geopositioning.Managers
     {
         private static GeoDataManager instance;
         private readonly GeoDBService dbService;
-        private readonly GeoOnlineDataService dService;
+        private readonly GeoOnlineDataService onlineDataService;
 
         /// <summary>
         /// Created lazily on first read, without locking. The public constructor also replaces this
@@ -54,13 +54,13 @@ namespace MidaTo.Geopositioning.Managers
         private GeoDataManager()
         {
             dbService = new GeoDBService(null);
-            dService = new GeoOnlineDataService();
+            onlineDataService = new GeoOnlineDataService();
         }
 
         public GeoDataManager(SQLiteConnection connection)
         {
             dbService = new GeoDBService(connection);
-            dService = new GeoOnlineDataService();
+            onlineDataService = new GeoOnlineDataService();
             instance = this;
         }
 
@@ -112,12 +112,12 @@ namespace MidaTo.Geopositioning.Managers
         /// </summary>
         public Geofence GetGeofenceByGeofenceId(int geofenceId)
         {
-            GeofenceDTO geofencesDto = dbService.FindGeofence(g => g.GeofenceId == geofenceId);
-            if(geofencesDto == null)
+            GeofenceDTO geofenceDto = dbService.FindGeofence(g => g.GeofenceId == geofenceId);
+            if(geofenceDto == null)
             {
                 return null;
             }
-            return new Geofence(geofencesDto);
+            return new Geofence(geofenceDto);
         }
 
         public IEnumerable<GeofenceDTO> GetGeofencesByParent(int parentId)
@@ -208,7 +208,7 @@ namespace MidaTo.Geopositioning.Managers
         public async Task<GeofencesResult> GetGeofencesAsync()
         {
             GeofencesResult fencesResult = new GeofencesResult();
-            HttpResponseMessage resultObject = await dService.GetGeofencesAsync();
+            HttpResponseMessage resultObject = await onlineDataService.GetGeofencesAsync();
             fencesResult.StatusCode = resultObject.StatusCode;
 
             if (resultObject.StatusCode == System.Net.HttpStatusCode.OK)
@@ -246,20 +246,20 @@ namespace MidaTo.Geopositioning.Managers
         {
             BaseResult result = new BaseResult();
 
-            HttpResponseMessage response = await dService.PutMonitoringState(input);
+            HttpResponseMessage response = await onlineDataService.PutMonitoringState(input);
 
             result.StatusCode = response.StatusCode;
 
             if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
-                var state = await RefreshToken();
-                if (state.StatusCode == System.Net.HttpStatusCode.OK)
+                var refreshResult = await RefreshToken();
+                if (refreshResult.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     result = await SwitchMonitoringState(input);
                 }
                 else
                 {
-                    return state;
+                    return refreshResult;
                 }
             }
             else if (response.StatusCode != System.Net.HttpStatusCode.OK)
@@ -277,7 +277,7 @@ namespace MidaTo.Geopositioning.Managers
         {
             CheckStateResult checkResult = new CheckStateResult();
 
-            HttpResponseMessage resultObject = await dService.GetCheckInState(input);
+            HttpResponseMessage resultObject = await onlineDataService.GetCheckInState(input);
             checkResult.StatusCode = resultObject.StatusCode;
 
             if (resultObject.StatusCode == System.Net.HttpStatusCode.OK)
@@ -310,7 +310,7 @@ namespace MidaTo.Geopositioning.Managers
         private async Task<TokenObject> RefreshToken()
         {
             TokenObject tokenResult = new TokenObject();
-            HttpResponseMessage response = await dService.RefreshToken();
+            HttpResponseMessage response = await onlineDataService.RefreshToken();
             tokenResult.StatusCode = response.StatusCode;
 
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
