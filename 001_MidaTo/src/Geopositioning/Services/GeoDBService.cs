@@ -203,12 +203,12 @@ namespace MidaTo.Geopositioning.Services
         {
             string query = "SELECT * FROM " + nameof(GeofenceDTO);
             // This takes the lock and releases it before the loop below enumerates the result.
-            var s = this.Select<GeofenceDTO>(query);
-            foreach (var item in s)
+            var geofences = this.Select<GeofenceDTO>(query);
+            foreach (var item in geofences)
             {
                 Console.WriteLine($" GeofenceId: {item.GeofenceId}, parentId: {item.ParentId}, lat: {item.Lat}, lon: {item.Lon}");
             }
-            return s;
+            return geofences;
         }
         /// <summary>
         /// Find a geofence based on predicate
@@ -220,12 +220,12 @@ namespace MidaTo.Geopositioning.Services
                 lock (locker)
                 {
                     // Find returns null when nothing matches, unlike GetGeofence below.
-                    var s = Connection.Find<GeofenceDTO>(predicate);
-                    if (s != null)
+                    var geofence = Connection.Find<GeofenceDTO>(predicate);
+                    if (geofence != null)
                     {
-                        Console.WriteLine($"GeofenceId: {s.GeofenceId}");
+                        Console.WriteLine($"GeofenceId: {geofence.GeofenceId}");
                     }
-                    return s;
+                    return geofence;
                 }
             }
             catch (SQLiteException ex)
