@@ -102,8 +102,8 @@ namespace Vector.Xamarin.Core.Expressions
         {
             // The visited arguments are used only when at least one of them differs from the
             // original.
-            var arguments = this.VisitExpressionList(initializer.Arguments, out Expression[] newExpressions);
-            return arguments ? Expression.ElementInit(initializer.AddMethod, newExpressions) : initializer;
+            var changed = this.VisitExpressionList(initializer.Arguments, out Expression[] newExpressions);
+            return changed ? Expression.ElementInit(initializer.AddMethod, newExpressions) : initializer;
         }
 
         protected virtual Expression VisitUnary(UnaryExpression unary)
@@ -139,15 +139,15 @@ namespace Vector.Xamarin.Core.Expressions
             return binary;
         }
 
-        protected virtual Expression VisitTypeIs(TypeBinaryExpression type)
+        protected virtual Expression VisitTypeIs(TypeBinaryExpression typeBinary)
         {
-            var expression = this.Visit(type.Expression);
-            if (expression != type.Expression)
+            var expression = this.Visit(typeBinary.Expression);
+            if (expression != typeBinary.Expression)
             {
-                return Expression.TypeIs(expression, type.TypeOperand);
+                return Expression.TypeIs(expression, typeBinary.TypeOperand);
             }
 
-            return type;
+            return typeBinary;
         }
 
         protected virtual Expression VisitConstant(ConstantExpression constant)
@@ -289,10 +289,10 @@ namespace Vector.Xamarin.Core.Expressions
         {
             // Arguments are visited before the invoked expression, the reverse of VisitMethodCall.
             // Overrides with side effects see them in this order.
-            var argumentsHasChanged = this.VisitExpressionList(invocation.Arguments, out Expression[] newExpressions);
+            var changed = this.VisitExpressionList(invocation.Arguments, out Expression[] newExpressions);
             var expression = this.Visit(invocation.Expression);
-            argumentsHasChanged = expression != invocation.Expression || argumentsHasChanged;
-            if (argumentsHasChanged)
+            changed = expression != invocation.Expression || changed;
+            if (changed)
             {
                 return Expression.Invoke(expression, newExpressions);
             }
