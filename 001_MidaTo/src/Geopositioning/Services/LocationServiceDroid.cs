@@ -83,10 +83,9 @@ namespace MidaTo.Geopositioning.Services
                 await googleApiConnectedTaskCompletionSource.Task;
             }
 
-            var result = await RequestLocationUpdates();
             // The flag follows the request result, so a refused settings check leaves tracking
             // marked as stopped.
-            isLocationTrackingStarted = result;
+            isLocationTrackingStarted = await RequestLocationUpdates();
         }
 
         public async Task StopUpdatingLocation()
@@ -250,7 +249,7 @@ namespace MidaTo.Geopositioning.Services
                 // Location.Time is UTC milliseconds since the Unix epoch. It is converted to local
                 // time here so it can be compared with DateTime.Now.
                 DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0);
-                dtDateTime = dtDateTime.AddMilliseconds((long)last.Time);
+                dtDateTime = dtDateTime.AddMilliseconds(last.Time);
                 var location_time = dtDateTime.ToLocalTime();
 
                 if (DateTime.Now.Subtract(location_time).TotalSeconds < LOCATION_SEC_INTERVAL)
@@ -318,8 +317,7 @@ namespace MidaTo.Geopositioning.Services
 
         public Location GetLastLocation()
         {
-            var last = LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
-            return last;
+            return LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
         }
 
 
