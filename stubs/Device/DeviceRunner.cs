@@ -51,7 +51,7 @@ namespace MidaTo.Device
                 var preferences = new ContextWrapper(null).GetSharedPreferences("AppConfig", FileCreationMode.Private);
                 var editor = preferences.Edit();
 
-                // The server only where the phone's settings hold none yet: one chosen in the app (A4, A7) stays.
+                // The server only where the phone's settings hold none yet: one chosen in the app (the server picker, a super-user's server section) stays.
                 if (!preferences.Contains("BaseUrl"))
                 {
                     editor.PutString("BaseUrl", serverUrl);

@@ -86,7 +86,7 @@ namespace MidaTo.Tests
 
         /// <summary>
         /// The database's writers take its locker before the connection: a row written while another thread holds the
-        /// locker (and waits for the connection) is not held up by its row hook (the freeze after a log-in, A4/A6/A7).
+        /// locker (and waits for the connection) is not held up by its row hook (the freeze after a log-in from the server picker, a change of company or a super-user's switch).
         /// </summary>
         [Fact]
         public void AWriteIsNotHeldUpByAThreadHoldingTheDatabasesLocker()

@@ -4,9 +4,9 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// The location services and receivers: geofence monitoring keeps PullLocationService in the foreground until
-    /// its stop action (BG7), a restart of the phone starts it again through BootReceiver (BG9), switching location
-    /// off brings LocationServiceStateReceiver's request to turn it on, whose refusal stops monitoring (BG10), and
-    /// L6's tracking keeps TrackLocationService in the foreground until its stop action reaches TrackingActionReceiver (BG8).
+    /// its stop action, a restart of the phone starts it again through BootReceiver, switching location
+    /// off brings LocationServiceStateReceiver's request to turn it on, whose refusal stops monitoring, and
+    /// Start GPS's tracking keeps TrackLocationService in the foreground until its stop action reaches TrackingActionReceiver.
     /// </summary>
     [Collection("Device")]
     public sealed class BackgroundServicesTests : MenuJobTests
@@ -65,7 +65,7 @@ namespace MidaTo.Tests.Jobs
         }
 
         /// <summary>
-        /// Turns the geofence reminders on in the settings (C3), at a position in Oslo.
+        /// Turns the geofence reminders on in the settings, at a position in Oslo.
         /// </summary>
         private static void TurnOnGeofenceReminders(AppOnDevice app)
         {

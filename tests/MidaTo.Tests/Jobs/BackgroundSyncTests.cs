@@ -9,8 +9,8 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// The cache pulse (BG13): while online, CollectionCache asks /Updates every three minutes and reloads the lists
-    /// the server marks changed. Connectivity (BG14) and usage statistics (BG15): each page opened from the menu is
+    /// The cache pulse: while online, CollectionCache asks /Updates every three minutes and reloads the lists
+    /// the server marks changed. Connectivity and usage statistics: each page opened from the menu is
     /// counted on /UsageStatistics; off the network the count and the tracked positions wait on the phone, and go out
     /// when the network returns.
     /// </summary>

@@ -3,7 +3,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Change company (A6, user menu): a user employed by two companies picks the other one; after a confirmation
+    /// Change company (user menu): a user employed by two companies picks the other one; after a confirmation
     /// the app holds a session as that company's user and shows its name and its menu. Answering No keeps the company.
     /// </summary>
     [Collection("Device")]

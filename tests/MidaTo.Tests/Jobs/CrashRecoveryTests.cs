@@ -3,7 +3,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Crash recovery (BG17): an exception that escapes the UI thread goes through AppCrashManager and
+    /// Crash recovery: an exception that escapes the UI thread goes through AppCrashManager and
     /// CrashSignalReceiver to the crash screen; "Yes" starts the app again from the login page (the kept session
     /// goes on to the dashboard), and the screen is armed again for a later crash.
     /// </summary>

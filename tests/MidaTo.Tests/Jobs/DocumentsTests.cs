@@ -10,7 +10,7 @@ namespace MidaTo.Tests.Jobs
     /// Documents (a project's page, reached from the Projects group): the documents button opens the project's folder
     /// from the BFF's document center; a folder made there with the folder menu is kept by the server and listed, a file
     /// the document picker hands is uploaded, and a file tapped is downloaded into the phone's downloads; a download the
-    /// server refuses, or cannot be reached for, ends with DownloadBroadcastReceiver's toast (BG20).
+    /// server refuses, or cannot be reached for, ends with DownloadBroadcastReceiver's toast.
     /// </summary>
     [Collection("Device")]
     public sealed class DocumentsTests : MenuJobTests

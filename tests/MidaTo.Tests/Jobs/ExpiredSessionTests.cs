@@ -8,7 +8,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Expired session (BG16): a day later the phone's token is due for renewal, and a server that no longer knows the
+    /// Expired session: a day later the phone's token is due for renewal, and a server that no longer knows the
     /// session refuses the refresh; the app shows "Invalid Access Token", logs off and shows the login form.
     /// </summary>
     [Collection("Device")]

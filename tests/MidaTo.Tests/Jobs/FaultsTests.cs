@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Runs of jobs that already work which went wrong within one session (issue 12): hours saved are known to the
+    /// Runs of jobs that already work which went wrong within one session: hours saved are known to the
     /// next registration's rules, a log-in follows a log-out, an absence period is sent as a period.
     /// </summary>
     [Collection("Device")]

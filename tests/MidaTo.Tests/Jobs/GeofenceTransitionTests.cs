@@ -4,7 +4,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Geofence transitions (BG6): with a project's monitoring switched on (the smart card's switch, L1), walking
+    /// Geofence transitions: with a project's monitoring switched on (the smart card's switch), walking
     /// into the project's fence makes Play Services send the transition to GeofenceTransitionsIntentService, which
     /// asks the check-in state and posts "you have entered", whose tap opens the smart card; once checked in there,
     /// walking out posts "you have left", and the monitoring stopped in the settings takes it away.

@@ -4,7 +4,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// The goods catalogue (job F5): the user opens Goods, then Goods overview, adds a goods item, and then picks it in
+    /// The goods catalogue: the user opens Goods, then Goods overview, adds a goods item, and then picks it in
     /// a consumption registration. A goods item without a number is refused with the app's message and not sent.
     /// </summary>
     [Collection("Device")]

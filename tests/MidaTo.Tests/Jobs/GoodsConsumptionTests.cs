@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Goods consumption (job F2): the user, online, opens Goods, then Register consumption, picks a goods item by its
+    /// Goods consumption: the user, online, opens Goods, then Register consumption, picks a goods item by its
     /// barcode and another from the supplier catalogue, signs, and saves; the server keeps one consumption a goods item
     /// with the signature, and the consumptions overview lists them, signed. A barcode the company does not know shows the
     /// app's message and picks nothing.

@@ -4,7 +4,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Goods consumption and production offline (jobs F2, F3 with M2): registered while offline they wait on the phone,
+    /// Goods consumption and production offline: registered while offline they wait on the phone,
     /// and going online sends them.
     /// </summary>
     [Collection("Device")]

@@ -3,7 +3,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// The goods overviews (job F4): from the consumptions overview the user sees the statistics summed from the
+    /// The goods overviews: from the consumptions overview the user sees the statistics summed from the
     /// server's registrations, opens one and changes its amount, deletes another, and the statistics follow.
     /// </summary>
     [Collection("Device")]

@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Goods production (job F3): the user, online, opens Goods, then Register production, picks the product and its
+    /// Goods production: the user, online, opens Goods, then Register production, picks the product and its
     /// amount, the fuel, the hours and the machine, and saves; the server keeps it and the productions overview lists
     /// it. A production without goods is refused with the app's message and not sent.
     /// </summary>

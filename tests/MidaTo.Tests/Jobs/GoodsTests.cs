@@ -3,7 +3,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Goods (job F1): the user, online, registers a transportation of goods from the left menu (Goods, then
+    /// Goods: the user, online, registers a transportation of goods from the left menu (Goods, then
     /// Register transportation) and it is saved on the server and listed in the transportations overview. Then the rule it rests on:
     /// a transportation without a vehicle is refused.
     /// </summary>

@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// HSE jobs from the Deviations group of the left menu (issue 21): an undesirable event reported, followed up
+    /// HSE jobs from the Deviations group of the left menu: an undesirable event reported, followed up
     /// and discussed; improvement suggestions; safe job analyses.
     /// </summary>
     [Collection("Device")]

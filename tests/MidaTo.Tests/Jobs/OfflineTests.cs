@@ -11,7 +11,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Offline mode and sync (jobs M1 and M2): the user goes offline from the left menu, registers a goods
+    /// Offline mode and sync: the user goes offline from the left menu, registers a goods
     /// transportation that the offline manager queues in the device's database, and goes online again, when the
     /// sync sends the queue to the server. Then the rules it rests on: the persisted state picks the data manager,
     /// the queue row carries its type, and the state turns Overdue after the allowed days.

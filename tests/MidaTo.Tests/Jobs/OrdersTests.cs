@@ -8,8 +8,8 @@ namespace MidaTo.Tests.Jobs
 
     /// <summary>
     /// Orders (left menu, group Orders), as the foreman (role 2; the demo subcontractor gets no orders): an
-    /// available order is accepted and becomes one of mine (E2); hours, goods and workers are added to my order, which
-    /// is saved and completed (E3); a new order is made, placed where the phone is (E1).
+    /// available order is accepted and becomes one of mine; hours, goods and workers are added to my order, which
+    /// is saved and completed; a new order is made, placed where the phone is.
     /// </summary>
     [Collection("Device")]
     public sealed class OrdersTests : MenuJobTests

@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Password recovery by SMS code (A3, "Forgot password" on the login page): the server sends a code, a wrong
+    /// Password recovery by SMS code ("Forgot password" on the login page): the server sends a code, a wrong
     /// code is refused, the right one makes a new password that signs the user in. Then the rule the second step
     /// rests on: the code step, once reached, outlives a restart of the app with its user name.
     /// </summary>

@@ -10,7 +10,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Push (BG1/BG2/BG3): the device's push token reaches the server. a message Firebase hands to the messaging service is kept as a notification; a tap on it
+    /// Push: the device's push token reaches the server. a message Firebase hands to the messaging service is kept as a notification; a tap on it
     /// opens MainPage with its bundle, and NotificationHandler runs the handler of its type (a company news post
     /// opens its article; hours an admin edited open their week in the hours overview, even before it was ever opened).
     /// A message that arrives while logged out is dropped.

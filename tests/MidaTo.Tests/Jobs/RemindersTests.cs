@@ -8,9 +8,9 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// The offline reminder (BG5): going offline sets the weekly alarms (the work-hour suggestion's end, else 16:00 on
+    /// The offline reminder: going offline sets the weekly alarms (the work-hour suggestion's end, else 16:00 on
     /// weekdays); when one is due and the server answers /Connection, OfflineCheckerService posts "in offline mode",
-    /// whose tap opens LoginPage with the sync's start (M2); going online removes the alarms.
+    /// whose tap opens LoginPage with the sync's start; going online removes the alarms.
     /// </summary>
     [Collection("Device")]
     public sealed class RemindersTests : MenuJobTests

@@ -3,7 +3,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// The server picker (A4, seven taps on the login page's logo): the developer portal's environments (a setting
+    /// The server picker (seven taps on the login page's logo): the developer portal's environments (a setting
     /// points it at the backend replacement) fill the addresses, which the log-in and the next starts then use; an empty address is
     /// refused with the page's message. The console output switch shows the console on the login page.
     /// </summary>

@@ -3,9 +3,9 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// "Remind me in 1 hour" (BG11): the button of an SJA signature request push (SnoozeReceiver) takes the
+    /// "Remind me in 1 hour": the button of an SJA signature request push (SnoozeReceiver) takes the
     /// notification away and sets an alarm; an hour later AlarmReceiver posts it again, with the button, and a tap on it
-    /// opens the analysis (K4/K5).
+    /// opens the analysis.
     /// </summary>
     [Collection("Device")]
     public sealed class SnoozeTests : MenuJobTests

@@ -7,7 +7,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Super-user (A7, user menu): a super-user acts as another user of the company and switches back to itself;
+    /// Super-user (user menu): a super-user acts as another user of the company and switches back to itself;
     /// a user name the server refuses shows its message and changes nothing. Its server section keeps only an
     /// address where the super-user can sign in, and the session made there is the one used. Only a super-user is
     /// offered it.

@@ -3,7 +3,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// Update prompt (BG18): when the user comes back to the app, a server that names a newer version of the app
+    /// Update prompt: when the user comes back to the app, a server that names a newer version of the app
     /// (the user's AppVersionControl) has it offer the update; "Later" puts the prompt off for a day.
     /// </summary>
     [Collection("Device")]

@@ -5,7 +5,7 @@ namespace MidaTo.Tests.Jobs
     using Xunit;
 
     /// <summary>
-    /// The user guide and default working hours (A5): a plain user's first log-in opens the guide; its slides end
+    /// The user guide and default working hours: a plain user's first log-in opens the guide; its slides end
     /// in the working-hours steps, whose times and break the server keeps as the user's week; the guide then opens
     /// the main page and the next start skips it. Help in the user menu opens it again, without the hours steps
     /// once the week is set.
