@@ -427,10 +427,10 @@ namespace MidaTo.Device
                     // A row that handles its own clicks (or whose content does) takes the touch, as on a phone; the list sees none.
                     click = Click(target);
                 }
-                else if (view is AdapterView list2)
+                else if (view is AdapterView adapterView)
                 {
-                    var touched = list2.GetChildAt(row);
-                    click = list2.Enabled && touched?.Enabled != false ? () => list2.PerformItemClick(touched, row, list2.GetItemIdAtPosition(row)) : null;
+                    var touched = adapterView.GetChildAt(row);
+                    click = adapterView.Enabled && touched?.Enabled != false ? () => adapterView.PerformItemClick(touched, row, adapterView.GetItemIdAtPosition(row)) : null;
                 }
                 else if (view is ViewGroup group && Rows(group) is List<View> rows && row < rows.Count)
                 {
