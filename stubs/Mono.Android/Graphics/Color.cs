@@ -117,15 +117,15 @@ namespace Android.Graphics
             }
             switch (colorString.ToLowerInvariant())
             {
-                case "black": return new Color(unchecked((int)0xFF000000));
+                case "black": return Black;
                 case "darkgray": return new Color(unchecked((int)0xFF444444));
                 case "gray": case "grey": return new Color(unchecked((int)0xFF888888));
                 case "lightgray": case "lightgrey": return new Color(unchecked((int)0xFFCCCCCC));
-                case "white": return new Color(unchecked((int)0xFFFFFFFF));
-                case "red": return new Color(unchecked((int)0xFFFF0000));
+                case "white": return White;
+                case "red": return Red;
                 case "green": return new Color(unchecked((int)0xFF00FF00));
-                case "blue": return new Color(unchecked((int)0xFF0000FF));
-                case "yellow": return new Color(unchecked((int)0xFFFFFF00));
+                case "blue": return Blue;
+                case "yellow": return Yellow;
                 case "cyan": case "aqua": return new Color(unchecked((int)0xFF00FFFF));
                 case "magenta": case "fuchsia": return new Color(unchecked((int)0xFFFF00FF));
                 case "lime": return new Color(unchecked((int)0xFF00FF00));
@@ -135,7 +135,7 @@ namespace Android.Graphics
                 case "purple": return new Color(unchecked((int)0xFF800080));
                 case "silver": return new Color(unchecked((int)0xFFC0C0C0));
                 case "teal": return new Color(unchecked((int)0xFF008080));
-                case "transparent": return new Color(0);
+                case "transparent": return Transparent;
             }
             throw new ArgumentException("Unknown color");
         }
