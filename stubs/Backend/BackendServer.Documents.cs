@@ -222,8 +222,7 @@ namespace MidaTo.Backend
         /// </summary>
         private JsonObject[] Below(JsonObject folder)
         {
-            var all = Nodes();
-            var children = all.Where(n => (string)n["ParentUuid"] == (string)folder["Uuid"]).ToArray();
+            var children = Nodes().Where(n => (string)n["ParentUuid"] == (string)folder["Uuid"]).ToArray();
             return children.Concat(children.SelectMany(Below)).ToArray();
         }
 

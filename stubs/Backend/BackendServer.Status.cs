@@ -28,8 +28,7 @@ namespace MidaTo.Backend
         [Route("POST", "/Status")]
         private JsonNode SaveStatus(string path, JsonNode body)
         {
-            var kept = (JsonObject)Keep("/Status", body);
-            return StatusAnswer(kept);
+            return StatusAnswer((JsonObject)Keep("/Status", body));
         }
 
         private JsonObject StatusAnswer(JsonObject kept)
