@@ -51,7 +51,7 @@ namespace MidaTo.Device
                 var preferences = new ContextWrapper(null).GetSharedPreferences("AppConfig", FileCreationMode.Private);
                 var editor = preferences.Edit();
 
-                // The server only where the phone's settings hold none yet: one chosen in the app (A4, A7) stays.
+                // The server only where the phone's settings hold none yet: one chosen in the app (the server picker, a super-user's server section) stays.
                 if (!preferences.Contains("BaseUrl"))
                 {
                     editor.PutString("BaseUrl", serverUrl);
@@ -427,10 +427,10 @@ namespace MidaTo.Device
                     // A row that handles its own clicks (or whose content does) takes the touch, as on a phone; the list sees none.
                     click = Click(target);
                 }
-                else if (view is AdapterView list2)
+                else if (view is AdapterView adapterView)
                 {
-                    var touched = list2.GetChildAt(row);
-                    click = list2.Enabled && touched?.Enabled != false ? () => list2.PerformItemClick(touched, row, list2.GetItemIdAtPosition(row)) : null;
+                    var touched = adapterView.GetChildAt(row);
+                    click = adapterView.Enabled && touched?.Enabled != false ? () => adapterView.PerformItemClick(touched, row, adapterView.GetItemIdAtPosition(row)) : null;
                 }
                 else if (view is ViewGroup group && Rows(group) is List<View> rows && row < rows.Count)
                 {
