@@ -695,58 +695,58 @@ namespace MidaTo.Shared.ViewModels
 
             switch (id)
             {
-                case 101:
+                case WidgetDataId.MyRegisteredHours:
                     task = GetTabletMyRegisteredHours(test);
                     break;
-                case 102:
+                case WidgetDataId.HoursAttestation:
                     task = GetTabletHoursAttestation(test);
                     break;
-                case 103:
+                case WidgetDataId.MyWagesSummary:
                     task = GetTabletMyWagesSummary(test);
                     break;
-                case 104:
+                case WidgetDataId.MyWagesSummaryAdmin:
                     task = GetTabletWageSummaryAdmin(test);
                     break;
-                case 105:
+                case WidgetDataId.SubmittedForms:
                     task = GetTabletSubmittedForms(test);
                     break;
-                case 106:
+                case WidgetDataId.MySubmittedForms:
                     task = GetTabletMySubmittedForms(test);
                     break;
-                case 107:
+                case WidgetDataId.TransportedByMeToday:
                     task = GetTabletTransportedByMeToday(test);
                     break;
-                case 108:
+                case WidgetDataId.TransportedByMeThisWeek:
                     task = GetTabletTransportedByMeThisWeek(test);
                     break;
-                case 109:
+                case WidgetDataId.Machines:
                     task = GetTabletMachines(test);
                     break;
-                case 110:
+                case WidgetDataId.Tools:
                     task = GetTabletTools(test);
                     break;
-                case 111:
+                case WidgetDataId.WorkHourPerProjectSummary:
                     task = GetTabletWorkHourPerProjectSummary(test);
                     break;
-                case 112:
+                case WidgetDataId.WorkHourPerProjectSummaryAdmin:
                     task = GetTabletWorkHourPerProjectSummaryAdmin(test);
                     break;
-                case 113:
+                case WidgetDataId.Orders:
                     task = GetTabletOrders(test);
                     break;
-                case 114:
+                case WidgetDataId.ProcessedUnprocessedForms:
                     task = GetTabletProcessedUnprocessedForms(test);
                     break;
-                case 117:
+                case WidgetDataId.NewsFromCompany:
                     task = GetTabletNewsFromCompany(test);
                     break;
-                case 116:
+                case WidgetDataId.NewsFromMidaTo:
                     task = GetTabletNewsFromMidaTo(test);
                     break;
-                case 115:
+                case WidgetDataId.MyShortCuts:
                     task = GetMyShortcutsData(test);
                     break;
-                case 100500:
+                case WidgetDataId.OfflineData:
                     task = GetOfflineData(test);
                     break;
             }
@@ -764,61 +764,61 @@ namespace MidaTo.Shared.ViewModels
 
             switch (id)
             {
-                case 101:
+                case WidgetDataId.MyRegisteredHours:
                     task = new MyRegisteredHoursData();
                     break;
-                case 102:
+                case WidgetDataId.HoursAttestation:
                     task = new HoursAttestationData();
                     break;
-                case 103:
+                case WidgetDataId.MyWagesSummary:
                     task = new MyWagesSummaryData();
                     break;
-                case 104:
+                case WidgetDataId.MyWagesSummaryAdmin:
                     task = new WagesSummaryAdminData();
                     break;
-                case 105:
+                case WidgetDataId.SubmittedForms:
                     task = new SubmittedFormsData();
                     break;
-                case 106:
+                case WidgetDataId.MySubmittedForms:
                     task = new MySubmittedFormsData();
                     break;
-                case 107:
+                case WidgetDataId.TransportedByMeToday:
                     task = new TransportedByMeTodayData();
                     break;
-                case 108:
+                case WidgetDataId.TransportedByMeThisWeek:
                     task = new TransportedByMeThisWeekData();
                     break;
-                case 109:
+                case WidgetDataId.Machines:
                     task = new MachinesData();
                     break;
-                case 110:
+                case WidgetDataId.Tools:
                     task = new TabletToolsData();
                     break;
-                case 111:
+                case WidgetDataId.WorkHourPerProjectSummary:
                     task = new WorkHourPerProjectSummaryData();
                     break;
-                case 112:
+                case WidgetDataId.WorkHourPerProjectSummaryAdmin:
                     task = new WorkHourPerProjectSummaryAdminData();
                     break;
-                case 113:
+                case WidgetDataId.Orders:
                     task = new OrdersData();
                     break;
-                case 114:
+                case WidgetDataId.ProcessedUnprocessedForms:
                     task = new ProcessedUnprocessedFormsData();
                     break;
-                case 117:
+                case WidgetDataId.NewsFromCompany:
                     task = new NewsFromCompanyData();
                     break;
-                case 116:
+                case WidgetDataId.NewsFromMidaTo:
                     task = new NewsFromMidaToData();
                     break;
-                case 115:
+                case WidgetDataId.MyShortCuts:
                     task = new MyShortcutsData();
                     break;
-                case 100500:
+                case WidgetDataId.OfflineData:
                     task = OfflineWidgetData;
                     break;
-                case 100501:
+                case WidgetDataId.EmptyDataId:
                     task = new EmptyWidgetData();
                     break;
             }
@@ -833,7 +833,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(ProcessedUnprocessedFormsData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 114);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.ProcessedUnprocessedForms);
 
             if (w != null)
             {
@@ -862,7 +862,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(MyShortcutsData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 115);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.MyShortCuts);
 
             if (w != null)
             {
@@ -891,7 +891,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(OfflineWidgetData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 100500);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.OfflineData);
 
             if (w != null)
                 index = widgets.IndexOf(w);
@@ -907,7 +907,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(NewsFromMidaToData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 116);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.NewsFromMidaTo);
 
             if (w != null)
             {
@@ -938,7 +938,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(NewsFromCompanyData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 117);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.NewsFromCompany);
 
             if (w != null)
             {
@@ -969,7 +969,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(OrdersData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 113);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.Orders);
 
             if (w != null)
             {
@@ -998,7 +998,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(MySubmittedFormsData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 106);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.MySubmittedForms);
 
             if (w != null)
             {
@@ -1029,7 +1029,7 @@ namespace MidaTo.Shared.ViewModels
 
             Type t = typeof(SubmittedFormsData);
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 105);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.SubmittedForms);
 
             if (w != null)
             {
@@ -1055,7 +1055,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletToolsResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 110);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.Tools);
             int index = -1;
 
             if (w != null)
@@ -1084,7 +1084,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletMachinesResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 109);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.Machines);
             int index = -1;
 
             if (w != null)
@@ -1115,7 +1115,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletTransportedByMeTodayResult();
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 107);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.TransportedByMeToday);
             int index = -1;
 
             if (w != null)
@@ -1146,7 +1146,7 @@ namespace MidaTo.Shared.ViewModels
             TabletWidgetResultBase result = new TabletTransportedByMeThisWeekResult();
 
             int index = -1;
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 108);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.TransportedByMeThisWeek);
 
             if (w != null)
             {
@@ -1176,7 +1176,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletMyWagesSummaryAdminResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 104);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.MyWagesSummaryAdmin);
             int index = -1;
 
             if (w != null)
@@ -1203,7 +1203,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletMyWagesSummaryResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 103);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.MyWagesSummary);
             int index = -1;
 
             if (w != null)
@@ -1231,7 +1231,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletWorkHourPerProjectSummaryResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 111);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.WorkHourPerProjectSummary);
             int index = -1;
 
             if (w != null)
@@ -1259,7 +1259,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletHoursAttestationResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 102);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.HoursAttestation);
             int index = -1;
 
             if (w != null)
@@ -1290,7 +1290,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletWorkHourPerProjectSummaryAdminResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 112);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.WorkHourPerProjectSummaryAdmin);
             int index = -1;
 
             if (w != null)
@@ -1318,7 +1318,7 @@ namespace MidaTo.Shared.ViewModels
         {
             TabletWidgetResultBase result = new TabletMyRegisteredHoursResult { StatusCode = HttpStatusCode.NotFound };
 
-            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == 101);
+            TabletWidgetDataBase w = widgets.FirstOrDefault(x => x.WidgetDataId == WidgetDataId.MyRegisteredHours);
             int index = -1;
 
             if (w != null)
