@@ -39,7 +39,7 @@ namespace MidaTo.Shared.ViewModels
                 case GoodsRegistrationCollectionContext.Project:
                 case GoodsRegistrationCollectionContext.StatisticsFilterProject:
                     result = await GetProjectsAsync(true);
-                    if (RegistrationRules.Instance.UseOrdersModule && (int) result.StatusCode == 200)
+                    if (RegistrationRules.Instance.UseOrdersModule && result.StatusCode == HttpStatusCode.OK)
                     {
                         result = await GetOrdersAsync(true);
                     }
@@ -318,7 +318,7 @@ namespace MidaTo.Shared.ViewModels
             }
 
             result = await ViewModelBase.cache.GetProjectsAsync(false);
-            if ((int) result.StatusCode == 200)
+            if (result.StatusCode == HttpStatusCode.OK)
             {
                 // The filtered list is cleared after a successful load so the next read of
                 // Projects rebuilds it from the refreshed cache.
@@ -343,7 +343,7 @@ namespace MidaTo.Shared.ViewModels
                 Loading = true;
                     
                 result = await ViewModelBase.cache.GetOrdersAsync(true);
-                if ((int) result.StatusCode == 200)
+                if (result.StatusCode == HttpStatusCode.OK)
                 {
                     if (localOrders == null)
                         localOrders = new ObservableCollection<Orders.Order>();
@@ -408,7 +408,7 @@ namespace MidaTo.Shared.ViewModels
             Loading = true;
 
             result = await ViewModelBase.cache.GetSubprojectsAsync(projectId, false);
-            if ((int) result.StatusCode == 200)
+            if (result.StatusCode == HttpStatusCode.OK)
             {
                 // A projectId of -1 means no project is selected. In that case the shared
                 // subproject list is cleared rather than a per-project list being built.
@@ -515,7 +515,7 @@ namespace MidaTo.Shared.ViewModels
             // are skipped.
             for (int i = 0; i < results.Length; i++)
             {
-                if ((int)results[i].StatusCode != 200)
+                if (results[i].StatusCode != HttpStatusCode.OK)
                     return results[i];
             }
             tasks.Clear();
@@ -541,7 +541,7 @@ namespace MidaTo.Shared.ViewModels
             results = await Task.WhenAll(tasks);
             for (int i = 0; i < results.Length; i++)
             {
-                if ((int) results[i].StatusCode != 200)
+                if (results[i].StatusCode != HttpStatusCode.OK)
                     return results[i];
             }
 
@@ -564,7 +564,7 @@ namespace MidaTo.Shared.ViewModels
                 Loading = true;
 
                 result = await ViewModelBase.cache.GetWorkHourTypesAsync(false);
-                if ((int) result.StatusCode == 200)
+                if (result.StatusCode == HttpStatusCode.OK)
                 {
                     // The backing list is cleared after a successful load so the ConsumptionTypes
                     // getter rebuilds it from the cache.

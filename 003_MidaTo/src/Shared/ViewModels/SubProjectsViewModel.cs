@@ -283,7 +283,7 @@ namespace MidaTo.Shared.ViewModels
 
             // If the reload fails, no rules, rights or backup are applied and the previous state
             // is left as is.
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 return result;
             }
@@ -292,7 +292,7 @@ namespace MidaTo.Shared.ViewModels
             if (currentItem.Id == 0 && currentItem.Project != null)
             {
                 var numResult = await GetSubProjectNumber();
-                if ((int)numResult.StatusCode == 200)
+                if (numResult.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     currentItem.Number = numResult.Number;
                 }
@@ -325,7 +325,7 @@ namespace MidaTo.Shared.ViewModels
             else if (item.Project != null)
             {
                 var projRes = await ProjectsViewModel.Instance.GetProjectByIdAsync(item.Project.Id);
-                if ((int)projRes.StatusCode == 200)
+                if (projRes.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var proj = projRes.Project;
                     privileged = proj.CanEdit;
@@ -386,7 +386,7 @@ namespace MidaTo.Shared.ViewModels
             }
             // Rules and rights are applied only after a successful load, and only when an item is
             // present.
-            if ((int)result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 if (currentItem != null)
                 {
@@ -401,7 +401,7 @@ namespace MidaTo.Shared.ViewModels
                     else if (currentItem.Project != null)
                     {
                         var projRes = await ProjectsViewModel.Instance.GetProjectByIdAsync(currentItem.Project.Id);
-                        if ((int)projRes.StatusCode == 200)
+                        if (projRes.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             var proj = projRes.Project;
                             privileged = proj.CanEdit;
@@ -462,7 +462,7 @@ namespace MidaTo.Shared.ViewModels
             }
 
             result = await dManager.SaveSubProjectItemAsync(this.currentItem);
-            if ((int)result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // After saving an existing item it is reloaded through a forced cancel. A new item
                 // refreshes both lists, starts a fresh blank item and raises the project's
@@ -538,7 +538,7 @@ namespace MidaTo.Shared.ViewModels
             var results = await Task.WhenAll(tasks);
             for (int i = 0; i < results.Length; i++)
             {
-                if ((int)results[i].StatusCode != 200)
+                if (results[i].StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     return results[i];
                 }
@@ -572,7 +572,7 @@ namespace MidaTo.Shared.ViewModels
                 projId = CurrentProject.Id;
             }
             result = await cache.GetSubprojectsAsync(projId);
-            if ((int)result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // Clearing makes the Subprojects getter rebuild from the refreshed cache on its
                 // next read.
@@ -588,7 +588,7 @@ namespace MidaTo.Shared.ViewModels
             var result = new FullSubProjectResult();
             this.Loading = true;
             result = await dManager.GetSubProjectByIdAsync(id);
-            if ((int)result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 currentItem = result.FullSubProject;
             }
@@ -876,7 +876,7 @@ namespace MidaTo.Shared.ViewModels
             var result = new ProjectItemResult();
             LoadingProject = true;
             result = await dManager.GetProjectByIdAsync(id);
-            if ((int)result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 AllowAddSubProject = result.Project != null && result.Project.CanEdit;
             }
@@ -905,7 +905,7 @@ namespace MidaTo.Shared.ViewModels
                 return result;
             }
             result = await cache.GetProjectsAsync();
-            if ((int)result.StatusCode == 200)
+            if (result.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // Clearing makes the Projects getter rebuild from the refreshed cache on its next
                 // read.
