@@ -528,7 +528,7 @@ namespace MidaTo.Shared.ViewModels
                     // CurrentSubprojects depends on it. It is restored afterwards so the active
                     // picker is unchanged.
                     currentSubprojects.Clear();
-                    var temp = collectionContext;
+                    var prevContext = collectionContext;
                     collectionContext = GoodsRegistrationCollectionContext.Subproject;
                     // When exactly one subproject exists it is selected automatically, since the
                     // selection is mandatory.
@@ -538,7 +538,7 @@ namespace MidaTo.Shared.ViewModels
 
                         currentItem.SubProject = subproject1;
                     }
-                    collectionContext = temp;
+                    collectionContext = prevContext;
                 }
 
                 if (mode == GoodsMode.EditTransportationMode || mode == GoodsMode.TransportationMode)

@@ -472,7 +472,7 @@ namespace MidaTo.Shared.ViewModels
                                 // PrepareMachinesCollection depends on it being Vehicle. The
                                 // restore writes the field directly, so no change notification is
                                 // raised.
-                                GoodsRegistrationCollectionContext gbCopy = collectionContext;
+                                GoodsRegistrationCollectionContext prevContext = collectionContext;
                                 CollectionContext = GoodsRegistrationCollectionContext.Vehicle;
 
                                 PrepareMachinesCollection();
@@ -487,7 +487,7 @@ namespace MidaTo.Shared.ViewModels
                                         ((GoodsTransportation)currentItem).Vehicle = m;
                                     }
                                 }
-                                collectionContext = gbCopy;
+                                collectionContext = prevContext;
                             }
                         }
                     }

@@ -755,7 +755,7 @@ namespace MidaTo.Shared.ViewModels
                 // reset happens.
                 if (Recipients.Count == 1)
                 {
-                    var bc = collectionContext;
+                    var prevContext = collectionContext;
 
                     this.CollectionContext = OrdersCollectionContext.Recipients;
                     this.ContextAwareSelectedIndex = 0;
@@ -763,7 +763,7 @@ namespace MidaTo.Shared.ViewModels
 
                     // Sets the field directly to avoid the property setter, which would rebuild
                     // the list and clear the search again.
-                    collectionContext = bc;
+                    collectionContext = prevContext;
                 }
             }
 
@@ -1155,9 +1155,9 @@ namespace MidaTo.Shared.ViewModels
             // loaded order types.
             if (this.collectionContext == OrdersCollectionContext.OrderTypes)
             {
-                var ctmp = collectionContext;
+                var prevContext = collectionContext;
                 CollectionContext = OrdersCollectionContext.None;
-                this.CollectionContext = ctmp;
+                this.CollectionContext = prevContext;
             }
             return result;
         }
@@ -1899,7 +1899,7 @@ namespace MidaTo.Shared.ViewModels
                 await this.GetOrderNumberAsync();
                 this.orderMode = OrderEditMode.Create;
 
-                var tmpctx = collectionContext;
+                var prevContext = collectionContext;
 
                 // Selecting the only recipient or order type through the context setters fills
                 // them in automatically; the field is then restored without the setter so the list
@@ -1915,7 +1915,7 @@ namespace MidaTo.Shared.ViewModels
                     this.ContextAwareSelectedIndex = 0;
                 }
 
-                collectionContext = tmpctx;
+                collectionContext = prevContext;
 
                 result.StatusCode = HttpStatusCode.OK;
 

@@ -824,7 +824,7 @@ namespace MidaTo.Shared.ViewModels
 
             if (RegistrationRules.Instance.MandatorySubProjectSelection)
             {
-                var temp = collectionContext;
+                var prevContext = collectionContext;
                 // The context is switched to subprojects only while CurrentSubprojects is rebuilt,
                 // then restored. Clearing first forces that rebuild.
                 collectionContext = CollectionContext.SubProjects;
@@ -835,7 +835,7 @@ namespace MidaTo.Shared.ViewModels
                 {
                     CurrentSubProjectIndex = 0;
                 }
-                collectionContext = temp;
+                collectionContext = prevContext;
             }
         }
 

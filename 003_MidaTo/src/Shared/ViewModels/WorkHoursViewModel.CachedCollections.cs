@@ -40,9 +40,9 @@ namespace MidaTo.Shared.ViewModels
                 // and skip rebuilding the context-aware list for the new wage filter.
                 if (collectionContext != CollectionContext.None)
                 {
-                    var cc = collectionContext;
+                    var prevContext = collectionContext;
                     collectionContext = CollectionContext.None;
-                    CollectionContext = cc;
+                    CollectionContext = prevContext;
                 }
             }
         }

@@ -87,7 +87,7 @@ namespace MidaTo.Shared.ViewModels
                 currentItem.Department = depInner as Department;
                 // collectionContext is switched for the project update and then restored, so the
                 // caller's context stays the same.
-                var tempCollection = collectionContext;
+                var prevContext = collectionContext;
                 collectionContext = CollectionContext.Projects;
                 localProjects.Clear();
 
@@ -96,7 +96,7 @@ namespace MidaTo.Shared.ViewModels
                     collectionContext = CollectionContext.Projects;
                     CurrentProjectIndex = 0;
                 }
-                collectionContext = tempCollection;
+                collectionContext = prevContext;
             }
         }
 
@@ -149,7 +149,7 @@ namespace MidaTo.Shared.ViewModels
             var oID = orderId;
             var id = lastUsedId;
             ProjectBase savedProjectInner = null;
-            var tempCollection = collectionContext;
+            var prevContext = collectionContext;
             collectionContext = CollectionContext.Projects;
             localProjects.Clear();
 
@@ -195,7 +195,7 @@ namespace MidaTo.Shared.ViewModels
                     CurrentSubProjectIndex = 0;
                 }
             }
-            collectionContext = tempCollection;
+            collectionContext = prevContext;
         }
 
         private void RestoreSubProjeNew(ref WorkhourItem item, ref int id, ref int lastUsedId)
