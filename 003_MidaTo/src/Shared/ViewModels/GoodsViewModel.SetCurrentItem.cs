@@ -382,11 +382,11 @@ namespace MidaTo.Shared.ViewModels
                     {
                         if (subProjId > 0)
                         {
-                            INamed item3 = CurrentSubprojects.FirstOrDefault(x => x.Id == subProjId);
+                            INamed subProject = CurrentSubprojects.FirstOrDefault(x => x.Id == subProjId);
 
-                            if (item3 != null)
+                            if (subProject != null)
                             {
-                                int index = CurrentSubprojects.IndexOf(item3);
+                                int index = CurrentSubprojects.IndexOf(subProject);
 
                                 if (index >= 0)
                                 {

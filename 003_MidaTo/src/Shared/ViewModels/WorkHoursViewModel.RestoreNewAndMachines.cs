@@ -211,21 +211,21 @@ namespace MidaTo.Shared.ViewModels
                 }
                 else
                 {
-                    var id2 = lastUsedId;
+                    var subProjectId = lastUsedId;
                     SubProject proj = null;
                     if (!Settings.Instance.IsImpersonated)
                     {
                         if (currentItem.RegType == HoursRegistrationType.Absence && RegistrationRules.Instance.AnAbsenceProject)
                         {
-                            id2 = Settings.Instance.LastAbsenceSubProjectId;
+                            subProjectId = Settings.Instance.LastAbsenceSubProjectId;
                         }
-                        else if (id2 < 0)
+                        else if (subProjectId < 0)
                         {
-                            id2 = Settings.Instance.LastSubProjectId;
+                            subProjectId = Settings.Instance.LastSubProjectId;
                         }
                         // currentSubprojects must not be null here, even though the branch above
                         // checks for null.
-                        proj = currentSubprojects.FirstOrDefault(x => x.Id == id2);
+                        proj = currentSubprojects.FirstOrDefault(x => x.Id == subProjectId);
                     }
 
                     if (proj != null)

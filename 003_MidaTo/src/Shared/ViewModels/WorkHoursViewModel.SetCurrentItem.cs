@@ -449,11 +449,11 @@ namespace MidaTo.Shared.ViewModels
                         if (machine.Category != null)
                         {
                             categoryId = machine.CategoryId;
-                            var temp = MachineCategories.FirstOrDefault(x => x.Id == categoryId);
+                            var machineCategory = MachineCategories.FirstOrDefault(x => x.Id == categoryId);
 
-                            if (temp != null)
+                            if (machineCategory != null)
                             {
-                                machine.CategoryName = temp.Name;
+                                machine.CategoryName = machineCategory.Name;
                                 machine.CategoryId = categoryId;
                             }
                             else

@@ -673,7 +673,7 @@ namespace MidaTo.Shared.ViewModels
         /// </summary>
         private void PrepareAdditions(bool unit = false)
         {
-            var temp = unit ? UnitAdditions : WageAdditions;
+            var additions = unit ? UnitAdditions : WageAdditions;
 
             Addition item = null;
             int count = unit ? currentItem.UnitAdditions.Count : currentItem.WageAdditions.Count;
@@ -683,25 +683,25 @@ namespace MidaTo.Shared.ViewModels
                 {
                     item = unit ? currentItem.UnitAdditions[i] : currentItem.WageAdditions[i];
 
-                    if (!temp.Contains(item))
+                    if (!additions.Contains(item))
                     {
                         item.IsTemporary = true;
                         // An addition that already has a comment is treated as needing one, so the
                         // comment stays visible.
                         item.IsCommentRequired |= !string.IsNullOrEmpty(item.Comment);
 
-                        temp.Add(item);
+                        additions.Add(item);
                     }
                 }
             }
 
             Addition additionBackup = null;
 
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < additions.Count; i++)
             {
                 if (unit)
                 {
-                    item = temp[i] as UnitAddition;
+                    item = additions[i] as UnitAddition;
                     var uAdded = currentItem.UnitAdditions.FirstOrDefault(x => x.Id == item.Id);
 
                     if (uAdded != null)
@@ -721,7 +721,7 @@ namespace MidaTo.Shared.ViewModels
                 }
                 else
                 {
-                    item = temp[i] as Addition;
+                    item = additions[i] as Addition;
                     var aAdded = currentItem.WageAdditions.FirstOrDefault(x => x.Id == item.Id);
 
                     if (aAdded != null)
@@ -753,8 +753,8 @@ namespace MidaTo.Shared.ViewModels
                 throw new InvalidOperationException("AdditionType has not been set to one of allowed types");
             }
 
-            var temp = additionType == AdditionType.Unit ? UnitAdditions : WageAdditions;
-            var item = additionType == AdditionType.Unit ? temp[index] as UnitAddition : temp[index] as Addition;
+            var additions = additionType == AdditionType.Unit ? UnitAdditions : WageAdditions;
+            var item = additionType == AdditionType.Unit ? additions[index] as UnitAddition : additions[index] as Addition;
 
             item.IsSelected = isSelected;
             // An entry is unsaved whenever it differs from its backup, so selecting and then
@@ -777,7 +777,7 @@ namespace MidaTo.Shared.ViewModels
                 return result;
             }
 
-            var temp = additionType == AdditionType.Unit ? UnitAdditions : WageAdditions;
+            var additions = additionType == AdditionType.Unit ? UnitAdditions : WageAdditions;
 
             if (force)
             {
@@ -798,9 +798,9 @@ namespace MidaTo.Shared.ViewModels
             {
                 bool showAlert = false;
 
-                for (int i = 0; i < temp.Count; i++)
+                for (int i = 0; i < additions.Count; i++)
                 {
-                    var item = additionType == AdditionType.Unit ? temp[i] as UnitAddition : temp[i] as Addition;
+                    var item = additionType == AdditionType.Unit ? additions[i] as UnitAddition : additions[i] as Addition;
 
                     if (!item.Equals())
                     {
