@@ -843,9 +843,7 @@ namespace MidaTo.Shared.ViewModels
 
         public async Task<BaseResult> CancelCurrentApproverAsync(bool force = false, bool preserveCurrent = false)
         {
-            var result = new BaseResult { StatusCode = HttpStatusCode.OK };
-
-            return result;
+            return new BaseResult { StatusCode = HttpStatusCode.OK };
         }
 
         public async Task<BaseResult> GetInitializeAsync(bool force = false)

@@ -534,9 +534,7 @@ namespace MidaTo.Shared.ViewModels
                     // selection is mandatory.
                     if (CurrentSubprojects.Count == 1)
                     {
-                        SubProject subproject1 = CurrentSubprojects[0] as SubProject;
-
-                        currentItem.SubProject = subproject1;
+                        currentItem.SubProject = CurrentSubprojects[0] as SubProject;
                     }
                     collectionContext = prevContext;
                 }

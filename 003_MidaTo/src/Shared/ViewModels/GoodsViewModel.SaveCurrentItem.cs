@@ -72,9 +72,7 @@ namespace MidaTo.Shared.ViewModels
         /// <param name="type">images for this type will be fetched</param>
         public async Task<ImagesResult> GetImagesAsync(int type, int id)
         {
-            ImagesResult result = await DataManager.GetImages(type, id);
-
-            return result;
+            return await DataManager.GetImages(type, id);
         }
 
         /// <summary>

@@ -3372,9 +3372,7 @@ namespace MidaTo.Shared.ViewModels
 
 		public async Task<NodeDeleteStatusResult> DeleteStatus(string nodeId)
         {
-			var result = await dManager.DeleteStatus(nodeId);
-
-			return result;
+			return await dManager.DeleteStatus(nodeId);
 		}
 
 		public async Task<NodeResult> DeleteFileAsync(string fileId)

@@ -890,9 +890,7 @@ namespace MidaTo.Shared.ViewModels
 				tempTriplog.Waypoints.Add(new MapPoint());
 			}
 
-			var setResult = await SetCurrentItemAsync(tempTriplog);
-
-			return setResult;
+			return await SetCurrentItemAsync(tempTriplog);
 		}
 
 		public async Task<BaseResult> SetCurrentItemAsync(Models.Triplog.Triplog item)
