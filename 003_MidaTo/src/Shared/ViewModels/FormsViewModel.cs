@@ -223,7 +223,7 @@ namespace MidaTo.Shared.ViewModels
                     // Entries that are selected, or whose Id is int.MinValue, stay visible
                     // whatever the search term is.
                     return new ObservableCollection<FormCategory>(this.FormsProjects.Where(x =>
-                        dfw.CompareInfo.IndexOf(x.Name, formsProjectsSearchTerm, CompareOptions.IgnoreCase) >= 0
+                        invariantCulture.CompareInfo.IndexOf(x.Name, formsProjectsSearchTerm, CompareOptions.IgnoreCase) >= 0
                         || x.LogicAttributeIsSelected == true
                         || x.Id == int.MinValue));
                 }
@@ -538,9 +538,9 @@ namespace MidaTo.Shared.ViewModels
                     // Projects also match on their number, except for the "All" entry (-1).
                     // Selected and int.MinValue entries always stay visible.
                     return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x =>
-                        dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
+                        invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
                         || (((x as ProjectBase)?.Number != null && x.Id != -1
-                            && dfw.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                            && invariantCulture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                         || x.LogicAttributeIsSelected == true
                         || x.Id == int.MinValue)));
                 }
@@ -548,12 +548,12 @@ namespace MidaTo.Shared.ViewModels
                 if (collectionContext == FormsCollectionContext.UserPermissions)
                 {
                     return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x =>
-                              dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
+                              invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
                               || x.LogicAttributeIsSelected == true));
                 }
 
                 return new ObservableCollection<INamed>(this.contextAwareCollection.Where(x =>
-                    dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
+                    invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
                     || x.LogicAttributeIsSelected == true
                     || x.Id == int.MinValue));
             }

@@ -655,7 +655,7 @@ namespace MidaTo.Shared.ViewModels
                 }
                 else
                 {
-                    return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected).ToList());
+                    return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected).ToList());
                 }
             }
 

@@ -64,7 +64,7 @@ namespace MidaTo.Shared.ViewModels
 				}
 				// The filtered result is a new collection, so changes to it do not reach the
 				// cached list; "All" is kept only if its name matches the term.
-				return new ObservableCollection<INamed>(this.machineCategories.Where(x => this.dfw.CompareInfo.IndexOf(x.Name, this.machineCategoriesSearchTerm, System.Globalization.CompareOptions.IgnoreCase) >= 0));
+				return new ObservableCollection<INamed>(this.machineCategories.Where(x => this.invariantCulture.CompareInfo.IndexOf(x.Name, this.machineCategoriesSearchTerm, System.Globalization.CompareOptions.IgnoreCase) >= 0));
 			}
 			private set => this.SetProperty(ref this.machineCategories, value);
 		}

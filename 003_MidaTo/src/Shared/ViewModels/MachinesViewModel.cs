@@ -154,7 +154,7 @@ namespace MidaTo.Shared.ViewModels
                 // For example "ex" matches "Excavator". The result is a new collection, so indexes
                 // into it differ from indexes into the stored list.
                 return new ObservableCollection<INamed>(
-                    machineCategories.Where(x => dfw.CompareInfo.IndexOf(x.Name, machineCategoriesSearchTerm, CompareOptions.IgnoreCase) >= 0));
+                    machineCategories.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, machineCategoriesSearchTerm, CompareOptions.IgnoreCase) >= 0));
             }
             private set { SetProperty(ref machineCategories, value); }
         }
@@ -626,13 +626,13 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as Machine;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
 
                                 if (!string.IsNullOrEmpty(machine.InternalNumber)
-                                    && dfw.CompareInfo.IndexOf(machine.InternalNumber, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                    && invariantCulture.CompareInfo.IndexOf(machine.InternalNumber, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -649,7 +649,7 @@ namespace MidaTo.Shared.ViewModels
                                 // Work-done search keeps items already selected, and the entry
                                 // with Id int.MinValue, so they stay visible while the list is
                                 // filtered.
-                                if (dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected || x.Id == int.MinValue)
+                                if (invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected || x.Id == int.MinValue)
                                 {
                                     return true;
                                 }
@@ -673,13 +673,13 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as Machine;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
 
                                 if (!string.IsNullOrEmpty(machine.InternalNumber)
-                                    && dfw.CompareInfo.IndexOf(machine.InternalNumber, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                    && invariantCulture.CompareInfo.IndexOf(machine.InternalNumber, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -694,7 +694,7 @@ namespace MidaTo.Shared.ViewModels
                         {
                             if (x != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -709,7 +709,7 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as MachinePartErrorType;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -723,7 +723,7 @@ namespace MidaTo.Shared.ViewModels
                         {
                             // Parts match on a case-insensitive substring of the name, like every
                             // other context.
-                            return x != null && dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0;
+                            return x != null && invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0;
                         }));
 
                         break;
@@ -734,7 +734,7 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as UserPermission;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -749,7 +749,7 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as UserPermission;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -764,7 +764,7 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as UserPermission;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -783,7 +783,7 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as FaultReportStatus;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }
@@ -798,7 +798,7 @@ namespace MidaTo.Shared.ViewModels
                             var machine = x as SubmissionPeriod;
                             if (machine != null)
                             {
-                                if (dfw.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+                                if (invariantCulture.CompareInfo.IndexOf(machine.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
                                 {
                                     return true;
                                 }

@@ -768,14 +768,14 @@ namespace MidaTo.Shared.ViewModels
 				if (collectionContext == CollectionContext.Projects || collectionContext == CollectionContext.DeviationProjects || collectionContext == CollectionContext.PhotoBucketProjects)
 				{					
 					return new ObservableCollection<INamed>(contextAwareCollection.Where(x =>
-																						dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
+																						invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
 																						||
-																						(x as ProjectBase)?.Number != null && (dfw.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+																						(x as ProjectBase)?.Number != null && (invariantCulture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
 																						));
 				}
 				else
                 {
-					return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
+					return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
 				}
 			}
 			set

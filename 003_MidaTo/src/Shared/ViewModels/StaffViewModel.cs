@@ -271,7 +271,7 @@ namespace MidaTo.Shared.ViewModels
                     {
                         // A project matches on its name or, when it has one, its number. Both
                         // checks ignore case.
-                        return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || (x as ProjectBase)?.Number != null && (dfw.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)));
+                        return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || (x as ProjectBase)?.Number != null && (invariantCulture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)));
                     }
                     else
                     {

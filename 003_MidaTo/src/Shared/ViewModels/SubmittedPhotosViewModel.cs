@@ -198,15 +198,15 @@ namespace MidaTo.Shared.ViewModels
 				{
 					return new ObservableCollection<INamed>(
 						contextAwareCollection.Where(
-							x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, searchOptions) >= 0
-							|| ((x as ProjectBase)?.Number != null && x.Id != -1 && dfw.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, searchOptions) >= 0)
+							x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, searchOptions) >= 0
+							|| ((x as ProjectBase)?.Number != null && x.Id != -1 && invariantCulture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, searchOptions) >= 0)
 							|| x.Id == int.MinValue || x.LogicAttributeIsSelected));
 				}
 				else
 				{
 					return new ObservableCollection<INamed>(
 						contextAwareCollection.Where(
-							x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, searchOptions) >= 0
+							x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, searchOptions) >= 0
 							|| x.Id == int.MinValue || x.LogicAttributeIsSelected));
 				}
 			}

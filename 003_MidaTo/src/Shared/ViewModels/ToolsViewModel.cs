@@ -317,7 +317,7 @@ namespace MidaTo.Shared.ViewModels
             {
                 if (!string.IsNullOrEmpty(contextAwareSearchTerm))
                 {
-                    return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected || x.Id == int.MinValue));
+                    return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected || x.Id == int.MinValue));
                 }
 
                 return contextAwareCollection;

@@ -243,9 +243,9 @@ namespace MidaTo.Shared.ViewModels
 						// Besides a name or number match, an item stays visible when it is already
 						// selected or carries Id int.MinValue, so filtering never hides the
 						// current choice or that entry.
-						return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || ((x as ProjectBase)?.Number != null && dfw.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0) || x.LogicAttributeIsSelected || x.Id == int.MinValue));
+						return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || ((x as ProjectBase)?.Number != null && invariantCulture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0) || x.LogicAttributeIsSelected || x.Id == int.MinValue));
 					default:
-						return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected || x.Id == int.MinValue));
+						return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0 || x.LogicAttributeIsSelected || x.Id == int.MinValue));
 				}
 			}
 

@@ -173,7 +173,7 @@ namespace MidaTo.Shared.ViewModels
         {
             get
             {
-                return dfw;
+                return invariantCulture;
             }
         }
 
@@ -196,7 +196,7 @@ namespace MidaTo.Shared.ViewModels
             return string.Empty;
         }
 
-        protected CultureInfo dfw = CultureInfo.InvariantCulture;
+        protected CultureInfo invariantCulture = CultureInfo.InvariantCulture;
         protected int itemsPerPage = minItemsPerPage;
         public virtual int ItemsPerPage
         {
