@@ -535,12 +535,12 @@ namespace MidaTo.Shared.ViewModels
 							// The combined list is projects first, then orders. The same order is
 							// rebuilt below, so collCount addresses the same element in both
 							// lists.
-							var l1 = new List<INamed>(ShowInRegistrationProjects);
+							var projectsAndOrders = new List<INamed>(ShowInRegistrationProjects);
 							if (RegistrationRules.Instance.UseOrdersModule && collectionContext == CollectionContext.PhotoBucketProjects)
 							{
-								l1.AddRange(orders);
+								projectsAndOrders.AddRange(orders);
 							}
-							coll = new ObservableCollection<INamed>(l1);
+							coll = new ObservableCollection<INamed>(projectsAndOrders);
 							break;
 
 						case CollectionContext.WeatherLogSubprojects:
@@ -839,12 +839,12 @@ namespace MidaTo.Shared.ViewModels
 					case CollectionContext.WeatherLogProjects:
 					case CollectionContext.PhotoBucketProjects:
 						{
-							var l1 = new List<INamed>(ShowInRegistrationProjects);
+							var projectsAndOrders = new List<INamed>(ShowInRegistrationProjects);
 							if (RegistrationRules.Instance.UseOrdersModule && collectionContext == CollectionContext.PhotoBucketProjects)
 							{
-								l1.AddRange(orders);
+								projectsAndOrders.AddRange(orders);
 							}
-							ContextAwareCollection = new ObservableCollection<INamed>(l1);
+							ContextAwareCollection = new ObservableCollection<INamed>(projectsAndOrders);
 							selectedItem = null;
 						}
 						break;

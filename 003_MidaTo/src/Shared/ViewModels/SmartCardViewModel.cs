@@ -1297,7 +1297,7 @@ namespace MidaTo.Shared.ViewModels
                     // Ids[1] holds the geofence type and Ids[2] the item Id, with -1 meaning no
                     // item.
                     var item = message.Ids[2];
-                    var type1 = (TypeGeofence)message.Ids[1];
+                    var geofenceType = (TypeGeofence)message.Ids[1];
                     if (LastRegistrations?.Count > 0)
                     {
                         // The pushed item replaces the current selection only when the user is
@@ -1307,11 +1307,11 @@ namespace MidaTo.Shared.ViewModels
                         var isOverriddenItem = item != -1 && isOverridden;
                         var itemId = !isOverriddenItem ? LastRegistrations[0].Project.Id : item;
 
-                        ProcessProjects(isOverriddenItem, type1, itemId);
+                        ProcessProjects(isOverriddenItem, geofenceType, itemId);
                     }
                     else
                     {
-                        ProcessProjects(true, type1, item );
+                        ProcessProjects(true, geofenceType, item );
                     }
 
                     RaisePulseUpdate(ref type);
