@@ -623,8 +623,7 @@ namespace MidaTo.Shared.ViewModels
                             break;
 
                         case ExternalHoursCollectionContext.Countries:
-                            INamed cur2Item = collection[position];
-                            this.currentApprover.Country = cur2Item as CountryCodeItem;
+                            this.currentApprover.Country = collection[position] as CountryCodeItem;
                             break;
                     }
 

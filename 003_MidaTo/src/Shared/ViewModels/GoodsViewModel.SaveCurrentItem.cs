@@ -743,8 +743,7 @@ namespace MidaTo.Shared.ViewModels
                     // file failed, the file stays on the device.
                     if (count == referenceCount)
                     {
-                        var hello = kvp.Key;
-                        ViewModelBase.MediaService.DeleteImageFile(hello);
+                        ViewModelBase.MediaService.DeleteImageFile(kvp.Key);
                     }
                 }
             }
