@@ -623,8 +623,7 @@ namespace MidaTo.Shared.ViewModels
                             break;
 
                         case ExternalHoursCollectionContext.Countries:
-                            INamed cur2Item = collection[position];
-                            this.currentApprover.Country = cur2Item as CountryCodeItem;
+                            this.currentApprover.Country = collection[position] as CountryCodeItem;
                             break;
                     }
 
@@ -843,9 +842,7 @@ namespace MidaTo.Shared.ViewModels
 
         public async Task<BaseResult> CancelCurrentApproverAsync(bool force = false, bool preserveCurrent = false)
         {
-            var result = new BaseResult { StatusCode = HttpStatusCode.OK };
-
-            return result;
+            return new BaseResult { StatusCode = HttpStatusCode.OK };
         }
 
         public async Task<BaseResult> GetInitializeAsync(bool force = false)

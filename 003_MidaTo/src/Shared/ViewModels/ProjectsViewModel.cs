@@ -535,12 +535,12 @@ namespace MidaTo.Shared.ViewModels
 							// The combined list is projects first, then orders. The same order is
 							// rebuilt below, so collCount addresses the same element in both
 							// lists.
-							var l1 = new List<INamed>(ShowInRegistrationProjects);
+							var projectsAndOrders = new List<INamed>(ShowInRegistrationProjects);
 							if (RegistrationRules.Instance.UseOrdersModule && collectionContext == CollectionContext.PhotoBucketProjects)
 							{
-								l1.AddRange(orders);
+								projectsAndOrders.AddRange(orders);
 							}
-							coll = new ObservableCollection<INamed>(l1);
+							coll = new ObservableCollection<INamed>(projectsAndOrders);
 							break;
 
 						case CollectionContext.WeatherLogSubprojects:
@@ -768,14 +768,14 @@ namespace MidaTo.Shared.ViewModels
 				if (collectionContext == CollectionContext.Projects || collectionContext == CollectionContext.DeviationProjects || collectionContext == CollectionContext.PhotoBucketProjects)
 				{					
 					return new ObservableCollection<INamed>(contextAwareCollection.Where(x =>
-																						dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
+																						invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0
 																						||
-																						(x as ProjectBase)?.Number != null && (dfw.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
+																						(x as ProjectBase)?.Number != null && (invariantCulture.CompareInfo.IndexOf((x as ProjectBase).Number, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0)
 																						));
 				}
 				else
                 {
-					return new ObservableCollection<INamed>(contextAwareCollection.Where(x => dfw.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
+					return new ObservableCollection<INamed>(contextAwareCollection.Where(x => invariantCulture.CompareInfo.IndexOf(x.Name, contextAwareSearchTerm, CompareOptions.IgnoreCase) >= 0));
 				}
 			}
 			set
@@ -839,12 +839,12 @@ namespace MidaTo.Shared.ViewModels
 					case CollectionContext.WeatherLogProjects:
 					case CollectionContext.PhotoBucketProjects:
 						{
-							var l1 = new List<INamed>(ShowInRegistrationProjects);
+							var projectsAndOrders = new List<INamed>(ShowInRegistrationProjects);
 							if (RegistrationRules.Instance.UseOrdersModule && collectionContext == CollectionContext.PhotoBucketProjects)
 							{
-								l1.AddRange(orders);
+								projectsAndOrders.AddRange(orders);
 							}
-							ContextAwareCollection = new ObservableCollection<INamed>(l1);
+							ContextAwareCollection = new ObservableCollection<INamed>(projectsAndOrders);
 							selectedItem = null;
 						}
 						break;
@@ -3372,9 +3372,7 @@ namespace MidaTo.Shared.ViewModels
 
 		public async Task<NodeDeleteStatusResult> DeleteStatus(string nodeId)
         {
-			var result = await dManager.DeleteStatus(nodeId);
-
-			return result;
+			return await dManager.DeleteStatus(nodeId);
 		}
 
 		public async Task<NodeResult> DeleteFileAsync(string fileId)

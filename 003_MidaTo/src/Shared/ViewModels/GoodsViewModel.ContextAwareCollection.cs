@@ -528,17 +528,15 @@ namespace MidaTo.Shared.ViewModels
                     // CurrentSubprojects depends on it. It is restored afterwards so the active
                     // picker is unchanged.
                     currentSubprojects.Clear();
-                    var temp = collectionContext;
+                    var prevContext = collectionContext;
                     collectionContext = GoodsRegistrationCollectionContext.Subproject;
                     // When exactly one subproject exists it is selected automatically, since the
                     // selection is mandatory.
                     if (CurrentSubprojects.Count == 1)
                     {
-                        SubProject subproject1 = CurrentSubprojects[0] as SubProject;
-
-                        currentItem.SubProject = subproject1;
+                        currentItem.SubProject = CurrentSubprojects[0] as SubProject;
                     }
-                    collectionContext = temp;
+                    collectionContext = prevContext;
                 }
 
                 if (mode == GoodsMode.EditTransportationMode || mode == GoodsMode.TransportationMode)

@@ -87,7 +87,7 @@ namespace MidaTo.Shared.ViewModels
                 currentItem.Department = depInner as Department;
                 // collectionContext is switched for the project update and then restored, so the
                 // caller's context stays the same.
-                var tempCollection = collectionContext;
+                var prevContext = collectionContext;
                 collectionContext = CollectionContext.Projects;
                 localProjects.Clear();
 
@@ -96,7 +96,7 @@ namespace MidaTo.Shared.ViewModels
                     collectionContext = CollectionContext.Projects;
                     CurrentProjectIndex = 0;
                 }
-                collectionContext = tempCollection;
+                collectionContext = prevContext;
             }
         }
 
@@ -149,7 +149,7 @@ namespace MidaTo.Shared.ViewModels
             var oID = orderId;
             var id = lastUsedId;
             ProjectBase savedProjectInner = null;
-            var tempCollection = collectionContext;
+            var prevContext = collectionContext;
             collectionContext = CollectionContext.Projects;
             localProjects.Clear();
 
@@ -195,7 +195,7 @@ namespace MidaTo.Shared.ViewModels
                     CurrentSubProjectIndex = 0;
                 }
             }
-            collectionContext = tempCollection;
+            collectionContext = prevContext;
         }
 
         private void RestoreSubProjeNew(ref WorkhourItem item, ref int id, ref int lastUsedId)
@@ -211,21 +211,21 @@ namespace MidaTo.Shared.ViewModels
                 }
                 else
                 {
-                    var id2 = lastUsedId;
+                    var subProjectId = lastUsedId;
                     SubProject proj = null;
                     if (!Settings.Instance.IsImpersonated)
                     {
                         if (currentItem.RegType == HoursRegistrationType.Absence && RegistrationRules.Instance.AnAbsenceProject)
                         {
-                            id2 = Settings.Instance.LastAbsenceSubProjectId;
+                            subProjectId = Settings.Instance.LastAbsenceSubProjectId;
                         }
-                        else if (id2 < 0)
+                        else if (subProjectId < 0)
                         {
-                            id2 = Settings.Instance.LastSubProjectId;
+                            subProjectId = Settings.Instance.LastSubProjectId;
                         }
                         // currentSubprojects must not be null here, even though the branch above
                         // checks for null.
-                        proj = currentSubprojects.FirstOrDefault(x => x.Id == id2);
+                        proj = currentSubprojects.FirstOrDefault(x => x.Id == subProjectId);
                     }
 
                     if (proj != null)

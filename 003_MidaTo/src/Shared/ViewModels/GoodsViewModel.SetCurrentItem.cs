@@ -382,11 +382,11 @@ namespace MidaTo.Shared.ViewModels
                     {
                         if (subProjId > 0)
                         {
-                            INamed item3 = CurrentSubprojects.FirstOrDefault(x => x.Id == subProjId);
+                            INamed subProject = CurrentSubprojects.FirstOrDefault(x => x.Id == subProjId);
 
-                            if (item3 != null)
+                            if (subProject != null)
                             {
-                                int index = CurrentSubprojects.IndexOf(item3);
+                                int index = CurrentSubprojects.IndexOf(subProject);
 
                                 if (index >= 0)
                                 {
@@ -472,7 +472,7 @@ namespace MidaTo.Shared.ViewModels
                                 // PrepareMachinesCollection depends on it being Vehicle. The
                                 // restore writes the field directly, so no change notification is
                                 // raised.
-                                GoodsRegistrationCollectionContext gbCopy = collectionContext;
+                                GoodsRegistrationCollectionContext prevContext = collectionContext;
                                 CollectionContext = GoodsRegistrationCollectionContext.Vehicle;
 
                                 PrepareMachinesCollection();
@@ -487,7 +487,7 @@ namespace MidaTo.Shared.ViewModels
                                         ((GoodsTransportation)currentItem).Vehicle = m;
                                     }
                                 }
-                                collectionContext = gbCopy;
+                                collectionContext = prevContext;
                             }
                         }
                     }

@@ -72,9 +72,7 @@ namespace MidaTo.Shared.ViewModels
         /// <param name="type">images for this type will be fetched</param>
         public async Task<ImagesResult> GetImagesAsync(int type, int id)
         {
-            ImagesResult result = await DataManager.GetImages(type, id);
-
-            return result;
+            return await DataManager.GetImages(type, id);
         }
 
         /// <summary>
@@ -745,8 +743,7 @@ namespace MidaTo.Shared.ViewModels
                     // file failed, the file stays on the device.
                     if (count == referenceCount)
                     {
-                        var hello = kvp.Key;
-                        ViewModelBase.MediaService.DeleteImageFile(hello);
+                        ViewModelBase.MediaService.DeleteImageFile(kvp.Key);
                     }
                 }
             }
