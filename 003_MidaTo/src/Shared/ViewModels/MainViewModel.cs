@@ -528,7 +528,7 @@ namespace MidaTo.Shared.ViewModels
                     }
                     AppState = (DateTime.Now - OfflineStartDate).Days + 1 > MaxDaysInOfline ? ApplicationState.Overdue : ApplicationState.Offline;
                     result = await GetMenuAsync();
-                    // The weekly alarms that remind of the offline mode (BG5); a new set replaces the old.
+                    // The weekly alarms that remind of the offline mode; a new set replaces the old.
                     WorkhoursReminder.SetOfflineReminder();
                     break;
 
