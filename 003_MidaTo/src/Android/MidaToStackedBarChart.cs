@@ -525,7 +525,7 @@ namespace MidaTo.Android
 
                     for (jj = 0; jj < mStacked.mPointList.Count; jj++)
                     {
-                        ChartValue point = mStacked.mPointList[(int)jj];
+                        ChartValue point = mStacked.mPointList[jj];
                         float y = point.y;
                         if (!float.IsNaN(y))
                         {
@@ -534,7 +534,7 @@ namespace MidaTo.Android
                         }
                         // This step runs even for hidden series, so mStacked is consumed
                         // completely by the time drawing ends.
-                        mStacked.UpdatePoint((int)jj, point.y - (jj < serie.GetSize() ? serie.GetPoint((int)jj).y : 0));
+                        mStacked.UpdatePoint(jj, point.y - (jj < serie.GetSize() ? serie.GetPoint(jj).y : 0));
                     }
                 }
             }
@@ -550,8 +550,8 @@ namespace MidaTo.Android
             {
                 mPntText.TextAlign = Paint.Align.Center;
                 string label;
-                float y = mSeries[0].GetPoint((int)ii).y;
-                float y2 = mSeries[1].GetPoint((int)ii).y;
+                float y = mSeries[0].GetPoint(ii).y;
+                float y2 = mSeries[1].GetPoint(ii).y;
                 label = $"{y}/{y2}";
                 if (label != null)
                 {
@@ -562,7 +562,7 @@ namespace MidaTo.Android
                     // This works out to the midpoint between the bar's left edge (with xOffset and
                     // 1 px) and its right edge.
                     float tWidth = sX + ii * aX + aX - (sX + ii * aX + aX - (sX + xOffset + ii * aX + 1)) / 2;
-                    mCnv.DrawText(label, tWidth, (float)xx, mPntText);
+                    mCnv.DrawText(label, tWidth, xx, mPntText);
                 }
             }
         }
@@ -596,7 +596,7 @@ namespace MidaTo.Android
                 {
                     mPath.MoveTo(sX + bX + ii * aX, eY - 3);
                     mPath.LineTo(sX + bX + ii * aX, eY + 3);
-                    label = serie.mPointList[(int)ii].t;
+                    label = serie.mPointList[ii].t;
                     if (label != null && ii < size && ii % labelstep == 0)
                     {
                         float tWidth = sX + ii * aX + aX - (sX + ii * aX + aX - (sX + xOffset + ii * aX + 1)) / 2;
@@ -619,11 +619,11 @@ namespace MidaTo.Android
                 {
                     mPath.MoveTo(sX + bX + ii * aX, sY - 3);
                     mPath.LineTo(sX + bX + ii * aX, sY + 3);
-                    label = serie.mPointList[(int)ii].t;
+                    label = serie.mPointList[ii].t;
                     if (label != null && ii < size && ii % labelstep == 0)
                     {
                         float tWidth = sX + ii * aX + aX - (sX + ii * aX + aX - (sX + xOffset + ii * aX + 1)) / 2;
-                        mCnv.DrawText(label, tWidth, (float)(sY - p_text_size + 3), mPntText);
+                        mCnv.DrawText(label, tWidth, sY - p_text_size + 3, mPntText);
                     }
                 }
             }
@@ -657,7 +657,7 @@ namespace MidaTo.Android
             {
                 if (firstSerie.IsVisible())
                 {
-                    currentTotal = firstSerie.GetPoint((int)ii).y;
+                    currentTotal = firstSerie.GetPoint(ii).y;
                 }
                 else
                 {
@@ -668,7 +668,7 @@ namespace MidaTo.Android
                 {
                     if (mSeries[jj].IsVisible() && ii < mSeries[jj].GetSize())
                     {
-                        currentTotal += mSeries[jj].GetPoint((int)ii).y;
+                        currentTotal += mSeries[jj].GetPoint(ii).y;
                     }
                 }
                 mStacked.AddPoint(new ChartValue(null, currentTotal));
