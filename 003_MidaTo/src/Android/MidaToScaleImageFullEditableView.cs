@@ -309,7 +309,7 @@ namespace MidaTo.Android
 			}
 			var xScale = (float)widthForScale / m_IntrinsicWidth;
 			var yScale = (float)widthForScale / m_IntrinsicHeight;
-			var preScale = (float)Math.Max(xScale, yScale);
+			var preScale = Math.Max(xScale, yScale);
 
 			m_Scale = preScale;
 			m_MinScale = m_Scale;
@@ -448,7 +448,7 @@ namespace MidaTo.Android
 
 		private float DispDistance()
 		{
-			return (float)FloatMath.Sqrt(m_Width * m_Width + m_Height * m_Height);
+			return FloatMath.Sqrt(m_Width * m_Width + m_Height * m_Height);
 		}
 
 		public override bool OnTouchEvent(MotionEvent e)

@@ -184,8 +184,8 @@ namespace MidaTo.Android
 
 			// Example: a 1080x1920 view and a 4000x3000 image give 0.27 and 0.64. The smaller
 			// value fits the whole image in view.
-			float fMinScale = (float) System.Math.Min(fScaleWidth, fScaleHeight);
-			float fMaxScale = (float) System.Math.Max(fScaleWidth, fScaleHeight);
+			float fMinScale = System.Math.Min(fScaleWidth, fScaleHeight);
+			float fMaxScale = System.Math.Max(fScaleWidth, fScaleHeight);
 
 			if ((fMaxScale > m_MaxScale) && (!float.IsInfinity(fMaxScale)))
 			{ 
@@ -259,12 +259,12 @@ namespace MidaTo.Android
 		{
 			if(m_MinScale != Scale && (Scale - m_MinScale) > 0.1f)
 			{
-				float fZoom = (float)m_MinScale / Scale; 
+				float fZoom = m_MinScale / Scale; 
 				ZoomTo(fZoom, x, y);
 			}
 			else
 			{
-				float fZoom = (float)m_MaxScale / Scale; 
+				float fZoom = m_MaxScale / Scale; 
 				ZoomTo(fZoom, x, y); 
 			}
 			
@@ -340,12 +340,12 @@ namespace MidaTo.Android
 		{
 			float fx = x0 - x1; 
 			float fy = y0 - y1; 
-			return (float)global::Android.Util.FloatMath.Sqrt(fx * fx + fy * fy);
+			return global::Android.Util.FloatMath.Sqrt(fx * fx + fy * fy);
 		}
 
 		private float DispDistance()
 		{ 
-			return (float)global::Android.Util.FloatMath.Sqrt(m_Width * m_Width + m_Height * m_Height);
+			return global::Android.Util.FloatMath.Sqrt(m_Width * m_Width + m_Height * m_Height);
 		}
 
         public event EventHandler SingleTap;
