@@ -4121,7 +4121,7 @@ namespace MidaTo.Android
         /// </summary>
         protected void DrawerLayout_DrawerStateChanged(object sender, DrawerLayout.DrawerStateChangedEventArgs e)
         {
-            if ((int)DrawerLayout.StateSettling == e.NewState)
+            if (DrawerLayout.StateSettling == e.NewState)
             {
                 if (drawerLayout.IsDrawerVisible(leftDrawer))
                 {
