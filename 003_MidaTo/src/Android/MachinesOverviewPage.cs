@@ -203,7 +203,7 @@ namespace MidaTo.Android
 
             BaseResult baseResult = await this.ViewModel.GetMachinesAsync(false);
 
-            if ((int)baseResult.StatusCode != 200)
+            if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 // Load-more state is cleared only once the alert is dismissed, so no further page
                 // is requested while the error is shown.
@@ -249,7 +249,7 @@ namespace MidaTo.Android
             // true restarts paging from the first page with the new term.
             BaseResult baseResult = await this.ViewModel.GetMachinesAsync(true);
 
-            if ((int)baseResult.StatusCode != 200)
+            if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 this.searchEditText.Text = previousSearchTerm;
                 this.ViewModel.MachineSearchTerm = previousSearchTerm;
@@ -310,7 +310,7 @@ namespace MidaTo.Android
             this.swipeRefreshLayout.Refreshing = false;
             this.listView.Enabled = true;
 
-            if ((int)baseResult.StatusCode != 200)
+            if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 this.AssignEvents();
 
@@ -339,7 +339,7 @@ namespace MidaTo.Android
             {
                 BaseResult categoryResult = await this.ViewModel.GetMachinesCategoryChangeAsync((MachineCategory)this.ViewModel.MachineCategories[position]);
 
-                if ((int)categoryResult.StatusCode != 200)
+                if (categoryResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(categoryResult.Title, categoryResult.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -358,7 +358,7 @@ namespace MidaTo.Android
             {
                 BaseResult baseResult = await this.ViewModel.GetMachineCategoriesAsync(true);
 
-                if ((int)baseResult.StatusCode != 200)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                 }

@@ -3011,7 +3011,7 @@ namespace MidaTo.Android
 
                 var result = await IASViewModel.Instance.GetInitializeAsync(true);
 
-                if ((int)result.StatusCode == 200)
+                if (result.StatusCode == HttpStatusCode.OK)
                 {
                     await IASViewModel.Instance.GetIASOverviewAsync(true);
                     ProgressManager.End();

@@ -333,8 +333,8 @@ namespace MidaTo.Android
 				}
 				
 
-				// 26 is Android O, the first level with notification channels.
-				if ((int)Build.VERSION.SdkInt >= 26)
+				// Android O is the first level with notification channels.
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
 				{
 					builder.SetChannelId(chId);
 				}

@@ -126,12 +126,11 @@ namespace MidaTo.Android
 
             if (requestCode == 0)
             {
-                // -1 is Result.Ok; request code 0 is the location settings dialog opened by
-                // TurnOnGeofencing.
-                HandleGeofencing((int)resultCode == -1);
+                // Request code 0 is the location settings dialog opened by TurnOnGeofencing.
+                HandleGeofencing(resultCode == Result.Ok);
             }
 
-            LocationManager.Instance.InvokePendingLocationAction(requestCode, (int)resultCode == -1);
+            LocationManager.Instance.InvokePendingLocationAction(requestCode, resultCode == Result.Ok);
         }
 
         private async void HandleGeofencing(bool isAllowed)
