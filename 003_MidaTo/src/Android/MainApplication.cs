@@ -69,16 +69,16 @@ namespace MidaTo.Android
 
 			// Values of both menu enums are merged into one list of module ids. A value present in
 			// both enums appears twice.
-			Array values = Enum.GetValues(typeof(LeftMenuImplementedItems));
-			Array values2 = Enum.GetValues(typeof(RightMenuImplementedItems));
+			Array leftMenuValues = Enum.GetValues(typeof(LeftMenuImplementedItems));
+			Array rightMenuValues = Enum.GetValues(typeof(RightMenuImplementedItems));
 			List<int> implementedModules = new List<int>();
-			for (int i = 0; i < values.Count(); i++)
+			for (int i = 0; i < leftMenuValues.Count(); i++)
 			{
-				implementedModules.Add((int)values.ElementAt(i));
+				implementedModules.Add((int)leftMenuValues.ElementAt(i));
 			}
-			for (int i = 0; i < values2.Count(); i++)
+			for (int i = 0; i < rightMenuValues.Count(); i++)
 			{
-				implementedModules.Add((int)values2.ElementAt(i));
+				implementedModules.Add((int)rightMenuValues.ElementAt(i));
 			}
 			// Passed by ref, so RegisterModules may replace the list.
 			ViewModelBase.RegisterModules(ref implementedModules);
