@@ -128,18 +128,18 @@ namespace MidaTo.Android
         {
             BuildDrawingCache();
 
-            Bitmap c1 = Bitmap.CreateScaledBitmap(GetDrawingCache(false), maxWidth, maxWidth, true);
-            var c2 =  Bitmap.CreateBitmap(c1, 0, 0, c1.Width, c1.Height);
-            c1.Recycle();
-            c1.Dispose();
+            Bitmap scaledBitmap = Bitmap.CreateScaledBitmap(GetDrawingCache(false), maxWidth, maxWidth, true);
+            var scaledCopy =  Bitmap.CreateBitmap(scaledBitmap, 0, 0, scaledBitmap.Width, scaledBitmap.Height);
+            scaledBitmap.Recycle();
+            scaledBitmap.Dispose();
 
             Matrix matrix = new Matrix();
             matrix.PreRotate(rotation);
 
-            Bitmap result = Bitmap.CreateBitmap(c2, 0, 0, maxWidth, maxWidth, matrix, true);
+            Bitmap result = Bitmap.CreateBitmap(scaledCopy, 0, 0, maxWidth, maxWidth, matrix, true);
 
-            c2.Recycle();
-            c2.Dispose();
+            scaledCopy.Recycle();
+            scaledCopy.Dispose();
 
             return result;
         }
