@@ -300,12 +300,12 @@ namespace MidaTo.Android
             SetElementMargin(dayNameTextView, 2);
         }
 
-        void SetElementMargin(MidaToTextView midaToTextView, int margin)
+        void SetElementMargin(MidaToTextView midaToTextView, int marginIndex)
         {
             var layoutParams = (LayoutParams)midaToTextView.LayoutParameters;
-            // If currentType has no entry, tmp is null and the indexing below throws.
-            ElementsMarginTop.TryGetValue(FontScaleManager.currentType, out List<float> tmp);
-            layoutParams.TopMargin = (int)tmp[margin];
+            // If currentType has no entry, margins is null and the indexing below throws.
+            ElementsMarginTop.TryGetValue(FontScaleManager.currentType, out List<float> margins);
+            layoutParams.TopMargin = (int)margins[marginIndex];
             midaToTextView.LayoutParameters = layoutParams;
             midaToTextView.RequestLayout();
         }
