@@ -484,14 +484,14 @@ namespace MidaTo.Android
             mYmax = mStacked.mYmax;
             for (ii = 0; ii < mSeries.Count; ii++)
             {
-                MidaToChartValueSerie a = mSeries[ii];
+                MidaToChartValueSerie serie = mSeries[ii];
                 if (ii == 0)
                 {
-                    mYmin = a.mYmin;
+                    mYmin = serie.mYmin;
                 }
-                else if (a.mYmin < mYmin)
+                else if (serie.mYmin < mYmin)
                 {
-                    mYmin = a.mYmin;
+                    mYmin = serie.mYmin;
                 }
             }
         }
