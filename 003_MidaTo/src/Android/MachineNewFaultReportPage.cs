@@ -254,11 +254,11 @@ namespace MidaTo.Android
                 }
                 else
                 {
-                    UserPermission userPermission2 = responsibleUsers[0];
+                    UserPermission userPermission = responsibleUsers[0];
                     contactPersonSecondSection.Visibility = ViewStates.Gone;
                     contactPersonFirstSection.Visibility = ViewStates.Visible;
-                    contactPersonFirstSection.ValueText = $"1. {userPermission2.Name}";
-                    contactPersonFirstSection.Value = userPermission2.LogicAttributeIsSelected;
+                    contactPersonFirstSection.ValueText = $"1. {userPermission.Name}";
+                    contactPersonFirstSection.Value = userPermission.LogicAttributeIsSelected;
                 }
             }
             else
