@@ -130,7 +130,7 @@ namespace MidaTo.Android
 			int firstListItemPosition = currentListView.FirstVisiblePosition;
 			// Child indexes count only visible rows, so the adapter position is offset by the
 			// first visible one; an off-screen row yields null and nothing is removed.
-			View item = ((ViewGroup) currentListView).GetChildAt(position - firstListItemPosition);
+			View item = currentListView.GetChildAt(position - firstListItemPosition);
 			if (item != null)
 			{
 				removing = true;

@@ -42,7 +42,7 @@ namespace MidaTo.Android
                 WeightSum = itemsPerPage,
                 ScaleX = -1
             };
-            ((LinearLayout)currentView).SetGravity(GravityFlags.Right);
+            currentView.SetGravity(GravityFlags.Right);
             // Returns the same LinearLayout that Update later clears and refills.
             return Initialize(currentView);
         }
