@@ -307,8 +307,8 @@ namespace MidaTo.Android
 			{
 				widthForScale = m_Width;
 			}
-			var xScale = (float)widthForScale / m_IntrinsicWidth;
-			var yScale = (float)widthForScale / m_IntrinsicHeight;
+			var xScale = widthForScale / m_IntrinsicWidth;
+			var yScale = widthForScale / m_IntrinsicHeight;
 			var preScale = Math.Max(xScale, yScale);
 
 			m_Scale = preScale;
