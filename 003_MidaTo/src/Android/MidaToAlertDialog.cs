@@ -50,18 +50,18 @@ namespace MidaTo.Android
                     titleView.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
             }
 
-            var tvMsg = Context.Resources.GetIdentifier("message", "id", "android");
-            if ((tvMsg > 0))
+            var messageId = Context.Resources.GetIdentifier("message", "id", "android");
+            if ((messageId > 0))
             {
-                var tv = FindViewById<TextView>(tvMsg);
+                var tv = FindViewById<TextView>(messageId);
                 if ((tv != null))
                     tv.SetTypeface(FontsManager.arial, TypefaceStyle.Normal);
             }
 
-            var btnA = Context.Resources.GetIdentifier("button1", "id", "android");
-            if ((btnA > 0))
+            var button1Id = Context.Resources.GetIdentifier("button1", "id", "android");
+            if ((button1Id > 0))
             {
-                var btn = FindViewById<Button>(btnA);
+                var btn = FindViewById<Button>(button1Id);
                 if ((btn != null))
                 {
                     var parent = btn.Parent;
@@ -76,11 +76,11 @@ namespace MidaTo.Android
                 }
             }
 
-            var btnB = Context.Resources.GetIdentifier("button2", "id", "android");
-            if ((btnB > 0))
+            var button2Id = Context.Resources.GetIdentifier("button2", "id", "android");
+            if ((button2Id > 0))
             {
 
-                var btn = FindViewById<Button>(btnB);
+                var btn = FindViewById<Button>(button2Id);
                 if ((btn != null))
                 {
                     var parent = btn.Parent;
@@ -93,10 +93,10 @@ namespace MidaTo.Android
                 }
             }
 
-            var btnC = Context.Resources.GetIdentifier("button3", "id", "android");
-            if ((btnC > 0))
+            var button3Id = Context.Resources.GetIdentifier("button3", "id", "android");
+            if ((button3Id > 0))
             {
-                var btn = FindViewById<Button>(btnC);
+                var btn = FindViewById<Button>(button3Id);
                 if ((btn != null))
                 {
                     var parent = btn.Parent;
