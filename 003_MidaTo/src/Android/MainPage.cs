@@ -3011,7 +3011,7 @@ namespace MidaTo.Android
 
                 var result = await IASViewModel.Instance.GetInitializeAsync(true);
 
-                if ((int)result.StatusCode == 200)
+                if (result.StatusCode == HttpStatusCode.OK)
                 {
                     await IASViewModel.Instance.GetIASOverviewAsync(true);
                     ProgressManager.End();
@@ -4121,7 +4121,7 @@ namespace MidaTo.Android
         /// </summary>
         protected void DrawerLayout_DrawerStateChanged(object sender, DrawerLayout.DrawerStateChangedEventArgs e)
         {
-            if ((int)DrawerLayout.StateSettling == e.NewState)
+            if (DrawerLayout.StateSettling == e.NewState)
             {
                 if (drawerLayout.IsDrawerVisible(leftDrawer))
                 {
