@@ -532,17 +532,15 @@ namespace MidaTo.Shared.Models.Orders
                 return false;
             }
 
-            // The object casts keep these null checks on reference identity and skip any
-            // overloaded == on LocationPoint.
-            if ((object)position == null && (object)other.position != null)
+            if (position == null && other.position != null)
             {
                 return false;
             }
-            if ((object)position != null && (object)other.position == null)
+            if (position != null && other.position == null)
             {
                 return false;
             }
-            if ((object)position != null && (object)other.position != null && !position.Equals(other.position))
+            if (position != null && other.position != null && !position.Equals(other.position))
             {
                 return false;
             }
@@ -824,7 +822,7 @@ namespace MidaTo.Shared.Models.Orders
                     clone.recipients.Add(newItem);
                 }
             }
-            clone.position = (object)position != null ? new LocationPoint { Lat = position.Lat, Lon = position.Lon, Accuracy = position.Accuracy, BatteryStatus = position.BatteryStatus, Height = position.Height, PositionDate = position.PositionDate, Speed = position.Speed } : null;
+            clone.position = position != null ? new LocationPoint { Lat = position.Lat, Lon = position.Lon, Accuracy = position.Accuracy, BatteryStatus = position.BatteryStatus, Height = position.Height, PositionDate = position.PositionDate, Speed = position.Speed } : null;
             clone.positionDetails = positionDetails;
             clone.Finished = Finished;
             clone.SumHours = SumHours;

@@ -337,7 +337,7 @@ namespace MidaTo.Shared.Models.WorkHours
                 // Cascade resets run with the edit-state event muted, so that the listener gets
                 // only the single notification raised above.
                 suppressTrackEvent = true;
-                if ((object)oldProject != value)
+                if (oldProject != value)
                 {
                     SubProject = null;
                 }
@@ -485,7 +485,7 @@ namespace MidaTo.Shared.Models.WorkHours
                 suppressTrackEvent = true;
                 // This compares the old value with the new one, so the area reset below runs only
                 // when the sub-project really changes.
-                if ((object)oldSubProject != value)
+                if (oldSubProject != value)
                 {
                     Area = null;
                 }
