@@ -1469,8 +1469,7 @@ namespace MidaTo.Shared.Services
         {
             string query = $"SELECT * FROM StatusDTO";
 
-            var statuses = Select<StatusDTO>(query);
-            return statuses;
+            return Select<StatusDTO>(query);
         }
 
         public void DeleteStatusDTO()

@@ -136,8 +136,7 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2
 
         public override bool Valid() 
         {
-            bool validMachines = this.Items != null && this.Items.Count > 0;
-            return validMachines;
+            return this.Items != null && this.Items.Count > 0;
         }
 
         /// <summary>
