@@ -480,15 +480,15 @@ namespace MidaTo.Shared.Models.Goods
 			// The parameter is true when contents equal the backup, so Changed is its negation.
 			Changed = !changed;
 
-			var edist = EditStateChanged;
-			if (edist != null)
+			var handler = EditStateChanged;
+			if (handler != null)
 			{
 				if (!suppressTrackEvent)
 				{
 					// The event receives true when the item differs from the backup.
 					bool isFirstChange = !changed;
 
-					edist(ref isFirstChange);
+					handler(ref isFirstChange);
 				}
 			}
 		}

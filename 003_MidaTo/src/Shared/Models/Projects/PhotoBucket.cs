@@ -268,14 +268,14 @@ namespace MidaTo.Shared.Models.Projects
         {
             this.Changed = !changed;
 
-            var tmp = EditStateChanged;
+            var handler = EditStateChanged;
 
             // Copying the delegate first avoids a race if the last handler unsubscribes between
             // the check and the call.
-            if (tmp != null && !suppressTrackEvent)
+            if (handler != null && !suppressTrackEvent)
             {
                 var notChanged = !changed;
-                tmp(ref notChanged);
+                handler(ref notChanged);
             }
         }
 

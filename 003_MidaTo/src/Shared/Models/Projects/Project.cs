@@ -176,9 +176,9 @@ namespace MidaTo.Shared.Models.Projects
 
         public void OnCollectionChanged(NotifyCollectionChangedAction action = NotifyCollectionChangedAction.Add)
         {
-            var tmp = this.CollectionChanged;
-            if (tmp != null)
-                tmp(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            var handler = this.CollectionChanged;
+            if (handler != null)
+                handler(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         #endregion

@@ -60,11 +60,11 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
 
             // Copying the delegate to a local keeps a handler removed on another thread from
             // causing a null call between check and invoke.
-            var temp = EditStateChanged;
-            if (temp != null && !suppressTrackEvent)
+            var handler = EditStateChanged;
+            if (handler != null && !suppressTrackEvent)
             {
                 bool same = !changed;
-                temp(ref same);
+                handler(ref same);
             }
         }
 

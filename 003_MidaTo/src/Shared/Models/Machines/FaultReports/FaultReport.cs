@@ -290,13 +290,13 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
         {
             if (SuppresTrackEvent)
                 return;
-            var temp = EditStateChanged;
-            if (temp != null)
+            var handler = EditStateChanged;
+            if (handler != null)
             {
                 // This copy is passed by ref, so a handler can alter it without affecting the
                 // value written to Changed below.
                 var tmpChanged = !changed;
-                temp(ref tmpChanged);
+                handler(ref tmpChanged);
             }
 
             Changed = !changed;
