@@ -389,11 +389,11 @@ namespace MidaTo.Shared.LocalCache
         {
             var departmentProjects = new ObservableCollection<Project>();
             var userDeparmentId = Settings.Instance.UserObject.User.DepartmentId;
-            var tmp = new List<ProjectBase>();
-            tmp = new List<ProjectBase>(projects.Where(x => x.IsActive && !x.IsDone));
-            for (int i = 0; i < tmp.Count; i++)
+            var activeProjects = new List<ProjectBase>();
+            activeProjects = new List<ProjectBase>(projects.Where(x => x.IsActive && !x.IsDone));
+            for (int i = 0; i < activeProjects.Count; i++)
             {
-                if (tmp[i] is Project project)
+                if (activeProjects[i] is Project project)
                 {
                     if (project.DepartmentsRef.Count == 0 || (userDeparmentId.HasValue && project.DepartmentsRef.Contains(userDeparmentId.Value)))
                     {
@@ -1159,19 +1159,19 @@ namespace MidaTo.Shared.LocalCache
         /// </summary>
         private void CombineSubProjects(int refProjId = -1)
         {
-            Dictionary<int, Project> tmp = new Dictionary<int, Project>();
+            Dictionary<int, Project> holders = new Dictionary<int, Project>();
             if (refProjId <= 0)
             {
                 for (int i = 0; i < SubProjects.Count; i++)
                 {
                     var sub = SubProjects[i];
                     Project proj;
-                    tmp.TryGetValue(sub.ProjectId, out proj);
+                    holders.TryGetValue(sub.ProjectId, out proj);
                     if (proj == null)
                     {
                         proj = new Project();
                         proj.Id = sub.ProjectId;
-                        tmp.Add(proj.Id, proj);
+                        holders.Add(proj.Id, proj);
                     }
                     // A subproject is added to a holder only once, even if it appears twice in the
                     // list.
@@ -1184,12 +1184,12 @@ namespace MidaTo.Shared.LocalCache
                 var proj = projects.FirstOrDefault(x => x.Id == refProjId);
                 if(proj != null)
                 {
-                    tmp.Add(proj.Id, proj);
+                    holders.Add(proj.Id, proj);
                 }
             }
-            var count = tmp.Values.Count;
+            var count = holders.Values.Count;
             Project[] projectsToMerge = new Project[count];
-            tmp.Values.CopyTo(projectsToMerge, 0);
+            holders.Values.CopyTo(projectsToMerge, 0);
             for (int i = 0; i < count; i++)
             {
                 var key = projectsToMerge[i].Id;
@@ -1207,7 +1207,7 @@ namespace MidaTo.Shared.LocalCache
                     }
                 }
             }
-            tmp.Clear();
+            holders.Clear();
             // One timestamp for both, so the two sync times stay equal after a merge.
             var now = DateTime.Now;
             SyncTimeProject.Update(now);

@@ -108,14 +108,14 @@ namespace MidaTo.Shared.Models.Forms
         {
             get
             {
-                var tmp = name;
+                var fullName = name;
 
                 if (Parent != null)
                 {
-                    tmp = string.Format("{0} → {1}", Parent.Name, name);
+                    fullName = string.Format("{0} → {1}", Parent.Name, name);
                 }
 
-                return tmp;
+                return fullName;
             }
             set => SetProperty(ref name, value);
         }
@@ -205,16 +205,16 @@ namespace MidaTo.Shared.Models.Forms
         {
             get
             {
-                var tmp = ChildFormCategories;
+                var children = ChildFormCategories;
                 if (mode == FormCategoryMode.Project)
                 {
-                    tmp = SubProjects;
+                    children = SubProjects;
                 }
 
                 var returnFilteredValues = false;
                 if (!string.IsNullOrEmpty(subCategoriesAndFormsSearchTerm))
                 {
-                    filteredCollection = new List<FormCategory>(tmp.Where(x => FormsViewModel.Instance.Culture.CompareInfo.IndexOf(x.Name, subCategoriesAndFormsSearchTerm, CompareOptions.IgnoreCase) >= 0));
+                    filteredCollection = new List<FormCategory>(children.Where(x => FormsViewModel.Instance.Culture.CompareInfo.IndexOf(x.Name, subCategoriesAndFormsSearchTerm, CompareOptions.IgnoreCase) >= 0));
                     returnFilteredValues = true;
                 }
                 else
@@ -227,7 +227,7 @@ namespace MidaTo.Shared.Models.Forms
                     return filteredCollection;
                 }
 
-                return tmp;
+                return children;
             }
         }
 

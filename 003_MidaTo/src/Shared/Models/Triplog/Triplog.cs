@@ -702,7 +702,7 @@ namespace MidaTo.Shared.Models.Triplog
 		/// </summary>
 		public Object Clone()
 		{
-			var tmp = Project as Projects.Project;
+			var project = Project as Projects.Project;
 			var retVal = new Triplog
 			{
 				Id = Id,
@@ -713,7 +713,7 @@ namespace MidaTo.Shared.Models.Triplog
 				{
 					Id = Project.Id,
 					Name = Project.Name,
-					HasSubprojects = tmp != null ? tmp.HasSubProjects : false
+					HasSubprojects = project != null ? project.HasSubProjects : false
 				} : null,
 				SubProject = SubProject != null ? new Projects.SubProject
 				{

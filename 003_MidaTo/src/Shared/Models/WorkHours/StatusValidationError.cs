@@ -107,9 +107,9 @@ namespace MidaTo.Shared.Models.WorkHours
 			// Reflection order is not guaranteed, so Items need not be sorted by Code.
 			foreach (var property in properties.Where(x => x.Name.StartsWith("Error")).ToArray())
 			{
-				var obj = (StatusValidationError)property.GetValue(null, null);
+				var error = (StatusValidationError)property.GetValue(null, null);
 
-				Items.Add(obj);
+				Items.Add(error);
 			}
 		}
 		#endregion

@@ -77,9 +77,9 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2
 
                 if (metaData.Columns.Length != trueColCount)
                 {
-                    var tmp = metaData.Columns;
-                    Array.Resize(ref tmp, trueColCount);
-                    metaData.Columns = tmp;
+                    var columns = metaData.Columns;
+                    Array.Resize(ref columns, trueColCount);
+                    metaData.Columns = columns;
                 }
             }
 

@@ -237,14 +237,14 @@ namespace MidaTo.Shared.Models.Results.Forms
         /// </summary>
         public object Clone()
         {
-            var obj = new SaveFormResult();
-            obj.Id = Id;
-            obj.DefinitionId = DefinitionId;
-            obj.BackStepsCount = BackStepsCount;
+            var clone = new SaveFormResult();
+            clone.Id = Id;
+            clone.DefinitionId = DefinitionId;
+            clone.BackStepsCount = BackStepsCount;
             // Error and Title come from the base result and are copied along with the rest.
-            obj.Error = Error;
-            obj.Title = Title;
-            obj.Message = Message;
+            clone.Error = Error;
+            clone.Title = Title;
+            clone.Message = Message;
 
             if (Result.Count > 0)
             {
@@ -252,11 +252,11 @@ namespace MidaTo.Shared.Models.Results.Forms
                 {
                     // Each form is cloned on its own so the copy shares no Form instances.
                     var item = (Form)Result[i].Clone();
-                    obj.Result.Add(item);
+                    clone.Result.Add(item);
                 }
             }
 
-            return obj;
+            return clone;
         }
     }
 }
