@@ -19,8 +19,8 @@ namespace MidaTo.Shared.Models
         /// <summary>
         /// Compare current collections to backup
         /// </summary>
-        /// <param name="changed"></param>
-        void Track(ref bool changed);
+        /// <param name="unchanged"></param>
+        void Track(ref bool unchanged);
 
         /// <summary>
         /// Counterpart to BackupImages; the pair brackets an edit session.

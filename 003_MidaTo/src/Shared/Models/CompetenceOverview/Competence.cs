@@ -356,20 +356,20 @@ namespace MidaTo.Shared.Models.CompetenceOverview
         /// The argument means "equal to the backup", so the stored flag and the event value are
         /// both its negation.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            Changed = !changed;
-            bool notChanged = !changed;
-            EditStateChanged?.Invoke(ref notChanged);
+            Changed = !unchanged;
+            bool edited = !unchanged;
+            EditStateChanged?.Invoke(ref edited);
         }
 
-        public virtual void TrackImages(ref bool changed)
+        public virtual void TrackImages(ref bool unchanged)
         {
-            bool notChanged = !changed;
-            EditStateChanged?.Invoke(ref notChanged);
+            bool edited = !unchanged;
+            EditStateChanged?.Invoke(ref edited);
             // The event is raised before changedImages is updated, so handlers that read Changed
             // see the old image state.
-            changedImages = !changed;
+            changedImages = !unchanged;
         }
 
         /// <summary>

@@ -835,14 +835,14 @@ namespace MidaTo.Shared.Models.Forms
 		/// receive the negation through a ref parameter. Events are only raised once
 		/// suppressTrackEvent is false.
 		/// </summary>
-		public void Track(ref bool changed)
+		public void Track(ref bool unchanged)
 		{
-			this.Changed = !changed;
+			this.Changed = !unchanged;
 			OnEditStateChanged handler = this.EditStateChanged;
 			if (handler != null && !this.suppressTrackEvent)
 			{
-				bool notChanged = !changed;
-				handler(ref notChanged);
+				bool edited = !unchanged;
+				handler(ref edited);
 			}
 		}
 

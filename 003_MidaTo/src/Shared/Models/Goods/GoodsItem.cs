@@ -531,15 +531,15 @@ namespace MidaTo.Shared.Models.Goods
         /// The parameter means "equal to the backup", so both Changed and the event receive its
         /// negation.
         /// </summary>
-        public void Track(ref bool changed)
+        public void Track(ref bool unchanged)
         {
-            Changed = !changed;
+            Changed = !unchanged;
             // The handler is copied to a local so that a concurrent unsubscribe cannot null it
             // between the check and the call.
             var changedTracker = EditStateChanged;
             if (changedTracker != null)
             {
-                var edited = !changed;
+                var edited = !unchanged;
                 changedTracker(ref edited);
             }
         }

@@ -475,10 +475,10 @@ namespace MidaTo.Shared.Models.Goods
 		/// <summary>
 		/// Checks content for changes
 		/// </summary>
-		public virtual void Track(ref bool changed)
+		public virtual void Track(ref bool unchanged)
 		{
 			// The parameter is true when contents equal the backup, so Changed is its negation.
-			Changed = !changed;
+			Changed = !unchanged;
 
 			var handler = EditStateChanged;
 			if (handler != null)
@@ -486,9 +486,9 @@ namespace MidaTo.Shared.Models.Goods
 				if (!suppressTrackEvent)
 				{
 					// The event receives true when the item differs from the backup.
-					bool isFirstChange = !changed;
+					bool edited = !unchanged;
 
-					handler(ref isFirstChange);
+					handler(ref edited);
 				}
 			}
 		}

@@ -394,20 +394,20 @@ namespace MidaTo.Shared.Models.IAS
         }
 
         public event OnEditStateChanged EditStateChanged;
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
             // Changed is set before the event, so handlers see the new state here, unlike in
             // TrackImages.
-            Changed = !changed;
-            bool notChanged = !changed;
-            EditStateChanged?.Invoke(ref notChanged);
+            Changed = !unchanged;
+            bool edited = !unchanged;
+            EditStateChanged?.Invoke(ref edited);
         }
 
-        public virtual void TrackImages(ref bool changed)
+        public virtual void TrackImages(ref bool unchanged)
         {
-            bool notChanged = !changed;
-            EditStateChanged?.Invoke(ref notChanged);
-            changedImages = !changed;
+            bool edited = !unchanged;
+            EditStateChanged?.Invoke(ref edited);
+            changedImages = !unchanged;
         }
 
         /// <summary>

@@ -351,14 +351,14 @@ namespace MidaTo.Shared.Models.Machines
         /// The incoming flag is inverted and stored as Changed. The event gets the inverted value
         /// unless events are suppressed.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            this.Changed = !changed;
+            this.Changed = !unchanged;
             var handler = EditStateChanged;
             if ((handler != null) && !MachineReport.suppressTrackEvent)
             {
-                bool x = !changed;
-                handler (ref x);
+                bool edited = !unchanged;
+                handler (ref edited);
             }
         }
 

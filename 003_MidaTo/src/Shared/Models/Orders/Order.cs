@@ -611,14 +611,14 @@ namespace MidaTo.Shared.Models.Orders
         /// The parameter is true when there are no changes. Changed is set even while events are
         /// suppressed, so the flag stays current during bulk loads.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            Changed = !changed;
+            Changed = !unchanged;
 
             var handler = EditStateChanged;
             if (handler != null && !suppressTrackEvent)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
         }
@@ -627,7 +627,7 @@ namespace MidaTo.Shared.Models.Orders
         /// Unlike Track, this returns before storing the flag while events are suppressed, so
         /// changedImages keeps its old value until tracking resumes.
         /// </summary>
-        public virtual void TrackImages(ref bool changed)
+        public virtual void TrackImages(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -637,11 +637,11 @@ namespace MidaTo.Shared.Models.Orders
             var handler = EditStateChanged;
             if (handler != null)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
 
-            changedImages = !changed;
+            changedImages = !unchanged;
         }
 
         public virtual void TrackRecipients(ref bool changed)

@@ -352,7 +352,7 @@ namespace MidaTo.Shared.Models.Projects
         /// equal to the backup". The handler and Changed both receive the inverse, "has unsaved
         /// edits". When suppressTrackEvent is set, neither the event fires nor Changed is updated.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -363,18 +363,18 @@ namespace MidaTo.Shared.Models.Projects
             {
                 // The handler takes the flag by ref, but its result is not read back. Changed is
                 // derived only from the argument.
-                bool isChanged = !changed;
+                bool isChanged = !unchanged;
                 handler.Invoke(ref isChanged);
             }
             // Goes through the Changed setter, so only the non-image flag is written here. The
             // getter still reports true while changedImages is set.
-            this.Changed = !changed;
+            this.Changed = !unchanged;
         }
         /// <summary>
         /// Same inversion as Track, but it stores the result in changedImages. Image edits and
         /// field edits therefore stay separate, and Changed ORs them.
         /// </summary>
-        public virtual void TrackImages(ref bool changed)
+        public virtual void TrackImages(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -383,10 +383,10 @@ namespace MidaTo.Shared.Models.Projects
             var handler = EditStateChanged;
             if (handler != null)
             {
-                bool isChanged = !changed;
+                bool isChanged = !unchanged;
                 handler.Invoke(ref isChanged);
             }
-            this.changedImages = !changed;
+            this.changedImages = !unchanged;
         }
         /// <summary>
         /// Copies item references back from ImagesBackup. The ImageMetaData objects are shared, not

@@ -913,15 +913,15 @@ namespace MidaTo.Shared.Models.Projects
         /// The parameter is true when the project equals the backup. Changed and the event both get
         /// the opposite value, so listeners receive true when there are unsaved edits.
         /// </summary>
-        public void Track(ref bool changed)
+        public void Track(ref bool unchanged)
         {
-            Changed = !changed;
+            Changed = !unchanged;
             var handler = EditStateChanged;
             if (handler != null)
             {
                 // The handler gets its own local copy by reference, so anything it writes back
                 // never reaches the caller.
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
         }

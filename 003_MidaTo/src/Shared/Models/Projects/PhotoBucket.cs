@@ -264,9 +264,9 @@ namespace MidaTo.Shared.Models.Projects
         /// The argument means "equal to backup", so Changed is its inverse and handlers receive
         /// "not changed" inverted again, i.e. true when edited.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            this.Changed = !changed;
+            this.Changed = !unchanged;
 
             var handler = EditStateChanged;
 
@@ -274,8 +274,8 @@ namespace MidaTo.Shared.Models.Projects
             // the check and the call.
             if (handler != null && !suppressTrackEvent)
             {
-                var notChanged = !changed;
-                handler(ref notChanged);
+                var edited = !unchanged;
+                handler(ref edited);
             }
         }
 

@@ -218,14 +218,14 @@ namespace MidaTo.Shared.Models.Projects
         /// The argument is the result of Equals, true when nothing differs from the backup, so it
         /// is negated here. The event gets the negated value as well.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            this.Changed = !changed;            
+            this.Changed = !unchanged;            
 
             if (EditStateChanged != null && suppressTrackEvent == false)
             {
-                bool changedNegate = !changed;
-                EditStateChanged(ref changedNegate);
+                bool edited = !unchanged;
+                EditStateChanged(ref edited);
             }
         }
 

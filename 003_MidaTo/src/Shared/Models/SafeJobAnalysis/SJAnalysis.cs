@@ -54,17 +54,17 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
         /// The argument means "equal to backup", so Changed becomes its negation. The handler
         /// receives the same flag, and is skipped while SuppresTrackEvent is set.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            Changed = !changed;
+            Changed = !unchanged;
 
             // Copying the delegate to a local keeps a handler removed on another thread from
             // causing a null call between check and invoke.
             var handler = EditStateChanged;
             if (handler != null && !suppressTrackEvent)
             {
-                bool same = !changed;
-                handler(ref same);
+                bool edited = !unchanged;
+                handler(ref edited);
             }
         }
 

@@ -245,11 +245,11 @@ namespace MidaTo.Shared.Models.SubProjects
         /// EditStateChanged are its negation, so listeners receive true when there are unsaved
         /// edits.
         /// </summary>
-        public void Track(ref bool changed)
+        public void Track(ref bool unchanged)
         {
-            Changed = !changed;
-            bool notChanged = !changed;
-            this.EditStateChanged?.Invoke(ref notChanged);
+            Changed = !unchanged;
+            bool edited = !unchanged;
+            this.EditStateChanged?.Invoke(ref edited);
         }
 
         /// <summary>

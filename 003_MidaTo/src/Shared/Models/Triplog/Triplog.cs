@@ -472,15 +472,15 @@ namespace MidaTo.Shared.Models.Triplog
 		}
 
 		public event OnEditStateChanged EditStateChanged;
-		public virtual void Track(ref bool changed)
+		public virtual void Track(ref bool unchanged)
 		{
-			// changed here holds the "equal to backup" result, so both the flag and the event
+			// unchanged here holds the "equal to backup" result, so both the flag and the event
 			// carry its inverse.
-			Changed = !changed;
+			Changed = !unchanged;
 			var handler = EditStateChanged;
 			if (handler != null && !suppressTrackEvent)
 			{
-				var trackState = !changed;
+				var trackState = !unchanged;
 				handler(ref trackState);
 			}
 		}

@@ -2315,12 +2315,12 @@ namespace MidaTo.Shared.Models.WorkHours
         /// <summary>
         /// What to do when there are observed changes.
         /// </summary>
-        public void Track(ref bool changed)
+        public void Track(ref bool unchanged)
         {
-            this.Changed = !changed;
+            this.Changed = !unchanged;
             if (this.EditStateChanged != null && !suppressTrackEvent)
             {
-                var ch = !changed;
+                var ch = !unchanged;
                 this.EditStateChanged(ref ch);
             }
         }

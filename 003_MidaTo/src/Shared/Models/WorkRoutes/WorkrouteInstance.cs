@@ -520,31 +520,31 @@ namespace MidaTo.Shared.Models.WorkRoutes
 
 		bool changed;
 
-		public virtual void Track(ref bool changed)
+		public virtual void Track(ref bool unchanged)
 		{
 			if (suppressTrackEvent)
 				return;
 
 			// The argument carries "same as backup", so it is inverted here to give the edit state
 			// passed to listeners and the stored changed flag.
-			var editState = !changed;
+			var editState = !unchanged;
 			EditStateChanged?.Invoke(ref editState);
 
-			Changed = !changed;
+			Changed = !unchanged;
 		}
 
 		bool suppressTrackEvent;
 		bool changedImages;
 
-		public virtual void TrackImages(ref bool changed)
+		public virtual void TrackImages(ref bool unchanged)
 		{
 			if (suppressTrackEvent)
 				return;
 
-			var editState = !changed;
+			var editState = !unchanged;
 			EditStateChanged?.Invoke(ref editState);
 
-			changedImages = !changed;
+			changedImages = !unchanged;
 		}
 
 		public bool Changed

@@ -89,13 +89,13 @@ namespace MidaTo.Shared.Models.Forms.Controls
         /// The flag is inverted: passing true marks the item unchanged, and the handler gets the
         /// inverted value too.
         /// </summary>
-        public void Track(ref bool changed)
+        public void Track(ref bool unchanged)
         {
-            Changed = !changed;
+            Changed = !unchanged;
             OnEditStateChanged stateHandler = EditStateChanged;
             if (stateHandler != null && !suppressTrackEvent)
             {
-                var state = !changed;
+                var state = !unchanged;
                 stateHandler(ref state);
             }
         }

@@ -301,12 +301,12 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2 {
 		/// The argument's meaning is inverted here: Changed and the value passed to handlers are
 		/// both its negation. Handlers get a local copy, so whatever they write back is lost.
 		/// </summary>
-		public virtual void Track(ref bool changed) {
+		public virtual void Track(ref bool unchanged) {
 			
-				Changed = !changed;
+				Changed = !unchanged;
 				OnEditStateChanged handler = EditStateChanged;
 				if (handler != null && !suppressTrackEvent) {
-					bool localChanged = !changed;
+					bool localChanged = !unchanged;
 				    handler(ref localChanged);
 				}
 		}

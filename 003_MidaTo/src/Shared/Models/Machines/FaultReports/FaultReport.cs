@@ -286,7 +286,7 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
         /// The parameter holds "unchanged", and handlers and Changed receive its inverse. Nothing
         /// happens while tracking is suppressed.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
             if (SuppresTrackEvent)
                 return;
@@ -295,11 +295,11 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
             {
                 // This copy is passed by ref, so a handler can alter it without affecting the
                 // value written to Changed below.
-                var tmpChanged = !changed;
+                var tmpChanged = !unchanged;
                 handler(ref tmpChanged);
             }
 
-            Changed = !changed;
+            Changed = !unchanged;
         }
 
 
