@@ -92,8 +92,8 @@ namespace MidaTo.Shared.Models.Forms
 				// Equals() compares against the backup, so true means "unchanged". Track inverts
 				// it into Changed. A backup must be set first, because EqualsImages reads
 				// backup.images.
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -104,8 +104,8 @@ namespace MidaTo.Shared.Models.Forms
             set
 			{
 				SetProperty(ref subProject, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -128,8 +128,8 @@ namespace MidaTo.Shared.Models.Forms
                     // the machine's responsible users.
                     CopyToProjectManager = CopyToEmployer = false;
                 }
-                bool changed = Equals();
-                Track(ref changed);
+                bool unchanged = Equals();
+                Track(ref unchanged);
             }
         }
 
@@ -228,8 +228,8 @@ namespace MidaTo.Shared.Models.Forms
 			set
 			{
 				SetProperty(ref followUpLater, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -239,8 +239,8 @@ namespace MidaTo.Shared.Models.Forms
 			set
 			{
 				SetProperty(ref subject, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -268,8 +268,8 @@ namespace MidaTo.Shared.Models.Forms
 			set
 			{
 				SetProperty(ref gpsFrom, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -279,8 +279,8 @@ namespace MidaTo.Shared.Models.Forms
 			set
 			{
 				SetProperty(ref gpsTo, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -305,8 +305,8 @@ namespace MidaTo.Shared.Models.Forms
 				{
 					signature.IsReady = signIsReadyToSave;
 				}
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -342,8 +342,8 @@ namespace MidaTo.Shared.Models.Forms
 			set
 			{
 				SetProperty(ref copyToProjectManager, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -360,8 +360,8 @@ namespace MidaTo.Shared.Models.Forms
 			set
 			{
 				SetProperty(ref copyToEmployer, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 

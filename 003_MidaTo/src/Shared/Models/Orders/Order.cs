@@ -104,7 +104,7 @@ namespace MidaTo.Shared.Models.Orders
                 SetProperty(ref customer, value);
                 // Equals() compares against the backup, so a true result means no edit and Track
                 // stores the inverse as the edit state.
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -128,7 +128,7 @@ namespace MidaTo.Shared.Models.Orders
                 }
                     
                 SetProperty(ref number, value, "Number", true);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -139,7 +139,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref name, value, "Name", true);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -150,7 +150,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref orderType, value, "OrderType", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -224,7 +224,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref smsToRecipients, value, "SmsToRecipients", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -240,7 +240,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref contactPerson, value, "ContactPerson", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -250,7 +250,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref emailToCustomer, value, "EmailToCustomer", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -260,7 +260,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref smsToCustomer, value, "SmsToCustomer", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -272,7 +272,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref completedBefore, value, "CompletedBefore", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -282,7 +282,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref smsReminder, value, "SmsReminder", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -293,7 +293,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref linkToDocuments, value, "LinkToDocuments", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -303,7 +303,7 @@ namespace MidaTo.Shared.Models.Orders
             set
 			{
 				SetProperty(ref position, value, "Position");
-				var changed = Equals(); Track(ref changed);
+				var unchanged = Equals(); Track(ref unchanged);
 			}
         }
 
@@ -314,7 +314,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref positionDetails, value, "PositionDetails", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -324,7 +324,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref comments, value, "Comments", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -334,7 +334,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref externalReference, value, "ExternalReference", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -368,7 +368,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref completed, value, "Completed", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
         public bool Billable

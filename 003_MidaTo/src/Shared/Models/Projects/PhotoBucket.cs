@@ -108,8 +108,8 @@ namespace MidaTo.Shared.Models.Projects
 
                 // Compares against the backup after the sub-project rule above, so clearing the
                 // sub-project counts toward the change state.
-                var temp = this.Equals();
-                Track(ref temp);
+                var unchanged = this.Equals();
+                Track(ref unchanged);
                 OnPropertyChanged("ShowSubProject");
 
             }
@@ -121,8 +121,8 @@ namespace MidaTo.Shared.Models.Projects
             set
             {
                 SetProperty(ref subProject, value, "SubProject");
-                var temp = this.Equals();
-                Track(ref temp);
+                var unchanged = this.Equals();
+                Track(ref unchanged);
             }
         }
 
@@ -132,8 +132,8 @@ namespace MidaTo.Shared.Models.Projects
             set
             {
                 SetProperty(ref comment, value, "Comment");
-                var temp = this.Equals();
-                Track(ref temp);
+                var unchanged = this.Equals();
+                Track(ref unchanged);
             }
         }
 

@@ -73,8 +73,8 @@ namespace MidaTo.Shared.Models.Projects
                 
                 // Compares against the backup, so Changed turns back to false when the user
                 // restores the original values.
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 
                 // ShowSubProject depends on the project's HasSubprojects, so the view is told to
                 // re-read it after the project changes.
@@ -102,8 +102,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref subProject, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -134,8 +134,8 @@ namespace MidaTo.Shared.Models.Projects
             {
                 SetProperty(ref weatherType, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
             }
         }
 
@@ -179,8 +179,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref tempMin, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -191,8 +191,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref tempMax, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -203,8 +203,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref comment, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 

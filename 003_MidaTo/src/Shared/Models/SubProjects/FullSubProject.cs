@@ -65,8 +65,8 @@ namespace MidaTo.Shared.Models.SubProjects
 
                 // Equals(backup) is true when the values match the snapshot. Track negates it, so
                 // Changed becomes true only when something differs from the backup.
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -85,8 +85,8 @@ namespace MidaTo.Shared.Models.SubProjects
 
                 SetProperty(ref number, value, nameof(Number));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -97,8 +97,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref comment, value, nameof(Comment));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -109,8 +109,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref mapPosition, value, nameof(MapPosition));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -122,8 +122,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref name, value, nameof(Name));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -134,8 +134,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref invoiceCalculationNote, value, nameof(InvoiceCalculationNote));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -157,8 +157,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref linkToDocuments, value, nameof(LinkToDocuments));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -170,8 +170,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref ueCode, value, nameof(UEcode));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
 
@@ -182,8 +182,8 @@ namespace MidaTo.Shared.Models.SubProjects
             {
                 SetProperty(ref hours, value, nameof(Hours));
 
-                bool oldChanged = Equals(backup);
-                this.Track(ref oldChanged);
+                bool unchanged = Equals(backup);
+                this.Track(ref unchanged);
             }
         }
         #endregion

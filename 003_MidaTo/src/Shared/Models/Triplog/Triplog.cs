@@ -182,8 +182,8 @@ namespace MidaTo.Shared.Models.Triplog
 				SetProperty(ref name, value);
 				// Equals() returns true when nothing differs from the backup, so Track inverts it
 				// into the Changed flag.
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -194,8 +194,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref date, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -206,8 +206,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref startTime, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -225,8 +225,8 @@ namespace MidaTo.Shared.Models.Triplog
 				if (!showComment)
 					comment = string.Empty;
 
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -250,8 +250,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref price, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -271,8 +271,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref project, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 
 			}
 		}
@@ -318,8 +318,8 @@ namespace MidaTo.Shared.Models.Triplog
 						};
 					}
 				}
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -331,8 +331,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref subProject, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -343,8 +343,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref workDescription, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -355,8 +355,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref rate, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -367,8 +367,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref comment, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -386,8 +386,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref isRoundTrip, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -398,8 +398,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref purpose, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -410,8 +410,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref additions, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
