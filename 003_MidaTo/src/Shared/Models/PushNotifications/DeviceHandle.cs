@@ -70,21 +70,21 @@ namespace MidaTo.Shared.Models.PushNotifications
 			Data.TryGetValue("Title", out title);
 			Data.TryGetValue("Message", out message);
 
-			int t = 0, a = 0;
-			var canI = int.TryParse(type, out t);
-			var canI2 = int.TryParse(action, out a);
-			List<int> i = null;
+			int typeNumber = 0, actionNumber = 0;
+			var typeParsed = int.TryParse(type, out typeNumber);
+			var actionParsed = int.TryParse(action, out actionNumber);
+			List<int> idList = null;
 
 			// Ids is expected to be a JSON array of integers, such as "[1,2]"; when it is missing
 			// or blank, Ids becomes an empty list.
 			if (!string.IsNullOrWhiteSpace(ids))
 			{
-				i = JsonConvert.DeserializeObject<List<int>>(ids);
+				idList = JsonConvert.DeserializeObject<List<int>>(ids);
 			}
 
-			Type = (NotificationType)t;
-			Action = (PushNotificationAction)a;
-			Ids = i == null ? new List<int>() : i;
+			Type = (NotificationType)typeNumber;
+			Action = (PushNotificationAction)actionNumber;
+			Ids = idList == null ? new List<int>() : idList;
 		}
 	}
 }
