@@ -238,8 +238,8 @@ namespace MidaTo.Shared.Models.Projects
             this.HasGeofence = dto.HasGeofence;
             this.DepartmentsRef = Newtonsoft.Json.JsonConvert.DeserializeObject<List<int>>(dto.Departments);
 
-            var lst = Newtonsoft.Json.JsonConvert.DeserializeObject<List<KeyValuePair<int, string>>>(dto.WorkDescriptions);
-            foreach (var item in lst)
+            var workDescriptions = Newtonsoft.Json.JsonConvert.DeserializeObject<List<KeyValuePair<int, string>>>(dto.WorkDescriptions);
+            foreach (var item in workDescriptions)
             {
                 this.Descriptions.Add(new WorkDescription() { Id = item.Key, Name = item.Value });
             }

@@ -512,8 +512,8 @@ namespace MidaTo.Shared.Models.WorkRoutes
 			}
 
 			changed = false;
-			var b = (WorkrouteInstance)Clone();
-			SetBackup(ref b);
+			var newBackup = (WorkrouteInstance)Clone();
+			SetBackup(ref newBackup);
 		}
 
 		public event OnEditStateChanged EditStateChanged;
