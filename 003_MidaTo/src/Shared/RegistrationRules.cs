@@ -1477,18 +1477,18 @@ namespace MidaTo.Shared
 					OfflineTOC.TryAdd(OfflineItem.FormForProject, addedList);
 					OfflineTOC.TryAdd(OfflineItem.TemporaryForms, addedList);
 					OfflineTOC.TryAdd(OfflineItem.SubmittedForms, addedList);
-					List<CollectionType> addedList1 = new List<CollectionType>()
+					List<CollectionType> photoCollections = new List<CollectionType>()
 					{
 						CollectionType.Projects
 					};
 					if (SubProject)
 					{
-						addedList1.Add(CollectionType.SubProjects);
+						photoCollections.Add(CollectionType.SubProjects);
 					}
 					// Photos need only projects and, when enabled, subprojects.
-					OfflineTOC.TryAdd(OfflineItem.SubmitImage, addedList1);
-					OfflineTOC.TryAdd(OfflineItem.SubmittedPhotos, addedList1);
-					List<CollectionType> addedList2 = new List<CollectionType>()
+					OfflineTOC.TryAdd(OfflineItem.SubmitImage, photoCollections);
+					OfflineTOC.TryAdd(OfflineItem.SubmittedPhotos, photoCollections);
+					List<CollectionType> deviationCollections = new List<CollectionType>()
 					{
 						CollectionType.Projects,
 						CollectionType.DeviationsReasons,
@@ -1497,9 +1497,9 @@ namespace MidaTo.Shared
 					};
 					if (SubProject)
 					{
-						addedList2.Add(CollectionType.SubProjects);
+						deviationCollections.Add(CollectionType.SubProjects);
 					}
-					OfflineTOC.TryAdd(OfflineItem.StandardDeviationsMessage, addedList2);
+					OfflineTOC.TryAdd(OfflineItem.StandardDeviationsMessage, deviationCollections);
 				}
 			}
 		}

@@ -315,10 +315,10 @@ namespace MidaTo.Shared
                         // getter does not log off.
                         if (userObject == null)
                         {
-                            var error2 = false;
+                            var currentObjectError = false;
                             json = GetValue("UserObj", string.Empty);
-                            ReadUserObject(ref json, out error2);
-                            if (error2)
+                            ReadUserObject(ref json, out currentObjectError);
+                            if (currentObjectError)
                                 RaiseTokenRefreshFailed();
                         }
                         else

@@ -169,26 +169,26 @@ namespace MidaTo.Shared.Models.SafeJobAnalysis
             var haz1Equals = false;
             if (!string.Equals(other.OtherHazardDescription, OtherHazardDescription,
                 StringComparison.Ordinal)) return false;
-            List<SJAHazard> hazards1 = null;
-            List<SJAHazard> hazards11 = null;
-            var haz1EEquals1 = true;
-            hazards1 = new List<SJAHazard>(PotentialHazards);
-            hazards11 = new List<SJAHazard>(other.PotentialHazards);
-            hazards1.Sort((x, y) => x.Id.CompareTo(y.Id));
-            hazards11.Sort((x, y) => x.Id.CompareTo(y.Id));
-            for (var i = 0; i < hazards1.Count; i++)
-                if (!hazards1[i].Equals(hazards11[i]))
+            List<SJAHazard> sortedHazards = null;
+            List<SJAHazard> otherSortedHazards = null;
+            var hazardsEqual = true;
+            sortedHazards = new List<SJAHazard>(PotentialHazards);
+            otherSortedHazards = new List<SJAHazard>(other.PotentialHazards);
+            sortedHazards.Sort((x, y) => x.Id.CompareTo(y.Id));
+            otherSortedHazards.Sort((x, y) => x.Id.CompareTo(y.Id));
+            for (var i = 0; i < sortedHazards.Count; i++)
+                if (!sortedHazards[i].Equals(otherSortedHazards[i]))
                 {
-                    haz1EEquals1 = false;
+                    hazardsEqual = false;
                     break;
                 }
 
-            hazards1.Clear();
-            hazards11.Clear();
-            hazards1 = null;
-            hazards11 = null;
+            sortedHazards.Clear();
+            otherSortedHazards.Clear();
+            sortedHazards = null;
+            otherSortedHazards = null;
             // A hazard mismatch gives false.
-            if (!haz1EEquals1) return haz1Equals;
+            if (!hazardsEqual) return haz1Equals;
             if (Severity != other.Severity) return false;
             if (!string.Equals(PreventiveMeasures, other.PreventiveMeasures,
                 StringComparison.Ordinal)) return false;
