@@ -183,26 +183,26 @@ namespace MidaTo.Shared
         /// The numeric value of the scale is added as an offset. A scale whose value is 2 makes
         /// FontSize12 return 14.
         /// </summary>
-        public double FontSize9 => (double)this.fontSize9 + (int)this.scale;
+        public double FontSize9 => this.fontSize9 + (int)this.scale;
 
-        public double FontSize10 => (double)this.fontSize10 + (int)this.scale;
+        public double FontSize10 => this.fontSize10 + (int)this.scale;
 
-        public double FontSize11 => (double)this.fontSize11 + (int)this.scale;
+        public double FontSize11 => this.fontSize11 + (int)this.scale;
 
-        public double FontSize12 => (double)this.fontSize12 + (int)this.scale;
+        public double FontSize12 => this.fontSize12 + (int)this.scale;
 
-        public double FontSize13 => (double)this.fontSize13 + (int)this.scale;
+        public double FontSize13 => this.fontSize13 + (int)this.scale;
 
-        public double FontSize14 => (double)this.fontSize14 + (int)this.scale;
+        public double FontSize14 => this.fontSize14 + (int)this.scale;
 
-        public double FontSize15 => (double)this.fontSize15 + (int)this.scale;
+        public double FontSize15 => this.fontSize15 + (int)this.scale;
 
-        public double FontSize16 => (double)this.fontSize16 + (int)this.scale;
+        public double FontSize16 => this.fontSize16 + (int)this.scale;
 
-        public double FontSize17 => (double)this.fontSize17 + (int)this.scale;
+        public double FontSize17 => this.fontSize17 + (int)this.scale;
 
-        public double FontSize18 => (double)this.fontSize18 + (int)this.scale;
+        public double FontSize18 => this.fontSize18 + (int)this.scale;
 
-        public double FontSize19 => (double)this.fontSize19 + (int)this.scale;
+        public double FontSize19 => this.fontSize19 + (int)this.scale;
     }
 }
