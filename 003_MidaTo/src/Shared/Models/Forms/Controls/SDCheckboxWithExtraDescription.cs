@@ -25,7 +25,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDCheckboxWithExtraDescription() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons7;
+            this.pictureType = Shared.PictureType.FormDefinitons7;
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDCheckboxWithTextInput() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons6;
+            this.pictureType = Shared.PictureType.FormDefinitons6;
         }
 
         public override bool Equals(DefinitionBase other)

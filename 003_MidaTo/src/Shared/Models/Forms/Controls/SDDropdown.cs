@@ -116,7 +116,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDDropdown() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons4;
+            this.pictureType = Shared.PictureType.FormDefinitons4;
         }
 
         public override bool Equals(DefinitionBase other)

@@ -30,7 +30,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDMachine() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons9;
+            this.pictureType = Shared.PictureType.FormDefinitons9;
         }
 
         public override bool Equals(DefinitionBase other)

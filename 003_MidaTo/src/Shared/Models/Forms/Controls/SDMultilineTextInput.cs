@@ -19,7 +19,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDMultilineTextInput() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons8;
+            this.pictureType = Shared.PictureType.FormDefinitons8;
         
         }
 

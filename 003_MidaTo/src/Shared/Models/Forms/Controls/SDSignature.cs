@@ -38,7 +38,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDSignature() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons10;
+            this.pictureType = Shared.PictureType.FormDefinitons10;
         }
 
         public override bool Equals(DefinitionBase other)

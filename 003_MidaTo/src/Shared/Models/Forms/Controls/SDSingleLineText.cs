@@ -25,7 +25,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDSingleLineText() : base()
         {
-            this.pictureType = (int)Shared.PictureType.FormDefinitons2;
+            this.pictureType = Shared.PictureType.FormDefinitons2;
         }
 
         public override bool Equals(DefinitionBase other)
