@@ -64,7 +64,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
         public SDCheckbox()
         {
             // Picture type number that IImageContainer exposes through PictureType.
-            pictureType = 7;
+            pictureType = Shared.PictureType.FormDefinitons3;
         }
 
         #region Equals

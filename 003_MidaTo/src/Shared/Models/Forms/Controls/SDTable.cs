@@ -36,7 +36,7 @@ namespace MidaTo.Shared.Models.Forms.Controls
 
         public SDTable() {
             // Every new table starts with picture type 9 for its attached images.
-            pictureType = 9;
+            pictureType = Shared.PictureType.FormDefinitons5;
             Rows = new List<SDRow>();
             OrdinalDefinitionRowIds = new List<DefinitionBase>();
         }

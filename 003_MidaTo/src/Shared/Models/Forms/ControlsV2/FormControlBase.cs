@@ -8,7 +8,7 @@ namespace MidaTo.Shared.Models.Forms.ControlsV2 {
 	/// change detection, and the type mapped from the "Type" string.
 	/// </summary>
 	public class FormControlBase: BindableBase, IEquatable<FormControlBase>, IImageContainer, IRequired {
-		int pictureType = 19;
+		int pictureType = Shared.PictureType.FormControl;
 		protected bool isParentSubmitted = false;
 		protected ObservableList <ImageMetaData> images;
 		protected ObservableList <ImageMetaData> imagesBackup; // Denne brukes for å sammenligne lokale ved changed-status
