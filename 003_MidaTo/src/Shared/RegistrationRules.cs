@@ -1059,12 +1059,12 @@ namespace MidaTo.Shared
 
 			// Roles 3 and 4 are privileged users. Roles 2, 3 and 4 may see subproject hours, and
 			// roles 1 and 7 are simple users. Elsewhere, role 4 also skips the date-window checks.
-			privilegedUser = userObject.User.Role == 4 || userObject.User.Role == 3;
+			privilegedUser = userObject.User.Role == Role.Administrator || userObject.User.Role == Role.ProjectAdministrator;
 			// Reads Options.General without the null check done above. The same holds for
 			// InitializeGeneralRules.
 			showSubproject = userObject.Company.Options.General.SubProject;
-			showSubProjectHours = userObject.User.Role == 4 || userObject.User.Role == 3 || userObject.User.Role == 2;
-			simpleUser = userObject.User.Role == 1 || userObject.User.Role == 7;
+			showSubProjectHours = userObject.User.Role == Role.Administrator || userObject.User.Role == Role.ProjectAdministrator || userObject.User.Role == Role.Foreman;
+			simpleUser = userObject.User.Role == Role.User || userObject.User.Role == Role.Subcontractor;
 		}
 
 		private void InitializeMachinesModule(ref UserObject userObject)
@@ -1744,7 +1744,7 @@ namespace MidaTo.Shared
 			}
 			// Role 4 is exempt from the date window. Absences are checked on every save, including
 			// existing items, unlike hours.
-			if (Settings.Instance.UserObject.User.Role != 4)
+			if (Settings.Instance.UserObject.User.Role != Role.Administrator)
 			{
 				if (dateFrom.Date.CompareTo(allowedDateMin) < 0 || dateTo.Date.CompareTo(allowedDateMax) > 0)
 				{
@@ -2155,7 +2155,7 @@ namespace MidaTo.Shared
 			DateTime allowedDateMax = now.AddDays(numberOfDaysAfterwards);
 			// Only new hours (Id 0) must fall in the date window, so existing entries outside it
 			// can still be edited.
-			if (Settings.Instance.UserObject.User.Role != 4 && item.Id == 0)
+			if (Settings.Instance.UserObject.User.Role != Role.Administrator && item.Id == 0)
 			{
 				if (item.Date.CompareTo(allowedDateMin) < 0 || item.Date.CompareTo(allowedDateMax) > 0)
 				{
@@ -3384,7 +3384,7 @@ namespace MidaTo.Shared
 			// The upper bound is stretched to 23:59:59 so that trip times on the last allowed day
 			// still pass. The hours check does not do this.
 			max = new DateTime(max.Year, max.Month, max.Day, 23, 59, 59);
-			if (Settings.Instance.UserObject.User.Role != 4 && item.Id == 0)
+			if (Settings.Instance.UserObject.User.Role != Role.Administrator && item.Id == 0)
 			{
 				if (item.Date.CompareTo(min) < 0 || item.Date.CompareTo(max) > 0)
 				{

@@ -27,6 +27,7 @@ using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.Models.Results.Tools;
 using MidaTo.Shared.Models.Results.WorkDescriptions;
 using MidaTo.Shared.Models.Results.WorkHours;
+using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Services;
@@ -369,7 +370,7 @@ namespace MidaTo.Shared.LocalCache
         {
             get
             {
-                if (Settings.Instance.UserObject.User.Role == 7)
+                if (Settings.Instance.UserObject.User.Role == Role.Subcontractor)
                     return PrepareDepartmentProjects();
 
                 return projects;
@@ -417,7 +418,7 @@ namespace MidaTo.Shared.LocalCache
         {
             get
             {
-                return new ObservableCollection<INamed>(permissions.Where(t => (t is UserPermission userP && userP.Role != 7) && !userP.Inactive));
+                return new ObservableCollection<INamed>(permissions.Where(t => (t is UserPermission userP && userP.Role != Role.Subcontractor) && !userP.Inactive));
             }
             set
             {
@@ -1805,7 +1806,7 @@ namespace MidaTo.Shared.LocalCache
 		/// </summary>
 		public async Task<OrderResult> GetOrdersAsync()
 		{
-            if (Settings.Instance.UserObject.User.Role == 7)
+            if (Settings.Instance.UserObject.User.Role == Role.Subcontractor)
             {
                 return new OrderResult() { StatusCode = System.Net.HttpStatusCode.OK };
             }
@@ -1837,7 +1838,7 @@ namespace MidaTo.Shared.LocalCache
 
         public async Task<OrderResult> GetMyOrdersAsync()
 		{
-            if (Settings.Instance.UserObject.User.Role == 7)
+            if (Settings.Instance.UserObject.User.Role == Role.Subcontractor)
             {
                 return new OrderResult() { StatusCode = System.Net.HttpStatusCode.OK };
             }
@@ -2073,7 +2074,7 @@ namespace MidaTo.Shared.LocalCache
 		public async Task<OrderResult> GetOrdersAsync(bool all)
 		{
 			OrderResult result = new OrderResult();
-            if (Settings.Instance.UserObject.User.Role == 7)
+            if (Settings.Instance.UserObject.User.Role == Role.Subcontractor)
             {
                 result.StatusCode = System.Net.HttpStatusCode.OK;
                 return result;
