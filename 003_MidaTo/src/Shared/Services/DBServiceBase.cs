@@ -321,8 +321,8 @@ namespace MidaTo.Shared.Services
             completed = false;
 
             string selectQ = $"SELECT Id,Completed FROM UGCompletionSource where Id = '{userId?.Replace("'", "''")}'";
-            var objectibels = Select<UGCompletionSource>(selectQ).ToList();
-            if (objectibels.Count == 0)
+            var rows = Select<UGCompletionSource>(selectQ).ToList();
+            if (rows.Count == 0)
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("Id", userId);
@@ -331,7 +331,7 @@ namespace MidaTo.Shared.Services
             }
             else
             {
-                UGCompletionSource source = objectibels[0];
+                UGCompletionSource source = rows[0];
                 completed = Convert.ToBoolean(source.Completed);
             }
         }
@@ -368,8 +368,8 @@ namespace MidaTo.Shared.Services
             enabled = false;
 
             string selectQ = $"SELECT Id,Enabled FROM GeofenceSettings where Id = '{userId?.Replace("'", "''")}'";
-            var objectibels = Select<GeofenceSettings>(selectQ).ToList();
-            if (objectibels.Count == 0)
+            var rows = Select<GeofenceSettings>(selectQ).ToList();
+            if (rows.Count == 0)
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("Id", userId);
@@ -378,7 +378,7 @@ namespace MidaTo.Shared.Services
             }
             else
             {
-                GeofenceSettings settings = objectibels[0];
+                GeofenceSettings settings = rows[0];
                 enabled = Convert.ToBoolean(settings.Enabled);
             }
         }
@@ -391,10 +391,10 @@ namespace MidaTo.Shared.Services
             userIndex = null;
 
             string selectQ = $"SELECT * FROM UserIndexDTO where Id = '{userId?.Replace("'", "''")}'";
-            var objectibels = Select<UserIndexDTO>(selectQ).ToList();
-            if (objectibels.Count > 0)
+            var rows = Select<UserIndexDTO>(selectQ).ToList();
+            if (rows.Count > 0)
             {
-                userIndex = objectibels[0];
+                userIndex = rows[0];
             }
         }
 
@@ -418,8 +418,8 @@ namespace MidaTo.Shared.Services
             int _completed = Convert.ToInt32(completed);
 
             string selectQ = $"SELECT Id,Completed FROM UGCompletionSource where Id = '{userId?.Replace("'", "''")}'";
-            var objectibels = Select<UGCompletionSource>(selectQ).ToList();
-            if (objectibels.Count == 0)
+            var rows = Select<UGCompletionSource>(selectQ).ToList();
+            if (rows.Count == 0)
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("Id", userId);
@@ -473,8 +473,8 @@ namespace MidaTo.Shared.Services
             int _enabled = Convert.ToInt32(enabled);
 
             string selectQ = $"SELECT Id,Enabled FROM GeofenceSettings where Id = '{userId?.Replace("'", "''")}'";
-            var objectibels = Select<GeofenceSettings>(selectQ).ToList();
-            if (objectibels.Count == 0)
+            var rows = Select<GeofenceSettings>(selectQ).ToList();
+            if (rows.Count == 0)
             {
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("Id", userId);
@@ -795,8 +795,8 @@ namespace MidaTo.Shared.Services
                 StatisticItem item = statisticItems[i];
                 string selectQ = $"SELECT Id FROM StatisticItem where Id = '{item.Id}'";
 
-                var objectibels = Select<StatisticItem>(selectQ).ToList();
-                if (objectibels.Count == 0)
+                var rows = Select<StatisticItem>(selectQ).ToList();
+                if (rows.Count == 0)
                 {
                     Dictionary<string, object> parameters = new Dictionary<string, object>();
                     parameters.Add("Id", item.Id.ToString());
