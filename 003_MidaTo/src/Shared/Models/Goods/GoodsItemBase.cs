@@ -475,20 +475,20 @@ namespace MidaTo.Shared.Models.Goods
 		/// <summary>
 		/// Checks content for changes
 		/// </summary>
-		public virtual void Track(ref bool changed)
+		public virtual void Track(ref bool unchanged)
 		{
 			// The parameter is true when contents equal the backup, so Changed is its negation.
-			Changed = !changed;
+			Changed = !unchanged;
 
-			var edist = EditStateChanged;
-			if (edist != null)
+			var handler = EditStateChanged;
+			if (handler != null)
 			{
 				if (!suppressTrackEvent)
 				{
 					// The event receives true when the item differs from the backup.
-					bool isFirstChange = !changed;
+					bool edited = !unchanged;
 
-					edist(ref isFirstChange);
+					handler(ref edited);
 				}
 			}
 		}

@@ -104,7 +104,7 @@ namespace MidaTo.Shared.Models.Orders
                 SetProperty(ref customer, value);
                 // Equals() compares against the backup, so a true result means no edit and Track
                 // stores the inverse as the edit state.
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -128,7 +128,7 @@ namespace MidaTo.Shared.Models.Orders
                 }
                     
                 SetProperty(ref number, value, "Number", true);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -139,7 +139,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref name, value, "Name", true);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -150,7 +150,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref orderType, value, "OrderType", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -224,7 +224,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref smsToRecipients, value, "SmsToRecipients", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -240,7 +240,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref contactPerson, value, "ContactPerson", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -250,7 +250,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref emailToCustomer, value, "EmailToCustomer", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -260,7 +260,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref smsToCustomer, value, "SmsToCustomer", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -272,7 +272,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref completedBefore, value, "CompletedBefore", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -282,7 +282,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref smsReminder, value, "SmsReminder", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -293,7 +293,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref linkToDocuments, value, "LinkToDocuments", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -303,7 +303,7 @@ namespace MidaTo.Shared.Models.Orders
             set
 			{
 				SetProperty(ref position, value, "Position");
-				var changed = Equals(); Track(ref changed);
+				var unchanged = Equals(); Track(ref unchanged);
 			}
         }
 
@@ -314,7 +314,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref positionDetails, value, "PositionDetails", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -324,7 +324,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref comments, value, "Comments", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -334,7 +334,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref externalReference, value, "ExternalReference", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
 
@@ -368,7 +368,7 @@ namespace MidaTo.Shared.Models.Orders
             set
             {
                 SetProperty(ref completed, value, "Completed", false);
-                var changed = Equals(); Track(ref changed);
+                var unchanged = Equals(); Track(ref unchanged);
             }
         }
         public bool Billable
@@ -532,17 +532,15 @@ namespace MidaTo.Shared.Models.Orders
                 return false;
             }
 
-            // The object casts keep these null checks on reference identity and skip any
-            // overloaded == on LocationPoint.
-            if ((object)position == null && (object)other.position != null)
+            if (position == null && other.position != null)
             {
                 return false;
             }
-            if ((object)position != null && (object)other.position == null)
+            if (position != null && other.position == null)
             {
                 return false;
             }
-            if ((object)position != null && (object)other.position != null && !position.Equals(other.position))
+            if (position != null && other.position != null && !position.Equals(other.position))
             {
                 return false;
             }
@@ -613,14 +611,14 @@ namespace MidaTo.Shared.Models.Orders
         /// The parameter is true when there are no changes. Changed is set even while events are
         /// suppressed, so the flag stays current during bulk loads.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            Changed = !changed;
+            Changed = !unchanged;
 
             var handler = EditStateChanged;
             if (handler != null && !suppressTrackEvent)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
         }
@@ -629,7 +627,7 @@ namespace MidaTo.Shared.Models.Orders
         /// Unlike Track, this returns before storing the flag while events are suppressed, so
         /// changedImages keeps its old value until tracking resumes.
         /// </summary>
-        public virtual void TrackImages(ref bool changed)
+        public virtual void TrackImages(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -639,11 +637,11 @@ namespace MidaTo.Shared.Models.Orders
             var handler = EditStateChanged;
             if (handler != null)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
 
-            changedImages = !changed;
+            changedImages = !unchanged;
         }
 
         public virtual void TrackRecipients(ref bool changed)
@@ -824,7 +822,7 @@ namespace MidaTo.Shared.Models.Orders
                     clone.recipients.Add(newItem);
                 }
             }
-            clone.position = (object)position != null ? new LocationPoint { Lat = position.Lat, Lon = position.Lon, Accuracy = position.Accuracy, BatteryStatus = position.BatteryStatus, Height = position.Height, PositionDate = position.PositionDate, Speed = position.Speed } : null;
+            clone.position = position != null ? new LocationPoint { Lat = position.Lat, Lon = position.Lon, Accuracy = position.Accuracy, BatteryStatus = position.BatteryStatus, Height = position.Height, PositionDate = position.PositionDate, Speed = position.Speed } : null;
             clone.positionDetails = positionDetails;
             clone.Finished = Finished;
             clone.SumHours = SumHours;

@@ -108,8 +108,8 @@ namespace MidaTo.Shared.Models.Projects
 
                 // Compares against the backup after the sub-project rule above, so clearing the
                 // sub-project counts toward the change state.
-                var temp = this.Equals();
-                Track(ref temp);
+                var unchanged = this.Equals();
+                Track(ref unchanged);
                 OnPropertyChanged("ShowSubProject");
 
             }
@@ -121,8 +121,8 @@ namespace MidaTo.Shared.Models.Projects
             set
             {
                 SetProperty(ref subProject, value, "SubProject");
-                var temp = this.Equals();
-                Track(ref temp);
+                var unchanged = this.Equals();
+                Track(ref unchanged);
             }
         }
 
@@ -132,8 +132,8 @@ namespace MidaTo.Shared.Models.Projects
             set
             {
                 SetProperty(ref comment, value, "Comment");
-                var temp = this.Equals();
-                Track(ref temp);
+                var unchanged = this.Equals();
+                Track(ref unchanged);
             }
         }
 
@@ -264,18 +264,18 @@ namespace MidaTo.Shared.Models.Projects
         /// The argument means "equal to backup", so Changed is its inverse and handlers receive
         /// "not changed" inverted again, i.e. true when edited.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            this.Changed = !changed;
+            this.Changed = !unchanged;
 
-            var tmp = EditStateChanged;
+            var handler = EditStateChanged;
 
             // Copying the delegate first avoids a race if the last handler unsubscribes between
             // the check and the call.
-            if (tmp != null && !suppressTrackEvent)
+            if (handler != null && !suppressTrackEvent)
             {
-                var notChanged = !changed;
-                tmp(ref notChanged);
+                var edited = !unchanged;
+                handler(ref edited);
             }
         }
 

@@ -73,8 +73,8 @@ namespace MidaTo.Shared.Models.Projects
                 
                 // Compares against the backup, so Changed turns back to false when the user
                 // restores the original values.
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 
                 // ShowSubProject depends on the project's HasSubprojects, so the view is told to
                 // re-read it after the project changes.
@@ -102,8 +102,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref subProject, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -134,8 +134,8 @@ namespace MidaTo.Shared.Models.Projects
             {
                 SetProperty(ref weatherType, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
             }
         }
 
@@ -179,8 +179,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref tempMin, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -191,8 +191,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref tempMax, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -203,8 +203,8 @@ namespace MidaTo.Shared.Models.Projects
 			{
 				SetProperty(ref comment, value);
 
-                var changed = Equals();
-                Track(ref changed);
+                var unchanged = Equals();
+                Track(ref unchanged);
 			}
 		}
 
@@ -218,14 +218,14 @@ namespace MidaTo.Shared.Models.Projects
         /// The argument is the result of Equals, true when nothing differs from the backup, so it
         /// is negated here. The event gets the negated value as well.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
-            this.Changed = !changed;            
+            this.Changed = !unchanged;            
 
             if (EditStateChanged != null && suppressTrackEvent == false)
             {
-                bool changedNegate = !changed;
-                EditStateChanged(ref changedNegate);
+                bool edited = !unchanged;
+                EditStateChanged(ref edited);
             }
         }
 

@@ -182,8 +182,8 @@ namespace MidaTo.Shared.Models.Triplog
 				SetProperty(ref name, value);
 				// Equals() returns true when nothing differs from the backup, so Track inverts it
 				// into the Changed flag.
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -194,8 +194,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref date, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -206,8 +206,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref startTime, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -225,8 +225,8 @@ namespace MidaTo.Shared.Models.Triplog
 				if (!showComment)
 					comment = string.Empty;
 
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -250,8 +250,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref price, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -271,8 +271,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref project, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 
 			}
 		}
@@ -318,8 +318,8 @@ namespace MidaTo.Shared.Models.Triplog
 						};
 					}
 				}
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -331,8 +331,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref subProject, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -343,8 +343,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref workDescription, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -355,8 +355,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref rate, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -367,8 +367,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref comment, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -386,8 +386,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref isRoundTrip, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -398,8 +398,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref purpose, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -410,8 +410,8 @@ namespace MidaTo.Shared.Models.Triplog
 			set
 			{
 				SetProperty(ref additions, value);
-				bool changed = Equals();
-				Track(ref changed);
+				bool unchanged = Equals();
+				Track(ref unchanged);
 			}
 		}
 
@@ -472,15 +472,15 @@ namespace MidaTo.Shared.Models.Triplog
 		}
 
 		public event OnEditStateChanged EditStateChanged;
-		public virtual void Track(ref bool changed)
+		public virtual void Track(ref bool unchanged)
 		{
-			// changed here holds the "equal to backup" result, so both the flag and the event
+			// unchanged here holds the "equal to backup" result, so both the flag and the event
 			// carry its inverse.
-			Changed = !changed;
+			Changed = !unchanged;
 			var handler = EditStateChanged;
 			if (handler != null && !suppressTrackEvent)
 			{
-				var trackState = !changed;
+				var trackState = !unchanged;
 				handler(ref trackState);
 			}
 		}
@@ -702,7 +702,7 @@ namespace MidaTo.Shared.Models.Triplog
 		/// </summary>
 		public Object Clone()
 		{
-			var tmp = Project as Projects.Project;
+			var project = Project as Projects.Project;
 			var retVal = new Triplog
 			{
 				Id = Id,
@@ -713,7 +713,7 @@ namespace MidaTo.Shared.Models.Triplog
 				{
 					Id = Project.Id,
 					Name = Project.Name,
-					HasSubprojects = tmp != null ? tmp.HasSubProjects : false
+					HasSubprojects = project != null ? project.HasSubProjects : false
 				} : null,
 				SubProject = SubProject != null ? new Projects.SubProject
 				{

@@ -286,20 +286,20 @@ namespace  MidaTo.Shared.Models.Machines.FaultReports
         /// The parameter holds "unchanged", and handlers and Changed receive its inverse. Nothing
         /// happens while tracking is suppressed.
         /// </summary>
-        public virtual void Track(ref bool changed)
+        public virtual void Track(ref bool unchanged)
         {
             if (SuppresTrackEvent)
                 return;
-            var temp = EditStateChanged;
-            if (temp != null)
+            var handler = EditStateChanged;
+            if (handler != null)
             {
                 // This copy is passed by ref, so a handler can alter it without affecting the
                 // value written to Changed below.
-                var tmpChanged = !changed;
-                temp(ref tmpChanged);
+                var tmpChanged = !unchanged;
+                handler(ref tmpChanged);
             }
 
-            Changed = !changed;
+            Changed = !unchanged;
         }
 
 
