@@ -483,8 +483,8 @@ namespace MidaTo.Android
 
 				switch (requestCode)
 				{
-					case 1:
-					case 2:
+					case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+					case PhotoManager.REQUEST_TAKE_PHOTO:
 					{
 						if (data == null)
 						{
@@ -523,7 +523,7 @@ namespace MidaTo.Android
 								// pictures folder; camera results (code 2) are used at their
 								// returned path. Entries of length 1 or less are also used as they
 								// stand.
-								if (requestCode == 1 && imagePath.Length > 1)
+								if (requestCode == PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO && imagePath.Length > 1)
 								{
 									path = FileManager.CopyToPictures(imagePath);	
 								}
@@ -556,7 +556,7 @@ namespace MidaTo.Android
 
 					// Result returned from the photo editor. An edited image whose URL is not
 					// already in the list is added with only its position fields set.
-					case 2134:
+					case GalleryPhotoEditorPage.EDITOR_REQUEST_CODE:
 					{
 						imagePath = data.GetStringExtra("EDITOR_URI");
 						

@@ -567,7 +567,7 @@ namespace MidaTo.Android
 
             // The request code lets the activity's result handler tell this screen apart from the
             // others.
-            CurrentActivity.StartActivityForResult(intent, signatureUri == string.Empty ? 2135 : 2136);
+            CurrentActivity.StartActivityForResult(intent, signatureUri == string.Empty ? SignatureDrawPage.SIGNATURE_REQUEST_CODE : 2136);
         }
 
         public static void ForwardToSignatureDetailsPage(Action<Signature> saveCallback, bool isSimplifiedVersion, global::Android.Content.PM.ScreenOrientation orientation)
@@ -1068,7 +1068,7 @@ namespace MidaTo.Android
 
             intent.PutExtra("EDITOR_URI", url);
 
-            CurrentActivity.StartActivityForResult(intent, 2134);
+            CurrentActivity.StartActivityForResult(intent, GalleryPhotoEditorPage.EDITOR_REQUEST_CODE);
         }
 
         public static void ForwardToPhotoFullScreenPage(string url)
@@ -1166,7 +1166,7 @@ namespace MidaTo.Android
 
             intent.PutExtra("SIGNATURE_URI", signatureUri);
 
-            CurrentActivity.StartActivityForResult(intent, 2137);
+            CurrentActivity.StartActivityForResult(intent, SJAReviewPage.SJA_REVIEW_REQUEST_CODE);
         }
 
         public static void ForwardToDocumentsUniversalPage(IDCCapable dCCapable, string title = null)

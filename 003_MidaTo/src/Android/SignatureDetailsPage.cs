@@ -175,7 +175,7 @@ namespace MidaTo.Android
             {
                 switch (requestCode)
                 {
-                    case 2135:
+                    case SignatureDrawPage.SIGNATURE_REQUEST_CODE:
                         CurrentSignature.Url = data.GetStringExtra("SIGNATURE_URI");
                         break;
 

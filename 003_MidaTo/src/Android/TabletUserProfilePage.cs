@@ -620,8 +620,8 @@ namespace MidaTo.Android
 
             switch (requestCode)
             {
-                case 1:
-                case 2:
+                case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+                case PhotoManager.REQUEST_TAKE_PHOTO:
 
                     // Gallery results, request codes 1 and 2, need both an intent and a data URI.
                     // Otherwise nothing happens and the cropper is not opened.

@@ -597,8 +597,8 @@ namespace MidaTo.Android
                     // Codes 1 and 2 carry the chosen file in the "data" string extra as
                     // '|'-separated paths. Only a single path is used; with zero or several paths
                     // the cropper gets an empty PicturePath.
-                    case 1:
-                    case 2:
+                    case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+                    case PhotoManager.REQUEST_TAKE_PHOTO:
                         {
                             if (data == null)
                             {
