@@ -110,7 +110,7 @@ namespace MidaTo.Android
 
             // Any status other than 200 shows an alert and keeps the current list and
             // bottom-reached flag.
-            if ((int)returnValue.StatusCode != 200)
+            if (returnValue.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 var translatedOk = LocalizationManager.Translate("Ok");
                 AlertManager.Show(returnValue.Title, returnValue.Error, translatedOk, null, false);

@@ -173,7 +173,7 @@ namespace MidaTo.Android
                 var baseResult = await ViewModel.RefreshContextAwareCollectionAsync();
                 // Any status other than 200 shows the error, but the current collection is still
                 // returned so the picker keeps showing something.
-                if ((int)baseResult.StatusCode != 200)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -208,7 +208,7 @@ namespace MidaTo.Android
                 RefreshCallback RefreshCallback = async () =>
                 {
                     var baseResult = await ViewModel.RefreshContextAwareCollectionAsync();
-                    if ((int)baseResult.StatusCode != 200)
+                    if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -248,7 +248,7 @@ namespace MidaTo.Android
                 RefreshFenvarixCallback RefreshCallback = async () =>
                 {
                     var baseResult = await ViewModel.GetAhslsellVvsProducts(force: true, 0, 0);
-                    if ((int)baseResult.StatusCode != 200)
+                    if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -282,7 +282,7 @@ namespace MidaTo.Android
 
             // On failure ProgressManager.End is called before the alert so no progress indicator
             // stays over it; only a 200 result leaves the page.
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
