@@ -275,7 +275,7 @@ namespace MidaTo.Android
             // returns; nothing continues afterwards because no pending action is set here.
             if ((PermissionManager.Instance.MMOrHigher) && !PermissionManager.Instance.LocationAllowed)
             {
-                PermissionManager.Instance.RequestPermissions(Activity, new string[1] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+                PermissionManager.Instance.RequestPermissions(Activity, new string[1] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
                 return;
             }
             

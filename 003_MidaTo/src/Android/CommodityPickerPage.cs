@@ -185,7 +185,7 @@ namespace MidaTo.Android
                     // resumed scan.
                     pendingScanSender = sender;
                     pendingScanIndex = e;
-                    PermissionManager.Instance.RequestPermissions(Activity, requestList.ToArray(), 2);
+                    PermissionManager.Instance.RequestPermissions(Activity, requestList.ToArray(), PermissionManager.CameraRequest);
                     pendingAction = PendingAction.Camera;
                     return;
                 }

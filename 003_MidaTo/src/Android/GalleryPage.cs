@@ -176,7 +176,7 @@ namespace MidaTo.Android
 							// Set before the request so the permission result handler does not
 							// loop back into this request.
 							locationPermissionAsked = true;
-							PermissionManager.Instance.RequestPermissions(Activity, new[] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+							PermissionManager.Instance.RequestPermissions(Activity, new[] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
 							return;
 						}
 						else
@@ -314,7 +314,7 @@ namespace MidaTo.Android
 						PermissionManager.Instance.QOrHigher ? 
 							global::Android.Manifest.Permission.AccessMediaLocation : global::Android.Manifest.Permission.WriteExternalStorage};
 					
-					PermissionManager.Instance.RequestPermissions(Activity, permissions, 3);
+					PermissionManager.Instance.RequestPermissions(Activity, permissions, PermissionManager.ExternalStorageRequest);
 					pendingAction = PendingAction.Gallery;
 					return;
 				}
@@ -366,7 +366,7 @@ namespace MidaTo.Android
 				
 				if (list.Count > 0)
 				{
-					PermissionManager.Instance.RequestPermissions(Activity, list.ToArray(), 2);
+					PermissionManager.Instance.RequestPermissions(Activity, list.ToArray(), PermissionManager.CameraRequest);
 					pendingAction = PendingAction.Camera;
 				}
 				else

@@ -418,7 +418,7 @@ namespace MidaTo.Android
                 PermissionManager.Instance.RequestPermissions(base.Activity, new string[]
                 {
                     "android.permission.ACCESS_FINE_LOCATION"
-                }, 1);
+                }, PermissionManager.LocationRequest);
                 // The map update is deferred until OnRequestPermissionsResult reports back.
                 this.pendingAction = PendingAction.UpdateMapWithCurrentPosition;
             }

@@ -312,7 +312,7 @@ namespace MidaTo.Android
                 {
                     permissions.Add(global::Android.Manifest.Permission.AccessBackgroundLocation);
                 }
-                PermissionManager.Instance.RequestPermissions(Activity, permissions.ToArray(), 1);
+                PermissionManager.Instance.RequestPermissions(Activity, permissions.ToArray(), PermissionManager.LocationRequest);
                 pendingAction = PendingAction.Geofencing;
             }
         }

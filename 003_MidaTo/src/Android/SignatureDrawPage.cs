@@ -208,7 +208,7 @@ namespace MidaTo.Android
                     ? global::Android.Manifest.Permission.AccessMediaLocation
                     : global::Android.Manifest.Permission.WriteExternalStorage
                     },
-                    3);
+                    PermissionManager.ExternalStorageRequest);
                 pendingAction = PendingAction.Signature;
                 return;
             }
@@ -250,7 +250,7 @@ namespace MidaTo.Android
             // Only the first permission's result decides whether the pending save is retried. The
             // pending action is cleared before retrying so the save does not loop back into
             // itself.
-            if (pendingAction == PendingAction.Signature && requestCode == 3 && grantResults.Length > 0 && grantResults[0] == Permission.Granted)
+            if (pendingAction == PendingAction.Signature && requestCode == PermissionManager.ExternalStorageRequest && grantResults.Length > 0 && grantResults[0] == Permission.Granted)
             {
                 pendingAction = PendingAction.None;
                 await PerformSaveClickAsync();

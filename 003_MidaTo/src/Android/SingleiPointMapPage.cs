@@ -188,7 +188,7 @@ namespace MidaTo.Android
                         if (PermissionManager.Instance.MMOrHigher && !PermissionManager.Instance.LocationAllowed)
                         {
                             pendingAction = PendingAction.UpdateMapWithCurrentPosition;
-                            PermissionManager.Instance.RequestPermissions(Activity, new[] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+                            PermissionManager.Instance.RequestPermissions(Activity, new[] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
                         }
                         else
                         {

@@ -308,7 +308,7 @@ namespace MidaTo.Android
                         // is added to the request just on those versions.
                         permissions.Add(global::Android.Manifest.Permission.AccessBackgroundLocation);
                     }
-                    PermissionManager.Instance.RequestPermissions(Activity, permissions.ToArray(), 1);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissions.ToArray(), PermissionManager.LocationRequest);
                     // Set after the request is issued; OnRequestPermissionsResult relies on this
                     // flag to restore the switch.
                     this.pendingAction = PendingAction.Geofencing;

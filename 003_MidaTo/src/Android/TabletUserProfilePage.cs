@@ -369,7 +369,7 @@ namespace MidaTo.Android
                 {
                     // The request code passed here is not read back. The follow-up is driven by
                     // pendingAction alone.
-                    PermissionManager.Instance.RequestPermissions(Activity, permissions.ToArray(), 2);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissions.ToArray(), PermissionManager.CameraRequest);
                     // pendingAction is set after the request call. This relies on the result
                     // arriving later, asynchronously.
                     pendingAction = PendingAction.Camera;
@@ -404,7 +404,7 @@ namespace MidaTo.Android
                     else
                         permissions[1] = Manifest.Permission.WriteExternalStorage;
 
-                    PermissionManager.Instance.RequestPermissions(Activity, permissions, 3);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissions, PermissionManager.ExternalStorageRequest);
                     pendingAction = PendingAction.Gallery;
                     return;
                 }

@@ -369,7 +369,7 @@ namespace MidaTo.Android
 				// been granted.
 				if (perm.Count > 0)
 				{
-					Managers.PermissionManager.Instance.RequestPermissions(Activity, perm.ToArray(), 2);
+					Managers.PermissionManager.Instance.RequestPermissions(Activity, perm.ToArray(), Managers.PermissionManager.CameraRequest);
 					// The action is recorded so that OnRequestPermissionsResult can carry it on
 					// once the user answers.
 					pendingAction = PendingAction.Camera;
@@ -390,7 +390,7 @@ namespace MidaTo.Android
 				if (!Managers.PermissionManager.Instance.ExternalStorageAllowed)
 				{
 					var perm = new string[] { global::Android.Manifest.Permission.ReadExternalStorage, Managers.PermissionManager.Instance.QOrHigher ? global::Android.Manifest.Permission.AccessMediaLocation : global::Android.Manifest.Permission.WriteExternalStorage };
-					Managers.PermissionManager.Instance.RequestPermissions(Activity, perm, 3);
+					Managers.PermissionManager.Instance.RequestPermissions(Activity, perm, Managers.PermissionManager.ExternalStorageRequest);
 					pendingAction = PendingAction.Gallery;
 				}
 				else PhotoManager.DispatchGalleryPictureIntent(Managers.BaseManager.CurrentActivity, Managers.BaseManager.CurrentActivity.PackageManager, true);

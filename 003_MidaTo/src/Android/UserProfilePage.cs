@@ -114,7 +114,7 @@ namespace MidaTo.Android
                 // OnRequestPermissionsResult resume the camera once the user answers.
                 if (permissionsToRequest.Count > 0)
                 {
-                    PermissionManager.Instance.RequestPermissions(Activity, permissionsToRequest.ToArray(), 2);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissionsToRequest.ToArray(), PermissionManager.CameraRequest);
                     pendingAction = PendingAction.Camera;
                     return;
                 }
@@ -147,7 +147,7 @@ namespace MidaTo.Android
                         Manifest.Permission.ReadExternalStorage,
                         PermissionManager.Instance.QOrHigher ? Manifest.Permission.AccessMediaLocation : Manifest.Permission.WriteExternalStorage,
                     };
-                    PermissionManager.Instance.RequestPermissions(Activity, permissions, 3);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissions, PermissionManager.ExternalStorageRequest);
                     pendingAction = PendingAction.Gallery;
                 }
                 else

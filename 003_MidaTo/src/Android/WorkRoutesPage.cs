@@ -155,7 +155,7 @@ namespace MidaTo.Android
                         }
 
                         PermissionManager.Instance.RequestPermissions(
-                          Activity, permissions.ToArray(), 1);
+                          Activity, permissions.ToArray(), PermissionManager.LocationRequest);
 
                         // Remembers the click so OnRequestPermissionsResult can repeat it after
                         // the dialog closes.
