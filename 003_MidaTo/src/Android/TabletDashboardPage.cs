@@ -83,7 +83,7 @@ public class TabletDashboardPage : BasePage
             // The view model needs the page size before pulling data, so ItemsPerPage is set from
             // the bar's width before the fetch starts.
             this.ViewModel.ItemsPerPage = this.topBarWidgetWidget.OptimalItemCountPerPage();
-            Task.Run((Func<Task>)(async () =>
+            Task.Run(async () =>
            {
                ProgressManager.Message(LocalizationManager.Translate("Loading"));
                if (!ViewModelBase.IsOffline)
@@ -93,7 +93,7 @@ public class TabletDashboardPage : BasePage
                // indicator is ended before returning either way.
                if (this.Activity == null || this.IsDetached || ViewModelBase.IsOffline)
                    return;
-               this.Activity.RunOnUiThread((Action)(() =>
+               this.Activity.RunOnUiThread(() =>
                {
                    // Checked again on the UI thread because the activity can go away between
                    // posting the action and running it.
@@ -102,8 +102,8 @@ public class TabletDashboardPage : BasePage
                        this.InitializeTopBar();
                        ProgressManager.End();
                    }
-               }));
-           }));
+               });
+           });
         }
         else
             this.topBarWidgetWidget.Visibility = ViewStates.Gone;
@@ -117,7 +117,7 @@ public class TabletDashboardPage : BasePage
         // replay their loaded data.
         if (!TabletDashboardPage.IsNotFirstTime)
         {
-            Task.Run((Func<Task>)(async () =>
+            Task.Run(async () =>
            {
                await this.ViewModel.GetWidgetsAsync();
                // Set before the attached check so that a page detached during the fetch still
@@ -127,7 +127,7 @@ public class TabletDashboardPage : BasePage
                // would fail, so the UI step is skipped.
                if (this.Activity == null || this.IsDetached)
                    return;
-               this.Activity.RunOnUiThread((Action)(() =>
+               this.Activity.RunOnUiThread(() =>
                {
                    if (this.Activity != null)
                    {
@@ -135,8 +135,8 @@ public class TabletDashboardPage : BasePage
                        DashboardViewModel.Instance.LoadMainAsync();
                        ProgressManager.End();
                    }
-               }));
-           }));
+               });
+           });
         }
         else
         {
@@ -162,7 +162,7 @@ public class TabletDashboardPage : BasePage
 
     public void FastInitialize()
     {
-        this.Activity.RunOnUiThread((Action)(() =>
+        this.Activity.RunOnUiThread(() =>
        {
            if (this.ViewModel.MainWidgetId > 0)
            {
@@ -178,7 +178,7 @@ public class TabletDashboardPage : BasePage
            TabletDashboardPage.IsNotFirstTime = true;
            this.InitializeWidgets();
            DashboardViewModel.Instance.LoadMainAsync();
-       }));
+       });
     }
 
     protected void Dashboard_WidgetDeleteClick(
@@ -193,7 +193,7 @@ public class TabletDashboardPage : BasePage
         if (selectedWidget != null)
         {
             item = this.ViewModel.Widgets.FirstOrDefault<TabletWidgetDataBase>(
-              (Func<TabletWidgetDataBase, bool>)(w => w.WidgetDataId == selectedWidget.Id)
+              w => w.WidgetDataId == selectedWidget.Id
             );
             this.ViewModel.HeldItem = item;
         }
@@ -203,7 +203,7 @@ public class TabletDashboardPage : BasePage
         if (this.replaceWidgetPopup == null)
         {
             TabletWidgetsAdapter tabletWidgetsAdapter = new TabletWidgetsAdapter(
-              (Context)this.Activity,
+              this.Activity,
               this.ViewModel.WidgetCache,
               Resource.Layout.view_widget_replace_preview
             );
@@ -219,16 +219,16 @@ public class TabletDashboardPage : BasePage
               Resource.Layout.window_offline,
               null
             );
-            layout.Click += (EventHandler)((o, args) => this.replaceWidgetPopup.Dismiss());
+            layout.Click += (o, args) => this.replaceWidgetPopup.Dismiss();
             // -1 is MATCH_PARENT, so the popup spans the full width and its blurred backdrop
             // covers the page.
             this.replaceWidgetPopup.Width = -1;
             this.replaceWidgetPopup.Height = this.View.MeasuredHeight;
             ListView control = layout.FindViewById<ListView>(Resource.Id.widgetsListView);
             control.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(this.WidgetsListView_ItemClick);
-            control.Adapter = (IListAdapter)tabletWidgetsAdapter;
+            control.Adapter = tabletWidgetsAdapter;
             FrameLayout findreplacecandidate = layout.FindViewById<FrameLayout>(Resource.Id.findReplacementCandidateLayout);
-            findreplacecandidate.Click += (EventHandler)((s, args) => this.replaceWidgetPopup.Dismiss());
+            findreplacecandidate.Click += (s, args) => this.replaceWidgetPopup.Dismiss();
             this.replaceWidgetPopup.ContentView = layout;
             this.replaceWidgetPopup.AnimationStyle = Resource.Style.WidgetReplacePopupAnimation;
             MidaToLinearLayoutWithMaxHeight ll = layout.FindViewById<MidaToLinearLayoutWithMaxHeight>(Resource.Id.listContainerLayout);
@@ -250,7 +250,7 @@ public class TabletDashboardPage : BasePage
             if (textView != null)
                 textView.Text = string.Format(
                   LocalizationManager.Translate("ReplaceWidgetWith"),
-                  (object)item.Name
+                  item.Name
                 );
         }
         // If the popup is already open, the blurred background is not rebuilt and the popup is not
@@ -269,7 +269,7 @@ public class TabletDashboardPage : BasePage
         // Hardware acceleration is turned off around the blur so the dashboard can be drawn into
         // the software bitmap, and turned back on right after.
         this.dashboard.DisableHardwareAcceleration();
-        this.replaceWidgetPopup.SetBackgroundDrawable((Drawable)new BitmapDrawable(BlurBuilder.BlurEx(this.View, this.bluredBitmapCache)));
+        this.replaceWidgetPopup.SetBackgroundDrawable(new BitmapDrawable(BlurBuilder.BlurEx(this.View, this.bluredBitmapCache)));
         this.dashboard.EnableHardwareAcceleration();
         if (background != null)
         {
@@ -327,7 +327,7 @@ public class TabletDashboardPage : BasePage
         if (widget != null)
         {
             TabletWidgetDataBase tabletWidgetDataBase = widgets.FirstOrDefault<TabletWidgetDataBase>(
-              (Func<TabletWidgetDataBase, bool>)(w => w.WidgetDataId == widget.Id)
+              w => w.WidgetDataId == widget.Id
             );
             if (tabletWidgetDataBase != null)
                 sourceIndex = widgets.IndexOf(tabletWidgetDataBase);
@@ -494,7 +494,7 @@ public class TabletDashboardPage : BasePage
             pieChartSerie.Color = this.ColorFromPalette(index++);
             source1.Add(pieChartSerie);
         }
-        pieChartWidget.SetSource((IList<MidaToPieChartSerie>)source1);
+        pieChartWidget.SetSource(source1);
         foundWidget.Mode = WidgetsMode.Normal;
     }
 
@@ -526,7 +526,7 @@ public class TabletDashboardPage : BasePage
     protected Color ColorFromPalette(int index)
     {
         // The palette has five colours; the sixth and any later pie slice are drawn white.
-        return index >= ((ICollection<Color>)this.palette).Count ? Color.White : this.palette[index];
+        return index >= this.palette.Count ? Color.White : this.palette[index];
     }
 
     protected MidaToWidgetBase WidgetById(int id)
@@ -536,7 +536,7 @@ public class TabletDashboardPage : BasePage
             if (widget.Id == id)
                 return widget;
         }
-        return (MidaToWidgetBase)null;
+        return null;
     }
 
     protected Type WidgetTypeConverter(TabletWidgetType widgetType)
@@ -566,7 +566,7 @@ public class TabletDashboardPage : BasePage
             case TabletWidgetType.EmptyWidget:
                 return typeof(EmptyWidget);
             default:
-                return (Type)null;
+                return null;
         }
     }
 
@@ -587,43 +587,43 @@ public class TabletDashboardPage : BasePage
       TabletWidgetDataBase widget)
     {
         // Widget types without a case here give null, and InitializeWidgets skips them.
-        MidaToWidgetBase dashboard = (MidaToWidgetBase)null;
+        MidaToWidgetBase dashboard = null;
         switch (widget.WidgetType)
         {
             case TabletWidgetType.SimpleNumericTwo:
-                dashboard = (MidaToWidgetBase)this.InitializeTwoValuesWithHeaderWidget(widget.WidgetDataId);
+                dashboard = this.InitializeTwoValuesWithHeaderWidget(widget.WidgetDataId);
                 break;
             case TabletWidgetType.ColoredNumericTwo:
-                dashboard = (MidaToWidgetBase)this.InitializeTwoValuesWithHeaderAndColorWidget(widget.WidgetDataId);
+                dashboard = this.InitializeTwoValuesWithHeaderAndColorWidget(widget.WidgetDataId);
                 break;
             case TabletWidgetType.SimpleNumericThree:
-                dashboard = (MidaToWidgetBase)this
+                dashboard = this
                   .InitializeThreeValuesWithHeaderAndColoredValueWidget(widget.WidgetDataId);
                 break;
             case TabletWidgetType.SimpleNumericFour:
-                dashboard = (MidaToWidgetBase)this
+                dashboard = this
                   .InitializeFourValuesWithHeaderAndColoredValueWidget(widget.WidgetDataId);
                 break;
             case TabletWidgetType.PieCollection:
-                dashboard = (MidaToWidgetBase)this.InitializePieChartWidget(widget.WidgetDataId);
+                dashboard = this.InitializePieChartWidget(widget.WidgetDataId);
                 break;
             case TabletWidgetType.StackedBarsCollection:
-                dashboard = (MidaToWidgetBase)this.InitializeBarChartWidget(widget.WidgetDataId);
+                dashboard = this.InitializeBarChartWidget(widget.WidgetDataId);
                 break;
             case TabletWidgetType.NewsFromCompany:
-                dashboard = (MidaToWidgetBase)this.InitializeNewsFromCompany(widget.WidgetDataId);
+                dashboard = this.InitializeNewsFromCompany(widget.WidgetDataId);
                 break;
             case TabletWidgetType.NewsFromMidaTo:
-                dashboard = (MidaToWidgetBase)this.InitializeNewsFromMidaTo(widget.WidgetDataId);
+                dashboard = this.InitializeNewsFromMidaTo(widget.WidgetDataId);
                 break;
             case TabletWidgetType.MyShortCuts:
-                dashboard = (MidaToWidgetBase)this.InitializeMyShortcuts(widget.WidgetDataId);
+                dashboard = this.InitializeMyShortcuts(widget.WidgetDataId);
                 break;
             case TabletWidgetType.OfflineMode:
                 dashboard = this.InitializeOfflineMode(widget.WidgetDataId);
                 break;
             case TabletWidgetType.EmptyWidget:
-                dashboard = (MidaToWidgetBase)this.InitializeEmpty(widget.WidgetDataId);
+                dashboard = this.InitializeEmpty(widget.WidgetDataId);
                 break;
         }
         return dashboard;
@@ -636,8 +636,8 @@ public class TabletDashboardPage : BasePage
         EmptyWidget emptyWidget = new EmptyWidget(this.Activity);
         emptyWidget.Id = id;
         emptyWidget.Mode = WidgetsMode.Normal;
-        ((View)emptyWidget).SetBackgroundColor(this.widgetColor);
-        return (MidaToWidgetBase)emptyWidget;
+        emptyWidget.SetBackgroundColor(this.widgetColor);
+        return emptyWidget;
     }
 
     private MidaToWidgetBase InitializeOfflineMode(int id)
@@ -645,37 +645,37 @@ public class TabletDashboardPage : BasePage
         TabletOfflineWidget offlineWidget = new TabletOfflineWidget(this.Activity);
         offlineWidget.Id = id;
         offlineWidget.Mode = WidgetsMode.Normal;
-        ((View)offlineWidget).SetBackgroundColor(this.widgetColor);
-        return (MidaToWidgetBase)offlineWidget;
+        offlineWidget.SetBackgroundColor(this.widgetColor);
+        return offlineWidget;
     }
 
     private MidaToWidgetBase InitializeMyShortcuts(int id)
     {
         MyShortcutsWidget myShortcutsWidget = new MyShortcutsWidget(this.Activity);
         myShortcutsWidget.Id = id;
-        ((View)myShortcutsWidget).SetBackgroundColor(this.widgetColor);
+        myShortcutsWidget.SetBackgroundColor(this.widgetColor);
         // Data-backed widgets start in Loading mode; WidgetLoaded switches them to Normal once
         // their data arrives.
         myShortcutsWidget.Mode = WidgetsMode.Loading;
-        return (MidaToWidgetBase)myShortcutsWidget;
+        return myShortcutsWidget;
     }
 
     private MidaToWidgetBase InitializeNewsFromCompany(int id)
     {
         NewsFromCompanyWidget fromCompanyWidget = new NewsFromCompanyWidget(this.Activity);
         fromCompanyWidget.Id = id;
-        ((View)fromCompanyWidget).SetBackgroundColor(this.widgetColor);
+        fromCompanyWidget.SetBackgroundColor(this.widgetColor);
         fromCompanyWidget.Mode = WidgetsMode.Loading;
-        return (MidaToWidgetBase)fromCompanyWidget;
+        return fromCompanyWidget;
     }
 
     private MidaToWidgetBase InitializeNewsFromMidaTo(int id)
     {
         NewsFromMidaToWidget midaToWidget = new NewsFromMidaToWidget(this.Activity);
         midaToWidget.Id = id;
-        ((View)midaToWidget).SetBackgroundColor(this.widgetColor);
+        midaToWidget.SetBackgroundColor(this.widgetColor);
         midaToWidget.Mode = WidgetsMode.Loading;
-        return (MidaToWidgetBase)midaToWidget;
+        return midaToWidget;
     }
 
     protected TwoValuesWithHeaderWidget InitializeTwoValuesWithHeaderWidget(
@@ -683,7 +683,7 @@ public class TabletDashboardPage : BasePage
     {
         TwoValuesWithHeaderWidget valuesWithHeaderWidget = new TwoValuesWithHeaderWidget(this.Activity);
         valuesWithHeaderWidget.Id = id;
-        ((View)valuesWithHeaderWidget).SetBackgroundColor(this.widgetColor);
+        valuesWithHeaderWidget.SetBackgroundColor(this.widgetColor);
         valuesWithHeaderWidget.Mode = WidgetsMode.Loading;
         return valuesWithHeaderWidget;
     }
@@ -693,7 +693,7 @@ public class TabletDashboardPage : BasePage
     {
         TwoValuesWithHeaderAndColorWidget headerAndColorWidget = new TwoValuesWithHeaderAndColorWidget(this.Activity);
         headerAndColorWidget.Id = id;
-        ((View)headerAndColorWidget).SetBackgroundColor(this.widgetColor);
+        headerAndColorWidget.SetBackgroundColor(this.widgetColor);
         headerAndColorWidget.Mode = WidgetsMode.Loading;
         return headerAndColorWidget;
     }
@@ -704,7 +704,7 @@ public class TabletDashboardPage : BasePage
     {
         ThreeValuesWithHeaderAndColoredValueWidget valueWidget = new ThreeValuesWithHeaderAndColoredValueWidget(this.Activity);
         valueWidget.Id = id;
-        ((View)valueWidget).SetBackgroundColor(this.widgetColor);
+        valueWidget.SetBackgroundColor(this.widgetColor);
         valueWidget.Mode = WidgetsMode.Loading;
         return valueWidget;
     }
@@ -715,7 +715,7 @@ public class TabletDashboardPage : BasePage
     {
         FourValuesWithHeaderAndColoredValueWidget valueWidget = new FourValuesWithHeaderAndColoredValueWidget(this.Activity);
         valueWidget.Id = id;
-        ((View)valueWidget).SetBackgroundColor(this.widgetColor);
+        valueWidget.SetBackgroundColor(this.widgetColor);
         valueWidget.Mode = WidgetsMode.Loading;
         return valueWidget;
     }
@@ -724,7 +724,7 @@ public class TabletDashboardPage : BasePage
     {
         PieChartWidget pieChartWidget = new PieChartWidget(this.Activity);
         pieChartWidget.Id = id;
-        ((View)pieChartWidget).SetBackgroundColor(this.widgetColor);
+        pieChartWidget.SetBackgroundColor(this.widgetColor);
         pieChartWidget.Mode = WidgetsMode.Loading;
         return pieChartWidget;
     }
@@ -733,7 +733,7 @@ public class TabletDashboardPage : BasePage
     {
         BarChartWidget barChartWidget = new BarChartWidget(this.Activity);
         barChartWidget.Id = id;
-        ((View)barChartWidget).SetBackgroundColor(this.widgetColor);
+        barChartWidget.SetBackgroundColor(this.widgetColor);
         barChartWidget.Mode = WidgetsMode.Loading;
         return barChartWidget;
     }
@@ -741,15 +741,15 @@ public class TabletDashboardPage : BasePage
     protected MidaToWidgetBase InitializeNotImplementedWidget(int id)
     {
         MidaToWidgetBase widgetBase = new MidaToWidgetBase(this.Activity);
-        widgetBase.AddView((View)new MidaToTextView(this.Activity)
+        widgetBase.AddView(new MidaToTextView(this.Activity)
         {
-            LayoutParameters = (ViewGroup.LayoutParams)new FrameLayout.LayoutParams(-2, -2)
+            LayoutParameters = new FrameLayout.LayoutParams(-2, -2)
             {
                 Gravity = GravityFlags.Center
             },
             Text = LocalizationManager.Translate("NotImplemented")
         });
-        ((View)widgetBase).SetBackgroundColor(this.widgetColor);
+        widgetBase.SetBackgroundColor(this.widgetColor);
         return widgetBase;
     }
 
@@ -833,7 +833,7 @@ public class TabletDashboardPage : BasePage
         switch ((WidgetTypes)this.ViewModel.MainWidgetId)
         {
             case WidgetTypes.MobileWorkHours:
-                DayWorkHour currentDayWorkHour = (DayWorkHour)null;
+                DayWorkHour currentDayWorkHour = null;
                 DateTime selectedDateTime = DateTime.Now;
                 // Only when the main widget id is 1 is the tapped day read from the list;
                 // otherwise the current date is used and currentDayWorkHour stays null.
@@ -869,7 +869,7 @@ public class TabletDashboardPage : BasePage
                             // page.
                             NavigationManager.EraseBackStack(0);
                             HourRegistrationPage.ScrollPosition = 0;
-                            MainPage.NavPageItem page = MainPage.Instance.NavigationItems.Find((Predicate<MainPage.NavPageItem>)(item => item.Id == HourRegistrationPage.PageNavigationId));
+                            MainPage.NavPageItem page = MainPage.Instance.NavigationItems.Find(item => item.Id == HourRegistrationPage.PageNavigationId);
                             NavigationManager.ForwardAndSaveStartPage(typeof(HourRegistrationPage), page);
                         }
                     }
@@ -879,7 +879,7 @@ public class TabletDashboardPage : BasePage
                         WorkhoursOverviewPage.Erase();
                         WorkhoursOverviewPage.SelectedDateTime = new DateTime?(selectedDateTime);
                         WorkhoursOverviewPage.IsOnlyWeek = false;
-                        MainPage.NavPageItem page = MainPage.Instance.NavigationItems.Find((Predicate<MainPage.NavPageItem>)(item => item.Id == WorkhoursOverviewPage.PageNavigationId));
+                        MainPage.NavPageItem page = MainPage.Instance.NavigationItems.Find(item => item.Id == WorkhoursOverviewPage.PageNavigationId);
                         NavigationManager.ForwardAndSaveStartPage(typeof(WorkhoursOverviewPage), page);
                     }
                     break;
@@ -894,7 +894,7 @@ public class TabletDashboardPage : BasePage
                     AlertManager.ShowFromNavigation(result);
                     break;
                 }
-                MainPage.NavPageItem page1 = MainPage.Instance.NavigationItems.Find((Predicate<MainPage.NavPageItem>)(item => item.Id == NavId.FormsSubmittedProject2));
+                MainPage.NavPageItem page1 = MainPage.Instance.NavigationItems.Find(item => item.Id == NavId.FormsSubmittedProject2);
                 NavigationManager.EraseBackStack(0);
                 NavigationManager.ForwardAndSaveStartPage(typeof(FormsSubmittedPage), page1);
                 break;
@@ -904,7 +904,7 @@ public class TabletDashboardPage : BasePage
     public async Task<BaseResult> PullDataForTopBarWidget(
       ScrollDirection direction = ScrollDirection.None)
     {
-        BaseResult result = (BaseResult)null;
+        BaseResult result = null;
         switch ((WidgetTypes)this.ViewModel.MainWidgetId)
         {
             case WidgetTypes.MobileWorkHours:
@@ -940,7 +940,7 @@ public class TabletDashboardPage : BasePage
         {
             if (!this.bluredBitmapCache.IsRecycled)
                 this.bluredBitmapCache.Recycle();
-            this.bluredBitmapCache = (Bitmap)null;
+            this.bluredBitmapCache = null;
         }
         base.OnDestroy();
     }
@@ -955,7 +955,7 @@ public class TabletDashboardPage : BasePage
             if (this.replaceWidgetPopup.IsShowing)
                 this.replaceWidgetPopup.Dismiss();
             this.replaceWidgetPopup.Dispose();
-            this.replaceWidgetPopup = (PopupWindow)null;
+            this.replaceWidgetPopup = null;
         }
         this.dashboard.DeselectWidget();
     }
@@ -970,7 +970,7 @@ public class TabletDashboardPage : BasePage
                 tasks.Add(MainViewModel.Instance.GetMenuAsync());
             if (MainViewModel.Instance.UserMenu.Count == 0)
                 tasks.Add(MainViewModel.Instance.GetUserMenuAsync());
-            await Task.WhenAll((IEnumerable<Task>)tasks);
+            await Task.WhenAll(tasks);
             // The main data is reloaded only when the grid has no widgets, so a restored
             // connection does not reload a populated dashboard.
             if (this.dashboard == null || this.dashboard.Widgets == null || this.dashboard.Widgets.Count == 0)
@@ -1012,7 +1012,7 @@ public class TabletDashboardPage : BasePage
         // Syncing.
         if (ViewModelBase.AppState == ApplicationState.Syncing)
             return;
-        this.Activity.RunOnUiThread((Action)(() =>
+        this.Activity.RunOnUiThread(() =>
        {
            ProgressManager.Message(LocalizationManager.Translate("Loading"));
            // Clearing the static flag makes Initialize fetch the widget list again instead of
@@ -1020,7 +1020,7 @@ public class TabletDashboardPage : BasePage
            TabletDashboardPage.IsNotFirstTime = false;
            this.Initialize();
            ProgressManager.End();
-       }));
+       });
     }
 
     public override void NotifySettingsChanged()
