@@ -71,7 +71,7 @@ namespace MidaTo.Android
             // at the end.
             AnimationStyle = 0;
 
-            inflater = (LayoutInflater)LayoutInflater.FromContext(context);
+            inflater = LayoutInflater.FromContext(context);
             var view = inflater.Inflate(Resource.Layout.PopupOrderActionLayout, null);
 
             titleTextView = view.FindViewById<MidaToTextView>(Resource.Id.titleTextView);

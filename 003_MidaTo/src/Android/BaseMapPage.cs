@@ -98,7 +98,7 @@ namespace MidaTo.Android
             mapView = v.FindViewById<MapView>(Resource.Id.mapView);
             // OnMapReady runs after OnCreate has been forwarded, so googleMap stays null until
             // then and handlers that use it must tolerate that.
-            mapView.GetMapAsync((IOnMapReadyCallback)this);
+            mapView.GetMapAsync(this);
             mapView.OnCreate(savedInstanceState);
 
             // Repeated from the ShowNavigationButton setter because the flag may have been set

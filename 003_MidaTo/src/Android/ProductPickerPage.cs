@@ -45,7 +45,7 @@ namespace MidaTo.Android
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            ((Activity)Activity).Window.SetSoftInputMode(SoftInput.AdjustPan);
+            Activity.Window.SetSoftInputMode(SoftInput.AdjustPan);
             View rootView;
 
             rootView = inflater.Inflate(Resource.Layout.Page_Registration_Product, null);
@@ -368,7 +368,7 @@ namespace MidaTo.Android
         {
             base.OnDestroy();
 
-            ((Activity)Activity).Window.SetSoftInputMode(SoftInput.AdjustResize);
+            Activity.Window.SetSoftInputMode(SoftInput.AdjustResize);
         }
 
         #region Preserve Scroll on Configuration Change

@@ -101,7 +101,7 @@ namespace MidaTo.Android
             if(result != null)
             {
                 //this is a direct reflection call because I did not want to create another library just for this capability
-                var token = ((object)result.Class.GetMethod("getToken").Invoke(result)).ToString();
+                var token = result.Class.GetMethod("getToken").Invoke(result).ToString();
                 // Passes the device token to the shared broker for registration.
                 ViewModelBase.Broker.Register(new DeviceHandle()
                 {

@@ -153,7 +153,7 @@ namespace MidaTo.Android
 		{
 			// Touches anywhere except the time field hide the keyboard. Losing focus then triggers
 			// UpdateTime through FocusChange. Returning false leaves the touch for other handlers.
-			if (v != (View)timeTextView)
+			if (v != timeTextView)
 			{
 				ClearInputFocus();
 			}
