@@ -253,14 +253,14 @@ namespace MidaTo.Android
             animator.AnimationEnd += (object obj, EventArgs args) =>
             {
                 var originalHeight = item.Height;
-                var animator2 = ValueAnimator.OfInt(originalHeight, 0);
-                animator2.SetDuration(200);
-                animator2.Update += (object o, ValueAnimator.AnimatorUpdateEventArgs animatorUpdateEventArgs) =>
+                var collapseAnimator = ValueAnimator.OfInt(originalHeight, 0);
+                collapseAnimator.SetDuration(200);
+                collapseAnimator.Update += (object o, ValueAnimator.AnimatorUpdateEventArgs animatorUpdateEventArgs) =>
                 {
                     item.LayoutParameters.Height = (int)animatorUpdateEventArgs.Animation.AnimatedValue;
                     item.RequestLayout();
                 };
-                animator2.AnimationEnd += (object o, System.EventArgs eventArgs) =>
+                collapseAnimator.AnimationEnd += (object o, System.EventArgs eventArgs) =>
                 {
                     // The bounds check covers the list having shrunk or been replaced during the
                     // animation.
@@ -298,7 +298,7 @@ namespace MidaTo.Android
                     }
                 };
 
-                animator2.Start();
+                collapseAnimator.Start();
             };
             animator.Start();
         }

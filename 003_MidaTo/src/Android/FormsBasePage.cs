@@ -1069,10 +1069,10 @@ namespace MidaTo.Android
 
 											if (field != null && field.FieldId == result.DefinitionId)
 											{
-												var goView2 = field as View;
-												if (goView2 != null)
+												var fieldView = field as View;
+												if (fieldView != null)
 												{
-													goView = goView2;
+													goView = fieldView;
 												}
 											}
 										}
@@ -1236,10 +1236,10 @@ namespace MidaTo.Android
 
 											if (field != null && field.FieldId == result.DefinitionId)
 											{
-												var goView2 = field as View;
-												if (goView2 != null)
+												var fieldView = field as View;
+												if (fieldView != null)
 												{
-													goView = goView2;
+													goView = fieldView;
 												}
 											}
 										}

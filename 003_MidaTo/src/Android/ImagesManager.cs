@@ -100,14 +100,14 @@ namespace MidaTo.Android
 
 									if (matrix != null)
 									{
-										Bitmap bitmap1 = Bitmap.CreateBitmap(result_bitmap, 0, 0, result_bitmap.Width, result_bitmap.Height, matrix, true);
+										Bitmap transformedBitmap = Bitmap.CreateBitmap(result_bitmap, 0, 0, result_bitmap.Width, result_bitmap.Height, matrix, true);
 										matrix.Dispose(); matrix = null;
 										// The source is recycled right away so two full bitmaps do
 										// not stay alive together.
 										result_bitmap.Recycle();
 										result_bitmap.Dispose(); result_bitmap = null;
 
-										result_bitmap = bitmap1;
+										result_bitmap = transformedBitmap;
 									}
 								}
 
@@ -211,12 +211,12 @@ namespace MidaTo.Android
 
 									if (matrix != null)
 									{
-										Bitmap bitmap1 = Bitmap.CreateBitmap(result_bitmap, 0, 0, result_bitmap.Width, result_bitmap.Height, matrix, true);
+										Bitmap transformedBitmap = Bitmap.CreateBitmap(result_bitmap, 0, 0, result_bitmap.Width, result_bitmap.Height, matrix, true);
 										matrix.Dispose(); matrix = null;
 										result_bitmap.Recycle();
 										result_bitmap.Dispose(); result_bitmap = null;
 
-										result_bitmap = bitmap1;
+										result_bitmap = transformedBitmap;
 									}
 								}
 							}

@@ -305,16 +305,16 @@ namespace MidaTo.Android
         {
             if (firstPoint != null && secondPoint != null)
             {
-                Location l1 = new Location("firstPoint");
-                l1.Latitude = firstPoint.Lat;
-                l1.Longitude = firstPoint.Lon;
-                Location l2 = new Location("secondPoint");
-                l2.Latitude = secondPoint.Lat;
-                l2.Longitude = secondPoint.Lon;
+                Location firstLocation = new Location("firstPoint");
+                firstLocation.Latitude = firstPoint.Lat;
+                firstLocation.Longitude = firstPoint.Lon;
+                Location secondLocation = new Location("secondPoint");
+                secondLocation.Latitude = secondPoint.Lat;
+                secondLocation.Longitude = secondPoint.Lon;
 
                 // The distance is rounded to whole units. For example 12.5 becomes 12 because
                 // Math.Round rounds halves to even. The -1 below means a point was missing.
-                return (int)Math.Round(locationManager.DistanceBetweenPoint(l1, l2));
+                return (int)Math.Round(locationManager.DistanceBetweenPoint(firstLocation, secondLocation));
             }
 
             return -1;

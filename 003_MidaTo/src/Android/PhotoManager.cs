@@ -62,12 +62,12 @@ namespace MidaTo.Android
                         string txt;
                         int i = str.IndexOf("content");
                         int last = str.LastIndexOf("/ACTUAL");
-                        int end1 = str.LastIndexOf("ORIGINAL") - 1;
+                        int end = str.LastIndexOf("ORIGINAL") - 1;
 
                         if (last > 0)
                             txt = str.Substring(i, last - i);
                         else
-                            txt = str.Substring(i, end1 - i);
+                            txt = str.Substring(i, end - i);
 
                         return GetDataColumn(context, global::Android.Net.Uri.Parse(txt), null, null);
                     }
@@ -285,16 +285,16 @@ namespace MidaTo.Android
 				// the pixels are decoded from a second one.
 				using (var stream = activity.ContentResolver.OpenInputStream(uri))
 				{
-					var options1 = new global::Android.Graphics.BitmapFactory.Options { InJustDecodeBounds = true };
-					BitmapFactory.DecodeStream(stream, null, options1);
+					var boundsOptions = new global::Android.Graphics.BitmapFactory.Options { InJustDecodeBounds = true };
+					BitmapFactory.DecodeStream(stream, null, boundsOptions);
 
-					var scale1 = CalculateInSampleSize(options1, reqWidth, reqHeight);
+					var sampleSize = CalculateInSampleSize(boundsOptions, reqWidth, reqHeight);
 					stream.Close();
 
-					using (var stream2 = activity.ContentResolver.OpenInputStream(uri))
+					using (var pixelStream = activity.ContentResolver.OpenInputStream(uri))
 					{
-						var options2 = new global::Android.Graphics.BitmapFactory.Options { InSampleSize = scale1 };
-						var bitmap = BitmapFactory.DecodeStream(stream2, null, options2);
+						var sampleOptions = new global::Android.Graphics.BitmapFactory.Options { InSampleSize = sampleSize };
+						var bitmap = BitmapFactory.DecodeStream(pixelStream, null, sampleOptions);
 
 						return bitmap;
 					}

@@ -213,14 +213,14 @@ namespace MidaTo.Android
 				anim.AnimationEnd += (object obj, EventArgs args) => {
 					var originalHeight = shortcut.Height;
 
-					var anim2 = ValueAnimator.OfInt (new int [] { originalHeight, 0 });
-					anim2.SetDuration (200);
+					var collapseAnim = ValueAnimator.OfInt (new int [] { originalHeight, 0 });
+					collapseAnim.SetDuration (200);
 
-					anim2.Update += (object o, ValueAnimator.AnimatorUpdateEventArgs animatorUpdateEventArgs) => {
+					collapseAnim.Update += (object o, ValueAnimator.AnimatorUpdateEventArgs animatorUpdateEventArgs) => {
 						shortcut.LayoutParameters.Height = (int)animatorUpdateEventArgs.Animation.AnimatedValue;
 						shortcut.RequestLayout ();
 					};
-					anim2.AnimationEnd += (object o, EventArgs eventArgs) => {
+					collapseAnim.AnimationEnd += (object o, EventArgs eventArgs) => {
 						// The data item is removed only after the collapse. The row's height,
 						// alpha and state are then restored because the view is reused for other
 						// rows.
@@ -230,7 +230,7 @@ namespace MidaTo.Android
 						shortcut.Reset ();
 						shortcut.IsFromFullScroll = true;
 					};
-					anim2.Start ();
+					collapseAnim.Start ();
 				};
 				anim.Start ();
 			}
