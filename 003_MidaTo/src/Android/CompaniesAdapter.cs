@@ -48,7 +48,7 @@ namespace MidaTo.Android
         {
             CompanyHolder viewHolder = null;
 
-            LinkedUser obj = objects[position];
+            LinkedUser linkedUser = objects[position];
             // Views are inflated only when there is nothing to recycle. Recycled views reuse the
             // holder stored in Tag.
             if (convertView == null)
@@ -76,7 +76,7 @@ namespace MidaTo.Android
             // position of its previous row.
             viewHolder.position = position;
 
-            var companyName = obj.CompanyName;
+            var companyName = linkedUser.CompanyName;
             // Both texts are always assigned, including the empty case, so a recycled row never
             // shows the previous user's text.
             if (!string.IsNullOrEmpty(companyName))
@@ -84,9 +84,9 @@ namespace MidaTo.Android
             else
                 viewHolder.title.Text = string.Empty;
 
-            var personName = obj.Name;
+            var personName = linkedUser.Name;
             if (!string.IsNullOrEmpty(personName))
-                viewHolder.subTitle.Text = string.Format("{0} ({1})", personName.TrimStart(trim).TrimEnd(trim), obj.UserName);
+                viewHolder.subTitle.Text = string.Format("{0} ({1})", personName.TrimStart(trim).TrimEnd(trim), linkedUser.UserName);
             else
                 viewHolder.subTitle.Text = string.Empty;
 

@@ -254,9 +254,9 @@ namespace MidaTo.Android
             }
         }
 
-        private void OnKeyboardVisibilityChanged(bool obj)
+        private void OnKeyboardVisibilityChanged(bool isVisible)
         {
-            listView.KeyboardVisibilityChanged(obj);
+            listView.KeyboardVisibilityChanged(isVisible);
         }
 
 		public override Task<bool> Backward(bool showCancelDialog = true)

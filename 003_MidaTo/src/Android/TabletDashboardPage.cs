@@ -365,20 +365,20 @@ public class TabletDashboardPage : BasePage
         // interfaces is handled by the first that matches.
         switch (widgetSource)
         {
-            case INumericTwoData source1:
-                this.UpdateTwoColumnWidget(foundWidget, source1);
+            case INumericTwoData twoData:
+                this.UpdateTwoColumnWidget(foundWidget, twoData);
                 break;
-            case INumericThreeData source2:
-                this.UpdateThreeColumnWidget(foundWidget, source2);
+            case INumericThreeData threeData:
+                this.UpdateThreeColumnWidget(foundWidget, threeData);
                 break;
-            case INumericFourData source3:
-                this.UpdateFourColumnWidget(foundWidget, source3);
+            case INumericFourData fourData:
+                this.UpdateFourColumnWidget(foundWidget, fourData);
                 break;
-            case IPieCollectionData source4:
-                this.UpdatePieChartWidget(foundWidget, source4);
+            case IPieCollectionData pieData:
+                this.UpdatePieChartWidget(foundWidget, pieData);
                 break;
-            case IStackedCollectionData source5:
-                this.UpdateStackBarChartWidget(foundWidget, source5);
+            case IStackedCollectionData stackedData:
+                this.UpdateStackBarChartWidget(foundWidget, stackedData);
                 break;
             case INewsCollectionData _:
                 this.UpdateNewsWidget(foundWidget, widgetSource as INewsCollectionData);
@@ -484,17 +484,17 @@ public class TabletDashboardPage : BasePage
         if (!(foundWidget is IPieChartWidget pieChartWidget))
             return;
         pieChartWidget.Title = source.Name;
-        List<MidaToPieChartSerie> source1 = new List<MidaToPieChartSerie>();
+        List<MidaToPieChartSerie> pieSeries = new List<MidaToPieChartSerie>();
         int index = 0;
-        foreach (Shared.Models.Widgets.TabletWidgets.Item obj in source.Items)
+        foreach (Shared.Models.Widgets.TabletWidgets.Item item in source.Items)
         {
             MidaToPieChartSerie pieChartSerie = new MidaToPieChartSerie();
-            pieChartSerie.Title = obj.Name;
-            pieChartSerie.Value = obj.Amount;
+            pieChartSerie.Title = item.Name;
+            pieChartSerie.Value = item.Amount;
             pieChartSerie.Color = this.ColorFromPalette(index++);
-            source1.Add(pieChartSerie);
+            pieSeries.Add(pieChartSerie);
         }
-        pieChartWidget.SetSource(source1);
+        pieChartWidget.SetSource(pieSeries);
         foundWidget.Mode = WidgetsMode.Normal;
     }
 
@@ -894,9 +894,9 @@ public class TabletDashboardPage : BasePage
                     AlertManager.ShowFromNavigation(result);
                     break;
                 }
-                MainPage.NavPageItem page1 = MainPage.Instance.NavigationItems.Find(item => item.Id == NavId.FormsSubmittedProject2);
+                MainPage.NavPageItem formsPage = MainPage.Instance.NavigationItems.Find(item => item.Id == NavId.FormsSubmittedProject2);
                 NavigationManager.EraseBackStack(0);
-                NavigationManager.ForwardAndSaveStartPage(typeof(FormsSubmittedPage), page1);
+                NavigationManager.ForwardAndSaveStartPage(typeof(FormsSubmittedPage), formsPage);
                 break;
         }
     }

@@ -261,10 +261,10 @@ namespace MidaTo.Android
                     }
                     else
                     {
-                        var adapter1 = Adapter as SJAReasonsAdapter;
-                        if (adapter1 != null)
+                        var reasonsAdapter = Adapter as SJAReasonsAdapter;
+                        if (reasonsAdapter != null)
                         {
-                            adapter1.NotifyDataSetChanged();
+                            reasonsAdapter.NotifyDataSetChanged();
                         }
                     }
                 }
@@ -282,10 +282,10 @@ namespace MidaTo.Android
                     }
                     else
                     {
-                        var adapter1 = Adapter as SJAReasonsAdapter;
-                        if (adapter1 != null)
+                        var reasonsAdapter = Adapter as SJAReasonsAdapter;
+                        if (reasonsAdapter != null)
                         {
-                            adapter1.UpdateAll(searchCallback(listView.SearchEditText));
+                            reasonsAdapter.UpdateAll(searchCallback(listView.SearchEditText));
                         }
                     }
                 }

@@ -188,9 +188,9 @@ namespace MidaTo.Android
             PlusClickCallback?.Invoke();
         }
 
-        private void OnKeyboardVisibilityChanged(bool obj)
+        private void OnKeyboardVisibilityChanged(bool isVisible)
         {
-            listView.KeyboardVisibilityChanged(obj);
+            listView.KeyboardVisibilityChanged(isVisible);
         }
 
         protected void SearchEditText_AfterTextChanged(string text)
