@@ -217,14 +217,12 @@ namespace MidaTo.Android
             // normal path makes.
             TryCancelModelCallback = () =>
             {
-                Task<BaseResult> result = ViewModel.CancelCurrentItemAsync();
-                return result;
+                return ViewModel.CancelCurrentItemAsync();
             };
 
             ForceCancelModelCallback = () =>
             {
-                Task<BaseResult> result = ViewModel.CancelCurrentItemAsync(true);
-                return result;
+                return ViewModel.CancelCurrentItemAsync(true);
             };
         }
 

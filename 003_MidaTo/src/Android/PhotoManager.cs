@@ -294,9 +294,7 @@ namespace MidaTo.Android
 					using (var pixelStream = activity.ContentResolver.OpenInputStream(uri))
 					{
 						var sampleOptions = new global::Android.Graphics.BitmapFactory.Options { InSampleSize = sampleSize };
-						var bitmap = BitmapFactory.DecodeStream(pixelStream, null, sampleOptions);
-
-						return bitmap;
+						return BitmapFactory.DecodeStream(pixelStream, null, sampleOptions);
 					}
 				}
 			}

@@ -86,8 +86,7 @@ namespace MidaTo.Android
             {
                 // Rounds up so a partial last page still shows: 11 entries at 5 per page gives 3
                 // pages. The per-page count is never below one, so the division stays finite.
-                var result = (int)System.Math.Ceiling((float)this.source.Count / (float)this.OptimalItemCountPerPage());
-                return result;
+                return (int)System.Math.Ceiling((float)this.source.Count / (float)this.OptimalItemCountPerPage());
             }
         }
 
@@ -103,8 +102,7 @@ namespace MidaTo.Android
             // Integer division floors: 1000 px over 180 px items gives 5, leaving the rest as
             // slack.
             var itemWidth = ValueConverterManager.DpToPx(MidaToWorkhourItem.MinWidth);
-            var optimmalCount = System.Math.Max(1, this.allWidth / itemWidth);
-            return optimmalCount;
+            return System.Math.Max(1, this.allWidth / itemWidth);
         }
 
         /// <summary>
