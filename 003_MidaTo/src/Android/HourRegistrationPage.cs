@@ -287,8 +287,8 @@ namespace MidaTo.Android
                     tr.Clickable = false;
                 }
 
-                var s = UIHelper.GetAllViewsByType<MidaToValidationField>(view);
-                foreach (var f in s)
+                var validationFields = UIHelper.GetAllViewsByType<MidaToValidationField>(view);
+                foreach (var f in validationFields)
                 {
                     f.Clickable = false;
                 }

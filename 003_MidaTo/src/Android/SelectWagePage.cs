@@ -54,10 +54,10 @@ namespace MidaTo.Android
 
         protected void WageListView_Scroll(object sender, ScrollEventArgs e)
         {
-            var h = wageListView.GetChildAt(0);
-            if (h != null)
+            var firstChild = wageListView.GetChildAt(0);
+            if (firstChild != null)
             {
-                var y = h.Top;
+                var y = firstChild.Top;
                 if (previousVisibleItem != e.FirstVisibleItem)
                 {
                     previousY = y;
