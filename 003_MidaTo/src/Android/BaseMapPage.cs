@@ -47,7 +47,7 @@ namespace MidaTo.Android
         protected bool _selectedFromMap;
         protected bool isChanged;
 
-        protected int _currentMapZoom = 13;
+        protected int _currentMapZoom = MAP_ZOOM;
         protected const int MAP_ZOOM = 13;
 
         protected bool showNavigationButton;
