@@ -69,7 +69,7 @@ namespace MidaTo.Android
             listView.Adapter = Adapter;
         }
 
-        private void SearchEditText_EditorAction(object arg1, TextView.EditorActionEventArgs arg2)
+        private void SearchEditText_EditorAction(object sender, TextView.EditorActionEventArgs e)
         {
             KeyboardManager.HideSoftKeyboard(Activity.Window.DecorView.WindowToken);
         }

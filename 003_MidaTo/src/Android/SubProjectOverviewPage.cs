@@ -208,7 +208,7 @@ namespace MidaTo.Android
             NavigationManager.Forward(typeof(SubProjectRegistrationPage), param: Parameter);
         }
 
-        void SearchEditText_EditorAction(object arg1, TextView.EditorActionEventArgs arg2)
+        void SearchEditText_EditorAction(object sender, TextView.EditorActionEventArgs e)
         {
             KeyboardManager.HideSoftKeyboard(Activity.Window.DecorView.WindowToken);
         }
