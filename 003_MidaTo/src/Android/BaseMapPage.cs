@@ -47,7 +47,7 @@ namespace MidaTo.Android
         protected bool _selectedFromMap;
         protected bool isChanged;
 
-        protected int _currentMapZoom = 13;
+        protected int _currentMapZoom = MAP_ZOOM;
         protected const int MAP_ZOOM = 13;
 
         protected bool showNavigationButton;
@@ -98,7 +98,7 @@ namespace MidaTo.Android
             mapView = v.FindViewById<MapView>(Resource.Id.mapView);
             // OnMapReady runs after OnCreate has been forwarded, so googleMap stays null until
             // then and handlers that use it must tolerate that.
-            mapView.GetMapAsync((IOnMapReadyCallback)this);
+            mapView.GetMapAsync(this);
             mapView.OnCreate(savedInstanceState);
 
             // Repeated from the ShowNavigationButton setter because the flag may have been set
@@ -275,7 +275,7 @@ namespace MidaTo.Android
             // returns; nothing continues afterwards because no pending action is set here.
             if ((PermissionManager.Instance.MMOrHigher) && !PermissionManager.Instance.LocationAllowed)
             {
-                PermissionManager.Instance.RequestPermissions(Activity, new string[1] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+                PermissionManager.Instance.RequestPermissions(Activity, new string[1] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
                 return;
             }
             

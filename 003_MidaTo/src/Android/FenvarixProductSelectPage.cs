@@ -110,7 +110,7 @@ namespace MidaTo.Android
 
             // Any status other than 200 shows an alert and keeps the current list and
             // bottom-reached flag.
-            if ((int)returnValue.StatusCode != 200)
+            if (returnValue.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 var translatedOk = LocalizationManager.Translate("Ok");
                 AlertManager.Show(returnValue.Title, returnValue.Error, translatedOk, null, false);
@@ -254,9 +254,9 @@ namespace MidaTo.Android
             }
         }
 
-        private void OnKeyboardVisibilityChanged(bool obj)
+        private void OnKeyboardVisibilityChanged(bool isVisible)
         {
-            listView.KeyboardVisibilityChanged(obj);
+            listView.KeyboardVisibilityChanged(isVisible);
         }
 
 		public override Task<bool> Backward(bool showCancelDialog = true)

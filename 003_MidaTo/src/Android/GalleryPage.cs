@@ -176,7 +176,7 @@ namespace MidaTo.Android
 							// Set before the request so the permission result handler does not
 							// loop back into this request.
 							locationPermissionAsked = true;
-							PermissionManager.Instance.RequestPermissions(Activity, new[] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+							PermissionManager.Instance.RequestPermissions(Activity, new[] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
 							return;
 						}
 						else
@@ -314,7 +314,7 @@ namespace MidaTo.Android
 						PermissionManager.Instance.QOrHigher ? 
 							global::Android.Manifest.Permission.AccessMediaLocation : global::Android.Manifest.Permission.WriteExternalStorage};
 					
-					PermissionManager.Instance.RequestPermissions(Activity, permissions, 3);
+					PermissionManager.Instance.RequestPermissions(Activity, permissions, PermissionManager.ExternalStorageRequest);
 					pendingAction = PendingAction.Gallery;
 					return;
 				}
@@ -366,7 +366,7 @@ namespace MidaTo.Android
 				
 				if (list.Count > 0)
 				{
-					PermissionManager.Instance.RequestPermissions(Activity, list.ToArray(), 2);
+					PermissionManager.Instance.RequestPermissions(Activity, list.ToArray(), PermissionManager.CameraRequest);
 					pendingAction = PendingAction.Camera;
 				}
 				else
@@ -483,8 +483,8 @@ namespace MidaTo.Android
 
 				switch (requestCode)
 				{
-					case 1:
-					case 2:
+					case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+					case PhotoManager.REQUEST_TAKE_PHOTO:
 					{
 						if (data == null)
 						{
@@ -523,7 +523,7 @@ namespace MidaTo.Android
 								// pictures folder; camera results (code 2) are used at their
 								// returned path. Entries of length 1 or less are also used as they
 								// stand.
-								if (requestCode == 1 && imagePath.Length > 1)
+								if (requestCode == PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO && imagePath.Length > 1)
 								{
 									path = FileManager.CopyToPictures(imagePath);	
 								}
@@ -556,7 +556,7 @@ namespace MidaTo.Android
 
 					// Result returned from the photo editor. An edited image whose URL is not
 					// already in the list is added with only its position fields set.
-					case 2134:
+					case GalleryPhotoEditorPage.EDITOR_REQUEST_CODE:
 					{
 						imagePath = data.GetStringExtra("EDITOR_URI");
 						

@@ -45,7 +45,7 @@ namespace MidaTo.Android
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            ((Activity)Activity).Window.SetSoftInputMode(SoftInput.AdjustPan);
+            Activity.Window.SetSoftInputMode(SoftInput.AdjustPan);
             View rootView;
 
             rootView = inflater.Inflate(Resource.Layout.Page_Registration_Product, null);
@@ -173,7 +173,7 @@ namespace MidaTo.Android
                 var baseResult = await ViewModel.RefreshContextAwareCollectionAsync();
                 // Any status other than 200 shows the error, but the current collection is still
                 // returned so the picker keeps showing something.
-                if ((int)baseResult.StatusCode != 200)
+                if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                 }
@@ -208,7 +208,7 @@ namespace MidaTo.Android
                 RefreshCallback RefreshCallback = async () =>
                 {
                     var baseResult = await ViewModel.RefreshContextAwareCollectionAsync();
-                    if ((int)baseResult.StatusCode != 200)
+                    if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -248,7 +248,7 @@ namespace MidaTo.Android
                 RefreshFenvarixCallback RefreshCallback = async () =>
                 {
                     var baseResult = await ViewModel.GetAhslsellVvsProducts(force: true, 0, 0);
-                    if ((int)baseResult.StatusCode != 200)
+                    if (baseResult.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         AlertManager.Show(baseResult.Title, baseResult.Error, LocalizationManager.Translate("Ok"));
                     }
@@ -282,7 +282,7 @@ namespace MidaTo.Android
 
             // On failure ProgressManager.End is called before the alert so no progress indicator
             // stays over it; only a 200 result leaves the page.
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -368,7 +368,7 @@ namespace MidaTo.Android
         {
             base.OnDestroy();
 
-            ((Activity)Activity).Window.SetSoftInputMode(SoftInput.AdjustResize);
+            Activity.Window.SetSoftInputMode(SoftInput.AdjustResize);
         }
 
         #region Preserve Scroll on Configuration Change

@@ -114,7 +114,7 @@ namespace MidaTo.Android
                 // OnRequestPermissionsResult resume the camera once the user answers.
                 if (permissionsToRequest.Count > 0)
                 {
-                    PermissionManager.Instance.RequestPermissions(Activity, permissionsToRequest.ToArray(), 2);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissionsToRequest.ToArray(), PermissionManager.CameraRequest);
                     pendingAction = PendingAction.Camera;
                     return;
                 }
@@ -147,7 +147,7 @@ namespace MidaTo.Android
                         Manifest.Permission.ReadExternalStorage,
                         PermissionManager.Instance.QOrHigher ? Manifest.Permission.AccessMediaLocation : Manifest.Permission.WriteExternalStorage,
                     };
-                    PermissionManager.Instance.RequestPermissions(Activity, permissions, 3);
+                    PermissionManager.Instance.RequestPermissions(Activity, permissions, PermissionManager.ExternalStorageRequest);
                     pendingAction = PendingAction.Gallery;
                 }
                 else
@@ -597,8 +597,8 @@ namespace MidaTo.Android
                     // Codes 1 and 2 carry the chosen file in the "data" string extra as
                     // '|'-separated paths. Only a single path is used; with zero or several paths
                     // the cropper gets an empty PicturePath.
-                    case 1:
-                    case 2:
+                    case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+                    case PhotoManager.REQUEST_TAKE_PHOTO:
                         {
                             if (data == null)
                             {
