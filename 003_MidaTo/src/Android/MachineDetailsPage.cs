@@ -534,7 +534,7 @@ namespace MidaTo.Android
 				if (!PermissionManager.Instance.ExternalStorageAllowed)
 				{
 					var missingPermissions = new[] { Manifest.Permission.ReadExternalStorage, PermissionManager.Instance.QOrHigher ? Manifest.Permission.AccessMediaLocation : Manifest.Permission.WriteExternalStorage };
-					PermissionManager.Instance.RequestPermissions(Activity, missingPermissions, 3);
+					PermissionManager.Instance.RequestPermissions(Activity, missingPermissions, PermissionManager.ExternalStorageRequest);
 					pendingAction = PendingAction.Gallery;
 				}
 				else
@@ -719,8 +719,8 @@ namespace MidaTo.Android
 
 				switch (requestCode)
 				{
-					case 1:
-					case 2:
+					case PhotoManager.REQUEST_SELECTED_GALLERY_PHOTO:
+					case PhotoManager.REQUEST_TAKE_PHOTO:
 						if (data == null)
 						{
 							return;

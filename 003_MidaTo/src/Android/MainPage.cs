@@ -422,7 +422,7 @@ namespace MidaTo.Android
                         {
                             permissions.Add(global::Android.Manifest.Permission.AccessBackgroundLocation);
                         }
-                        PermissionManager.Instance.RequestPermissions(this, permissions.ToArray(), 1);
+                        PermissionManager.Instance.RequestPermissions(this, permissions.ToArray(), PermissionManager.LocationRequest);
                         // Set after the request call. This relies on the result callback arriving
                         // asynchronously, after this line has run.
                         pendingAction = PendingAction.ToggleLocationSettings;
@@ -3346,7 +3346,7 @@ namespace MidaTo.Android
                 // continues from OnRequestPermissionsResult when the grant arrives.
                 if (PermissionManager.Instance.MMOrHigher && !PermissionManager.Instance.LocationAllowed)
                 {
-                    PermissionManager.Instance.RequestPermissions(this, new string[] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+                    PermissionManager.Instance.RequestPermissions(this, new string[] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
                     pendingAction = PendingAction.RoadReference;
                     return;
                 }
@@ -4392,7 +4392,7 @@ namespace MidaTo.Android
             // grantResults[0] is read only when the result array is not empty, as it is when the
             // request is interrupted.
             if (pendingAction == PendingAction.RoadReference
-                    && requestCode == 1
+                    && requestCode == PermissionManager.LocationRequest
                     && grantResults.Length > 0
                     && grantResults[0] == global::Android.Content.PM.Permission.Granted)
             {
@@ -4410,7 +4410,7 @@ namespace MidaTo.Android
                     && grantResults[1] == global::Android.Content.PM.Permission.Granted);
 
             if (  pendingAction == PendingAction.ToggleLocationSettings
-                  && requestCode == 1
+                  && requestCode == PermissionManager.LocationRequest
                   && grantResults.Length > 0
                   && grantResults[0] == global::Android.Content.PM.Permission.Granted
                   && askBackgroundLocationPermissionAfter)

@@ -92,7 +92,7 @@ namespace MidaTo.Android
                 if ((PermissionManager.Instance.MMOrHigher) && !PermissionManager.Instance.LocationAllowed)
                 {
                     pendingAction = PendingAction.UpdateMapWithCurrentPosition;
-                    PermissionManager.Instance.RequestPermissions(Activity, new string[1] { global::Android.Manifest.Permission.AccessFineLocation }, 1);
+                    PermissionManager.Instance.RequestPermissions(Activity, new string[1] { global::Android.Manifest.Permission.AccessFineLocation }, PermissionManager.LocationRequest);
                 }
                 else
                 {
