@@ -381,7 +381,7 @@ namespace MidaTo.Android.Managers
                 // grant permissions that were refused before.
                 var uri = global::Android.Net.Uri.Parse("package:" + global::Android.App.Application.Context.PackageName);
                 var intent = new Intent(global::Android.Provider.Settings.ActionApplicationDetailsSettings, uri);
-                ((Context)BaseManager.CurrentActivity).StartActivity(intent);
+                BaseManager.CurrentActivity.StartActivity(intent);
             });
 
             permissionsPopup.SetTitleTextWithHtml(message);

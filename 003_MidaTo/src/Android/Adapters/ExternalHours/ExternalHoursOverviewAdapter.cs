@@ -156,10 +156,10 @@ namespace MidaTo.Android.Adapters.ExternalHours
 			switch (tag.Action)
 			{
 				case WHExtSignAction.Select:
-					ItemClicked?.Invoke((int)tag.Position);
+					ItemClicked?.Invoke(tag.Position);
 					break;
 				case WHExtSignAction.ViewComment:
-					CommentClicked?.Invoke((int)tag.Position);
+					CommentClicked?.Invoke(tag.Position);
 					break;
 			}
 		}

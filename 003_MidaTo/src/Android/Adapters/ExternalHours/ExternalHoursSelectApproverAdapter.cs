@@ -50,9 +50,9 @@ namespace MidaTo.Android.Adapters.ExternalHours
 			var deleteFrame = view.FindViewById<FrameLayout>(Resource.Id.swh_approverItem_delete_fl_bg);
 
 			// Tags are reset on every bind so a recycled view reports its current position.
-			editFrame.Tag = new ApproverItemTag { Operation = ApproverOp.Edit, Position = (int)position };
-			deleteFrame.Tag = new ApproverItemTag { Operation = ApproverOp.Delete, Position = (int)position };
-			view.Tag = new ApproverItemTag { Operation = ApproverOp.Select, Position = (int)position };
+			editFrame.Tag = new ApproverItemTag { Operation = ApproverOp.Edit, Position = position };
+			deleteFrame.Tag = new ApproverItemTag { Operation = ApproverOp.Delete, Position = position };
+			view.Tag = new ApproverItemTag { Operation = ApproverOp.Select, Position = position };
 
 			editFrame.SetOnClickListener(this);
 			deleteFrame.SetOnClickListener(this);
@@ -71,13 +71,13 @@ namespace MidaTo.Android.Adapters.ExternalHours
 			switch (tag.Operation)
 			{
 				case ApproverOp.Edit:
-					ApproverEdit?.Invoke((int)tag.Position);
+					ApproverEdit?.Invoke(tag.Position);
 					break;
 				case ApproverOp.Delete:
-					ApproverDelete?.Invoke((int)tag.Position);
+					ApproverDelete?.Invoke(tag.Position);
 					break;
 				case ApproverOp.Select:
-					ApproverSelect?.Invoke((int)tag.Position);
+					ApproverSelect?.Invoke(tag.Position);
 					break;
 			}
 		}

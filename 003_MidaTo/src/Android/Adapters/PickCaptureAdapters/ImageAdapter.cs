@@ -67,7 +67,7 @@ namespace MidaTo.Android.Adapters.PickCaptureAdapters
 
             orderBy = MediaStore.Images.Media.InterfaceConsts.DateTaken;
 
-            imagecursor = ((global::Android.Content.Context)(context as global::Android.App.Activity)).ContentResolver.Query(Images.Media.ExternalContentUri,
+            imagecursor = (context as global::Android.App.Activity).ContentResolver.Query(Images.Media.ExternalContentUri,
                 columns, null, null, orderBy);
 
             int image_column_index = imagecursor.GetColumnIndex(Images.Media.InterfaceConsts.Id);

@@ -76,7 +76,7 @@ namespace MidaTo.Android.Adapters.WorkhoursSummary
                 v = inflater.Inflate(Resource.Layout.listitem_gravityspinner, null);
 
 
-            View layout = (View)v.FindViewById<LinearLayout>(Resource.Id.nameLayout);
+            View layout = v.FindViewById<LinearLayout>(Resource.Id.nameLayout);
 
             // Removing the handler before adding it keeps a recycled row from firing the click
             // more than once.
@@ -86,7 +86,7 @@ namespace MidaTo.Android.Adapters.WorkhoursSummary
             // The row position is kept in the tag and read back when clicked.
             layout.Tag = position;
 
-            MidaToTextView name = (MidaToTextView)v.FindViewById<MidaToTextView>(Resource.Id.name);
+            MidaToTextView name = v.FindViewById<MidaToTextView>(Resource.Id.name);
             name.Text = element.Name;
 
             return v;

@@ -60,7 +60,7 @@ namespace MidaTo.Android.Adapters.WorkhoursSummary
             ChildViewHolder childViewHolder = null;
             ChildChartViewHolder childChartViewHolder = null;
 
-            var childType = (int)GetChildType(groupPosition, childPosition);
+            var childType = GetChildType(groupPosition, childPosition);
 
             // A recycled view is only reused when its type tag matches; otherwise a chart view
             // could be bound as a data row, or the other way round.

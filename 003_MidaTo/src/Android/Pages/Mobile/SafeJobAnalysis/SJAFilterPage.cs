@@ -163,7 +163,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
 
             // The text is read from the control, not from the event args, and stored as the
             // filter's search term on every keystroke.
-            Filter.SearchTerm = ((TextView)SearchEditText).Text;
+            Filter.SearchTerm = SearchEditText.Text;
         }
 
         void ParticipatingSection_RowClicked(object sender, EventArgs e)

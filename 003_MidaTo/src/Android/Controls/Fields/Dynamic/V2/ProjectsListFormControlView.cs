@@ -69,13 +69,13 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
         private void ProjectSection_Click(object sender, EventArgs e)
         {
             this.ViewModel.CurrentControl = this.data;
-            this.UniversalSelectPage((int)(data.Project != null ? data.Project.Id : -1), FormsCollectionContext.ControlProjects, Shared.Models.PushNotifications.NotificationType.SelectProject);
+            this.UniversalSelectPage(data.Project != null ? data.Project.Id : -1, FormsCollectionContext.ControlProjects, Shared.Models.PushNotifications.NotificationType.SelectProject);
         }
 
         private void SubProjectSection_Click(object sender, EventArgs e)
         {
             this.ViewModel.CurrentControl = this.data;
-            this.UniversalSelectPage((int)(data.SubProject != null ? data.SubProject.Id : -1), FormsCollectionContext.ControlSubProjects, Shared.Models.PushNotifications.NotificationType.SelectSubProject);
+            this.UniversalSelectPage(data.SubProject != null ? data.SubProject.Id : -1, FormsCollectionContext.ControlSubProjects, Shared.Models.PushNotifications.NotificationType.SelectSubProject);
         }
 
         /// <summary>
