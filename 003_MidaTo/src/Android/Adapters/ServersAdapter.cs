@@ -77,15 +77,13 @@ namespace MidaTo.Android.Adapters
         {
             // The cast throws if an INamed that is not an APIEndPoint is bound.
             var apiEndPoint = (APIEndPoint)item;
-            var title = string.Format("{0}", apiEndPoint.Name);
-            return title;
+            return string.Format("{0}", apiEndPoint.Name);
         }
 
         public string FormatItemTitle(object item)
         {
             var apiEndPoint = (APIEndPoint)item;
-            var title = string.Format("{0}", apiEndPoint.Name);
-            return title;
+            return string.Format("{0}", apiEndPoint.Name);
         }
 
         public void UpdateAll(IList<INamed> collection)

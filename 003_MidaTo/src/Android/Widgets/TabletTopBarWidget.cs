@@ -277,8 +277,7 @@ namespace MidaTo.Android.Widgets
 			var pagerWidth = displayWidth;
 			var pagerSingleWidth = singleWidthPixels;
 
-			var count = pagerWidth / pagerSingleWidth;
-			return count;
+			return pagerWidth / pagerSingleWidth;
 		}
     }
 }

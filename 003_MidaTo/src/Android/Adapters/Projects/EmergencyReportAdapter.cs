@@ -106,8 +106,7 @@ namespace MidaTo.Android.Adapters.Projects
                     return viewHolder;
 
                 case 1:
-                    HeaderViewHolder headerHolder = new HeaderViewHolder(itemView);
-                    return headerHolder;
+                    return new HeaderViewHolder(itemView);
 
                 // Only types 0 and 1 are produced by GetItemViewType.
                 default: return null;

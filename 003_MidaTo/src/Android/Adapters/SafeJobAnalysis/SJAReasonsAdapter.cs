@@ -132,8 +132,7 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
             OnCheckedChanged(e.IsChecked, holder.Position);
             // Assumes the check box sits directly inside a LinearLayout whose first child is the
             // name text view; another layout would throw on the cast.
-            var grandParent = (sender as CheckBox).Parent as LinearLayout;
-            LinearLayout parent = grandParent;
+            var parent = (sender as CheckBox).Parent as LinearLayout;
 
 
             // Restyles the name immediately so the bold state matches without waiting for a

@@ -110,8 +110,7 @@ namespace MidaTo.Android.Managers.Google
                         // and parsed like a normal reply.
                         if (response != null && response.Content != null)
                         {
-                            var str = await response.Content.ReadAsStringAsync();
-                            return str;
+                            return await response.Content.ReadAsStringAsync();
                         }
                     }
                 }

@@ -135,8 +135,7 @@ namespace MidaTo.Android.Managers.Google
                     {
                         if (response != null && response.Content != null)
                         {
-                            var str = await response.Content.ReadAsStringAsync();
-                            return str;
+                            return await response.Content.ReadAsStringAsync();
                         }
                     }
                 }

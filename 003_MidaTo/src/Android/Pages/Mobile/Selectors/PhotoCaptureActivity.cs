@@ -669,9 +669,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
 				roadRefTextView.Text = roadLink.DisplayName;
 			}
 
-			var res = GetAccResId(point.Accuracy);
-
-			accuracyView.SetBackgroundResource(res);
+			accuracyView.SetBackgroundResource(GetAccResId(point.Accuracy));
 			accuracyTextView.Text = string.Format("{0} +/- {1}{2}", LocalizationManager.Translate("Accuracy"), point.Accuracy, LocalizationManager.Translate("MeterShort"));
 			gpsTextView.Text = string.Format(MainViewModel.Instance.Culture, "{0:0.#######},{1:0.#######}", point.Lat, point.Lon);
 		}
