@@ -32,12 +32,12 @@ namespace MidaTo.Android.Adapters
 
             var item = objects[position];
 
-            var text1 = view.FindViewById<TextView>(Resource.Id.text1);
-            var text2 = view.FindViewById<TextView>(Resource.Id.text2);
+            var contentTextView = view.FindViewById<TextView>(Resource.Id.text1);
+            var statusTextView = view.FindViewById<TextView>(Resource.Id.text2);
 
-            text1.Text = item.Content;
-            text1.SetTextColor(GetColor(item.LogiInfo));
-            text2.Text = item.Status;
+            contentTextView.Text = item.Content;
+            contentTextView.SetTextColor(GetColor(item.LogiInfo));
+            statusTextView.Text = item.Status;
 
             return view;
         }

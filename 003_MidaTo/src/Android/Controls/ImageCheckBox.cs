@@ -182,8 +182,8 @@ namespace MidaTo.Android.Controls
 			actualWidth = width < DefaultWidth ? DefaultWidth : width;
 			actualHeight = actualWidth;
 
-			int magicNumber = (int)(Math.Min(actualHeight, actualWidth) * 0.25f);
-			checkSize = (int)MathHelper.Clamp(magicNumber, (checkSizeMin * density), (checkSizeMax * density));			
+			int preferredCheckSize = (int)(Math.Min(actualHeight, actualWidth) * 0.25f);
+			checkSize = (int)MathHelper.Clamp(preferredCheckSize, (checkSizeMin * density), (checkSizeMax * density));			
 				
 			destRect = new Rect()
 			{
@@ -233,13 +233,13 @@ namespace MidaTo.Android.Controls
 
 				// Style and stroke width are restored after the border so the next frame's circle
 				// is filled again.
-				var temp = checkMarkPaint.GetStyle();
+				var savedStyle = checkMarkPaint.GetStyle();
 				checkMarkPaint.SetStyle(global::Android.Graphics.Paint.Style.Stroke);
-				var tempStroke = checkMarkPaint.StrokeWidth;
+				var savedStrokeWidth = checkMarkPaint.StrokeWidth;
 				checkMarkPaint.StrokeWidth = 2 * density;
 				canvas.DrawRect(destRect, checkMarkPaint);
-				checkMarkPaint.SetStyle(temp);
-				checkMarkPaint.StrokeWidth = tempStroke;
+				checkMarkPaint.SetStyle(savedStyle);
+				checkMarkPaint.StrokeWidth = savedStrokeWidth;
 
 				DrawCheckMark(ref canvas, cc);
 			}

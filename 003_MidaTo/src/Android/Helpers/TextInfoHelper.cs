@@ -52,10 +52,10 @@ namespace MidaTo.Android.Helpers
 			for (int i = 0; i < lines.Length; i++)
 			{
 				MeasurePaint.GetTextBounds(lines[i], 0, lines[i].Length, bounds);
-				var tempWidth = (float)bounds.Width();
-				var tempHeight = (float)bounds.Height();
-				if (tempWidth > width) width = tempWidth;
-				if (tempHeight > height) height = tempHeight;
+				var lineWidth = (float)bounds.Width();
+				var lineHeight = (float)bounds.Height();
+				if (lineWidth > width) width = lineWidth;
+				if (lineHeight > height) height = lineHeight;
 			}
 		}
 

@@ -24,7 +24,7 @@ namespace MidaTo.Android.Managers
         /// <summary>
         /// A progress that was showing when the activity resumes is shown again.
         /// </summary>
-        private static void OnActivityResumed(Activity activity1)
+        private static void OnActivityResumed(Activity activity)
         {
             if(ProgressStarted)
                 Restore();
@@ -34,9 +34,9 @@ namespace MidaTo.Android.Managers
         /// This calls the manipulator directly and leaves ProgressStarted unchanged, unlike OnStop
         /// below.
         /// </summary>
-        private static void OnActivityStopped(Activity obj)
+        private static void OnActivityStopped(Activity activity)
         {
-            manipulator.OnStop(obj);
+            manipulator.OnStop(activity);
         }
 
         public static void Message(string message, bool force = false)

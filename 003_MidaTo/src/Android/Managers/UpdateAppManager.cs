@@ -29,8 +29,8 @@ namespace MidaTo.Android.Managers
             // if there was a check in the last 24 hours we will not check.
             RegistrationRules rules = RegistrationRules.Instance;
             DateTime last = Settings.Instance.LastUpdateCheck;
-            DateTime n = DateTime.UtcNow;
-            TimeSpan dif = n.Subtract(last);
+            DateTime now = DateTime.UtcNow;
+            TimeSpan dif = now.Subtract(last);
             // The && binds tighter than ||. The alert is skipped when disabled, or when a check
             // has happened in the last 24 hours and the update is not forced. A forced update, or
             // no earlier check (MinValue), always shows the popup.

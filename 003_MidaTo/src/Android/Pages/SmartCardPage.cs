@@ -499,8 +499,8 @@ namespace MidaTo.Android.Pages
                 ProgressManager.End();
                 AlertManager.Show(LocalizationManager.Translate("EnableGeofenceTitle"), LocalizationManager.Translate("EnableGeofenceMessage"), LocalizationManager.Translate("Ok"), LocalizationManager.Translate("Cancel"), async () =>
                 {
-                    var result1 = await GeoDataManager.Instance.GetStoredGeofencesAsync();
-                    if (result1 != null && result1.StatusCode == System.Net.HttpStatusCode.OK)
+                    var geofencesResult = await GeoDataManager.Instance.GetStoredGeofencesAsync();
+                    if (geofencesResult != null && geofencesResult.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         LocationManager.Instance.StartGeofenceMonitoring();
                         Shared.Settings.Instance.RefreshViewModels();
@@ -508,7 +508,7 @@ namespace MidaTo.Android.Pages
                     }
                     else
                     {
-                        AlertManager.Show(ViewModelBase.StringService.Error, result1 != null ? LocalizationManager.Translate(result1.Error) : string.Empty, LocalizationManager.Translate("Ok"), null, false);
+                        AlertManager.Show(ViewModelBase.StringService.Error, geofencesResult != null ? LocalizationManager.Translate(geofencesResult.Error) : string.Empty, LocalizationManager.Translate("Ok"), null, false);
                     }
                 }, null);
                 return;

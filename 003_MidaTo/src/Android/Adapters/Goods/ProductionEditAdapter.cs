@@ -218,14 +218,14 @@ namespace MidaTo.Android.Adapters.Goods
                 // recycled.
                 var originalHeight = item.Height;
 
-                var animator1 = ValueAnimator.OfInt(originalHeight, 0);
-                animator1.SetDuration(200);
-                animator1.Update += (object o, ValueAnimator.AnimatorUpdateEventArgs animatorUpdateEventArgs) =>
+                var collapseAnimator = ValueAnimator.OfInt(originalHeight, 0);
+                collapseAnimator.SetDuration(200);
+                collapseAnimator.Update += (object o, ValueAnimator.AnimatorUpdateEventArgs animatorUpdateEventArgs) =>
                 {
                     item.LayoutParameters.Height = (int) animatorUpdateEventArgs.Animation.AnimatedValue;
                     item.RequestLayout();
                 };
-                animator1.AnimationEnd += (object o, EventArgs eventArgs) =>
+                collapseAnimator.AnimationEnd += (object o, EventArgs eventArgs) =>
                 {
                     // The bounds check protects against the list having shrunk while the animation
                     // ran.
@@ -259,7 +259,7 @@ namespace MidaTo.Android.Adapters.Goods
                         ((LinearLayout) ((LinearLayout) currentListView.GetChildAt(0)).GetChildAt(0))
                             .GetChildAt(2).Visibility = ViewStates.Gone;
                 };
-                animator1.Start();
+                collapseAnimator.Start();
             };
             animator.Start();
         }

@@ -89,17 +89,17 @@ namespace MidaTo.Android.Adapters.Projects
                     {
                         // AdapterPosition is read at click time. A row without a position (-1)
                         // has no person, and the click is ignored.
-                        var obj = GetStaffData(viewHolder.AdapterPosition);
-                        if (obj == null)
+                        var staff = GetStaffData(viewHolder.AdapterPosition);
+                        if (staff == null)
                             return;
-                        PersonStateChanged?.Invoke(obj, viewHolder.AdapterPosition);
+                        PersonStateChanged?.Invoke(staff, viewHolder.AdapterPosition);
                     };
                     viewHolder.ItemClicked += (viewHolder, args) =>
                     {
-                        var obj = GetStaffData(viewHolder.AdapterPosition);
-                        if (obj == null)
+                        var staff = GetStaffData(viewHolder.AdapterPosition);
+                        if (staff == null)
                             return;
-                        PersonItemClicked?.Invoke(obj);
+                        PersonItemClicked?.Invoke(staff);
                     };
                     viewHolder.SelectedFrameLayout.Tag = viewHolder;
                     viewHolder.PersonLinearLayout.Tag = viewHolder;

@@ -33,7 +33,7 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             SJAReasonsListItemHolder holder;
-            var obj = objects[position] as SJAReason;
+            var reason = objects[position] as SJAReason;
 
             // Views are recycled: handlers and tags are wired once here, and everything bound to
             // data is reset below for every position.
@@ -91,18 +91,18 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
             // Position must be updated before the text and checked state are set below, because
             // those setters raise events that report holder.Position.
             holder.Position = position;
-            holder.NameTextView.Text = obj.Name;
-            holder.NameTextView.SetTypeface(null, obj.LogicAttributeIsSelected ? TypefaceStyle.Bold : TypefaceStyle.Normal);
+            holder.NameTextView.Text = reason.Name;
+            holder.NameTextView.SetTypeface(null, reason.LogicAttributeIsSelected ? TypefaceStyle.Bold : TypefaceStyle.Normal);
 
             // Setting Checked raises CheckedChange when the value differs, so binding a recycled
             // row also fires CheckedChanged for the new position.
-            holder.CheckBox.Checked = obj.LogicAttributeIsSelected;
+            holder.CheckBox.Checked = reason.LogicAttributeIsSelected;
 
             // Setting Text raises AfterTextChanged; the focus check in the handler keeps this
             // programmatic assignment from being reported as a user edit.
-            holder.CommentEditText.Text = obj.Description;
+            holder.CommentEditText.Text = reason.Description;
 
-            if (obj.LogicAttributeIsSelected && obj.DescriptionRequired)
+            if (reason.LogicAttributeIsSelected && reason.DescriptionRequired)
             {
                 holder.CommentEditText.Visibility = global::Android.Views.ViewStates.Visible;
             }

@@ -38,7 +38,7 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
             SJASignaturesListItemHolder holder;
             // A non-participant item yields null; the view is still returned but keeps whatever
             // the recycled row last showed.
-            var obj = objects[position] as SJAParticipant;
+            var participant = objects[position] as SJAParticipant;
 
             if (convertView == null)
             {
@@ -68,21 +68,21 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
                 holder = (SJASignaturesListItemHolder)convertView.Tag;
             }
 
-            if (obj == null)
+            if (participant == null)
             {
                 return convertView;
             }
 
             // A signature counts as done only when it exists and IsReady; an existing unready one
             // shows Edit instead of Sign.
-            var isSigned = obj.Signature != null && obj.Signature.IsReady;
+            var isSigned = participant.Signature != null && participant.Signature.IsReady;
             holder.Position = position;
-            holder.NameTextView.Text = obj.Name;
+            holder.NameTextView.Text = participant.Name;
             holder.SignButton.Visibility = isSigned ? global::Android.Views.ViewStates.Gone : global::Android.Views.ViewStates.Visible;
             holder.SignedImage.Visibility = isSigned ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
             if (!restrictedMode)
             {
-                holder.SignButton.Text = LocalizationManager.Translate(obj.Signature == null ? "SignVerb" : "Edit");
+                holder.SignButton.Text = LocalizationManager.Translate(participant.Signature == null ? "SignVerb" : "Edit");
             }
             else
             {
@@ -91,15 +91,15 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
 
             // In sign-only mode the button is hidden for everyone but the current user, overriding
             // the visibility set above.
-            if (SignOnlyMode && !obj.IsMe)
+            if (SignOnlyMode && !participant.IsMe)
             {
                 holder.SignButton.Visibility = global::Android.Views.ViewStates.Gone;
             }
 
             // DateTime.MinValue marks a signature with no date, which is shown as unsigned.
-            if (obj.Signature != null && obj.Signature.SignatureDate != DateTime.MinValue)
+            if (participant.Signature != null && participant.Signature.SignatureDate != DateTime.MinValue)
             {
-                holder.SignedDateTextView.Text = TimeHelper.DisplayDateFormatWithTime(obj.Signature.SignatureDate);
+                holder.SignedDateTextView.Text = TimeHelper.DisplayDateFormatWithTime(participant.Signature.SignatureDate);
             }
             else
             {
@@ -107,7 +107,7 @@ namespace MidaTo.Android.Adapters.SafeJobAnalysis
             }
 
             // The check icon shows whenever any signature exists, even one that is not ready.
-            holder.CircleView.SetSvg(context, obj.Signature != null ? Resource.Raw.safety_check : Resource.Raw.safety_dot_grey, null, null, true);
+            holder.CircleView.SetSvg(context, participant.Signature != null ? Resource.Raw.safety_check : Resource.Raw.safety_dot_grey, null, null, true);
 
             return convertView;
         }

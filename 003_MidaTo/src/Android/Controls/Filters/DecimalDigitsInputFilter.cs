@@ -25,8 +25,8 @@ namespace MidaTo.Android.Controls.Filters
 		/// </summary>
 		public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
 		{
-			var temp = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
-			if (regex.Match(temp).Success)
+			var newText = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
+			if (regex.Match(newText).Success)
 				return null;
 			else return new Java.Lang.String("");
 		}

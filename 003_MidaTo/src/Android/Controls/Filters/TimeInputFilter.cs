@@ -24,8 +24,8 @@ namespace MidaTo.Android.Controls.Filters
 		public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
 		{
 			// The would-be text is built by replacing the edited range with the typed characters.
-			var temp = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
-			if (regex.Match(temp).Success || temp.Length < 4)
+			var newText = dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString());
+			if (regex.Match(newText).Success || newText.Length < 4)
 				return null;
 			else return new Java.Lang.String("");
 		}

@@ -64,11 +64,11 @@ namespace MidaTo.Android.Pages.Mobile.Projects
 			int index = -1;
 			if (staff.LogicAttributeIsSelected)
 			{
-				var tempIndex = viewModel.AccountedStaffList.IndexOf(staff);
+				var accountedIndex = viewModel.AccountedStaffList.IndexOf(staff);
 				// In the adapter, accounted entries start after all not-accounted ones plus one
 				// extra row, which is the reason for the +1. For example, with 3 not accounted and
 				// the person at accounted index 0, the target position is 4.
-				index = viewModel.NotAccountedStaffList.Count + tempIndex + 1;
+				index = viewModel.NotAccountedStaffList.Count + accountedIndex + 1;
 			}
 			else
 			{

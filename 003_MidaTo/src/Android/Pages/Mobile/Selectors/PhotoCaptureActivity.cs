@@ -512,13 +512,13 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
 			InitCamAugmentedUI();
         }
 
-		private void InitDateTimeCheckBox(bool isChecked1, bool isChecked2)
+		private void InitDateTimeCheckBox(bool roadReferenceChecked, bool gpsCoordsChecked)
 		{
 			// Any overlay line forces the date on and locks its checkbox, so a stamped position or
 			// road always carries a timestamp.
-			DateTimeInPhotoField.Value = isChecked1 || isChecked2;
-			Settings.Instance.CameraDateVisible = isChecked1 || isChecked2;
-			DateTimeInPhotoField.Enabled = !(isChecked1 || isChecked2);
+			DateTimeInPhotoField.Value = roadReferenceChecked || gpsCoordsChecked;
+			Settings.Instance.CameraDateVisible = roadReferenceChecked || gpsCoordsChecked;
+			DateTimeInPhotoField.Enabled = !(roadReferenceChecked || gpsCoordsChecked);
 		}
 
 		private void RoadReferenceInPhotoField_ValueChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
