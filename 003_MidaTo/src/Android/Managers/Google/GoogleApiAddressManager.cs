@@ -72,20 +72,20 @@ namespace MidaTo.Android.Managers.Google
                 return result;
             }
 
-            GoogleApiAddressResult obj = JsonConvert.DeserializeObject<GoogleApiAddressResult>(str_result);
-            if (obj != null)
+            GoogleApiAddressResult addressResult = JsonConvert.DeserializeObject<GoogleApiAddressResult>(str_result);
+            if (addressResult != null)
             {
-                List<GoogleApiAddress> addresses = obj.Addresses;
+                List<GoogleApiAddress> addresses = addressResult.Addresses;
                 if (addresses != null && addresses.Count > 0)
                 {
                     for (int i = 0; i < addresses.Count; i++)
                     {
-                        GoogleApiAddress a = addresses[i];
+                        GoogleApiAddress address = addresses[i];
                         // Results without text or without both coordinates are dropped quietly, so
                         // the list can be shorter than the service's own results.
-                        if (a != null && !string.IsNullOrEmpty(a.Text) && a.Geometry != null && a.Geometry.Location != null && a.Geometry.Location.Latitude.HasValue && a.Geometry.Location.Longitude.HasValue)
+                        if (address != null && !string.IsNullOrEmpty(address.Text) && address.Geometry != null && address.Geometry.Location != null && address.Geometry.Location.Latitude.HasValue && address.Geometry.Location.Longitude.HasValue)
                         {
-                            result.Add(new GoogleApiAddressInfo(a.Text, a.Geometry.Location.Latitude.Value, a.Geometry.Location.Longitude.Value));
+                            result.Add(new GoogleApiAddressInfo(address.Text, address.Geometry.Location.Latitude.Value, address.Geometry.Location.Longitude.Value));
                         }
                     }
                 }

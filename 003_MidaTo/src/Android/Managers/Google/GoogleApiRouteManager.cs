@@ -37,13 +37,13 @@ namespace MidaTo.Android.Managers.Google
 
             // Network errors from the download are outside the try below and reach the caller;
             // only parsing and building errors give null.
-            var str = await DownloadByUrl(CreateUrl(points));
+            var json = await DownloadByUrl(CreateUrl(points));
             try
             {
-                var obj = JsonConvert.DeserializeObject<DirectionsResult>(str);
-                if (obj != null && obj.Routes != null && obj.Routes.Count > 0)
+                var directions = JsonConvert.DeserializeObject<DirectionsResult>(json);
+                if (directions != null && directions.Routes != null && directions.Routes.Count > 0)
                 {
-                    var result = obj.Routes;
+                    var result = directions.Routes;
                     if (result != null)
                     {
                         if (result.Count > 0)

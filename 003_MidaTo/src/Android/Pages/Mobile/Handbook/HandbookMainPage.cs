@@ -221,10 +221,10 @@ namespace MidaTo.Android.Pages.Mobile.Handbook
             else
             {
                 versionNumberContainer.Visibility = ViewStates.Visible;
-                var str = $"{LocalizationManager.Translate("Version")}: {ViewModel.VersionNumber}";
+                var versionText = $"{LocalizationManager.Translate("Version")}: {ViewModel.VersionNumber}";
                 if (ViewModel.PublishedDate.HasValue)
-                    str += $" / {ViewModel.PublishedDate.Value.DisplayDateFormat()}";
-                versionNumberLabel.Text = str;
+                    versionText += $" / {ViewModel.PublishedDate.Value.DisplayDateFormat()}";
+                versionNumberLabel.Text = versionText;
             }
         }
 

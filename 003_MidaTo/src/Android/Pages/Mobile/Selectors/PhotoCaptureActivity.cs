@@ -1236,50 +1236,50 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
                 paint.Color = Color.Black;
                 paint.TextAlign = Paint.Align.Right;
 
-                // f is the line offset in glyph heights. Date, road reference and GPS are drawn
+                // lineOffset is in glyph heights. Date, road reference and GPS are drawn
                 // top to bottom in that order, and only the lines that are present move the ones
                 // that follow.
-                var f = 0.0f;
+                var lineOffset = 0.0f;
 
                 if (Settings.Instance.CameraDateVisible)
                 {
-                    DrawPassDirect(ref canvas, ref roadDate, x, y + (glyphHeight * f), ref paint, ref glyphWidth);
-                    f += 1.2f;
+                    DrawPassDirect(ref canvas, ref roadDate, x, y + (glyphHeight * lineOffset), ref paint, ref glyphWidth);
+                    lineOffset += 1.2f;
                 }
 
                 if (!string.IsNullOrEmpty(roadRef))
                 {
-                    DrawPassDirect(ref canvas, ref roadRef, x, y + (glyphHeight * f), ref paint, ref glyphWidth);
-                    f += 1.2f;
+                    DrawPassDirect(ref canvas, ref roadRef, x, y + (glyphHeight * lineOffset), ref paint, ref glyphWidth);
+                    lineOffset += 1.2f;
                 }
 
                 if (!string.IsNullOrEmpty(gps))
                 {
 
-                    DrawPassDirect(ref canvas, ref gps, x, y + (glyphHeight * f), ref paint, ref glyphWidth);
+                    DrawPassDirect(ref canvas, ref gps, x, y + (glyphHeight * lineOffset), ref paint, ref glyphWidth);
                 }
 
                 // Second pass: the same lines in the accent colour, moved 1px up and left, so the
                 // black first pass shows through as a drop shadow and the text stays readable on
                 // light backgrounds.
-                f = 0.0f;
+                lineOffset = 0.0f;
                 paint.Color = new Color(255, 220, 88);
 
                 if (Settings.Instance.CameraDateVisible)
                 {
-                    DrawPassDirect(ref canvas, ref roadDate, x - 1, y + (glyphHeight * f) - 1, ref paint, ref glyphWidth);
-                    f += 1.2f;
+                    DrawPassDirect(ref canvas, ref roadDate, x - 1, y + (glyphHeight * lineOffset) - 1, ref paint, ref glyphWidth);
+                    lineOffset += 1.2f;
                 }
 
                 if (!string.IsNullOrEmpty(roadRef))
                 {
-                    DrawPassDirect(ref canvas, ref roadRef, x - 1 , y + (glyphHeight * f) - 1, ref paint, ref glyphWidth);
-                    f += 1.2f;
+                    DrawPassDirect(ref canvas, ref roadRef, x - 1 , y + (glyphHeight * lineOffset) - 1, ref paint, ref glyphWidth);
+                    lineOffset += 1.2f;
                 }
 
                 if (!string.IsNullOrEmpty(gps))
                 {
-                    DrawPassDirect(ref canvas, ref gps, x - 1, y + (glyphHeight * f) - 1, ref paint, ref glyphWidth);
+                    DrawPassDirect(ref canvas, ref gps, x - 1, y + (glyphHeight * lineOffset) - 1, ref paint, ref glyphWidth);
                 }
             }
 
@@ -1349,20 +1349,20 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
                 // EXIF stores each coordinate as three unsigned rationals (degrees, minutes,
                 // seconds), so the sign is dropped here and carried by the N/S and E/W reference
                 // tags.
-                int num1Lat = (int)Math.Floor(absLat);
-                int num2Lat = (int)Math.Floor((absLat - num1Lat) * 60.0);
+                int latDegrees = (int)Math.Floor(absLat);
+                int latMinutes = (int)Math.Floor((absLat - latDegrees) * 60.0);
                 // Remainder after whole degrees and minutes, in thousandths of a second. Example:
                 // 59.9125 gives 59 degrees, 54 minutes, then (59.9125 - 59.9) * 3600000 = 45000,
                 // written as 45000/1000 seconds.
-                double num3Lat = (absLat - ((num1Lat + (num2Lat / 60.0)))) * 3600000;
-                int num1Lon = (int)Math.Floor(absLon);
-                int num2Lon = (int)Math.Floor((absLon - num1Lon) * 60.0);
-                double num3Lon = (absLon - ((num1Lon + (num2Lon / 60.0)))) * 3600000;
+                double latMilliSeconds = (absLat - ((latDegrees + (latMinutes / 60.0)))) * 3600000;
+                int lonDegrees = (int)Math.Floor(absLon);
+                int lonMinutes = (int)Math.Floor((absLon - lonDegrees) * 60.0);
+                double lonMilliSeconds = (absLon - ((lonDegrees + (lonMinutes / 60.0)))) * 3600000;
 
                 exif.SetAttribute("GPSVersionID", "2.200");
 
-                string latitude = num1Lat.ToString() + "/1," + num2Lat.ToString() + "/1," + ((int)Math.Round(num3Lat)).ToString() + "/1000";
-                string longitude = num1Lon.ToString() + "/1," + num2Lon.ToString() + "/1," + ((int)Math.Round(num3Lon)).ToString() + "/1000";
+                string latitude = latDegrees.ToString() + "/1," + latMinutes.ToString() + "/1," + ((int)Math.Round(latMilliSeconds)).ToString() + "/1000";
+                string longitude = lonDegrees.ToString() + "/1," + lonMinutes.ToString() + "/1," + ((int)Math.Round(lonMilliSeconds)).ToString() + "/1000";
 
                 exif.SetAttribute("GPSLatitude", latitude);
                 exif.SetAttribute("GPSLongitude", longitude);
