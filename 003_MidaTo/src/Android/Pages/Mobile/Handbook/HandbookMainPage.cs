@@ -11,6 +11,7 @@ using global::Android.Webkit;
 using global::Android.Widget;
 using AndroidX.DrawerLayout.Widget;
 using AndroidX.RecyclerView.Widget;
+using MidaTo.Android.Constants;
 using MidaTo.Android.Controls.WebView;
 using MidaTo.Android.Helpers;
 using MidaTo.Android.Pages.Popups;
@@ -108,8 +109,8 @@ namespace MidaTo.Android.Pages.Mobile.Handbook
         protected override async void OnNewIntent(Intent intent)
         {
             base.OnNewIntent(intent);
-            var extraData = intent.GetBundleExtra("bundle");
-            if (extraData != null && extraData.GetInt("NOTIFICATION_TYPE", -1) == 990)
+            var extraData = intent.GetBundleExtra(ValueConstants.Bundle);
+            if (extraData != null && extraData.GetInt(ValueConstants.NOTIFICATION_TYPE, -1) == (int)RemoteNotificationsTypes.RemoteNotificationSyncHandbookAndOpen)
             {
                 ProgressManager.Message(string.Empty);
                 // forceUpdate makes the view model fetch again instead of using cached data. If
