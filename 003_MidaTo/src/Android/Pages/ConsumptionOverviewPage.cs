@@ -135,7 +135,7 @@ namespace MidaTo.Android.Pages
             listView.Enabled = true;
             AssignEvents();
 
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -108,7 +108,7 @@ namespace MidaTo.Android.Pages
 
             // Events are reassigned before the alert so the page stays usable whether or not the
             // refresh succeeded.
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -172,7 +172,7 @@ namespace MidaTo.Android.Pages
 				MidaTo.Shared.Models.Results.BaseResult result = await ViewModel.SearchToolsAsync(true, 0, 0);
 
 				// Any status other than 200 counts as failure; the old list stays shown.
-				if ((int)result.StatusCode != 200)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					searchProgressPanel.Visibility = ViewStates.Gone;
 					AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -222,7 +222,7 @@ namespace MidaTo.Android.Pages
 		protected async void ListView_LoadMore(object sender, EventArgs e)
 		{
 			MidaTo.Shared.Models.Results.BaseResult result = await ViewModel.SearchToolsAsync(false, 0, 0);
-			if ((int)result.StatusCode != 200)
+			if (result.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
 			}
@@ -242,7 +242,7 @@ namespace MidaTo.Android.Pages
 				searchProgressPanel.Visibility = ViewStates.Visible;
 				MidaTo.Shared.Models.Results.BaseResult result = await ViewModel.SearchToolsAsync(true, 0, 0);
 
-				if ((int)result.StatusCode != 200)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					searchProgressPanel.Visibility = ViewStates.Gone;
 					AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -261,7 +261,7 @@ namespace MidaTo.Android.Pages
 			UnassignEvents();
 			MidaTo.Shared.Models.Results.BaseResult result = await ViewModel.SearchToolsAsync(true, 0, 0);
 
-			if ((int)result.StatusCode == 200)
+			if (result.StatusCode == System.Net.HttpStatusCode.OK)
 			{
 				adapter.UpdateAll(ViewModel.ToolsCollection);
 			}
@@ -289,7 +289,7 @@ namespace MidaTo.Android.Pages
 			// next page.
 			MidaTo.Shared.Models.Results.BaseResult tollDetailsResult = await ViewModel.SetCurrentItemAsync(ViewModel.ToolsCollection[e]);
 
-			if ((int)tollDetailsResult.StatusCode != 200)
+			if (tollDetailsResult.StatusCode != System.Net.HttpStatusCode.OK)
 			{
 				ProgressManager.End();
 				AlertManager.Show(tollDetailsResult.Title, tollDetailsResult.Error, LocalizationManager.Translate("Ok"));
@@ -347,7 +347,7 @@ namespace MidaTo.Android.Pages
 			{
 				MidaTo.Shared.Models.Results.BaseResult result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-				if ((int)result.StatusCode != 200)
+				if (result.StatusCode != System.Net.HttpStatusCode.OK)
 				{
 					AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
 				}

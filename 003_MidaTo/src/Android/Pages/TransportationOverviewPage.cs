@@ -131,7 +131,7 @@ namespace MidaTo.Android.Pages
             AssignEvents();
 
             // Events are restored before any error alert so the page stays usable.
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -80,7 +80,7 @@ namespace MidaTo.Android.Pages
             // The index is into Triplogs, so it must match the adapter's order.
             MidaTo.Shared.Models.Results.BaseResult listResults = await ViewModel.SetCurrentItemAsync(ViewModel.Triplogs[e]);
 
-            if ((int)listResults.StatusCode != 200)
+            if (listResults.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(listResults.Title, listResults.Error, LocalizationManager.Translate("Ok"));
@@ -108,7 +108,7 @@ namespace MidaTo.Android.Pages
                   // same entry if the list changed meanwhile.
                   var result = await ViewModel.DeleteTriplogItemAsync(ViewModel.Triplogs[e].Id);
 
-                  if ((int)result.StatusCode != 200)
+                  if (result.StatusCode != System.Net.HttpStatusCode.OK)
                   {
                       ProgressManager.End();
                       AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
@@ -141,7 +141,7 @@ namespace MidaTo.Android.Pages
             listView.Enabled = true;
             AssignEvents();
 
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }
@@ -154,7 +154,7 @@ namespace MidaTo.Android.Pages
             // Creates the entry first, so the registration page opens with a current item.
             MidaTo.Shared.Models.Results.BaseResult overviewResult = await ViewModel.CreateNewAsync();
 
-            if ((int)overviewResult.StatusCode != 200)
+            if (overviewResult.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 ProgressManager.End();
                 AlertManager.Show(overviewResult.Title, overviewResult.Error, LocalizationManager.Translate("Ok"));
@@ -171,7 +171,7 @@ namespace MidaTo.Android.Pages
         {
             MidaTo.Shared.Models.Results.BaseResult result = await ViewModel.GetTriplogItemsAsync(false, 0, 0);
 
-            if ((int)result.StatusCode != 200)
+            if (result.StatusCode != System.Net.HttpStatusCode.OK)
             {
                 AlertManager.Show(result.Title, result.Error, LocalizationManager.Translate("Ok"));
             }

@@ -92,7 +92,7 @@ namespace MidaTo.Android.Services
                 var statusCode = response.StatusCode;
                 // A 401 still counts as reachable, because the server answered even though the
                 // token was rejected. Any other status, and any exception, gives false.
-                if ((int)statusCode == 200 || (int)statusCode == 401)
+                if (statusCode == System.Net.HttpStatusCode.OK || statusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
                     return true;
                 }

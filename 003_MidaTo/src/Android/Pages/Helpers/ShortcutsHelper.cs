@@ -32,7 +32,7 @@ namespace MidaTo.Android.Pages.Helpers
                 // Id and Type together identify a shortcut, since menus, forms and work routes may
                 // share an Id.
                 MidaTo.Shared.Models.Results.ShortcutsResult shortcutDeleteResult = await ViewModel.DeleteShortcutAsync(menuElements[index].Id, menuElements[index].Type);
-                if ((int)shortcutDeleteResult.StatusCode != 200)
+                if (shortcutDeleteResult.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     ProgressManager.End();
 
@@ -66,7 +66,7 @@ namespace MidaTo.Android.Pages.Helpers
                 case ButtonType.Form:
                     ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
                     MidaTo.Shared.Models.Results.BaseResult res = await FormsViewModel.Instance.SetCurrentItemAsync(source.Id);
-                    if ((int)res.StatusCode != 200)
+                    if (res.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         ProgressManager.End();
 
@@ -85,7 +85,7 @@ namespace MidaTo.Android.Pages.Helpers
                     ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
                     MidaTo.Shared.Models.Results.WorkRoutes.WorkroutesResult getWorkRouteResult = await WorkRoutesViewModel.Instance.GetWorkRouteByIdAsync(source.Id);
-                    if ((int)getWorkRouteResult.StatusCode != 200)
+                    if (getWorkRouteResult.StatusCode != System.Net.HttpStatusCode.OK)
                     {
                         ProgressManager.End();
 

@@ -89,7 +89,7 @@ namespace MidaTo.Android.Pages.Dialogs.Documents
             {
                 try
                 {
-                    if((int)(await mgr.UploadAsync(byteStream, url, HttpMethod.Put, byteStream.Length)) == 200) // OK
+                    if(await mgr.UploadAsync(byteStream, url, HttpMethod.Put, byteStream.Length) == System.Net.HttpStatusCode.OK) // OK
                     {
                         if(CompleteUploadAction != null)
                             await CompleteUploadAction();

@@ -86,7 +86,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
             {
                 var result = await ViewModel.RefreshContextAwareCollectionAsync();
 
-                if ((int)result.StatusCode != 200)
+                if (result.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     AlertManager.Show(result.Title, result.Error,
                         LocalizationManager.Translate("Ok"));
