@@ -157,14 +157,14 @@ namespace MidaTo.Android.Managers
         {
             // API level 23 is the first level where dangerous permissions are granted at runtime
             // instead of at install time.
-            get {   return (int)Build.VERSION.SdkInt >= 23; }
+            get {   return Build.VERSION.SdkInt >= BuildVersionCodes.M; }
         }
 
         public bool QOrHigher
         {
             // API level 29 is where background location became its own permission and where the
             // storage rules change as used below.
-            get { return (int) Build.VERSION.SdkInt >= 29; }
+            get { return Build.VERSION.SdkInt >= BuildVersionCodes.Q; }
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ namespace MidaTo.Android.Pages.Mobile.Selectors
 			RequestWindowFeature(WindowFeatures.NoTitle);
 			Window.AddFlags(WindowManagerFlags.Fullscreen);
 
-			if ((int)Build.VERSION.SdkInt >= 19)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
 			{
 				Window.AddFlags(WindowManagerFlags.LayoutNoLimits);
 			}
