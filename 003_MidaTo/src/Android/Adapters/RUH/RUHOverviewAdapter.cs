@@ -36,9 +36,8 @@ namespace MidaTo.Android.Adapters.RUH
             if (convertView == null)
             {
                 convertView = inflater.Inflate(Resource.Layout.ruh_overview_report_item, null);
-                // List item views need AbsListView layout params; -1 and -2 are match parent width
-                // and wrap content height.
-                convertView.LayoutParameters = new global::Android.Widget.AbsListView.LayoutParams(-1, -2);
+                // List item views need AbsListView layout params.
+                convertView.LayoutParameters = new global::Android.Widget.AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 holder = new RUHReportOverviewItemHolder()
                 {
                     eventTimeTextView = convertView.FindViewById<MidaToTextView>(Resource.Id.txtReportTimeStamp),

@@ -139,8 +139,7 @@ namespace MidaTo.Android.Adapters.WorkhoursSummary
                         else
                         {
                             childChartViewHolder.LegendContainer.Visibility = ViewStates.Visible;
-                            // Minus one is the match-parent value for a layout height.
-                            childChartViewHolder.LegendContainer.LayoutParameters.Height = -1;
+                            childChartViewHolder.LegendContainer.LayoutParameters.Height = ViewGroup.LayoutParams.MatchParent;
                         }
 
                         childChartViewHolder.ListView.Invalidate();

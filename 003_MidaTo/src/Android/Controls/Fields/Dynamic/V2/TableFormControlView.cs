@@ -124,7 +124,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2
                     var text = (TextView)child.FindViewById(Resource.Id.captionLabel);
                     text.Text = data.Rows[i].Cells[0].Value;
                     text.Gravity = GravityFlags.Left | GravityFlags.CenterVertical;
-                    var p = new LinearLayout.LayoutParams(-1, -1)
+                    var p = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent)
                     {
                         LeftMargin = dpToPx(Context, 3),
                         Gravity = GravityFlags.FillHorizontal | GravityFlags.CenterVertical
