@@ -32,7 +32,7 @@ namespace MidaTo.Android.Adapters
         {
             NewsHolder viewHolder = null;
 
-            Shared_News obj = objects[position];
+            Shared_News news = objects[position];
             if (convertView == null)
             {
                 convertView = inflater.Inflate(Resource.Layout.cell_news_tablet, null);
@@ -53,11 +53,11 @@ namespace MidaTo.Android.Adapters
             // Every field is reassigned on each bind, so recycled rows never keep the previous
             // item's font or text.
             viewHolder.position = position;
-            viewHolder.title.IsNotRead = obj.IsNotRead;
-            viewHolder.date.IsNotRead = obj.IsNotRead;
+            viewHolder.title.IsNotRead = news.IsNotRead;
+            viewHolder.date.IsNotRead = news.IsNotRead;
 
-            viewHolder.title.Text = obj.Title;
-            viewHolder.date.Text = TimeHelper.DisplayFormatNews(obj.DatePosted);
+            viewHolder.title.Text = news.Title;
+            viewHolder.date.Text = TimeHelper.DisplayFormatNews(news.DatePosted);
             return convertView;
         }
 

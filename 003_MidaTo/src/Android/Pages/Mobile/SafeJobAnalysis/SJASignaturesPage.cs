@@ -300,7 +300,7 @@ namespace MidaTo.Android.Pages.Mobile.SafeJobAnalysis
             }
         }
 
-        private void SaveCallback(Signature obj, int position)
+        private void SaveCallback(Signature signature, int position)
         {
         }
 
