@@ -89,25 +89,24 @@ namespace MidaTo.Android.Adapters.Projects
                     {
                         // AdapterPosition is read at click time. A row without a position (-1)
                         // has no person, and the click is ignored.
-                        var obj = GetStaffData(viewHolder.AdapterPosition);
-                        if (obj == null)
+                        var staff = GetStaffData(viewHolder.AdapterPosition);
+                        if (staff == null)
                             return;
-                        PersonStateChanged?.Invoke(obj, viewHolder.AdapterPosition);
+                        PersonStateChanged?.Invoke(staff, viewHolder.AdapterPosition);
                     };
                     viewHolder.ItemClicked += (viewHolder, args) =>
                     {
-                        var obj = GetStaffData(viewHolder.AdapterPosition);
-                        if (obj == null)
+                        var staff = GetStaffData(viewHolder.AdapterPosition);
+                        if (staff == null)
                             return;
-                        PersonItemClicked?.Invoke(obj);
+                        PersonItemClicked?.Invoke(staff);
                     };
                     viewHolder.SelectedFrameLayout.Tag = viewHolder;
                     viewHolder.PersonLinearLayout.Tag = viewHolder;
                     return viewHolder;
 
                 case 1:
-                    HeaderViewHolder headerHolder = new HeaderViewHolder(itemView);
-                    return headerHolder;
+                    return new HeaderViewHolder(itemView);
 
                 // Only types 0 and 1 are produced by GetItemViewType.
                 default: return null;
