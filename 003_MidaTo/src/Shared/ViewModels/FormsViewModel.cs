@@ -15,6 +15,7 @@ namespace MidaTo.Shared.ViewModels
     using Models.Results.Machines;
     using Models.Results.Permissions;
     using Models.Results.Projects;
+    using Models.UserObject;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -2199,7 +2200,7 @@ namespace MidaTo.Shared.ViewModels
                 filter.ModuleInstanceId,
                 filter.Category == null ? -1 : filter.Category.Id,
                 false,
-                Settings.Instance.UserObject.User.Role == 7 || filter.ByCurrentUser,
+                Settings.Instance.UserObject.User.Role == Role.Subcontractor || filter.ByCurrentUser,
                 filter.ModuleSubInstanceId,
                 filter.SearchTerm);
 
@@ -2303,7 +2304,7 @@ namespace MidaTo.Shared.ViewModels
                     (int)this.mode, tempFilter.StartDate, tempFilter.EndDate,
                     startPointer, amount,
                     moduleInstanceId, tempFilter.Category == null ? -1 : tempFilter.Category.Id, true,
-                    Settings.Instance.UserObject.User.Role == 7, subProjectId, this.tempFilter.SearchTerm);
+                    Settings.Instance.UserObject.User.Role == Role.Subcontractor, subProjectId, this.tempFilter.SearchTerm);
 
                 if (result.StatusCode == HttpStatusCode.OK)
                 {

@@ -20,6 +20,7 @@ using MidaTo.Shared.Models.Results.Permissions;
 using MidaTo.Shared.Models.Results.Projects;
 using MidaTo.Shared.Models.Results.WorkDescriptions;
 using MidaTo.Shared.Models.Projects;
+using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Models.WorkDescriptions;
 using MidaTo.Shared.Models.WorkHours;
 using MidaTo.Shared.Models.Documents;
@@ -203,7 +204,7 @@ namespace MidaTo.Shared.ViewModels
 				{
 					// Keeps only UserPermission entries with Role 2, 3 or 6. Example: roles 1, 2,
 					// 3, 4 and 6 leave 2, 3 and 6.
-					permissions = new ObservableCollection<INamed>(ViewModelBase.cache.Permissions.Where(x => x is UserPermission && ((x as UserPermission).Role > 1 && (x as UserPermission).Role < 4 || (x as UserPermission).Role == 6)));
+					permissions = new ObservableCollection<INamed>(ViewModelBase.cache.Permissions.Where(x => x is UserPermission && ((x as UserPermission).Role > 1 && (x as UserPermission).Role < 4 || (x as UserPermission).Role == Role.Guest)));
 
 					// Same "All" placeholder rule as WorkDescriptions. SaveCurrentItemAsync
 					// expands Id -1 back into every concrete entry.
@@ -2287,7 +2288,7 @@ namespace MidaTo.Shared.ViewModels
 
 			// Roles 4 and 5 can edit every project and see every field. All other users follow the
 			// project's CanEdit flag.
-			if (userRole == 4 || userRole == 5)
+			if (userRole == Role.Administrator || userRole == Role.Super)
 			{
 				isEditable = true;
 				isPrivilegedUser = true;
@@ -2318,7 +2319,7 @@ namespace MidaTo.Shared.ViewModels
 				currentItem.ShowWorkDedscription = showWD;
 				currentItem.ShowPermissions = false;
 				// Among non-privileged editors, only role 3 sees the rate and cost fields.
-				if (userRole == 3)
+				if (userRole == Role.ProjectAdministrator)
 				{
 					currentItem.ShowInternalCostPerHour = true;
 					currentItem.ShowHourlyRate = true;

@@ -793,7 +793,7 @@ namespace MidaTo.Shared.ViewModels
 			get
 			{
 				UserObject uo = Settings.Instance.UserObject;
-				return uo != null && (uo.User.Role <= 1 || uo.User.Role > 5 || uo.User.Role == 7);
+				return uo != null && (uo.User.Role <= Role.User || uo.User.Role > Role.Super || uo.User.Role == Role.Subcontractor);
 			}
 		}
 
@@ -802,7 +802,7 @@ namespace MidaTo.Shared.ViewModels
 			get
 			{
 				UserObject uo = Settings.Instance.UserObject;
-				return uo != null && (uo.User.Role == 6);
+				return uo != null && (uo.User.Role == Role.Guest);
 			}
 		}
 
