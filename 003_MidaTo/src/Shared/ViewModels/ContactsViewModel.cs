@@ -11,6 +11,7 @@ using MidaTo.Shared.Models.PushNotifications;
 using MidaTo.Shared.Models.Results;
 using MidaTo.Shared.Models.Results.Contacts;
 using MidaTo.Shared.Models.Results.Departments;
+using MidaTo.Shared.Models.UserObject;
 using MidaTo.Shared.Services;
 
 namespace MidaTo.Shared.ViewModels {
@@ -328,12 +329,12 @@ namespace MidaTo.Shared.ViewModels {
 
 		void GetRoles ()
 		{
-			roles.Add (new BaseINamed { Name = StringService.User, Id = 1 });
-			roles.Add (new BaseINamed { Name = StringService.Foreman, Id = 2 });
-			roles.Add (new BaseINamed { Name = StringService.ProjectAdministrator, Id = 3 });
-			roles.Add (new BaseINamed { Name = StringService.Administrator, Id = 4 });
-			roles.Add (new BaseINamed { Name = StringService.Guest, Id = 6 });
-			roles.Add (new BaseINamed { Name = StringService.Subcontractor, Id = 7 });
+			roles.Add (new BaseINamed { Name = StringService.User, Id = Role.User });
+			roles.Add (new BaseINamed { Name = StringService.Foreman, Id = Role.Foreman });
+			roles.Add (new BaseINamed { Name = StringService.ProjectAdministrator, Id = Role.ProjectAdministrator });
+			roles.Add (new BaseINamed { Name = StringService.Administrator, Id = Role.Administrator });
+			roles.Add (new BaseINamed { Name = StringService.Guest, Id = Role.Guest });
+			roles.Add (new BaseINamed { Name = StringService.Subcontractor, Id = Role.Subcontractor });
 		}
 
 		public async Task<BaseResult> GetGroupsAsync (bool force)
