@@ -318,7 +318,7 @@ namespace MidaTo.Shared.ViewModels
             // item's project as the server reports it. On a failed lookup they get no rights.
             bool privileged = false;
             var role = Settings.Instance.UserObject.User.Role;
-            if (role == (int)Role.Administrator || role == (int)Role.Super)
+            if (role == Role.Administrator || role == Role.Super)
             {
                 privileged = true;
             }
@@ -394,7 +394,7 @@ namespace MidaTo.Shared.ViewModels
 
                     bool privileged = false;
                     var role = Settings.Instance.UserObject.User.Role;
-                    if (role == (int)Role.Administrator || role == (int)Role.Super)
+                    if (role == Role.Administrator || role == Role.Super)
                     {
                         privileged = true;
                     }
@@ -719,7 +719,7 @@ namespace MidaTo.Shared.ViewModels
                                     if (Settings.Instance.UserObject != null)
                                     {
                                         var role = Settings.Instance.UserObject.User.Role;
-                                        if (role == (int)Role.Administrator || role == (int)Role.Super)
+                                        if (role == Role.Administrator || role == Role.Super)
                                         {
                                             AllowAddSubProject = true;
                                             dosSearch = false;
