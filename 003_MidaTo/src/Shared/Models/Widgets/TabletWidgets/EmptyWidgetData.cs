@@ -7,7 +7,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
     {
         public string Name { get; }
 
-        public override int WidgetDataId => 100501;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.EmptyDataId;
 
 
         public override TabletWidgetType WidgetType => TabletWidgetType.EmptyWidget;

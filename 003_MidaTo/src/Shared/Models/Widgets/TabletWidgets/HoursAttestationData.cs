@@ -34,7 +34,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         }
 
         [JsonIgnore]
-        public override int WidgetDataId =>  102;
+        public override int WidgetDataId =>  TabletWidgets.WidgetDataId.HoursAttestation;
         [JsonIgnore]
         public override TabletWidgetType WidgetType => TabletWidgetType.ColoredNumericTwo;
         [JsonIgnore]

@@ -15,7 +15,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         private double rightBottom;
 
         [JsonIgnore]
-        public override int WidgetDataId => 109;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.Machines;
         [JsonIgnore]
         public override string Name => ViewModelBase.StringService.Machinery;
         [JsonIgnore]

@@ -35,7 +35,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         [JsonIgnore]
         public override TabletWidgetType WidgetType => TabletWidgetType.SimpleNumericTwo;
         [JsonIgnore]
-        public override int WidgetDataId => 101;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.MyRegisteredHours;
         [JsonIgnore]
         public override string Name =>ViewModelBase.StringService.MyRegisteredWorkhours;
         [JsonIgnore]

@@ -16,7 +16,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
             items = new ObservableCollection<Shortcut>();
         }
 
-        public override int WidgetDataId => 115;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.MyShortCuts;
 
         public override string Name => ViewModelBase.StringService.MyShortcuts;
 

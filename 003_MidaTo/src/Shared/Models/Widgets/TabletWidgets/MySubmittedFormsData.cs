@@ -16,7 +16,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         /// <summary>
         /// These overrides lack JsonIgnore, so serializing this object writes them as well.
         /// </summary>
-        public override int WidgetDataId => 106;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.MySubmittedForms;
         public override string Name => ViewModelBase.StringService.MyForms;
         public override TabletWidgetType WidgetType => TabletWidgetType.SimpleNumericThree;
         [JsonProperty("NotCompleted")]

@@ -29,7 +29,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
 
         public override string Name => ViewModelBase.StringService.WageSummaryCurrentMonth;
 
-        public override int WidgetDataId => 103;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.MyWagesSummary;
 
         public override TabletWidgetType WidgetType => TabletWidgetType.PieCollection;
 

@@ -14,7 +14,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         {
             items = new ObservableCollection<News>();
         }
-        public override int WidgetDataId => 117;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.NewsFromCompany;
 
         /// <summary>
         /// Built each time it is read from the signed-in user's company name, so

@@ -14,7 +14,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         {
             items = new ObservableCollection<News>();
         }
-        public override int WidgetDataId => 116;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.NewsFromMidaTo;
 
         public override string Name => ViewModelBase.StringService.NewsFromMidaTo;
 

@@ -15,7 +15,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
 
         public string Name { get; }
 
-        public override int WidgetDataId => 100500;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.OfflineData;
 
         public override TabletWidgetType WidgetType => TabletWidgetType.OfflineMode;
     }

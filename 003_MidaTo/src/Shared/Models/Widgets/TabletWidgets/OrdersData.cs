@@ -40,7 +40,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
 
         public string RightTitle => ViewModelBase.StringService.MyOrders;
 
-        public override int WidgetDataId => 113;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.Orders;
 
         public override TabletWidgetType WidgetType => TabletWidgetType.SimpleNumericTwo;
 

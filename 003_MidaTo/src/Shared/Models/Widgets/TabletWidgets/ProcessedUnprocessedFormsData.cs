@@ -26,7 +26,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
             }
         }
 
-        public override int WidgetDataId => 114;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.ProcessedUnprocessedForms;
         public override string Name => ViewModelBase.StringService.Forms;
         public override TabletWidgetType WidgetType => TabletWidgetType.StackedBarsCollection;
         public string LeftTitle => ViewModelBase.StringService.Completed;

@@ -16,7 +16,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
             items = new ObservableCollection<Item>();
         }
 
-        public override int WidgetDataId => 105;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.SubmittedForms;
         public override string Name => ViewModelBase.StringService.SubmittedForms;
         public override TabletWidgetType WidgetType => TabletWidgetType.PieCollection;
 

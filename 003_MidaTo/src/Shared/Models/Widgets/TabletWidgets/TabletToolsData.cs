@@ -46,7 +46,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         [JsonIgnore]
         public override string Name => ViewModelBase.StringService.Tools;
 
-        public override int WidgetDataId => 110;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.Tools;
 
         public override TabletWidgetType WidgetType => TabletWidgetType.SimpleNumericThree;
 

@@ -39,7 +39,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         /// Fixed id used by the base Equals; it must stay distinct from every other widget's id.
         /// </summary>
         [JsonIgnore]
-        public override int WidgetDataId => 108;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.TransportedByMeThisWeek;
 
         [JsonIgnore]
         public override TabletWidgetType WidgetType => TabletWidgetType.SimpleNumericThree;

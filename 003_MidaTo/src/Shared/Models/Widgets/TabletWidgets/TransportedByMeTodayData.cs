@@ -38,7 +38,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         /// Fixed id used by the base Equals; it must stay distinct from the weekly widget's 108.
         /// </summary>
         [JsonIgnore]
-        public override int WidgetDataId => 107;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.TransportedByMeToday;
 
         [JsonIgnore]
         public override TabletWidgetType WidgetType => TabletWidgetType.SimpleNumericThree;

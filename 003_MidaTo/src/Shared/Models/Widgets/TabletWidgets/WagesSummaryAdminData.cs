@@ -35,7 +35,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
 
         public override string Name => ViewModelBase.StringService.WageSummaryCurrentMonthAdmin;
 
-        public override int WidgetDataId => 104;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.MyWagesSummaryAdmin;
 
         public override TabletWidgetType WidgetType => TabletWidgetType.PieCollection;
 

@@ -32,7 +32,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         public override string Name => ViewModelBase.StringService.WorkhourSummaryPerProjectAdmin;
 
         [JsonIgnore]
-        public override int WidgetDataId => 112;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.WorkHourPerProjectSummaryAdmin;
 
         [JsonIgnore]
         public override TabletWidgetType WidgetType => TabletWidgetType.PieCollection;

@@ -29,7 +29,7 @@ namespace MidaTo.Shared.Models.Widgets.TabletWidgets
         public WorkHourPerProjectSummaryData() : base() { items = new ObservableCollection<Item>(); }
 
         [JsonIgnore]
-        public override int WidgetDataId => 111;
+        public override int WidgetDataId => TabletWidgets.WidgetDataId.WorkHourPerProjectSummary;
 
         [JsonIgnore]
         public override TabletWidgetType WidgetType => TabletWidgetType.PieCollection;
