@@ -3316,8 +3316,8 @@ namespace MidaTo.Shared.ViewModels
             md.Status = ImageStatus.Local;
             container.Images.Insert(container.Images.Count, md);
 
-            bool cmp = container.EqualsImagesLocal();
-            container.Track(ref cmp);
+            bool unchanged = container.EqualsImagesLocal();
+            container.Track(ref unchanged);
         }
 
         public void RemoveImage(int index)

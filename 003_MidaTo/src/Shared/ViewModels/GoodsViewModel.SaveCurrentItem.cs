@@ -278,10 +278,10 @@ namespace MidaTo.Shared.ViewModels
         /// </summary>
         public void SaveImages()
         {
-            bool value = currentItem.Equals();
+            bool unchanged = currentItem.Equals();
             // Track takes the current equality state, so the item's change tracking follows the
             // images that were just saved before the backup is replaced.
-            currentItem.Track(ref value);
+            currentItem.Track(ref unchanged);
             currentItem.BackupImages();
         }
 

@@ -2132,8 +2132,8 @@ namespace MidaTo.Shared.ViewModels
             if(index >=0 && index < currentFaultReport.ResponsibleUsers.Count)
             {
                 currentFaultReport.ResponsibleUsers[index].LogicAttributeIsSelected = value;
-                var tr = currentFaultReport.Equals();
-                currentFaultReport.Track(ref tr);
+                var unchanged = currentFaultReport.Equals();
+                currentFaultReport.Track(ref unchanged);
             }
         }
 
@@ -2145,8 +2145,8 @@ namespace MidaTo.Shared.ViewModels
                 && currentFaultReport.Id == 0)
             {
                 currentFaultReport.ErrorParts[partIndex].ErrorCode = null;
-                var tempResult = currentFaultReport.Equals();
-                currentFaultReport.Track(ref tempResult);
+                var unchanged = currentFaultReport.Equals();
+                currentFaultReport.Track(ref unchanged);
             }
         }
 
@@ -2171,8 +2171,8 @@ namespace MidaTo.Shared.ViewModels
                 currentFaultReport.ErrorParts[partIndex].ErrorCode = ErrorTypes[errorCodeIndex] as MachinePartErrorType;
             }
 
-            var r = currentFaultReport.Equals();
-            currentFaultReport.Track(ref r);
+            var unchanged = currentFaultReport.Equals();
+            currentFaultReport.Track(ref unchanged);
         }
 
         public void AppendImage(ImageMetaData md)
@@ -2185,8 +2185,8 @@ namespace MidaTo.Shared.ViewModels
             md.Status = ImageStatus.Local;
             currentFaultReport.Images.Insert(currentFaultReport.Images.Count, md);
 
-            var r = currentFaultReport.EqualsImagesLocal();
-            currentFaultReport.Track(ref r);
+            var unchanged = currentFaultReport.EqualsImagesLocal();
+            currentFaultReport.Track(ref unchanged);
         }
 
         public void RemoveImage(int index)

@@ -629,8 +629,8 @@ namespace MidaTo.Shared.ViewModels
 
 
             // -- track
-            bool rg = this.currentItem.EqualsRecipients();
-            this.currentItem.TrackRecipients(ref rg);
+            bool unchanged = this.currentItem.EqualsRecipients();
+            this.currentItem.TrackRecipients(ref unchanged);
 
 
             ContextAwareSearchTerm = string.Empty;
@@ -654,8 +654,8 @@ namespace MidaTo.Shared.ViewModels
 
 
             // -- track
-            bool rg = this.currentItem.EqualsRecipients();
-            this.currentItem.TrackPermissions(ref rg);
+            bool unchanged = this.currentItem.EqualsRecipients();
+            this.currentItem.TrackPermissions(ref unchanged);
 
 
             ContextAwareSearchTerm = string.Empty;
@@ -679,8 +679,8 @@ namespace MidaTo.Shared.ViewModels
 
 
             // -- track
-            bool rg = this.currentItem.EqualsWorkers();
-            this.currentItem.TrackWorkers(ref rg);
+            bool unchanged = this.currentItem.EqualsWorkers();
+            this.currentItem.TrackWorkers(ref unchanged);
 
 
             ContextAwareSearchTerm = string.Empty;

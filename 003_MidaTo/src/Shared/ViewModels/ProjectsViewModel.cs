@@ -1393,8 +1393,8 @@ namespace MidaTo.Shared.ViewModels
 			photoBucket.Images.Insert(photoBucket.Images.Count, md);
 
 			{
-				bool ti = photoBucket.EqualsImagesLocal();
-				photoBucket.Track(ref ti);
+				bool unchanged = photoBucket.EqualsImagesLocal();
+				photoBucket.Track(ref unchanged);
 			}
 
 
@@ -1489,8 +1489,8 @@ namespace MidaTo.Shared.ViewModels
 			deviationReport.Images.Insert(deviationReport.Images.Count, md);
 
 			{
-				bool ti = deviationReport.EqualsImagesLocal();
-				deviationReport.Track(ref ti);
+				bool unchanged = deviationReport.EqualsImagesLocal();
+				deviationReport.Track(ref unchanged);
 			}
 		}
 
@@ -3032,8 +3032,8 @@ namespace MidaTo.Shared.ViewModels
 			}
 
 			{
-				bool ti = currentItem.Equals();
-				currentItem.Track(ref ti);
+				bool unchanged = currentItem.Equals();
+				currentItem.Track(ref unchanged);
 			}
 		
 		}

@@ -1305,9 +1305,9 @@ namespace MidaTo.Shared.ViewModels
 
 			// Runs on both outcomes, so tracking reflects the trip even when additions were
 			// rejected.
-			var current = currentItem.Equals(this.backup);
+			var unchanged = currentItem.Equals(this.backup);
 
-			currentItem.Track(ref current);
+			currentItem.Track(ref unchanged);
 
 			return result;
 		}

@@ -42,8 +42,8 @@ namespace MidaTo.Shared.ViewModels
                 {
                     // Track receives whether the item still equals the backup, so change tracking
                     // can be reset when the edits have been undone.
-                    bool reset = currentItem.Equals(backup);
-                    currentItem.Track(ref reset);
+                    bool unchanged = currentItem.Equals(backup);
+                    currentItem.Track(ref unchanged);
                 }
                 // With no machines left, the backup is overwritten with the empty list only when
                 // it still holds entries, so the removal is kept.
@@ -98,8 +98,8 @@ namespace MidaTo.Shared.ViewModels
                 currentItem.BackupMachines();
                 if (currentItem.IsTracking)
                 {
-                    bool reset = currentItem.Equals(backup);
-                    currentItem.Track(ref reset);
+                    bool unchanged = currentItem.Equals(backup);
+                    currentItem.Track(ref unchanged);
                 }
             }
             currentMachine = null;
@@ -190,8 +190,8 @@ namespace MidaTo.Shared.ViewModels
             // adding to it.
             currentItem.HoursToHourBank = currentItem.TimeSum;
 
-            bool reset = currentItem.Equals(backup);
-            currentItem.Track(ref reset);
+            bool unchanged = currentItem.Equals(backup);
+            currentItem.Track(ref unchanged);
         }
 
         public async Task<BaseResult> GetWageAdditions(AdditionType additionType, bool force = false)

@@ -205,11 +205,11 @@ namespace MidaTo.Shared.ViewModels
 
             // Change tracking runs after both the success path and the error path. The result of
             // Equals against the backup is passed by reference to Track, which receives it as the
-            // changed flag.
+            // unchanged flag.
             if (currentItem.IsTracking)
             {
-                bool isChanged = currentItem.Equals(backup);
-                currentItem.Track(ref isChanged);
+                bool unchanged = currentItem.Equals(backup);
+                currentItem.Track(ref unchanged);
             }
 
             return res;

@@ -604,8 +604,8 @@ namespace MidaTo.Shared.ViewModels
             // New photos are added at the end, and the changed state is recalculated by comparing
             // against the backup.
             CurrentInstanceItem.Images.Insert(CurrentInstanceItem.Images.Count, md);
-            var changed = CurrentInstanceItem.EqualsImagesLocal();
-            CurrentInstanceItem.Track(ref changed);
+            var unchanged = CurrentInstanceItem.EqualsImagesLocal();
+            CurrentInstanceItem.Track(ref unchanged);
         }
 
         public void RemoveImage(int index)
