@@ -2353,8 +2353,8 @@ namespace MidaTo.Shared.ViewModels
         {
             if (EditStateChanged != null)
             {
-                var eq = !equals;
-                EditStateChanged.Invoke(ref eq);
+                var edited = !equals;
+                EditStateChanged.Invoke(ref edited);
             }
         }
 
