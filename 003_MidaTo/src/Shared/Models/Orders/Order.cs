@@ -644,7 +644,7 @@ namespace MidaTo.Shared.Models.Orders
             changedImages = !unchanged;
         }
 
-        public virtual void TrackRecipients(ref bool changed)
+        public virtual void TrackRecipients(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -654,14 +654,14 @@ namespace MidaTo.Shared.Models.Orders
             var handler = EditStateChanged;
             if (handler != null)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
 
-            changedRecipients = !changed;
+            changedRecipients = !unchanged;
         }
 
-        public virtual void TrackWorkers(ref bool changed)
+        public virtual void TrackWorkers(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -671,14 +671,14 @@ namespace MidaTo.Shared.Models.Orders
             var handler = EditStateChanged;
             if (handler != null)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
 
-            changedWorkers = !changed;
+            changedWorkers = !unchanged;
         }
 
-        public virtual void TrackPermissions(ref bool changed)
+        public virtual void TrackPermissions(ref bool unchanged)
         {
             if (suppressTrackEvent)
             {
@@ -688,11 +688,11 @@ namespace MidaTo.Shared.Models.Orders
             var handler = EditStateChanged;
             if (handler != null)
             {
-                var state = !changed;
+                var state = !unchanged;
                 handler(ref state);
             }
 
-            changedPermissions = !changed;
+            changedPermissions = !unchanged;
         }
 
         /// <summary>
