@@ -871,14 +871,14 @@ namespace MidaTo.Device
 
             for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                var candidate = Path.Combine(dir.FullName, "003_MidaTo", "Resources");
+                var candidate = Path.Combine(dir.FullName, "MidaTo", "Resources");
                 if (Directory.Exists(candidate))
                 {
                     return candidate;
                 }
             }
 
-            throw new DirectoryNotFoundException("003_MidaTo/Resources was not found");
+            throw new DirectoryNotFoundException("MidaTo/Resources was not found");
         }
     }
 }

@@ -49,12 +49,12 @@ namespace MidaTo.Tests
         public static string Text(string key)
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "003_MidaTo", "Resources", "values", "strings.xml")))
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "MidaTo", "Resources", "values", "strings.xml")))
             {
                 dir = dir.Parent;
             }
 
-            var strings = XDocument.Load(Path.Combine(dir.FullName, "003_MidaTo", "Resources", "values", "strings.xml"));
+            var strings = XDocument.Load(Path.Combine(dir.FullName, "MidaTo", "Resources", "values", "strings.xml"));
             var text = strings.Root.Elements("string").FirstOrDefault(e => (string)e.Attribute("name") == key)?.Value;
             return text == null ? key : text.Replace("\\'", "'").Replace("\\\"", "\"");
         }

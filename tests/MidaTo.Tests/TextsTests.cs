@@ -32,11 +32,11 @@ namespace MidaTo.Tests
         public void EveryKeyTheCodeTranslatesAndEveryStringOrLabelALayoutNamesHasAStringResource()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "003_MidaTo", "src")))
+            while (!Directory.Exists(Path.Combine(dir.FullName, "MidaTo", "src")))
             {
                 dir = dir.Parent;
             }
-            var app = Path.Combine(dir.FullName, "003_MidaTo");
+            var app = Path.Combine(dir.FullName, "MidaTo");
             var keys = XDocument.Load(Path.Combine(app, "Resources", "values", "strings.xml")).Root.Elements("string")
                 .Select(e => (string)e.Attribute("name"))
                 .ToHashSet();
