@@ -1332,11 +1332,11 @@ namespace MidaTo.Shared.ViewModels
             }
 
 
-            var tmp = (CustomerEx)currentCustomer.Clone();
+            var backup = (CustomerEx)currentCustomer.Clone();
 
             // The clone becomes the baseline that later comparisons and CancelCurrentCustomer use
             // to detect and undo changes.
-            currentCustomer.SetBackup(ref tmp);
+            currentCustomer.SetBackup(ref backup);
 
             return result;
         }

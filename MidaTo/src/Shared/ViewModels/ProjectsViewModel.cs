@@ -2105,8 +2105,8 @@ namespace MidaTo.Shared.ViewModels
 			}
 
 			// The clone becomes the baseline for deviationReport.Equals() in the cancel check.
-			var tt = (DeviationReport)deviationReport.Clone();
-			deviationReport.SetBackup(ref tt);
+			var backup = (DeviationReport)deviationReport.Clone();
+			deviationReport.SetBackup(ref backup);
 
 			return result;
 		}
@@ -2415,8 +2415,8 @@ namespace MidaTo.Shared.ViewModels
 				currentCustomer = item;
 			}
 
-			CustomerEx tmp = (CustomerEx)currentCustomer.Clone();
-			currentCustomer.SetBackup(ref tmp);
+			CustomerEx backup = (CustomerEx)currentCustomer.Clone();
+			currentCustomer.SetBackup(ref backup);
 
 			return result;
 		}
