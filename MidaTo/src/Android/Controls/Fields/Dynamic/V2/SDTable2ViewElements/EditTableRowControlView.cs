@@ -582,14 +582,12 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2.SDTable2ViewElements
         {
             ViewHolder holder = itemHolder as ViewHolder;
 
-            holder.txtEdit.Text = data[position].Value;
-
             var isEnabled = data[position].IsEnabled && !isSubmitted;
 
 
             holder.txtEdit.Enabled = isEnabled;
-            // Holders are recycled, so the length limit is replaced on every bind. The decimal
-            // filter added at creation is kept.
+            // Holders are recycled, so the length limit is replaced on every bind, before the text
+            // is set. The decimal filter added at creation is kept.
             if (holder.txtEdit is EditText)
             {
 
@@ -603,6 +601,7 @@ namespace MidaTo.Android.Controls.Fields.Dynamic.V2.SDTable2ViewElements
                 filters.Add(new InputFilterLengthFilter(limit));
                 (holder.txtEdit as EditText).SetFilters(filters.ToArray());
             }
+            holder.txtEdit.Text = data[position].Value;
             holder.txtEdit.Hint = isRequired && !isSubmitted && data[position].IsEnabled ? LocalizationManager.Translate("Enter") : string.Empty;
 
             // Focus is restored after a rebind so the user keeps typing in the same cell. Posting
