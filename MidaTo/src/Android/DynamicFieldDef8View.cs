@@ -64,8 +64,8 @@ namespace MidaTo.Android
                         {
                             // Both '.' and ',' are accepted as the decimal separator, so a value
                             // such as "12,5" can be typed.
-                            valueEditText.KeyListener = DigitsKeyListener.GetInstance("." + ",0123456789");
                             valueEditText.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
+                            valueEditText.KeyListener = DigitsKeyListener.GetInstance("." + ",0123456789");
                             valueEditText.TransformationMethod = new NumericKeyboardTransformationMethod();
 
                             valueEditText.SetTypeface(FontsManager.arialBold, TypefaceStyle.Normal);
