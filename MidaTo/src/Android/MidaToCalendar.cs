@@ -63,9 +63,11 @@ namespace MidaTo.Android
 		public void SetCalendarType(bool isOneDay, DateTime? maxDate = null, Color? customSelectionColor = null)
 		{
 			MaxDate = maxDate;
+			CustomSelectionColor = customSelectionColor;
+			viewPagerAdapter.CustomSelectionColor = customSelectionColor;
 
-			// MaxDate is always stored, but when the type is unchanged the method returns here. In
-			// that case the custom selection colour is not applied.
+			// MaxDate and the custom selection colour are always stored, but when the type is
+			// unchanged the method returns here.
 			if (IsCalendarTypeOneDay == isOneDay)
 			{
 				return;
@@ -73,7 +75,6 @@ namespace MidaTo.Android
 
 			IsCalendarTypeOneDay = isOneDay;
 			viewPagerAdapter.IsCalendarTypeOneDay = isOneDay;
-			viewPagerAdapter.CustomSelectionColor = customSelectionColor;
 		}
 
 		public void SetCalendarRegistrationType(bool absenceRegistration)
