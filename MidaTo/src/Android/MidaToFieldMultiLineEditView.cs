@@ -80,10 +80,12 @@ namespace MidaTo.Android
             get => valueEditText.Text;
             set
             {
-                // The default locale is forced to en-US before each write, which also affects
-                // every later locale-dependent formatting in the process.
+                // The default locale is en-US during the write only; the process-wide default is
+                // restored afterwards.
+                var locale = Locale.Default;
                 Locale.Default = new Locale("en", "us");
                 valueEditText.Text = value;
+                Locale.Default = locale;
             }
         }
 
