@@ -54,8 +54,8 @@ namespace MidaTo.Android
         private int firstVisibleItem;
         private int visibleItemCount;
         private int totalItemCount;
-        private int widthPercent;
-        private int heightPercent;
+        private int widthPercent = -1;
+        private int heightPercent = -1;
         private bool isLoadMore;
         private bool allowLoadMore = true;
         private View loadMoreFooter;
@@ -91,7 +91,7 @@ namespace MidaTo.Android
 
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            // -1 leaves the spec unchanged; views built in code start at 0.
+            // -1 leaves the spec unchanged; views built in code start at -1 too.
             if (widthPercent > -1)
             {
                 int actualWidth = (int)Math.Ceiling(Resources.DisplayMetrics.WidthPixels / 100f * widthPercent);

@@ -15,8 +15,8 @@ namespace MidaTo.Android
     /// </summary>
     public class MidaToScrollView : ScrollView
     {
-        private int widthPercent;
-        private int heightPercent;
+        private int widthPercent = -1;
+        private int heightPercent = -1;
 
         public int WidthPercent
         {
@@ -84,7 +84,7 @@ namespace MidaTo.Android
 
         /// <summary>
         /// A missing attribute leaves the percent at -1, so layouts without it measure normally.
-        /// Views built in code never run this, so their percents stay 0 until set.
+        /// Views built in code never run this, so their percents stay -1 until set.
         /// </summary>
         protected void ParseAttributes(IAttributeSet attrs)
         {
