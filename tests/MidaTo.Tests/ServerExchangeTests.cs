@@ -1,11 +1,13 @@
 namespace MidaTo.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Net;
     using System.Threading.Tasks;
     using MidaTo.Shared;
     using MidaTo.Shared.Internals;
+    using MidaTo.Shared.Models;
     using MidaTo.Shared.Models.Projects;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -89,6 +91,30 @@ namespace MidaTo.Tests
             var result = await online.SaveWeatherLogAsync(new WeatherLog());
 
             Assert.Equal((HttpStatusCode.NotAcceptable, "Closed project"), (result.StatusCode, result.Error));
+        }
+
+        [Fact]
+        public async Task ABffLogInThatFailsGivesUnauthorized()
+        {
+            using var server = new TestServer((method, path) => (500, "{\"Message\":\"Server error\"}"));
+            Settings.Instance.BffUrl = server.Url + "/graphql";
+            Settings.Instance.BffToken = null;
+
+            Assert.Equal(HttpStatusCode.Unauthorized, (await online.GetDCMetaTreeAsync("root", "root")).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await online.GetGQLProject(7)).StatusCode);
+        }
+
+        [Fact]
+        public async Task AnEmptyAnswerToAGpsBatchTakesTheDefaultIntervalAndTheNextBatchIsSent()
+        {
+            using var server = new TestServer((method, path) => (200, string.Empty));
+            Settings.Instance.MainUrl = server.Url;
+
+            var result = await online.PostLocation(new List<LocationPoint>());
+            await online.PostLocation(new List<LocationPoint>());
+
+            Assert.Equal((HttpStatusCode.OK, TimeSpan.FromSeconds(15)), (result.StatusCode, result.Interval));
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "/Gps"));
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace MidaTo.Shared.Internals
         ", variables);
 
             var httpResponse = await request.ExecuteAsync();
-            var parsedResult = GetResponceErrorlessValue<GQLResponse<GQLProjectWrapper>>(httpResponse);
+            var parsedResult = httpResponse.StatusCode == HttpStatusCode.OK ? GetResponceErrorlessValue<GQLResponse<GQLProjectWrapper>>(httpResponse) : null;
             // A 200 whose body parses to nothing, or whose project is null, is treated like a
             // failure; the status code is still passed through unchanged.
             if (httpResponse.StatusCode != HttpStatusCode.OK || parsedResult?.Data?.Project == null)

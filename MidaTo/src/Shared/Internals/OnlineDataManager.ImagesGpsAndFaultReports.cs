@@ -365,8 +365,8 @@ namespace MidaTo.Shared.Internals
                 var intervalStr = serverResponse.Content;
                 // The interval comes back as a JSON string, so the surrounding quote characters
                 // are stripped before parsing. For example, "00:00:30" with quotes becomes
-                // 00:00:30.
-                intervalStr = intervalStr.Substring(1, intervalStr.Length - 2);
+                // 00:00:30. A body too short to hold them is parsed as it is.
+                intervalStr = intervalStr.Length >= 2 ? intervalStr.Substring(1, intervalStr.Length - 2) : intervalStr;
 
                 // A body that cannot be parsed as a TimeSpan falls back to 15 seconds, so the
                 // caller always gets an interval on success.

@@ -111,7 +111,7 @@ namespace MidaTo.Shared.Internals.GraphQL {
             };
             var tokenRequest = new GQLRequest(AuthorizationQueries.GET_BFF_TOKEN, variables);
             var tokenResponse = await tokenRequest.ExecuteAsync();
-            var parsedResponse = JsonConvert.DeserializeObject<GQLResponse<GQLLoginWrapper>>(tokenResponse.Content);
+            var parsedResponse = tokenResponse.StatusCode == HttpStatusCode.OK ? JsonConvert.DeserializeObject<GQLResponse<GQLLoginWrapper>>(tokenResponse.Content) : null;
             if (tokenResponse.StatusCode != HttpStatusCode.OK || parsedResponse?.Data?.Login == null) {
                 Console.WriteLine("Error: Could not get BFF token");
                 return new TokenObject { StatusCode = HttpStatusCode.Unauthorized };
