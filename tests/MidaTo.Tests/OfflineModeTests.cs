@@ -1,19 +1,22 @@
 namespace MidaTo.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
     using MidaTo.Shared;
     using MidaTo.Shared.Internals;
     using MidaTo.Shared.LocalCache;
     using MidaTo.Shared.Models;
+    using MidaTo.Shared.Models.DTO;
     using MidaTo.Shared.Models.Projects;
     using MidaTo.Shared.ViewModels;
     using Xunit;
 
     /// <summary>
     /// The app's state picks the data manager: offline and overdue read and write SQLite, online
-    /// and syncing go to the server; lookups then come from the tables the last prefill wrote.
+    /// and syncing go to the server; lookups then come from the tables the last prefill wrote, and
+    /// the handbook's search from the index of its stored articles.
     /// </summary>
     [Collection("Device")]
     public class OfflineModeTests
@@ -66,6 +69,25 @@ namespace MidaTo.Tests
             {
                 ViewModelBase.AppState = ApplicationState.Online;
             }
+        }
+
+        [Fact]
+        public void AHandbookArticleUpdatedAndThenDeletedIsNoLongerFound()
+        {
+            var db = ViewModelBase.DBService;
+            db.ClearTable<HandbookArticle>();
+            db.SetItems(new List<HandbookArticle>
+            {
+                new HandbookArticle { Id = "2.1", Title = "Crane lifts", Content = "<p>Check the slings</p>" },
+                new HandbookArticle { Id = "2.2", Title = "Lifting operations" },
+            });
+            db.Connection.Update(new HandbookArticle { Id = "2.1", Title = "Crane lifts", Content = "<p>Check the hooks</p>" });
+
+            Assert.Equal("2.1", Assert.Single(db.FullTextSearch<HandbookArticleFTS, HandbookArticle>("hooks")).Id);
+
+            db.ClearTable<HandbookArticle>();
+
+            Assert.Empty(db.FullTextSearch<HandbookArticleFTS, HandbookArticle>("crane"));
         }
     }
 }

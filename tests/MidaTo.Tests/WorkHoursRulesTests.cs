@@ -4,17 +4,19 @@ namespace MidaTo.Tests
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Text;
+    using MidaTo.Shared;
     using MidaTo.Shared.EntityWriters;
     using MidaTo.Shared.Models;
     using MidaTo.Shared.Models.ExternalHours;
+    using MidaTo.Shared.Models.UserObject;
     using MidaTo.Shared.Models.WorkHours;
     using MidaTo.Shared.Models.WorkHours.HourBank;
     using Newtonsoft.Json.Linq;
     using Xunit;
 
     /// <summary>
-    /// The rules the salary summary, the hour bank and the external approval rest on: the summary's pie slices,
-    /// the sign of an hour bank transaction, and the approver the app sends to be verified.
+    /// The rules the salary summary, the hour bank, the external approval and the hours overview rest on: the summary's
+    /// pie slices, the sign of an hour bank transaction, the approver the app sends to be verified, and a week's hours.
     /// </summary>
     [Collection("Device")]
     public class WorkHoursRulesTests
@@ -67,6 +69,28 @@ namespace MidaTo.Tests
             Assert.Equal("c1", (string)sent["VerificationCodeId"]);
             Assert.Equal("Fjord AS", (string)sent["CompanyName"]);
             Assert.Null(sent["Id"]);
+        }
+
+        [Fact]
+        public void AWeekIsMeasuredAgainstTheSuggestedWeekEvenWhenItIsShorterThanForty()
+        {
+            // Monday to Friday 07:00 - 14:30, the weekend empty: 37.5 hours.
+            var suggestion = new WorkhourSuggestion();
+            suggestion.Days = Enumerable.Range(0, 7)
+                .Select(i => i < 5 ? new WorkhourDay { StartTime = TimeSpan.FromHours(7), EndTime = TimeSpan.FromHours(14.5) } : new WorkhourDay())
+                .ToList();
+            SuggestionCache.Instance.SetSuggestions(ref suggestion);
+            try
+            {
+                var week = new Week();
+                week.CalculateHours();
+
+                Assert.Equal(37.5, week.OveralTotal);
+            }
+            finally
+            {
+                SuggestionCache.Instance.Reset();
+            }
         }
     }
 }

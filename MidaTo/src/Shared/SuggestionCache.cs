@@ -219,9 +219,9 @@ namespace MidaTo.Shared
 
                 totalPerWeek = Math.Round(totalPerWeek, 1);
 
-                // Total can only grow: the caller's value is kept when it is larger than the
-                // computed week.
-                total = totalPerWeek > total ? totalPerWeek : total;
+                // The computed week replaces the caller's value, also when it is smaller; a week
+                // that sums to no hours (no day filled in) keeps the caller's value.
+                total = totalPerWeek > 0 ? totalPerWeek : total;
                 hop = true;
             }
             return hop;

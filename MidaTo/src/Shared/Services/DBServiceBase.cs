@@ -218,7 +218,7 @@ namespace MidaTo.Shared.Services
                                 // reads it.
                                 if (item.Count > 0)
                                 {
-                                    UpdateHandbookFTS(item[0]);
+                                    UpdateHandbookFTS(item[0], rowid);
                                 }
                             }
                             break;
@@ -564,7 +564,8 @@ namespace MidaTo.Shared.Services
         /// Merges all data from handbook in one array of strings - optimized for search.
         /// </summary>
         /// <param name="item"></param>
-        private void UpdateHandbookFTS(HandbookArticle item)
+        /// <param name="rowid">The article's rowid, which its index row takes as docid</param>
+        private void UpdateHandbookFTS(HandbookArticle item, long rowid)
         {
             try
             {
@@ -583,7 +584,12 @@ namespace MidaTo.Shared.Services
                             item.Content = Regex.Replace(item.Content, HTML_STRIP_REGEX, string.Empty).ToLowerInvariant();
                         }
 
-                        Connection.Insert(item as HandbookArticleFTS);
+                        // The index row takes the article's rowid as its docid, the row that the
+                        // triggers delete (docid=old.rowid) when the article is updated or deleted.
+                        var row = item as HandbookArticleFTS;
+                        Connection.Execute("INSERT INTO " + typeof(HandbookArticleFTS).Name +
+                                           "(docid, Id, ParentId, ArticleOrder, Title, Content, Level, Cipher) VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
+                                           rowid, row.Id, row.ParentId, row.ArticleOrder, row.Title, row.Content, row.Level, row.Cipher);
                     }
                 }
             }
