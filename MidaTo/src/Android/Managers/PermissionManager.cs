@@ -323,13 +323,13 @@ namespace MidaTo.Android.Managers
         /// <returns>is it allowed or not<see cref="bool"/></returns>
         public async Task<bool> RequestPermissionAsync(Context context, String permission, int permissionRequestId)
         {
-            // Always returns true as soon as the request is sent, whatever the user later answers;
-            // the real outcome only arrives in the activity's permission result callback.
-            var result=true;
+            // Completes with the user's answer, which the activity's permission result callback
+            // hands on through OnRequestPermissionsResult.
+            var result = new TaskCompletionSource<bool>();
             // The context must be an Activity; if it is not, the cast gives null and is passed on
             // as is.
-            ActivityCompat.RequestPermissions(context as Activity, new string[] { permission }, permissionRequestId);
-            return result;
+            RequestPermissions(context, new string[] { permission }, permissionRequestId, result.SetResult);
+            return await result.Task;
         }
 
 
