@@ -83,10 +83,10 @@ namespace MidaTo.Android
         private async Task TurnOnGeofencing()
         {
             // When location services are off, the system dialog is shown with request code 0, and
-            // the answer comes back through OnActivityResult.
+            // the answer comes back through OnActivityResult, which hands it to HandleGeofencing.
             if (!LocationManager.Instance.IsEnabled)
             {
-                await LocationManager.Instance.RequestLocationDialog(0, (a) => HandleGeofencing(a));
+                await LocationManager.Instance.RequestLocationDialog(0);
             } else
             {
                 HandleGeofencing(true);
