@@ -6,7 +6,11 @@ namespace MidaTo.Tests
     using System.Threading.Tasks;
     using MidaTo.Shared;
     using MidaTo.Shared.Internals;
+    using MidaTo.Shared.Models;
     using MidaTo.Shared.Models.Projects;
+    using MidaTo.Shared.Models.UserObject;
+    using MidaTo.Shared.Services;
+    using MidaTo.Shared.ViewModels;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Xunit;
@@ -92,6 +96,29 @@ namespace MidaTo.Tests
         }
 
         [Fact]
+        public async Task ADeviationsPhotoIsSentForEveryIdTheServerAnswers()
+        {
+            using var server = new TestServer((method, path) => path == "/Deviations"
+                ? (200, "{\"Id\":1000,\"Result\":[{\"Id\":71},{\"Id\":72}]}")
+                : (200, "[{\"Url\":\"img/1.jpg\"}]"));
+            Settings.Instance.MainUrl = server.Url;
+            ViewModelBase.MediaService = new Photos();
+            Settings.Instance.UserObject = new UserObject { User = new User { Id = Guid.NewGuid(), Role = 2 }, Company = new Company { Options = new Options { General = new General() } } };
+            var projects = ProjectsViewModel.Instance;
+            ViewModelBase.AppState = ApplicationState.Online;
+            projects.CreateDeviationReportAsync();
+            var report = projects.DeviationReport;
+            (report.Project, report.Topic, report.Description) = (new Project { Id = 11 }, "Cracked railing", "East side");
+            (report.Reason, report.Relation, report.Severity) = (new BaseINamed { Id = 2 }, new BaseINamed { Id = 3 }, new BaseINamed { Id = 3 });
+            report.Images.Add(new ImageMetaData { Url = "railing.jpg", Status = ImageStatus.Local });
+
+            Assert.Equal(HttpStatusCode.OK, (await projects.SaveDeviationReportAsync()).StatusCode);
+
+            var upload = Assert.Single(server.Requests, r => r.Path == "/Picture/v2");
+            Assert.Contains("\"Ids\":[71,72]", upload.Body);
+        }
+
+        [Fact]
         public async Task WithoutANetworkNothingIsSentAndTheResultIs504()
         {
             using var server = new TestServer((method, path) => (200, "{\"Id\":1000}"));
@@ -127,6 +154,18 @@ namespace MidaTo.Tests
             {
                 NetMon.Exit(true);
             }
+        }
+
+        /// <summary>
+        /// A photo's bytes, whatever its address.
+        /// </summary>
+        private sealed class Photos : MediaServiceBase
+        {
+            public override Task<byte[]> GetBytesAsync(string url, string[] text = null) => Task.FromResult(new byte[] { 0xFF, 0xD8 });
+
+            public override bool DeleteImageFile(string url) => true;
+
+            protected override byte[] UserAvatarIconOptimizer(byte[] bytes) => bytes;
         }
     }
 }

@@ -9,7 +9,8 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Orders (left menu, group Orders), as the foreman (role 2; the demo subcontractor gets no orders): an
     /// available order is accepted and becomes one of mine; hours, goods and workers are added to my order, which
-    /// is saved and completed; a new order is made, placed where the phone is.
+    /// is saved and completed (a save that fails with a photo attached shows its error, not an update); a new order
+    /// is made, placed where the phone is.
     /// </summary>
     [Collection("Device")]
     public sealed class OrdersTests : MenuJobTests
@@ -120,6 +121,26 @@ namespace MidaTo.Tests.Jobs
                 Assert.True(Order(503)["Completed"].GetValue<bool>());
                 Assert.False(Order(503)["Billable"].GetValue<bool>());
                 Assert.DoesNotContain("Service lamp posts at the depot", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void MyOrderWithAPhotoThatCannotBeSavedIsNotReportedUpdated()
+        {
+            using (var app = ForemanSignedIn())
+            {
+                OpenMyOrder(app);
+                TakePhoto(app, "photosSection/stackRowView");
+                app.Execute("network off");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#message \"" + AppOnDevice.Text("NoInternet") + "\"");
+                app.Execute("tap button1");
+
+                // Saved once the connection is back, with its photo.
+                app.Execute("network on");
+                app.Execute("tap saveButton");
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("OrderUpdated") + "\"");
+                Assert.Equal(503, Assert.Single(Server.Stored("/Picture"))["Ids"][0].GetValue<int>());
             }
         }
 

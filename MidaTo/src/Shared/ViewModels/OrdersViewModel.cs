@@ -1710,12 +1710,8 @@ namespace MidaTo.Shared.ViewModels
                         {
 
                             // Creating an order can return several orders, for example one per
-                            // recipient; the images are uploaded separately for each.
-                            for (int i = 0; i < length; i++)
-                            {
-                                int id = result.Items[i].Id;
-                                var results = await UploadImagesAsync(new int[] { id });
-                            }
+                            // recipient; the images are uploaded once, linked to each of them.
+                            var results = await UploadImagesAsync(result.Items.Select(x => x.Id).ToArray());
                         }
                         await this.ReloadOrders();
                         // After a successful create, the editor moves straight to a fresh new
@@ -1743,7 +1739,7 @@ namespace MidaTo.Shared.ViewModels
 
                 List<BaseResult> baseResults = new List<BaseResult>();
 
-                if (currentItem.Images.Count > 0)
+                if (result.StatusCode == HttpStatusCode.OK && currentItem.Images.Count > 0)
                 {
 
                     var loadResults = await UploadImagesAsync(new int[] { currentItem.Id });
@@ -2017,11 +2013,7 @@ namespace MidaTo.Shared.ViewModels
                 if (length > 0 && currentItem.Images.Count > 0)
                 {
 
-                    for (int i = 0; i < length; i++)
-                    {
-                        int id = result.Items[i].Id;
-                        var results = await UploadImagesAsync(new int[] { id });
-                    }
+                    var results = await UploadImagesAsync(result.Items.Select(x => x.Id).ToArray());
                 }
 
                 await this.GetMyOrdersAsync(true);

@@ -1936,16 +1936,11 @@ namespace MidaTo.Shared.ViewModels
 					var insertedIdsCount = result.Items.Count;
 					var message = StringService.DeviationReportSaved;
 
-					// The images are uploaded once for each id the server returned for the saved
-					// report.
+					// The images are uploaded once, linked to every id the server returned for the
+					// saved report.
 					if (insertedIdsCount > 0 && deviationReport.Images != null && deviationReport.Images.Count > 0)
 					{
-						var results = new List<BaseResult>();
-						for (int i = 0; i < insertedIdsCount; i++)
-						{
-							var insertedId = result.Items[i].Id;
-							results = await UploadImagesAsync(new int[] { insertedId }, deviationReport.Images, (int)PictureType.Deviation, null, deviationReport.Id);
-						}
+						var results = await UploadImagesAsync(result.Items.Select(x => x.Id).ToArray(), deviationReport.Images, (int)PictureType.Deviation, null, deviationReport.Id);
 
 						// Image failures do not fail the save. They only extend the message.
 						if (results.FirstOrDefault(x => x.StatusCode != HttpStatusCode.OK) != null)
