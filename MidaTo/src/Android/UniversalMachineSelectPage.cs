@@ -330,26 +330,35 @@ namespace MidaTo.Android
 
             this.UnassignEvents();
 
-            if (this.RefreshCallback != null)
+            try
             {
-                var collection = await this.RefreshCallback();
-
-                // A non-empty search term takes precedence, so the refreshed data is shown still
-                // filtered.
-                if (!string.IsNullOrEmpty(this.searchEditText.Text) && this.SearchTermCallback != null)
+                if (this.RefreshCallback != null)
                 {
-                    collection = this.SearchTermCallback.Invoke(this.searchEditText.Text);
+                    var collection = await this.RefreshCallback();
+
+                    // A non-empty search term takes precedence, so the refreshed data is shown
+                    // still filtered.
+                    if (!string.IsNullOrEmpty(this.searchEditText.Text) && this.SearchTermCallback != null)
+                    {
+                        collection = this.SearchTermCallback.Invoke(this.searchEditText.Text);
+                    }
+
+                    this.adapter.UpdateAll(collection);
                 }
-
-                this.adapter.UpdateAll(collection);
             }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                this.swipeRefreshLayout.Refreshing = false;
+                this.listView.Enabled = true;
 
-            this.swipeRefreshLayout.Refreshing = false;
-            this.listView.Enabled = true;
+                this.AssignEvents();
 
-            this.AssignEvents();
-
-            ((ISelectableViewAdapter)this.adapter).SelectionEnabled = true;
+                ((ISelectableViewAdapter)this.adapter).SelectionEnabled = true;
+            }
         }
 
         protected void Adapter_ItemClick(int position)
@@ -391,13 +400,22 @@ namespace MidaTo.Android
         {
             ProgressManager.Message(LocalizationManager.Translate("Loading"), false);
 
-            await ViewModelBase.Cache.SetMachineAsFavotiteAsync(id, isFavorite);
+            try
+            {
+                await ViewModelBase.Cache.SetMachineAsFavotiteAsync(id, isFavorite);
 
-            // Invoked with an empty list so the caller reloads and picks up the new favourite
-            // state.
-            this.MultiResultCallback?.Invoke(new List<int>());
-
-            ProgressManager.End();
+                // Invoked with an empty list so the caller reloads and picks up the new favourite
+                // state.
+                this.MultiResultCallback?.Invoke(new List<int>());
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                ProgressManager.End();
+            }
         }
 
         protected void CategorySection_RowClicked(object sender, EventArgs e)

@@ -74,6 +74,20 @@ namespace MidaTo.Android.Pages.Popups
         }
 
         /// <summary>
+        /// A dismissed popup is not shown again, so the map created in the constructor is paused
+        /// and destroyed here.
+        /// </summary>
+        protected override void OnStop()
+        {
+            base.OnStop();
+            if (_location != null)
+            {
+                mapView.OnPause();
+                mapView.OnDestroy();
+            }
+        }
+
+        /// <summary>
         /// Map setup comes first, then the location services check. Permission is handled after
         /// services are on.
         /// </summary>
