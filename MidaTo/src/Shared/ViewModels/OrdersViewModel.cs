@@ -824,13 +824,13 @@ namespace MidaTo.Shared.ViewModels
         {
             for (int i = 0; i < this.Recipients.Count; i++)
             {
-                // Removes null entries and steps back the index; if the last entry is null, the
-                // read below runs past the end of the list.
+                // Removes null entries and steps back the index, so the entry that moved into
+                // this place is read next.
                 if (this.Recipients[i] == null)
                 {
                     this.Recipients.RemoveAt(i);
                     i--;
-
+                    continue;
 
                 }
 
@@ -870,9 +870,9 @@ namespace MidaTo.Shared.ViewModels
 
 
                 string id = this.Recipients[i].AlternativeId;
-                // Every non-sentinel entry must be a UserPermission with a DepartmentId; otherwise
-                // this line throws.
-                int depId = (this.Recipients[i] as UserPermission).DepartmentId.Value;
+                // Every non-sentinel entry must be a UserPermission; a user with no department
+                // reads as null.
+                int? depId = (this.Recipients[i] as UserPermission).DepartmentId;
                 if (this.currentItem.Workers.FirstOrDefault(x => { return x.AlternativeId == id; }) != null)
                 {
                     this.Recipients[i].LogicAttributeIsSelected = true;
