@@ -215,6 +215,25 @@ namespace MidaTo.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void ANewCustomerThatCannotBeSentShowsTheErrorOnItsPage()
+        {
+            using (var app = ForemanSignedIn())
+            {
+                OpenMenuItem(app, "Orders", "New order");
+                app.Execute("tap mobilePageOrder_customer_tv/stack_row_view");
+                app.Execute("tap PlusButton");
+                app.Execute("type nameSection/midatoedittext_value Ferry Company");
+                app.Execute("tap FindNumberButton");
+                app.Execute("network off");
+                app.Execute("tap SaveButton");
+
+                // The refused save is told on the customer's page, which stays open.
+                WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("NoInternet") + "\"");
+                Assert.Contains("#nameSection", app.Screen());
+            }
+        }
+
         private static void OpenMyOrder(AppOnDevice app)
         {
             // The Orders group stays unfolded once it has been opened.

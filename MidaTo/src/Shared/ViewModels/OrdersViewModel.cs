@@ -1361,14 +1361,15 @@ namespace MidaTo.Shared.ViewModels
                 result.Title = StringService.Error;
                 result.Error = validationResult.Error;
                 result.Result = validationResult.Code;
+                Loading = false;
                 return result;
             }
 
             result = await dManager.SaveCustomerAsync(currentCustomer);
 
-            // Reads result.Customer before checking the status, so a failed save must still return
-            // a Customer object.
-            id = result.Customer.Id;
+            // Reads result.Customer before checking the status; a failed save returns no Customer
+            // and keeps the id at -1.
+            id = result.Customer?.Id ?? id;
             if (result.StatusCode == HttpStatusCode.OK)
             {
                 var customerResult = await cache.GetCustomersAsync();
@@ -1385,6 +1386,7 @@ namespace MidaTo.Shared.ViewModels
                 }
             }
 
+            Loading = false;
             return result;
         }
 
@@ -1446,7 +1448,6 @@ namespace MidaTo.Shared.ViewModels
                 Loading = true;
                 result = await cache.GetDepartmentsAsync();
 
-                // Loading is never set back to false in this method.
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
                     // -- Flush the old state
@@ -1454,6 +1455,7 @@ namespace MidaTo.Shared.ViewModels
 
                     OnPropertyChanged(nameof(Departments));
                 }
+                Loading = false;
             }
             return result;
         }
