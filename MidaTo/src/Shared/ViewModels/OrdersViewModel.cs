@@ -824,13 +824,13 @@ namespace MidaTo.Shared.ViewModels
         {
             for (int i = 0; i < this.Recipients.Count; i++)
             {
-                // Removes null entries and steps back the index; if the last entry is null, the
-                // read below runs past the end of the list.
+                // Removes null entries and steps back the index, so the entry that moved into
+                // this place is read next.
                 if (this.Recipients[i] == null)
                 {
                     this.Recipients.RemoveAt(i);
                     i--;
-
+                    continue;
 
                 }
 
@@ -870,9 +870,9 @@ namespace MidaTo.Shared.ViewModels
 
 
                 string id = this.Recipients[i].AlternativeId;
-                // Every non-sentinel entry must be a UserPermission with a DepartmentId; otherwise
-                // this line throws.
-                int depId = (this.Recipients[i] as UserPermission).DepartmentId.Value;
+                // Every non-sentinel entry must be a UserPermission; a user with no department
+                // reads as null.
+                int? depId = (this.Recipients[i] as UserPermission).DepartmentId;
                 if (this.currentItem.Workers.FirstOrDefault(x => { return x.AlternativeId == id; }) != null)
                 {
                     this.Recipients[i].LogicAttributeIsSelected = true;
@@ -1361,14 +1361,15 @@ namespace MidaTo.Shared.ViewModels
                 result.Title = StringService.Error;
                 result.Error = validationResult.Error;
                 result.Result = validationResult.Code;
+                Loading = false;
                 return result;
             }
 
             result = await dManager.SaveCustomerAsync(currentCustomer);
 
-            // Reads result.Customer before checking the status, so a failed save must still return
-            // a Customer object.
-            id = result.Customer.Id;
+            // Reads result.Customer before checking the status; a failed save returns no Customer
+            // and keeps the id at -1.
+            id = result.Customer?.Id ?? id;
             if (result.StatusCode == HttpStatusCode.OK)
             {
                 var customerResult = await cache.GetCustomersAsync();
@@ -1385,6 +1386,7 @@ namespace MidaTo.Shared.ViewModels
                 }
             }
 
+            Loading = false;
             return result;
         }
 
@@ -1446,7 +1448,6 @@ namespace MidaTo.Shared.ViewModels
                 Loading = true;
                 result = await cache.GetDepartmentsAsync();
 
-                // Loading is never set back to false in this method.
                 if (result.StatusCode == HttpStatusCode.OK)
                 {
                     // -- Flush the old state
@@ -1454,6 +1455,7 @@ namespace MidaTo.Shared.ViewModels
 
                     OnPropertyChanged(nameof(Departments));
                 }
+                Loading = false;
             }
             return result;
         }
