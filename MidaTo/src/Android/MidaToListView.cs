@@ -33,9 +33,11 @@ namespace MidaTo.Android
             set
             {
                 isLoadMore = value;
-                // Throws when the footer was never created, which happens for server-arranged
-                // lists and lists built in code.
-                loadMoreFooter.Visibility = isLoadMore ? ViewStates.Visible : ViewStates.Gone;
+                // Server-arranged lists and lists built in code have no footer to show.
+                if (loadMoreFooter != null)
+                {
+                    loadMoreFooter.Visibility = isLoadMore ? ViewStates.Visible : ViewStates.Gone;
+                }
             }
         }
 
