@@ -101,12 +101,11 @@ namespace MidaTo.Shared.Models.Forms.Controls
         }
 
         /// <summary>
-        /// Unlike the other controls, the clone leaves images unset, so it has whatever images list
-        /// the base constructor gives.
+        /// Like the other controls, the clone gets its own copies of the images.
         /// </summary>
         public SDMachine Clone()
         {
-            return new SDMachine()
+            var clone = new SDMachine()
             {
                 definitionId = this.definitionId,
                 dataId = this.dataId,
@@ -119,6 +118,25 @@ namespace MidaTo.Shared.Models.Forms.Controls
                 LabelHours = this.LabelHours,
                 LabelKm = this.LabelKm
             };
+
+            if (this.images != null && this.images.Count > 0)
+            {
+                for (int i = 0; i < this.images.Count; i++)
+                {
+                    var img = this.images[i];
+                    var cimg = new ImageMetaData
+                    {
+                        Url = img.Url,
+                        Status = img.Status,
+                        Latitude = img.Latitude,
+                        Longitude = img.Longitude,
+                        Altitude = img.Altitude,
+                        Accuracy = img.Accuracy
+                    };
+                    clone.images.Add(cimg);
+                }
+            }
+            return clone;
         }
 
     }
