@@ -18,6 +18,7 @@ namespace MidaTo.Shared.Models.Goods
         public event OnEditStateChanged EditStateChanged;
         protected bool unsaved;
         protected bool changed;
+        protected bool modified;
 
         protected bool active;
         protected bool isProduction;
@@ -368,7 +369,7 @@ namespace MidaTo.Shared.Models.Goods
             get
             {
                 Check();
-                return unsaved || changed;
+                return unsaved || modified;
             }
             set
             {
@@ -376,7 +377,7 @@ namespace MidaTo.Shared.Models.Goods
                 // against the current id and amount.
                 unsaved = value;
                 if (unsaved)
-                    changed = false;
+                    modified = false;
                 else
                     Backup();             
             }
@@ -386,8 +387,8 @@ namespace MidaTo.Shared.Models.Goods
         private void Check()
         {
             // Only id and amount are compared here. Edits to name, price and other fields do not
-            // make Unsaved true.
-            changed = !id.Equals(origId) || !amount.Equals(origAmount);
+            // make Unsaved true. The result is kept apart from the changed flag that Track sets.
+            modified = !id.Equals(origId) || !amount.Equals(origAmount);
         }
 
         [JsonIgnore]
