@@ -42,6 +42,10 @@ namespace MidaTo.Shared.Services
         /// </summary>
         private static object locker = new object();
         /// <summary>
+        /// Rowids of handbook articles inserted or updated since the index was last brought up to date.
+        /// </summary>
+        private readonly HashSet<long> handbookRowsToIndex = new HashSet<long>();
+        /// <summary>
         /// Matches one opening, closing or self-closing HTML tag with its attributes. Used to strip
         /// markup before handbook content goes into the search index.
         /// </summary>
@@ -105,8 +109,8 @@ namespace MidaTo.Shared.Services
 
             TrackVirtualTable<HandbookArticleFTS, HandbookArticle>();
 
-            // Registers UpdateHook for every row change on this connection. The hook mirrors
-            // HandbookArticle inserts and updates into the FTS table, so it has to be in place
+            // Registers UpdateHook for every row change on this connection. The hook notes
+            // HandbookArticle inserts and updates for the FTS table, so it has to be in place
             // before any handbook rows are written.
             raw.sqlite3_update_hook(Connection.Handle, UpdateHook, null);
         }
@@ -207,19 +211,10 @@ namespace MidaTo.Shared.Services
                         {
                             if (table != null && table == "HandbookArticle")
                             {
-                                string tableName = typeof(HandbookArticle).Name;
-                                // The changed row is read back as HandbookArticleFTS so it can
-                                // be handed straight to UpdateHandbookFTS, which only acts on
-                                // that subtype.
-                                string query = $"SELECT * FROM {tableName} WHERE rowid = '{rowid}'";
-                                var item = Connection.CreateCommand(query).ExecuteQuery<HandbookArticleFTS>();
-
-                                // Nothing is mirrored if the row is already gone when the hook
-                                // reads it.
-                                if (item.Count > 0)
-                                {
-                                    UpdateHandbookFTS(item[0], rowid);
-                                }
+                                // SQLite forbids using the connection while the statement that
+                                // fired the hook runs, so the row is only noted here and is
+                                // mirrored by FullTextSearch before it reads the index.
+                                handbookRowsToIndex.Add(rowid);
                             }
                             break;
                         }
@@ -634,6 +629,19 @@ namespace MidaTo.Shared.Services
             {
                 lock (locker)
                 {
+                    // The changed rows are read back as HandbookArticleFTS so they can be handed
+                    // straight to UpdateHandbookFTS, which only acts on that subtype. Nothing is
+                    // mirrored for a row that is already gone.
+                    foreach (long rowid in handbookRowsToIndex)
+                    {
+                        var item = Connection.Query<HandbookArticleFTS>("SELECT * FROM " + typeof(HandbookArticle).Name + " WHERE rowid = ?", rowid);
+                        if (item.Count > 0)
+                        {
+                            UpdateHandbookFTS(item[0], rowid);
+                        }
+                    }
+                    handbookRowsToIndex.Clear();
+
                     const string SELECT_COLUMN = "*";
                     string CONTENT = isContentSelected ? SELECT_COLUMN : "Id, ParentId, Cipher, ArticleOrder, Level, Title";
 
@@ -1987,8 +1995,8 @@ namespace MidaTo.Shared.Services
             try
             {
                 // An Id of 0 or less means a new row is inserted, otherwise the row with that Id
-                // is replaced or created. Exceptions are swallowed, so the caller gets back
-                // whatever Id the item holds when the call returns.
+                // is replaced or created. A failed save returns 0, the id callers take for a row
+                // that was not stored.
                 if (item.Id <= 0)
                 {
                     Connection.Insert(item, typeof(RegistrationItemDTOBase));
@@ -2000,6 +2008,7 @@ namespace MidaTo.Shared.Services
             }
             catch (Exception)
             {
+                return 0;
             }
 
             return item.Id;
