@@ -38,7 +38,7 @@ namespace MidaTo.Shared.Models.WorkHours
 		Machine4,
 		Machine5,
 		/// <summary>
-		/// The run continues from 21, so DoubleAllwance takes 28, just below PerDiem at 29.
+		/// The run continues from 21, so DoubleAllwance takes 29, the code PerDiem is pinned to.
 		/// </summary>
 		TimeOverlapOnSingleDay,
 		HourBank,
