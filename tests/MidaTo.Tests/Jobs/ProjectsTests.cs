@@ -7,7 +7,7 @@ namespace MidaTo.Tests.Jobs
     /// <summary>
     /// Projects (left menu, group Projects): the project overview (806) lists what the server holds and opens
     /// a project's details; a new project (807) is saved to the server. Then the rule the save rests on: a
-    /// project needs a name and a number.
+    /// project needs a name and a number. A new customer saved without a connection stays on its page.
     /// </summary>
     [Collection("Device")]
     public sealed class ProjectsTests : MenuJobTests
@@ -82,6 +82,24 @@ namespace MidaTo.Tests.Jobs
                 Assert.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("Projecterror3") + "\"", app.Screen());
 
                 Assert.Null(Server.Stored("/Projects"));
+            }
+        }
+
+        [Fact]
+        public void ANewCustomerSavedWithoutAConnectionSaysSoAndStaysOnItsPage()
+        {
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            {
+                OpenMenuItem(app, "Projects", "New project");
+                app.Execute("tap CustomerSection/stack_row_view");
+                app.Execute("tap PlusButton");
+                app.Execute("type nameSection/midatoedittext_value Fjord Builders");
+                app.Execute("tap customerNumberSection/FindNumberButton");
+
+                app.Execute("network off");
+                app.Execute("tap SaveButton");
+                WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("NoInternet") + "\""));
+                Assert.Contains("#midatoedittext_value \"Fjord Builders\"", app.Screen());
             }
         }
     }

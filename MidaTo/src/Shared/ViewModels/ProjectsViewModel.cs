@@ -2432,14 +2432,15 @@ namespace MidaTo.Shared.ViewModels
 				result.Error = validation.Error;
 				result.Result = validation.Code;
 
+				Loading = false;
 				return result;
 			}
 
 			result = await dManager.SaveCustomerAsync(currentCustomer);
-			// Result.Customer is read before the status is checked.
-			id = result.Customer.Id;
 			if (result.StatusCode == HttpStatusCode.OK)
 			{
+				// Result.Customer is set only on success.
+				id = result.Customer.Id;
 				var resp = await ViewModelBase.cache.GetCustomersAsync(false);
 				if (resp.StatusCode == HttpStatusCode.OK)
 				{
@@ -2451,6 +2452,7 @@ namespace MidaTo.Shared.ViewModels
 				}
 			}
 
+			Loading = false;
 			return result;
 		}
 
