@@ -2141,8 +2141,11 @@ namespace MidaTo.Shared.ViewModels
 						await GetSubprojectsAsync(true, projectId);
 						SubProjectCount = SubProjects.Count;
 					}
-
-					result.StatusCode = HttpStatusCode.NotAcceptable;
+					else
+					{
+						result.StatusCode = HttpStatusCode.NotAcceptable;
+						return result;
+					}
 				}
 			}
 			else
