@@ -2406,12 +2406,8 @@ namespace MidaTo.Shared.ViewModels
 			CustomerResult result = new CustomerResult();
 			result.StatusCode = HttpStatusCode.OK;
 
-			// Only a new customer (Id 0) replaces currentCustomer. For an existing one, a new
-			// backup is taken of the current customer.
-			if (item.Id == 0)
-			{
-				currentCustomer = item;
-			}
+			// The given customer becomes currentCustomer, and a new backup is taken of it.
+			currentCustomer = item;
 
 			CustomerEx backup = (CustomerEx)currentCustomer.Clone();
 			currentCustomer.SetBackup(ref backup);
