@@ -2141,8 +2141,11 @@ namespace MidaTo.Shared.ViewModels
 						await GetSubprojectsAsync(true, projectId);
 						SubProjectCount = SubProjects.Count;
 					}
-
-					result.StatusCode = HttpStatusCode.NotAcceptable;
+					else
+					{
+						result.StatusCode = HttpStatusCode.NotAcceptable;
+						return result;
+					}
 				}
 			}
 			else
@@ -2403,12 +2406,8 @@ namespace MidaTo.Shared.ViewModels
 			CustomerResult result = new CustomerResult();
 			result.StatusCode = HttpStatusCode.OK;
 
-			// Only a new customer (Id 0) replaces currentCustomer. For an existing one, a new
-			// backup is taken of the current customer.
-			if (item.Id == 0)
-			{
-				currentCustomer = item;
-			}
+			// The given customer becomes currentCustomer, and a new backup is taken of it.
+			currentCustomer = item;
 
 			CustomerEx backup = (CustomerEx)currentCustomer.Clone();
 			currentCustomer.SetBackup(ref backup);
@@ -2432,14 +2431,15 @@ namespace MidaTo.Shared.ViewModels
 				result.Error = validation.Error;
 				result.Result = validation.Code;
 
+				Loading = false;
 				return result;
 			}
 
 			result = await dManager.SaveCustomerAsync(currentCustomer);
-			// Result.Customer is read before the status is checked.
-			id = result.Customer.Id;
 			if (result.StatusCode == HttpStatusCode.OK)
 			{
+				// Result.Customer is set only on success.
+				id = result.Customer.Id;
 				var resp = await ViewModelBase.cache.GetCustomersAsync(false);
 				if (resp.StatusCode == HttpStatusCode.OK)
 				{
@@ -2451,6 +2451,7 @@ namespace MidaTo.Shared.ViewModels
 				}
 			}
 
+			Loading = false;
 			return result;
 		}
 
