@@ -70,14 +70,14 @@ namespace MidaTo.Shared.Internals.GraphQL {
             if (parsedResponse?.Errors == null) {
                 return new ServerResponse { StatusCode = HttpStatusCode.BadRequest };
             }
-            // On UNAUTHENTICATED the token is renewed, but the original failing response is
-            // returned unchanged, so the caller must retry itself. Login is excluded so a failing
-            // login cannot trigger another login.
+            // On UNAUTHENTICATED the token is renewed and the call answers Unauthorized, so the
+            // caller must retry itself. Login is excluded so a failing login cannot trigger
+            // another login.
             if (parsedResponse.Errors.Any(error => error.Extensions.Code == GQLErrorExtensionCode.UNAUTHENTICATED) && _operationName != "Login") {
                 await RenewTokenAsync();
-                return response;
+                return new ServerResponse { StatusCode = HttpStatusCode.Unauthorized };
             }
-            if (parsedResponse.Errors.Any(error => error.Extensions.Code == GQLErrorExtensionCode.BAD_USER_INPUT && error.Extensions.Error.Equals("PermissionDenied"))) {
+            if (parsedResponse.Errors.Any(error => error.Extensions.Code == GQLErrorExtensionCode.BAD_USER_INPUT && error.Extensions.Error == "PermissionDenied")) {
                 return new ServerResponse { StatusCode = HttpStatusCode.Forbidden };
             }
             Console.WriteLine("GraphQL error: " + parsedResponse.ErrorsToString());
