@@ -107,6 +107,37 @@ namespace MidaTo.Tests
             Assert.Equal(HttpStatusCode.Unauthorized, (await online.GetGQLProject(7)).StatusCode);
         }
 
+        [Theory]
+        [InlineData("UNAUTHENTICATED", HttpStatusCode.Unauthorized)]
+        [InlineData("BAD_USER_INPUT", HttpStatusCode.BadRequest)]
+        public async Task ABffErrorAnsweredWith200IsNotASuccess(string code, HttpStatusCode expected)
+        {
+            using var server = new TestServer((method, path) => (200, "{\"data\":null,\"errors\":[{\"message\":\"Refused\",\"extensions\":{\"code\":\"" + code + "\"}}]}"));
+            Settings.Instance.BffUrl = server.Url + "/graphql";
+            Settings.Instance.BffToken = "expired";
+
+            Assert.Equal(expected, (await online.GetGQLProject(7)).StatusCode);
+        }
+
+        [Fact]
+        public async Task PointsOfAMovingPhoneAtTheUpdateIntervalAreAllSent()
+        {
+            using var server = new TestServer((method, path) => (200, string.Empty));
+            Settings.Instance.MainUrl = server.Url;
+            Geopositioning.GeofenceMonitoringTests.EnsureUiThread();
+            ViewModelBase.LocationManager = MidaTo.Android.LocationManager.Instance;
+            ViewModelBase.DBService.ClearLocationPoints();
+            var interval = Settings.Instance.GPSUpdateInterval;
+            int batch = (int)(TimeSpan.FromMinutes(2).TotalSeconds / interval.TotalSeconds);
+
+            for (int i = 0; i < batch; i++)
+            {
+                await online.PostLocation(new List<LocationPoint> { new LocationPoint { Lat = 59.91 + i * 0.001, Lon = 10.72, PositionDate = new DateTime(2025, 3, 5, 8, 0, 0).Add(interval * i) } });
+            }
+
+            Assert.Equal(batch, JArray.Parse(Assert.Single(server.Requests, r => r.Path == "/Gps").Body).Count);
+        }
+
         [Fact]
         public async Task AnEmptyAnswerToAGpsBatchTakesTheDefaultIntervalAndTheNextBatchIsSent()
         {

@@ -110,7 +110,7 @@ namespace MidaTo.Tests.Geopositioning
         /// The location service connects to Play services through the UI thread's looper, which
         /// the phone always has: a thread that runs the main looper, made once.
         /// </summary>
-        private static void EnsureUiThread()
+        internal static void EnsureUiThread()
         {
             if (Looper.MainLooper != null)
             {

@@ -71,6 +71,22 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ACatalogueSearchWithAnAmpersandFindsWhatHoldsIt()
+        {
+            using (var app = SignedIn())
+            {
+                OpenMenuItem(app, "Goods", "Register consumption");
+                app.Execute("tap consumption_registration_commodity_section/stack_row_view");
+                app.Execute("tap category/stack_row_view");
+                app.Execute("tap listView " + Row(app, "listView", "FenvarixVvs"));
+                app.Execute("tap goods/stack_row_view");
+                app.Execute("type searchEditText valve & fitting");
+                WaitFor(app, s => s.Contains("\"Valve & fitting kit (pcs)\""));
+                Assert.DoesNotContain("\"Ball valve 3/4 (pcs)\"", app.Screen());
+            }
+        }
+
+        [Fact]
         public void AnUnknownBarcodeShowsTheMessageAndPicksNothing()
         {
             using (var app = SignedIn())

@@ -243,7 +243,7 @@ namespace MidaTo.Shared.Internals
 
             // Results are paged through offset and limit. On a non-OK status Productions stays
             // unset and no error text is filled in.
-            var serverResponse = await RequestSender.SendGetRequest($"/FenvarixVvs?searchQuery={searchTerm}&offset={offset}&limit={count}");
+            var serverResponse = await RequestSender.SendGetRequest($"/FenvarixVvs?searchQuery={Uri.EscapeDataString(Convert.ToString(searchTerm))}&offset={offset}&limit={count}");
 
             if (serverResponse.StatusCode == HttpStatusCode.OK)
             {
@@ -407,9 +407,9 @@ namespace MidaTo.Shared.Internals
             var distance = ViewModelBase.LocationManager.DistanceBetweenPoint(currPoint, lastPoint);
             var spannedTime = (currPoint.PositionDate - lastPoint.PositionDate).TotalSeconds;
 
-            // With a 15 second interval, any point taken less than 30 seconds after the last one
+            // With a 15 second interval, any point taken less than 7.5 seconds after the last one
             // is discarded, whatever the distance.
-            return (distance < 5 && spannedTime < Settings.Instance.GPSUpdateInterval.TotalSeconds) || (spannedTime < Settings.Instance.GPSUpdateInterval.TotalSeconds * 2);
+            return (distance < 5 && spannedTime < Settings.Instance.GPSUpdateInterval.TotalSeconds) || (spannedTime < Settings.Instance.GPSUpdateInterval.TotalSeconds / 2);
         }
 
         public async Task<MachinePartErrorTypesResult> GetMachinePartErrorTypesAsync()
@@ -521,7 +521,7 @@ namespace MidaTo.Shared.Internals
                 }
 
                 // The repairedBy value is URL-escaped because it comes from a free-text name. For
-                // entries built by GetRepairedByListAsync, it is the name's hash string.
+                // entries built by GetRepairedByListAsync, it is the name itself.
                 if (!String.IsNullOrWhiteSpace(repairedBy))
                 {
                     filters += $"&repairedBy={Uri.EscapeDataString(repairedBy)}";
@@ -669,7 +669,7 @@ namespace MidaTo.Shared.Internals
             if (serverResponse.StatusCode == HttpStatusCode.OK)
             {
                 // This endpoint returns plain names. Each name is wrapped in a UserPermission
-                // whose AlternativeId is the name's hash code, so it fits the same selector as the
+                // whose AlternativeId is the name itself, so it fits the same selector as the
                 // submitter list.
                 var permissions = GetResponceValue<List<string>>(serverResponse);
                 var nPermissions = new List<UserPermission>();
@@ -678,7 +678,7 @@ namespace MidaTo.Shared.Internals
                     string x = permissions[i];
                     nPermissions.Add(new UserPermission
                     {
-                        AlternativeId = x.GetHashCode().ToString(),
+                        AlternativeId = x,
                         Name = x
                     });
                 }
