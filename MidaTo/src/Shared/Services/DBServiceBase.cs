@@ -213,7 +213,7 @@ namespace MidaTo.Shared.Services
                             {
                                 // SQLite forbids using the connection while the statement that
                                 // fired the hook runs, so the row is only noted here and is
-                                // mirrored by FullTextSearch before it reads the index.
+                                // mirrored by IndexNotedHandbookRows after the write.
                                 handbookRowsToIndex.Add(rowid);
                             }
                             break;
@@ -239,6 +239,7 @@ namespace MidaTo.Shared.Services
                 lock (locker)
                 {
                     Connection.InsertAll(items, true);
+                    IndexNotedHandbookRows();
                 }
             }
             catch (SQLiteException e)
@@ -556,6 +557,25 @@ namespace MidaTo.Shared.Services
 
 
         /// <summary>
+        /// Mirrors the handbook articles noted by UpdateHook into the FTS table, once the statement
+        /// that wrote them has ended. The rows are read back as HandbookArticleFTS so they can be
+        /// handed straight to UpdateHandbookFTS, which only acts on that subtype. Nothing is
+        /// mirrored for a row that is already gone. Called under the locker.
+        /// </summary>
+        private void IndexNotedHandbookRows()
+        {
+            foreach (long rowid in handbookRowsToIndex)
+            {
+                var item = Connection.Query<HandbookArticleFTS>("SELECT * FROM " + typeof(HandbookArticle).Name + " WHERE rowid = ?", rowid);
+                if (item.Count > 0)
+                {
+                    UpdateHandbookFTS(item[0], rowid);
+                }
+            }
+            handbookRowsToIndex.Clear();
+        }
+
+        /// <summary>
         /// Merges all data from handbook in one array of strings - optimized for search.
         /// </summary>
         /// <param name="item"></param>
@@ -629,18 +649,7 @@ namespace MidaTo.Shared.Services
             {
                 lock (locker)
                 {
-                    // The changed rows are read back as HandbookArticleFTS so they can be handed
-                    // straight to UpdateHandbookFTS, which only acts on that subtype. Nothing is
-                    // mirrored for a row that is already gone.
-                    foreach (long rowid in handbookRowsToIndex)
-                    {
-                        var item = Connection.Query<HandbookArticleFTS>("SELECT * FROM " + typeof(HandbookArticle).Name + " WHERE rowid = ?", rowid);
-                        if (item.Count > 0)
-                        {
-                            UpdateHandbookFTS(item[0], rowid);
-                        }
-                    }
-                    handbookRowsToIndex.Clear();
+                    IndexNotedHandbookRows();
 
                     const string SELECT_COLUMN = "*";
                     string CONTENT = isContentSelected ? SELECT_COLUMN : "Id, ParentId, Cipher, ArticleOrder, Level, Title";

@@ -1324,12 +1324,8 @@ namespace MidaTo.Shared.ViewModels
 
             var result = new CustomerResult { StatusCode = HttpStatusCode.OK };
 
-            // Only a new customer (Id 0) replaces the current one; for an existing item the
-            // current customer is kept and only its backup is refreshed.
-            if (item.Id == 0)
-            {
-                currentCustomer = item;
-            }
+            // The given customer replaces the current one, and a new backup is taken of it.
+            currentCustomer = item;
 
 
             var backup = (CustomerEx)currentCustomer.Clone();
