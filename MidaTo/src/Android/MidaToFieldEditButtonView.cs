@@ -286,7 +286,7 @@ namespace MidaTo.Android
         }
 
         public void Alarm(bool show = true) {
-            stackRowView.Alarm();
+            stackRowView.Alarm(show);
         }
     }
 }

@@ -56,7 +56,7 @@ namespace MidaTo.Android
         }
 
         public void Alarm (bool show = true) {
-            stackRowView.Alarm();
+            stackRowView.Alarm(show);
         }
 
         private void ParseAttributes(IAttributeSet attrs)

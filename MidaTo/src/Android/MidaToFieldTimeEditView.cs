@@ -248,7 +248,7 @@ namespace MidaTo.Android
 
         public void Alarm(bool show = true)
         {
-            this.stackRowView.Alarm();
+            this.stackRowView.Alarm(show);
         }
     }
 }
