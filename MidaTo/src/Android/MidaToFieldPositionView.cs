@@ -252,11 +252,12 @@ namespace MidaTo.Android
         }
 
         /// <summary>
-        /// Each call adds a new marker without removing earlier ones, then centres the camera at
-        /// zoom 13.
+        /// Each call clears the earlier marker and adds one at the stored position, then centres the
+        /// camera at zoom 13.
         /// </summary>
         public void SetLocation(GoogleMap googleMap)
         {
+            googleMap.Clear();
             var latLng = new LatLng(this.Latitude, this.Longitude);
             ///Determine the options of the marker that identifies your location on the map
             var markerOptions = new MarkerOptions().SetPosition(latLng);
