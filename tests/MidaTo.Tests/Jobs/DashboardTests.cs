@@ -201,5 +201,24 @@ namespace MidaTo.Tests.Jobs
                 Assert.Null(Server.Stored("/Buttons"));
             }
         }
+
+        [Fact]
+        public void AWorkRouteShortcutWithoutAPositionEndsItsLoading()
+        {
+            using (var app = SignedIn(user: "worker", password: "worker123"))
+            {
+                // Location left off: the loading ends when the dialog is declined.
+                app.Execute("location off");
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Bridge inspection round"));
+                app.Execute("tap button2");
+                WaitFor(app, s => !s.Contains("#txtMessage"));
+
+                // Location on, but the phone has no position: the loading ends and the user is told.
+                app.Execute("location on");
+                app.Execute("tap shortcutDashboard " + Row(app, "shortcutDashboard", "Bridge inspection round"));
+                WaitFor(app, "#message \"" + AppOnDevice.Text("UnknownLocation") + "\"");
+                WaitFor(app, s => !s.Contains("#txtMessage"));
+            }
+        }
     }
 }

@@ -62,13 +62,17 @@ namespace MidaTo.Android.Pages.Helpers
                 // Check if the GPS location is enabled
                 if (!LocationManager.Instance.IsEnabled)
                 {
-                    // Runs after the location dialog closes. When services stay off, nothing else
-                    // happens.
+                    // Runs after the location dialog closes. When services stay off, the progress
+                    // indicator ends and nothing else happens.
                     Action<bool> turnOnGpsHandler = async (bool turnedOn) =>
                     {
                         if (turnedOn)
                         {
                             await ShowWaitForSecuredPopup(route, context);
+                        }
+                        else
+                        {
+                            ProgressManager.End();
                         }
                     };
 
@@ -110,7 +114,8 @@ namespace MidaTo.Android.Pages.Helpers
 
         /// <summary>
         /// Shows a waiting popup until a position fix comes back. The route loads only when a point
-        /// is returned, and the popup is dismissed either way.
+        /// is returned; without one the progress indicator ends and the location is reported
+        /// unknown. The popup is dismissed either way.
         /// </summary>
         private static async Task ShowWaitForSecuredPopup(Workroute route, Context context)
         {
@@ -120,6 +125,15 @@ namespace MidaTo.Android.Pages.Helpers
             if (point != null)
             {
                 await ContinueLoadWorkroute(route);
+            }
+            else
+            {
+                ProgressManager.End();
+                AlertManager.Show(
+                    LocalizationManager.Translate("Error"),
+                    LocalizationManager.Translate("UnknownLocation"),
+                    LocalizationManager.Translate("Ok")
+                );
             }
 
             gpsSecuredPopup.Dismiss();
