@@ -216,6 +216,28 @@ namespace MidaTo.Tests.Jobs
         }
 
         [Fact]
+        public void ADepartmentThatNoRecipientBelongsToOffersNoRecipients()
+        {
+            using (var app = ForemanSignedIn())
+            {
+                OpenMenuItem(app, "Orders", "New order");
+                app.Execute("tap mobilePageOrder_OrderRecipientsDepartments_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Field service"));
+                app.Execute("tap okPanel");
+
+                // Field service swapped for the entry without a department: its workers are no longer offered.
+                app.Execute("tap mobilePageOrder_OrderRecipientsDepartments_tv/stack_row_view");
+                app.Execute("tap listView " + app.RowOf("listView", "Field service"));
+                app.Execute("tap listView " + app.RowOf("listView", AppOnDevice.Text("WithoutDepartment")));
+                app.Execute("tap okPanel");
+                app.Execute("tap mobilePageOrder_recipient_tv/stack_row_view");
+                Assert.Contains("#universalMultiSelectListView", app.Screen());
+                Assert.DoesNotContain("\"Frida Foreman\"", app.Screen());
+                Assert.DoesNotContain("\"Per Planner\"", app.Screen());
+            }
+        }
+
+        [Fact]
         public void ANewCustomerThatCannotBeSentShowsTheErrorOnItsPage()
         {
             using (var app = ForemanSignedIn())

@@ -786,12 +786,12 @@ namespace MidaTo.Shared.ViewModels
 
             int modifedEntriesCount = filteredDepartments.Count();
 
-            // If no permission matches the filter, filteredRecipients keeps its old contents
-            // instead of becoming empty.
+            // If no permission matches the filter, filteredRecipients becomes empty, so no
+            // recipient of an earlier filter stays.
+            this.filteredRecipients.Clear();
             if (modifedEntriesCount > 0)
             {
 
-                this.filteredRecipients.Clear();
                 for (int i = 0; i < modifedEntriesCount; i++)
                 {
                     this.filteredRecipients.Add(filteredDepartments.ElementAt(i));
@@ -2121,8 +2121,8 @@ namespace MidaTo.Shared.ViewModels
             if (index >= 0 && index < currentItem.Images.Count)
             {
                 var image = currentItem.Images[index];
-                // Only images that failed or were never uploaded can be removed; Local and Web
-                // images stay.
+                // Only images that failed (Fail) or were never uploaded (Local) can be removed;
+                // uploaded (Web) images stay.
                 if (image.Status == ImageStatus.Fail || image.Status == ImageStatus.Local)
                 {
                     currentItem.Images.RemoveAt(index);
