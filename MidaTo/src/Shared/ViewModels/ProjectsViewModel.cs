@@ -382,6 +382,7 @@ namespace MidaTo.Shared.ViewModels
 							var p = Projects.FirstOrDefault(x => x.Id == currentItem.Id) as Project;
 							if (p != null)
 							{
+								currentItem.Subprojects.Clear();
 								for (int i = 0, count = p.Count; i < count; i++)
 								{
 									currentSubprojects.Add(p[i]);
@@ -2075,7 +2076,7 @@ namespace MidaTo.Shared.ViewModels
 		{
 			BaseResult result = new BaseResult();
 			result.StatusCode = HttpStatusCode.OK;
-			deviationReport = new DeviationReport() { Date = DateTime.Now };
+			DeviationReport = new DeviationReport() { Date = DateTime.Now };
 			// A single available project is preselected, using a copy that holds only its id and
 			// name.
 			if (ShowInRegistrationProjects.Count == 1)
