@@ -3,6 +3,7 @@ namespace MidaTo.Tests.Jobs
     using System.IO;
     using System.Linq;
     using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
     using SQLite;
     using Xunit;
 
@@ -141,6 +142,29 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap saveButton");
                 WaitFor(app, "#layoutToasterTxtHeader \"" + AppOnDevice.Text("OrderUpdated") + "\"");
                 Assert.Equal(503, Assert.Single(Server.Stored("/Picture"))["Ids"][0].GetValue<int>());
+            }
+        }
+
+        [Fact]
+        public async Task TheGoodsSumOfMyOrderStaysWhenItsGoodsAreOpenedAgain()
+        {
+            using (var http = await SignedInClientAsync("foreman", "foreman123"))
+            {
+                var saved = await http.PostAsync("/Goods", Json(new JsonObject { ["Name"] = "Cable", ["Price"] = 20, ["CategoryId"] = 31, ["UnitId"] = 41, ["Active"] = true }));
+                var cable = JsonNode.Parse(await saved.Content.ReadAsStringAsync())["Result"][0]["Id"].GetValue<int>();
+                await http.PostAsync("/GoodsConsumptions", Json(new JsonObject { ["Date"] = "2026-01-05T00:00:00", ["Project"] = 503, ["Goods"] = new JsonArray(new JsonObject { ["Id"] = cable, ["Amount"] = 3 }) }));
+            }
+
+            using (var app = ForemanSignedIn())
+            {
+                // The second opening asks for the next page, which is empty; the sum stays that of the goods loaded.
+                OpenMyOrder(app);
+                app.Execute("tap goodsSection/stackRowView");
+                WaitFor(app, "#footerValueText \"60\"");
+                app.Execute("back");
+                app.Execute("tap goodsSection/stackRowView");
+                WaitFor(app, s => s.Contains("#amountUnitTextView"));
+                Assert.Contains("#footerValueText \"60\"", app.Screen());
             }
         }
 

@@ -992,8 +992,8 @@ namespace MidaTo.Shared.ViewModels
 
         public async Task<BaseResult> GetInitializeAsync()
         {
-            // Loading stays true on return; the fetch methods set it back to false when they
-            // finish.
+            // Loading is cleared once every fetch has finished, as a fetch that finds its list
+            // loaded returns without clearing it.
             Loading = true;
             List<Task<BaseResult>> tasks = new List<Task<BaseResult>>();
             if (availableOrders == null)
@@ -1042,6 +1042,7 @@ namespace MidaTo.Shared.ViewModels
             }
 
             var results = await Task.WhenAll(tasks);
+            Loading = false;
 
             // Returns the first failed result in the order tasks were added, so a failure further
             // down the list is not reported.
@@ -1659,12 +1660,11 @@ namespace MidaTo.Shared.ViewModels
                     orderGoodsCollection.Clear();
                 }
 
-                double totalCostSum = 0;
+                // The sum starts from the goods already loaded, so a next page adds to it.
+                double totalCostSum = orderGoodsCollection.Sum(x => x.TotalCost);
                 for (int i = 0; i < result.Items.Count; i++)
                 {
                     orderGoodsCollection.Add(result.Items[i]);
-                    // Without force, this sum covers only the new page, yet it still replaces
-                    // SumGoods.
                     totalCostSum += result.Items[i].TotalCost;
                 }
 
