@@ -2,12 +2,14 @@ namespace MidaTo.Tests.Jobs
 {
     using System.Linq;
     using System.Text.Json.Nodes;
+    using System.Threading.Tasks;
     using Xunit;
 
     /// <summary>
     /// Projects (left menu, group Projects): the project overview (806) lists what the server holds and opens
     /// a project's details; a new project (807) is saved to the server. Then the rule the save rests on: a
-    /// project needs a name and a number. A new customer saved without a connection stays on its page.
+    /// project needs a name and a number. A new customer saved without a connection stays on its page; one saved
+    /// online joins the active customers a new project picks from.
     /// </summary>
     [Collection("Device")]
     public sealed class ProjectsTests : MenuJobTests
@@ -100,6 +102,52 @@ namespace MidaTo.Tests.Jobs
                 app.Execute("tap SaveButton");
                 WaitFor(app, s => s.Contains("#layoutToasterTxtHeader \"" + AppOnDevice.Text("NoInternet") + "\""));
                 Assert.Contains("#midatoedittext_value \"Fjord Builders\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public void ACustomerMadeForANewProjectIsListedAndAnotherCanBePicked()
+        {
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            {
+                OpenMenuItem(app, "Projects", "New project");
+                app.Execute("tap CustomerSection/stack_row_view");
+                app.Execute("tap PlusButton");
+                app.Execute("type nameSection/midatoedittext_value Fjord Builders");
+                app.Execute("tap customerNumberSection/FindNumberButton");
+                app.Execute("tap SaveButton");
+                WaitFor(app, "#field_value_tv \"Fjord Builders\"");
+                WaitForToasterToClose(app);
+
+                // A new project picks from the active customers.
+                app.Execute("tap CustomerSection/stack_row_view");
+                Assert.Contains("#theView_text \"Fjord Builders\"", app.Screen());
+                app.Execute("tap listView " + app.RowOf("listView", "Harbour Authority"));
+                Assert.Contains("#field_value_tv \"Harbour Authority\"", app.Screen());
+            }
+        }
+
+        [Fact]
+        public async Task AProjectLeftOutOfRegistrationsStaysOffTheOverviewAfterADeviationReport()
+        {
+            using (var http = await SignedInClientAsync("manager", "manager123"))
+            {
+                var project = new JsonObject { ["Id"] = 0, ["Name"] = "Quarry access", ["Number"] = "P-300", ["IsActive"] = true, ["ShowInRegistrations"] = false };
+                Assert.True((await http.PostAsync("/Projects", Json(project))).IsSuccessStatusCode);
+            }
+
+            // The foreman has a department, so his lists hold only the projects shown in registrations.
+            using (var app = SignedIn(user: "foreman", password: "foreman123"))
+            {
+                OpenMenuItem(app, "Deviations", "Report a deviation");
+                app.Execute("tap projectSection/stack_row_view");
+                WaitFor(app, "\"Bridge repair\"");
+                app.Execute("back");
+
+                OpenMenuItem(app, "Projects", "Project overview");
+                var list = app.Screen();
+                Assert.Contains("#theView_text \"School extension\"", list);
+                Assert.DoesNotContain("\"Quarry access\"", list);
             }
         }
     }

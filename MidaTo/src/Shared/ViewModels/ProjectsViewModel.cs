@@ -246,12 +246,10 @@ namespace MidaTo.Shared.ViewModels
 		{
 			get
 			{
-				// Shares syncTimeCustomers with Customers. Whichever getter runs first after a
-				// sync records the new time.
-				if (customersActive == null || customersActive.Count == 0 || syncTimeCustomers != ViewModelBase.cache.SyncTimeCustomers)
+				if (customersActive == null || customersActive.Count == 0 || syncTimeCustomersActive != ViewModelBase.cache.SyncTimeCustomers)
 				{
 					customersActive = new ObservableCollection<INamed>(ViewModelBase.cache.Customers.Where(t=> t is Customer && ((Customer)t).Active));
-					syncTimeCustomers = ViewModelBase.cache.SyncTimeCustomers;
+					syncTimeCustomersActive = ViewModelBase.cache.SyncTimeCustomers;
 				}
 
 				return customersActive;
@@ -300,18 +298,16 @@ namespace MidaTo.Shared.ViewModels
 		{
 			get
 			{
-				if (localShowInRegistrationProjects == null || localShowInRegistrationProjects.Count == 0 || syncTimeProjects != ViewModelBase.cache.SyncTimeProject)
+				if (localShowInRegistrationProjects == null || localShowInRegistrationProjects.Count == 0 || syncTimeShowInRegistrationProjects != ViewModelBase.cache.SyncTimeProject)
 				{
-					// Also overwrites the projects field with the active projects, and records the
-					// sync time that Projects checks.
-					projects = new ObservableCollection<INamed>(ViewModelBase.cache.Projects.Where(x => x.IsActive));
+					var activeProjects = ViewModelBase.cache.Projects.Where(x => x.IsActive);
 
 					if (RegistrationRules.Instance.DepartmentId > 1)
-						localShowInRegistrationProjects = new ObservableCollection<INamed>(projects.Where(x => (x as Project).ShowInRegistrations));
+						localShowInRegistrationProjects = new ObservableCollection<INamed>(activeProjects.Where(x => x.ShowInRegistrations));
 					else
-						localShowInRegistrationProjects = new ObservableCollection<INamed>(projects.Where(x => !(x as Project).IsDone));
+						localShowInRegistrationProjects = new ObservableCollection<INamed>(activeProjects.Where(x => !x.IsDone));
 					
-					syncTimeProjects = ViewModelBase.cache.SyncTimeProject;
+					syncTimeShowInRegistrationProjects = ViewModelBase.cache.SyncTimeProject;
 				}
 
 				return localShowInRegistrationProjects;
@@ -504,6 +500,7 @@ namespace MidaTo.Shared.ViewModels
 					switch (collectionContext)
 					{
 						case CollectionContext.Customers:
+						case CollectionContext.CustomersActive:
 							coll = Customers;
 							break;
 
@@ -569,6 +566,7 @@ namespace MidaTo.Shared.ViewModels
 						switch (collectionContext)
 						{
 							case CollectionContext.Customers:
+							case CollectionContext.CustomersActive:
 								currentItem.Customer = Customers[collCount] as Customer;
 								// A customer with Id -1 stands for "no customer" and is stored as
 								// null.
@@ -2890,8 +2888,10 @@ namespace MidaTo.Shared.ViewModels
 
 		DateTime syncTimePermissions;
 		DateTime syncTimeProjects;
+		DateTime syncTimeShowInRegistrationProjects;
 		DateTime syncTimeSubProjects;
 		DateTime syncTimeCustomers;
+		DateTime syncTimeCustomersActive;
 		DateTime syncTimeWorkDescriptions;
 		DateTime syncTimeDepartments;
 		DateTime syncTimeWeatherTypes;
