@@ -952,6 +952,7 @@ namespace MidaTo.Shared.ViewModels
 					break;
 
 				case CollectionContext.Customers:
+				case CollectionContext.CustomersActive:
 					result = await GetCustomersAsync(true);
 					break;
 
